@@ -1,0 +1,42 @@
+using System.Windows.Forms;
+
+namespace Caltavex.Protector.Admin.App.UI.Controls
+{
+	#region Definitions
+
+	/// <summary>
+	/// Identifies the pages of the administration settings.
+	/// </summary>
+	public enum AdministrationSettingsPages
+	{
+		General,
+		Preferences,
+		UserManagement,
+		Policies,
+		LogsAndAlerts,
+		Clients,
+		Security,
+		Maintenance,
+		ContentInspection,
+		Licensing,
+		Tampering,
+		SecureDevice
+	}
+
+	/// <summary>
+	/// Possible states of a challenge value. Empty and Partial are distinct from Invalid.
+	/// </summary>
+	public enum ChallengeStatus
+	{
+		Empty,
+		Valid,
+		Invalid,
+		Partial
+	}
+
+    public delegate void GoToGlobalPolicyDelegate(object sender, LinkLabelLinkClickedEventArgs e);
+
+    public delegate void OpenAdministrationRequestedEventHandler(object sender, OpenAdministrationRequestedEventArgs e);
+
+    #endregion
+}

@@ -1,0 +1,207 @@
+namespace Caltavex.Backend.Server.Authentication
+{
+    /// <summary>
+    /// Write-through cache over another authentication data source, keyed by authenticator ID;
+    /// reads, inserts and updates go through the cache under m_lock, while removals, key lookups
+    /// and bulk reads pass straight to the inner source.
+    /// </summary>
+    public class CachedAuthenticationDataSource : IAuthenticationDataSource
+    {
+        // Data structure that holds ID and IAuthenticator relevant pair.
+        private System.Collections.IDictionary cache_;
+        private IAuthenticationDataSource _internalDS;
+        private Caltavex.Utils.Trace.Tracer _tracer;
+        private readonly object m_lock = new object();
+
+        [Caltavex.Utils.Exceptions.Throws(typeof(System.ArgumentNullException), "input argument is null")]
+        public CachedAuthenticationDataSource(IAuthenticationDataSource InternalDS, Caltavex.Utils.Trace.Tracer tracer)
+        {
+            if (InternalDS == null)
+            {
+                throw new System.ArgumentNullException("InternalDS");
+            }
+            if (tracer == null)
+            {
+                throw new System.ArgumentNullException("tracer");
+            }
+            _internalDS = InternalDS;
+            // Runs before _tracer is assigned, so loadCache_ must not trace; a throw from
+            // GetAllAuthenticators here fails construction.
+            loadCache_();
+            _tracer = tracer;
+        }
+
+        #region IAuthenticationDataSource Members
+
+        public bool UpdateAuthenticator(Caltavex.Common.Authentication.IAuthenticator authenticator, string sourceId)
+        {
+            // The cache entry is dropped before the inner update so that a failed update leaves
+            // the key absent and the next GetAuthenticator reloads it from the inner source.
+            lock (m_lock)
+            {
+                // Remove from cache
+                if (cache_.Contains(authenticator.ID))
+                {
+                    cache_.Remove(authenticator.ID);
+                }
+
+                // Update internal data source
+                bool result = _internalDS.UpdateAuthenticator(authenticator, sourceId);
+
+                if (result)
+                {
+                    updateCache_(authenticator);
+                }
+
+                return result;
+            }
+        }
+
+        public bool InsertAuthenticator(Caltavex.Common.Authentication.IAuthenticator authenticator, string sourceId)
+        {
+            lock (m_lock)
+            {
+                bool result = _internalDS.InsertAuthenticator(authenticator, sourceId);
+                if (result)
+                {
+                    updateCache_(authenticator);
+                }
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// Reads through: a miss goes to the inner source and a non-null result is cached; a null
+        /// result is not cached, so repeated misses keep hitting the inner source.
+        /// </summary>
+        public Caltavex.Common.Authentication.IAuthenticator GetAuthenticator(string objectID)
+        {
+            lock (m_lock)
+            {
+                if (cache_.Contains(objectID))
+                {
+                    return (Caltavex.Common.Authentication.IAuthenticator)cache_[objectID];
+                }
+                else
+                {
+                    // Not found in cache, get from internal data source
+                    Caltavex.Common.Authentication.IAuthenticator authenticator = _internalDS.GetAuthenticator(objectID);
+                    if (authenticator != null)
+                    {
+                        updateCache_(authenticator);
+                    }
+
+                    return authenticator;
+                }
+            }
+        }
+
+        public bool UpdateObjectID(Caltavex.Common.Authentication.IAuthenticator oldAuthenticator, Caltavex.Common.Authentication.IAuthenticator newAuthenticator, out Caltavex.Common.Authentication.UpdateInternalIdContext eventData)
+        {
+            // Both keys are cleared first; on success only the new ID is cached, so the old ID is
+            // never served from the cache afterwards.
+            lock (m_lock)
+            {
+                // Remove old and new keys from the cache
+                if (cache_.Contains(oldAuthenticator.ID))
+                {
+                    cache_.Remove(oldAuthenticator.ID);
+                }
+                if (cache_.Contains(newAuthenticator.ID))
+                {
+                    cache_.Remove(newAuthenticator.ID);
+                }
+
+                // Update data source
+                bool result = _internalDS.UpdateObjectID(oldAuthenticator, newAuthenticator, out eventData);
+                if (result)
+                {
+                    updateCache_(newAuthenticator);
+                }
+                return result;
+            }
+        }
+
+        public void RemoveBlockedAuthentications(System.Collections.IList objectIDList)
+        {
+            _internalDS.RemoveBlockedAuthentications(objectIDList);
+        }
+
+        public void RemoveBlockedAuthentications(uint[] objectIdDnList)
+        {
+            _internalDS.RemoveBlockedAuthentications(objectIdDnList);
+        }
+
+        /// <summary>
+        /// The entry for objectId stays in the cache, so GetAuthenticator can still return it from
+        /// memory until the cache is reloaded or the key is updated.
+        /// </summary>
+        public void RemoveAuthenticator(string objectId)
+        {
+            _internalDS.RemoveAuthenticator(objectId);
+        }
+
+        public string GetSymmetricKey(string objectID)
+        {
+            return _internalDS.GetSymmetricKey(objectID);
+        }
+
+        public Caltavex.Common.Authentication.IAuthenticator[] GetAllAuthenticators()
+        {
+            return _internalDS.GetAllAuthenticators();
+        }
+
+        public object AcquireAuthenticationLock(string objectId, int timeout)
+        {
+            return _internalDS.AcquireAuthenticationLock(objectId, timeout);
+        }
+
+        public void ReleaseAuthenticationLock(string objectId, object context)
+        {
+            _internalDS.ReleaseAuthenticationLock(objectId, context);
+        }
+        #endregion
+        /// <summary>
+        /// Replaces the whole table with a fresh copy from the inner source; entries changed only
+        /// through the pass-through methods are brought back in line here.
+        /// </summary>
+        public void ReloadCache()
+        {
+            _tracer.Warning("Reload the cache");
+            loadCache_();
+        }
+        #region Private Methods
+        /// <summary>
+        /// Load and sync the cache from DB
+        /// </summary>
+        private void loadCache_()
+        {
+            lock (m_lock)
+            {
+                // A new Hashtable is built each time instead of cleared, so a throw from
+                // GetAllAuthenticators leaves cache_ pointing at an empty table.
+                cache_ = new System.Collections.Hashtable();
+                Caltavex.Common.Authentication.IAuthenticator[] authenticators = _internalDS.GetAllAuthenticators();
+                foreach (Caltavex.Common.Authentication.IAuthenticator auth in authenticators)
+                {
+                    updateCache_(auth);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Update the cache after change on the given authenticator
+        /// </summary>
+        /// <param name="authenticator"></param>
+        private void updateCache_(Caltavex.Common.Authentication.IAuthenticator authenticator)
+        {
+            if (cache_.Contains(authenticator.ID))
+            {
+                cache_.Remove(authenticator.ID);
+            }
+            cache_.Add(authenticator.ID, authenticator);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace Caltavex.Backend.Server.Policy
+{
+	/// <summary>
+	/// Shared column layout for the policy tables; Last marks the count of columns, so new columns
+	/// go before it.
+	/// </summary>
+	public enum PoliciesTablesColumns
+	{
+		Id,
+		Revision,
+		Metadata,
+		Body,
+		Name,
+        IsCheckedOut,
+        PublishConfig,
+        Archived,
+        Feature,
+        BuiltIn,
+        DefId,
+        Description,
+        Value,
+        Info,
+        Children,
+        Action,
+        Last
+	}
+}

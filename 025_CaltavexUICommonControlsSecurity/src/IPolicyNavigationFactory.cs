@@ -1,0 +1,10 @@
+namespace Caltavex.UI.Common.Controls.SecurityPolicy
+{	
+	public interface IPolicyNavigationFactory
+	{
+		/// <summary>
+		/// Each call may return a different navigation object.
+		/// </summary>
+		IPolicyNavigation CreateNavigation();	
+	}
+}
