@@ -1,0 +1,180 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Globalization;
+using System.Reflection;
+using System.Xml;
+
+namespace Caltavex.Utils.Config
+{
+    /// <summary>
+    /// Converts configurations to and from XML and works with localized items.
+    /// The XML form is <c>&lt;configuration&gt;&lt;item name="..." type="..."&gt;value&lt;/item&gt;...&lt;/configuration&gt;</c>:
+    /// <c>type</c> is the .NET type name of the value (omitted for strings), the text is the
+    /// value in invariant form (DateTime in round-trip form), and an item without text or
+    /// with <c>null="true"</c> holds null.
+    /// </summary>
+    public static class ConfigurationUtils
+    {
+        private const string ItemElement_ = "item";
+        private const string NameAttribute_ = "name";
+        private const string TypeAttribute_ = "type";
+        private const string NullAttribute_ = "null";
+
+        /// <summary>Writes the items of <paramref name="config"/> to a new XML document.</summary>
+        public static XmlDocument ToXml(IConfiguration config)
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement("configuration");
+            doc.AppendChild(root);
+            foreach (string name in config.ItemNames)
+            {
+                object value = config[name];
+                XmlElement item = doc.CreateElement(ItemElement_);
+                item.SetAttribute(NameAttribute_, name);
+                if (value == null)
+                {
+                    item.SetAttribute(NullAttribute_, "true");
+                }
+                else
+                {
+                    Type type = value.GetType();
+                    if (type != typeof(string))
+                    {
+                        item.SetAttribute(TypeAttribute_, type.Assembly == typeof(string).Assembly
+                            ? type.FullName : type.FullName + ", " + type.Assembly.GetName().Name);
+                    }
+                    item.InnerText = value is DateTime ? ((DateTime)value).ToString("o", CultureInfo.InvariantCulture)
+                        : TypeDescriptor.GetConverter(type).ConvertToInvariantString(value);
+                }
+                root.AppendChild(item);
+            }
+            return doc;
+        }
+
+        /// <summary>Writes the items of <paramref name="config"/> as an XML string.</summary>
+        public static string WriteToString(IConfiguration config)
+        {
+            return ToXml(config).DocumentElement.OuterXml;
+        }
+
+        /// <summary>Reads a configuration written by <see cref="WriteToString"/>.</summary>
+        public static ReadWriteMemoryConfiguration CreateFromString(string xml)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.XmlResolver = null;
+            doc.LoadXml(xml);
+            Hashtable items = new Hashtable();
+            FillItemsFromXml(items, doc.DocumentElement);
+            return new ReadWriteMemoryConfiguration(items);
+        }
+
+        /// <summary>Creates a configuration holding the entries of <paramref name="items"/>.</summary>
+        public static ReadWriteMemoryConfiguration CreateFromDictionary(IDictionary items)
+        {
+            return new ReadWriteMemoryConfiguration(items);
+        }
+
+        /// <summary>Adds the <c>item</c> children of <paramref name="element"/> to <paramref name="items"/>.</summary>
+        public static void FillItemsFromXml(IDictionary items, XmlElement element)
+        {
+            foreach (XmlNode node in element.ChildNodes)
+            {
+                XmlElement item = node as XmlElement;
+                if (item == null || item.Name != ItemElement_)
+                {
+                    continue;
+                }
+                items[item.GetAttribute(NameAttribute_)] = ReadValue_(item);
+            }
+        }
+
+        /// <summary>
+        /// Whether <paramref name="config"/> has every item named by a constant string field of
+        /// <paramref name="itemsType"/>; <paramref name="missingItem"/> gets the first missing name.
+        /// </summary>
+        public static bool HasAllItems(IConfiguration config, Type itemsType, out string missingItem)
+        {
+            foreach (FieldInfo field in itemsType.GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (field.FieldType == typeof(string) && (field.IsLiteral || field.IsInitOnly))
+                {
+                    string name = (string)field.GetValue(null);
+                    if (!config.HasItem(name))
+                    {
+                        missingItem = name;
+                        return false;
+                    }
+                }
+            }
+            missingItem = null;
+            return true;
+        }
+
+        /// <summary>Stores <paramref name="value"/> as the <paramref name="cultureName"/> version of an item (named <c>item.culture</c>).</summary>
+        public static void SetLocalizedItem(IConfiguration config, string itemName, string cultureName, object value)
+        {
+            bool locked = !config.HasModificationLock && config.AcquireModificationLock();
+            try
+            {
+                config[itemName + "." + cultureName] = value;
+            }
+            finally
+            {
+                if (locked)
+                {
+                    config.ReleaseModificationLock();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the version of an item for the current UI culture, falling back to its parent
+        /// cultures, then to the item without a culture and last to its en-US version; null if there is none.
+        /// </summary>
+        public static object GetLocalizedItem(IConfiguration config, string itemName)
+        {
+            for (CultureInfo culture = CultureInfo.CurrentUICulture; !string.IsNullOrEmpty(culture.Name); culture = culture.Parent)
+            {
+                string name = itemName + "." + culture.Name;
+                if (config.HasItem(name))
+                {
+                    return config[name];
+                }
+            }
+            return config.HasItem(itemName) || !config.HasItem(itemName + ".en-US") ? config[itemName] : config[itemName + ".en-US"];
+        }
+
+        internal static XmlElement FindSection_(XmlElement root, string sectionName)
+        {
+            foreach (XmlNode node in root.ChildNodes)
+            {
+                XmlElement section = node as XmlElement;
+                if (section != null && section.Name == "configuration" && section.GetAttribute(NameAttribute_) == sectionName)
+                {
+                    return section;
+                }
+            }
+            return null;
+        }
+
+        private static object ReadValue_(XmlElement item)
+        {
+            if (item.GetAttribute(NullAttribute_) == "true")
+            {
+                return null;
+            }
+            string typeName = item.GetAttribute(TypeAttribute_);
+            if (typeName.Length == 0)
+            {
+                return item.InnerText;
+            }
+            Type type = Type.GetType(typeName, true);
+            if (type == typeof(DateTime))
+            {
+                return DateTime.Parse(item.InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            }
+            return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(item.InnerText);
+        }
+    }
+}
