@@ -4,7 +4,7 @@ using System.Runtime.Remoting;
 using System.Collections;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.TextUtils;
+using static Caltavex.Utils.TextUtils;
 using Caltavex.Utils;
 
 namespace Caltavex.Backend.Server

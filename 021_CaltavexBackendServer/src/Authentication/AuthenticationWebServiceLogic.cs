@@ -5,7 +5,7 @@ using Caltavex.Common.Authentication;
 using Caltavex.Common.Domain;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Trace;
-using Caltavex.Utils.TextUtils;
+using static Caltavex.Utils.TextUtils;
 
 namespace Caltavex.Backend.Server.Authentication
 {

@@ -12,7 +12,7 @@ using Caltavex.Utils.Collections;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Scheduler;
-using Caltavex.Utils.TextUtils;
+using static Caltavex.Utils.TextUtils;
 using Caltavex.Utils;
 
 namespace Caltavex

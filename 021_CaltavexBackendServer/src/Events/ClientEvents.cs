@@ -12,7 +12,7 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Trace.EventsRouters;
 using Caltavex.Utils.SystemServices;
-using Caltavex.Utils.TextUtils;
+using static Caltavex.Utils.TextUtils;
 using Caltavex.Utils.Persistence;
 using Caltavex.Utils.SystemFiles;
 using DBMDF = Caltavex.Utils.DB.DBManagerDescriptorFactory;

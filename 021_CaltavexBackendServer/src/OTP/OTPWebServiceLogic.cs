@@ -3,7 +3,7 @@ using System.Security.Cryptography;
 
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Trace;
-using Caltavex.Utils.TextUtils;
+using static Caltavex.Utils.TextUtils;
 
 using Caltavex.Common;
 using Caltavex.Common.Domain;

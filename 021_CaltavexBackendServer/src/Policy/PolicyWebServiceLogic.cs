@@ -21,7 +21,7 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.Collections;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
-using Caltavex.Utils.TextUtils;
+using static Caltavex.Utils.TextUtils;
 
 namespace Caltavex.Backend.Server.Policy
 {

@@ -6,7 +6,7 @@ using Caltavex.Common.Reporting;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.TextUtils;
+using static Caltavex.Utils.TextUtils;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Lang;

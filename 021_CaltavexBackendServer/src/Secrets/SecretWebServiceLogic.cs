@@ -11,7 +11,7 @@ using Caltavex.Common.Authentication;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Policy;
 using Caltavex.Utils.Config;
-using Caltavex.Utils.TextUtils;
+using static Caltavex.Utils.TextUtils;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 

@@ -39,8 +39,10 @@ namespace Caltavex.Utils.Config
             RunUpdate_();
         }
 
-        /// <summary>Refreshes the items; <paramref name="firstUpdate"/> is true until an update has succeeded.</summary>
-        protected abstract void Update_(bool firstUpdate);
+        /// <summary>Refreshes the items; <paramref name="firstUpdate"/> is true until an update has succeeded. Does nothing here.</summary>
+        protected virtual void Update_(bool firstUpdate)
+        {
+        }
 
         /// <summary>The time to wait before the next update.</summary>
         protected virtual TimeSpan TimeToNextUpdate_(bool updateSucceeded)

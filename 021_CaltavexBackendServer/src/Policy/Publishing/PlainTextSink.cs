@@ -6,7 +6,7 @@ using System.Xml;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Config;
-using Caltavex.Utils.TextUtils;
+using static Caltavex.Utils.TextUtils;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;
