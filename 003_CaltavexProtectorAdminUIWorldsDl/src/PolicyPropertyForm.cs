@@ -25,7 +25,6 @@ using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.Layout.Wizard;
 using Caltavex.UI.Common.Utils;
 
-using SMisc = Caltavex.Utils.Misc;
 using SResources = Caltavex.Utils.Resources;
 
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;

@@ -15,7 +15,6 @@ using System.Net;
 using System.Net.Sockets;
 using Caltavex.Utils;
 using Caltavex.Utils.Xml;
-using Caltavex.Utils.Ini;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Trace.FileLog;

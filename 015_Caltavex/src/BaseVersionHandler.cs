@@ -14,7 +14,6 @@ using Caltavex.Utils.Xml;
 using Caltavex.Utils.Security;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.WinOS;
-using Caltavex.Utils.Control;
 using Caltavex.Common.App;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server;

@@ -18,7 +18,6 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Localization;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Xml;
 

@@ -6,7 +6,6 @@ using System.Xml;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
-using Caltavex.Utils.Third;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;

@@ -19,7 +19,6 @@ using System.Security.Cryptography;
 using Caltavex.Utils;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Trace;
-using Caltavex.Utils.XmlRpc;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Collections;
@@ -60,7 +59,6 @@ using Caltavex.Common.Mail;
 using Caltavex.Utils.DB;
 using Caltavex.Backend.Server.SCCConfig;
 using Caltavex.Utils.IIS;
-using Caltavex.Utils.CleanerUpper;
 using Caltavex.Common.Diagnostics;
 using Caltavex.Common.Cluster;
 

@@ -15,7 +15,6 @@ using Caltavex.Utils.Async;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
-using Caltavex.Utils.Time;
 using Caltavex.Utils.WinOS;
 
 namespace Caltavex

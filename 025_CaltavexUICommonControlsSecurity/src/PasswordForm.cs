@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Qios.DevSuite.Components;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Utils;
-using Caltavex.Utils.CommonUtils;
 using Caltavex.Utils.PasswordChecker;
 using Caltavex.Utils.Resources;
 

@@ -6,7 +6,6 @@ using Caltavex.Common.Events;
 using Caltavex.Utils.Broadcast;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.Policy;
 using Caltavex.Utils.Trace;
 
 namespace Caltavex

@@ -22,7 +22,6 @@ namespace Caltavex
 	using Caltavex.Utils;
 	using Caltavex.Common.Version;
 	using Caltavex.Common.Time;
-	using Caltavex.Utils.ExpressionBuilder;
 	using System.Runtime.Remoting.Messaging;
 	using Caltavex.Common.InspectorEntities;
 	using Caltavex.Common.ErrorCodes;

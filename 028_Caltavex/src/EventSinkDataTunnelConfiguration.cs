@@ -8,14 +8,12 @@ namespace Caltavex
 	using Caltavex.Utils.Cryptography;
 	using Caltavex.Utils.Config;
 	using Caltavex.Utils.Remoting;
-	using Caltavex.Utils.StopWatch;
 	using Caltavex.Utils.Trace;
 	using Caltavex.Utils.DB;
 	using Caltavex.Utils.Async;
 	using Caltavex.Utils.WinOS;
 	using Caltavex.Utils.Broadcast;
 	using Caltavex.Utils.Exceptions;
-	using Caltavex.Utils.Time;
 	using Caltavex.Backend.Server;
 	using Caltavex.Common;
 	using Caltavex.Common.ErrorCodes;

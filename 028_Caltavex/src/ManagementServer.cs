@@ -23,16 +23,13 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Config.Manifest;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.Data;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Broadcast;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Remoting;
-using Caltavex.Utils.Metadata;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Scheduler;
 using Caltavex.Utils.Collections;
-using Caltavex.Utils.Serialization;
 using Caltavex.Utils.Licensing;
 
 using Caltavex.Common;

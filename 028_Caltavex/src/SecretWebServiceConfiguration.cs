@@ -12,7 +12,6 @@ using Caltavex.Utils.Remoting;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Broadcast;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.LocalSocketsIpcInterfaces;
 using Caltavex.Common;
 using Caltavex.Common.Authentication;
 

@@ -9,7 +9,6 @@ using Caltavex.Utils.Encryption.CrossAppData;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common;
 using Caltavex.Utils.Config.Import;
-using Caltavex.Utils.Crypt;
 using Caltavex.Utils.Licensing;
 
 

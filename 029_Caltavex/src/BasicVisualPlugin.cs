@@ -11,7 +11,6 @@ using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.Protector.Admin.UI.Controls.Domain;
 using Caltavex.Protector.Admin.UI.Worlds.Domain;
 using Caltavex.UI.Common.Controls.Gridable;
-using Caltavex.Utils.SystemObjects;
 using Caltavex.Common;
 using Xceed.Grid;
 using Xceed.Grid.Editors;

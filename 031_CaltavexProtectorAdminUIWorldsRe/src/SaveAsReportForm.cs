@@ -13,7 +13,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
   using Caltavex.Protector.Admin.UI.Worlds.Reports.Controls;
   using Caltavex.UI.Common.Controls.Basic;
   using Caltavex.UI.Common.Controls.Layout;
-  using Caltavex.Utils.Logging;
   using Caltavex.Utils.Resources;
   using Xceed.Editors;
   using Xceed.Grid;

@@ -4,7 +4,6 @@ using System.Xml;
 
 using Caltavex.Utils.Xml;
 using Caltavex.Utils;
-using Caltavex.Utils.Diagnostics;
 
 namespace Caltavex
 {

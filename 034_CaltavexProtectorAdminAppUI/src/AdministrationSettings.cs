@@ -25,7 +25,6 @@ namespace Caltavex.Protector.Admin.App.UI
     using Caltavex.Utils.Services;
     using Caltavex.Common.Domain;
     using Caltavex.Common.Login;
-    using Caltavex.Utils.Info;
     using Caltavex.Utils.Licensing;
     using Caltavex.Common;
 	using Caltavex.Common.Policy;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Resources;
 using Caltavex.Utils.Resources;
 using Caltavex.UI.Common.Utils;
-using Caltavex.Utils.Forms;
 using Caltavex.UI.Common.Controls.XP;
 
 namespace Caltavex.Protector.Admin.App.UI

@@ -10,7 +10,6 @@ using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.Shadows;
 using Caltavex.UI.Common.Localization;
 using Caltavex.UI.Common.Utils;
-using Caltavex.Utils.Constants;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Security;
 using Caltavex.Utils.WinOS.Win32;

@@ -18,11 +18,8 @@ namespace Caltavex {
     using Caltavex.Utils.Config;
     using Caltavex.Utils.DB;
     using Caltavex.Utils.IIS;
-    using Caltavex.Utils.InstallationUtils;
-    using Caltavex.Utils.ProductUpdater;
     using Caltavex.Utils.WinOS;
     using Caltavex.Utils.Exceptions;
-    using Caltavex.Utils.Log;
     using Caltavex.Common.Cluster;
     using Caltavex.Common.InspectorEntities;
     using Caltavex.Common.Policy;

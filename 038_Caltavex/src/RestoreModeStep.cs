@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.Utils.Common;
 using Caltavex.Utils.Resources;
 
 using Syncfusion.Windows.Forms;

@@ -10,9 +10,7 @@ using Caltavex.DBMaintenance;
 using Caltavex.ManagementConsole.ServerConstants;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common;
-using Caltavex.Utils.Logging;
 using Caltavex.Utils;
-using Caltavex.Utils.Message.Message;
 
 
 namespace Caltavex

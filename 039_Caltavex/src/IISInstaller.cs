@@ -3,7 +3,6 @@ using System.IO;
 using System.Diagnostics;
 using System.ServiceProcess;
 
-using Caltavex.Utils.Data;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;

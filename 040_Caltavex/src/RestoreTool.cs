@@ -11,7 +11,6 @@ namespace Caltavex {
     using Caltavex.Utils.Trace;
     using Caltavex.Utils.Trace.Appenders;
     using Caltavex.Utils.CmdLine;
-    using Caltavex.Utils.Processes;
     using Caltavex.Utils.Exceptions;
     using Caltavex.Utils.Resources;
     using Caltavex.Utils.Config;

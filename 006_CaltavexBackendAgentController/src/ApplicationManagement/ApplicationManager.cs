@@ -16,8 +16,6 @@ using Caltavex.Backend.Agent.Controller.Policy.Connectors;
 using Caltavex.Backend.Agent.Controller.AgentMain;
 using Caltavex.Backend.Agent.Controller.ApplicationManagement.AutomaticWhiteLists;
 
-using Caltavex.Utils.Messages;
-using Caltavex.Utils.ConfigurationFile;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Caltavex.Common.Events;
 using Caltavex.Utils.Crypto;
-using Caltavex.Utils.Encoding;
 using Caltavex.Utils.Files;
 using Caltavex.Utils.Trace;
 

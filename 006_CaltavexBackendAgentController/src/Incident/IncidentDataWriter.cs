@@ -6,7 +6,6 @@ using System.Xml;
 using Caltavex.Agent.Constants;
 using Caltavex.Backend.Agent.Controller.AgentMain;
 using Caltavex.Utils;
-using Caltavex.Utils.Data;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
 

@@ -7,7 +7,6 @@ using System.Collections;
 
 using Caltavex.Utils;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.Codec;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Exceptions;
 

@@ -18,7 +18,6 @@ using ActiveDs;
 
 using DataUtils = Caltavex.Utils.DataUtils;
 using LdapUtils = Caltavex.Utils.LdapUtils;
-using SysOS = Caltavex.Utils.SysOS;
 
 namespace Caltavex.Backend.Server.Domain
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Diagnostics;
 using Caltavex.Backend.Server.DAL;
 using Caltavex.Backend.Server.DAL.DataSetSurrogate;
-using Caltavex.Utils.Diagnostics;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 

@@ -17,9 +17,7 @@ using DbSettingsHelper = Caltavex.Backend.Server.Domain.DBDomainManagerDataSourc
 using DiscoveryType = Caltavex.Common.Domain.DirectoryObject.DiscoveryType;
 using System.Linq;
 using System.Data;
-using Caltavex.Utils.Diagnostics;
 using Caltavex.Backend.Utils.Config;
-using Caltavex.Utils.Prerequisites;
 
 namespace Caltavex.Backend.Server.Domain
 {

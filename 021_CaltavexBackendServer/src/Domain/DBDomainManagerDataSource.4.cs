@@ -13,7 +13,6 @@ using Caltavex.Common.Policy;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.UI;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.DataObject;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;

@@ -5,11 +5,9 @@ using Caltavex.Backend.Server.Database;
 using System.Collections;
 using Caltavex.Backend.Server.Communication.AgentController;
 using Caltavex.Common.Domain;
-using Caltavex.Utils.Objects;
 using Caltavex.Utils.DB;
 using System.Data;
 using Caltavex.Utils.Exceptions;
-using DataSetSurrogate = Caltavex.Utils.Objects.DataSetSurrogate;
 using Caltavex.Utils.Trace;
 using Caltavex.Common;
 

@@ -10,7 +10,6 @@ using Caltavex.Common.Agent;
 using Caltavex.Common.Domain;
 using Caltavex.Domain.DataAccess;
 using Caltavex.Utils;
-using Caltavex.Utils.Data;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Exceptions.DB;

@@ -5,10 +5,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Crypto;
 using Caltavex.Common.Policy;
-using Caltavex.Utils.Serialization;
 using Caltavex.Common.Policy.Attributes;
-using Caltavex.Utils.Serialization.Attributes;
-using Caltavex.Utils.Serialization.Xml;
 using Caltavex.Utils.Xml;
 namespace Caltavex.Backend.Server.Domain
 {

@@ -9,7 +9,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Utils.Xml;
 using Caltavex.Backend.Server.Config;
-using Caltavex.Utils.Validation;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Utils.CompressionUtils;
 using Caltavex.Common.Exceptions;

@@ -16,8 +16,6 @@ using Caltavex.Utils.Xml;
 using Caltavex.Utils.Trace.EventsRouters;
 using Caltavex.Utils.SystemServices;
 using static Caltavex.Utils.TextUtils;
-using Caltavex.Utils.Persistence;
-using Caltavex.Utils.SystemFiles;
 using DBMDF = Caltavex.Utils.DB.DBManagerDescriptorFactory;
 
 using F = Caltavex.Common.Events.Event;
@@ -33,7 +31,6 @@ using CaltavexCommonInspectorEntities = Caltavex.Common.InspectorEntities;
 using CaltavexUtilsCollections = Caltavex.Utils.Collections;
 using CaltavexUtilsXml = Caltavex.Utils.Xml;
 using CaltavexUtilsCompression = Caltavex.Utils.CompressionUtils;
-using CaltavexUtilsEncoding = Caltavex.Utils.Encoding;
 using CaltavexUtilsSystem = Caltavex.Utils.SystemServices;
 using Services = Caltavex.Backend.Server.Services;
 

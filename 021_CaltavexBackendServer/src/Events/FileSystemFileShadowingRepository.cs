@@ -15,7 +15,6 @@ using Caltavex.Common.InspectorEntities;
 using Caltavex.Utils;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Generics;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Xml;

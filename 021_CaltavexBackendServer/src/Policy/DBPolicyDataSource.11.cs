@@ -12,7 +12,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
-using Caltavex.Utils.TypeUtils;
 
 namespace Caltavex.Backend.Server.Policy
 {

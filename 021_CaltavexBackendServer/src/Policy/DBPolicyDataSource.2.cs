@@ -5,7 +5,6 @@ using System.Collections;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils.DB;
 using Caltavex.Common.Policy;
-using Caltavex.Utils.Configuration;
 using System.Threading;
 using System.Data;
 using Caltavex.Utils.Trace;

@@ -10,10 +10,7 @@ using System.Data;
 
 
 using Caltavex;
-using Caltavex.Utils.Logging;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.XmlDb;
-using Caltavex.Utils.Data;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Resources;

@@ -13,7 +13,6 @@ using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Log;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Collections;

@@ -15,7 +15,6 @@ using Caltavex.Common.Reporting;
 using Caltavex.DBPolicyDataSource;
 using Caltavex.DBPolicyDataSource.Inspector;
 using Caltavex.Utils.Config;
-using Caltavex.Utils.Consts;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Exceptions;

@@ -9,7 +9,6 @@ using System.Text;
 
 using Caltavex.Utils;
 using Caltavex.Utils.Config;
-using Caltavex.Utils.Logging;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.DB;

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Caltavex.Utils.DB;
-using Caltavex.Utils.Debug;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Common.Reporting;

@@ -9,7 +9,6 @@ using Caltavex.Utils.DB;
 using static Caltavex.Utils.TextUtils;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
-using Caltavex.Utils.Lang;
 using Caltavex.Backend.Server.Reporting;
 
 namespace Caltavex.Backend.Server.Reporting

@@ -8,7 +8,6 @@ using Qios.DevSuite.Components;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Utils;
-using Caltavex.Utils.CommonUtils;
 using Caltavex.Utils.Resources;
 using Xceed.Editors;
 using Xceed.UI;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Syncfusion.Windows.Forms;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Logger;
 using Caltavex.UI.Common.Utils;
 using Syncfusion.Windows.Forms.Tools;
 

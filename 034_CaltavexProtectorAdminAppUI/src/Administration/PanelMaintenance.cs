@@ -22,7 +22,6 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.Formatting;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.UI.Common;

@@ -19,7 +19,6 @@ using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.UnifiedPolicies;
 using Caltavex.UI.Common.Utils;
-using Caltavex.Utils.Clock;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;

@@ -6,7 +6,6 @@ using Caltavex.UI.Common.Controls.Dialogs;
 using Caltavex.UI.Common.Controls.Basic;
 
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Diagnostics;
 
 using Caltavex.Common.Policy;
 

@@ -9,7 +9,6 @@ using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.Dialogs;
 
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Diagnostics;
 
 using Caltavex.Protector.Admin.App.UI.GlobalPolicy.Controls;
 

@@ -8,7 +8,6 @@ using Syncfusion.Windows.Forms.Tools;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.UI.Common.Utils;
-using Caltavex.Utils.Diagnostics;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls;

@@ -16,7 +16,6 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.SecurityAgentClients
     using Caltavex.Common.Policy;
     using Caltavex.Utils;
     using Caltavex.Utils.Config;
-    using Caltavex.Utils.Diagnostics;
     using Caltavex.Utils.Trace;
     using Caltavex.Utils.Xml;
 

@@ -18,7 +18,6 @@ using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
-using Caltavex.Utils.DateTime;
 using Caltavex.Utils.Trace;
 using Simon;
 using Microsoft.Win32;

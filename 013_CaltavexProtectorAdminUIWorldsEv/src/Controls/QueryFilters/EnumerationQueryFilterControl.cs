@@ -14,7 +14,6 @@ using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Tools.XPMenus;
 
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.Utils.Common;
 using Caltavex.Utils.Resources;
 using Caltavex.Common.Events;
 using Caltavex.Common.Queries;

@@ -13,9 +13,7 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Queries;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.General;
 
-using Hlp = Caltavex.Utils.Help.HelpTopics;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.QueryFilters
 {

@@ -7,7 +7,6 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Events.Objects.ClientAction;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Logging;
 using Caltavex.Utils.Resources;
 using System.Security.Principal;
 

@@ -26,7 +26,6 @@ using System.Data.Common;
 using System.Xml.XPath;
 using Caltavex.Common.Policy.Publishing;
 using Caltavex.Utils.Config;
-using Caltavex.Utils.Diagnostics;
 using Caltavex.Utils.Trace;
 using Caltavex.InterprocessCommunication;
 using Caltavex.Common.Messaging;
@@ -35,7 +34,6 @@ using Caltavex.Utils.Wmi;
 using Caltavex.Backend.Server.Policy.Translations;
 using Caltavex.Utils.Resources;
 using Caltavex.Common.Network;
-using Caltavex.Utils.Data;
 
 namespace Caltavex.Backend.Server.Policy.Publishing
 {

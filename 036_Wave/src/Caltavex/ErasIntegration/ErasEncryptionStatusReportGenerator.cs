@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Common;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.EventLog;
 
 namespace Caltavex.ErasIntegration
 {

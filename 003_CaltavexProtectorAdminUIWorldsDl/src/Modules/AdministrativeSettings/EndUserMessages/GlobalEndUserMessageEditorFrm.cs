@@ -6,7 +6,6 @@ using Syncfusion.Windows.Forms.Tools;
 using Xceed.UI;
 using Caltavex.Common.Messaging;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Runtime;
 using Caltavex.Common.Policy;
 using Caltavex.UI.Common.Messaging;
 

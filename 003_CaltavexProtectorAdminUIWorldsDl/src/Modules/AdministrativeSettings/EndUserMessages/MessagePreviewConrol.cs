@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Caltavex.UI.Common;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.StandardComponents;
-using Caltavex.Utils.SecurityPolicy;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages
 {

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
-using Caltavex.Utils.Logging;
 using Caltavex.Utils.Trace;
 
 

@@ -10,7 +10,6 @@ using ClientConstants;
 using Caltavex.Utils;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
-using Caltavex.Utils.Cluster;
 using Caltavex.Utils.DataTunnel;
 
 namespace Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProviders

@@ -8,8 +8,6 @@ using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Features;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Common;
-using Caltavex.Utils.Logging;
 using Caltavex.Common.ControlPanel.Rights;
 using Caltavex.Common.Login;
 

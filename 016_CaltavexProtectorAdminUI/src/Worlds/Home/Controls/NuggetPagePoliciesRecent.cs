@@ -14,7 +14,6 @@ using Caltavex.UI.Common.Features;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Resources;
 using Syncfusion.Windows.Forms.Tools;
-using Utils.Common;
 using Xceed.Grid;
 using Xceed.Grid.Collections;
 using Xceed.Grid.DataCards;

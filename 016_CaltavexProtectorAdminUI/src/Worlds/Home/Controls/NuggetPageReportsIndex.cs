@@ -9,7 +9,6 @@ using Caltavex.UI.Common.Features;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Resources;
 using Syncfusion.Windows.Forms.Tools;
-using Utils.Common;
 using Caltavex.UI.Common.Controls.Layout;
 using System.Reflection;
 

@@ -29,7 +29,6 @@ namespace Caltavex.Protector.Admin.App.ManagementServer
    using Caltavex.Utils.Scheduler;
    using Caltavex.Utils.Resources;
    using Caltavex.Utils.Exceptions;
-   using Caltavex.Utils.CertificateUtils;
    using Caltavex.Utils.Trace;
    using Caltavex.Utils.WinOS;
    using Caltavex.Utils.Xml;

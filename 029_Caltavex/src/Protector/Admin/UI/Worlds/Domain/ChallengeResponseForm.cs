@@ -14,7 +14,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
 
     using Caltavex.Utils;
     using Caltavex.Common.Encryptor;
-    using Caltavex.Utils.Attributes;
     using Caltavex.Common.Policy;
     using Caltavex.Utils.Exceptions;
     using Caltavex.Utils.Resources;

@@ -14,7 +14,6 @@ using Caltavex.Common.Diagnostics;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Policy;
 using Caltavex.Utils;
-using Caltavex.Utils.Miscellaneous;
 using Caltavex.Utils.Resources;
 using Caltavex.UI.Common.Utils.Platform.Worlds;
 using Caltavex.UI.Common.Features;

@@ -1,4 +1,3 @@
-using Caltavex.Utils.Logging;
 using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Tools;
 using System;
@@ -21,7 +20,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
     using Caltavex.UI.Common.Utils.Platform.Worlds;
     using Caltavex.Utils.DependencyInjection;
     using Caltavex.Utils.Licensing;
-    using Caltavex.Utils.Logging;
     using Caltavex.Utils.Platform.Features;
     using Caltavex.Utils.Trace;
 
@@ -32,7 +30,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
     using Caltavex.Protector.Admin.UI.Controls.Domain;
     using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
     using Caltavex.UI.Common.Utils;
-    using Caltavex.Utils.Platform;
     using Caltavex.Utils.Resources;
 
     using Qios.DevSuite.Components;
