@@ -9,12 +9,14 @@ namespace Caltavex.Utils.Config
     /// without it takes the lock for that one write); releasing the lock after a change raises
     /// <see cref="OnConfigurationChange"/>.
     /// </summary>
+    [Serializable]
     public class ReadWriteMemoryConfiguration : IConfiguration
     {
         private static readonly TimeSpan lockTimeout_ = TimeSpan.FromSeconds(30);
 
         private readonly Hashtable items_;
-        private readonly ReaderWriterLockSlim lock_ = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
+        [NonSerialized]
+        private ReaderWriterLockSlim lock_;
         private bool changed_;
 
         /// <summary>Creates an empty configuration.</summary>
@@ -44,7 +46,13 @@ namespace Caltavex.Utils.Config
         }
 
         /// <inheritdoc/>
+        [field: NonSerialized]
         public event ConfigurationChangeHandler OnConfigurationChange;
+
+        private ReaderWriterLockSlim Lock_
+        {
+            get { return LazyInitializer.EnsureInitialized(ref lock_, () => new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion)); }
+        }
 
         /// <inheritdoc/>
         public virtual object this[string itemName]
@@ -104,7 +112,7 @@ namespace Caltavex.Utils.Config
         /// <inheritdoc/>
         public virtual bool AcquireModificationLock()
         {
-            return lock_.TryEnterWriteLock(lockTimeout_);
+            return Lock_.TryEnterWriteLock(lockTimeout_);
         }
 
         /// <inheritdoc/>
@@ -113,13 +121,13 @@ namespace Caltavex.Utils.Config
             bool fire = false;
             lock (items_)
             {
-                if (lock_.RecursiveWriteCount == 1 && changed_)
+                if (Lock_.RecursiveWriteCount == 1 && changed_)
                 {
                     changed_ = false;
                     fire = true;
                 }
             }
-            lock_.ExitWriteLock();
+            Lock_.ExitWriteLock();
             if (fire)
             {
                 FireConfigurationChange_();
@@ -129,19 +137,19 @@ namespace Caltavex.Utils.Config
         /// <inheritdoc/>
         public virtual bool HasModificationLock
         {
-            get { return lock_.IsWriteLockHeld; }
+            get { return Lock_.IsWriteLockHeld; }
         }
 
         /// <inheritdoc/>
         public virtual void AcquireReadLock()
         {
-            lock_.EnterReadLock();
+            Lock_.EnterReadLock();
         }
 
         /// <inheritdoc/>
         public virtual void ReleaseReadLock()
         {
-            lock_.ExitReadLock();
+            Lock_.ExitReadLock();
         }
 
         /// <summary>Releases the lock.</summary>
@@ -161,7 +169,7 @@ namespace Caltavex.Utils.Config
 
         private void Modify_(Action change)
         {
-            bool ownLock = !lock_.IsWriteLockHeld;
+            bool ownLock = !Lock_.IsWriteLockHeld;
             if (ownLock && !AcquireModificationLock())
             {
                 throw new TimeoutException("The configuration modification lock could not be acquired.");
