@@ -21,7 +21,6 @@ using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Threading;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
-using Caltavex.Utils.Config.Manifest;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Broadcast;

@@ -8,7 +8,6 @@ using Caltavex.Utils.Encryption.BlowFish;
 using Caltavex.Utils.Encryption.CrossAppData;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common;
-using Caltavex.Utils.Config.Import;
 using Caltavex.Utils.Licensing;
 
 
