@@ -77,7 +77,6 @@ using Caltavex.Backend.Server.Authentication.Vpn;
 using Caltavex.Utils.Xml;
 using Caltavex.Backend.Server.Devices.Hid;
 using Caltavex.Backend.Server.Storage.Apttg;
-using System.Messaging;
 using Caltavex.Backend.Server.Messaging;
 using Caltavex.Backend.Server.Devices.BlockDevices;
 using Caltavex.Backend.Server.Diagnostics;
@@ -86,7 +85,6 @@ using Caltavex.Backend.Server.Backup.Search;
 using Caltavex.Backend.Server.Backup;
 using Caltavex.Common.Login;
 
-using Lucene.Net.Index;
 
 using LWS = Caltavex.LocalWebServer.Proxy;
 
