@@ -7,7 +7,6 @@ using Caltavex.Utils.Xml;
 using System.IO;
 
 
-using AP;
 using Caltavex.Utils;
 
 namespace Caltavex

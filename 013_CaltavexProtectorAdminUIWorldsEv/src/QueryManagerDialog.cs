@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Resources;
 using System.Text;
 using System.Windows.Forms;
-using FilterDotNet;
 using Qios.DevSuite.Components;
 using Caltavex.Common;
 using Caltavex.Common.Events;

@@ -1,6 +1,5 @@
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
-using Interop.Simon;
 
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Remoting;

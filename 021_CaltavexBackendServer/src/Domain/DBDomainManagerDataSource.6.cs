@@ -6,7 +6,6 @@ using System.DirectoryServices;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-using ADSInterfaces;
 using Caltavex.Utils;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.DB;

@@ -17,7 +17,6 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Types;
 using Caltavex.Utils.Ipc;
-using Processes;
 using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Common.Interfaces;

@@ -20,7 +20,6 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.DateTime;
 using Caltavex.Utils.Trace;
-using Simon;
 using Microsoft.Win32;
 using Caltavex.Common.Policy.Publishing.PublishLogic;
 

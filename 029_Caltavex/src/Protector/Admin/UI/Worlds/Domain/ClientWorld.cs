@@ -25,8 +25,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
     using Caltavex.Utils.Platform.Features;
     using Caltavex.Utils.Trace;
 
-    using AuditSys;
-    using AuditSys.Common;
 
     using Caltavex.Common.Domain;
     using Caltavex.Protector.Admin.UI.Controls.Domain;
