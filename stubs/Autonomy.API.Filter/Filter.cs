@@ -268,7 +268,7 @@ namespace Autonomy.API.Filter
             switch (name)
             {
                 case "UNICODE":
-                    return Encoding.Unicode;
+                    return new UnicodeEncoding(false, false);
                 case "UTF8":
                     return new UTF8Encoding(false);
                 case "UNKNOWN":
