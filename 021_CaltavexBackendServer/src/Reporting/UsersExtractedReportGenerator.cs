@@ -15,7 +15,6 @@ using System.Web;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Exceptions;
-using Processes;
 using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Common.Interfaces;

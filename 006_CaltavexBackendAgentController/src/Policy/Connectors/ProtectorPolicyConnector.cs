@@ -19,7 +19,6 @@ using Caltavex.Common.Policy.Publishing;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Trace;
-using Simon;
 using Microsoft.Win32;
 using Caltavex.Common.Policy.Publishing.PublishLogic;
 
