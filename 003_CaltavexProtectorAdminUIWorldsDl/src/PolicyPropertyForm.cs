@@ -10,8 +10,6 @@ using Qios.DevSuite.Components;
 
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.DependencyInjection;
-using Caltavex.Utils.WinOS.WinEnvUtils;
-using Caltavex.Utils.WinOS.WinEnvUtils.RegUtils;
 using Caltavex.Utils.Services;
 
 using Caltavex.Common.Domain;

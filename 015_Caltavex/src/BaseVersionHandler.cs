@@ -11,7 +11,6 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Xml;
-using Caltavex.Utils.Security;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Control;

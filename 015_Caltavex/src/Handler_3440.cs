@@ -18,7 +18,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Scheduler;
-using Caltavex.Utils.Windows;
 using Caltavex.Backend.Server.DB.Utils;
 using Caltavex.Common.Policy.Inspector;
 

@@ -11,7 +11,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.ActiveDirectory;
 using Caltavex.Common.Domain;
 using Caltavex.Backend.Server.Database;
 

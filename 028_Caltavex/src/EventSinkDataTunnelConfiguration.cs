@@ -5,7 +5,6 @@ namespace Caltavex
 	using System.Security.Cryptography;
 
 	using Caltavex;
-	using Caltavex.Utils.Cryptography;
 	using Caltavex.Utils.Config;
 	using Caltavex.Utils.Remoting;
 	using Caltavex.Utils.StopWatch;

@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.Security.Principal;
 
 using Caltavex;
-using Caltavex.Utils.Cryptography;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.DB;
@@ -41,11 +40,9 @@ using Caltavex.Backend.Server.Remoting;
 using Caltavex.Backend.Server.Authentication;
 using Caltavex.Utils.Process;
 
-using Caltavex.Utils.WinOS.ShellIntegration;
 using Caltavex.Utils.WinOS;
 using Caltavex.Common.Security;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.WinOS.Icons;
 using Caltavex.Common.ParameterizedMessage;
 using Caltavex.Common.Messages;
 using Caltavex.Common.InspectorEntities;
@@ -61,8 +58,6 @@ using Caltavex.Backend.Server.Filters.Encryption.Files.AutoEncryption;
 using Caltavex.Backend.Server.Filters.Encryption.Files;
 using Caltavex.Common.Notifications;
 using Caltavex.Common.AppRes;
-using Caltavex.Utils.Hashing;
-using Caltavex.Utils.Cryptography.KeyDerivation;
 using Caltavex.Utils.CommTunnel.Settings;
 using Caltavex.Common.Logging;
 using Caltavex.Utils.Logging;

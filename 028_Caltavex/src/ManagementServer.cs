@@ -16,7 +16,6 @@ using System.Diagnostics;
 
 
 using Caltavex.Utils;
-using Caltavex.Utils.Net;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Threading;
 using Caltavex.Utils.Trace;
@@ -54,12 +53,10 @@ using Caltavex.Common.Policy.Publishing;
 using Caltavex.Common.Secrets;
 using Caltavex.Common.Policy.SecureCookie;
 using Caltavex.Common.Policy.SecureCookie.V5;
-using Caltavex.Utils.WinOS.Impersonation;
 using System.Security.AccessControl;
 using Caltavex.Common.Client;
 using Caltavex.ErasIntegration;
 
-using Caltavex.Utils.Net.Http.Api.Domain;
 
 
 

@@ -3,13 +3,9 @@ using Caltavex.Utils.Remoting;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Trace;
 using Caltavex.Common.Device;
-using Caltavex.Utils.Encryption;
-using Caltavex.Utils.Encryption.BlowFish;
-using Caltavex.Utils.Encryption.CrossAppData;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common;
 using Caltavex.Utils.Config.Import;
-using Caltavex.Utils.Crypt;
 using Caltavex.Utils.Licensing;
 
 

@@ -7,7 +7,6 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Mail;
 
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Security;
 using Caltavex.Utils.Xml;
 
 using Error = Caltavex.Utils.Exceptions.Errors;

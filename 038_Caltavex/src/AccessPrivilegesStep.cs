@@ -12,8 +12,6 @@ using Caltavex.UI.Common.Localization;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Constants;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Security;
-using Caltavex.Utils.WinOS.Win32;
 using Syncfusion.Windows.Forms.Tools;
 using Xceed.Editors;
 using Caltavex.Utils;

@@ -15,7 +15,6 @@ namespace Caltavex {
     using Caltavex.Utils.Exceptions;
     using Caltavex.Utils.Resources;
     using Caltavex.Utils.Config;
-    using Caltavex.Utils.Security;
     using Caltavex.Backend.Server;
     using Caltavex.Backend.Server.DB;
     using Caltavex.Common.Events;

@@ -9,7 +9,6 @@ using Xceed.Grid.Editors;
 using Common = Caltavex.UI.Common;
 using Caltavex.Utils;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.WinOS.WinEnvUtils;
 
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Net.Sockets;
 using Mono.Unix;
 using Mono.Unix.Native;
-using Caltavex.Utils.Service;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils;
 

@@ -6,7 +6,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Remoting;
 using System.Security.Principal;
 using Caltavex.Utils;
-using Caltavex.Utils.Service;
 using Caltavex.Common.Agent;
 using Caltavex.Common;
 

@@ -8,7 +8,6 @@ using System.Text;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Crypto;
-using Caltavex.Utils.Crypto.Exceptions;
 using Caltavex.Utils.DB;
 using RegConstants = Admin.App.ServerConstants.SRegistryConstants;
 using HiddenPolicyNames = Admin.App.ServerConstants.HiddenPolicyNames;

@@ -10,7 +10,6 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.Queries;
 using Caltavex.Utils;
-using Caltavex.Utils.ADsAccess;
 using Caltavex.Utils.Diagnostics.SNMP;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;

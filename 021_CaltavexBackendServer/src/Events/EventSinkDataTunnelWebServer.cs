@@ -9,7 +9,6 @@ using Caltavex.Common.Events;
 using Caltavex.Backend.Server;
 
 using Caltavex.Utils;
-using Caltavex.Utils.Web;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;

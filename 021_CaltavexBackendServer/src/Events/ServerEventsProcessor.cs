@@ -7,7 +7,6 @@ using Caltavex.Common.Domain;
 using Caltavex.Utils.Collections;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
-using Caltavex.Utils.Security;
 
 
 namespace Caltavex.Backend.Server.Events {

@@ -17,7 +17,6 @@ namespace Caltavex.Backend.Server.Policy {
     using Caltavex.Utils.Threading;
 
     using ThreadUtils = Caltavex.Utils.Threading.ThreadUtils;
-    using Caltavex.Utils.Net;
     using Caltavex.Common.Domain;
     using Caltavex.Utils.Resources;
     using DirectoryAccessType = Caltavex.Utils.WinOS.DirectoryAccessType;

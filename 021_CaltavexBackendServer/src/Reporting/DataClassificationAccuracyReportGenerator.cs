@@ -20,7 +20,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Security;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;

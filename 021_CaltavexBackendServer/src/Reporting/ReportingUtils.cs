@@ -28,6 +28,7 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;
+using Caltavex.Utils.Net.Mail;
 
 namespace Caltavex.Backend.Server.Reporting
 {

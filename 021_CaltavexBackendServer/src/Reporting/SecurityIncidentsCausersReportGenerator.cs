@@ -14,7 +14,6 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Xml;
-using Caltavex.Utils.WindowsAPI;
 
 namespace Caltavex.Backend.Server.Reporting
 {

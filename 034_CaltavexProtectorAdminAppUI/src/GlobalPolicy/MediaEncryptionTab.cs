@@ -13,7 +13,6 @@ using Caltavex.UI.Common.Controls.SecurityPolicy.UIControls;
 using Caltavex.Utils;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Security.Policy;
 
 namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
 {

@@ -23,7 +23,6 @@ using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Protector.Admin.UI.Controls.SecurityPolicy;
 
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Security;
 using Caltavex.Utils;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.HardDiskEncryption

@@ -11,7 +11,6 @@ using Caltavex.Utils.Threading;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Trace;
-using Caltavex.Utils.Net;
 using Caltavex.Utils.WinOS;
 
 

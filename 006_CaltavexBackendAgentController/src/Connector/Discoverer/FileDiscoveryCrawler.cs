@@ -9,7 +9,6 @@ using System.Threading;
 using Caltavex.Backend.Agent.Controller.AgentMain;
 using Caltavex.Backend.Agent.Controller.AgentMain.Service;
 using Caltavex.Utils;
-using Caltavex.Utils.Network;
 using Caltavex.Utils.Trace;
 
 namespace Caltavex.Backend.Agent.Controller.Connector.Discoverer

@@ -6,7 +6,6 @@ using Caltavex.Common.License.Verifications;
 using Caltavex.Common.License.DecryptionAlgorithms;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Binding.Injection;
-using Caltavex.Utils.License;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils;
 using Caltavex.Common.Utilities;

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using Caltavex.Logs;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Win32;
 
 namespace Caltavex.Backend.Server.Events.Actions
 {

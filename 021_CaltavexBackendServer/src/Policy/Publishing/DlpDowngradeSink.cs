@@ -31,7 +31,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.InterprocessCommunication;
 using Caltavex.Common.Messaging;
 using Caltavex.Common.InspectorEntities;
-using Caltavex.Utils.Wmi;
 using Caltavex.Backend.Server.Policy.Translations;
 using Caltavex.Utils.Resources;
 using Caltavex.Common.Network;

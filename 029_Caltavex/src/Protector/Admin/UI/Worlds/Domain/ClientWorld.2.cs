@@ -28,7 +28,6 @@ using Caltavex.Utils.Integration.Sinks.Service;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Platform.Features;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Security;
 using Caltavex.UI.Common.Controls;
 using Caltavex.UI.Common.Controls.Domain;
 using Caltavex.UI.Common.Controls.Grids;

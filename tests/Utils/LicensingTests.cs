@@ -1,0 +1,26 @@
+using System;
+using Caltavex.Utils.Crypto;
+using Caltavex.Utils.Licensing;
+using Xunit;
+
+namespace Caltavex.Tests.Utils
+{
+    /// <summary>
+    /// No license key can be validated here, so every key is refused.
+    /// </summary>
+    public class LicensingTests
+    {
+        [Fact]
+        public void UnknownKeyIsRefused()
+        {
+            string key = Convert.ToBase64String(new byte[64]);
+            string fingerprint = LicensingUtils.GetMachineFingerprint(AlgorithmId.Sha2);
+
+            Assert.Equal(LicenseKeyStatus.Invalid,
+                LicensingUtils.ValidateLicenseKey(key, DateTime.Now, fingerprint, "user", "user@example.com", "<RSAKeyValue/>", AlgorithmId.Sha2));
+            Assert.Throws<ArgumentException>(() =>
+                LicensingUtils.GetLicensingInfoIfValid(key, DateTime.Now, fingerprint, "user", "user@example.com", "<RSAKeyValue/>", AlgorithmId.Sha2));
+            Assert.False(new LicensingInfo().IsFeatureEnabled("Reporting"));
+        }
+    }
+}
