@@ -13,6 +13,9 @@ namespace Caltavex.Utils.Licensing
         /// <summary>True when the key was issued for this machine.</summary>
         bool IsMachineFingerprintValid { get; }
 
+        /// <summary>The fingerprint of the machine the key was issued for.</summary>
+        string MachineFingerprint { get; }
+
         /// <summary>True for a trial license.</summary>
         bool IsTrialLicense { get; }
 
@@ -21,6 +24,9 @@ namespace Caltavex.Utils.Licensing
 
         /// <summary>True when the license covers the feature at all.</summary>
         bool IsFeatureSupported(string feature);
+
+        /// <summary>The names of the features the license covers.</summary>
+        ICollection<string> GetSupportedFeatures();
 
         /// <summary>The names of the enabled features.</summary>
         ICollection<string> GetEnabledFeatures();
@@ -39,6 +45,9 @@ namespace Caltavex.Utils.Licensing
 
         /// <summary>True when the feature's license has expired.</summary>
         bool IsFeatureExpired(string feature);
+
+        /// <summary>The licensed term of the feature, in days.</summary>
+        int GetFeatureExpiry(string feature);
 
         /// <summary>Days until the feature expires; negative once expired.</summary>
         int GetFeatureDaysLeft(string feature);

@@ -16,6 +16,12 @@ namespace Caltavex.Utils.Licensing
             get { return false; }
         }
 
+        /// <summary>Empty: no key names a machine.</summary>
+        public string MachineFingerprint
+        {
+            get { return string.Empty; }
+        }
+
         /// <summary>Always false.</summary>
         public bool IsTrialLicense
         {
@@ -32,6 +38,12 @@ namespace Caltavex.Utils.Licensing
         public bool IsFeatureSupported(string feature)
         {
             return false;
+        }
+
+        /// <summary>No feature.</summary>
+        public ICollection<string> GetSupportedFeatures()
+        {
+            return new List<string>();
         }
 
         /// <summary>No feature.</summary>
@@ -68,6 +80,12 @@ namespace Caltavex.Utils.Licensing
         public bool IsFeatureExpired(string feature)
         {
             return true;
+        }
+
+        /// <summary>Always 0.</summary>
+        public int GetFeatureExpiry(string feature)
+        {
+            return 0;
         }
 
         /// <summary>Always -1 (expired).</summary>

@@ -30,6 +30,20 @@ namespace Caltavex.Utils.Remoting
         }
 
         /// <summary>
+        /// True when every container of the comma-separated id list is an allowed one; no allowed
+        /// containers (null or empty) means the role is not limited.
+        /// </summary>
+        public static bool IsAllowedContainers(IList<uint> allowedContainers, string containerIds)
+        {
+            if (allowedContainers == null || allowedContainers.Count == 0) return true;
+            foreach (string id in (containerIds ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (!allowedContainers.Contains(uint.Parse(id.Trim()))) return false;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// True when one of the containers to check is an allowed container.
         /// </summary>
         public static bool IsAffecting(IList<uint> allowedContainers, IEnumerable<uint> containersToCheck)
