@@ -102,7 +102,7 @@ namespace Caltavex.Utils.Crypto
         /// </summary>
         public static byte[] EncryptMessage(byte[] message, SymmetricAlgorithm algorithm)
         {
-            using (ICryptoTransform encryptor = algorithm.CreateEncryptor()) return Transform_(message, encryptor);
+            using (ICryptoTransform encryptor = algorithm.CreateEncryptor()) return Transform_(message, 0, message.Length, encryptor);
         }
 
         /// <summary>
@@ -110,7 +110,16 @@ namespace Caltavex.Utils.Crypto
         /// </summary>
         public static byte[] DecryptMessage(byte[] message, SymmetricAlgorithm algorithm)
         {
-            using (ICryptoTransform decryptor = algorithm.CreateDecryptor()) return Transform_(message, decryptor);
+            return DecryptMessage(message, 0, message.Length, algorithm);
+        }
+
+        /// <summary>
+        /// Decrypts <paramref name="count"/> bytes of the buffer from <paramref name="offset"/>
+        /// with the algorithm's key and IV.
+        /// </summary>
+        public static byte[] DecryptMessage(byte[] buffer, int offset, int count, SymmetricAlgorithm algorithm)
+        {
+            using (ICryptoTransform decryptor = algorithm.CreateDecryptor()) return Transform_(buffer, offset, count, decryptor);
         }
 
         /// <summary>
@@ -271,13 +280,13 @@ namespace Caltavex.Utils.Crypto
 
         #endregion
 
-        private static byte[] Transform_(byte[] data, ICryptoTransform transform)
+        private static byte[] Transform_(byte[] data, int offset, int count, ICryptoTransform transform)
         {
             using (MemoryStream output = new MemoryStream())
             {
                 using (CryptoStream stream = new CryptoStream(output, transform, CryptoStreamMode.Write))
                 {
-                    stream.Write(data, 0, data.Length);
+                    stream.Write(data, offset, count);
                 }
                 return output.ToArray();
             }
