@@ -5,7 +5,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Remoting;
 using System.Security.Principal;
 using Caltavex.Utils;
-using Caltavex.Utils.Service;
 using Caltavex.Common.Agent;
 using Caltavex.Common;
 

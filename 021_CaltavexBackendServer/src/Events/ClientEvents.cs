@@ -11,7 +11,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Trace.EventsRouters;
-using Caltavex.Utils.SystemServices;
 using static Caltavex.Utils.TextUtils;
 using DBMDF = Caltavex.Utils.DB.DBManagerDescriptorFactory;
 

@@ -28,7 +28,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Exceptions.DB;
 using Caltavex.Utils.IIS;
-using Caltavex.Utils.Net;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Threading;
 using Caltavex.Utils.Trace;

@@ -25,7 +25,6 @@ using Caltavex.Utils.Files;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Platform.Features;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Security;
 using Caltavex.UI.Common.Controls;
 using Caltavex.UI.Common.Controls.Domain;
 using Caltavex.UI.Common.Controls.Grids;
