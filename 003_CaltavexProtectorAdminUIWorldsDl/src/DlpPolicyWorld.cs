@@ -23,7 +23,6 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Platform.Features;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.WinOS;
-using Caltavex.Utils.Xml.XPath;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils;
 using System.Drawing;

@@ -26,7 +26,6 @@ using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
-using Caltavex.Utils.XML;
 using Caltavex.Utils.XmlSchemaValidation;
 using Syncfusion.Windows.Forms.Tools;
 using Xceed.Editors;

@@ -9,7 +9,6 @@ using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Resources.Exceptions;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.DB;
 

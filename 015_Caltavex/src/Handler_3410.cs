@@ -13,6 +13,7 @@ using Caltavex.Utils;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
+using SystemErrors = Caltavex.Utils.Exceptions.Errors;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.WinOS;
 

@@ -6,7 +6,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Resources.Exceptions;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Backend.Server.DB;
 

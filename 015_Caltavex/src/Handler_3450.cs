@@ -6,7 +6,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Resources;
 
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Resources.Exceptions;
 using Caltavex.Backend.Server.DB;
 
 namespace Caltavex

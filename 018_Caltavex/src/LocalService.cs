@@ -53,7 +53,6 @@ using Caltavex.Backend.Server.Authentication;
 using Caltavex.Utils.Broadcast;
 using Caltavex.Common.DB;
 using Caltavex.Common.Authentication;
-using Caltavex.Utils.Trace.Linguistics;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Remoting;
 using Caltavex.Common.Mail;

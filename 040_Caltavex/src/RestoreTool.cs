@@ -9,7 +9,6 @@ namespace Caltavex {
     using Caltavex.Utils;
     using Caltavex.Utils.DB;
     using Caltavex.Utils.Trace;
-    using Caltavex.Utils.Trace.Appenders;
     using Caltavex.Utils.CmdLine;
     using Caltavex.Utils.Processes;
     using Caltavex.Utils.Exceptions;

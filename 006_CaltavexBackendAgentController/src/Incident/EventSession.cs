@@ -5,6 +5,7 @@ using Caltavex.Common.Events;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Files;
 using Caltavex.Utils.Exceptions;
+using Exceptions = Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Collections;
 using System.Runtime.CompilerServices;
 

@@ -10,7 +10,6 @@ using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Xml;
-using Caltavex.Utils.Trace.EventsRouters;
 using Caltavex.Utils.SystemServices;
 using Caltavex.Utils.TextUtils;
 using Caltavex.Utils.Persistence;

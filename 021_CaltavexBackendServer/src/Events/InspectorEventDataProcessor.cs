@@ -25,7 +25,7 @@ namespace Caltavex.Backend.Server.Events
 	using Caltavex.Utils.Collections;
 	using Caltavex.Utils.DB;
 	using Caltavex.Utils.Resources;
-	using Caltavex.Utils.Resources.LocalizationUtils;
+	using static Caltavex.Utils.Resources.LocalizationUtils;
 	using Caltavex.Utils.Trace;
 	using Caltavex.Utils.Xml;
 	using Caltavex.Utils.Exceptions;

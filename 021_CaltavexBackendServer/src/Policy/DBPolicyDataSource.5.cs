@@ -15,7 +15,6 @@ using Caltavex.Utils.Collections;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Exceptions.Data;
 using Caltavex.Utils.Security;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;

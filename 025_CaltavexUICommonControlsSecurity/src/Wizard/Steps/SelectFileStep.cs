@@ -10,7 +10,6 @@ using Xceed.Editors;
 using Syncfusion.Windows.Forms;
 
 using Caltavex.Utils.Config;
-using Caltavex.Utils.Errors;
 using Caltavex.Utils.IO;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;

@@ -7,7 +7,6 @@ using System.Resources;
 
 using Caltavex.Common.Policy;
 
-using Caltavex.Utils.Errors;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.UI.Wizard;
 using Caltavex.Utils.UI.Wizard.Steps;
