@@ -167,7 +167,7 @@ namespace Caltavex.Utils.Resources
             {
                 managers.Add(OpenResource(name));
             }
-            return new CompositeResourceManager_(managers);
+            return new CompositeResourceManager(managers);
         }
 
         /// <summary>
@@ -383,7 +383,7 @@ namespace Caltavex.Utils.Resources
         /// Finds a resource: in the resource folder, then the resource assembly, the loaded
         /// assemblies, and the assemblies in the program's folder. Null when there is none.
         /// </summary>
-        internal static ResourceManager FindResource_(string name)
+        private static ResourceManager FindResource_(string name)
         {
             lock (lock_)
             {
@@ -450,9 +450,9 @@ namespace Caltavex.Utils.Resources
         /// <summary>
         /// Looks a key up in several resource managers in turn.
         /// </summary>
-        private class CompositeResourceManager_ : ResourceManager
+        private class CompositeResourceManager : ResourceManager
         {
-            public CompositeResourceManager_(IList<ResourceManager> managers)
+            public CompositeResourceManager(IList<ResourceManager> managers)
             {
                 managers_ = managers;
             }

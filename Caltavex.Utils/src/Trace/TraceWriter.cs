@@ -71,7 +71,7 @@ namespace Caltavex.Utils.Trace
                     {
                         string dir = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path_));
                         Directory.CreateDirectory(dir);
-                        writer_ = new StreamWriter(new FileStream(path_, FileMode.Append, FileAccess.Write, FileShare.ReadWrite), Encoding.UTF8);
+                        writer_ = new StreamWriter(new FileStream(path_, FileMode.Append, FileAccess.Write, FileShare.ReadWrite), new UTF8Encoding(false));
                         writer_.AutoFlush = true;
                     }
                     writer_.WriteLine(text);

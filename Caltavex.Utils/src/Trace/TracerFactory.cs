@@ -234,7 +234,7 @@ namespace Caltavex.Utils.Trace
         /// <summary>
         /// Writes to the log file of the configuration in force.
         /// </summary>
-        private class ConfiguredTraceWriter_ : TraceWriter
+        private class ConfiguredTraceWriter : TraceWriter
         {
             public override void Write(string text)
             {
@@ -268,7 +268,7 @@ namespace Caltavex.Utils.Trace
 
         private static readonly object lock_ = new object();
         private static readonly Dictionary<string, TraceWriter> writers_ = new Dictionary<string, TraceWriter>();
-        private static readonly TraceWriter configuredWriter_ = new ConfiguredTraceWriter_();
+        private static readonly TraceWriter configuredWriter_ = new ConfiguredTraceWriter();
         private static string logFile_;
         private static TraceLevels traceLevel_ = TraceLevels.Info;
         private static int maxFileCount_ = DEFAULT_FILE_COUNT;
