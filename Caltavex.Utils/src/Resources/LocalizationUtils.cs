@@ -426,7 +426,8 @@ namespace Caltavex.Utils.Resources
                     return assembly;
                 }
             }
-            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            // The program's folder: for a web application, its bin folder.
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppDomain.CurrentDomain.RelativeSearchPath ?? string.Empty);
             List<string> files = new List<string>(Directory.GetFiles(folder, "*.dll"));
             files.AddRange(Directory.GetFiles(folder, "*.exe"));
             foreach (string file in files)

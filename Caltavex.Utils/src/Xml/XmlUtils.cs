@@ -90,7 +90,8 @@ namespace Caltavex.Utils.Xml
         }
 
         /// <summary>
-        /// Returns the XML text of a node, indented when <paramref name="indent"/> is true.
+        /// Returns the XML text of a node; indented, and without an XML declaration, when
+        /// <paramref name="indent"/> is true.
         /// </summary>
         public static string ToString(XmlNode node, bool indent)
         {
@@ -105,11 +106,11 @@ namespace Caltavex.Utils.Xml
             StringBuilder text = new StringBuilder();
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Indent = true;
-            settings.OmitXmlDeclaration = !(node is XmlDocument);
+            settings.OmitXmlDeclaration = true;
             settings.ConformanceLevel = ConformanceLevel.Fragment;
             using (XmlWriter writer = XmlWriter.Create(text, settings))
             {
-                node.WriteTo(writer);
+                (node is XmlDocument ? ((XmlDocument)node).DocumentElement : node).WriteTo(writer);
             }
             return text.ToString();
         }
