@@ -25,7 +25,6 @@ using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
-using Caltavex.Utils.XML;
 using Syncfusion.Windows.Forms.Tools;
 using Xceed.Editors;
 using Xceed.Grid;

@@ -13,7 +13,6 @@ using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Xml;
-using Caltavex.Utils.Trace.EventsRouters;
 using static Caltavex.Utils.TextUtils;
 using DBMDF = Caltavex.Utils.DB.DBManagerDescriptorFactory;
 
