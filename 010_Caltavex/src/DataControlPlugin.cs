@@ -7,7 +7,7 @@ using Caltavex.Utils;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils.Config;
-using Caltavex.Utils.FileSystem;
+using Caltavex.Utils.Plugins;
 using Caltavex.Common.DataInspector;
 using Caltavex.Utils.Diagnostics;
 using Caltavex.Utils.DependencyInjection;

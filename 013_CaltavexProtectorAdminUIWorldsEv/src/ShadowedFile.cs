@@ -6,7 +6,7 @@ using Caltavex.Common.DataInspector;
 using Caltavex.Common.Events;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Utils;
-using Caltavex.Utils.CompressionUtils;
+using static Caltavex.Utils.CompressionUtils;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;

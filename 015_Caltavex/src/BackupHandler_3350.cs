@@ -2,10 +2,8 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.Catalog;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
-using Caltavex.Utils.ColumnFilter;
 using Caltavex.Common.Secrets;
 
 using System;

@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.SqlClient;
 
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Threads;
 using Caltavex.Utils.Trace;
 
 using StorageDotNet;

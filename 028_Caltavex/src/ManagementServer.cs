@@ -18,7 +18,6 @@ using System.Diagnostics;
 using Caltavex.Utils;
 using Caltavex.Utils.Net;
 using Caltavex.Utils.WinOS;
-using Caltavex.Utils.Threading;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Config.Manifest;

@@ -11,7 +11,6 @@ using Caltavex.UI.Common.Dialogs;
 using Syncfusion.Windows.Forms.Tools;
 using System.Xml;
 using Caltavex.Backend.Server;
-using Caltavex.Utils.Io;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;

@@ -7,7 +7,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.Common.Policy.Inspector;
 using System.Runtime.Remoting;
 using System.Diagnostics;
-using Caltavex.Utils.Threading;
 
 namespace Caltavex.Backend.Agent.Controller.TextExtraction
 {

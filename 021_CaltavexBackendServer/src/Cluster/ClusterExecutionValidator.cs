@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System;
 using Caltavex.Common.Cluster;
 using Caltavex.Common.Constants;
-using Caltavex.Utils.Scheduler.TasksScheduler;
+using Caltavex.Utils.Scheduler;
 using Caltavex.Utils.Trace;
 using System.Globalization;
 

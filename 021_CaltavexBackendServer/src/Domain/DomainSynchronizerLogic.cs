@@ -9,8 +9,6 @@ using System.Collections;
 using Caltavex.Utils.Timers;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Thread;
-using Caltavex.Utils.Locks;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DB.Emulator;
 using System.Globalization;

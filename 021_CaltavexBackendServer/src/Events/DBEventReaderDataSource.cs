@@ -11,7 +11,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Services;
-using Caltavex.Utils.Threading;
 using Caltavex.Utils.Trace;
 
 namespace Caltavex.Backend.Server.Events

@@ -11,7 +11,6 @@ using Caltavex.Utils.Xml;
 using Caltavex.Backend.Server.Config;
 using Caltavex.Utils.Validation;
 using Caltavex.Common.InspectorEntities;
-using Caltavex.Utils.CompressionUtils;
 using Caltavex.Common.Exceptions;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common.Policy;

@@ -10,7 +10,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Remoting;
 using System.Security.Cryptography;
 using Caltavex.Common.InspectorEntities;
-using Caltavex.Utils.CompressionUtils;
+using static Caltavex.Utils.CompressionUtils;
 using Caltavex.Backend.Server.Events.Shadows;
 using DirectoryObjectType = Caltavex.Common.Domain.DirectoryObject.ObjectType;
 

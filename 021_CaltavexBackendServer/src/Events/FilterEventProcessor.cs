@@ -11,7 +11,6 @@ using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Utils;
 using Caltavex.Utils.Collections;
-using Caltavex.Utils.IO;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 

@@ -4,6 +4,7 @@ using System.Text;
 using System.Web;
 
 using Caltavex.ClientConstants;
+using Caltavex.Utils;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DataTunnel;
 using Caltavex.Utils.Exceptions;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
+using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;

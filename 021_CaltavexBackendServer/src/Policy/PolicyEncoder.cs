@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections;
-using Caltavex.Utils.Threading;
 using Caltavex.Backend.Server.Database;
 using Caltavex.Backend.Server.Operations;
 using Caltavex.Backend.Server.Config;

@@ -14,9 +14,7 @@ namespace Caltavex.Backend.Server.Policy {
     using Caltavex.Utils.Config;
     using Caltavex.Utils.Exceptions;
     using Caltavex.Utils.WinOS;
-    using Caltavex.Utils.Threading;
 
-    using ThreadUtils = Caltavex.Utils.Threading.ThreadUtils;
     using Caltavex.Utils.Net;
     using Caltavex.Common.Domain;
     using Caltavex.Utils.Resources;

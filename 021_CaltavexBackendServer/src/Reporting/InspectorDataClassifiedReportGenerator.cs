@@ -17,7 +17,6 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Reporting;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;

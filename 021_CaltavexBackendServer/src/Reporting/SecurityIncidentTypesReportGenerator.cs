@@ -14,7 +14,6 @@ using Caltavex.Common.Reporting;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Reporting;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;

@@ -1,7 +1,6 @@
 using Caltavex.Utils.DB;
 using Caltavex.Utils;
 using Caltavex.Utils.Trace;
-using Caltavex.Utils.Reporting;
 using System;
 
 namespace Caltavex.Backend.Server.Reporting

@@ -18,7 +18,6 @@ using Caltavex.UI.Common.Utils;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Threads;
 using Caltavex.Utils.Xml;
 
 #endregion

@@ -7,7 +7,6 @@ using Caltavex.Versions;
 
 using Caltavex.Utils;
 using Caltavex.Utils.Plugins;
-using Caltavex.Utils.Threading;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Trace;

@@ -6,6 +6,7 @@ using Caltavex.Common;
 using Caltavex.Common.Events.Inspector;
 using Caltavex.Common.InspectorEntities;
 
+using Caltavex.Utils;
 using Caltavex.Utils.TextExtraction;
 using Caltavex.Utils.Trace;
 using Caltavex.CommonEntities.Policies;

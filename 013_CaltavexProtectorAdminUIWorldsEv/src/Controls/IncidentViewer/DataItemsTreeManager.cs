@@ -15,7 +15,6 @@ using Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer.FileView
 using Caltavex.Utils;
 using Caltavex.Utils.Async;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.RawBytes;
 using Caltavex.Utils.Resources;
 using Syncfusion.Windows.Forms.Tools.MultiColumnTreeView;
 

@@ -3,7 +3,7 @@ using Caltavex.Utils.DB;
 using Caltavex.Common.InspectorEntities;
 using System.Collections;
 using System.Data;
-using Caltavex.Utils.CompressionUtils;
+using static Caltavex.Utils.CompressionUtils;
 using Caltavex.Utils.Exceptions;
 
 namespace Caltavex.Backend.Server.Events.Shadows

@@ -11,11 +11,9 @@ using Syncfusion.Windows.Forms;
 
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Errors;
-using Caltavex.Utils.IO;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.UI.Wizard;
-using Caltavex.Utils.UI.Wizard.Steps;
 
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Utils;

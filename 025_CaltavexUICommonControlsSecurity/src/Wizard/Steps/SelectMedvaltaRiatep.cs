@@ -10,7 +10,6 @@ using Caltavex.Common.Policy;
 using Caltavex.Utils.Errors;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.UI.Wizard;
-using Caltavex.Utils.UI.Wizard.Steps;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 

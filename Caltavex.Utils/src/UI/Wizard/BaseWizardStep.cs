@@ -23,10 +23,13 @@ namespace Caltavex.Utils.UI.Wizard
             StepName = GetType().Name;
         }
 
-        /// <summary>The step itself.</summary>
+        private Control stepControl_;
+
+        /// <summary>The control shown for the step: the step itself unless another is set.</summary>
         public virtual Control StepControl
         {
-            get { return this; }
+            get { return stepControl_ ?? this; }
+            set { stepControl_ = value; }
         }
 
         /// <summary>Does nothing; steps with texts override it.</summary>

@@ -32,7 +32,6 @@ using Caltavex.Utils.IIS;
 using Caltavex.Utils.Net;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.ServiceLocator;
-using Caltavex.Utils.Threading;
 using Caltavex.Utils.Timers;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;
