@@ -17,7 +17,7 @@ namespace Caltavex.Utils
         /// <summary>
         /// Creates the time of day from its parts.
         /// </summary>
-        public ScheduleTime(int hour, int minute, int second)
+        private ScheduleTime(int hour, int minute, int second)
         {
             TimeOfDay = new TimeSpan(hour, minute, second);
             if (TimeOfDay.Days != 0 || TimeOfDay.Ticks < 0) throw new ArgumentOutOfRangeException("hour");

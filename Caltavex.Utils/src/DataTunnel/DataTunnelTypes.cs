@@ -105,7 +105,7 @@ namespace Caltavex.Utils.DataTunnel
         /// <summary>
         /// Posts the body to the URL and returns the response body.
         /// </summary>
-        public byte[] Post(string url, string sessionUid, byte[] body)
+        internal byte[] Post(string url, string sessionUid, byte[] body)
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             request.Method = "POST";

@@ -84,7 +84,7 @@ namespace Caltavex.Utils.Plugins
         /// Executes the plugin's [Executable] method of that name with the arguments (converted
         /// to the parameter types) and returns its result.
         /// </summary>
-        public static object Execute(string pluginName, string methodName, object[] args)
+        internal static object Execute(string pluginName, string methodName, object[] args)
         {
             object plugin;
             lock (plugins_)
@@ -121,7 +121,7 @@ namespace Caltavex.Utils.Plugins
         /// Executes a request in one of the registered formats and returns the encoded result;
         /// null when no formatter reads it.
         /// </summary>
-        public static byte[] Process(byte[] request)
+        internal static byte[] Process(byte[] request)
         {
             IInFormatter[] formatters;
             lock (formatters_) formatters = formatters_.ToArray();

@@ -188,7 +188,7 @@ namespace Caltavex.Utils.TextExtraction
             patterns_.Clear();
             foreach (IGrouping<string, IPattern> group in patterns.GroupBy(p => p.Pattern))
             {
-                string regex = @"(?<!\d)" + Regex.Escape(group.Key).Replace("#", @"\d") + @"(?!\d)";
+                string regex = @"(?<!\d)" + Regex.Escape(group.Key).Replace(@"\#", @"\d") + @"(?!\d)";
                 patterns_.Add(new KeyValuePair<Regex, IList<IPattern>>(new Regex(regex, RegexOptions.Compiled), group.ToList()));
             }
         }

@@ -15,7 +15,7 @@ namespace Caltavex.Utils.Platform.Features
         /// <summary>
         /// Creates a feature that invokes the given method on the target (null for a static method).
         /// </summary>
-        public Feature(string name, object target, MethodInfo method)
+        private Feature(string name, object target, MethodInfo method)
         {
             if (name == null) throw new ArgumentNullException("name");
             if (method == null) throw new ArgumentNullException("method");
