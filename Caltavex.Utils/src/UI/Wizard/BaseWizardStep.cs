@@ -9,7 +9,7 @@ namespace Caltavex.Utils.UI.Wizard
     public class BaseWizardStep : UserControl, IWizardStep
     {
         /// <summary>The step's name, by default its type name.</summary>
-        public string StepName { get; set; }
+        public string StepName { get; protected set; }
 
         /// <summary>Whether this is the wizard's last step.</summary>
         public bool IsLastStep { get; set; }

@@ -44,7 +44,7 @@ namespace Caltavex.Utils.UI.Wizard
     public interface IWizardStep
     {
         /// <summary>The step's name, unique in its wizard.</summary>
-        string StepName { get; set; }
+        string StepName { get; }
 
         /// <summary>Whether this is the wizard's last step (Next finishes).</summary>
         bool IsLastStep { get; set; }
