@@ -7,6 +7,7 @@ using Caltavex.Utils;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils.Config;
+using Caltavex.Utils.Plugins;
 using Caltavex.Common.DataInspector;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Trace;

@@ -43,7 +43,6 @@ using Caltavex.Common.ParameterizedMessage;
 using Caltavex.Common.Messages;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Common.Connectivity;
-using Caltavex.Utils.Threading;
 using Caltavex.Common.Time;
 using Caltavex.Common.Authentication.Details;
 using Caltavex.Backend.Server.BootKit.FilterPool;

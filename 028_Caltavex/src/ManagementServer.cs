@@ -17,7 +17,6 @@ using System.Diagnostics;
 
 using Caltavex.Utils;
 using Caltavex.Utils.WinOS;
-using Caltavex.Utils.Threading;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;

@@ -9,7 +9,6 @@ using Caltavex.Backend.Server.Domain;
 using Caltavex.Common.Authentication;
 using Caltavex.Common.Domain;
 using Caltavex.Utils;
-using Caltavex.Utils.Compression;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Remoting;

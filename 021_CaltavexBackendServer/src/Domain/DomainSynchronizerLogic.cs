@@ -8,7 +8,6 @@ using Caltavex.Common.Domain;
 using System.Collections;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Exceptions;
-using Caltavex.Utils.Thread;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DB.Emulator;
 using System.Globalization;

@@ -29,7 +29,6 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Exceptions.DB;
 using Caltavex.Utils.IIS;
 using Caltavex.Utils.Resources;
-using Caltavex.Utils.Threading;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Xml;
