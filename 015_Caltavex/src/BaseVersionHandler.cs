@@ -10,6 +10,7 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
+using Caltavex.Utils.Exceptions.DB;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Security;
 using Caltavex.Utils.Resources;

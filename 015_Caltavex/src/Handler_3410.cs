@@ -532,7 +532,7 @@ namespace Caltavex
 		    // MySQL requires a prefix length to index a text column, here the first 50 characters.
 		    queryString = string.Format("ALTER TABLE `users` ADD KEY `SID` (`SID` (50))");
 		}
-		else if(dbInfo_.DBProvider == DBProviders.MsSql)
+		else if(dbInfo_.DBProvider == DBProviders.MSSql)
 		{
 		    queryString = string.Format("CREATE INDEX [IX_users_SID] ON [users]([SID]);");
 		}

@@ -288,7 +288,7 @@ namespace Caltavex
         {
             // A single ALTER statement that adds OSName with default 0, so existing rows get 0. It
             // is run once for each of the four base event tables.
-            string upgradeTablesScript = (dbInfo_.DBProvider == DBProviders.MySQL) ? SqlConstants.MySqlUpgradeEventsTables : SqlConstants.MsSqlUpgradeEventsTables;
+            string upgradeTablesScript = (dbInfo_.DBProvider == DBProviders.MySql) ? SqlConstants.MySqlUpgradeEventsTables : SqlConstants.MsSqlUpgradeEventsTables;
 
             RunReplaceableScripts_(upgradeTablesScript, "%TABLE_NAME%", "adminevents");
             RunReplaceableScripts_(upgradeTablesScript, "%TABLE_NAME%", "dataevents");

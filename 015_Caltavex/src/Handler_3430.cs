@@ -222,7 +222,7 @@ namespace Caltavex
         private void ModifyEventsTables_()
         {
             // Adds the IPAddresses column to the four base event tables.
-            string upgradeTablesScript = (dbInfo_.DBProvider == DBProviders.MySQL) ? Constants.MySqlUpgradeEventsTables : Constants.MsSqlUpgradeEventsTables;
+            string upgradeTablesScript = (dbInfo_.DBProvider == DBProviders.MySql) ? Constants.MySqlUpgradeEventsTables : Constants.MsSqlUpgradeEventsTables;
 
             RunReplaceableScripts_(upgradeTablesScript, "%TABLE_NAME%", "adminevents");
             RunReplaceableScripts_(upgradeTablesScript, "%TABLE_NAME%", "dataevents");

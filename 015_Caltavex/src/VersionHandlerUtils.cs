@@ -563,11 +563,11 @@ namespace Caltavex
 			tracer.Info("Deleting table '{0}'", tableName);
 			// Identifiers are quoted per provider: backticks are doubled for MySQL and closing
 			// brackets for MSSQL. For any other provider the command stays null.
-			if (dbInfo.DBProvider == DBProviders.MySQL)
+			if (dbInfo.DBProvider == DBProviders.MySql)
 			{
 				sqlCommand = string.Format("Drop Table `{0}`", (tableName ?? string.Empty).Replace("`", "``"));
 			}
-			else if (dbInfo.DBProvider == DBProviders.MSSQL)
+			else if (dbInfo.DBProvider == DBProviders.MSSql)
 			{
 				sqlCommand = string.Format(isMergeTable? "Drop View [{0}]" : "Drop Table [{0}]",
 				                           (tableName ?? string.Empty).Replace("]", "]]"));

@@ -2046,13 +2046,13 @@ namespace Caltavex
         case "dbprovider":
           // The provider name is matched case-insensitively against the two enum names, so "mssql"
           // selects MsSQL.
-          if (val.ToLower() == DBProviders.MsSQL.ToString().ToLower())
+          if (val.ToLower() == DBProviders.MSSql.ToString().ToLower())
           {
-            dbInfo.DBProvider = DBProviders.MsSQL;
+            dbInfo.DBProvider = DBProviders.MSSql;
           }
-          else if (val.ToLower() == DBProviders.MySQL.ToString().ToLower())
+          else if (val.ToLower() == DBProviders.MySql.ToString().ToLower())
           {
-            dbInfo.DBProvider = DBProviders.MySQL;
+            dbInfo.DBProvider = DBProviders.MySql;
           }
           else
           {

@@ -999,7 +999,7 @@ namespace Caltavex
             // disabled box.
             string domain = (windowsRadioBtn_.Checked ? this.domainTxtBox_.Text : "");
             return new DBInfo(this.userNameTxtBox_.Text, this.passwordTxtBox_.Text, domain, this.dbServerTxtBox_.Text,
-                            schemaName, 0, 5000000, DBProviders.SQLServer, true, string.Empty);
+                            schemaName, 0, 5000000, DBProviders.MSSql, true, string.Empty);
         }
 
         private void FireOnInstallModeChange_(InstallationMode mode)

@@ -248,7 +248,7 @@ namespace Caltavex
 										BrandingUtils.GetText("DatabaseName"),
 										3306,
 										8000000,
-										DBProviders.MSSQL,
+										DBProviders.MySql,
 										false,
 										BrandingUtils.GetText("PRODUCT_NAME"));
 			// The settings are returned as an XML string, in the same form as the credentials

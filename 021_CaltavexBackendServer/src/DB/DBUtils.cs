@@ -282,7 +282,7 @@ namespace Caltavex.Backend.Server.DB
             string newSchemaScript = string.Empty;
             switch (dbInfo.DBProvider)
             {
-                case DBProviders.MsSql:
+                case DBProviders.MSSql:
                     {
                         // One pass replaces N'$$ with an escaped string literal and [$$] with an
                         // escaped bracketed identifier. The N'$$_log names keep their suffix, so
@@ -363,7 +363,7 @@ namespace Caltavex.Backend.Server.DB
             string dropSchemaScirpt = string.Empty;
             switch (dbInfo.DBProvider)
             {
-                case DBProviders.MsSql:
+                case DBProviders.MSSql:
                     {
                         // The name is escaped twice: once for the string literal in the existence
                         // check and once for the bracketed identifier being dropped.

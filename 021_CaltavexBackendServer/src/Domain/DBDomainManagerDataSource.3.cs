@@ -8,7 +8,6 @@ using Caltavex.Common.Domain;
 using Caltavex.Common.SettingsManagement;
 using Caltavex.Utils;
 using Caltavex.Utils.DB;
-using DBExceptions = Caltavex.Utils.DB.Exceptions;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;

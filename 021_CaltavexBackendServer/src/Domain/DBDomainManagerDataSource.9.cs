@@ -131,7 +131,7 @@ namespace Caltavex.Backend.Server.Domain
 							builder.Value(
 							obj,
 							Caltavex.Utils.DB.DBHint.CreateWithValue(
-								Caltavex.Utils.DB.DBProviders.SqlServer, Caltavex.Utils.DB.DBHint.Hints.UseNonUnicodeString, "true"))
+								Caltavex.Utils.DB.DBProviders.MSSql, Caltavex.Utils.DB.DBHint.Hints.UseNonUnicodeString, "true"))
 						:
 							builder.Value(obj));
 			}

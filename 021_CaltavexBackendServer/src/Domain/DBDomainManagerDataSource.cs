@@ -436,7 +436,7 @@ namespace Caltavex.Backend.Server.Domain
             // unsynched once every directory computer has been inserted or updated. It files rows
             // that have a ClientId but no GUID under container NOT_IN_DOMAIN_DNPK, marks them
             // synched and copies Name into AccessibleName.
-            if (DBProviders.SQLServer == dbMgr.DBInfo.DBProvider)
+            if (DBProviders.MSSql == dbMgr.DBInfo.DBProvider)
             {
                 updNotInDomainStmt = builder_.UpdateFromValues(
                 Tables.computers.ToString(),

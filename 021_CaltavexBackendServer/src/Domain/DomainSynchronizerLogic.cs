@@ -12,7 +12,6 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Thread;
 using Caltavex.Utils.Locks;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.DB.Emulator;
 using System.Globalization;
 using Caltavex.Utils.Xml;
 using Caltavex.Common;

@@ -9,7 +9,6 @@ using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Utils;
 using Caltavex.Utils.Collections;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.DB.Emulator;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Crypto;

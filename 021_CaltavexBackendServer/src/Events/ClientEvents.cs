@@ -15,7 +15,6 @@ using Caltavex.Utils.SystemServices;
 using Caltavex.Utils.TextUtils;
 using Caltavex.Utils.Persistence;
 using Caltavex.Utils.SystemFiles;
-using DBMDF = Caltavex.Utils.DB.DBManagerDescriptorFactory;
 
 using F = Caltavex.Common.Events.Event;
 using CaltavexCommon = Caltavex.Common;

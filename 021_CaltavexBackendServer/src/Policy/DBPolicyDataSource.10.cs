@@ -10,11 +10,9 @@ using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;
 using Caltavex.Utils.Common;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.DB.Adapters;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Serialization;
-using Caltavex.Utils.DB.Exceptions;
 
 namespace Caltavex.Backend.Server.Policy
 {

@@ -6,8 +6,6 @@ using System.Data;
 using Caltavex.Common;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.DB.Creators;
-using Caltavex.Utils.DB.PredicateBuilders;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Caltavex.Common.Policy;

@@ -11,7 +11,6 @@ namespace Caltavex.Backend.Server.Reporting
     using Caltavex.Common.Policy.Inspector;
     using Caltavex.Common.Reporting;
     using Caltavex.Utils.DB;
-    using Caltavex.Utils.DB.Oledb;
     using Caltavex.Utils.DependencyInjection;
     using Caltavex.Utils.Exceptions;
     using Caltavex.Utils.Resources;

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+
+namespace Caltavex.Utils.DB
+{
+    /// <summary>
+    /// Hands out connected DB managers of one provider, keeping released ones connected for
+    /// the next caller. Thread safe.
+    /// </summary>
+    public class PooledDBManagerFactory : IDBManagerFactory
+    {
+        private readonly IDBProvider provider_;
+        private readonly Stack<DBManager> idle_ = new Stack<DBManager>();
+        private bool disposed_;
+
+        /// <summary>
+        /// A factory of managers of the provider's database.
+        /// </summary>
+        public PooledDBManagerFactory(IDBProvider provider)
+        {
+            if (provider == null)
+            {
+                throw new ArgumentNullException("provider");
+            }
+            provider_ = provider;
+        }
+
+        /// <summary>
+        /// A new factory of managers of the provider's database.
+        /// </summary>
+        public static PooledDBManagerFactory Instance(IDBProvider provider)
+        {
+            return new PooledDBManagerFactory(provider);
+        }
+
+        /// <summary>
+        /// A connected manager: a released one that is still connected, else a new one.
+        /// </summary>
+        public DBManager AcquireConnectedDBManager()
+        {
+            lock (idle_)
+            {
+                if (disposed_)
+                {
+                    throw new ObjectDisposedException(GetType().Name);
+                }
+                while (idle_.Count > 0)
+                {
+                    DBManager idle = idle_.Pop();
+                    if (idle.IsConnected)
+                    {
+                        return idle;
+                    }
+                    idle.Dispose();
+                }
+            }
+            DBManager manager = new DBManager(provider_);
+            manager.Connect();
+            return manager;
+        }
+
+        /// <summary>
+        /// Takes a manager back for reuse, rolling back a transaction left open.
+        /// </summary>
+        public void ReleaseDBManager(DBManager dbManager)
+        {
+            if (dbManager == null)
+            {
+                return;
+            }
+            dbManager.Rollback();
+            lock (idle_)
+            {
+                if (!disposed_ && !idle_.Contains(dbManager))
+                {
+                    idle_.Push(dbManager);
+                    return;
+                }
+            }
+            dbManager.Dispose();
+        }
+
+        /// <summary>
+        /// Runs the method with an acquired manager, released afterwards.
+        /// </summary>
+        public T ExecuteDBMethod<T>(Func<DBManager, IQueryBuilder, T> method)
+        {
+            DBManager manager = AcquireConnectedDBManager();
+            try
+            {
+                return method(manager, manager.QueryBuilder);
+            }
+            finally
+            {
+                ReleaseDBManager(manager);
+            }
+        }
+
+        /// <summary>
+        /// Disconnects the idle managers; managers released later are disconnected too.
+        /// </summary>
+        public void Dispose()
+        {
+            lock (idle_)
+            {
+                disposed_ = true;
+                while (idle_.Count > 0)
+                {
+                    idle_.Pop().Dispose();
+                }
+            }
+        }
+    }
+}
