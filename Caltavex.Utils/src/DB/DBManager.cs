@@ -373,7 +373,8 @@ namespace Caltavex.Utils.DB
             switch (provider_.Kind)
             {
                 case DBProviders.MySql:
-                    return Convert.ToInt64(Scalar_("SELECT GET_LOCK(@p0, @p1)", name, timeout)) == 1;
+                    // MariaDB takes no negative timeout: a year stands for no limit.
+                    return Convert.ToInt64(Scalar_("SELECT GET_LOCK(@p0, @p1)", name, timeout < 0 ? 31536000 : timeout)) == 1;
                 case DBProviders.MSSql:
                     return Convert.ToInt32(Scalar_("DECLARE @r INT; EXEC @r = sp_getapplock @Resource = @p0, "
                         + "@LockMode = 'Exclusive', @LockOwner = 'Session', @LockTimeout = @p1; SELECT @r",
