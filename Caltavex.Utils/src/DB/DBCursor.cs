@@ -28,12 +28,12 @@ namespace Caltavex.Utils.DB
             using (DBManager manager = new DBManager(provider_))
             {
                 List<DBParameter> parameters;
-                string sql = manager.Render_(Query, null, out parameters);
+                string sql = manager.Render(Query, null, out parameters);
                 // One row more than asked tells whether rows follow.
                 sql += provider_.Kind == DBProviders.MSSql
                     ? string.Format(" OFFSET {0} ROWS FETCH NEXT {1} ROWS ONLY", offset, count + 1)
                     : string.Format(" LIMIT {1} OFFSET {0}", offset, count + 1);
-                DataTable table = manager.Fill_(sql, parameters);
+                DataTable table = manager.Fill(sql, parameters);
                 hasMoreRows = (ulong)table.Rows.Count > count;
                 if (hasMoreRows)
                 {

@@ -166,7 +166,7 @@ namespace Caltavex.Utils.DB
         /// </summary>
         public DataTable Execute(string sql)
         {
-            return Fill_(sql, null);
+            return Fill(sql, null);
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace Caltavex.Utils.DB
         public object ExecuteScalar(ISelect select)
         {
             List<DBParameter> parameters;
-            string sql = Render_(select, null, out parameters);
+            string sql = Render(select, null, out parameters);
             return Run_(() => Command_(sql, parameters).ExecuteScalar());
         }
 
@@ -193,8 +193,8 @@ namespace Caltavex.Utils.DB
         public DataTable Select(ISelect select, IParameter[] parameters)
         {
             List<DBParameter> values;
-            string sql = Render_(select, parameters, out values);
-            return Fill_(sql, values);
+            string sql = Render(select, parameters, out values);
+            return Fill(sql, values);
         }
 
         /// <summary>
@@ -345,7 +345,7 @@ namespace Caltavex.Utils.DB
                     sql = "SELECT name FROM sqlite_master WHERE type " + (withViews ? "IN ('table', 'view')" : "= 'table'");
                     break;
             }
-            foreach (DataRow row in Fill_(sql, null).Rows)
+            foreach (DataRow row in Fill(sql, null).Rows)
             {
                 yield return row[0].ToString();
             }
@@ -420,7 +420,7 @@ namespace Caltavex.Utils.DB
         /// The SQL text of a statement with its values as parameters; named parameters get the
         /// given values.
         /// </summary>
-        internal string Render_(object statement, IParameter[] named, out List<DBParameter> parameters)
+        internal string Render(object statement, IParameter[] named, out List<DBParameter> parameters)
         {
             parameters = new List<DBParameter>();
             StringBuilder sql = new StringBuilder();
@@ -435,11 +435,11 @@ namespace Caltavex.Utils.DB
         private int Execute_(IStatement statement, IParameter[] named)
         {
             List<DBParameter> parameters;
-            string sql = Render_(statement, named, out parameters);
+            string sql = Render(statement, named, out parameters);
             return Run_(() => Command_(sql, parameters).ExecuteNonQuery());
         }
 
-        internal DataTable Fill_(string sql, List<DBParameter> parameters)
+        internal DataTable Fill(string sql, List<DBParameter> parameters)
         {
             return Run_(() =>
             {
