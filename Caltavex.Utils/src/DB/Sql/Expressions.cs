@@ -79,7 +79,7 @@ namespace Caltavex.Utils.DB.Sql
 
         public void Write(SqlWriter w)
         {
-            w.Value(value_, hint_);
+            w.Value(value_, hint_, this);
         }
 
         public override void ToString(StringBuilder sql)

@@ -91,7 +91,11 @@ namespace Caltavex.Utils.DB.Sql
             return this;
         }
 
-        internal SqlWriter Value(object value, DBHint hint)
+        /// <summary>
+        /// Writes a value; a value node written twice (an expression both selected and grouped
+        /// by) keeps one parameter, so the database sees the same expression.
+        /// </summary>
+        internal SqlWriter Value(object value, DBHint hint, object node = null)
         {
             bool ansi = hint != null && hint.Hint == DBHint.Hints.UseNonUnicodeString && hint.AppliesTo(Db.Kind);
             if (Params == null)
@@ -99,10 +103,20 @@ namespace Caltavex.Utils.DB.Sql
                 Db.Literal(Sql, value, ansi);
                 return this;
             }
-            string name = "p" + Params.Count;
-            Params.Add(new DBParameter(name, value, ansi));
+            string name;
+            if (node == null || !names_.TryGetValue(node, out name))
+            {
+                name = "p" + Params.Count;
+                Params.Add(new DBParameter(name, value, ansi));
+                if (node != null)
+                {
+                    names_[node] = name;
+                }
+            }
             return Append("@" + name);
         }
+
+        private readonly Dictionary<object, string> names_ = new Dictionary<object, string>();
     }
 
     /// <summary>
