@@ -9,7 +9,6 @@ using System.Collections;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.DB;
-using Caltavex.Utils.DB.Emulator;
 using System.Globalization;
 using Caltavex.Utils.Xml;
 using Caltavex.Common;

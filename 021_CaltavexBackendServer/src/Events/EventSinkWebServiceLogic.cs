@@ -14,7 +14,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Xml;
 using static Caltavex.Utils.TextUtils;
-using DBMDF = Caltavex.Utils.DB.DBManagerDescriptorFactory;
 
 using F = Caltavex.Common.Events.Event;
 using CaltavexCommon = Caltavex.Common;
