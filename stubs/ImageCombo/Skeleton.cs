@@ -1,0 +1,5 @@
+namespace System.Windows.Forms
+{
+    public class ImageCombo : ComboBox {}
+    public class ImageComboItem {}
+}

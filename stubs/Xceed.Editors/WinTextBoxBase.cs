@@ -1,0 +1,129 @@
+// Stand-in for Xceed's Windows Forms editors library (Xceed.Editors): the base of the text editors.
+
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Xceed.UI;
+
+namespace Xceed.Editors
+{
+    /// <summary>
+    /// An editor made of a TextBoxArea and, docked beside it, optional buttons such as the
+    /// drop-down button; it draws its own border.
+    /// </summary>
+    public class WinTextBoxBase : ThemedControl
+    {
+        private readonly TextBoxArea textBoxArea_;
+        private WinButton dropDownButton_;
+        private EnhancedBorderStyle borderStyle_ = EnhancedBorderStyle.FixedSingle;
+        private Margins textPadding_ = new Margins(0, 0, 0, 0);
+
+        /// <summary>Creates the editor with its text area.</summary>
+        public WinTextBoxBase()
+        {
+            SetStyle(ControlStyles.ResizeRedraw | ControlStyles.ContainerControl, true);
+            textBoxArea_ = new TextBoxArea();
+            textBoxArea_.Dock = DockStyle.Fill;
+            textBoxArea_.TextChanged += delegate { OnTextChanged(EventArgs.Empty); };
+            Controls.Add(textBoxArea_);
+            BackColor = SystemColors.Window;
+            Size = new Size(100, 20);
+            UpdatePadding_();
+        }
+
+        /// <summary>The text part of the editor.</summary>
+        public TextBoxArea TextBoxArea
+        {
+            get { return textBoxArea_; }
+        }
+
+        /// <summary>The text of the editor, which is the text of its text area.</summary>
+        public override string Text
+        {
+            get { return textBoxArea_.Text; }
+            set { textBoxArea_.Text = value; }
+        }
+
+        /// <summary>The button that opens the drop-down, or null for none.</summary>
+        public WinButton DropDownButton
+        {
+            get { return dropDownButton_; }
+            set
+            {
+                if (dropDownButton_ != null)
+                {
+                    dropDownButton_.Click -= DropDownButton_Click_;
+                }
+                dropDownButton_ = value;
+                if (dropDownButton_ != null)
+                {
+                    dropDownButton_.Click += DropDownButton_Click_;
+                }
+            }
+        }
+
+        /// <summary>The border drawn around the editor.</summary>
+        public EnhancedBorderStyle BorderStyle
+        {
+            get { return borderStyle_; }
+            set { borderStyle_ = value; UpdatePadding_(); Invalidate(); }
+        }
+
+        /// <summary>Space kept between the border and the text.</summary>
+        public Margins TextPadding
+        {
+            get { return textPadding_; }
+            set { textPadding_ = value ?? new Margins(0, 0, 0, 0); UpdatePadding_(); }
+        }
+
+        /// <summary>Called when the drop-down button is clicked.</summary>
+        protected virtual void OnDropDownButtonClick()
+        {
+        }
+
+        private void DropDownButton_Click_(object sender, EventArgs e)
+        {
+            OnDropDownButtonClick();
+        }
+
+        private void UpdatePadding_()
+        {
+            int b = borderStyle_ == EnhancedBorderStyle.None ? 0 : 1;
+            Padding = new Padding(b + textPadding_.Left, b + textPadding_.Top, b + textPadding_.Right, b + textPadding_.Bottom);
+        }
+
+        protected override void OnBackColorChanged(EventArgs e)
+        {
+            base.OnBackColorChanged(e);
+            textBoxArea_.BackColor = BackColor;
+        }
+
+        protected override void OnFontChanged(EventArgs e)
+        {
+            base.OnFontChanged(e);
+            textBoxArea_.Font = Font;
+        }
+
+        protected override void OnGotFocus(EventArgs e)
+        {
+            base.OnGotFocus(e);
+            textBoxArea_.Focus();
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (borderStyle_ != EnhancedBorderStyle.None)
+            {
+                ControlPaint.DrawBorder(e.Graphics, ClientRectangle, SystemColors.ControlDark, ButtonBorderStyle.Solid);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A one-line or multi-line text editor.
+    /// </summary>
+    public class WinTextBox : WinTextBoxBase
+    {
+    }
+}
