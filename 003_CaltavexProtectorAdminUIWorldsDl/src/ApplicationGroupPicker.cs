@@ -13,7 +13,6 @@ using Xceed.Grid;
 using Xceed.Grid.Editors;
 using Xceed.Grid.Viewers;
 using Xceed.UI;
-using Xceed.Utils.Collections;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
 {

@@ -45,6 +45,7 @@ using Xceed.SmartUI.Controls.ToolBar;
 using Xceed.UI;
 using Caltavex.Utils.Services;
 using DataRow = Xceed.Grid.DataRow;
+using ComboBoxItem = Xceed.SmartUI.Controls.ToolBar.ComboBoxItem;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Events
 {

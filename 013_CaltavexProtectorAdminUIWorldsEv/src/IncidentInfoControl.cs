@@ -17,7 +17,6 @@ using Caltavex.Utils.Trace;
 using Xceed.Editors;
 using Xceed.Grid;
 using Xceed.UI;
-using Xceed.Utils.Collections;
 
 using UserEventsProperties = Caltavex.Common.Events.ClientEventsProperties;
 

@@ -32,7 +32,6 @@ using Syncfusion.Windows.Forms.Tools;
 using Xceed.Editors;
 using Xceed.Grid;
 using Xceed.UI;
-using Xceed.Utils.Collections;
 using Xceed.Grid.Viewers;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Events

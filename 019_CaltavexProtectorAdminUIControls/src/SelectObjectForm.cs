@@ -22,7 +22,6 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 using Caltavex.Protector.Admin.UI.Controls.Domain;
-using Xceed.SmartUI.Controls.ButtonPanel;
 
 namespace Caltavex.Protector.Admin.UI.Controls.Domain
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Threading;
 using Syncfusion.Windows.Forms.Tools;
 using Xceed.Grid;
-using Xceed.Grid.Columns;
 using Xceed.Grid.Collections;
 using Xceed.Grid.Editors;
 using Caltavex.UI.Common.Controls.Basic;

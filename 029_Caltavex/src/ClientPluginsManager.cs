@@ -16,7 +16,6 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 
 using Xceed.Grid;
-using Xceed.SmartUI.Controls.TabStrip;
 
 using Caltavex.Protector.Admin.UI.Controls.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain.DomainGrid;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Xceed.Grid;
-using Xceed.Utils.Collections;
 
 using System.Threading;
 using System.Xml;

@@ -5,7 +5,6 @@ using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Resources;
 
-using Xceed.SmartUI.Controls.ButtonPanel;
 
 namespace Caltavex.Protector.Admin.UI.Controls.Domain.Internals
 {

@@ -7,8 +7,6 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.UIControls
     using System.ComponentModel;
 
     using Xceed.Editors;
-    using Xceed.Editors.Rendering;
-    using Xceed.Editors.Rendering.Office2007;
     using Syncfusion.Windows.Forms.Tools;
 
     using Caltavex.UI.Common.Controls.Basic;

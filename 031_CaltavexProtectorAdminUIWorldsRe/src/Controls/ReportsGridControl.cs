@@ -10,7 +10,6 @@ using Caltavex.Utils;
 using Caltavex.Utils.Resources;
 using Xceed.Grid;
 using Xceed.Grid.Collections;
-using Xceed.Utils.Graphics;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Reports.Controls
 {

@@ -20,6 +20,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Caltavex.Protector.Admin.App.UI.Controls;
 using Xceed.Grid;
+using Xceed.Grid.Editors;
 using Xceed.UI;
 
 namespace Caltavex.Protector.Admin.App.UI.Administration

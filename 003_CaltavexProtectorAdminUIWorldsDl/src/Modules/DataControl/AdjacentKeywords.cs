@@ -14,7 +14,6 @@ using Caltavex.Common.Policy.Inspector;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls;
 using Syncfusion.Windows.Forms.Tools;
 using Caltavex.UI.Common.Controls;
-using Xceed.SmartUI.Controls.MaskEdit;
 using Xceed.Grid;
 using Caltavex.UI.Common.Controls.Basic.Grid;
 

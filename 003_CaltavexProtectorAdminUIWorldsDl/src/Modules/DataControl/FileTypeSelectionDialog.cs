@@ -13,7 +13,6 @@ using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Resources;
 using Xceed.Grid;
-using Xceed.Utils.Collections;
 using Syncfusion.Windows.Forms.Tools;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl

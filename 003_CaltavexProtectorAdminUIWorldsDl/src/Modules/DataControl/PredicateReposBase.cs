@@ -15,7 +15,6 @@ using Caltavex.Utils.Resources;
 using Xceed.Grid;
 using Xceed.Grid.Collections;
 using Xceed.Grid.Editors;
-using Xceed.Utils.Collections;
 using GridControl = Xceed.Grid.GridControl;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl

@@ -9,7 +9,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
     using Xceed.Editors;
     using Xceed.Grid;
     using Xceed.Grid.Viewers;
-    using Xceed.Utils.Collections;
 
     using Caltavex.Common.Policy.Inspector;
     using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Predicates;

@@ -8,7 +8,6 @@ using System.ComponentModel;
 using Xceed.Grid;
 using Xceed.UI;
 using Xceed.Editors;
-using Xceed.Utils.Collections;
 using Xceed.Grid.Viewers;
 using Xceed.Grid.Editors;
 using Syncfusion.Windows.Forms.Tools;

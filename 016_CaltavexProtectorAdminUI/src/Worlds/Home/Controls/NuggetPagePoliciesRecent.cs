@@ -17,10 +17,7 @@ using Syncfusion.Windows.Forms.Tools;
 using Utils.Common;
 using Xceed.Grid;
 using Xceed.Grid.Collections;
-using Xceed.Grid.DataCards;
-using Xceed.Grid.Descriptors;
 using Xceed.Grid.Editors;
-using Xceed.Grid.Printing;
 using Xceed.Grid.Viewers;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Home.Controls

@@ -9,10 +9,6 @@ using System.Runtime.InteropServices;
 
 using Xceed.SmartUI;
 using Xceed.SmartUI.UIStyle;
-using Xceed.SmartUI.Controls.ButtonView;
-using Xceed.SmartUI.Data;
-using Xceed.SmartUI.Gallery;
-using Xceed.SmartUI.Controls.StateIconView;
 
 using Qios.DevSuite.Components;
 

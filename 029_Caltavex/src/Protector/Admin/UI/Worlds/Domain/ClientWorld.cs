@@ -40,7 +40,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
     using Xceed.Grid;
     using Xceed.SmartUI;
     using Xceed.SmartUI.Controls.ToolBar;
-    using Qios.DevSuite.Components.Assistance;
 
     using Caltavex.Common.Utils;
     using Caltavex.Common.Ver;

@@ -1,5 +1,0 @@
-namespace System.Windows.Forms
-{
-    public class ImageCombo : ComboBox {}
-    public class ImageComboItem {}
-}
