@@ -285,6 +285,12 @@ namespace Qios.DevSuite.Components
     /// </summary>
     public class QCommandControlContainer : Panel
     {
+        /// <summary>The size the container asks for; setting it sizes the container.</summary>
+        public new Size PreferredSize
+        {
+            get { return Size; }
+            set { Size = value; }
+        }
     }
 
     /// <summary>

@@ -436,7 +436,7 @@ namespace Qios.DevSuite.Components
             MenuItems = new QMenuItemCollection(this);
             strip_.Dock = DockStyle.Fill;
             Controls.Add(strip_);
-            Height = strip_.Height;
+            Height = Math.Max(24, strip_.PreferredSize.Height);
         }
 
         /// <summary>The entries.</summary>
@@ -459,6 +459,7 @@ namespace Qios.DevSuite.Components
                 strip_.Items.Add(item.CreateView());
             }
             strip_.ResumeLayout();
+            Height = Math.Max(24, strip_.PreferredSize.Height);
         }
     }
 }

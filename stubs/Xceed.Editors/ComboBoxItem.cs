@@ -209,6 +209,12 @@ namespace Xceed.Editors
         /// <summary>Data the program keeps with the item.</summary>
         public object Tag { get; set; }
 
+        /// <summary>The number of values.</summary>
+        public int ValueCount
+        {
+            get { return row_ != null ? row_.Cells.Count : values_.Length; }
+        }
+
         /// <summary>The value of a column, by position.</summary>
         public object this[int index]
         {

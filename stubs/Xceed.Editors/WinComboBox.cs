@@ -106,6 +106,15 @@ namespace Xceed.Editors
         /// <summary>The column that takes the space left in the drop-down.</summary>
         public int AutosizeColumn { get; set; }
 
+        /// <summary>Where the drop-down opens.</summary>
+        public DropDownDirection DropDownDirection { get; set; }
+
+        /// <summary>How the drop-down fits its columns.</summary>
+        public ColumnWidthAdjustment ColumnWidthAdjustment { get; set; }
+
+        /// <summary>The size of the drop-down; a zero side is fitted to the combo box and its items.</summary>
+        public Size DropDownSize { get; set; }
+
         /// <summary>The height of an item in the drop-down.</summary>
         public int ItemHeight
         {
@@ -224,9 +233,12 @@ namespace Xceed.Editors
                 selectedItem_.row_.IsSelected = true;
                 dropDownControl_.CurrentRow = selectedItem_.row_;
             }
-            dropDownControl_.Size = new Size(Math.Max(Width, dropDownControl_.Width),
-                Math.Min(items_.Count, Math.Max(1, MaxDropDownItems)) * ItemHeight + 2);
-            dropDown_.Show(this, new Point(0, Height));
+            dropDownControl_.Size = new Size(DropDownSize.Width > 0 ? DropDownSize.Width : Math.Max(Width, dropDownControl_.Width),
+                DropDownSize.Height > 0 ? DropDownSize.Height : Math.Min(items_.Count, Math.Max(1, MaxDropDownItems)) * ItemHeight + 2);
+            Point below = new Point(0, Height), above = new Point(0, -dropDownControl_.Height);
+            bool up = DropDownDirection == DropDownDirection.BelowOrAbove
+                && PointToScreen(below).Y + dropDownControl_.Height > Screen.FromControl(this).WorkingArea.Bottom;
+            dropDown_.Show(this, DropDownDirection == DropDownDirection.RightDown ? new Point(Width, 0) : up ? above : below);
             dropDownControl_.Focus();
         }
 

@@ -17,6 +17,7 @@ namespace Xceed.Editors
         private WinButton dropDownButton_;
         private EnhancedBorderStyle borderStyle_ = EnhancedBorderStyle.FixedSingle;
         private Margins textPadding_ = new Margins(0, 0, 0, 0);
+        private SideButtonCollection sideButtons_;
 
         /// <summary>Creates the editor with its text area.</summary>
         public WinTextBoxBase()
@@ -42,6 +43,38 @@ namespace Xceed.Editors
         {
             get { return textBoxArea_.Text; }
             set { textBoxArea_.Text = value; }
+        }
+
+        /// <summary>Buttons docked at the right of the text.</summary>
+        public SideButtonCollection SideButtons
+        {
+            get { return sideButtons_ ?? (sideButtons_ = new SideButtonCollection(this)); }
+        }
+
+        /// <summary>Whether the text can't be typed in.</summary>
+        public bool ReadOnly
+        {
+            get { return textBoxArea_.ReadOnly; }
+            set { textBoxArea_.ReadOnly = value; }
+        }
+
+        /// <summary>The character shown instead of each typed one, or '\0' for none.</summary>
+        public char PasswordChar
+        {
+            get { return textBoxArea_.PasswordChar; }
+            set { textBoxArea_.PasswordChar = value; }
+        }
+
+        /// <summary>Selects the whole text.</summary>
+        public void SelectAll()
+        {
+            textBoxArea_.SelectAll();
+        }
+
+        /// <summary>Pastes the clipboard's text over the selection.</summary>
+        public void Paste()
+        {
+            textBoxArea_.Paste();
         }
 
         /// <summary>The button that opens the drop-down, or null for none.</summary>
@@ -116,6 +149,29 @@ namespace Xceed.Editors
             if (borderStyle_ != EnhancedBorderStyle.None)
             {
                 ControlPaint.DrawBorder(e.Graphics, ClientRectangle, SystemColors.ControlDark, ButtonBorderStyle.Solid);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The buttons docked at the right of an editor's text.
+    /// </summary>
+    public class SideButtonCollection : System.Collections.ObjectModel.Collection<WinButton>
+    {
+        private readonly WinTextBoxBase owner_;
+
+        internal SideButtonCollection(WinTextBoxBase owner)
+        {
+            owner_ = owner;
+        }
+
+        protected override void InsertItem(int index, WinButton item)
+        {
+            base.InsertItem(index, item);
+            item.Dock = DockStyle.Right;
+            if (item.Parent != owner_)
+            {
+                owner_.Controls.Add(item);
             }
         }
     }

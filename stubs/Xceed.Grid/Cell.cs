@@ -56,6 +56,12 @@ namespace Xceed.Grid
             fieldName_ = fieldName;
         }
 
+        /// <summary>Whether the cell takes its column's viewer and editor (header cells don't).</summary>
+        internal virtual bool InheritsColumnLook
+        {
+            get { return true; }
+        }
+
         internal string FieldName
         {
             get { return column_ != null ? column_.FieldName : fieldName_; }
@@ -192,28 +198,28 @@ namespace Xceed.Grid
         /// <summary>The viewer that draws the cell, or null for the column's.</summary>
         public CellViewerManager CellViewerManager
         {
-            get { return viewerManager_ ?? (ParentColumn != null ? ParentColumn.CellViewerManager : null); }
+            get { return viewerManager_ ?? (InheritsColumnLook && ParentColumn != null ? ParentColumn.CellViewerManager : null); }
             set { viewerManager_ = value; Invalidate(); }
         }
 
         /// <summary>The editor that edits the cell, or null for the column's.</summary>
         public CellEditorManager CellEditorManager
         {
-            get { return editorManager_ ?? (ParentColumn != null ? ParentColumn.CellEditorManager : null); }
+            get { return editorManager_ ?? (InheritsColumnLook && ParentColumn != null ? ParentColumn.CellEditorManager : null); }
             set { editorManager_ = value; }
         }
 
         /// <summary>The viewer that draws the cell, or null for the column's.</summary>
         public ICellViewer CellViewer
         {
-            get { return viewer_ ?? viewerManager_ ?? (ParentColumn != null ? ParentColumn.CellViewer : null); }
+            get { return viewer_ ?? viewerManager_ ?? (InheritsColumnLook && ParentColumn != null ? ParentColumn.CellViewer : null); }
             set { viewer_ = value; Invalidate(); }
         }
 
         /// <summary>The editor that edits the cell, or null for the column's.</summary>
         public ICellEditor CellEditor
         {
-            get { return editor_ ?? editorManager_ ?? (ParentColumn != null ? ParentColumn.CellEditor : null); }
+            get { return editor_ ?? editorManager_ ?? (InheritsColumnLook && ParentColumn != null ? ParentColumn.CellEditor : null); }
             set { editor_ = value; }
         }
 
@@ -408,6 +414,11 @@ namespace Xceed.Grid
         public ColumnManagerCell(Column parentColumn)
             : base(parentColumn)
         {
+        }
+
+        internal override bool InheritsColumnLook
+        {
+            get { return false; }
         }
 
         /// <summary>The title of the column.</summary>

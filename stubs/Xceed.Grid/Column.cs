@@ -226,6 +226,12 @@ namespace Xceed.Grid
         private bool collapsed_;
         internal GridControl grid_;
 
+        /// <summary>Creates a group template that groups by nothing yet.</summary>
+        public Group()
+            : this(null)
+        {
+        }
+
         /// <summary>Creates a group template grouping by a field name.</summary>
         public Group(string groupBy)
         {

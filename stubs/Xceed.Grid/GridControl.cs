@@ -939,7 +939,7 @@ namespace Xceed.Grid
             Rectangle local = new Rectangle(0, 0, bounds.Width, bounds.Height);
             g.IntersectClip(local);
             row.Paint(new GridPaintEventArgs(g, bounds.Location, local, local, 1, false));
-            if (SelectorWidth_ > 0)
+            if (SelectorWidth_ > 0 && row is CellRow)
             {
                 Rectangle selector = new Rectangle(0, 0, SelectorWidth_, bounds.Height);
                 g.FillRectangle(SystemBrushes.Control, selector);
