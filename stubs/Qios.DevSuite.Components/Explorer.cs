@@ -378,8 +378,15 @@ namespace Qios.DevSuite.Components
                 for (int i = 0; i < lines.Length; i++)
                 {
                     if (i > 0) { p = new Point(0, p.Y + font.Height); }
-                    foreach (string word in Regex.Split(lines[i], @"(?<=\s)"))
+                    int space = TextRenderer.MeasureText(e.Graphics, "a a", font, Size.Empty, TextFormatFlags.NoPadding).Width
+                        - TextRenderer.MeasureText(e.Graphics, "aa", font, Size.Empty, TextFormatFlags.NoPadding).Width;
+                    foreach (string word in Regex.Split(lines[i], @"(\s+)"))
                     {
+                        if (word.Length > 0 && char.IsWhiteSpace(word[0]))
+                        {
+                            p.X += space * word.Length;
+                            continue;
+                        }
                         Size size = TextRenderer.MeasureText(e.Graphics, word, font, Size.Empty, TextFormatFlags.NoPadding);
                         if (p.X > 0 && p.X + size.Width > Width)
                         {

@@ -27,6 +27,7 @@ namespace Xceed.Editors
         private ToolStripDropDown dropDown_;
         private ComboBoxItem selectedItem_;
         private bool allowFreeText_ = true;
+        private Size fittedSize_ = Size.Empty;
 
         /// <summary>Raised when SelectedItem changes.</summary>
         public event EventHandler SelectedItemChanged;
@@ -59,6 +60,8 @@ namespace Xceed.Editors
             AllowDropDown = true;
             MaxDropDownItems = 8;
             DisplayFormat = string.Empty;
+            dropDownControl_.Size = Size.Empty;
+            CreateDefaultDropDownButton();
             TextBoxArea.KeyDown += TextBoxArea_KeyDown_;
             TextBoxArea.MouseDown += delegate { if (!allowFreeText_) { ShowDropDown(); } };
         }
@@ -167,19 +170,21 @@ namespace Xceed.Editors
                 }
                 return string.IsNullOrEmpty(ValueMember) ? selectedItem_[0] : selectedItem_[ValueMember];
             }
-            set
+            set { SelectedItem = FindItemByValue(value); }
+        }
+
+        /// <summary>The item whose ValueMember column holds a value, or null.</summary>
+        internal ComboBoxItem FindItemByValue(object value)
+        {
+            foreach (ComboBoxItem item in items_)
             {
-                foreach (ComboBoxItem item in items_)
+                object v = string.IsNullOrEmpty(ValueMember) ? item[0] : item[ValueMember];
+                if (Equals(v, value))
                 {
-                    object v = string.IsNullOrEmpty(ValueMember) ? item[0] : item[ValueMember];
-                    if (Equals(v, value))
-                    {
-                        SelectedItem = item;
-                        return;
-                    }
+                    return item;
                 }
-                SelectedItem = null;
             }
+            return null;
         }
 
         /// <summary>The text the combo box shows for an item.</summary>
@@ -233,8 +238,16 @@ namespace Xceed.Editors
                 selectedItem_.row_.IsSelected = true;
                 dropDownControl_.CurrentRow = selectedItem_.row_;
             }
-            dropDownControl_.Size = new Size(DropDownSize.Width > 0 ? DropDownSize.Width : Math.Max(Width, dropDownControl_.Width),
-                DropDownSize.Height > 0 ? DropDownSize.Height : Math.Min(items_.Count, Math.Max(1, MaxDropDownItems)) * ItemHeight + 2);
+            if (dropDownControl_.Size == fittedSize_)
+            {
+                fittedSize_ = new Size(Width, Math.Min(items_.Count, Math.Max(1, MaxDropDownItems)) * ItemHeight + 2);
+                dropDownControl_.Size = fittedSize_;
+            }
+            if (DropDownSize.Width > 0 || DropDownSize.Height > 0)
+            {
+                dropDownControl_.Size = new Size(DropDownSize.Width > 0 ? DropDownSize.Width : dropDownControl_.Width,
+                    DropDownSize.Height > 0 ? DropDownSize.Height : dropDownControl_.Height);
+            }
             Point below = new Point(0, Height), above = new Point(0, -dropDownControl_.Height);
             bool up = DropDownDirection == DropDownDirection.BelowOrAbove
                 && PointToScreen(below).Y + dropDownControl_.Height > Screen.FromControl(this).WorkingArea.Bottom;

@@ -36,12 +36,7 @@ namespace Xceed.Editors
                 }
                 if (dropDown_ != null) { dropDown_.Close(); }
             };
-            WinButton button = new WinButton(new ButtonType(ButtonBackgroundImageType.Combo, ButtonImageType.DropDown));
-            button.Width = 17;
-            button.Dock = DockStyle.Right;
-            button.CanSelect = false;
-            Controls.Add(button);
-            DropDownButton = button;
+            CreateDefaultDropDownButton();
             TextBoxArea.Leave += delegate { Parse_(); };
             ShowValue_();
         }

@@ -18,6 +18,7 @@ namespace Xceed.Editors
         private EnhancedBorderStyle borderStyle_ = EnhancedBorderStyle.FixedSingle;
         private Margins textPadding_ = new Margins(0, 0, 0, 0);
         private SideButtonCollection sideButtons_;
+        private WinButton defaultButton_;
 
         /// <summary>Creates the editor with its text area.</summary>
         public WinTextBoxBase()
@@ -86,6 +87,10 @@ namespace Xceed.Editors
                 if (dropDownButton_ != null)
                 {
                     dropDownButton_.Click -= DropDownButton_Click_;
+                    if (dropDownButton_ == defaultButton_ && value != defaultButton_)
+                    {
+                        Controls.Remove(defaultButton_);
+                    }
                 }
                 dropDownButton_ = value;
                 if (dropDownButton_ != null)
@@ -107,6 +112,17 @@ namespace Xceed.Editors
         {
             get { return textPadding_; }
             set { textPadding_ = value ?? new Margins(0, 0, 0, 0); UpdatePadding_(); }
+        }
+
+        /// <summary>Gives the editor its own drop-down button, which a designer-set one replaces.</summary>
+        protected void CreateDefaultDropDownButton()
+        {
+            defaultButton_ = new WinButton(new ButtonType(ButtonBackgroundImageType.Combo, ButtonImageType.DropDown));
+            defaultButton_.Width = 17;
+            defaultButton_.Dock = DockStyle.Right;
+            defaultButton_.CanSelect = false;
+            Controls.Add(defaultButton_);
+            DropDownButton = defaultButton_;
         }
 
         /// <summary>Called when the drop-down button is clicked.</summary>

@@ -276,7 +276,7 @@ namespace Xceed.Grid
         /// <summary>The text the cell shows for its value.</summary>
         public virtual string GetDisplayText()
         {
-            if (value_ == null || value_ is DBNull)
+            if (value_ == null || value_ is DBNull || value_ is Image)
             {
                 return string.Empty;
             }
@@ -351,7 +351,8 @@ namespace Xceed.Grid
             {
                 return;
             }
-            PaintText(e, GetDisplayText(), null);
+            Image image = value_ as Image;
+            PaintText(e, image != null ? string.Empty : GetDisplayText(), image);
         }
 
         /// <summary>Draws text, and an image before it, by the cell's alignment.</summary>

@@ -371,11 +371,12 @@ namespace Xceed.Grid
             selectionUpdates_++;
             try
             {
+                HashSet<Row> wanted = new HashSet<Row>(rows);
                 if (clear)
                 {
                     foreach (Row r in new List<Row>(selectedRows_))
                     {
-                        if (!(rows as ICollection<Row>).Contains(r))
+                        if (!wanted.Contains(r))
                         {
                             selectedRows_.Remove(r);
                         }
@@ -914,7 +915,7 @@ namespace Xceed.Grid
             int bodyTop = view.Top + HeadersHeight_, bodyBottom = view.Bottom - FootersHeight_;
             foreach (KeyValuePair<Row, Rectangle> rb in RowBounds_())
             {
-                bool inBody = body_.Contains(rb.Key);
+                bool inBody = !headers_.Contains(rb.Key) && !footers_.Contains(rb.Key);
                 Region clip = g.Clip;
                 g.IntersectClip(inBody ? Rectangle.FromLTRB(view.Left, bodyTop, view.Right, bodyBottom) : view);
                 PaintRow_(g, rb.Key, rb.Value);

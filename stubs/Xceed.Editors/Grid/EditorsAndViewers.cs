@@ -163,17 +163,16 @@ namespace Xceed.Grid.Viewers
         {
         }
 
-        /// <summary>Selects the item holding the cell's value.</summary>
+        /// <summary>Leaves the combo box as it is: the viewer only looks its items up.</summary>
         protected override void SetControlValueCore(Control control, Cell cell)
         {
-            ((WinComboBox)control).SelectedValue = cell.Value;
         }
 
-        /// <summary>Draws the selected item's image (if it has one) and text.</summary>
+        /// <summary>Draws the image (if any) and text of the item holding the cell's value.</summary>
         protected override void PaintControl(Graphics graphics, Control control, Rectangle bounds, Cell cell)
         {
             WinComboBox combo = (WinComboBox)control;
-            ComboBoxItem item = combo.SelectedItem;
+            ComboBoxItem item = combo.FindItemByValue(cell.Value);
             Image image = null;
             if (item != null)
             {
