@@ -205,7 +205,7 @@ namespace Qios.DevSuite.Components
     /// <summary>
     /// A tab control: a strip of buttons at the top, one per page, and the active page below.
     /// </summary>
-    public class QTabControl : Control
+    public class QTabControl : Control, ISupportInitialize
     {
         private const int CloseSize_ = 14;
         private QTabPage activePage_;
@@ -271,6 +271,17 @@ namespace Qios.DevSuite.Components
         {
             get { return activePage_; }
             set { ActivateTabPage(value); }
+        }
+
+        /// <summary>Starts a batch of designer settings.</summary>
+        public void BeginInit()
+        {
+        }
+
+        /// <summary>Ends a batch of designer settings.</summary>
+        public void EndInit()
+        {
+            LayoutPages();
         }
 
         /// <summary>Makes a page the active one.</summary>

@@ -9,11 +9,12 @@ namespace Xceed.Editors
         Office2007, Skinned, SpinnerUp, SpinnerDown, ThemedBackground, ThemedRenderer, XPControl
     }
 
-    /// <summary>The glyph a WinButton shows.</summary>
+    /// <summary>The glyph a WinButton shows (designer code casts 40 for the up arrow and 41 for the down arrow).</summary>
     public enum ButtonImageType
     {
-        None, Arrow, ArrowDown, DownArrow, UpArrow, Drop, DropDown, DropDownArrow, DropDownList, DropDownTab,
-        ComboBoxDropDown, ResizableDropDownButton, ScrollUp, ScrollDown, ScrollLeft, ScrollRight, SpinnerUp, SpinnerDown, Copy
+        None, Arrow, ArrowDown, Drop, DropDown, DropDownArrow, DropDownList, DropDownTab,
+        ComboBoxDropDown, ResizableDropDownButton, ScrollUp, ScrollDown, ScrollLeft, ScrollRight, SpinnerUp, SpinnerDown, Copy,
+        UpArrow = 40, DownArrow = 41
     }
 
     /// <summary>How a combo box column is sorted.</summary>

@@ -11,7 +11,7 @@ namespace Xceed.Editors
     /// <summary>
     /// A text editor holding a date; its drop-down button opens a calendar.
     /// </summary>
-    public class WinDatePicker : WinTextBoxBase, ISupportInitialize
+    public class WinDatePicker : WinTextBoxBase
     {
         private readonly WinCalendar calendar_;
         private ToolStripDropDown dropDown_;
@@ -114,13 +114,8 @@ namespace Xceed.Editors
             dropDown_.Show(this, new Point(0, Height));
         }
 
-        /// <summary>Starts a batch of designer settings.</summary>
-        public void BeginInit()
-        {
-        }
-
-        /// <summary>Ends a batch of designer settings.</summary>
-        public void EndInit()
+        /// <summary>Ends a batch of designer settings: shows the date in its format.</summary>
+        public override void EndInit()
         {
             ShowValue_();
         }

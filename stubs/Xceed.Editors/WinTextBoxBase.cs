@@ -11,7 +11,7 @@ namespace Xceed.Editors
     /// An editor made of a TextBoxArea and, docked beside it, optional buttons such as the
     /// drop-down button; it draws its own border.
     /// </summary>
-    public class WinTextBoxBase : ThemedControl
+    public class WinTextBoxBase : ThemedControl, System.ComponentModel.ISupportInitialize
     {
         private readonly TextBoxArea textBoxArea_;
         private WinButton dropDownButton_;
@@ -123,6 +123,16 @@ namespace Xceed.Editors
             defaultButton_.CanSelect = false;
             Controls.Add(defaultButton_);
             DropDownButton = defaultButton_;
+        }
+
+        /// <summary>Starts a batch of designer settings.</summary>
+        public virtual void BeginInit()
+        {
+        }
+
+        /// <summary>Ends a batch of designer settings.</summary>
+        public virtual void EndInit()
+        {
         }
 
         /// <summary>Called when the drop-down button is clicked.</summary>

@@ -320,7 +320,7 @@ namespace Xceed.SmartUI
     /// <summary>
     /// A control made of SmartItems (tool bar, status bar), shown on a Windows Forms tool strip.
     /// </summary>
-    public class SmartControl : Control
+    public class SmartControl : Control, ISupportInitialize
     {
         private readonly ToolStrip strip_;
 
@@ -356,6 +356,16 @@ namespace Xceed.SmartUI
         {
             get { return strip_.ImageList; }
             set { strip_.ImageList = value; }
+        }
+
+        /// <summary>Starts a batch of designer settings.</summary>
+        public void BeginInit()
+        {
+        }
+
+        /// <summary>Ends a batch of designer settings.</summary>
+        public void EndInit()
+        {
         }
 
         /// <summary>Makes the tool strip the items are shown on.</summary>
