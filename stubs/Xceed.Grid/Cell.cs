@@ -25,6 +25,7 @@ namespace Xceed.Grid
         private CellEditorDisplayConditions? displayConditions_;
         private StringTrimming? trimming_;
         internal CellRow row_;
+        internal bool auto_;
 
         /// <summary>Creates a cell to be bound to a column by Initialize.</summary>
         public Cell()
@@ -54,6 +55,10 @@ namespace Xceed.Grid
         public void Initialize(string fieldName)
         {
             fieldName_ = fieldName;
+            if (row_ != null)
+            {
+                row_.cellsVersion_ = -1;
+            }
         }
 
         /// <summary>Whether the cell takes its column's viewer and editor (header cells don't).</summary>

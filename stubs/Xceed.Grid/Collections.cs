@@ -146,6 +146,7 @@ namespace Xceed.Grid.Collections
         internal override void Added(Cell item)
         {
             item.row_ = row_;
+            row_.cellsVersion_ = -1;
         }
 
         internal void Reorder(List<Cell> cells)

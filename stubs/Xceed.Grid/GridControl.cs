@@ -422,6 +422,10 @@ namespace Xceed.Grid
 
         internal DataRow CreateDataRow()
         {
+            if (dataRowTemplate_ != null)
+            {
+                EnsureCells(dataRowTemplate_);
+            }
             DataRow row = dataRowTemplate_ != null ? (DataRow)dataRowTemplate_.CreateInstanceInternal() : new DataRow();
             if (dataRowTemplateStyles_.Count > 0)
             {
@@ -516,15 +520,18 @@ namespace Xceed.Grid
             List<Cell> cells = new List<Cell>();
             foreach (Column column in columns_)
             {
-                Cell cell = existing.Find(c => c.FieldName == column.FieldName);
+                Cell cell = existing.Find(c => !c.auto_ && c.FieldName == column.FieldName) ?? existing.Find(c => c.FieldName == column.FieldName);
                 if (cell == null)
                 {
                     cell = row.CreateCellInternal(column);
+                    cell.auto_ = true;
                 }
                 cell.row_ = row;
                 cell.ParentColumn = column;
                 cells.Add(cell);
             }
+            // Cells not bound to a field yet (designer code binds them by Initialize after adding them) stay.
+            cells.AddRange(existing.FindAll(c => c.FieldName == null));
             row.RawCells.Reorder(cells);
         }
 
