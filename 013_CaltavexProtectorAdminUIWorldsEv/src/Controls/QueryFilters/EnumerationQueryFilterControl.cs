@@ -11,7 +11,6 @@ using Xceed.UI;
 using Xceed.Editors;
 using Syncfusion.Windows.Forms.Tools;
 using Syncfusion.Windows.Forms;
-using Syncfusion.Windows.Forms.Tools.XPMenus;
 
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils.Common;
