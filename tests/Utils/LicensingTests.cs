@@ -1,5 +1,6 @@
 using System;
 using Caltavex.Utils.Crypto;
+using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
 using Xunit;
 
@@ -18,8 +19,8 @@ namespace Caltavex.Tests.Utils
 
             Assert.Equal(LicenseKeyStatus.Invalid,
                 LicensingUtils.ValidateLicenseKey(key, DateTime.Now, fingerprint, "user", "user@example.com", "<RSAKeyValue/>", AlgorithmId.Sha2));
-            Assert.Throws<ArgumentException>(() =>
-                LicensingUtils.GetLicensingInfoIfValid(key, DateTime.Now, fingerprint, "user", "user@example.com", "<RSAKeyValue/>", AlgorithmId.Sha2));
+            Assert.Equal(Errors.E_INVALID_LICENSE_KEY, Assert.Throws<SOperationAbortedException>(() =>
+                LicensingUtils.GetLicensingInfoIfValid(key, DateTime.Now, fingerprint, "user", "user@example.com", "<RSAKeyValue/>", AlgorithmId.Sha2)).Error);
             Assert.False(new LicensingInfo().IsFeatureEnabled("Reporting"));
         }
     }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Xml;
 using Caltavex.Utils.Scheduler;
+using Caltavex.Utils.Trace;
 using Xunit;
 
 namespace Caltavex.Tests.Utils
@@ -47,7 +48,7 @@ namespace Caltavex.Tests.Utils
                 typeof(CountingTask).Assembly.GetName().Name, typeof(CountingTask).FullName));
             ManualResetEvent ran = new ManualResetEvent(false);
             States_ states = new States_();
-            TasksScheduler scheduler = new TasksScheduler(doc.DocumentElement,
+            TasksScheduler scheduler = new TasksScheduler(new Tracer(new NullTraceWriter()), doc.DocumentElement,
                 (IDictionary<string, object>)new Dictionary<string, object> { { "signal", ran } });
             scheduler.TasksStateManager = states;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Remoting.Lifetime;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.Broadcast
 {
@@ -10,6 +11,7 @@ namespace Caltavex.Utils.Broadcast
     /// </summary>
     public class MessageBroadcasterClient : MarshalByRefObject, IMessageBroadcaster, IMessageBroadcastReceiver, IDisposable
     {
+        private readonly Tracer tracer_;
         private readonly IMessageBroadcasterServer server_;
         private readonly string sourceName_;
         private readonly ISponsor sponsor_;
@@ -18,11 +20,13 @@ namespace Caltavex.Utils.Broadcast
 
         /// <summary>
         /// Creates a client of the server broadcasting under the given source name; the sponsor
-        /// keeps the client's remoting lease alive while the server holds it.
+        /// keeps the client's remoting lease alive while the server holds it. Failures are traced.
         /// </summary>
-        internal MessageBroadcasterClient(IMessageBroadcasterServer server, string sourceName, ISponsor sponsor)
+        public MessageBroadcasterClient(Tracer tracer, IMessageBroadcasterServer server, string sourceName, ISponsor sponsor)
         {
+            if (tracer == null) throw new ArgumentNullException("tracer");
             if (server == null) throw new ArgumentNullException("server");
+            tracer_ = tracer;
             server_ = server;
             sourceName_ = sourceName;
             sponsor_ = sponsor;
@@ -57,6 +61,14 @@ namespace Caltavex.Utils.Broadcast
         }
 
         /// <summary>
+        /// Removes a handler added by AddMessageBroadcastHandler.
+        /// </summary>
+        internal void RemoveMessageBroadcastHandler(MessageBroadcastHandler handler)
+        {
+            lock (handlers_) handlers_.RemoveAll(pair => pair.Key == handler);
+        }
+
+        /// <summary>
         /// Broadcasts the message without an argument.
         /// </summary>
         public bool BroadcastMessage(string messageName)
@@ -73,8 +85,9 @@ namespace Caltavex.Utils.Broadcast
             {
                 return server_.Broadcast(sourceName_, messageName, args);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                tracer_.Error(e, "Failed to broadcast message {0}", messageName);
                 return false;
             }
         }
@@ -94,9 +107,10 @@ namespace Caltavex.Utils.Broadcast
                     {
                         handler.Key(this, sourceName, messageName, args);
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
                         // A failing handler is the receiver's own matter, not a failed delivery.
+                        tracer_.Error(e, "A handler of message {0} failed", messageName);
                     }
                 }
             }

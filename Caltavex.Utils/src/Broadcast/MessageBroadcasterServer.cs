@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Remoting.Lifetime;
 using System.Threading;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.Broadcast
 {
@@ -15,6 +16,7 @@ namespace Caltavex.Utils.Broadcast
         private readonly Dictionary<string, List<IMessageBroadcastReceiver>> subscribers_ =
             new Dictionary<string, List<IMessageBroadcastReceiver>>();
         private readonly object sendLock_ = new object();
+        private readonly Tracer tracer_;
         private readonly ISponsor sponsor_;
         private readonly int maxRetries_;
         private readonly int retryDelayInSeconds_;
@@ -25,10 +27,12 @@ namespace Caltavex.Utils.Broadcast
         public event EventHandler BroadcastFailed;
 
         /// <summary>
-        /// Creates the server; the sponsor keeps its remoting lease alive.
+        /// Creates the server tracing failed deliveries; the sponsor keeps its remoting lease alive.
         /// </summary>
-        internal MessageBroadcasterServer(ISponsor sponsor, int maxRetries, int retryDelayInSeconds)
+        public MessageBroadcasterServer(Tracer tracer, ISponsor sponsor, int maxRetries, int retryDelayInSeconds)
         {
+            if (tracer == null) throw new ArgumentNullException("tracer");
+            tracer_ = tracer;
             sponsor_ = sponsor;
             maxRetries_ = Math.Max(0, maxRetries);
             retryDelayInSeconds_ = Math.Max(0, retryDelayInSeconds);
@@ -88,6 +92,7 @@ namespace Caltavex.Utils.Broadcast
                 {
                     if (!Deliver_(receiver, sourceName, messageName, args))
                     {
+                        tracer_.Warning("Message {0} of {1} could not be delivered: the receiver is dropped", messageName, sourceName);
                         delivered = false;
                         Unsubscribe(receiver);
                     }
@@ -106,8 +111,9 @@ namespace Caltavex.Utils.Broadcast
                     receiver.Receive(sourceName, messageName, args);
                     return true;
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    tracer_.Debug(e, "Delivery {0} of message {1} failed", attempt + 1, messageName);
                     if (attempt >= maxRetries_) return false;
                     Thread.Sleep(retryDelayInSeconds_ * 1000);
                 }

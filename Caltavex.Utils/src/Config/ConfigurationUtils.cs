@@ -38,14 +38,11 @@ namespace Caltavex.Utils.Config
                 }
                 else
                 {
-                    Type type = value.GetType();
-                    if (type != typeof(string))
+                    if (!(value is string))
                     {
-                        item.SetAttribute(TypeAttribute_, type.Assembly == typeof(string).Assembly
-                            ? type.FullName : type.FullName + ", " + type.Assembly.GetName().Name);
+                        item.SetAttribute(TypeAttribute_, TypeName_(value.GetType()));
                     }
-                    item.InnerText = value is DateTime ? ((DateTime)value).ToString("o", CultureInfo.InvariantCulture)
-                        : TypeDescriptor.GetConverter(type).ConvertToInvariantString(value);
+                    item.InnerText = ToText_(value);
                 }
                 root.AppendChild(item);
             }
@@ -158,23 +155,46 @@ namespace Caltavex.Utils.Config
             return null;
         }
 
+        /// <summary>The name a value's type is stored under (assembly-qualified outside mscorlib).</summary>
+        internal static string TypeName_(Type type)
+        {
+            return type.Assembly == typeof(string).Assembly ? type.FullName : type.FullName + ", " + type.Assembly.GetName().Name;
+        }
+
+        /// <summary>A value in invariant form (DateTime in round-trip form, bytes in Base64).</summary>
+        internal static string ToText_(object value)
+        {
+            return value is byte[] ? Convert.ToBase64String((byte[])value)
+                : value is DateTime ? ((DateTime)value).ToString("o", CultureInfo.InvariantCulture)
+                : TypeDescriptor.GetConverter(value.GetType()).ConvertToInvariantString(value);
+        }
+
+        /// <summary>The value of the stored type name (a string when empty) read from its invariant form.</summary>
+        internal static object FromText_(string typeName, string text)
+        {
+            if (string.IsNullOrEmpty(typeName))
+            {
+                return text;
+            }
+            Type type = Type.GetType(typeName, true);
+            if (type == typeof(byte[]))
+            {
+                return Convert.FromBase64String(text);
+            }
+            if (type == typeof(DateTime))
+            {
+                return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            }
+            return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
+        }
+
         private static object ReadValue_(XmlElement item)
         {
             if (item.GetAttribute(NullAttribute_) == "true")
             {
                 return null;
             }
-            string typeName = item.GetAttribute(TypeAttribute_);
-            if (typeName.Length == 0)
-            {
-                return item.InnerText;
-            }
-            Type type = Type.GetType(typeName, true);
-            if (type == typeof(DateTime))
-            {
-                return DateTime.Parse(item.InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-            }
-            return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(item.InnerText);
+            return FromText_(item.GetAttribute(TypeAttribute_), item.InnerText);
         }
     }
 }

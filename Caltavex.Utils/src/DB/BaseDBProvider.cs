@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Text;
 using Caltavex.Utils.DB.Sql;
 using Caltavex.Utils.Exceptions.DB;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.DB
 {
@@ -19,12 +20,22 @@ namespace Caltavex.Utils.DB
 
         internal readonly DBProviders Kind;
 
-        internal BaseDBProvider(DBInfo dbInfo, DBProviders kind)
+        /// <summary>
+        /// Traces the statements of the managers made without a tracer of their own.
+        /// </summary>
+        internal readonly Tracer Tracer;
+
+        internal BaseDBProvider(Tracer tracer, DBInfo dbInfo, DBProviders kind)
         {
             if (dbInfo == null)
             {
                 throw new ArgumentNullException("dbInfo");
             }
+            if (tracer == null)
+            {
+                throw new ArgumentNullException("tracer");
+            }
+            Tracer = tracer;
             dbInfo_ = dbInfo;
             Kind = kind;
         }

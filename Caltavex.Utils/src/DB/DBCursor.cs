@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Caltavex.Utils.DB.Sql;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.DB
 {
@@ -12,10 +13,12 @@ namespace Caltavex.Utils.DB
     internal sealed class DBCursor : IDbCursor
     {
         private readonly BaseDBProvider provider_;
+        private readonly Tracer tracer_;
 
-        internal DBCursor(BaseDBProvider provider)
+        internal DBCursor(BaseDBProvider provider, Tracer tracer)
         {
             provider_ = provider;
+            tracer_ = tracer;
             Id = Guid.NewGuid().ToString();
         }
 
@@ -25,7 +28,7 @@ namespace Caltavex.Utils.DB
 
         public DataTable Fetch(ulong offset, ulong count, out bool hasMoreRows)
         {
-            using (DBManager manager = new DBManager(provider_))
+            using (DBManager manager = new DBManager(provider_, tracer_))
             {
                 List<DBParameter> parameters;
                 string sql = manager.Render(Query, null, out parameters);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Xml;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.DB
 {
@@ -13,10 +14,11 @@ namespace Caltavex.Utils.DB
     {
         /// <summary>
         /// Writes the rows of the table that meet the condition (every row when null), of the
-        /// given columns (every column when null or empty), after the offline filters.
+        /// given columns (every column when null or empty), after the offline filters; the
+        /// tracer notes how many rows were written.
         /// </summary>
         public static void WriteXml(DBManager dbManager, string tableName, string[] columnNames, IPredicate where,
-                                    IOfflineFilterProvider[] offlineFilterProviders, TextWriter writer)
+                                    IOfflineFilterProvider[] offlineFilterProviders, TextWriter writer, Tracer tracer)
         {
             IQueryBuilder builder = dbManager.QueryBuilder;
             List<IColumn> columns = new List<IColumn>();
@@ -31,6 +33,7 @@ namespace Caltavex.Utils.DB
             }
             table.TableName = tableName;
             table.WriteXml(writer, XmlWriteMode.WriteSchema);
+            tracer.Debug("Wrote {0} rows of table {1}", table.Rows.Count, tableName);
         }
 
         /// <summary>

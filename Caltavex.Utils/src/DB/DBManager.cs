@@ -6,6 +6,7 @@ using System.Data.Common;
 using System.Text;
 using Caltavex.Utils.DB.Sql;
 using Caltavex.Utils.Exceptions.DB;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.DB
 {
@@ -17,19 +18,26 @@ namespace Caltavex.Utils.DB
     public class DBManager : IDisposable
     {
         private readonly BaseDBProvider provider_;
+        private readonly Tracer tracer_;
         private DbConnection connection_;
         private DbTransaction transaction_;
 
         /// <summary>
-        /// A manager of the provider's database, not connected yet.
+        /// A manager of the provider's database, not connected yet; the tracer traces the
+        /// statements it runs (at Debug level).
         /// </summary>
-        public DBManager(IDBProvider provider)
+        public DBManager(IDBProvider provider, Tracer tracer)
         {
             if (provider == null)
             {
                 throw new ArgumentNullException("provider");
             }
+            if (tracer == null)
+            {
+                throw new ArgumentNullException("tracer");
+            }
             provider_ = (BaseDBProvider)provider;
+            tracer_ = tracer;
         }
 
         /// <summary>
@@ -250,7 +258,7 @@ namespace Caltavex.Utils.DB
         /// </summary>
         public IDbCursor CreateDbCursor()
         {
-            return new DBCursor(provider_);
+            return new DBCursor(provider_, tracer_);
         }
 
         #endregion
@@ -455,6 +463,7 @@ namespace Caltavex.Utils.DB
 
         private DbCommand Command_(string sql, List<DBParameter> parameters)
         {
+            tracer_.Debug("SQL: {0}", sql);
             Connect();
             DbCommand command = connection_.CreateCommand();
             command.CommandText = sql;

@@ -1,5 +1,6 @@
 using System;
 using Caltavex.Utils.DB.SQLite;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.DB
 {
@@ -9,18 +10,19 @@ namespace Caltavex.Utils.DB
     public static class DBProviderFactory
     {
         /// <summary>
-        /// The provider of the database of the connection details.
+        /// The provider of the database of the connection details; the tracer traces the
+        /// statements of its managers.
         /// </summary>
-        public static IDBProvider GetDBProvider(DBInfo dbInfo)
+        public static IDBProvider GetDBProvider(Tracer tracer, DBInfo dbInfo)
         {
-            return GetDBProvider(dbInfo, 0, 0);
+            return GetDBProvider(tracer, dbInfo, 0, 0);
         }
 
         /// <summary>
         /// The provider of the database, its connection pool kept between the given sizes
         /// (the ADO.NET provider's defaults when maxPoolSize is 0).
         /// </summary>
-        public static IDBProvider GetDBProvider(DBInfo dbInfo, int minPoolSize, int maxPoolSize)
+        public static IDBProvider GetDBProvider(Tracer tracer, DBInfo dbInfo, int minPoolSize, int maxPoolSize)
         {
             if (dbInfo == null)
             {
@@ -29,11 +31,11 @@ namespace Caltavex.Utils.DB
             switch (dbInfo.DBProvider)
             {
                 case DBProviders.MySql:
-                    return new MySqlDBProvider(dbInfo, minPoolSize, maxPoolSize);
+                    return new MySqlDBProvider(tracer, dbInfo, minPoolSize, maxPoolSize);
                 case DBProviders.MSSql:
-                    return new SqlServerDBProvider(dbInfo, minPoolSize, maxPoolSize);
+                    return new SqlServerDBProvider(tracer, dbInfo, minPoolSize, maxPoolSize);
                 case DBProviders.SQLite:
-                    return new SQLiteDBProvider(dbInfo);
+                    return new SQLiteDBProvider(tracer, dbInfo);
                 default:
                     throw new NotSupportedException("No provider for " + dbInfo.DBProvider);
             }

@@ -1,5 +1,6 @@
 using System.Data.Common;
 using Caltavex.Utils.Exceptions.DB;
+using Caltavex.Utils.Trace;
 using MySqlConnector;
 
 namespace Caltavex.Utils.DB
@@ -12,7 +13,7 @@ namespace Caltavex.Utils.DB
         private readonly int minPoolSize_;
         private readonly int maxPoolSize_;
 
-        internal MySqlDBProvider(DBInfo dbInfo, int minPoolSize, int maxPoolSize) : base(dbInfo, DBProviders.MySql)
+        internal MySqlDBProvider(Tracer tracer, DBInfo dbInfo, int minPoolSize, int maxPoolSize) : base(tracer, dbInfo, DBProviders.MySql)
         {
             minPoolSize_ = minPoolSize;
             maxPoolSize_ = maxPoolSize;

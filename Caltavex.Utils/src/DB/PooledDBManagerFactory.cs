@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.DB
 {
@@ -11,10 +12,11 @@ namespace Caltavex.Utils.DB
     {
         private readonly IDBProvider provider_;
         private readonly Stack<DBManager> idle_ = new Stack<DBManager>();
+        private Tracer tracer_;
         private bool disposed_;
 
         /// <summary>
-        /// A factory of managers of the provider's database.
+        /// A factory of managers of the provider's database, traced by the provider's tracer.
         /// </summary>
         public PooledDBManagerFactory(IDBProvider provider)
         {
@@ -23,6 +25,7 @@ namespace Caltavex.Utils.DB
                 throw new ArgumentNullException("provider");
             }
             provider_ = provider;
+            tracer_ = ((BaseDBProvider)provider).Tracer;
         }
 
         /// <summary>
@@ -31,6 +34,31 @@ namespace Caltavex.Utils.DB
         public static PooledDBManagerFactory Instance(IDBProvider provider)
         {
             return new PooledDBManagerFactory(provider);
+        }
+
+        /// <summary>
+        /// A new factory of managers of the provider's database, traced by the tracer.
+        /// </summary>
+        public static PooledDBManagerFactory Instance(Tracer tracer, IDBProvider provider)
+        {
+            PooledDBManagerFactory factory = new PooledDBManagerFactory(provider);
+            factory.Tracer = tracer;
+            return factory;
+        }
+
+        /// <summary>
+        /// The tracer of the managers made from now on.
+        /// </summary>
+        public Tracer Tracer
+        {
+            set
+            {
+                if (value == null)
+                {
+                    throw new ArgumentNullException("value");
+                }
+                tracer_ = value;
+            }
         }
 
         /// <summary>
@@ -54,7 +82,7 @@ namespace Caltavex.Utils.DB
                     idle.Dispose();
                 }
             }
-            DBManager manager = new DBManager(provider_);
+            DBManager manager = new DBManager(provider_, tracer_);
             manager.Connect();
             return manager;
         }

@@ -1,6 +1,7 @@
 using System.Data.Common;
 using System.Data.SqlClient;
 using Caltavex.Utils.Exceptions.DB;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.DB
 {
@@ -12,7 +13,7 @@ namespace Caltavex.Utils.DB
         private readonly int minPoolSize_;
         private readonly int maxPoolSize_;
 
-        internal SqlServerDBProvider(DBInfo dbInfo, int minPoolSize, int maxPoolSize) : base(dbInfo, DBProviders.MSSql)
+        internal SqlServerDBProvider(Tracer tracer, DBInfo dbInfo, int minPoolSize, int maxPoolSize) : base(tracer, dbInfo, DBProviders.MSSql)
         {
             minPoolSize_ = minPoolSize;
             maxPoolSize_ = maxPoolSize;

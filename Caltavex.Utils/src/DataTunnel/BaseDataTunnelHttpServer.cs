@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Web;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.DataTunnel
 {
@@ -70,6 +72,7 @@ namespace Caltavex.Utils.DataTunnel
                 }
                 catch (Exception e)
                 {
+                    Tracer_.Warning(e, "{0}: session {1} sent unreadable data", ServerName_, session.SessionUID);
                     session.SessionError = SessionErrors.InvalidData;
                     HandleError_(session, e.Message);
                     context.Response.StatusCode = 400;
@@ -82,6 +85,7 @@ namespace Caltavex.Utils.DataTunnel
             }
             catch (Exception e)
             {
+                Tracer_.Error(e, "{0}: session {1} failed", ServerName_, session.SessionUID);
                 session.SessionError = SessionErrors.ServerError;
                 HandleError_(session, e.ToString());
                 context.Response.StatusCode = 500;
@@ -96,6 +100,11 @@ namespace Caltavex.Utils.DataTunnel
         /// Sets the server up for its first request.
         /// </summary>
         protected abstract void Init_();
+
+        /// <summary>
+        /// The tracer of the server's requests.
+        /// </summary>
+        protected abstract Tracer Tracer_ { get; }
 
         /// <summary>
         /// Answers a request dictionary.
@@ -118,11 +127,14 @@ namespace Caltavex.Utils.DataTunnel
         protected virtual void HandleError_(DataTunnelServerSession session, string errorInformation) { }
 
         /// <summary>
-        /// Records the server's name; called from Init_.
+        /// Records the server's name; called from Init_ with the server's configuration (whose
+        /// items are the subclass's: the base reads none of them).
         /// </summary>
-        internal void InitDataTunnelServer_(string serverName)
+        protected void InitDataTunnelServer_(IConfiguration config, string serverName)
         {
+            if (config == null) throw new ArgumentNullException("config");
             ServerName_ = serverName;
+            Tracer_.Info("Data tunnel server {0} initialized", serverName);
         }
     }
 }

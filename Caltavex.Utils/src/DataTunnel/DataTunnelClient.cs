@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.DataTunnel
 {
@@ -83,10 +85,16 @@ namespace Caltavex.Utils.DataTunnel
                 }
                 catch (WebException e)
                 {
+                    manager_.Tracer_.Warning(e, "Session {0}: sending to {1} failed", SessionUID, url);
                     SessionError = e.Response != null ? SessionErrors.ServerError : SessionErrors.SocketError;
+                    // The server's certificate is no longer trusted: the certificates registered
+                    // for the servers were taken out of the store.
+                    CertificateStoreTamperedDelegate tampered = manager_.CertificateStoreTamperedCallback;
+                    if (e.Status == WebExceptionStatus.TrustFailure && tampered != null) tampered();
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    manager_.Tracer_.Warning(e, "Session {0}: the answer of {1} can't be read", SessionUID, url);
                     SessionError = SessionErrors.InvalidData;
                 }
             }
@@ -107,6 +115,12 @@ namespace Caltavex.Utils.DataTunnel
     }
 
     /// <summary>
+    /// Called when a server's certificate is no longer trusted, the certificate store having
+    /// been changed.
+    /// </summary>
+    public delegate void CertificateStoreTamperedDelegate();
+
+    /// <summary>
     /// Sends request dictionaries to data tunnel servers in the background, by priority, and
     /// keeps the sessions until they are closed so a failed one can be sent again.
     /// </summary>
@@ -122,15 +136,26 @@ namespace Caltavex.Utils.DataTunnel
 
         /// <summary>
         /// Creates a manager whose data files go to the repositories and whose requests go
-        /// through the HTTP provider.
+        /// through the HTTP provider; failed transfers are traced. The agent's service
+        /// configuration is taken as well, though the manager reads none of its items.
         /// </summary>
-        internal DataTunnelClientManager(IRawBytesRepository tempRepository, IRawBytesRepository largeFilesRepository, HttpProvider http)
+        public DataTunnelClientManager(IRawBytesRepository tempRepository, IRawBytesRepository largeFilesRepository, HttpProvider http,
+            IConfiguration serviceConfig, Tracer tracer)
         {
             if (http == null) throw new ArgumentNullException("http");
+            if (tracer == null) throw new ArgumentNullException("tracer");
+            Tracer_ = tracer;
             tempRepository_ = tempRepository;
             largeFilesRepository_ = largeFilesRepository;
             http_ = http;
         }
+
+        /// <summary>
+        /// Called when a server's certificate is no longer trusted (none when null).
+        /// </summary>
+        public CertificateStoreTamperedDelegate CertificateStoreTamperedCallback { get; set; }
+
+        internal Tracer Tracer_ { get; private set; }
 
         /// <summary>Starts the sending thread.</summary>
         public void Init()

@@ -5,6 +5,8 @@ using System.Globalization;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.Exceptions;
 
 namespace Caltavex.Utils.IIS
 {
@@ -71,14 +73,14 @@ namespace Caltavex.Utils.IIS
         /// <summary>
         /// The id of the named web site.
         /// </summary>
-        /// <exception cref="KeyNotFoundException">No site has that name.</exception>
+        /// <exception cref="SOperationAbortedException">No site has that name (E_NOT_FOUND).</exception>
         public string GetWebSiteId(string webSiteName)
         {
             foreach (XmlElement site in document_.DocumentElement.SelectNodes("site"))
             {
                 if (string.Equals(site.GetAttribute("name"), webSiteName, StringComparison.OrdinalIgnoreCase)) return site.GetAttribute("id");
             }
-            throw new KeyNotFoundException(string.Format("Web site '{0}' does not exist", webSiteName));
+            throw SOperationAbortedException.WithFormat(Errors.E_NOT_FOUND, "Web site '{0}' does not exist", webSiteName);
         }
 
         /// <summary>
@@ -231,6 +233,28 @@ namespace Caltavex.Utils.IIS
             Save_();
         }
 
+        /// <summary>
+        /// Enables or disables BITS uploads on the virtual directory (on the whole site when its
+        /// name is null), with the settings of the configuration (none when null); true when set.
+        /// </summary>
+        public bool SetBITSUploadConfiguration(string webSiteId, string virtualDirName, bool enabled, IConfiguration config)
+        {
+            XmlElement target = virtualDirName == null ? Site_(webSiteId) : VD_(webSiteId, virtualDirName);
+            XmlElement bits = target["bits"];
+            if (bits != null) target.RemoveChild(bits);
+            bits = (XmlElement)target.AppendChild(document_.CreateElement("bits"));
+            bits.SetAttribute("uploadEnabled", enabled.ToString());
+            if (config != null)
+            {
+                foreach (XmlElement item in ConfigurationUtils.ToXml(config).DocumentElement.ChildNodes)
+                {
+                    bits.AppendChild(document_.ImportNode(item, true));
+                }
+            }
+            Save_();
+            return true;
+        }
+
         /// <summary>Allows or denies reading a path inside the virtual directory.</summary>
         public void SetReadAccess(string webSiteId, string virtualDirName, string relativePath, bool readAccess)
         {
@@ -273,7 +297,7 @@ namespace Caltavex.Utils.IIS
         public void SetExistingAppPoolParams(string appPoolName, AppPoolParams parameters)
         {
             XmlElement pool = FindPool_(appPoolName);
-            if (pool == null) throw new KeyNotFoundException(string.Format("Application pool '{0}' does not exist", appPoolName));
+            if (pool == null) throw SOperationAbortedException.WithFormat(Errors.E_NOT_FOUND, "Application pool '{0}' does not exist", appPoolName);
             foreach (KeyValuePair<string, object> property in parameters.Properties)
             {
                 pool.SetAttribute(property.Key, Convert.ToString(property.Value, CultureInfo.InvariantCulture));
@@ -310,7 +334,7 @@ namespace Caltavex.Utils.IIS
         private XmlElement Site_(string webSiteId)
         {
             XmlElement site = FindSite_(webSiteId);
-            if (site == null) throw new KeyNotFoundException(string.Format("Web site {0} does not exist", webSiteId));
+            if (site == null) throw SOperationAbortedException.WithFormat(Errors.E_NOT_FOUND, "Web site {0} does not exist", webSiteId);
             return site;
         }
 
@@ -326,7 +350,7 @@ namespace Caltavex.Utils.IIS
         private XmlElement VD_(string webSiteId, string virtualDirName)
         {
             XmlElement vd = FindVD_(webSiteId, virtualDirName);
-            if (vd == null) throw new KeyNotFoundException(string.Format("Virtual directory '{0}' does not exist", virtualDirName));
+            if (vd == null) throw SOperationAbortedException.WithFormat(Errors.E_NOT_FOUND, "Virtual directory '{0}' does not exist", virtualDirName);
             return vd;
         }
 

@@ -4,6 +4,7 @@ using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Text;
 using Caltavex.Utils.Crypto;
+using Caltavex.Utils.Exceptions;
 
 namespace Caltavex.Utils.Licensing
 {
@@ -51,23 +52,30 @@ namespace Caltavex.Utils.Licensing
         /// <summary>
         /// The license a valid key grants.
         /// </summary>
-        /// <exception cref="ArgumentException">The key is not valid (see <see cref="ValidateLicenseKey"/>).</exception>
+        /// <exception cref="SOperationAbortedException">The key is not valid (E_INVALID_LICENSE_KEY with the
+        /// <see cref="LicenseKeyStatus"/>; see <see cref="ValidateLicenseKey"/>).</exception>
         public static ILicensingInfo GetLicensingInfoIfValid(string licenseKey64, DateTime installationDate, string machineFingerprint,
             string userName, string email, string licensingPublicKey, AlgorithmId signatureAlgorithm)
         {
             LicenseKeyStatus status = ValidateLicenseKey(licenseKey64, installationDate, machineFingerprint, userName, email,
                 licensingPublicKey, signatureAlgorithm);
-            throw new ArgumentException(string.Format("The license key is refused ({0})", status), "licenseKey64");
+            throw Refused_(status);
         }
 
         /// <summary>
         /// The license a key grants, read without checking its signature.
         /// </summary>
-        /// <exception cref="ArgumentException">The key cannot be read: no key format is known.</exception>
+        /// <exception cref="SOperationAbortedException">The key cannot be read (E_INVALID_LICENSE_KEY with the
+        /// <see cref="LicenseKeyStatus"/>): no key format is known.</exception>
         public static ILicensingInfo GetLicensingInfo(string licenseKey64, DateTime installationDate, string machineFingerprint)
         {
             LicenseKeyStatus status = string.IsNullOrEmpty(licenseKey64) ? LicenseKeyStatus.LicenseDoesntExist : LicenseKeyStatus.Invalid;
-            throw new ArgumentException(string.Format("The license key is refused ({0})", status), "licenseKey64");
+            throw Refused_(status);
+        }
+
+        private static SOperationAbortedException Refused_(LicenseKeyStatus status)
+        {
+            return SOperationAbortedException.WithFormat(Errors.E_INVALID_LICENSE_KEY, "The license key is refused ({0})", status);
         }
     }
 }

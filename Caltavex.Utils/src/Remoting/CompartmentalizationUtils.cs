@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using Caltavex.Utils.Exceptions;
 
 namespace Caltavex.Utils.Remoting
 {
@@ -16,7 +17,8 @@ namespace Caltavex.Utils.Remoting
         /// Throws unless every container is one of the allowed ones; no allowed containers (null
         /// or empty) means the role is not limited.
         /// </summary>
-        /// <exception cref="UnauthorizedAccessException">A container lies outside the allowed ones.</exception>
+        /// <exception cref="SOperationAbortedException">A container lies outside the allowed ones
+        /// (COMPARTMENTALIZATION_ACCESS_DENIED).</exception>
         public static void ValidateContainers(IList<uint> allowedContainers, IEnumerable<uint> containers)
         {
             if (allowedContainers == null || allowedContainers.Count == 0 || containers == null) return;
@@ -24,7 +26,8 @@ namespace Caltavex.Utils.Remoting
             {
                 if (!allowedContainers.Contains(container))
                 {
-                    throw new UnauthorizedAccessException(string.Format("The user is not allowed to access container {0}", container));
+                    throw SOperationAbortedException.WithFormat(Errors.COMPARTMENTALIZATION_ACCESS_DENIED,
+                        "The user is not allowed to access container {0}", container);
                 }
             }
         }

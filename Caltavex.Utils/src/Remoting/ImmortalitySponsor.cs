@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Remoting.Lifetime;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.Remoting
 {
@@ -8,9 +9,15 @@ namespace Caltavex.Utils.Remoting
     /// </summary>
     public class ImmortalitySponsor : MarshalByRefObject, ISponsor
     {
-        // The public constructor (added with the tracing library) takes the tracer the sponsor reports to.
-        internal ImmortalitySponsor()
+        private readonly Tracer tracer_;
+
+        /// <summary>
+        /// A sponsor tracing its renewals to the tracer.
+        /// </summary>
+        public ImmortalitySponsor(Tracer tracer)
         {
+            if (tracer == null) throw new ArgumentNullException("tracer");
+            tracer_ = tracer;
         }
 
         /// <summary>
@@ -19,7 +26,9 @@ namespace Caltavex.Utils.Remoting
         public TimeSpan Renewal(ILease lease)
         {
             TimeSpan renewal = lease != null ? lease.InitialLeaseTime : TimeSpan.Zero;
-            return renewal < TimeSpan.FromMinutes(1) ? TimeSpan.FromMinutes(1) : renewal;
+            renewal = renewal < TimeSpan.FromMinutes(1) ? TimeSpan.FromMinutes(1) : renewal;
+            tracer_.Debug("Lease renewed for {0}", renewal);
+            return renewal;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Remoting.Lifetime;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.Remoting
 {
@@ -16,6 +17,7 @@ namespace Caltavex.Utils.Remoting
         /// </summary>
         public delegate void LifetimeNotRenewedHandler();
 
+        private readonly Tracer tracer_;
         private readonly TimeSpan keepAliveTimeout_;
         private readonly TimeSpan keepAliveRenewal_;
         private readonly object lock_ = new object();
@@ -27,9 +29,15 @@ namespace Caltavex.Utils.Remoting
         /// </summary>
         public event LifetimeNotRenewedHandler LifetimeNotRenewed;
 
-        // The public constructor (added with the tracing library) also takes the tracer the sponsor reports to.
-        internal KeepAliveSponsor(TimeSpan keepAliveTimeout, TimeSpan keepAliveRenewal)
+        /// <summary>
+        /// A sponsor renewing by <paramref name="keepAliveRenewal"/> while the client calls
+        /// <see cref="KeepAlive"/> at least once per <paramref name="keepAliveTimeout"/>; it traces
+        /// to the tracer.
+        /// </summary>
+        public KeepAliveSponsor(Tracer tracer, TimeSpan keepAliveTimeout, TimeSpan keepAliveRenewal)
         {
+            if (tracer == null) throw new ArgumentNullException("tracer");
+            tracer_ = tracer;
             keepAliveTimeout_ = keepAliveTimeout;
             keepAliveRenewal_ = keepAliveRenewal;
             lastKeepAlive_ = DateTime.UtcNow;
@@ -70,6 +78,7 @@ namespace Caltavex.Utils.Remoting
                 fire = !expired_;
                 expired_ = true;
             }
+            if (fire) tracer_.Info("The client was silent for more than {0}: the lease is not renewed", keepAliveTimeout_);
             LifetimeNotRenewedHandler handler = LifetimeNotRenewed;
             if (fire && handler != null) handler();
             return TimeSpan.Zero;

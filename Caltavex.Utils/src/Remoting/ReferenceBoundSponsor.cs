@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Remoting.Lifetime;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.Remoting
 {
@@ -9,12 +10,17 @@ namespace Caltavex.Utils.Remoting
     /// </summary>
     public class ReferenceBoundSponsor : MarshalByRefObject, ISponsor
     {
+        private readonly Tracer tracer_;
         private readonly WeakReference reference_;
 
-        // The public constructor (added with the tracing library) also takes the tracer the sponsor reports to.
-        internal ReferenceBoundSponsor(WeakReference reference)
+        /// <summary>
+        /// A sponsor bound to the object of the reference, tracing to the tracer.
+        /// </summary>
+        public ReferenceBoundSponsor(Tracer tracer, WeakReference reference)
         {
+            if (tracer == null) throw new ArgumentNullException("tracer");
             if (reference == null) throw new ArgumentNullException("reference");
+            tracer_ = tracer;
             reference_ = reference;
         }
 
@@ -23,7 +29,11 @@ namespace Caltavex.Utils.Remoting
         /// </summary>
         public TimeSpan Renewal(ILease lease)
         {
-            if (!reference_.IsAlive) return TimeSpan.Zero;
+            if (!reference_.IsAlive)
+            {
+                tracer_.Info("The owner of the sponsored object is gone: the lease is not renewed");
+                return TimeSpan.Zero;
+            }
             TimeSpan renewal = lease != null ? lease.InitialLeaseTime : TimeSpan.Zero;
             return renewal < TimeSpan.FromMinutes(1) ? TimeSpan.FromMinutes(1) : renewal;
         }

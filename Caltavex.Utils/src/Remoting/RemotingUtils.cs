@@ -8,6 +8,7 @@ using System.Runtime.Remoting.Channels.Http;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Lifetime;
 using System.Runtime.Serialization.Formatters;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.Remoting
 {
@@ -82,29 +83,73 @@ namespace Caltavex.Utils.Remoting
             if (channel != null) ChannelServices.UnregisterChannel(channel);
         }
 
-        // The members below are the work of the public RegisterIpcServerChannel,
-        // RegisterImmortalRemotingInstance and RegisterRemotingSingleton, which also take the
-        // tracer they report to and are added with the tracing library.
-
-        private static void RegisterIpcServerChannel_(string portName, string channelName, string authorizedGroup, bool secure)
+        /// <summary>
+        /// Registers an IPC channel listening on the port name (binary formatter, every type
+        /// allowed), reachable by every local user; calls back through it time out after
+        /// <paramref name="timeout"/> milliseconds.
+        /// </summary>
+        public static void RegisterIpcServerChannel(Tracer tracer, string portName, string channelName, int timeout)
         {
+            RegisterIpcServerChannel(tracer, portName, channelName, timeout, null, null, false);
+        }
+
+        /// <summary>
+        /// Registers an IPC channel listening on the port name, through the given server sink
+        /// provider (a binary formatter allowing every type when null), open to the members of the
+        /// authorized group (every local user when null), secured (signed, encrypted) as asked.
+        /// </summary>
+        public static void RegisterIpcServerChannel(Tracer tracer, string portName, string channelName, int timeout,
+                                                    IServerChannelSinkProvider serverSinkProvider, string authorizedGroup, bool secure)
+        {
+            if (tracer == null) throw new ArgumentNullException("tracer");
             IDictionary properties = new Hashtable();
             properties["portName"] = portName;
             properties["name"] = channelName;
+            properties["connectionTimeout"] = timeout;
             if (authorizedGroup != null) properties["authorizedGroup"] = authorizedGroup;
             properties["secure"] = secure;
-            BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
-            provider.TypeFilterLevel = TypeFilterLevel.Full;
-            ChannelServices.RegisterChannel(new IpcServerChannel(properties, provider), secure);
+            if (serverSinkProvider == null)
+            {
+                BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
+                provider.TypeFilterLevel = TypeFilterLevel.Full;
+                serverSinkProvider = provider;
+            }
+            ChannelServices.RegisterChannel(new IpcChannel(properties, null, serverSinkProvider), secure);
+            tracer.Info("IPC channel {0} registered on port {1}", channelName, portName);
         }
 
-        private static void RegisterImmortalRemotingInstance_(MarshalByRefObject instance, string uri, Type type)
+        /// <summary>
+        /// Publishes the instance under a generated URI, its lease renewed as long as the process lives.
+        /// </summary>
+        public static void RegisterImmortalRemotingInstance(Tracer tracer, MarshalByRefObject instance)
         {
-            if (instance == null) throw new ArgumentNullException("instance");
-            if (uri == null) RemotingServices.Marshal(instance);
-            else RemotingServices.Marshal(instance, uri, type);
+            RegisterImmortalRemotingInstance(tracer, instance, null);
+        }
+
+        /// <summary>
+        /// Publishes the instance under the URI, its lease renewed as long as the process lives.
+        /// </summary>
+        public static void RegisterImmortalRemotingInstance(Tracer tracer, MarshalByRefObject instance, string uri)
+        {
+            Publish_(tracer, instance, uri, null);
             ILease lease = RemotingServices.GetLifetimeService(instance) as ILease;
-            if (lease != null) lease.Register(new ImmortalitySponsor());
+            if (lease != null) lease.Register(new ImmortalitySponsor(tracer));
+        }
+
+        /// <summary>
+        /// Publishes the instance as the well-known singleton of the URI, reached as the given type.
+        /// </summary>
+        public static void RegisterRemotingSingleton(Tracer tracer, string uri, MarshalByRefObject instance, Type type)
+        {
+            Publish_(tracer, instance, uri, type);
+        }
+
+        private static void Publish_(Tracer tracer, MarshalByRefObject instance, string uri, Type type)
+        {
+            if (tracer == null) throw new ArgumentNullException("tracer");
+            if (instance == null) throw new ArgumentNullException("instance");
+            ObjRef reference = uri == null ? RemotingServices.Marshal(instance) : RemotingServices.Marshal(instance, uri, type);
+            tracer.Info("{0} published as {1}", instance.GetType().Name, reference.URI);
         }
     }
 }

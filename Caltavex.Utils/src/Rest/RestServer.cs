@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Runtime.Serialization.Json;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.Rest
 {
@@ -12,13 +13,17 @@ namespace Caltavex.Utils.Rest
     {
         private readonly Uri baseUri_;
         private readonly ICredentials credentials_;
+        private readonly Tracer tracer_;
 
-        // The public constructor (added with the tracing library) also takes the tracer the calls
-        // are reported to.
-        internal RestServer(string serverUrl, ICredentials credentials)
+        /// <summary>
+        /// The server at the URL, called with the credentials; the calls are traced to the tracer.
+        /// </summary>
+        public RestServer(string serverUrl, ICredentials credentials, Tracer tracer)
         {
+            if (tracer == null) throw new ArgumentNullException("tracer");
             baseUri_ = new Uri(serverUrl);
             credentials_ = credentials;
+            tracer_ = tracer;
         }
 
         /// <summary>
@@ -30,6 +35,7 @@ namespace Caltavex.Utils.Rest
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(baseUri_, relativeUri));
             request.Method = method;
+            tracer_.Debug("{0} {1}", method, request.RequestUri);
             request.Credentials = credentials_;
             request.PreAuthenticate = true;
             request.ContentType = "application/json";

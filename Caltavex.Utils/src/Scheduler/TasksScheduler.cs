@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using System.Xml;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.Scheduler
 {
@@ -42,6 +43,7 @@ namespace Caltavex.Utils.Scheduler
             public bool Running;
         }
 
+        private readonly Tracer tracer_;
         private readonly Dictionary<string, Entry_> tasks_ = new Dictionary<string, Entry_>();
         private readonly object lock_ = new object();
         private Timer timer_;
@@ -62,22 +64,34 @@ namespace Caltavex.Utils.Scheduler
         public ITaskExecutionValidator TaskExecutionValidator { get; set; }
 
         /// <summary>
-        /// Creates the tasks of the configuration element, initialized with the typed dictionary.
+        /// Creates the tasks of the configuration element, initialized with the typed dictionary;
+        /// the tracer traces the tasks' runs.
         /// </summary>
-        internal TasksScheduler(XmlElement config, IDictionary<string, object> tasksConfig)
-            : this(config, (object)tasksConfig)
+        public TasksScheduler(Tracer tracer, XmlElement config, IDictionary<string, object> tasksConfig)
+            : this(tracer, config, (object)tasksConfig)
         {
         }
 
         /// <summary>
-        /// Creates the tasks of the configuration element, initialized with the plain dictionary.
+        /// Creates the tasks of the configuration element, initialized with the plain dictionary;
+        /// the tracer traces the tasks' runs.
         /// </summary>
-        internal TasksScheduler(XmlElement config, IDictionary tasksConfig)
-            : this(config, (object)tasksConfig)
+        public TasksScheduler(Tracer tracer, XmlElement config, IDictionary tasksConfig)
+            : this(tracer, config, (object)tasksConfig)
         {
         }
 
-        private TasksScheduler(XmlElement config, object tasksConfig)
+        /// <summary>
+        /// A scheduler without tasks yet; the tracer traces the tasks' runs.
+        /// </summary>
+        protected TasksScheduler(Tracer tracer)
+        {
+            if (tracer == null) throw new ArgumentNullException("tracer");
+            tracer_ = tracer;
+        }
+
+        private TasksScheduler(Tracer tracer, XmlElement config, object tasksConfig)
+            : this(tracer)
         {
             if (config == null) throw new ArgumentNullException("config");
             foreach (XmlNode node in config.ChildNodes)
@@ -105,6 +119,7 @@ namespace Caltavex.Utils.Scheduler
                 {
                     AddSchedule(name, new Schedule(scheduleElement));
                 }
+                tracer_.Info("Task {0} created", name);
             }
         }
 
@@ -199,6 +214,26 @@ namespace Caltavex.Utils.Scheduler
             if (TasksStateManager != null) TasksStateManager.Dispose();
         }
 
+        /// <summary>
+        /// Removes every task; runs under way finish on their own.
+        /// </summary>
+        protected void RemoveAllTasks_()
+        {
+            lock (lock_)
+            {
+                tasks_.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Adds a task (replacing one of that name) that runs the given function: it takes
+        /// whether the run is scheduled and the task's stored state and returns its new state.
+        /// </summary>
+        protected void AddTask_(string name, Func<bool, object, object> run)
+        {
+            Add_(name, run);
+        }
+
         private void Add_(string name, Func<bool, object, object> run)
         {
             if (string.IsNullOrEmpty(name)) throw new ArgumentException("A task needs a name", "name");
@@ -269,9 +304,10 @@ namespace Caltavex.Utils.Scheduler
                         if (states != null) states.Write(name, newState);
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
                     // A failed run leaves the stored state as it was; the next run tries again.
+                    tracer_.Error(e, "Task {0} failed", name);
                 }
                 finally
                 {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.WinOS
 {
@@ -20,6 +21,7 @@ namespace Caltavex.Utils.WinOS
         private string password_;
         private IntPtr token_ = IntPtr.Zero;
         private WindowsImpersonationContext context_;
+        private Tracer tracer_;
 
         /// <summary>
         /// An impersonator without credentials (code runs as the current user until
@@ -35,6 +37,15 @@ namespace Caltavex.Utils.WinOS
         public WindowsUserImpersonator(string user, string domain, string password)
         {
             SetCredentials(user, domain, password);
+        }
+
+        /// <summary>
+        /// An impersonator of the given user, tracing its logons to the tracer.
+        /// </summary>
+        public WindowsUserImpersonator(string user, string domain, string password, Tracer tracer)
+            : this(user, domain, password)
+        {
+            tracer_ = tracer;
         }
 
         /// <summary>
@@ -72,9 +83,11 @@ namespace Caltavex.Utils.WinOS
                 if (token_ == IntPtr.Zero && !LogonUser_(user_, domain_, password_, LOGON32_LOGON_NEW_CREDENTIALS_, LOGON32_PROVIDER_WINNT50_, out token_))
                 {
                     token_ = IntPtr.Zero;
+                    if (tracer_ != null) tracer_.Error("Failed to log on user '{0}'", User);
                     throw new Win32Exception(Marshal.GetLastWin32Error(), string.Format("Failed to log on user '{0}'", User));
                 }
                 context_ = WindowsIdentity.Impersonate(token_);
+                if (tracer_ != null) tracer_.Debug("Impersonating '{0}'", User);
             }
         }
 

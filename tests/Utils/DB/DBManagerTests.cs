@@ -5,6 +5,7 @@ using System.IO;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DB.SQLite;
 using Caltavex.Utils.Exceptions.DB;
+using Caltavex.Utils.Trace;
 using Xunit;
 
 namespace Caltavex.Tests.Utils.DB
@@ -15,12 +16,14 @@ namespace Caltavex.Tests.Utils.DB
     /// </summary>
     public class DBManagerTests
     {
+        private static readonly Tracer tracer_ = new Tracer(new NullTraceWriter());
+
         [Fact]
         public void RunsStatementsLocksAndMergeViewsOnMariaDB()
         {
             DBInfo info = new DBInfo("caltavex_test", "caltavex_test", "", "127.0.0.1", "caltavex_test", 3306, 1000000,
                                      DBProviders.MySql, false, "");
-            using (IDBManagerFactory factory = PooledDBManagerFactory.Instance(DBProviderFactory.GetDBProvider(info)))
+            using (IDBManagerFactory factory = PooledDBManagerFactory.Instance(DBProviderFactory.GetDBProvider(tracer_, info)))
             {
                 DBManager db = factory.AcquireConnectedDBManager();
                 IQueryBuilder b = db.QueryBuilder;
@@ -75,7 +78,7 @@ namespace Caltavex.Tests.Utils.DB
             string path = Path.GetTempFileName();
             try
             {
-                using (DBManager db = new DBManager(new SQLiteDBProvider(new DBInfo(string.Empty, path, DBProviders.SQLite))))
+                using (DBManager db = new DBManager(new SQLiteDBProvider(tracer_, new DBInfo(string.Empty, path, DBProviders.SQLite)), tracer_))
                 {
                     IQueryBuilder b = db.QueryBuilder;
                     db.ExecuteNonQuery("CREATE TABLE datastorage (_Key TEXT PRIMARY KEY, _Value TEXT)");

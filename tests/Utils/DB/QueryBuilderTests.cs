@@ -1,4 +1,5 @@
 using Caltavex.Utils.DB;
+using Caltavex.Utils.Trace;
 using Xunit;
 
 namespace Caltavex.Tests.Utils.DB
@@ -10,7 +11,7 @@ namespace Caltavex.Tests.Utils.DB
     {
         private static IQueryBuilder Builder_(DBProviders provider)
         {
-            return DBProviderFactory.GetDBProvider(new DBInfo("u", "p", "", "127.0.0.1", "db", 0, 0, provider, false, ""));
+            return DBProviderFactory.GetDBProvider(new Tracer(new NullTraceWriter()), new DBInfo("u", "p", "", "127.0.0.1", "db", 0, 0, provider, false, ""));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Data.Common;
 using Caltavex.Utils.Exceptions.DB;
+using Caltavex.Utils.Trace;
 using Mono.Data.Sqlite;
 
 namespace Caltavex.Utils.DB.SQLite
@@ -13,7 +14,7 @@ namespace Caltavex.Utils.DB.SQLite
         /// <summary>
         /// The database file of the connection details.
         /// </summary>
-        public SQLiteDBProvider(DBInfo dbInfo) : base(dbInfo, DBProviders.SQLite)
+        public SQLiteDBProvider(Tracer tracer, DBInfo dbInfo) : base(tracer, dbInfo, DBProviders.SQLite)
         {
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Pipes;
 using System.Threading;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.Plugins.Implementations
 {
@@ -12,13 +13,16 @@ namespace Caltavex.Utils.Plugins.Implementations
     public class PipeDispatcherServer
     {
         private readonly string pipeName_;
+        private readonly Tracer tracer_;
         private Thread thread_;
         private volatile bool stopping_;
 
-        /// <summary>Creates the server of the named pipe.</summary>
-        internal PipeDispatcherServer(string pipeName)
+        /// <summary>Creates the server of the named pipe, tracing its clients to the tracer.</summary>
+        public PipeDispatcherServer(string pipeName, Tracer tracer)
         {
+            if (tracer == null) throw new ArgumentNullException("tracer");
             pipeName_ = pipeName;
+            tracer_ = tracer;
         }
 
         /// <summary>Starts serving.</summary>
@@ -61,9 +65,10 @@ namespace Caltavex.Utils.Plugins.Implementations
                             pipe.Flush();
                         }
                     }
-                    catch (IOException)
+                    catch (IOException e)
                     {
                         // The client went away.
+                        tracer_.Debug(e, "Pipe {0}: the client went away", pipeName_);
                     }
                 }
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Utils.ThreadPool.PriorityThreadPool
 {
@@ -26,6 +27,7 @@ namespace Caltavex.Utils.ThreadPool.PriorityThreadPool
             public Thread Thread;
         }
 
+        private readonly Tracer tracer_;
         private readonly object lock_ = new object();
         private readonly List<Item_> queue_ = new List<Item_>();
         private readonly Dictionary<int, Item_> running_ = new Dictionary<int, Item_>();
@@ -47,11 +49,13 @@ namespace Caltavex.Utils.ThreadPool.PriorityThreadPool
         /// <summary>
         /// Creates a pool of 'minThreads' to 'maxThreads' threads; an extra thread ends after
         /// 'idleTimeoutMilliseconds' without work. 'priorityTimeouts' gives, per priority, how
-        /// many milliseconds its work may wait before it goes first.
+        /// many milliseconds its work may wait before it goes first. Failed work is traced.
         /// </summary>
-        internal PriorityThreadPool(int minThreads, int maxThreads, int idleTimeoutMilliseconds, string name,
+        public PriorityThreadPool(Tracer tracer, int minThreads, int maxThreads, int idleTimeoutMilliseconds, string name,
             IDictionary<SchedulerPriority, int> priorityTimeouts)
         {
+            if (tracer == null) throw new ArgumentNullException("tracer");
+            tracer_ = tracer;
             minThreads_ = Math.Max(0, minThreads);
             maxThreads_ = Math.Max(1, maxThreads);
             idleTimeout_ = idleTimeoutMilliseconds;
@@ -167,9 +171,10 @@ namespace Caltavex.Utils.ThreadPool.PriorityThreadPool
                 {
                     Thread.ResetAbort();
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
                     // The work's own failure; the thread goes on with the next work.
+                    tracer_.Error(e, "Work item {0} failed", item.Id);
                 }
                 finally
                 {
