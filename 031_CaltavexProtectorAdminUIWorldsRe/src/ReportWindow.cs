@@ -32,6 +32,7 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
+using Caltavex.Utils.Remoting;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;

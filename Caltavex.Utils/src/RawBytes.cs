@@ -24,7 +24,9 @@ namespace Caltavex.Utils
             /// <summary>In a file of a shadow (file copy) repository.</summary>
             Shadow,
             /// <summary>In memory (same as Memory).</summary>
-            InMemory = Memory
+            InMemory = Memory,
+            /// <summary>In a file, in clear (same as File).</summary>
+            Clear = File
         }
 
         private byte[] data_;
@@ -94,6 +96,7 @@ namespace Caltavex.Utils
             data_ = (byte[])info.GetValue("data", typeof(byte[]));
             string encoding = info.GetString("encoding");
             Encoding = encoding == null ? null : Encoding.GetEncoding(encoding);
+            Id = info.GetString("id");
             DeleteFileOnDisposal = true;
         }
 
@@ -102,6 +105,7 @@ namespace Caltavex.Utils
         {
             info.AddValue("data", GetBytes());
             info.AddValue("encoding", Encoding == null ? null : Encoding.WebName);
+            info.AddValue("id", Id);
         }
 
         /// <summary>Where the data is.</summary>
@@ -115,6 +119,9 @@ namespace Caltavex.Utils
         {
             get { return filePath_; }
         }
+
+        /// <summary>The id its sender gave the data (e.g. a shadow's id), or null.</summary>
+        public string Id { get; set; }
 
         /// <summary>The text encoding of the data, or null.</summary>
         public Encoding Encoding { get; set; }

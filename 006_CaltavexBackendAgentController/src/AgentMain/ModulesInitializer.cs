@@ -39,6 +39,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Files;
 using Caltavex.Utils.Plugins;
 using Caltavex.Utils.Plugins.Implementations;
+using Caltavex.Utils.Proxy;
 using Caltavex.Utils.Scheduler;
 using Caltavex.Utils.Trace;
 

@@ -28,7 +28,6 @@ using CaltavexCommonInspectorEntities = Caltavex.Common.InspectorEntities;
 using CaltavexUtilsCollections = Caltavex.Utils.Collections;
 using CaltavexUtilsXml = Caltavex.Utils.Xml;
 using CaltavexUtilsCompression = Caltavex.Utils.CompressionUtils;
-using CaltavexUtilsSystem = Caltavex.Utils.SystemServices;
 using Services = Caltavex.Backend.Server.Services;
 
 namespace Caltavex.Backend.Server.Events

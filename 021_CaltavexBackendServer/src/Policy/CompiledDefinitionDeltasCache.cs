@@ -5,7 +5,6 @@ using System.Xml;
 using System.IO;
 using System.Globalization;
 using System.Security.Cryptography;
-using Caltavex.UtilsInterop.Exceptions;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;
 using Caltavex.Utils.Collections;

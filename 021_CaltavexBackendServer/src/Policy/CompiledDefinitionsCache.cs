@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using Caltavex.UtilsInterop.Exceptions;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Xml;

@@ -18,7 +18,7 @@ namespace Caltavex.Utils.Files
         long Size { get; }
 
         /// <summary>The tag of the given index (null when not set); setting it stores it.</summary>
-        string this[int tagIndex] { get; set; }
+        string this[uint tagIndex] { get; set; }
 
         /// <summary>Opens the file.</summary>
         FileStream GetStream(FileMode mode, FileAccess access, FileShare share);
@@ -38,6 +38,9 @@ namespace Caltavex.Utils.Files
         /// <summary>Adds a new file of the given name (or path) to the repository.</summary>
         IFileRepositoryFile CreateFile(string path);
 
+        /// <summary>Adds a new file whose name is made of the prefix, the name and the extension.</summary>
+        IFileRepositoryFile CreateFile(string prefix, string name, string extension);
+
         /// <summary>The file of that id, or null.</summary>
         IFileRepositoryFile GetFileById(string id);
 
@@ -51,6 +54,6 @@ namespace Caltavex.Utils.Files
         ICollection<string> GetFileIds();
 
         /// <summary>The ids of the files whose tag of that index has that value.</summary>
-        ICollection<string> GetFileIdsByTagValue(int tagIndex, string value);
+        ICollection<string> GetFileIdsByTagValue(uint tagIndex, string value);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
@@ -9,6 +10,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Xml;
 
+using Caltavex.Utils.Config;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 
@@ -263,6 +265,36 @@ namespace Caltavex.Utils.Resources
         }
 
         /// <summary>
+        /// Copies every string of the resource into the configuration, each under its key, in the
+        /// current culture.
+        /// </summary>
+        public static void ResourceToConfiguration(IConfiguration config, ResourceManager resourceManager)
+        {
+            CompositeResourceManager composite = resourceManager as CompositeResourceManager;
+            if (composite != null)
+            {
+                // The first manager's string of a key wins, as in GetString.
+                for (int i = composite.Managers.Count - 1; i >= 0; i--)
+                {
+                    ResourceToConfiguration(config, composite.Managers[i]);
+                }
+                return;
+            }
+            ResourceSet strings = resourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true);
+            if (strings == null)
+            {
+                return;
+            }
+            foreach (DictionaryEntry entry in strings)
+            {
+                if (entry.Value is string)
+                {
+                    config[(string)entry.Key] = resourceManager.GetString((string)entry.Key, CultureInfo);
+                }
+            }
+        }
+
+        /// <summary>
         /// Replaces every "$$KEY$$" in the text by the string of KEY; tokens without a string stay.
         /// </summary>
         public static string Localize(string text, ResourceManager resourceManager)
@@ -482,6 +514,11 @@ namespace Caltavex.Utils.Resources
                     }
                 }
                 return null;
+            }
+
+            public IList<ResourceManager> Managers
+            {
+                get { return managers_; }
             }
 
             private readonly IList<ResourceManager> managers_;

@@ -7,12 +7,27 @@ namespace Caltavex.Utils
     public static class ArgumentGuard
     {
         /// <summary>Throws <see cref="ArgumentNullException"/> if <paramref name="value"/> is null.</summary>
+        public static void NotNull(object value)
+        {
+            NotNull(value, null);
+        }
+
+        /// <summary>Throws <see cref="ArgumentNullException"/> if <paramref name="value"/> is null.</summary>
         public static void NotNull(object value, string name)
         {
             if (value == null)
             {
                 throw new ArgumentNullException(name);
             }
+        }
+
+        /// <summary>
+        /// Throws <see cref="ArgumentNullException"/> if <paramref name="value"/> is null and
+        /// <see cref="ArgumentException"/> if it is an empty string or collection.
+        /// </summary>
+        public static void NotNullOrEmpty(object value)
+        {
+            NotNullOrEmpty(value, null);
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Caltavex.Utils.Exceptions;
 
 namespace Caltavex.Utils
 {
@@ -27,6 +28,21 @@ namespace Caltavex.Utils
                 }
                 return process.ExitCode;
             }
+        }
+
+        /// <summary>
+        /// Runs a program hidden with the arguments (quoted as needed) and waits up to the timeout
+        /// for its exit code.
+        /// </summary>
+        /// <exception cref="SOperationAbortedException">The program does not exist (InvalidExePath).</exception>
+        /// <exception cref="TimeoutException">The program did not end in time; it is killed.</exception>
+        public static int ExecuteFile(string fileName, TimeSpan timeout, params string[] args)
+        {
+            if (!File.Exists(fileName))
+            {
+                throw SOperationAbortedException.WithFormat(Errors.InvalidExePath, "The program '{0}' does not exist", fileName);
+            }
+            return ExecuteFile(fileName, (int)timeout.TotalMilliseconds, GetArgsCmdLineString(args));
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Text;
+using Caltavex.Utils.Files;
 
 namespace Caltavex.Utils
 {
@@ -162,7 +163,26 @@ namespace Caltavex.Utils
             File.WriteAllBytes(target, data);
         }
 
-        /// <summary>Copies the rest of <paramref name="source"/> to <paramref name="target"/>.</summary>
+        /// <summary>Copies a file to the repository file, replacing its contents.</summary>
+        public static void Copy(string source, IFileRepositoryFile target)
+        {
+            using (FileStream input = new FileStream(source, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (FileStream output = target.GetStream(FileMode.Create, FileAccess.Write, FileShare.None))
+            {
+                input.CopyTo(output);
+            }
+        }
+
+        /// <summary>Writes the data to the repository file, replacing its contents.</summary>
+        public static void Copy(byte[] data, IFileRepositoryFile target)
+        {
+            using (FileStream output = target.GetStream(FileMode.Create, FileAccess.Write, FileShare.None))
+            {
+                output.Write(data, 0, data.Length);
+            }
+        }
+
+        /// <summary>Copies the rest of the source stream to the target stream.</summary>
         public static void Copy(Stream source, Stream target)
         {
             source.CopyTo(target);

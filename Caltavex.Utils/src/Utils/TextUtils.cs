@@ -18,10 +18,52 @@ namespace Caltavex.Utils
             return string.Join(delimiter, strings);
         }
 
+        /// <summary>The items joined by <paramref name="delimiter"/>, each in its string form.</summary>
+        public static string ConcatStrings(string delimiter, IEnumerable items)
+        {
+            List<string> texts = new List<string>();
+            foreach (object item in items)
+            {
+                texts.Add(Convert.ToString(item, CultureInfo.InvariantCulture));
+            }
+            return string.Join(delimiter, texts.ToArray());
+        }
+
+        /// <summary>
+        /// The pairs of keys and values, key and value joined by <paramref name="fieldDelimiter"/>,
+        /// the pairs by <paramref name="recordDelimiter"/> (as <see cref="SplitString"/> reads them).
+        /// </summary>
+        public static string ConcatStrings(string fieldDelimiter, string recordDelimiter, IEnumerator keys, IEnumerator values)
+        {
+            StringBuilder text = new StringBuilder();
+            while (keys.MoveNext() && values.MoveNext())
+            {
+                if (text.Length > 0) text.Append(recordDelimiter);
+                text.Append(Convert.ToString(keys.Current, CultureInfo.InvariantCulture)).Append(fieldDelimiter)
+                    .Append(Convert.ToString(values.Current, CultureInfo.InvariantCulture));
+            }
+            return text.ToString();
+        }
+
         /// <summary>The parts of <paramref name="text"/> between the delimiters.</summary>
         public static ArrayList SplitByDelimiter(string text, string delimiter)
         {
             return new ArrayList(text.Split(new[] { delimiter }, StringSplitOptions.None));
+        }
+
+        /// <summary>
+        /// The parts of <paramref name="text"/> between the delimiters, trimmed when asked; parts
+        /// shorter than <paramref name="minLength"/> are left out.
+        /// </summary>
+        public static ArrayList SplitByDelimiter(string text, string delimiter, int minLength, bool trim)
+        {
+            ArrayList parts = new ArrayList();
+            foreach (string part in text.Split(new[] { delimiter }, StringSplitOptions.None))
+            {
+                string value = trim ? part.Trim() : part;
+                if (value.Length >= minLength) parts.Add(value);
+            }
+            return parts;
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ using Caltavex.Utils;
 using Caltavex.Utils.Async;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
+using RawState = Caltavex.Utils.RawBytes.RawState;
 using Syncfusion.Windows.Forms.Tools.MultiColumnTreeView;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer

@@ -1,5 +1,6 @@
 using System.Resources;
 using System.Windows.Forms;
+using Caltavex.Utils.Config;
 
 namespace Caltavex.Utils.UI.Wizard
 {
@@ -13,6 +14,9 @@ namespace Caltavex.Utils.UI.Wizard
 
         /// <summary>Whether this is the wizard's last step.</summary>
         public bool IsLastStep { get; set; }
+
+        /// <summary>The items the step reads and fills, an empty configuration at first.</summary>
+        public IConfiguration StepConfiguration { get; set; } = new ReadWriteMemoryConfiguration();
 
         /// <summary>Raised when the step wants a wizard button changed.</summary>
         public event ButtonStateChangedHandler ButtonStateChanged;
@@ -44,8 +48,11 @@ namespace Caltavex.Utils.UI.Wizard
         /// <summary>True.</summary>
         public virtual bool OnEnter(WizardButtons button) { return true; }
 
-        /// <summary>Does nothing; steps with input override it.</summary>
-        public virtual void Reset() { }
+        /// <summary>Replaces the step's configuration by an empty one; steps with input also clear it.</summary>
+        public virtual void Reset()
+        {
+            StepConfiguration = new ReadWriteMemoryConfiguration();
+        }
 
         /// <summary>Raises ButtonStateChanged.</summary>
         protected virtual void OnButtonStateChanged(object sender, ButtonStateChangedArgs e)

@@ -1,6 +1,7 @@
 using System;
 using System.Resources;
 using System.Windows.Forms;
+using Caltavex.Utils.Config;
 
 namespace Caltavex.Utils.UI.Wizard
 {
@@ -48,6 +49,9 @@ namespace Caltavex.Utils.UI.Wizard
 
         /// <summary>Whether this is the wizard's last step (Next finishes).</summary>
         bool IsLastStep { get; set; }
+
+        /// <summary>The items the step reads and fills; steps pass it on to each other.</summary>
+        IConfiguration StepConfiguration { get; set; }
 
         /// <summary>The control the wizard shows for the step.</summary>
         Control StepControl { get; }

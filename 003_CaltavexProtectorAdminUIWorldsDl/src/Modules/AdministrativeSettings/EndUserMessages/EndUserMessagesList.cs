@@ -3,7 +3,6 @@
 using Caltavex.Scanners;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils;
-using Caltavex.Utils.Controls.Layout;
 using Caltavex.Utils.Resources;
 using Syncfusion.Windows.Forms.Tools;
 using System;
