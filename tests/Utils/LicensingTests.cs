@@ -1,4 +1,5 @@
 using System;
+using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
@@ -22,6 +23,14 @@ namespace Caltavex.Tests.Utils
             Assert.Equal(Errors.E_INVALID_LICENSE_KEY, Assert.Throws<SOperationAbortedException>(() =>
                 LicensingUtils.GetLicensingInfoIfValid(key, DateTime.Now, fingerprint, "user", "user@example.com", "<RSAKeyValue/>", AlgorithmId.Sha2)).Error);
             Assert.False(new LicensingInfo().IsFeatureEnabled("Reporting"));
+
+            // The server's data source refuses to install the key and stores nothing.
+            ReadWriteMemoryConfiguration config = new ReadWriteMemoryConfiguration();
+            DBLicensingDataSource source = new DBLicensingDataSource(config, "date", "key", "algorithm", "toggled", new[] { "Reporting" });
+            Assert.Throws<SOperationAbortedException>(() =>
+                source.InstallKey(key, fingerprint, "user", "user@example.com", "<RSAKeyValue/>", AlgorithmId.Sha2));
+            Assert.False(config.HasItem("key"));
+            Assert.False(source.GetLicensingInfo().IsFeatureEnabled("Reporting"));
         }
     }
 }
