@@ -20,7 +20,6 @@ using Caltavex.UI.Common.Controls.Security.AtDevice;
 
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.Controls.Layout.Wizard;
 using Caltavex.UI.Common.Utils;
 
 using SResources = Caltavex.Utils.Resources;

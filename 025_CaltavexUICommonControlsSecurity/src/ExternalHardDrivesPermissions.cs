@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Resources;
 using Qios.DevSuite.Components;
 using Caltavex.UI.Common.Controls;
+using Caltavex.UI.Common.Controls.Layout;
 
 namespace Caltavex.UI.Common.Controls.SecurityPolicy
 {

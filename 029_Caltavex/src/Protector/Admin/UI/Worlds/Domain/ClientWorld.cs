@@ -42,7 +42,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
     using Caltavex.Protector.Admin.UI.Controls.Domain.Internal;
     using Caltavex.UI.Common.Dialogs.Internal;
     using Caltavex.Protector.Admin.UI.Controls.Domain.Internal.TreeNodes.Computers;
-    using Caltavex.UI.Common.Controls.Layout.ControlsFrame;
 
 
     /// <include file='ClientWorld.xml' path='ClientWorld/Code[@file="ClientWorld.cs"]/ClientWorld'/>
