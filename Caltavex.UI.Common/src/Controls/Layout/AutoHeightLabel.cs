@@ -6,15 +6,17 @@ using Syncfusion.Windows.Forms.Tools;
 namespace Caltavex.UI.Common.Controls.Layout
 {
     /// <summary>
-    /// A label that wraps its text at its width and tells layouts the height the wrapped text
-    /// needs at the width they give it. With AutoSize it takes the width of its text on one
-    /// line (at most MaximumSize's width) and the height that text needs.
+    /// A label that wraps its text at its width and takes the height the wrapped text needs,
+    /// whenever its text, font or width changes; layouts get that height at the width they give
+    /// it. With AutoSize it takes the width of its text on one line (at most MaximumSize's
+    /// width) too.
     /// </summary>
     public class AutoHeightLabel : Label, IProvideLayoutInformation
     {
         private const TextFormatFlags WrapFlags_ = TextFormatFlags.WordBreak | TextFormatFlags.TextBoxControl;
         private bool autoSize_;
         private bool relayoutPending_;
+        private int fittedWidth_;
         private Size setSize_;
 
         /// <summary>
@@ -40,13 +42,13 @@ namespace Caltavex.UI.Common.Controls.Layout
         /// </summary>
         public override Size GetPreferredSize(Size proposedSize)
         {
-            int width = proposedSize.Width > 0 ? proposedSize.Width : Width > 0 ? Width : OwnWidth_;
+            int width = proposedSize.Width > 0 ? proposedSize.Width : TextWidth_;
             return new Size(width, TextHeight_(width));
         }
 
         Size IProvideLayoutInformation.PreferredSize
         {
-            get { return new Size(OwnWidth_, TextHeight_(Width > 0 ? Width : OwnWidth_)); }
+            get { return new Size(OwnWidth_, TextHeight_(TextWidth_)); }
         }
 
         Size IProvideLayoutInformation.MinimumSize
@@ -77,23 +79,16 @@ namespace Caltavex.UI.Common.Controls.Layout
         }
 
         /// <summary>
-        /// When a layout gives the label a width at which its text needs another height, asks
-        /// the parent to lay out again once this layout is over.
+        /// When the label gets another width, takes the height its text needs at that width.
+        /// A height given alone (a layout filling a cell, say) is kept.
         /// </summary>
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
-            if (!autoSize_ && !relayoutPending_ && IsHandleCreated && Parent != null && Height != TextHeight_(Width))
+            if (Width != fittedWidth_)
             {
-                relayoutPending_ = true;
-                BeginInvoke((MethodInvoker)delegate
-                {
-                    relayoutPending_ = false;
-                    if (Parent != null)
-                    {
-                        Parent.PerformLayout();
-                    }
-                });
+                fittedWidth_ = Width;
+                FitHeight_();
             }
         }
 
@@ -113,6 +108,15 @@ namespace Caltavex.UI.Common.Controls.Layout
                 int width = LayoutUtils.MeasureText(Text, Font).Width + Frame_.Width;
                 return MaximumSize.Width > 0 ? Math.Min(width, MaximumSize.Width) : width;
             }
+        }
+
+        /// <summary>
+        /// The width the text is wrapped at: the label's width, or while it has next to none,
+        /// the width it asks for.
+        /// </summary>
+        private int TextWidth_
+        {
+            get { return Width > Frame_.Width ? Width : OwnWidth_; }
         }
 
         /// <summary>
@@ -142,6 +146,37 @@ namespace Caltavex.UI.Common.Controls.Layout
             {
                 int width = OwnWidth_;
                 Size = new Size(width, TextHeight_(width));
+            }
+            else
+            {
+                FitHeight_();
+            }
+        }
+
+        /// <summary>
+        /// Gives the label the height its text needs at its width; when that changes the height
+        /// while a layout may be placing it, the parent lays out again once that layout is over.
+        /// </summary>
+        private void FitHeight_()
+        {
+            int height = TextHeight_(TextWidth_);
+            if (Height == height)
+            {
+                return;
+            }
+
+            Height = height;
+            if (!relayoutPending_ && IsHandleCreated && Parent != null)
+            {
+                relayoutPending_ = true;
+                BeginInvoke((MethodInvoker)delegate
+                {
+                    relayoutPending_ = false;
+                    if (Parent != null)
+                    {
+                        Parent.PerformLayout();
+                    }
+                });
             }
         }
     }
