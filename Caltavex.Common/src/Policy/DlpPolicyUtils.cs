@@ -1,0 +1,402 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml;
+
+using Caltavex.Common.Policy.Inspector;
+using Caltavex.Utils.Licensing;
+using Caltavex.Utils.Xml;
+
+namespace Caltavex.Common.Policy
+{
+    /// <summary>
+    /// Helpers over policies: id comparison, definitions of a body, licence validation, legacy
+    /// policy files, and the merging of the settings and encryption policies that apply to a
+    /// client.
+    /// </summary>
+    public static class DlpPolicyUtils
+    {
+        private const string LegacyRootElement_ = "protectorPolicy";
+
+        #region Ids
+
+        /// <summary>
+        /// Whether two ids are the same id, whatever their boxed type (int, uint, ulong, an enum
+        /// of reserved ids, or their text).
+        /// </summary>
+        public static bool CompareIds(object id1, object id2)
+        {
+            if (id1 == null || id2 == null)
+            {
+                return id1 == null && id2 == null;
+            }
+            return Equals(NormalizeId_(id1), NormalizeId_(id2));
+        }
+
+        internal static object NormalizeId_(object id)
+        {
+            ulong value;
+            if (id is Enum || (id is IConvertible && !(id is string)))
+            {
+                try
+                {
+                    return Convert.ToUInt64(id, CultureInfo.InvariantCulture);
+                }
+                catch (OverflowException)
+                {
+                    return Convert.ToString(id, CultureInfo.InvariantCulture);
+                }
+            }
+            string text = Convert.ToString(id, CultureInfo.InvariantCulture);
+            return UInt64.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out value) ? (object)value : text;
+        }
+
+        /// <summary>Whether the policy is new (not stored yet).</summary>
+        public static bool IsNew(DlpPolicy policy)
+        {
+            if (policy == null) throw new ArgumentNullException("policy");
+            return policy.Id == null;
+        }
+
+        #endregion
+
+        #region Bodies and definitions
+
+        /// <summary>
+        /// The definition of the policy's body of the feature with that name (a shared or an
+        /// inline one); null when the policy has no such body or definition.
+        /// </summary>
+        public static PolicyDefinition GetPolicyDefinition(this DlpPolicy policy, string feature, string definitionName)
+        {
+            if (policy == null) throw new ArgumentNullException("policy");
+            BasePolicyBody body = policy.GetBody(feature);
+            if (body == null)
+            {
+                return null;
+            }
+            PolicyDefinition definition;
+            if (body.Definitions.TryGetValue(definitionName, out definition))
+            {
+                return definition;
+            }
+            return body.InlineDefinitions.Find(inline => inline.Name == definitionName);
+        }
+
+        #endregion
+
+        #region Licence
+
+        /// <summary>
+        /// Whether the licence allows the policy: the feature of its category and the feature of
+        /// each of its bodies must be enabled. Without licence information nothing is allowed.
+        /// </summary>
+        public static bool ValidatePolicyLicense(this DlpPolicy policy, PolicyCategory category,
+            ILicensingInfo licensingInfo, IPolicyManager policyManager)
+        {
+            if (policy == null) throw new ArgumentNullException("policy");
+            if (licensingInfo == null)
+            {
+                return false;
+            }
+            string categoryFeature = GetCategoryFeature_(category);
+            if (categoryFeature != null && !licensingInfo.IsFeatureEnabled(categoryFeature))
+            {
+                return false;
+            }
+            foreach (string feature in policy.GetFeaturesStrings())
+            {
+                string licensed = GetBodyFeature_(feature);
+                if (licensed != null && !licensingInfo.IsFeatureEnabled(licensed))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        private static string GetCategoryFeature_(PolicyCategory category)
+        {
+            switch (category)
+            {
+                case PolicyCategory.Protector:
+                    return "Protector";
+                case PolicyCategory.Encryptor:
+                    return "Encryptor";
+                case PolicyCategory.Inspector:
+                case PolicyCategory.Classification:
+                    return "Inspector";
+                case PolicyCategory.DiscoveryPolicy:
+                    return "Discovery";
+                case PolicyCategory.MobileManager:
+                    return "Mobile";
+                default:
+                    return null;
+            }
+        }
+
+        private static string GetBodyFeature_(string bodyFeature)
+        {
+            switch (bodyFeature)
+            {
+                case PolicyFeatures.Protector:
+                case PolicyFeatures.ProtectorAgent:
+                    return "Protector";
+                case PolicyFeatures.Encryptor:
+                    return "Encryptor";
+                case PolicyFeatures.Inspector:
+                    return "Inspector";
+                case PolicyFeatures.Discovery:
+                    return "Discovery";
+                case PolicyFeatures.Mobile:
+                    return "Mobile";
+                default:
+                    return null;
+            }
+        }
+
+        #endregion
+
+        #region Legacy policies
+
+        /// <summary>Whether the stored metadata is that of a legacy (protectorPolicy) policy.</summary>
+        public static bool IsLegacyPolicyMetadata(string policyMetadata)
+        {
+            try
+            {
+                return ReadRootName_(new StringReader(policyMetadata)) == LegacyRootElement_;
+            }
+            catch (XmlException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>Whether the file is a legacy policy file (an XML protectorPolicy, not a zipped export).</summary>
+        public static bool IsLegacyPolicyFile(string filePath)
+        {
+            try
+            {
+                using (StreamReader reader = new StreamReader(filePath))
+                {
+                    return ReadRootName_(reader) == LegacyRootElement_;
+                }
+            }
+            catch (XmlException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Reads a legacy policy file: its metadata (the policy XML with an empty body), its body
+        /// (the inner XML of the body element) and its name.
+        /// </summary>
+        public static void ReadLegacyPolicyFields(string filePath, out string metadata, out string body, out string policyName)
+        {
+            XmlDocument doc = XmlUtils.Load(filePath, false);
+            XmlElement root = doc.DocumentElement;
+            if (root.Name != LegacyRootElement_)
+            {
+                throw new ArgumentException("Not a legacy policy file: " + filePath, "filePath");
+            }
+            XmlElement metadataElement = XmlUtils.GetChildElement(root, "metadata", true);
+            policyName = XmlUtils.GetAttributeValue(metadataElement, "name", true);
+            XmlElement bodyElement = XmlUtils.GetChildElement(root, "body", true);
+            body = bodyElement.InnerXml;
+            bodyElement.InnerXml = string.Empty;
+            metadata = root.OuterXml;
+        }
+
+        private static string ReadRootName_(TextReader text)
+        {
+            XmlReaderSettings settings = new XmlReaderSettings();
+            settings.DtdProcessing = DtdProcessing.Prohibit;
+            settings.XmlResolver = null;
+            using (XmlReader reader = XmlReader.Create(text, settings))
+            {
+                reader.MoveToContent();
+                return reader.Name;
+            }
+        }
+
+        #endregion
+
+        #region Merging the policies of a client
+
+        /// <summary>
+        /// Orders the policies from the most general (farthest from the client in the directory)
+        /// to the most specific; policies at the same distance keep their order.
+        /// </summary>
+        public static void SortDlpPoliciesByDistanceFromGeneralToSpecific(List<DlpPolicy> policies)
+        {
+            if (policies == null) throw new ArgumentNullException("policies");
+            List<DlpPolicy> sorted = policies.OrderByDescending(policy => policy.Distance).ToList();
+            policies.Clear();
+            policies.AddRange(sorted);
+        }
+
+        /// <summary>
+        /// The settings that apply: the global settings overridden, item by item, by the
+        /// settings bodies of the policies in their order (general to specific).
+        /// </summary>
+        public static SettingsPolicyBody MergeSettingsPolicies(SettingsPolicyBody globalSettings, IEnumerable<DlpPolicy> policies)
+        {
+            if (globalSettings == null) throw new ArgumentNullException("globalSettings");
+            if (policies == null) throw new ArgumentNullException("policies");
+            SettingsPolicyBody result = new SettingsPolicyBody(globalSettings.GetLegacyBody());
+            foreach (DlpPolicy policy in policies)
+            {
+                SettingsPolicyBody body = policy.GetBody(PolicyFeatures.Settings) as SettingsPolicyBody;
+                if (body == null)
+                {
+                    continue;
+                }
+                Utils.Config.IConfiguration items = body.ToConfig();
+                foreach (string name in items.ItemNames)
+                {
+                    result[name] = items[name];
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The hard disk encryption action of the encryption policies that apply: that of the
+        /// first policy that may not be overridden, or else of the most specific (smallest
+        /// distance) policy; Allow when no policy has an encryption body.
+        /// </summary>
+        public static SecurityActions GetHdeSecurityAction(IEnumerable<DlpPolicy> encryptorPolicies)
+        {
+            if (encryptorPolicies == null) throw new ArgumentNullException("encryptorPolicies");
+            DlpPolicy chosen = null;
+            foreach (DlpPolicy policy in encryptorPolicies)
+            {
+                if (!policy.HasBody(PolicyFeatures.Encryptor))
+                {
+                    continue;
+                }
+                if (policy.NoOverride)
+                {
+                    chosen = policy;
+                    break;
+                }
+                if (chosen == null || policy.Distance < chosen.Distance)
+                {
+                    chosen = policy;
+                }
+            }
+            if (chosen == null)
+            {
+                return SecurityActions.Allow;
+            }
+            return new SecurityPolicyFormatter(chosen.GetBody(PolicyFeatures.Encryptor).GetLegacyBody())
+                .GetSecurityOfBuiltinStorageDeviceGroup(BuiltinStorageDeviceGroups.Encrypted);
+        }
+
+        /// <summary>Sets the hard disk encryption action in the device control body of each policy that has one.</summary>
+        public static void SetProtectorHdeSecurityAction(SecurityActions action, IEnumerable<DlpPolicy> protectorPolicies)
+        {
+            if (protectorPolicies == null) throw new ArgumentNullException("protectorPolicies");
+            foreach (DlpPolicy policy in protectorPolicies)
+            {
+                SetProtectorHdeSecurityAction(action, policy);
+            }
+        }
+
+        /// <summary>Sets the hard disk encryption action in the device control body of the policy, if it has one.</summary>
+        public static void SetProtectorHdeSecurityAction(SecurityActions action, DlpPolicy protectorPolicy)
+        {
+            if (protectorPolicy == null) throw new ArgumentNullException("protectorPolicy");
+            int version;
+            BasePolicyBody body = protectorPolicy.GetBody(PolicyFeatures.Protector, out version);
+            if (body == null)
+            {
+                return;
+            }
+            SecurityPolicyFormatter formatter = new SecurityPolicyFormatter(body.GetLegacyBody());
+            formatter.SetSecurityOfBuiltinStorageDeviceGroup(BuiltinStorageDeviceGroups.Encrypted, action);
+            protectorPolicy.SetBody(PolicyFeatures.Protector,
+                new ProtectorPolicyBody(formatter.ToString(), body.Definitions, body.InlineDefinitions), version);
+        }
+
+        /// <summary>
+        /// The ports files may pass through under the device control policies (ports that at
+        /// least one policy does not block), separated by commas, for the agent's generic file
+        /// port handler.
+        /// </summary>
+        public static string GetFilePortsData(IEnumerable<DlpPolicy> protectorPolicies)
+        {
+            if (protectorPolicies == null) throw new ArgumentNullException("protectorPolicies");
+            SortedSet<string> ports = new SortedSet<string>();
+            foreach (DlpPolicy policy in protectorPolicies)
+            {
+                BasePolicyBody body = policy.GetBody(PolicyFeatures.Protector);
+                if (body == null)
+                {
+                    continue;
+                }
+                SecurityPolicyFormatter formatter = new SecurityPolicyFormatter(body.GetLegacyBody());
+                foreach (Ports port in Enum.GetValues(typeof(Ports)))
+                {
+                    if (port != Ports.Unknown && formatter.GetSecurityOfPort(port) != SecurityActions.Block)
+                    {
+                        ports.Add(port.ToString());
+                    }
+                }
+            }
+            return string.Join(",", ports);
+        }
+
+        #endregion
+
+        #region Settings body items
+
+        /// <summary>Stores a content inspection property that has no built-in name, with the XPath it applies to.</summary>
+        public static void SetCustomContentInspectionProperty(SettingsPolicyBody body, string propertyName, string value, string xPath)
+        {
+            if (body == null) throw new ArgumentNullException("body");
+            body["ContentInspection.Custom." + propertyName] = value;
+            body["ContentInspection.Custom." + propertyName + ".XPath"] = xPath;
+        }
+
+        /// <summary>Stores the tray icon notification text of a source and trigger.</summary>
+        public static void SetTrayIconNotificationBubbleText(SettingsPolicyBody body, TrayIconSources source,
+            TrayIconTriggers trigger, string text)
+        {
+            if (body == null) throw new ArgumentNullException("body");
+            body[TrayIconTextItem_(source, trigger)] = text;
+        }
+
+        /// <summary>The tray icon notification text of a source and trigger; null when none is set.</summary>
+        public static string GetTrayIconNotificationBubbleText(SettingsPolicyBody body, TrayIconSources source,
+            TrayIconTriggers trigger)
+        {
+            if (body == null) throw new ArgumentNullException("body");
+            return body[TrayIconTextItem_(source, trigger)] as string;
+        }
+
+        /// <summary>
+        /// Stores the logging restrictions in the items agents of earlier releases read: one
+        /// event action field for what is restricted.
+        /// </summary>
+        public static void SetLegacyLoggingRestrictions(SettingsPolicyBody body, bool isEnabled, EventActions applyTo,
+            TimeSpan from, TimeSpan to, int maxDelayInSeconds)
+        {
+            if (body == null) throw new ArgumentNullException("body");
+            body["LoggingRestrictions_Enabled"] = isEnabled;
+            body["LoggingRestrictions_ApplyTo"] = applyTo;
+            body["LoggingRestrictions_From"] = from.Ticks;
+            body["LoggingRestrictions_To"] = to.Ticks;
+            body["LoggingRestrictions_MaxDelayInSeconds"] = maxDelayInSeconds;
+        }
+
+        private static string TrayIconTextItem_(TrayIconSources source, TrayIconTriggers trigger)
+        {
+            return "TrayIcon." + source + "." + trigger + ".NotificationBubbleText";
+        }
+
+        #endregion
+    }
+}

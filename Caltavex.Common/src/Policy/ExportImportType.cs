@@ -1,0 +1,18 @@
+namespace Caltavex.Common.Policy
+{
+    /// <summary>
+    /// What an exported file holds: a whole policy, definition items or a classification rule, and its
+    /// file kind (SPL policy file, SCL classification file, zip).
+    /// </summary>
+    public enum ExportImportType
+    {
+        WholePolicy = 0,
+        Policy = 1,
+        DefinitionItems = 2,
+        ClassificationRule = 3,
+        Classification = 4,
+        SPL = 5,
+        SCL = 6,
+        Zip = 7
+    }
+}

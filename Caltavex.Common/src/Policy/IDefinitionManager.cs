@@ -1,0 +1,5 @@
+namespace Caltavex.Common.Policy
+{
+    public interface IDefinitionManager
+    { }
+}
