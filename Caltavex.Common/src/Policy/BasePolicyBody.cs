@@ -175,6 +175,8 @@ namespace Caltavex.Common.Policy
                     return new DiscoveryPolicyBody(legacy, definitions, inline);
                 case PolicyFeatures.Mobile:
                     return new MobilePolicyBody(legacy, definitions, inline);
+                case PolicyFeatures.ProtectorAgent:
+                    return new ProtectorAgentPolicyBody(legacy, definitions, inline);
                 default:
                     return new ParameterizedPolicyBody(feature, legacy, definitions, inline);
             }

@@ -26,7 +26,7 @@ namespace Caltavex.Common.Policy
         /// Whether two ids are the same id, whatever their boxed type (int, uint, ulong, an enum
         /// of reserved ids, or their text).
         /// </summary>
-        public static bool CompareIds(object id1, object id2)
+        public static bool CompareIds(this object id1, object id2)
         {
             if (id1 == null || id2 == null)
             {

@@ -1,5 +1,55 @@
 namespace Caltavex.Common.Policy
 {
-    public class ReservedPolicyIds
-    { }
+    /// <summary>
+    /// The ids of the reserved (built-in, global) policies. Ordinary policies have ids below
+    /// <see cref="ReservedIdsLowerLimit"/>; the reserved ones have ids from it upward.
+    /// </summary>
+    public static class ReservedPolicyIds
+    {
+        /// <summary>The lowest reserved policy id.</summary>
+        public const ulong ReservedIdsLowerLimit = 1000000000;
+
+        /// <summary>The id of the global policy.</summary>
+        public const uint GLOBAL_POLICY_ID = (uint)ReservedIds.GlobalPolicy;
+
+        /// <summary>
+        /// The reserved policies. Names of the same policy from other releases have the same
+        /// value.
+        /// </summary>
+        public enum ReservedIds : uint
+        {
+            Common = 1000000000,
+            DeviceControl = 1000000001,
+            DefaultPolicy = 1000000002,
+            DefaultPolicySettings = DefaultPolicy,
+            DefaultAgent = DefaultPolicy,
+            AgentDefaultPolicy = DefaultPolicy,
+            DefaultAgentPolicySettings = DefaultPolicy,
+            DefaultMachine = 1000000003,
+            DefaultUserAgent = 1000000004,
+            DefaultProtectorAgent = 1000000005,
+            _AgentProtectorPolicy = DefaultProtectorAgent,
+            _AllGroupsPolicy = 1000000006,
+            SystemInformation = 1000000007,
+            IdFifoPort = 1000000008,
+            BaseAgentConfigurationId = 1000000009,
+            GlobalSettingsPolicy = 1000000010,
+            _GlobalSettingsPolicy = GlobalSettingsPolicy,
+            GlobalSettingsPolicyID = GlobalSettingsPolicy,
+            GlobalSettings = GlobalSettingsPolicy,
+            GlobalPolicySettings = GlobalSettingsPolicy,
+            GlobalCSPID_V3 = GlobalSettingsPolicy,
+            Settings = GlobalSettingsPolicy,
+            SettingsPolicy = GlobalSettingsPolicy,
+            SETTINGS_DEFAULT_ID = GlobalSettingsPolicy,
+            MACHINE_SETTINGS = GlobalSettingsPolicy,
+            ID_RESERVED_PDLP_SETTINGS_ID = GlobalSettingsPolicy,
+            GlobalPolicy = GlobalSettingsPolicy,
+            Global = GlobalSettingsPolicy,
+            GlobalPolicyId = GlobalSettingsPolicy,
+            GlobalServerID_V3 = GlobalSettingsPolicy,
+            CaltavexServerGlobalPolicyId = GlobalSettingsPolicy,
+            MaxId = GlobalSettingsPolicy
+        }
+    }
 }

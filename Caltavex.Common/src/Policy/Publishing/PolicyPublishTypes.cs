@@ -1,16 +1,20 @@
 namespace Caltavex.Common.Policy.Publishing
 {
     /// <summary>
-    /// How a policy is published: to clients, into a file, as an update...
+    /// The publishing chains: the console publishing a policy to clients, the agent publishing
+    /// what it received, the web service pushing policies to agents (cached, or for protection
+    /// operations of earlier agents). Names of the same chain from other releases have the same
+    /// value.
     /// </summary>
     public enum PolicyPublishTypes
     {
         Default = 0,
+        Update = Default,
         Client = 1,
+        Policy = Client,
         PushAlways = 2,
-        Update = 3,
-        Cached = 4,
-        File = 5,
-        Protection = 6
+        Cached = PushAlways,
+        Protection = 3,
+        File = Protection
     }
 }
