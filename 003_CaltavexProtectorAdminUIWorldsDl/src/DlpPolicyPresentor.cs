@@ -4,7 +4,6 @@ using System.Resources;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Common.Policy.Admin;
 using Caltavex.Common.Policy;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Services;

@@ -29,7 +29,6 @@ using System.Drawing;
 using Caltavex.UI.Common.Enums;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
-using Caltavex.Common.Policy.Plugins.SecurityPolicy;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
 {

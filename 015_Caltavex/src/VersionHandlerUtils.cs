@@ -20,7 +20,6 @@ using Caltavex.Backend.Server.Tasks;
 using Caltavex.Backend.Server.Utils;
 using Caltavex.Common;
 using Caltavex.Common.Cluster;
-using Caltavex.Common.Policy.Policies;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Queries;
 using Caltavex.Common.Reporting;

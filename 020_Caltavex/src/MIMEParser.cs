@@ -10,7 +10,6 @@ using Caltavex.Common;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Common.Policy.SettingsPolicyPropertiesDefinitions;
 using Caltavex.Utils;
 using Caltavex.Utils.Collections;
 using Caltavex.Utils.Config;

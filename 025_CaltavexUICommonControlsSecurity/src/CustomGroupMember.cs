@@ -12,7 +12,7 @@ using Xceed.Grid.Editors;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Gridable;
 using Caltavex.Common.Policy;
-using Caltavex.Common.Policy.CustomGroup;
+using static Caltavex.Common.Policy.CustomGroup;
 using Caltavex.Utils.Resources;
 using Caltavex.UI.Common.Utils;
 

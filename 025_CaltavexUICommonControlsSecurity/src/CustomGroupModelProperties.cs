@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Resources;
 
 using Caltavex.Common.Policy;
-using Caltavex.Common.Policy.CustomGroup;
+using static Caltavex.Common.Policy.CustomGroup;
 
 using CaltavexUtils = Caltavex.Utils;
 using CaltavexUtilsResources = Caltavex.Utils.Resources;

@@ -1,4 +1,4 @@
-using Caltavex.Common.Policy.CustomGroup;
+using static Caltavex.Common.Policy.CustomGroup;
 using System;
 
 namespace Caltavex.UI.Common.Controls.SecurityPolicy

@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using Caltavex.Common.Device;
 using Caltavex.Common.Policy;
-using Caltavex.Common.Policy.CustomGroup;
+using static Caltavex.Common.Policy.CustomGroup;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Controls.Basic;

@@ -46,8 +46,6 @@ using Caltavex.Common.Utils.File;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy.Publishing;
 using Caltavex.Common.Secrets;
-using Caltavex.Common.Policy.SecureCookie;
-using Caltavex.Common.Policy.SecureCookie.V5;
 using System.Security.AccessControl;
 using Caltavex.Common.Client;
 using Caltavex.ErasIntegration;

@@ -5,7 +5,6 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Crypto;
 using Caltavex.Common.Policy;
-using Caltavex.Common.Policy.Attributes;
 using Caltavex.Utils.Xml;
 namespace Caltavex.Backend.Server.Domain
 {

@@ -5,7 +5,6 @@ using System.Data;
 using Caltavex.Common.Packets.Interfaces;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Common.Policy.ServerPolicy;
 using Caltavex.Common.Utils;
 using Caltavex.Utils;
 using Caltavex.Utils.DB;

@@ -23,7 +23,6 @@ using Caltavex.Agent.Controller_;
 using Caltavex.Agent.Controller_.Validator;
 using Caltavex.Agent.Controller_.Xml;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Common.Policy.Debug;
 using MATe = Caltavex.Agent.Types.MessageArgumentsTypes;
 using Caltavex.Utils.Services;
 using Caltavex.Agent.Controller_.Controller;

@@ -35,7 +35,7 @@ namespace Caltavex.Common.Policy
         private const string DateFormat_ = "yyyy/MM/dd HH:mm:ss";
 
         private static readonly string[] knownAttributes_ = {
-            "name", "description", "revision", "publishRevision", "lastSaved", "lastSavedBy", "isPublished",
+            "name", "description", "revision", "publishRevision", "lastSaved", "lastSavedBy", "isPublished", "source",
             "policyOptions", "policyVisibility", "useGlobalPolicyVisibility", "priority", "noOverride", "distance" };
 
         [Serializable]
@@ -59,6 +59,7 @@ namespace Caltavex.Common.Policy
         private DateTime lastSaved_;
         private string lastSavedBy_ = string.Empty;
         private bool isPublished_;
+        private string source_ = string.Empty;
         private PolicyOptions options_ = PolicyOptions.Both;
         private bool policyVisibility_ = true;
         private bool useGlobalPolicyVisibility_;
@@ -244,6 +245,13 @@ namespace Caltavex.Common.Policy
         {
             get { return isPublished_; }
             set { isPublished_ = value; }
+        }
+
+        /// <summary>Where the published policy comes from (the servers that published it).</summary>
+        public string Source
+        {
+            get { return source_; }
+            set { source_ = value ?? string.Empty; }
         }
 
         /// <summary>The scope and options of the policy.</summary>
@@ -536,6 +544,7 @@ namespace Caltavex.Common.Policy
             metadata.SetAttribute("lastSaved", lastSaved_.ToString(DateFormat_, CultureInfo.InvariantCulture));
             metadata.SetAttribute("lastSavedBy", lastSavedBy_);
             metadata.SetAttribute("isPublished", isPublished_.ToString());
+            metadata.SetAttribute("source", source_);
             metadata.SetAttribute("policyOptions", options_.ToString());
             metadata.SetAttribute("policyVisibility", policyVisibility_.ToString());
             metadata.SetAttribute("useGlobalPolicyVisibility", useGlobalPolicyVisibility_.ToString());
@@ -598,6 +607,7 @@ namespace Caltavex.Common.Policy
             lastSaved_ = ParseDate_(metadata.GetAttribute("lastSaved"));
             lastSavedBy_ = metadata.GetAttribute("lastSavedBy");
             isPublished_ = ParseBool_(metadata, "isPublished", false);
+            source_ = metadata.GetAttribute("source");
             string options = metadata.GetAttribute("policyOptions");
             options_ = options.Length == 0 ? PolicyOptions.Both : (PolicyOptions)Enum.Parse(typeof(PolicyOptions), options);
             policyVisibility_ = ParseBool_(metadata, "policyVisibility", true);

@@ -65,23 +65,87 @@ namespace Caltavex.Common.Policy
         #region Bodies and definitions
 
         /// <summary>
-        /// The definition of the policy's body of the feature with that name (a shared or an
-        /// inline one); null when the policy has no such body or definition.
+        /// The definition of the policy's body of the feature with that name (see
+        /// <see cref="GetPolicyDefinition(BasePolicyBody, string, bool)"/>); null when the policy
+        /// has no such body or definition.
         /// </summary>
         public static PolicyDefinition GetPolicyDefinition(this DlpPolicy policy, string feature, string definitionName)
         {
             if (policy == null) throw new ArgumentNullException("policy");
             BasePolicyBody body = policy.GetBody(feature);
-            if (body == null)
+            return body == null ? null : GetPolicyDefinition(body, definitionName);
+        }
+
+        /// <summary>
+        /// The definition of the body with that name, shared or inline; unless
+        /// <paramref name="exactName"/>, a definition whose name starts with it (definitions made
+        /// for a body get a free name made from the base name). Null when there is none.
+        /// </summary>
+        public static PolicyDefinition GetPolicyDefinition(BasePolicyBody body, string definitionName, bool exactName = false)
+        {
+            if (body == null) throw new ArgumentNullException("body");
+            PolicyDefinition result;
+            if (body.Definitions.TryGetValue(definitionName, out result))
             {
-                return null;
+                return result;
+            }
+            result = body.InlineDefinitions.Find(inline => inline.Name == definitionName);
+            if (result != null || exactName)
+            {
+                return result;
+            }
+            foreach (KeyValuePair<string, PolicyDefinition> definition in body.Definitions)
+            {
+                if (definition.Key.StartsWith(definitionName, StringComparison.Ordinal))
+                {
+                    return definition.Value;
+                }
+            }
+            return body.InlineDefinitions.Find(inline => inline.Name.StartsWith(definitionName, StringComparison.Ordinal));
+        }
+
+        /// <summary>All the current items of a definition, read in chunks.</summary>
+        public static IList<DefItem> GetAllItems(object definitionId, IDefinitionManager definitionManager)
+        {
+            if (definitionManager == null) throw new ArgumentNullException("definitionManager");
+            const ulong ChunkSize = 1000;
+            bool moreItems;
+            uint revision;
+            PolicyDefinition definition;
+            List<DefItem> result = new List<DefItem>(definitionManager.GetAllDefItemsFirstChunk(definitionId, ChunkSize, null,
+                out moreItems, out revision, out definition));
+            for (uint chunk = 1; moreItems; ++chunk)
+            {
+                result.AddRange(definitionManager.GetAllDefItems(definitionId, ChunkSize, chunk, revision, false, null,
+                    out moreItems, out definition));
+            }
+            return result;
+        }
+
+        /// <summary>The first item of the definition with that name; null when there is none.</summary>
+        public static DefItem GetItemByName(object definitionId, string name, IDefinitionManager definitionManager)
+        {
+            return GetAllItems(definitionId, definitionManager).FirstOrDefault(item => item.Name == name);
+        }
+
+        /// <summary>The first item of the definition with that value; null when there is none.</summary>
+        public static DefItem GetItemByValue(object definitionId, string value, IDefinitionManager definitionManager)
+        {
+            return GetAllItems(definitionId, definitionManager).FirstOrDefault(item => item.Value == value);
+        }
+
+        /// <summary>The current state of the item a node holds; null when the node is a definition or the item is gone.</summary>
+        public static DefItem GetDefItem(IDefItemNode node, IDefinitionManager definitionManager)
+        {
+            if (definitionManager == null) throw new ArgumentNullException("definitionManager");
+            DefItem item = node as DefItem;
+            if (item == null || item.Id == null || item.Definition == null)
+            {
+                return item;
             }
             PolicyDefinition definition;
-            if (body.Definitions.TryGetValue(definitionName, out definition))
-            {
-                return definition;
-            }
-            return body.InlineDefinitions.Find(inline => inline.Name == definitionName);
+            IList<DefItem> items = definitionManager.GetDefItems(item.Definition.Id, new List<object> { item.Id }, null, false, out definition);
+            return items.Count == 0 ? null : items[0];
         }
 
         #endregion

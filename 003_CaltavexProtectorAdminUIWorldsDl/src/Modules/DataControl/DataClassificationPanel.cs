@@ -8,11 +8,9 @@ using System.Windows.Forms;
 using System.Resources;
 using Qios.DevSuite.Components;
 using Caltavex.Utils.Resources;
-using Caltavex.Common.Policy.Proxies;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls;
 using Caltavex.UI.Common.Utils;
-using Caltavex.Common.Policy.InfoProviders.SubRules;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Forms;
 using System.Collections;
 using Caltavex.Utils.Async;
@@ -21,7 +19,6 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.UI.Common.Controls.Basic;
 using Xceed.SmartUI.Controls.ToolBar;
 using Xceed.SmartUI;
-using Caltavex.Common.Policy.Storable;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Caltavex.Common.Tracing;
 using Caltavex.Common;
-using Caltavex.Common.Policy.CustomGroup;
+using static Caltavex.Common.Policy.CustomGroup;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.Tracer;
 using Caltavex.UI.Common.Utils;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Caltavex.Common.Events.Inspector;
 using Caltavex.Common.InspectorEntities;
-using Caltavex.Common.Policy.TextExtraction;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils.TextExtraction;
 

@@ -20,7 +20,6 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Trace;
 using Microsoft.Win32;
-using Caltavex.Common.Policy.Publishing.PublishLogic;
 
 namespace Caltavex.Backend.Agent.Controller.Policy.Connectors
 {

@@ -12,7 +12,6 @@ using Caltavex.Common.Policy.Publishing;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Xml;
-using Caltavex.Common.Policy.Port;
 
 namespace Caltavex.Backend.Agent.Controller.Policy.Publishing
 {

@@ -1,7 +1,7 @@
 using System.Drawing;
 using Caltavex.Utils.UI.Wizard;
 using Caltavex.Common.Policy;
-using Caltavex.Common.Policy.CustomGroup;
+using static Caltavex.Common.Policy.CustomGroup;
 using Caltavex.Utils.Trace;
 
 namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Logic
@@ -18,7 +18,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Logic
 		/// <summary>
 		/// Fully qualified because CustomGroup is also the name of the imported namespace.
 		/// </summary>
-		Caltavex.Common.Policy.CustomGroup.CustomGroup Group {get; set;}
+		Caltavex.Common.Policy.CustomGroup Group {get; set;}
 		SecurityPolicyFormatter UIPolicy { get; set; }
 		IPolicyManager PolicyManager { set; }
 		string Title { get; }

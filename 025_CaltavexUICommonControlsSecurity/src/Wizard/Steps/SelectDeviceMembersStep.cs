@@ -10,7 +10,7 @@ using Caltavex.UI.Common.Controls.SecurityPolicy.Utils;
 
 using Caltavex.Utils.UI.Wizard;
 using Caltavex.Utils.Resources;
-using Caltavex.Common.Policy.CustomGroup;
+using static Caltavex.Common.Policy.CustomGroup;
 
 
 namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps

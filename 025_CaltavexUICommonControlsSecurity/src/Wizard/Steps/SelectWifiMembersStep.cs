@@ -9,7 +9,7 @@ using Caltavex.UI.Common.Controls.SecurityPolicy.Utils;
 
 using Caltavex.Utils.UI.Wizard;
 using Caltavex.Utils.Resources;
-using Caltavex.Common.Policy.CustomGroup;
+using static Caltavex.Common.Policy.CustomGroup;
 using System.Collections;
 using System.Data;
 

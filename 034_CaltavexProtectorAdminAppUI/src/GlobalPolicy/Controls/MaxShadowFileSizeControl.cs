@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.Common.Policy.SettingsPolicyProperties;
+using static Caltavex.Common.Policy.SettingsPolicyProperties;
 
 using Xceed.Editors;
 
