@@ -3,7 +3,7 @@ namespace Caltavex
     using System;
     using System.Collections.Generic;
 
-    using Caltavex.Common.Policy.Inspector.TokenizationRule;
+    using static Caltavex.Common.Policy.Inspector.TokenizationRule;
 
     using Caltavex.Utils;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Caltavex.Utils;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils.Trace;
-using Caltavex.Common.Policy.Inspector.Context;
+using static Caltavex.Common.Policy.Inspector.Context;
 
 namespace Caltavex
 {

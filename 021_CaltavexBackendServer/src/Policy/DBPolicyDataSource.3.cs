@@ -19,7 +19,6 @@ using Caltavex.Utils.Exceptions.DB;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
-using Caltavex.Common.Policy.Inspector.Applications;
 using Caltavex.Utils.Xml;
 
 namespace Caltavex.Backend.Server.Policy

@@ -11,7 +11,6 @@ using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Common.Policy.Inspector.USBDevice;
 using Caltavex.Common.Policy.PolicyLockMechanism;
 using Caltavex.Common.Policy.Scanner;
 using Caltavex.Common.Policy.Publishing;

@@ -33,7 +33,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Config;
-using Caltavex.Common.Policy.Inspector.Core;
 
 namespace Caltavex.Backend.Server.Reporting
 {

@@ -15,7 +15,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 	using Caltavex.Common.InspectorEntities;
 	using Caltavex.Common.Policy;
 	using Caltavex.Common.Policy.Inspector;
-	using Caltavex.Common.Policy.Inspector.Utils;
 	
 	/// <summary>
 	/// Rule dialog with a list of file types.

@@ -10,7 +10,6 @@ using Caltavex.Utils;
 using Caltavex.Utils.TextExtraction;
 using Caltavex.Utils.Trace;
 using Caltavex.CommonEntities.Policies;
-using Caltavex.Common.Policy.Inspector.Dlp;
 
 namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
 {

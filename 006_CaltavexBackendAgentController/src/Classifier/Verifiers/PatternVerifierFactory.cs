@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Caltavex.Common.Policy.Inspector.TokenizationRule;
+using static Caltavex.Common.Policy.Inspector.TokenizationRule;
 using Caltavex.Utils;
 namespace Caltavex.Backend.Agent.Controller.Classifier.Verifiers
 {

@@ -1,0 +1,15 @@
+namespace Caltavex.Common.Policy.Inspector
+{
+    /// <summary>
+    /// The marks a predicate's <see cref="BasePredicate.Tag"/> holds to tell its role.
+    /// </summary>
+    public enum PredicateTagValues
+    {
+        Query,
+        Sim,
+        WhiteList,
+        Blacklist,
+        EmailAttachmentType,
+        AttachmentTypeWhitelist
+    }
+}
