@@ -7,8 +7,6 @@ using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.Tracer;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils;
-using DI = Caltavex.Common.Policy.Inspector.DeviceIdentificationCodes;
-using InspectorUtils = Caltavex.Common.Policy.Inspector.InspectorUiUtils;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
 {

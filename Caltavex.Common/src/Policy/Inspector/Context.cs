@@ -66,9 +66,10 @@ namespace Caltavex.Common.Policy.Inspector
         }
 
         /// <summary>
-        /// Adds a value to a parameter; with replace the value replaces the parameter's values.
+        /// Adds a value to a parameter; with replace (the default) the value replaces the
+        /// parameter's values.
         /// </summary>
-        public void AddInfo(string name, string value, bool replace)
+        public void AddInfo(string name, string value, bool replace = true)
         {
             List<string> values;
             if (replace || !info_.TryGetValue(name, out values))
