@@ -34,6 +34,7 @@ using Caltavex.Protector.Admin.UI.Worlds.Controls;
 using Caltavex.Protector.Admin.UI.Worlds.Events.Controls.QueryFilters;
 using Caltavex.Protector.Admin.UI.Controls.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
+using IWorld = Caltavex.UI.Common.Utils.Platform.Worlds.IWorld;
 
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Events

@@ -23,7 +23,6 @@ using Caltavex.Utils.Remoting;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
-using Caltavex.Utils.Platform.Menus;
 using Caltavex.Utils.Async;
 
 using Caltavex.Common;
