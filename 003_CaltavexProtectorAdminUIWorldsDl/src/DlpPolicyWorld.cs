@@ -26,7 +26,6 @@ using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils;
 using System.Drawing;
-using Caltavex.UI.Common.Enums;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Common.Policy.Plugins.SecurityPolicy;

@@ -7,7 +7,6 @@ using Syncfusion.Windows.Forms.Tools;
 
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.Keyboard;
 
 using Caltavex.Common.Policy.Inspector;
 

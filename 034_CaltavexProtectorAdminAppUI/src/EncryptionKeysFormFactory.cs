@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.Keyboard;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Common.Encryptor;
 using Caltavex.Utils.Resources;

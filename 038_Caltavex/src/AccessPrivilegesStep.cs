@@ -8,7 +8,6 @@ using Caltavex.UI.Common.Controls;
 using Caltavex.UI.Common.Controls.HeaderStep;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.Shadows;
-using Caltavex.UI.Common.Localization;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Resources;
 using Syncfusion.Windows.Forms.Tools;

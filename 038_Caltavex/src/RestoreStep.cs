@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils.Resources;
-using Caltavex.UI.Common.Dialogs;
 using Syncfusion.Windows.Forms.Tools;
 using System.Xml;
 using Caltavex.Backend.Server;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 
-using Caltavex.UI.Common.Logic;
 using Caltavex.Common.Domain;
 using Caltavex.Utils.Async;
 using Caltavex.Utils.Exceptions;

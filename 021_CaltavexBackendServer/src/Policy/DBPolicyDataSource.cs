@@ -10,7 +10,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Services;
 
-using Caltavex.UI.Common.Channel;
 
 using Caltavex.Backend.Utils.DataSource;
 using Caltavex.Common.Policy;

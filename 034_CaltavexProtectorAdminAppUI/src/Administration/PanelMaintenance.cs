@@ -13,7 +13,6 @@ using Xceed.Grid;
 using Xceed.Editors;
 
 using Caltavex.Common.Events;
-using Caltavex.UI.Common.Dialogs;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils;
 using Caltavex.Utils.Config;

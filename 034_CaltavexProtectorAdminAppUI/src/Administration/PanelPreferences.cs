@@ -14,7 +14,6 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.UI.Common.Forms;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Services;
 using Xceed.Editors;

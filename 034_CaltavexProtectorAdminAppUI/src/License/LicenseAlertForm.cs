@@ -13,7 +13,6 @@ namespace Caltavex.Protector.Admin.App.UI.License
     using Caltavex.Utils.Trace;
 
     using HelpTopics = Protector.Admin.App.UI.Controls.HelpTopics;
-    using Styles = Caltavex.UI.Common.Utils.ControlStyles;
     using Caltavex.Common.Policy;
 
     /// <summary>

@@ -10,7 +10,6 @@ using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Controls.Basic;
 using Xceed.Grid;
-using Caltavex.UI.Common.Uoc;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Services;

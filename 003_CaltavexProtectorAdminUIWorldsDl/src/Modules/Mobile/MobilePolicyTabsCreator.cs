@@ -10,7 +10,6 @@ using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Common.Constants;
 using Caltavex.Common.Utils.Licensing;
 using Caltavex.Common.Policy;
-using Caltavex.UI.Common.Constants;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Mobile
 {

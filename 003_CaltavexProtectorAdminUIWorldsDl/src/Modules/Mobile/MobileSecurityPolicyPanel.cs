@@ -6,7 +6,6 @@ using Caltavex.Common.Domain.DirectoryObject;
 using Caltavex.Common.WinApiUtils;
 using Caltavex.Common.UIUtilsWinForms;
 using Caltavex.Common.Utils.Licensing;
-using Caltavex.UI.Common.Constants;
 using Caltavex.Utils.Resources;
 using Xceed.Editors;
 using Xceed.Grid;

@@ -21,7 +21,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Home
     using Caltavex.Common;
     using Caltavex.Common.Device;
 
-    using Caltavex.UI.Common.Utils.Platform.Taskbar;
     using Caltavex.UI.Common.Utils.Platform.Worlds;
     using Caltavex.UI.Common.Controls.Layout;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using Xceed.Grid;
 
-using Caltavex.UI.Common.Localization;
 using Caltavex.Utils.Resources;
 using System.Resources;
 

@@ -1,5 +1,4 @@
 using System;
-using Caltavex.UI.Common.Localization;
 using Caltavex.Utils.Resources;
 using System.Resources;
 using Xceed.Grid;

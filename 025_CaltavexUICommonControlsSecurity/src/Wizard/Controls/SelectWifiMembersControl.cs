@@ -1,4 +1,3 @@
-using Caltavex.UI.Common.Localization;
 using Caltavex.Utils.Resources;
 using System.Resources;
 using Xceed.Grid;

@@ -1,6 +1,5 @@
 using System;
 
-using Caltavex.UI.Common.Localization;
 using Caltavex.Utils.Resources;
 using System.Resources;
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Caltavex.UI.Common;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.StandardComponents;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages
 {

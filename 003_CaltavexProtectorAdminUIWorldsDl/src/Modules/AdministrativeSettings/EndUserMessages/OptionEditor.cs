@@ -7,7 +7,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSet
 	using Xceed.Editors;
 	using Xceed.UI;
 	
-	using Caltavex.UI.Common.Forms.Common;
 	using Caltavex.UI.Common.Controls.Layout;
 
 	/// <summary>

@@ -9,7 +9,6 @@ using System.Xml;
 
 using Caltavex.Common.Agent.Interfaces;
 using Caltavex.Common.Policy;
-using Caltavex.UI.Common.HistoryViewer;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;

@@ -5,7 +5,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Home.Controls
 	using System.Windows.Forms;
 	using System.Reflection;
 
-	using Caltavex.UI.Common.VRE;
 	using Caltavex.Protector.Admin.BL.Policy;
 	using Caltavex.UI.Common.Controls.ApplicationArea;
 	using Caltavex.Utils.Resources;

@@ -25,7 +25,7 @@ using Caltavex.UI.Common.Controls;
 using Caltavex.UI.Common.Controls.Domain;
 using Caltavex.UI.Common.Controls.Grids;
 using Caltavex.UI.Common.Utils;
-using Caltavex.UI.Common.Utils.GridXMLExporter;
+using CellsFormatter = Caltavex.UI.Common.Utils.GridXMLExporter.CellsFormatter;
 using Caltavex.UI.Common.Utils.Platform;
 using Caltavex.UI.Common.Utils.Platform.Worlds;
 
@@ -35,15 +35,12 @@ using Caltavex.Protector.Admin.UI.Utils;
 using Caltavex.Protector.Admin.DataDomain;
 using Caltavex.Protector.Admin.UI.Worlds.Controls;
 
-using Caltavex.UI.Common.Utils.ProductVersion;
 
 using Caltavex.Protector.Admin.UI.Worlds.Controls.Domain;
 using Caltavex.Protector.Integration.Sinks.Sm;
 using Caltavex.Protector.Admin.DataDomain.DCs;
 using Caltavex.Protector.Admin.UI.Worlds.Controls.Domain.ClientWorld.Grid;
 using Caltavex.Protector.Common.Data;
-using Caltavex.UI.Common.Data.DataTable;
-using Caltavex.UI.Common.Utils.DataTable;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Domain {
     /// <summary>

@@ -22,7 +22,6 @@ using Caltavex.Utils.Resources;
 using Caltavex.UI.Common.Controls;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Features;
-using Caltavex.UI.Common.Resources.LocResKeys;
 using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Utils.Platform;
 using Caltavex.UI.Common.Utils.Platform.Worlds;
