@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Resources;
-using Caltavex.UI.Common.Helpers;
 using Caltavex.Utils.Resources;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils.Trace;
