@@ -11,7 +11,6 @@ using System.Collections;
 using System.Text;
 using System.IO;
 using System.Xml;
-using Caltavex.Common.Notification;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Utils.Platform.Worlds;

@@ -10,7 +10,6 @@ using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common.Agent.Interfaces;
 using Caltavex.Common.Policy;
-using Caltavex.Common.ComponentFramework;
 using Caltavex.UI.Common.Messaging;
 
 namespace Caltavex

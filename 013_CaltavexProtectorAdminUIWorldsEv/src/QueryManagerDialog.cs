@@ -11,7 +11,6 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Events.Filters;
 using Caltavex.Common.Events.FilterTree;
 using Caltavex.Common.Events.Filters.Exceptions;
-using Caltavex.Common.FormatProvider.CSV;
 using Caltavex.Common.Queries;
 using Caltavex.Common.Reporting;
 using Caltavex.UI.Common.Controls.Basic;

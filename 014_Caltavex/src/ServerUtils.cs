@@ -35,7 +35,6 @@ using Caltavex.Backend.Server.Policy.Publishing;
 using Caltavex.Backend.Server.Secrets;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
-using Caltavex.Common.Environment;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Secrets;

@@ -5,8 +5,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
 using Caltavex.Common.Secrets;
-using Caltavex.Common.Secrets.V3404;
-using Caltavex.Common.PolicyUtils;
 
 using System;
 using System.IO;

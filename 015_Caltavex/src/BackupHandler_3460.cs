@@ -5,8 +5,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
 using Caltavex.Common.Secrets;
-using Caltavex.Common.Secrets.V3404;
-using Caltavex.Common.PolicyUtils;
 using Caltavex.Backend.Server;
 using Caltavex.Backend.Console;
 
@@ -14,7 +12,6 @@ using System;
 using System.IO;
 using System.Data;
 using System.Collections.Generic;
-using Caltavex.Common.Secrets.V3460;
 
 namespace Caltavex
 {

@@ -8,7 +8,6 @@ using Caltavex.Backend.Server;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Common.Domain.DirectoryObject;
 using Caltavex.Common.Reporting;
-using Caltavex.Common.Scheduling.Backup;
 using Caltavex.Common.Secrets;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;

@@ -14,19 +14,14 @@ using Caltavex.Utils.Exceptions.DB;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.WinOS;
-using Caltavex.Common.App;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server;
 using Caltavex.Backend.Server.Logging;
 using Caltavex.Common.Events;
-using Caltavex.Common.QueryFilter;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Common.Reporting;
-using DBAdmin = Caltavex.Common.Servers.Configuration.Administration.ConfigurationElementNames;
-using Policy = Caltavex.Common.Servers.Configuration.Policy.ConfigurationElementNames;
 using Caltavex.Utils;
 using Caltavex.Backend.Server.WinServices.License;
-using Caltavex.Common.Plugins.PlugInEssentials.ExportImport.Common;
 using Caltavex.Common.Policy;
 
 namespace Caltavex

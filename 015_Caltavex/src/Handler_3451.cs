@@ -10,7 +10,6 @@ using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Backend.Server.Services;
 using Caltavex.Common;
-using Caltavex.Common.DB.Schemas.Base.Upgrade;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Reporting;
 using Caltavex.DB.DDL.Tables;

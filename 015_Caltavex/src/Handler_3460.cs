@@ -9,8 +9,6 @@ using Caltavex.Backend.Server.Cryptography;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server.Services;
 using Caltavex.Common;
-using Caltavex.Common.DB;
-using Caltavex.Common.DB.Schemas.Base.Upgrade;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;

@@ -2,7 +2,6 @@ using System;
 using Caltavex.Utils;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Remoting;
-using Caltavex.Common.Construction;
 
 namespace Caltavex
 {

@@ -6,7 +6,6 @@ using System.Security.AccessControl;
 using Caltavex.Admin.DBMaintenance.Common;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
-using Caltavex.Common.ERAS;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Reporting;

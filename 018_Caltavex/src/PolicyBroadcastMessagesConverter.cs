@@ -2,7 +2,6 @@ using System;
 
 using Caltavex.Utils;
 using Caltavex.Utils.Broadcast;
-using Caltavex.Common.Database;
 using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using Caltavex.Common.Agent.Interfaces;
 using Caltavex.Common.DataInspector;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;

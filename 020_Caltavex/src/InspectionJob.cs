@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Caltavex.Common.DataInspector;
 using Caltavex.Common.Events;
 using Caltavex.Common.Events.Inspector;
-using Caltavex.Common.FileUtils;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;

@@ -20,11 +20,8 @@ namespace Caltavex
 	using Caltavex.Utils.Exceptions;
 	using Caltavex.Utils.Async;
 	using Caltavex.Utils;
-	using Caltavex.Common.Version;
-	using Caltavex.Common.Time;
 	using System.Runtime.Remoting.Messaging;
 	using Caltavex.Common.InspectorEntities;
-	using Caltavex.Common.ErrorCodes;
 	using Caltavex.Utils.Resources;
 
 

@@ -15,19 +15,15 @@ namespace Caltavex
 	using Caltavex.Utils.Exceptions;
 	using Caltavex.Backend.Server;
 	using Caltavex.Common;
-	using Caltavex.Common.ErrorCodes;
 	using Caltavex.Common.Events;
-	using Caltavex.Common.Monitoring;
 	using Caltavex.Backend.Server.Events;
 	using Caltavex.Common.Mail;
 	using Caltavex.Common.Authentication;
 	using Caltavex.Common.Authentication.Policy;
 	using Caltavex.Backend.Server.Authentication;
-	using Caltavex.Common.Endpoint;
 	using Caltavex.Backend.Server.Authentication.Ldap;
 	using Caltavex.Utils.Resources;
 	using Caltavex.Common.Secrets;
-	using Caltavex.Common.Secrets.Errors;
 	using Caltavex.Backend.Server.Secrets;
 
 	/// <summary>

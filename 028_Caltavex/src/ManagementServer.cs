@@ -31,7 +31,6 @@ using Caltavex.Utils.Licensing;
 
 using Caltavex.Common;
 using Caltavex.Common.Cluster;
-using Caltavex.Common.Class;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Authentication;
 using Caltavex.Common.Queries;
@@ -40,16 +39,12 @@ using Caltavex.Common.Device;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.Login;
 using Caltavex.Common.Mail;
-using Caltavex.Common.Exceptions;
-using Caltavex.Common.Serialization;
-using Caltavex.Common.Utils.File;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy.Publishing;
 using Caltavex.Common.Secrets;
 using Caltavex.Common.Policy.SecureCookie;
 using Caltavex.Common.Policy.SecureCookie.V5;
 using System.Security.AccessControl;
-using Caltavex.Common.Client;
 using Caltavex.ErasIntegration;
 
 

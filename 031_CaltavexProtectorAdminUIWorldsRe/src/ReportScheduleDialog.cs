@@ -4,7 +4,6 @@ using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Common.Mail;
 using Caltavex.Common.Reporting;
-using Caltavex.Common.Collections;
 using Caltavex.Utils.Resources;
 using System.Windows.Forms;
 

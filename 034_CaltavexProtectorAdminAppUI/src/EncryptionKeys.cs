@@ -9,6 +9,7 @@ namespace Caltavex.Protector.Admin.App.UI
 	using Caltavex.Utils.Resources;
 	using Caltavex.Utils.Trace;
 	using Caltavex.Utils;
+	using Caltavex.Utils.Crypto;
 	using Utils = Caltavex.UI.Common.Utils;
 	using System.Drawing.Printing;
 	using System.Text;

@@ -25,7 +25,6 @@ using Caltavex.Backend.Agent.Controller.UI.Server;
 using Caltavex.Common.Agent;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
-using Caltavex.Common.FilterDotnetHelper;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;

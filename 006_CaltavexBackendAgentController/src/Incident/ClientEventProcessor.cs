@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Caltavex.Common.Events;
 using Caltavex.Common;
-using Caltavex.Common.Requests;
 using Caltavex.Common.Events.Requests;
 using Caltavex.Utils;
 using Caltavex.Utils.Trace;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Caltavex.Common.ApplicationProblemsManagement;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Policy;
 using Caltavex.Utils;

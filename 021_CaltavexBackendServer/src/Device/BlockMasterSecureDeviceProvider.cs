@@ -1,7 +1,6 @@
 using System.Security;
 using Caltavex.Common.Cluster;
 using Caltavex.Common.Device;
-using Caltavex.Common.PublicKey;
 using Caltavex.Utils.Rest;
 using Caltavex.Utils.Trace;
 using System;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Caltavex.Common;
 using Caltavex.Common.Constants;
 using Caltavex.Common.Domain;
-using Caltavex.Common.SettingsManagement;
 using Caltavex.Utils;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;

@@ -5,13 +5,9 @@ using System.Data;
 
 using Caltavex.Common;
 using Caltavex.Common.Authentication;
-using Caltavex.Common.BackupRestore;
 using Caltavex.Common.Domain;
-using Caltavex.Common.Encryption;
-using Caltavex.Common.LockdownOld;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Reporting;
-using Caltavex.Common.UI;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Services;

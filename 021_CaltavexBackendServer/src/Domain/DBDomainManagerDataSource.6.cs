@@ -13,7 +13,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Services;
 
 using Caltavex.Common.Domain;
-using Caltavex.Common.Collections;
 
 using ClientConstants;
 using Caltavex.Backend.Server.UI;

@@ -6,8 +6,6 @@ using System.Globalization;
 using Agent = Caltavex.Backend.Agent.Controller;
 using Wizards = Caltavex.Backend.Controller.Wizards;
 using Domain = Caltavex.Common.Domain;
-using R = Caltavex.Common.Resources.Strings;
-using ErrInf = Caltavex.Common.ExtraErrorInfo;
 using Caltavex.Utils;
 using Caltavex.Backend.Controller.Services;
 using Caltavex.Utils.DB;

@@ -12,7 +12,6 @@ using Caltavex.Utils.DB;
 using System.Globalization;
 using Caltavex.Utils.Xml;
 using Caltavex.Common;
-using Caltavex.Common.Configuration;
 using System.Collections.Generic;
 using Caltavex.Common.Policy;
 using Caltavex.Utils;

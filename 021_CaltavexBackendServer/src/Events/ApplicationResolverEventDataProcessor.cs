@@ -6,7 +6,6 @@ using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Common.Utils;
 using Caltavex.Utils.Collections;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;

@@ -10,7 +10,6 @@ using Caltavex.Backend.Server.Domain;
 using Caltavex.Utils.Xml;
 using Caltavex.Backend.Server.Config;
 using Caltavex.Common.InspectorEntities;
-using Caltavex.Common.Exceptions;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Reporting;

@@ -18,7 +18,6 @@ using static Caltavex.Utils.TextUtils;
 using F = Caltavex.Common.Events.Event;
 using CaltavexCommon = Caltavex.Common;
 using CaltavexCommonDomain = Caltavex.Common.Domain;
-using CaltavexCommonManagementServer = Caltavex.Common.ManagementServer;
 using CaltavexCommonEvents = Caltavex.Common.Events;
 using ManagementServerEvents = Caltavex.Backend.Server.Events;
 using ManagementServerConfig = Caltavex.Backend.Server.Config;

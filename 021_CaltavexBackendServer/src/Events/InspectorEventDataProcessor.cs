@@ -14,7 +14,6 @@ namespace Caltavex.Backend.Server.Events
 	using Caltavex.Common.Classifier;
     using Caltavex.Common.Events;
     using Caltavex.Common.Events.Inspector;
-    using Caltavex.Common.Interfaces.Events;
 	using Caltavex.Common.Policy.Inspector;
 	using Caltavex.Common.DataInspector;
 	using Caltavex.Common.InspectorEntities;

@@ -6,7 +6,6 @@ using System.Data;
 using System.Xml;
 using Caltavex.Backend.Server.Configuration;
 using Caltavex.Common;
-using Caltavex.Common.Location;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.UI.Common;

@@ -27,7 +27,6 @@ using Caltavex.Common.Policy.Debug;
 using MATe = Caltavex.Agent.Types.MessageArgumentsTypes;
 using Caltavex.Utils.Services;
 using Caltavex.Agent.Controller_.Controller;
-using Caltavex.Common.Criteria;
 using System.Xml.Serialization;
 
 using Caltavex.Backend.Server.Policy;

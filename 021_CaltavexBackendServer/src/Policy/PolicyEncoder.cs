@@ -6,7 +6,6 @@ using Caltavex.Backend.Server.Config;
 using Caltavex.Backend.Server.LocationsLogic;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
-using Caltavex.Common.Config;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;

@@ -7,7 +7,6 @@ using System.Resources;
 using System.Text;
 using System.Xml;
 using Caltavex.Backend.Console.Reporting;
-using Caltavex.Common.Config;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Queries;

@@ -15,7 +15,6 @@ using Caltavex.Backend.Server.Events;
 using Caltavex.Backend.Server.Reporting.Queries;
 using Caltavex.Backend.Server.WebSite.Reporting.ReportCreation;
 using Caltavex.Common;
-using Caltavex.Common.Contracts.Interfaces;
 using Caltavex.Common.Events;
 using Caltavex.Common.Mail;
 using Caltavex.Common.Queries;

@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.XPath;
 
-using Caltavex.Common.DB;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Queries;

@@ -17,8 +17,6 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common;
 using Caltavex.Common.Events;
-using Caltavex.Common.Interfaces;
-using Caltavex.Common.Interfaces.IoC;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.Queries;
 using Caltavex.Common.Policy.Inspector;

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Resources;
 using System.Drawing;
 
-using Caltavex.Common.ClassificationEngine;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils.Resources;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Caltavex.Common.Policy.Inspector;
 using System.Windows.Forms;
-using Caltavex.Common.Licensing;
 using Caltavex.Common.Messaging;
 using Caltavex.Utils;
 using System.Resources;

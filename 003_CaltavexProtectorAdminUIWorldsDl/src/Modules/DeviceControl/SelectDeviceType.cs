@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Caltavex.Common.Tracing;
 using Caltavex.Common;
 using Caltavex.Common.Policy.CustomGroup;
 using Caltavex.UI.Common.Controls.Layout;

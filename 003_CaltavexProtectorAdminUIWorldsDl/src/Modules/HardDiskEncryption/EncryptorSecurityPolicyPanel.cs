@@ -11,8 +11,6 @@ using Xceed.Editors;
 
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Common.Connection;
-using Caltavex.Common.Tracing;
 using Caltavex.Common.Domain.DirectoryObject;
 
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Core;

@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using System.Resources;
 using Caltavex.Common;
-using Caltavex.Common.ApplicationInfo;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Common;
 using Caltavex.Utils.Licensing;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Common.Constants;
-using Caltavex.Common.Utils.Licensing;
 using Caltavex.Common.Policy;
 using Caltavex.UI.Common.Constants;
 

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using Caltavex.Common.Domain.DirectoryObject;
-using Caltavex.Common.WinApiUtils;
-using Caltavex.Common.UIUtilsWinForms;
-using Caltavex.Common.Utils.Licensing;
 using Caltavex.UI.Common.Constants;
 using Caltavex.Utils.Resources;
 using Xceed.Editors;

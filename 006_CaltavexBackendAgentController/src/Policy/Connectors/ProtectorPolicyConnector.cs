@@ -10,8 +10,6 @@ using Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProviders
 using Caltavex.Backend.Agent.Controller.TaskManager;
 using Caltavex.Common;
 using Caltavex.Common.Agent.Interfaces;
-using Caltavex.Common.CentralEntities;
-using Caltavex.Common.EncryptedVolume;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;

@@ -1,16 +1,9 @@
 using System;
 
 using Caltavex.Common;
-using Caltavex.Common.License;
-using Caltavex.Common.License.Verifications;
-using Caltavex.Common.License.DecryptionAlgorithms;
 using Caltavex.Common.Policy;
-using Caltavex.Common.Binding.Injection;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils;
-using Caltavex.Common.Utilities;
-using Caltavex.Common.Utilities.Services;
-using Caltavex.Common.I18N;
 using Caltavex.Utils.Crypto;
 
 using Caltavex.Backend.Agent.Controller;

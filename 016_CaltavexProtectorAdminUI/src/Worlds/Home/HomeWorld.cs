@@ -25,8 +25,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Home
     using Caltavex.UI.Common.Utils.Platform.Worlds;
     using Caltavex.UI.Common.Controls.Layout;
 
-    using Caltavex.Common.Configuration;
-    using Caltavex.Common.Platform;
     using Caltavex.Common.Login;
 
     using Caltavex.Protector.Admin.UI.Worlds.Home.Controls;

@@ -32,7 +32,6 @@ using Caltavex.Common.Messaging;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Backend.Server.Policy.Translations;
 using Caltavex.Utils.Resources;
-using Caltavex.Common.Network;
 
 namespace Caltavex.Backend.Server.Policy.Publishing
 {

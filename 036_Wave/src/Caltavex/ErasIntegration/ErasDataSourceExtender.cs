@@ -1,7 +1,6 @@
 using System;
 using Caltavex.Utils.DB;
 using Caltavex.Common.Domain;
-using Caltavex.Common.UIComponents;
 
 namespace Caltavex.ErasIntegration
 {

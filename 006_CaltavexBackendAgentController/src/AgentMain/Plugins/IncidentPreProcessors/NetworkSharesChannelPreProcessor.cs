@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Caltavex.Common;
-using Caltavex.Common.Incidents;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;

@@ -9,7 +9,7 @@ using Caltavex.Backend.Agent.Controller.Connector.ObvilixDeviceFilter.Control;
 using Caltavex.Backend.Agent.Controller.Connector.ObvilixDeviceFilter.Utilities;
 using Caltavex.Backend.Agent.Controller.Incident;
 using Caltavex.Common.Agent.Interfaces;
-using Caltavex.Common.Device.PortId;
+using static Caltavex.Common.Device.PortId;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Utils;

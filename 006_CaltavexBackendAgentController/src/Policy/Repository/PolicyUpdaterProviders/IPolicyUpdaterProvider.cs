@@ -12,7 +12,6 @@ using Caltavex.Utils.Collections;
 using Caltavex.Common;
 using Caltavex.Common.Agent;
 using Caltavex.Common.Agent.Interfaces;
-using Caltavex.Common.Log;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;

@@ -8,7 +8,6 @@ using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Features;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils.Resources;
-using Caltavex.Common.ControlPanel.Rights;
 using Caltavex.Common.Login;
 
 using Caltavex.Protector.Admin.UI.Controls;

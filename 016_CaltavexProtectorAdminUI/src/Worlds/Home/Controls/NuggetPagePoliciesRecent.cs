@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
-using Caltavex.Common.Objects;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Protector.Admin.Utils.Resources;
 using Caltavex.Protector.Admin.UI.Controls.Tools;

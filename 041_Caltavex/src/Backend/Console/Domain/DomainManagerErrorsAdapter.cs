@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Reflection;
-using Caltavex.Common.Config;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Policy;
 using Caltavex.Utils;

@@ -9,10 +9,7 @@ using Caltavex.Utils.Services;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 
-using Caltavex.Common.Crypto;
-using Caltavex.Common.Entities;
 using Caltavex.Common.Reporting;
-using Caltavex.Common.Clients;
 
 namespace Caltavex.Backend.Console.Reporting
 {

@@ -8,7 +8,6 @@ using Caltavex.Utils.Services;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 
-using Caltavex.Common.Crypto;
 using Caltavex.Common.Reporting;
 
 

@@ -17,7 +17,6 @@ using Xceed.SmartUI.Controls.StateIconView;
 using Qios.DevSuite.Components;
 
 using Caltavex.Common;
-using Caltavex.Common.Data;
 using Caltavex.Common.Domain;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;

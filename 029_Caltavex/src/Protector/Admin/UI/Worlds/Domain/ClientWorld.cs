@@ -37,8 +37,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
     using Xceed.SmartUI.Controls.ToolBar;
     using Qios.DevSuite.Components.Assistance;
 
-    using Caltavex.Common.Utils;
-    using Caltavex.Common.Ver;
     using Caltavex.Protector.Admin.UI.Controls.Domain.Dialogs;
     using Caltavex.Protector.Admin.UI.Controls.Domain.Internal;
     using Caltavex.UI.Common.Dialogs.Internal;
