@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using Caltavex.Utils.Xml;
 
 namespace Caltavex.Common.Cluster
 {

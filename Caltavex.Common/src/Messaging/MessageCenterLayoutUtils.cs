@@ -40,6 +40,26 @@ namespace Caltavex.Common.Messaging
         }
 
         /// <summary>
+        /// Returns a copy of <paramref name="layout"/>.
+        /// </summary>
+        public static MessageCenterLayout CloneLayout(MessageCenterLayout layout)
+        {
+            return layout.Clone();
+        }
+
+        /// <summary>
+        /// Returns a specific (not global) copy of <paramref name="layout"/> whose window
+        /// template has its own id.
+        /// </summary>
+        public static MessageCenterLayout CloneLayoutToSpecific(MessageCenterLayout layout)
+        {
+            MessageCenterLayout specific = layout.Clone();
+            specific.Global = false;
+            specific.RenewTemplateId();
+            return specific;
+        }
+
+        /// <summary>
         /// Creates the label <paramref name="ctlId"/> showing <paramref name="text"/>.
         /// </summary>
         public static XmlElement CreateXmlForLabel(string ctlId, string text)
