@@ -55,7 +55,7 @@ namespace Caltavex.Common.Agent.Interfaces
         /// <summary>Control id of the action link.</summary>
         public const string ActionLinkControlId = "ActionLinkControlId";
         /// <summary>Control id of the assistance information.</summary>
-        public const string AssistanceInfoControlId = "AssistanceInfoControlId";
+        public const string AssistanceInfoControlId = "AssistanceInfo";
         /// <summary>Control id of the free-text justification box.</summary>
         public const string JustificationFreeTextControlId = "JustificationFreeTextControlId";
         /// <summary>Control id of the label explaining the free-text justification.</summary>
