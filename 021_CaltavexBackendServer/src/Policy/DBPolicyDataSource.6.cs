@@ -26,7 +26,6 @@ using Caltavex.Common.Policy.Inspector;
 using MATe = Caltavex.Agent.Types.MessageArgumentsTypes;
 using Caltavex.Utils.Services;
 using Caltavex.Agent.Controller_.Controller;
-using Caltavex.Common.Criteria;
 using System.Xml.Serialization;
 
 using Caltavex.Backend.Server.Policy;

@@ -13,7 +13,6 @@ using Xceed.SmartUI.UIStyle;
 using Qios.DevSuite.Components;
 
 using Caltavex.Common;
-using Caltavex.Common.Data;
 using Caltavex.Common.Domain;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
