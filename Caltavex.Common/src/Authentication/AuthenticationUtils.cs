@@ -1,0 +1,8 @@
+using System;
+
+namespace Caltavex.Common.Authentication
+{
+    public static class AuthenticationUtils
+    {
+    }
+}

@@ -1,0 +1,103 @@
+namespace Caltavex.Common
+{
+    /// <summary>Constants of the agent and of its exchanges with the server.</summary>
+    public static class ClientConstants
+    {
+        /// <summary>The request entry that carries the agent's protocol version in a data tunnel request.</summary>
+        public const string DICTIONARY_KEY_TAG_AGENT_VERSION = "[AgentVersion]";
+        /// <summary>The agent's registry key under the company key.</summary>
+        public const string DataProtectionAgentKey = "DataProtectionAgent";
+        /// <summary>The secure-storage item that preserves the policy signature verification key.</summary>
+        public const string ArmadilloItemPublicKey = "PolicyPublicKey";
+        /// <summary>The secure-storage item that preserves the policy encryption key.</summary>
+        public const string ArmadilloItemSymmetricKey = "PolicySymmetricKey";
+        /// <summary>Marks a legacy policy text as base64 payload.</summary>
+        public const string LegacySCCTag = "[SCC]";
+        /// <summary>The largest piece a policy is split into when written to the registry or an INI file.</summary>
+        public const int POLICY_CHUNK_SIZE = 2000;
+        /// <summary>Separates the values of a multi-valued event attribute.</summary>
+        public const string MultivalueDelimiter = Events.Event.MultivalueDelimiter;
+
+        /// <summary>The status a server web service returns (the same numbers as <see cref="Common.WebServiceStatus"/>).</summary>
+        public enum WebServiceStatus
+        {
+            Success = Common.WebServiceStatus.Success,
+            OK = Common.WebServiceStatus.OK,
+            STATUS_OK = Common.WebServiceStatus.STATUS_OK,
+            Failed = Common.WebServiceStatus.Failed,
+            RetryLater = Common.WebServiceStatus.RetryLater,
+            DenialInSource = Common.WebServiceStatus.DenialInSource,
+            Statistics = Common.WebServiceStatus.Statistics,
+            SendImmediate = Common.WebServiceStatus.SendImmediate,
+            STATUS_TRANSMISSION_FAILURE = Common.WebServiceStatus.STATUS_TRANSMISSION_FAILURE
+        }
+
+        /// <summary>The commands the server sends an agent.</summary>
+        public enum ServerControlCommands
+        {
+            WorkstationShutdown,
+            SendEvents,
+            WMISendLogs,
+            RequestUpdatePolicy,
+            WMIConfigServerUrl,
+            WMIConnectServer,
+            WMIRefreshPolicy,
+            WMIUpdateCrawlerParameters,
+            WMIStopScan,
+            SERVER_CONTROL_CMD_START_RESCAN_DISCOVERER_POLICY
+        }
+
+        /// <summary>The hard disk encryption status an agent reports.</summary>
+        public enum HardDiskEncryptionStatus
+        {
+            None,
+            Unknown,
+            Disabled,
+            Encrypting,
+            Encrypted,
+            Decrypting
+        }
+
+        /// <summary>The kinds of keys the agent's security layer keeps.</summary>
+        public enum SSLKeyTypes
+        {
+            SymmetricKey,
+            PublicKey,
+            PrivateKey,
+            BackendClient,
+            Internal,
+            SYMMETRIC = SymmetricKey,
+            AES256 = SymmetricKey,
+            RSA_PUB = PublicKey,
+            RSA_PRIV = PrivateKey
+        }
+
+        /// <summary>The encryption algorithms of the agent's security layer.</summary>
+        public enum SSLEncryptionAlgorithms
+        {
+            Aes256,
+            Rijndael,
+            TDES_CBC,
+            RSA,
+            RSA_MD5,
+            RC4,
+            AES256 = Aes256,
+            TRIPLEDES = TDES_CBC
+        }
+
+        /// <summary>The hash algorithms of the agent's security layer.</summary>
+        public enum SSLHashTypes
+        {
+            MD5,
+            SHA1
+        }
+
+        /// <summary>What an agent does with a removable device that is not encrypted.</summary>
+        public enum UnencryptedDeviceFallbackAction
+        {
+            Block,
+            ReadOnly,
+            Allow
+        }
+    }
+}

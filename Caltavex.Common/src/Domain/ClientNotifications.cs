@@ -1,0 +1,33 @@
+namespace Caltavex.Common.Domain
+{
+    /// <summary>The messages the server sends an agent (through WMI or the agent's next contact).</summary>
+    public enum ClientNotifications
+    {
+        UPDATE_POLICY,
+        RETRIEVE_ALL_POLICIES,
+        UPDATE_CONFIG,
+        GET_LOG,
+        CLIENT_SYNC_REQUEST,
+        SERVICE_STOP_MSG,
+        NOTIFY_CACHE_CLEAR,
+        INITIATE_OTP_CONN,
+        INIT_OTP,
+        OTP_KEY_STOLEN,
+        RELOAD_OTP_KEYS,
+        SetPolicyServer,
+        UpdateGPO,
+        UpdateReg,
+        CollectLogs,
+        UpdatePolicyNoWait,
+        GetOTP,
+        DiscoveryRescan,
+        eCollectLogsRequest,
+        eCollectLogsRequestPC,
+        ePolicyUpdateRequest,
+        eAvScanPolicyUpdateRequest,
+        eUpdateActivationRequest,
+        eUpdateEncryptionRequest,
+        eUpdateDiscoveryRequest,
+        eUpdateMobileRequest
+    }
+}

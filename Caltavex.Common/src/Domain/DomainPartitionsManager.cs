@@ -1,0 +1,8 @@
+using System;
+
+namespace Caltavex.Common.Domain
+{
+    public class DomainPartitionsManager
+    {
+    }
+}

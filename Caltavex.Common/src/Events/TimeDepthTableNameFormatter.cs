@@ -1,0 +1,8 @@
+using System;
+
+namespace Caltavex.Common.Events
+{
+    public class TimeDepthTableNameFormatter
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Caltavex.Common.Login
+{
+    public class PrivilegedPrincipal
+    {
+    }
+}
