@@ -1,8 +1,0 @@
-using System;
-
-namespace Caltavex.Common.Reporting
-{
-    public interface IReportDataSource
-    {
-    }
-}
