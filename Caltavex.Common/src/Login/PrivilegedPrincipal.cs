@@ -1,8 +1,45 @@
 using System;
+using System.Collections.Generic;
+using System.Security.Principal;
 
 namespace Caltavex.Common.Login
 {
-    public class PrivilegedPrincipal
+    /// <summary>A console user with his rights, the containers he may reach and the role he acts in.</summary>
+    [Serializable]
+    public class PrivilegedPrincipal : IPrincipal
     {
+        /// <summary>Creates the principal.</summary>
+        /// <param name="allowedContainers">The containers he may reach; null for all.</param>
+        /// <param name="allowedContainersParents">The containers above them (shown, not reached).</param>
+        public PrivilegedPrincipal(IIdentity identity, AccessRights accessRights, List<uint> allowedContainers,
+            List<uint> allowedContainersParents, string roleName)
+        {
+            Identity = identity;
+            AccessRights = accessRights;
+            AllowedContainers = allowedContainers;
+            AllowedContainersParents = allowedContainersParents;
+            RoleName = roleName;
+        }
+
+        /// <inheritdoc/>
+        public IIdentity Identity { get; private set; }
+
+        /// <summary>His rights.</summary>
+        public AccessRights AccessRights { get; private set; }
+
+        /// <summary>The containers he may reach; null for all.</summary>
+        public List<uint> AllowedContainers { get; private set; }
+
+        /// <summary>The containers above those he may reach.</summary>
+        public List<uint> AllowedContainersParents { get; private set; }
+
+        /// <summary>The role he acts in; empty when roles are not picked.</summary>
+        public string RoleName { get; private set; }
+
+        /// <inheritdoc/>
+        public bool IsInRole(string role)
+        {
+            return role == RoleName;
+        }
     }
 }
