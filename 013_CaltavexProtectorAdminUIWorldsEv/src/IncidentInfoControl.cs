@@ -6,7 +6,7 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Login;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Queries;
-using Caltavex.Common.Queries.DataSource;
+using static Caltavex.Common.Queries.DataSource;
 using Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer;
 using Caltavex.UI.Common.Controls;
 using Caltavex.UI.Common.Utils;

@@ -1,6 +1,6 @@
 using System;
 using Caltavex.Common.Queries;
-using Caltavex.Common.Queries.DataSource;
+using static Caltavex.Common.Queries.DataSource;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Events
 {

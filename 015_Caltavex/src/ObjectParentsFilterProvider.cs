@@ -5,7 +5,7 @@ using System.Data;
 using Caltavex.Backend.Console.Reporting;
 using Caltavex.Backend.Server;
 using Caltavex.Backend.Server.Reporting;
-using Caltavex.Common.Domain.DirectoryObject;
+using static Caltavex.Common.Domain.DirectoryObject;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.Scheduling.Backup;
 using Caltavex.Common.Secrets;

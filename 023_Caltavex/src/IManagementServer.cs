@@ -1,6 +1,6 @@
 using System.Security.Principal;
 
-using Caltavex.Common.Login.AccessRights;
+using static Caltavex.Common.Login.AccessRights;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Remoting;

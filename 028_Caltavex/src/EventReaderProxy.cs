@@ -11,7 +11,7 @@ namespace Caltavex
 	using Caltavex.Common.Login;
 	using Caltavex.Utils.Trace;
 	using System.Collections.Generic;
-	using Caltavex.Common.Domain.DirectoryObject;
+	using static Caltavex.Common.Domain.DirectoryObject;
 	using Caltavex.Common;
 	using Caltavex.Common.Queries;
 	using System.Dynamic;

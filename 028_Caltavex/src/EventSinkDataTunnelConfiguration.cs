@@ -21,7 +21,6 @@ namespace Caltavex
 	using Caltavex.Backend.Server.Events;
 	using Caltavex.Common.Mail;
 	using Caltavex.Common.Authentication;
-	using Caltavex.Common.Authentication.Policy;
 	using Caltavex.Backend.Server.Authentication;
 	using Caltavex.Common.Endpoint;
 	using Caltavex.Backend.Server.Authentication.Ldap;

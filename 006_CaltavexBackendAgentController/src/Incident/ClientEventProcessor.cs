@@ -4,17 +4,11 @@ using System.Collections.Generic;
 using Caltavex.Common.Events;
 using Caltavex.Common;
 using Caltavex.Common.Requests;
-using Caltavex.Common.Events.Requests;
 using Caltavex.Utils;
 using Caltavex.Utils.Trace;
-using Caltavex.Common.Events.EventProcessors;
-using Caltavex.Common.Events.EventProcessors.PolicyEnforcement;
-using Caltavex.Common.Events.EventProcessors.IO;
 using System.Collections;
-using UIEvents = Caltavex.Common.Events.UIEvents;
 
 using Caltavex.UICommon.Events;
-using Caltavex.Common.Events.LogEvents;
 
 namespace Caltavex.Backend.Agent.Controller.Incident
 {

@@ -5,7 +5,7 @@ using Caltavex.Utils;
 using Caltavex.Utils.Files;
 using Caltavex.Common;
 using Caltavex.Common.Events;
-using Caltavex.Common.Events.Event;
+using static Caltavex.Common.Events.Event;
 using Caltavex.Common.Events.Inspector;
 using Caltavex.Common.Policy.Inspector;
 

@@ -13,7 +13,6 @@ using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 
 using DbSettingsHelper = Caltavex.Backend.Server.Domain.DBDomainManagerDataSource.DbSettingsHelper;
-using DiscoveryType = Caltavex.Common.Domain.DirectoryObject.DiscoveryType;
 using System.Linq;
 using System.Data;
 using Caltavex.Backend.Utils.Config;

@@ -9,7 +9,7 @@ using System.Xml;
 using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Common.Queries;
-using Caltavex.Common.Queries.DataSource;
+using static Caltavex.Common.Queries.DataSource;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.Policy;
 using Caltavex.DataManagerLayer.Entities;

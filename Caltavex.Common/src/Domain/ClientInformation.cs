@@ -44,6 +44,12 @@ namespace Caltavex.Common.Domain
         /// <summary>The kind of agent.</summary>
         public AgentTypes AgentType { get; private set; }
 
+        /// <summary>Records that the client was just heard from (its last activity time).</summary>
+        public void AccessDefaultProperties()
+        {
+            this["LastActivityTime"] = DateTime.UtcNow;
+        }
+
         /// <summary>An item by its well-known name; null when absent.</summary>
         public object this[ClientInformationItems item]
         {

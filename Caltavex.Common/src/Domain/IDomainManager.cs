@@ -10,7 +10,7 @@ namespace Caltavex.Common.Domain
     /// The directory and hosts as the console manages them through the server: the tree, host
     /// searches, client notifications, virtual OUs, synchronisation and one-time passwords.
     /// </summary>
-    public interface IDomainManager : IDomainObjectResolver, IDisposable
+    public interface IDomainManager : IDomainObjectResolver
     {
         /// <summary>Sends the message to the hosts under the given containers.</summary>
         void NotifyClients(ClientNotifications message, uint[] dnPks);

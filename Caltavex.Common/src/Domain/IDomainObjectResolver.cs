@@ -1,7 +1,9 @@
+using System;
+
 namespace Caltavex.Common.Domain
 {
     /// <summary>Resolves users, computers and containers to their keys and their place in the directory tree.</summary>
-    public interface IDomainObjectResolver
+    public interface IDomainObjectResolver : IDisposable
     {
         /// <summary>The key of the user of the given name, with the keys and types of its containers and its groups.</summary>
         uint GetDomainInfoForUser(string name, out uint[] paths, out uint[] pathTypes, out uint[] groups);

@@ -109,6 +109,9 @@ namespace Caltavex.Common.Events
             public const string FileName = "FileName";
             public const string FileOperation = "FileOperation";
             public const string FileRemoteAccessLocal = "FileRemoteAccessLocal";
+            public const string FileShadowingEncryptionKey = "FileShadowingEncryptionKey";
+            public const string FileShadowingFlags = "FileShadowingFlags";
+            public const string FileShadowingInitializationVector = "FileShadowingInitializationVector";
             public const string FileSize = "FileSize";
             public const string FileTypeName = "FileTypeName";
             public const string HeaderAgentType = "HeaderAgentType";
@@ -400,7 +403,8 @@ namespace Caltavex.Common.Events
             UserLogin = 220,
             UserLogout = 221,
             WEB_CONSOLE_USER_LOGGED_OFF_SUCCESSFULLY = 222,
-            WEB_CONSOLE_USER_LOGIN_SUCCESSFUL = 223
+            WEB_CONSOLE_USER_LOGIN_SUCCESSFUL = 223,
+            InPlaceEncryptionDecryptionSessionKeyExchanged = 224
         }
 
         /// <summary>Where an event comes from or what it is about.</summary>
@@ -472,7 +476,9 @@ namespace Caltavex.Common.Events
             WiFi = 58,
             WiFiConnection = 59,
             Wifi = WiFi,
-            _admin = Admin
+            _admin = Admin,
+            FileProtectionLayerFileShadow = 60,
+            BackendStorageEncryption = 61
         }
 
         /// <summary>How an event is handled: logged, alerted...</summary>
@@ -511,6 +517,15 @@ namespace Caltavex.Common.Events
             None = 0,
             Compressed = 1,
             Encrypted = 2
+        }
+
+        /// <summary>How a shadowed file's content was sent (the numbers of <see cref="FileShadowDataFlags"/>).</summary>
+        [Flags]
+        public enum FileShadowingFlags
+        {
+            None = 0,
+            FileCompressed = 1,
+            FileEncrypted = 2
         }
 
         /// <summary>Results of an anti-virus scan log.</summary>
@@ -657,6 +672,36 @@ namespace Caltavex.Common.Events
         {
             get { return ParseDateTime(this[Attributes.EventTimeGMT]); }
             set { this[Attributes.EventTimeGMT] = FormatDateTime(value); }
+        }
+
+        /// <summary>Where the event's encoding starts in the submitted data (set by the server's parser).</summary>
+        public long EventEncodingOffset
+        {
+            get { return GetLongValue(Attributes.EventEncodingOffset); }
+        }
+
+        /// <summary>The length of the event's encoding in the submitted data.</summary>
+        public long EventEncodingLength
+        {
+            get { return GetLongValue(Attributes.EventEncodingLength); }
+        }
+
+        /// <summary>The names of the attributes the event has.</summary>
+        public IEnumerable<string> GetEventAttributes()
+        {
+            return new List<string>(attributes_.Keys);
+        }
+
+        /// <summary>A time attribute's value.</summary>
+        public DateTime GetDateTimeValue(string attributeName)
+        {
+            return ParseDateTime(this[attributeName]);
+        }
+
+        /// <summary>A time as a time attribute holds it.</summary>
+        public string ToValue(DateTime time)
+        {
+            return FormatDateTime(time);
         }
 
         /// <summary>Whether the event has the attribute.</summary>

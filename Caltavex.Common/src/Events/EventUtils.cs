@@ -75,17 +75,6 @@ namespace Caltavex.Common.Events
             }
         }
 
-        /// <summary>The data source an event is written to: the server's own events to the server log, an agent's by scope.</summary>
-        public static DataSource.Types GetEventSourceType(EventSource source, Event ev)
-        {
-            ClientEventSource client = source as ClientEventSource;
-            if (client == null || client.IsFromServer && !ev.Contains(Event.Attributes.Scope))
-            {
-                return DataSource.Types.Server;
-            }
-            return GetClientEventSourceType(ev.Scope, ev.Id);
-        }
-
         /// <summary>Whether the event describes a WiFi network.</summary>
         public static bool CheckIsWiFiType(Event ev)
         {

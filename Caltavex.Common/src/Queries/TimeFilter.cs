@@ -18,7 +18,10 @@ namespace Caltavex.Common.Queries
             /// <summary>The last <see cref="RecentValue"/> units.</summary>
             Recent,
             /// <summary>From <see cref="RangeFromTime"/> (to <see cref="RangeToTime"/>).</summary>
-            Range
+            Range,
+            ON = Range,
+            Between = Range,
+            Absolute = Range
         }
 
         /// <summary>The units of a recent period.</summary>
@@ -27,7 +30,8 @@ namespace Caltavex.Common.Queries
             Hour,
             Day,
             Week,
-            Month
+            Month,
+            Minute
         }
 
         /// <summary>Creates a filter of the last day.</summary>
@@ -80,6 +84,7 @@ namespace Caltavex.Common.Queries
             DateTime now = DateTime.UtcNow;
             switch (RecentValueUnits)
             {
+                case Units.Minute: return now.AddMinutes(-value);
                 case Units.Hour: return now.AddHours(-value);
                 case Units.Week: return now.AddDays(-7 * value);
                 case Units.Month: return now.AddMonths(-(int)value);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Caltavex.Common.Domain.DirectoryObject;
+using static Caltavex.Common.Domain.DirectoryObject;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;

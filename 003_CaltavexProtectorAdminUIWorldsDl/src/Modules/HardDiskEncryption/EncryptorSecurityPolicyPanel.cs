@@ -13,7 +13,7 @@ using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Connection;
 using Caltavex.Common.Tracing;
-using Caltavex.Common.Domain.DirectoryObject;
+using static Caltavex.Common.Domain.DirectoryObject;
 
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Core;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.PolicyDataAssociation.UIControl;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Caltavex.Common.Domain.DirectoryObject;
+using static Caltavex.Common.Domain.DirectoryObject;
 using Caltavex.Common.WinApiUtils;
 using Caltavex.Common.UIUtilsWinForms;
 using Caltavex.Common.Utils.Licensing;

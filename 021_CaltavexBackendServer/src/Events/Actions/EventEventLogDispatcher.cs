@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Resources;
 using Caltavex.Common.Events;
-using Caltavex.Common.Events.Objects.ClientAction;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.WinOS;

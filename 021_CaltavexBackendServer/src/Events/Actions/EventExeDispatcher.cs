@@ -4,7 +4,6 @@ using System.IO;
 using System.Resources;
 using System.Text;
 using Caltavex.Common.Events;
-using Caltavex.Common.Events.Objects.ClientAction;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;

@@ -2,7 +2,6 @@ using System;
 using System.Resources;
 using System.Net;
 using Caltavex.Common.Events;
-using Caltavex.Common.Events.Objects.ClientAction;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 

@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using System.Text;
 using Caltavex.Utils.Resources;
 using Caltavex.Common.Events;
-using Caltavex.Common.Events.Objects.ClientAction;
 using Caltavex.Utils.Exceptions;
 using System.Security.Principal;
 

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Caltavex.Common.Domain.DirectoryObject;
+using static Caltavex.Common.Domain.DirectoryObject;
 using Caltavex.Common.Events;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Common.Queries;
-using Caltavex.Common.Queries.DataSource;
+using static Caltavex.Common.Queries.DataSource;
 using Caltavex.Utils;
 using Caltavex.Utils.Async;
 using Caltavex.Utils.Exceptions;

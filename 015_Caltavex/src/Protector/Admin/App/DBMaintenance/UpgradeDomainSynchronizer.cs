@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Common.Domain;
-using Caltavex.Common.Domain.DirectoryObject;
+using static Caltavex.Common.Domain.DirectoryObject;
 using Caltavex.Utils.Trace;
 
 namespace Caltavex.Protector.Admin.App.DBMaintenance

@@ -13,7 +13,7 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Exceptions;
 
 using Caltavex.Common.Secrets;
-using Caltavex.Common.Domain.DirectoryObject;
+using static Caltavex.Common.Domain.DirectoryObject;
 
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server.Policy;

@@ -11,7 +11,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
     using Microsoft.Win32;
 
     using Caltavex.Common;
-    using Caltavex.Common.Domain.DirectoryObject;
+    using static Caltavex.Common.Domain.DirectoryObject;
     using Caltavex.Common.Encryptor;
     using Caltavex.Common.Login;
     using Caltavex.UI.Common.Controls.Basic;

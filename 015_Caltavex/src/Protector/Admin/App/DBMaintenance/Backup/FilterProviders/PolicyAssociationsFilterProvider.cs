@@ -6,7 +6,7 @@ using Caltavex.Backend.Console.Policy;
 using Caltavex.Backend.Server.Policy;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server.Domain;
-using Caltavex.Common.Domain.DirectoryObject;
+using static Caltavex.Common.Domain.DirectoryObject;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 

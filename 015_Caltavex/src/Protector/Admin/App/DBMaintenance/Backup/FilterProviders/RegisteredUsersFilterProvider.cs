@@ -1,5 +1,5 @@
 using Caltavex.Utils.DB;
-using Caltavex.Common.Domain.DirectoryObject;
+using static Caltavex.Common.Domain.DirectoryObject;
 
 namespace Caltavex.Protector.Admin.App.DBMaintenance.Backup.FilterProviders
 {
