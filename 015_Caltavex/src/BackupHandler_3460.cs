@@ -4,6 +4,7 @@ using Caltavex.Utils.Xml;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
+using Caltavex.Common.Domain;
 using Caltavex.Common.Secrets;
 using Caltavex.Common.Secrets.V3404;
 using Caltavex.Common.PolicyUtils;

@@ -5,6 +5,7 @@ using Caltavex.Utils.Collections;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Trace;
+using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Domain;
