@@ -39,6 +39,7 @@ using Caltavex.Common.Environment;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Secrets;
+using Caltavex.Common;
 
 
 namespace Caltavex

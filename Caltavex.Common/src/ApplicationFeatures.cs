@@ -12,6 +12,8 @@ namespace Caltavex.Common
     {
         [VisibleFeature(false)]
         None = 0,
+        [VisibleFeature(false)]
+        Unknown = None,
         [VisibleFeature(true)]
         Protector = 1L << 0,
         [VisibleFeature(true)]

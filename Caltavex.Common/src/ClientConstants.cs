@@ -15,8 +15,6 @@ namespace Caltavex.Common
         public const string LegacySCCTag = "[SCC]";
         /// <summary>The largest piece a policy is split into when written to the registry or an INI file.</summary>
         public const int POLICY_CHUNK_SIZE = 2000;
-        /// <summary>Separates the values of a multi-valued event attribute.</summary>
-        public const string MultivalueDelimiter = Events.Event.MultivalueDelimiter;
 
         /// <summary>The status a server web service returns (the same numbers as <see cref="Common.WebServiceStatus"/>).</summary>
         public enum WebServiceStatus
@@ -90,6 +88,19 @@ namespace Caltavex.Common
         {
             MD5,
             SHA1
+        }
+
+        /// <summary>The results of the agent's security layer.</summary>
+        public enum SSLErrorCodes
+        {
+            ERROR_SUCCESS = 0,
+            ERROR_NOT_SUPPORTED = 1,
+            ERROR_INVALID_PARAMS = 2,
+            ERROR_INVALID_KEY = 3,
+            SSL_ERROR_BUFFER_OVERFLOW = 4,
+            SSL_ERROR_HEAP_ERROR = 5,
+            SSL_ERROR_UNKNOWN = 6,
+            SSL_ERROR_OK = ERROR_SUCCESS
         }
 
         /// <summary>What an agent does with a removable device that is not encrypted.</summary>

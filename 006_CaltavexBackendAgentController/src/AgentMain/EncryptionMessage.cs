@@ -5,7 +5,7 @@ using System.Xml;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 
-using ClientConstants;
+using static Caltavex.Common.ClientConstants;
 
 namespace Caltavex.Backend.Agent.Controller.AgentMain
 {

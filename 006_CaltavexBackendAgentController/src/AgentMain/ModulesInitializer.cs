@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Xml;
-using ClientConstants;
+using static Caltavex.Common.ClientConstants;
 using Caltavex.Backend.Agent.Controller.AgentMain.Plugins;
 using Caltavex.Backend.Agent.Controller.AgentMain.ScheduledTasks;
 using Caltavex.Backend.Agent.Controller.ApplicationManagement;

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Xml;
-using ClientConstants;
+using static Caltavex.Common.ClientConstants;
 using Caltavex.Utils.Xml;
 
 namespace Caltavex.Backend.Agent.Controller.AgentMain

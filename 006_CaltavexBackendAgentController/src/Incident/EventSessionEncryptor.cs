@@ -1,5 +1,6 @@
 using Caltavex.Backend.Agent.Controller.SecurityLayer;
 using Caltavex.Utils.Trace;
+using Caltavex.Common;
 
 namespace Caltavex.Backend.Agent.Controller.Incident
 {

@@ -7,6 +7,7 @@ using Caltavex.Common.InspectorEntities;
 using Caltavex.Utils;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Trace;
+using Caltavex.Common;
 
 #endregion
 

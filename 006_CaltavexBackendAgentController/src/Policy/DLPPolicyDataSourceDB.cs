@@ -10,7 +10,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy
   using System.Xml;
 
   using Backend.Agent.Controller.SecurityLayer;
-  using ClientConstants;
+  using static Caltavex.Common.ClientConstants;
   using Common.Agent.Interfaces;
   using Common.Policy;
   using Common.Policy.Inspector;

@@ -1,5 +1,5 @@
 using Caltavex.Utils;
-using ClientConstants;
+using static Caltavex.Common.ClientConstants;
 
 namespace Caltavex.Backend.Agent.Controller.SecurityLayer
 {

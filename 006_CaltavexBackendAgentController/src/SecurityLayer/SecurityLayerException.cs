@@ -1,4 +1,5 @@
 using System;
+using Caltavex.Common;
 
 namespace Caltavex.Backend.Agent.Controller.SecurityLayer
 {

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using ClientConstants;
+using static Caltavex.Common.ClientConstants;
 using Caltavex.Utils;
 
 namespace Caltavex.Backend.Agent.Controller.SecurityLayer

@@ -8,6 +8,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 using Caltavex.Common.Agent;
 using Caltavex.Utils.Crypto;
+using Caltavex.Common;
 
 namespace Caltavex.Backend.Agent.Controller.SecurityLayer
 {

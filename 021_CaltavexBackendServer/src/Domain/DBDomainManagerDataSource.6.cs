@@ -15,7 +15,7 @@ using Caltavex.Utils.Services;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Collections;
 
-using ClientConstants;
+using static Caltavex.Common.ClientConstants;
 using Caltavex.Backend.Server.UI;
 
 namespace Caltavex.Backend.Server.Domain

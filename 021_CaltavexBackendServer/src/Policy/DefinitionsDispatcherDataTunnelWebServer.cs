@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Web;
 
-using Caltavex.ClientConstants;
+using Caltavex.Common;
 using Caltavex.Utils;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DataTunnel;

@@ -4,6 +4,7 @@ using System.IO;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common.Policy;
+using Caltavex.Common;
 using SErrors=Caltavex.Utils.Exceptions.Errors;
 
 namespace Caltavex.Backend.Server.Policy 

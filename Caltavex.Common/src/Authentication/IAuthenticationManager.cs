@@ -7,10 +7,10 @@ namespace Caltavex.Common.Authentication
     public interface IAuthenticationManager
     {
         /// <summary>Whether users local to endpoints may register.</summary>
-        bool LocalUsersSupported { get; }
+        bool LocalUsersSupported { get; set; }
 
         /// <summary>Whether users may register with certificates.</summary>
-        bool IsPkiEnabled { get; }
+        bool IsPkiEnabled { get; set; }
 
         /// <summary>Takes the settings from the server's configurations.</summary>
         void Configure(IConfiguration dbConfig, IConfiguration xmlConfig);

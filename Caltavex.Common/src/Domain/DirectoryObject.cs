@@ -41,7 +41,10 @@ namespace Caltavex.Common.Domain
             Client = 1 << 23,
             CN = 1 << 24,
             DC = 1 << 25,
-            All = (1 << 26) - 1,
+            REGISTERED_USER = 1 << 26,
+            REGISTERED_USER_GROUP = 1 << 27,
+            MapObject = 1 << 28,
+            All = (1 << 29) - 1,
 
             None = Unknown,
             NONE = Unknown,
@@ -60,7 +63,10 @@ namespace Caltavex.Common.Domain
             ET_DIRECTORY_OBJECT_GROUP = Group,
             ET_DIRECTORY_OBJECT_CONTAINER = Container,
             ALL_TYPES = All,
-            AllDomainObjects = All
+            AllDomainObjects = All,
+            PERSONNAL_OBJECT = REGISTERED_USER,
+            ENDPOINT_DEVICE = Device,
+            ComputersUnit = Container
         }
 
         /// <summary>A user name as the agent reported it, and the directory name it stands for.</summary>

@@ -19,10 +19,10 @@ namespace Caltavex.Common.Events
             }
 
             /// <summary>The system's name.</summary>
-            public string Name { get; private set; }
+            public string Name { get; set; }
 
             /// <summary>The service pack.</summary>
-            public string ServicePack { get; private set; }
+            public string ServicePack { get; set; }
         }
 
         /// <summary>Creates the source of a host of unknown hardware.</summary>
@@ -51,10 +51,10 @@ namespace Caltavex.Common.Events
         public string ClientId { get; private set; }
 
         /// <summary>The agent's version.</summary>
-        public string ClientVersion { get; private set; }
+        public string ClientVersion { get; set; }
 
         /// <summary>The agent's build number.</summary>
-        public string ClientBuildNumber { get; private set; }
+        public string ClientBuildNumber { get; set; }
 
         /// <summary>The kind of agent.</summary>
         public AgentTypes AgentType { get; private set; }

@@ -119,7 +119,7 @@ namespace Caltavex.Common.Events
             root.SetAttribute("distributionMethod", DistributionMethod);
             foreach (FileShadowingRepositoryConfiguration repository in repositories_)
             {
-                root.AppendChild(repository.ToXml(document));
+                root.AppendChild(document.ImportNode(repository.ToXml(), true));
             }
             return document.OuterXml;
         }

@@ -78,9 +78,10 @@ namespace Caltavex.Common.Events
             return repository;
         }
 
-        /// <summary>Writes the settings as an element of the document.</summary>
-        public XmlElement ToXml(XmlDocument document)
+        /// <summary>The settings as an element of a new document.</summary>
+        public XmlElement ToXml()
         {
+            XmlDocument document = new XmlDocument();
             XmlElement element = document.CreateElement("repository");
             element.SetAttribute("id", Id.ToString());
             element.SetAttribute("type", Type);

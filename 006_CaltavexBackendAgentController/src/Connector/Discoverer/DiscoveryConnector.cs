@@ -16,6 +16,7 @@ using Caltavex.Common.Policy.Inspector;
 
 using Caltavex.Utils;
 using Caltavex.Utils.Trace;
+using Caltavex.Common;
 
 namespace Caltavex.Backend.Agent.Controller.Connector.Discoverer
 {

@@ -8,6 +8,7 @@ using Caltavex.Utils.DataTunnel;
 using Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProviders;
 
 using Caltavex.Backend.Agent.Controller.SecurityLayer;
+using Caltavex.Common;
 
 namespace Caltavex.Backend.Agent.Controller.Policy.Repository
 {

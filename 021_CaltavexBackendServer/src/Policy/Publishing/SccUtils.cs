@@ -10,6 +10,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Publishing;
 using Caltavex.Utils.Crypto;
+using Caltavex.Common;
 
 namespace Caltavex.Backend.Server.Policy.Publishing
 {

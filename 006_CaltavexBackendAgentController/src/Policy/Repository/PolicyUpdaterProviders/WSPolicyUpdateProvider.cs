@@ -6,7 +6,7 @@ using Caltavex.Common;
 using Caltavex.Common.Policy;
 using Caltavex.Backend.Agent.Controller.Policy.Connectors;
 
-using ClientConstants;
+using static Caltavex.Common.ClientConstants;
 using Caltavex.Utils;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
