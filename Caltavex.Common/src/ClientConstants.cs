@@ -66,6 +66,7 @@ namespace Caltavex.Common
             Internal,
             SYMMETRIC = SymmetricKey,
             AES256 = SymmetricKey,
+            SSL_KT_SYMMETRIC_KEY = SymmetricKey,
             RSA_PUB = PublicKey,
             RSA_PRIV = PrivateKey
         }
@@ -80,6 +81,9 @@ namespace Caltavex.Common
             RSA_MD5,
             RC4,
             AES256 = Aes256,
+            AES = Aes256,
+            SSL_EA_AES256 = Aes256,
+            SSL_EA_RSA2048 = RSA,
             TRIPLEDES = TDES_CBC
         }
 
