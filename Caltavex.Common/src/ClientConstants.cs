@@ -3,8 +3,16 @@ namespace Caltavex.Common
     /// <summary>Constants of the agent and of its exchanges with the server.</summary>
     public static class ClientConstants
     {
-        /// <summary>The request entry that carries the agent's protocol version in a data tunnel request.</summary>
+        /// <summary>The data tunnel request entry telling what the request carries (a <see cref="Events.TransimittedDataTypes"/>).</summary>
+        public const string DICTIONARY_KEY_TAG_TRANSMISSION_TYPE_TAG = "[TransmissionType]";
+        /// <summary>The data tunnel request entry carrying the agent's id.</summary>
+        public const string DICTIONARY_KEY_TAG_CLIENTID_TAG = "[ClientId]";
+        /// <summary>The data tunnel request entry carrying the agent's token.</summary>
+        public const string DICTIONARY_KEY_TAG_CLIENTTOKEN_TAG = "[ClientToken]";
+        /// <summary>The data tunnel request entry carrying the agent's protocol version.</summary>
         public const string DICTIONARY_KEY_TAG_AGENT_VERSION = "[AgentVersion]";
+        /// <summary>The data tunnel response entry carrying the overall result.</summary>
+        public const string DICTIONARY_KEY_TAG_RESULT = "[Result]";
         /// <summary>The agent's registry key under the company key.</summary>
         public const string DataProtectionAgentKey = "DataProtectionAgent";
         /// <summary>The secure-storage item that preserves the policy signature verification key.</summary>
