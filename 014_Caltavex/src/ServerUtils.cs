@@ -38,6 +38,7 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Secrets;
+using Caltavex.Common;
 
 
 namespace Caltavex

@@ -19,7 +19,6 @@ namespace Caltavex
 	using Caltavex.Backend.Server.Events;
 	using Caltavex.Common.Mail;
 	using Caltavex.Common.Authentication;
-	using Caltavex.Common.Authentication.Policy;
 	using Caltavex.Backend.Server.Authentication;
 	using Caltavex.Backend.Server.Authentication.Ldap;
 	using Caltavex.Utils.Resources;

@@ -14,7 +14,7 @@ using Caltavex.Utils.Services;
 
 using Caltavex.Common.Domain;
 
-using ClientConstants;
+using static Caltavex.Common.ClientConstants;
 using Caltavex.Backend.Server.UI;
 
 namespace Caltavex.Backend.Server.Domain

@@ -11,7 +11,7 @@ using Xceed.Editors;
 
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Common.Domain.DirectoryObject;
+using static Caltavex.Common.Domain.DirectoryObject;
 
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Core;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.PolicyDataAssociation.UIControl;
