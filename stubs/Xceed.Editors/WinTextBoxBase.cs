@@ -22,9 +22,15 @@ namespace Xceed.Editors
 
         /// <summary>Creates the editor with its text area.</summary>
         public WinTextBoxBase()
+            : this(new TextBoxArea())
+        {
+        }
+
+        /// <summary>Creates the editor with the given text area (a derived editor's own kind).</summary>
+        protected WinTextBoxBase(TextBoxArea textBoxArea)
         {
             SetStyle(ControlStyles.ResizeRedraw | ControlStyles.ContainerControl, true);
-            textBoxArea_ = new TextBoxArea();
+            textBoxArea_ = textBoxArea;
             textBoxArea_.Dock = DockStyle.Fill;
             textBoxArea_.TextChanged += delegate { OnTextChanged(EventArgs.Empty); };
             Controls.Add(textBoxArea_);
@@ -207,5 +213,15 @@ namespace Xceed.Editors
     /// </summary>
     public class WinTextBox : WinTextBoxBase
     {
+        /// <summary>Creates the editor.</summary>
+        public WinTextBox()
+        {
+        }
+
+        /// <summary>Creates the editor with the given text area (a derived editor's own kind).</summary>
+        protected WinTextBox(TextBoxArea textBoxArea)
+            : base(textBoxArea)
+        {
+        }
     }
 }
