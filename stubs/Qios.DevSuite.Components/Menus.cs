@@ -383,6 +383,9 @@ namespace Qios.DevSuite.Components
         /// <summary>The entries.</summary>
         public QMenuItemCollection MenuItems { get; private set; }
 
+        /// <summary>The font of the entries; the default menu font when null.</summary>
+        public Font Font { get; set; }
+
         /// <summary>Shows the menu at a point of the screen.</summary>
         public void ShowMenu(Point screenLocation)
         {
@@ -391,6 +394,10 @@ namespace Qios.DevSuite.Components
                 strip_.Dispose();
             }
             strip_ = new ContextMenuStrip();
+            if (Font != null)
+            {
+                strip_.Font = Font;
+            }
             foreach (QMenuItem item in MenuItems)
             {
                 strip_.Items.Add(item.CreateView());

@@ -16,8 +16,8 @@ namespace Caltavex.UI.Common.Controls.Basic
         private string addText_ = string.Empty;
         private string editText_ = string.Empty;
         private string title_ = string.Empty;
-        private string okText_ = "OK";
-        private string cancelText_ = "Cancel";
+        private string okText_ = ControlsStrings.Get("OK");
+        private string cancelText_ = ControlsStrings.Get("Cancel");
 
         /// <summary>Raised when the user changed the description.</summary>
         public event EventHandler DescriptionChanged;

@@ -58,8 +58,8 @@ namespace Caltavex.UI.Common.Controls.Basic
             table.SetColumnSpan(errorLabel_, 2);
             errorLabel_.ForeColor = Color.Red;
 
-            okButton_.Text = ControlsStrings.Get("PasswordConfirmationControl_OK");
-            cancelButton_.Text = ControlsStrings.Get("PasswordConfirmationControl_Cancel");
+            okButton_.Text = ControlsStrings.Get("OK");
+            cancelButton_.Text = ControlsStrings.Get("Cancel");
             okButton_.Enabled = false;
             okButton_.Click += OkButton_Click_;
             cancelButton_.Click += delegate(object sender, EventArgs e) { Raise_(Cancel_Clicked); };
