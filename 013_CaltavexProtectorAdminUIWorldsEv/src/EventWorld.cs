@@ -26,7 +26,6 @@ using Caltavex.Utils.DependencyInjection;
 
 using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Utils.Platform.Worlds;
-using Caltavex.UI.Common.Controls.Navigation;
 using Caltavex.UI.Common.Controls.Basic;
 
 using Caltavex.Protector.Admin.UI.Worlds.Interfaces;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Caltavex.UI.Common.Controls.Basic;
-using Caltavex.UI.Common.Controls.CommonComponents;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.SecurityPolicy.Wizard;
 using Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Logic;

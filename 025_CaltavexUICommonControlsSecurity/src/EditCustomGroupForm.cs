@@ -27,7 +27,6 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Logic;
 using Caltavex.UI.Common.Controls.Device;
 using Qios.DevSuite.Components;
-using Caltavex.UI.Common.Controls.Dialogs;
 using Caltavex.Utils.Xml;
 using Caltavex.Common;
 

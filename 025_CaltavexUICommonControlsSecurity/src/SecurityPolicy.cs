@@ -7,10 +7,6 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
     using Caltavex.UI.Common.Controls;
     using Caltavex.UI.Common.Controls.Layout;
     using Caltavex.UI.Common.Controls.Basic;
-    using Caltavex.UI.Common.Controls.Domain;
-    using Caltavex.UI.Common.Controls.TreeViews;
-    using Caltavex.UI.Common.Controls.List;
-    using Caltavex.UI.Common.Controls.Tables;
     
 
     /// <summary>

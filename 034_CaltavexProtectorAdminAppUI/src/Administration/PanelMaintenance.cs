@@ -28,7 +28,6 @@ using Caltavex.UI.Common;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils.Services;
 using Syncfusion.Windows.Forms.Tools;
-using Caltavex.UI.Common.Controls.Grid;
 using Caltavex.Protector.Admin.App.UI.Controls;
 
 

@@ -17,7 +17,6 @@ using Caltavex.Protector.Admin.UI.Controls.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.Controls.UnifiedPolicies;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Resources;

@@ -2,7 +2,6 @@ using System;
 
 using Syncfusion.Windows.Forms.Tools;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.Controls.Dialogs;
 using Caltavex.UI.Common.Controls.Basic;
 
 using Caltavex.Utils.Resources;

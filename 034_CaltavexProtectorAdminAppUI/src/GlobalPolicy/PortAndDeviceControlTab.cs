@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Caltavex.Common.Policy;
 using Syncfusion.Windows.Forms.Tools;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.Controls.Dialogs;
 
 using Caltavex.Utils.Resources;
 

@@ -15,7 +15,6 @@ using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls;
 using Syncfusion.Windows.Forms.Tools;
 using Caltavex.UI.Common.Controls;
 using Xceed.Grid;
-using Caltavex.UI.Common.Controls.Basic.Grid;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 {

@@ -4,7 +4,6 @@ using Caltavex.Common.Tracing;
 using Caltavex.Common;
 using Caltavex.Common.Policy.CustomGroup;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.Controls.Tracer;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils;
 using DI = Caltavex.Common.Policy.Inspector.DeviceIdentificationCodes;

@@ -12,7 +12,6 @@ using Xceed.Editors;
 using Xceed.Grid;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.UI.Common.Controls.ControlSecurity;
 using MessageBox = System.Windows.Forms.MessageBox;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Common;

@@ -12,7 +12,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.QueryFilters
 	using Common.Events;
 	using Common.Queries;
 	using UI.Common;
-	using UI.Common.Controls.Data.Binding;
 
 	using Caltavex.Backend.Console.Common;
 

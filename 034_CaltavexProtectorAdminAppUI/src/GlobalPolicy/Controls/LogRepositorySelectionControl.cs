@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Caltavex.Utils.Resources;
 using Syncfusion.Windows.Forms.Tools;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.Controls.Domain;
 
 namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy.Controls
 {

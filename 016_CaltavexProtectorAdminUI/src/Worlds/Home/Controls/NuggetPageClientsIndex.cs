@@ -7,7 +7,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Home.Controls
 
 	using Caltavex.UI.Common.VRE;
 	using Caltavex.Protector.Admin.BL.Policy;
-	using Caltavex.UI.Common.Controls.ApplicationArea;
 	using Caltavex.Utils.Resources;
 
 	/// <summary>

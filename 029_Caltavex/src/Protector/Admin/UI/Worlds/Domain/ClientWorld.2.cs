@@ -22,8 +22,6 @@ using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Platform.Features;
 using Caltavex.Utils.Resources;
 using Caltavex.UI.Common.Controls;
-using Caltavex.UI.Common.Controls.Domain;
-using Caltavex.UI.Common.Controls.Grids;
 using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Utils.GridXMLExporter;
 using Caltavex.UI.Common.Utils.Platform;
