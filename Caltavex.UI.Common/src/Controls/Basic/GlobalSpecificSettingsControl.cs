@@ -43,7 +43,6 @@ namespace Caltavex.UI.Common.Controls.Basic
         private bool radioButtons_ = true;
         private bool descriptionVisible_ = true;
         private int radioButtonsOffset_ = 10;
-        private int preferredHeight_;
         private bool settingState_;
 
         /// <summary>Raised when the state changes.</summary>
@@ -154,12 +153,12 @@ namespace Caltavex.UI.Common.Controls.Basic
 
         Size IProvideLayoutInformation.MinimumSize
         {
-            get { return new Size(Width, preferredHeight_); }
+            get { return new Size(Width, Arrange_(false)); }
         }
 
         Size IProvideLayoutInformation.PreferredSize
         {
-            get { return new Size(Width, preferredHeight_); }
+            get { return new Size(Width, Arrange_(false)); }
         }
 
         private IEnumerable<Control> Content_
@@ -202,43 +201,56 @@ namespace Caltavex.UI.Common.Controls.Basic
         protected override void OnLayout(LayoutEventArgs e)
         {
             base.OnLayout(e);
+            Arrange_(true);
+        }
+
+        /// <summary>
+        /// Places the parts one under the other (when apply is set) and returns the height they
+        /// take.
+        /// </summary>
+        private int Arrange_(bool apply)
+        {
             int x = WestMargin;
             int width = Math.Max(0, ClientSize.Width - WestMargin - EastMargin);
             int y = NorthMargin;
-            y = Place_(titleLabel_, x, y, width, titleLabel_.Text.Length > 0);
-            y = Place_(descriptionLabel_, x, y, width, descriptionVisible_ && descriptionLabel_.Text.Length > 0);
-            y = Place_(globalRadio_, x, y, width, radioButtons_);
+            y = Place_(titleLabel_, x, y, width, titleLabel_.Text.Length > 0, apply);
+            y = Place_(descriptionLabel_, x, y, width, descriptionVisible_ && descriptionLabel_.Text.Length > 0, apply);
+            y = Place_(globalRadio_, x, y, width, radioButtons_, apply);
             int indent = radioButtons_ ? radioButtonsOffset_ + 16 : 0;
-            y = Place_(globalDescriptionLabel_, x + indent, y, width - indent, radioButtons_ && globalDescriptionLabel_.Text.Length > 0);
-            y = Place_(specificRadio_, x, y, width, radioButtons_);
+            y = Place_(globalDescriptionLabel_, x + indent, y, width - indent, radioButtons_ && globalDescriptionLabel_.Text.Length > 0, apply);
+            y = Place_(specificRadio_, x, y, width, radioButtons_, apply);
             foreach (Control control in Content_)
             {
                 if (control.Visible || !Visible)
                 {
-                    control.SetBounds(x + indent, y, Math.Max(0, width - indent), control.Height);
-                    y = control.Bottom + 3;
+                    if (apply)
+                    {
+                        control.SetBounds(x + indent, y, Math.Max(0, width - indent), control.Height);
+                    }
+                    y += control.Height + 3;
                 }
             }
-            preferredHeight_ = y + SouthMargin;
+            return y + SouthMargin;
         }
 
-        private static int Place_(Control control, int x, int y, int width, bool shown)
+        private static int Place_(Control control, int x, int y, int width, bool shown, bool apply)
         {
-            control.Visible = shown;
+            if (apply)
+            {
+                control.Visible = shown;
+            }
             if (!shown)
             {
                 return y;
             }
-            if (control is Label)
+            Size size = control is Label
+                ? new Size(width, TextRenderer.MeasureText(control.Text, control.Font, new Size(Math.Max(1, width), int.MaxValue), TextFormatFlags.WordBreak).Height)
+                : control.GetPreferredSize(Size.Empty);
+            if (apply)
             {
-                int height = TextRenderer.MeasureText(control.Text, control.Font, new Size(Math.Max(1, width), int.MaxValue), TextFormatFlags.WordBreak).Height;
-                control.SetBounds(x, y, width, height);
+                control.SetBounds(x, y, size.Width, size.Height);
             }
-            else
-            {
-                control.Location = new Point(x, y);
-            }
-            return control.Bottom + 3;
+            return y + size.Height + 3;
         }
 
         private static Label NewLabel_()

@@ -201,7 +201,7 @@ namespace Caltavex.UI.Common.Controls.Basic
             {
                 foreach (string group in UseGrouping ? groups_ : new List<string> { null })
                 {
-                    if (group != null)
+                    if (!string.IsNullOrEmpty(group))
                     {
                         y = PaintGroupHeader_(g, group, y, width, flags);
                         if (IsCollapsed_(group))

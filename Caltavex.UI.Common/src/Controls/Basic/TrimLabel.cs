@@ -27,13 +27,25 @@ namespace Caltavex.UI.Common.Controls.Basic
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            using (StringFormat format = new StringFormat(StringFormatFlags.NoWrap))
-            using (Brush brush = new SolidBrush(Enabled ? ForeColor : SystemColors.GrayText))
+            TextFormatFlags flags = TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix |
+                (stringTrimming_ == StringTrimming.EllipsisWord ? TextFormatFlags.WordEllipsis
+                : stringTrimming_ == StringTrimming.None ? TextFormatFlags.Default : TextFormatFlags.EndEllipsis);
+            string text = stringTrimming_ == StringTrimming.EllipsisPath ? TrimPath_(Text) : Text;
+            TextRenderer.DrawText(e.Graphics, text, Font, ClientRectangle, Enabled ? ForeColor : SystemColors.GrayText, flags);
+        }
+
+        /// <summary>
+        /// The path with characters before its last part replaced by "..." until it fits.
+        /// </summary>
+        private string TrimPath_(string path)
+        {
+            int last = path.LastIndexOfAny(new char[] { '\\', '/' });
+            string text = path;
+            for (int cut = last - 1; cut > 0 && TextRenderer.MeasureText(text, Font).Width > Width; cut--)
             {
-                format.Trimming = stringTrimming_;
-                format.LineAlignment = StringAlignment.Center;
-                e.Graphics.DrawString(Text, Font, brush, ClientRectangle, format);
+                text = path.Substring(0, cut) + "..." + path.Substring(last);
             }
+            return text;
         }
 
         protected override void Dispose(bool disposing)
