@@ -2,7 +2,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 {
     using System;
     using System.IO;
-    using UI.Common.Controls.Gridable;
+    using Caltavex.UI.Common.Controls.Gridable;
 	/// <summary>
 	/// Compares application paths by their file names.
 	/// </summary>

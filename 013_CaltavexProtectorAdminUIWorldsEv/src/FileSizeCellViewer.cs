@@ -2,7 +2,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 {
 	using System;
 	using Utils.Resources;
-	using UI.Common.Controls.Gridable;
+	using Caltavex.UI.Common.Controls.Gridable;
 	using Common.Events;
 
 	/// <summary>

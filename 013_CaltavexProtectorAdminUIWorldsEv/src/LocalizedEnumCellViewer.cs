@@ -4,7 +4,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 	using System.Drawing;
 
 	using Utils.Resources;
-	using UI.Common.Controls.Gridable;
+	using Caltavex.UI.Common.Controls.Gridable;
 	using Common.Events;
 
 	/// <summary>

@@ -2,7 +2,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 {
     using System;
     using Caltavex.Utils;
-	using UI.Common.Controls.Gridable;
+	using Caltavex.UI.Common.Controls.Gridable;
 	/// <summary>
 	/// Compares OSNames values in a grid cell.
 	/// </summary>

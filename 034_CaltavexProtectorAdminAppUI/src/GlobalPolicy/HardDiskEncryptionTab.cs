@@ -9,7 +9,6 @@ using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
 using Syncfusion.Windows.Forms.Tools;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.UIUtils;
 using Caltavex.Protector.Admin.App.UI.Forms;
 using Caltavex.Protector.Admin.LogReporter;
 using Caltavex.Utils.Resources;

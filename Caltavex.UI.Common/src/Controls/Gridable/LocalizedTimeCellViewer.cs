@@ -14,13 +14,6 @@ namespace Caltavex.UI.Common.Controls.Gridable
     }
 
     /// <summary>
-    /// Formats the distinguished names held in a grid column for display.
-    /// </summary>
-    public interface IDomainFormatter : IFormatProvider, ICustomFormatter
-    {
-    }
-
-    /// <summary>
     /// Shows a time (a DateTime or its text) as a date and time of the console's culture; a text
     /// that isn't a time is shown as it is.
     /// </summary>
