@@ -10,14 +10,13 @@ namespace Caltavex.UI.Common.Controls.Gridable
 {
     /// <summary>
     /// Shows a grid cell whose value is an index as the image of that index and, when it shows
-    /// text, the string of the same index. As the cell's editor it shows the same, read-only, so
-    /// the value can't be typed over.
+    /// text, the string of the same index. As the cell's editor it keeps the cell from being
+    /// edited, so the index can't be typed over.
     /// </summary>
     public class GridableImageList : Component, ICellViewer, ICellEditor
     {
         private const int GAP = 3;
         private readonly bool showText_;
-        private Label editorLabel_;
 
         /// <summary>
         /// Creates the list; showText says whether the string of the index is shown beside the
@@ -112,23 +111,10 @@ namespace Caltavex.UI.Common.Controls.Gridable
             return true;
         }
 
-        /// <summary>A read-only display of the cell's image and text.</summary>
+        /// <summary>No edit control: the index can't be typed over, so the cell isn't edited.</summary>
         public Control ActivateControl(Cell cell)
         {
-            if (editorLabel_ == null || editorLabel_.IsDisposed)
-            {
-                editorLabel_ = new Label();
-                editorLabel_.ImageAlign = ContentAlignment.MiddleLeft;
-                editorLabel_.TextAlign = ContentAlignment.MiddleLeft;
-                editorLabel_.UseMnemonic = false;
-            }
-            Image image = GetImage_(cell);
-            string text = GetText(cell);
-            editorLabel_.Image = image;
-            editorLabel_.Text = image == null ? text : new string(' ', (image.Width + GAP) / 3 + 1) + text;
-            editorLabel_.Font = TextFont ?? cell.Font;
-            editorLabel_.BackColor = cell.BackColor;
-            return editorLabel_;
+            return null;
         }
 
         /// <summary>The cell's value, unchanged.</summary>
@@ -140,15 +126,6 @@ namespace Caltavex.UI.Common.Controls.Gridable
         /// <summary>Nothing to undo when the display leaves the cell.</summary>
         public void DeactivateControl(Control control, Cell cell)
         {
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && editorLabel_ != null)
-            {
-                editorLabel_.Dispose();
-            }
-            base.Dispose(disposing);
         }
     }
 
