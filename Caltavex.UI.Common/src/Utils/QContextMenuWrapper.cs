@@ -1,4 +1,3 @@
-using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -57,27 +56,6 @@ namespace Caltavex.UI.Common.Utils
             {
                 ShowMenu(Control.MousePosition);
             }
-        }
-    }
-
-    /// <summary>
-    /// The Qios menu bar of the console's main window, set up by designer code.
-    /// </summary>
-    public class QMainMenuWrapper : QMainMenu, ISupportInitialize
-    {
-        /// <summary>The identity the menu's saved state is kept under.</summary>
-        public Guid PersistGuid { get; set; }
-
-        /// <summary>Starts a batch of designer settings.</summary>
-        public void BeginInit()
-        {
-            SuspendLayout();
-        }
-
-        /// <summary>Ends a batch of designer settings.</summary>
-        public void EndInit()
-        {
-            ResumeLayout();
         }
     }
 }
