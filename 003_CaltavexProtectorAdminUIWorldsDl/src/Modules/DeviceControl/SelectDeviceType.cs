@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Caltavex.Common;
 using static Caltavex.Common.Policy.CustomGroup;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.Controls.Tracer;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils;
 

@@ -6,7 +6,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Home.Controls
 	using System.Reflection;
 
 	using Caltavex.Protector.Admin.BL.Policy;
-	using Caltavex.UI.Common.Controls.ApplicationArea;
 	using Caltavex.Utils.Resources;
 
 	/// <summary>

@@ -21,8 +21,6 @@ using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Platform.Features;
 using Caltavex.Utils.Resources;
 using Caltavex.UI.Common.Controls;
-using Caltavex.UI.Common.Controls.Domain;
-using Caltavex.UI.Common.Controls.Grids;
 using Caltavex.UI.Common.Utils;
 using CellsFormatter = Caltavex.UI.Common.Utils.GridXMLExporter.CellsFormatter;
 using Caltavex.UI.Common.Utils.Platform;
