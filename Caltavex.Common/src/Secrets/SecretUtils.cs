@@ -1,3 +1,5 @@
+using System;
+
 namespace Caltavex.Common.Secrets
 {
     /// <summary>
@@ -9,8 +11,8 @@ namespace Caltavex.Common.Secrets
         public const int BlockLength = 9;
 
         /// <summary>
-        /// Checks that <paramref name="block"/> is one block of a challenge: nine letters or
-        /// digits.
+        /// Checks that <paramref name="block"/> is one block of a challenge: nine hexadecimal
+        /// digits, as the console's challenge boxes accept.
         /// </summary>
         public static ChallengeValidationResult ValidateBlock(string block)
         {
@@ -20,7 +22,7 @@ namespace Caltavex.Common.Secrets
             }
             foreach (char c in block)
             {
-                if (!char.IsLetterOrDigit(c) || c > 'z')
+                if (!Uri.IsHexDigit(c))
                 {
                     return ChallengeValidationResult.InvalidCharacters;
                 }
