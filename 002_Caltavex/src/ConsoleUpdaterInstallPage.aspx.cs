@@ -16,6 +16,7 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.Remoting;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Resources;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

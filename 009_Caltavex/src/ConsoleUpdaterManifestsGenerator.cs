@@ -8,6 +8,7 @@ using System.IO;
 
 
 using Caltavex.Utils;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

@@ -8,6 +8,7 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.DB;
 using Caltavex.Common.Cluster;
+using Caltavex.Backend.Server.Cluster;
 
 using Caltavex.Utils;
 

@@ -11,6 +11,7 @@ using Caltavex.Utils.Trace;
 using Microsoft.Deployment.WindowsInstaller;
 using Caltavex.Utils;
 using Caltavex.Utils.WinOS;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

@@ -11,6 +11,7 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 #endregion
 

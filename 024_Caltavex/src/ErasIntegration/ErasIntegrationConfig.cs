@@ -97,6 +97,8 @@ namespace Caltavex.ErasIntegration
             public const string ADDRESS            /**/ = "address";
             public const string LAST_HANDSHAKE     /**/ = "lastHandshake";
         }
+
+        readonly XmlDocument doc_;
         #endregion
     }
 }

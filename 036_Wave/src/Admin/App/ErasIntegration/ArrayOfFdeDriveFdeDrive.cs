@@ -4,8 +4,8 @@ using System.IO;
 using System.ServiceModel;
 using System.Xml;
 using System.Xml.Serialization;
-using Admin.App.ErasIntegration.Common;
-using Utils;
+using Admin.App.ErasIntegration.ErasService;
+using Wave.Eras;
 
 namespace Admin.App.ErasIntegration {
 	[System.Diagnostics.DebuggerStepThroughAttribute()]

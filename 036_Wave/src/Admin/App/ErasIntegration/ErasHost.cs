@@ -3,8 +3,8 @@ using System.Data.SqlClient;
 using System.ServiceModel;
 using System.Xml;
 using System.Xml.Serialization;
-using Admin.App.ErasIntegration.Common;
-using Utils;
+using Admin.App.ErasIntegration.ErasService;
+using Wave.Eras.Data;
 
 namespace Admin.App.ErasIntegration {
 	[System.Diagnostics.DebuggerStepThroughAttribute()]

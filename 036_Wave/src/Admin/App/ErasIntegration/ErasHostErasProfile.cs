@@ -3,8 +3,6 @@ using System.Data.SqlClient;
 using System.ServiceModel;
 using System.Xml;
 using System.Xml.Serialization;
-using Admin.App.ErasIntegration.Common;
-using Utils;
 
 namespace Admin.App.ErasIntegration {
 	[System.Diagnostics.DebuggerStepThroughAttribute()]
