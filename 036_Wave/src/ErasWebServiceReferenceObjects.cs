@@ -2,6 +2,8 @@ using System;
 using System.CodeDom.Compiler;
 using System.ServiceModel;
 using System.Xml.Serialization;
+using Wave.Eras.Data;
+using WinSyatem_Proxies.WinSystem_Proxies_TelletixSvc2Hot;
 
 [GeneratedCodeAttribute("svcutil", "4.0.30319.1")]
 [Serializable()]

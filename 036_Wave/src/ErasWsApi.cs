@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.Xml;
 using System.Xml.Serialization;
 using System.ServiceModel;
+using Backend.Server;
+using Admin.App.ErasIntegration.ErasService;
 
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "4.0.30319.1")]

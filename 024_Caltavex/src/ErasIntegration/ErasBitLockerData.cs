@@ -109,7 +109,8 @@ namespace Caltavex.ErasIntegration
                 EncryptionInProgress,
                 DecryptionInProgress,
                 EncryptionPaused,
-                DecryptionPaused
+                DecryptionPaused,
+                FullyEncryptionPaused
             };
 
             public enum EncryptionMethods

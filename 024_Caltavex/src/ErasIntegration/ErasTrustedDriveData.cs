@@ -134,7 +134,9 @@ namespace Caltavex.ErasIntegration
                 None,
                 Password,
                 Super2Recovery,
-                SuperRecovery
+                SuperRecovery,
+                NoRecovery,
+                LegacyRecovery
             };
 
             /// <summary>

@@ -12,7 +12,7 @@ namespace Caltavex.Utils.Exceptions
         /// Returns the message of the exception followed by the messages of the exceptions it
         /// wraps, each once, joined by " ---> ".
         /// </summary>
-        public static string GetMessage(Exception ex)
+        public static string GetMessage(this Exception ex)
         {
             List<string> messages = new List<string>();
             for (Exception current = ex; current != null; current = current.InnerException)

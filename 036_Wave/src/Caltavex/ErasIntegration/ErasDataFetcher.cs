@@ -19,6 +19,7 @@ namespace Caltavex.ErasIntegration
 
     using Wave.Eras;
     using Wave.Eras.Data;
+    using Admin.App.ErasIntegration;
 
 	/// <summary>
 	/// Reads one computer's security details from an ERAS server through one SOAP proxy and four
@@ -408,12 +409,12 @@ namespace Caltavex.ErasIntegration
                     catch (ArgumentNullException)
                     {
                         tracer_.Warning("Encryption mathod is null");
-                        erasDrive.EncryptionMethod = ErasBitLockerData.Drive.EncryptionMethods.Unknown;
+                        erasDrive.EncryptionMethod = ErasBitLockerData.Drive.EncryptionMethods.UnknownEncryption;
                     }
                     catch (ArgumentException)
                     {
                         tracer_.Warning("Encryption mathod is unexpected: {0}", vol.Attributes["EncryptionMethod"].Value);
-                        erasDrive.EncryptionMethod = ErasBitLockerData.Drive.EncryptionMethods.Unknown;
+                        erasDrive.EncryptionMethod = ErasBitLockerData.Drive.EncryptionMethods.UnknownEncryption;
                     }
 					// IsOSVolume, Capacity, FreeSpace and VolumeLetter are required attributes. If
 					// any is missing or malformed, the exception escapes to GetErasDetails and the

@@ -1,3 +1,8 @@
+using Admin.App.ErasIntegration;
+using Wave.Eras.ClientIntegration.Backend;
+using Wave.Eras.Data;
+using WinSyatem_Proxies.WinSystem_Proxies_TelletixSvc2Hot;
+
 /// <remarks/>
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]
@@ -337,7 +342,6 @@ namespace Caltavex.ErasIntegration {
     using System.Security.Principal;
     using System.Xml;
 
-    using Caltavex.Admin.ErasIntegration.Common;
     using Caltavex.Common;
     using Caltavex.Common.Domain;
     using Caltavex.Utils.Config;

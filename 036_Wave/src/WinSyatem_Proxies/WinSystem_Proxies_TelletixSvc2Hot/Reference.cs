@@ -1,5 +1,7 @@
 namespace WinSyatem_Proxies.WinSystem_Proxies_TelletixSvc2Hot {
     using System;
+    using Wave.Eras;
+    using Admin.App.ErasIntegration.ErasService;
     
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -39,7 +41,7 @@ namespace WinSyatem_Proxies.WinSystem_Proxies_TelletixSvc2Hot {
         
         private int maxUsersField;
         
-        private WinSyatem_Proxies.WinSystem_Proxies_TelletixSvc2Hot.User[] usersField;
+        private global::User[] usersField;
         
         private Partition[] partitionsField;
         
@@ -259,7 +261,7 @@ namespace WinSyatem_Proxies.WinSystem_Proxies_TelletixSvc2Hot {
         
         [System.Xml.Serialization.XmlArrayAttribute(Order=15)]
         [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
-        public WinSyatem_Proxies.WinSystem_Proxies_TelletixSvc2Hot.User[] Users {
+        public global::User[] Users {
             get {
                 return this.usersField;
             }
@@ -675,12 +677,12 @@ namespace WinSyatem_Proxies.WinSystem_Proxies_TelletixSvc2Hot {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.galnotix.com/2006/XMLSchema/ErasService", Order=0)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public WinSyatem_Proxies.WinSystem_Proxies_TelletixSvc2Hot.ErasStatistics Stat;
+        public Wave.Eras.Data.ErasStatistics Stat;
         
         public GetStatisticsResponse() {
         }
         
-        public GetStatisticsResponse(WinSyatem_Proxies.WinSystem_Proxies_TelletixSvc2Hot.ErasStatistics Stat) {
+        public GetStatisticsResponse(Wave.Eras.Data.ErasStatistics Stat) {
             this.Stat = Stat;
         }
     }

@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+using Admin.App.ErasIntegration.Service.ProxyLayer.ErasService;
 
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]

@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+using Backend.Server;
 
 namespace Wave.Eras.Data {
     [System.Runtime.Serialization.DataContractAttribute(Namespace="http://www.galnotix.com/2006/XMLSchema/ErasService")]

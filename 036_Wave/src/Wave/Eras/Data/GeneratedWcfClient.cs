@@ -685,7 +685,7 @@ namespace Wave.Eras.Wcf {
         
         private string RecoveryPasswordCrcField;
         
-        private Wave.Eras.Wcf.SuperChallengeResultStatus ResultField;
+        private Wave.Eras.SuperChallengeResultStatus ResultField;
         
         public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
             get {
@@ -717,7 +717,7 @@ namespace Wave.Eras.Wcf {
         }
         
         [System.Runtime.Serialization.DataMemberAttribute()]
-        public Wave.Eras.Wcf.SuperChallengeResultStatus Result {
+        public Wave.Eras.SuperChallengeResultStatus Result {
             get {
                 return this.ResultField;
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Wave.Eras.Data;
+using Admin.App.ErasIntegration.Service.ProxyLayer.ErasService;
 
 
 namespace Wave.Eras.Wcf
