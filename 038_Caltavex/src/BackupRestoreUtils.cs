@@ -4,6 +4,7 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Exceptions;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

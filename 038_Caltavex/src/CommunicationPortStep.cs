@@ -12,6 +12,7 @@ using Caltavex.Utils.Config;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.XP;
 using Caltavex.UI.Common.Utils;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

@@ -6,17 +6,12 @@ using System.Resources;
 using System.Data;
 using System.Data.SqlClient;
 
-using Caltavex.AdminManagementConsole;
-using Caltavex.BackendServer;
 using Caltavex.UI.Common;
 using Caltavex.UI.Common.Utils;
-using Caltavex.DBMaintenance;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Xml;
-using Caltavex.AdminInstallationCommon;
 using Caltavex.Common;
-using Caltavex.AdminManagementConsoleCommon;
 
 namespace Caltavex
 {

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Configuration;
 
-using Caltavex.AdminInstallationCommon;
-using Caltavex.AdminManagementConsole;
 using Caltavex.UI.Common;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Resources;

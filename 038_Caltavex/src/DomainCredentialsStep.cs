@@ -15,10 +15,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Licensing;
-using Caltavex.ManagementConsoleInit;
-using Caltavex.Admin.DBMaintenance;
-using Caltavex.Admin.App.Console;
-using Caltavex.Admin.App.Install.Common;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

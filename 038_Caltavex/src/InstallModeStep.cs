@@ -12,6 +12,18 @@ namespace Caltavex
 	//Asks the user if it is a fresh install (new DB) or a restore from file (restore DB).
 	public class InstallModeStep : BaseStep
 	{
+		/// <summary>
+		/// The install modes under the names older steps compare Result with; each has the value
+		/// of the InstallationMode this step reports for it. No choice here installs the management
+		/// console alone, so MANAGEMENT_CONSOLE matches no Result.
+		/// </summary>
+		public enum Mode
+		{
+			Upgrade = (int)InstallationMode.Upgrade,
+			Migration = (int)InstallationMode.BackupRestore_RestoreOnOldDB,
+			MANAGEMENT_CONSOLE = -1
+		}
+
 		private abstract class Strings
 		{
 			public const string InstallModeStep_Title				   		= "InstallModeStep_Title";

@@ -28,6 +28,8 @@ namespace Caltavex {
     using Caltavex.Backend.Server.Policy;
     using Caltavex.Backend.Server.DB;
     using Caltavex.Utils.Xml;
+    using Caltavex.Backend.Server.Cluster;
+    using Caltavex.Protector.Admin.App.ManagementServer;
 
 	/// <summary>
 	/// Summary description for InstallProgressStep.

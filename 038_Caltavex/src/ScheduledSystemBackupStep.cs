@@ -20,8 +20,6 @@ using Caltavex.Utils;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.PasswordChecker;
 using Caltavex.Utils.WinOS;
-using Common.Console.Server;
-using Caltavex.Admin.App.Server;
 
 namespace Caltavex
 {

@@ -186,7 +186,7 @@ namespace Caltavex
 		public override int Result
 		{
 			// The container's own Result is always the default result.
-			get { return DefaultResult; }
+			get { return BaseStep.DefaultResult; }
 		}
 
 		public override string StepUniqueName

@@ -6,8 +6,6 @@ using System.Diagnostics;
 using System.Windows.Forms.Design;
 
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.DBMaintenance;
-using Caltavex.ManagementConsole.ServerConstants;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common;
 using Caltavex.Utils;

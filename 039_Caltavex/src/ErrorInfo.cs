@@ -11,7 +11,10 @@ namespace Caltavex
     public enum ErrorType
     {
         Error,
-        Warning
+        Warning,
+        // Names the older setup steps (SetupMSteps) use.
+        ERROR_TYPE_ERROR,
+        ERROR_TYPE_WARNING
     };
 
     public class ErrorInfo

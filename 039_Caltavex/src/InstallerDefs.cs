@@ -45,7 +45,11 @@ namespace Caltavex
         RulesGroupsDefaultNames,
         SaveDBInfoError,
         CanceledByUser,
-        StartWebSiteFailed
+        StartWebSiteFailed,
+        // Names the older setup steps (SetupMSteps) use.
+        E_DLP_POLICY_DEPLOY_SCEME_MISTMATCH,
+        E_AUTO_PUB_ADD_EVENT,
+        E_GENERIC_AUDIT_ERROR
     };
 
     /// <summary>
@@ -62,7 +66,27 @@ namespace Caltavex
         IllegalVersion,
         NonUpgradableVersion,
         JoinToCluster,
-        ServerConfigNotSupported
+        ServerConfigNotSupported,
+        // Names the older setup steps (SetupMSteps) use.
+        New,
+        Upgrade,
+        UPGRADE,
+        UPGRADE_DB,
+        UpgradeOldCaltavexProduct,
+        UpgradeOldVersionInternalDB,
+        NotUpgradeable,
+        NonUpgradeable,
+        Reinstall,
+        Cluster,
+        JoinCluster,
+        RestoreDB,
+        RestoreFile,
+        RestoreFromFile,
+        RestoreFromInternalDB,
+        RESTORE_FULL,
+        RESTORE_COMPLETE,
+        BackupRestore_RestoreOnOldDB,
+        BackupRestore_RestoreOnNewDB
     }
 
     /// <summary>
@@ -161,6 +185,18 @@ namespace Caltavex
         BuiltinQueries,
         Tools,
         Reports,
-        Definitions
+        Definitions,
+        // Names the older setup steps (SetupMSteps) use.
+        CONSOLE_UPDATER_PATH,
+        CONSOLE_PATH,
+        INSTALLATION_PATH,
+        CLIENT_PATH,
+        BIN_PATH,
+        BUILT_IN_DLP_POLICY_PATH,
+        BUILT_IN_QUERY_PATH,
+        TOOLS_PATH,
+        REPORTS_PATH,
+        DEFINITIION_PATH,
+        Licensing
     }
 }

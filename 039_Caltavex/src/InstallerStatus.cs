@@ -13,7 +13,16 @@ namespace Caltavex
         NotInstalled,
         InstalledSuccessfully,
         InstalledWithErrors,
-        InstallationFailed
+        InstallationFailed,
+        // Names the older setup steps (SetupMSteps) use.
+        MTW_NONE,
+        MTW_OK,
+        MTW_WARNING,
+        MTW_FAIL,
+        Completed,
+        CompletedWithErrors,
+        Fail,
+        Canceled
     };
 
     /// <summary>

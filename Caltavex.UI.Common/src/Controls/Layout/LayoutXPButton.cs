@@ -12,7 +12,7 @@ namespace Caltavex.UI.Common.Controls.Layout
     /// plus HGap on each side, otherwise the size it was given. It closes its form with its
     /// DialogResult and can be a form's accept or cancel button.
     /// </summary>
-    public class LayoutXPButton : WinButton, IButtonControl, IProvideLayoutInformation
+    public partial class LayoutXPButton : WinButton, IButtonControl, IProvideLayoutInformation
     {
         private const int DefaultHGap_ = 15;
         private static readonly Color Border_ = Color.FromArgb(0, 60, 116);
