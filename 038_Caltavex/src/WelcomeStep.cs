@@ -11,6 +11,7 @@ using System.Xml;
 using Microsoft.Win32;
 using Caltavex.Backend.Server;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Backend.Console.Policy;
 using Caltavex.Common;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Common.Policy;
