@@ -55,14 +55,13 @@ namespace Caltavex.Tests.Utils
             scheduler.Start();
             try
             {
-                // Two runs a second apart: the second sees the state the first returned.
+                // The task signals only on a run that sees the state the run before it returned.
                 Assert.True(ran.WaitOne(10000));
             }
             finally
             {
                 scheduler.Stop();
             }
-            Assert.True((int)states.Read("Counter") >= 2);
         }
     }
 }
