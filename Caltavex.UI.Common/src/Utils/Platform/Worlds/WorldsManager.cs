@@ -4,6 +4,7 @@ using System.Reflection;
 
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Licensing;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.UI.Common.Utils.Platform.Worlds
 {
@@ -15,6 +16,8 @@ namespace Caltavex.UI.Common.Utils.Platform.Worlds
     public class WorldsManager
     {
         private const string WORLD_KEY_PREFIX_ = "World:";
+
+        private static readonly Tracer tracer_ = TracerFactory.GetTracer(typeof(WorldsManager));
 
         private static readonly MethodInfo addComponent_ = typeof(DIUtils).GetMethod("AddComponent");
 
@@ -31,7 +34,7 @@ namespace Caltavex.UI.Common.Utils.Platform.Worlds
 
         /// <summary>
         /// Creates and initializes the worlds whose licence features allow them, in configuration
-        /// order, keyed by world name.
+        /// order, keyed by world name; a world whose type cannot be loaded is traced and left out.
         /// </summary>
         public Dictionary<string, IWorld> GetWorlds(ILicensingInfo licensingInfo)
         {
@@ -42,7 +45,14 @@ namespace Caltavex.UI.Common.Utils.Platform.Worlds
                 {
                     continue;
                 }
-                IWorld world = CreateWorld_(Type.GetType(worldConfig.TypeName, true));
+                Type type = Type.GetType(worldConfig.TypeName, false);
+                if (type == null)
+                {
+                    // A world whose type is not installed is left out; the others still show.
+                    tracer_.Warning("The world '{0}' cannot be loaded and is left out", worldConfig.TypeName);
+                    continue;
+                }
+                IWorld world = CreateWorld_(type);
                 world.Initialize(worldConfig.Settings);
                 worlds.Add(world.WorldName, world);
             }

@@ -121,7 +121,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole {
                             tracer_,
                             (string)config_["managementServerUri"],
                             connection,
-                            ref currentManifestUri,
+                            out _,
                             config_);
                     string cultureName = managementServer.CultureName;
                     tracer_.Info("Server's culture is {0}", cultureName);

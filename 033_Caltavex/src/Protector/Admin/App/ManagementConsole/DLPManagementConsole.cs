@@ -54,6 +54,7 @@ using Caltavex.Protector.Admin.UI.Controls.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 using Caltavex.Protector.Admin.UI.Worlds.Controls;
 using Caltavex.Utils.DependencyInjection;
+using HelpTopics = Caltavex.Protector.Admin.App.UI.Controls.HelpTopics;
 
 namespace Caltavex.Protector.Admin.App.ManagementConsole
 {
@@ -411,7 +412,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
         {
             get
             {
-                return currRoleName_;
+                return roleName_;
             }
         }
 

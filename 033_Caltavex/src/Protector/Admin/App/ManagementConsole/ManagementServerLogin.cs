@@ -292,7 +292,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             // if have to ask the user about role
             if(_roleName == string.Empty)
             {
-                string[] roleNames = _managementServer.GetAssociatedRoles(_hostName, LocalizationUtils.CultureInfo.Name, observedServerAddress);
+                string[] roleNames = _managementServer.GetAssociatedRoles(WindowsIdentity.GetCurrent());
                 selectedRoleName = _ShowChooseRoleForm(roleNames);
             }
             else  // role already selected

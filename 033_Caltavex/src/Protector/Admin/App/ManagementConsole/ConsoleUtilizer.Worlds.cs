@@ -1,0 +1,70 @@
+using System;
+
+using Caltavex.Backend.Console.Domain;
+using Caltavex.Backend.Console.Events;
+using Caltavex.Common;
+using Caltavex.Common.Domain;
+using Caltavex.Common.Events;
+using Caltavex.Common.Policy;
+using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
+using Caltavex.UI.Common.Utils;
+using Caltavex.Utils.DependencyInjection;
+using Caltavex.Utils.Exceptions;
+using Caltavex.Utils.Remoting;
+using Caltavex.Utils.Resources;
+using Caltavex.Utils.Services;
+
+using EventWorld = Caltavex.Protector.Admin.UI.Worlds.Events.EventWorld;
+using PolicyManagerErrorsAdapter = Acme.Backend.Console.Policy.PolicyManagerErrorsAdapter;
+using ReportsWorld = Caltavex.Protector.Admin.UI.Worlds.Reports.ReportsWorld;
+
+namespace Caltavex.Protector.Admin.App.ManagementConsole
+{
+    public static partial class ConsoleUtilizer
+    {
+        /// <summary>
+        /// Initializes the console control for the session: its services, menu and worlds.
+        /// </summary>
+        public static InitStatus InitConsole(DLPManagementConsole console)
+        {
+            try
+            {
+                console.Init(tracer_, Connection, LocalizationUtils.NormalFont, login_);
+                return InitStatus.Success;
+            }
+            catch (Exception e)
+            {
+                tracer_.Error(e, "Failed to initialize the console");
+                MessageBoxUtils.ShowError(resourceManager_, e, ExceptionUtils.GetMessage(e));
+                return InitStatus.Failed;
+            }
+        }
+
+        /// <summary>
+        /// Registers the policy, domain and log services of the session and the initializers the
+        /// Logs and Reports worlds are built with.
+        /// </summary>
+        static partial void RegisterWorldServices_(IServiceRegistry registry, ISettingsManager settingsManager)
+        {
+            IDomainManager domainManager = new DomainManagerErrorsAdapter(Manager_<IDomainManager>(managementServer_.GetDomainManager), tracer_);
+            registry.RegisterService(domainManager);
+            registry.RegisterService(new DomainTreeLogic(identity_ == null ? null : domainManager, true));
+            registry.RegisterService(new PolicyManagerErrorsAdapter(tracer_, Manager_<IPolicyManager>(managementServer_.GetPolicyManager)));
+
+            IEventReader eventReader = new EventReaderErrorsAdapter(Manager_<IEventReader>(managementServer_.GetEventReader), tracer_);
+            DIUtils.AddDependencyInstance<IEventReaderClientFactory>(typeof(IEventReaderClientFactory).Name, new EventReaderClientFactory(config_, eventReader));
+
+            Connection connection = Connection;
+            EventWorld.Initializer events = new EventWorld.Initializer();
+            events.LoggedInUserName = identity_ == null ? null : identity_.Name;
+            events.EventSinkURL = string.Format("{0}://{1}:{2}/{3}/{4}", connection.Protocol, connection.Host, connection.Port,
+                BrandingUtils.BrandText(BrandingUtils.BrandingConstants.IIS_CLIENT_APPLICATION_NAME), CommonConstants.EventSinkWebServiceUri);
+            DIUtils.AddDependencyInstance(typeof(EventWorld.Initializer).FullName, events);
+
+            ReportsWorld.Initializer reports = new ReportsWorld.Initializer();
+            reports.LoggedInUserName = login_;
+            reports.ReceiveSendersListHandler = delegate { return settingsManager.MailSendersXmlList; };
+            DIUtils.AddDependencyInstance(typeof(ReportsWorld.Initializer).FullName, reports);
+        }
+    }
+}
