@@ -40,7 +40,7 @@ namespace Caltavex
 			IDictionary props = new Hashtable(1);
 			props.Add("name", "HttpBinary");
 			IChannel httpBinaryChannel = new HttpChannel(props, clientControllerSink, serverControllerSink);
-			ChannelServices.RegisterChannel(httpBinaryChannel, true);
+			ChannelServices.RegisterChannel(httpBinaryChannel, false);
 			tracer.Info("Registered binary channel");
 		}
 

@@ -449,6 +449,15 @@ namespace Qios.DevSuite.Components
         /// <summary>The entries.</summary>
         public QMenuItemCollection MenuItems { get; private set; }
 
+        /// <summary>
+        /// A main menu bar lies along the top of the control it is put in, whatever its anchors.
+        /// </summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            Dock = DockStyle.Top;
+            base.OnParentChanged(e);
+        }
+
         void IQMenuOwner.RaiseActivated(QMenuEventArgs e)
         {
             if (MenuItemActivated != null)

@@ -535,7 +535,7 @@ namespace Caltavex.Protector.Admin.App.WinForm
       exeDirWindowsForm = Caltavex.Utils.FileUtils.ExtractDirectoryPathFromFileUri(Assembly.GetExecutingAssembly().CodeBase);
       // Cutting at the last backslash drops one folder level, so the updater is looked for in the
       // parent of the executable's folder.
-      exeDirWindowsForm = exeDirWindowsForm.Substring(0, exeDirWindowsForm.LastIndexOf(@"\"));
+      exeDirWindowsForm = exeDirWindowsForm.Substring(0, exeDirWindowsForm.LastIndexOf(Path.DirectorySeparatorChar));
       updaterExePath = exeDirWindowsForm + UPDATER_EXE_NAME;
       return updaterExePath;
     }
