@@ -404,7 +404,9 @@ namespace Caltavex.Common.Events
             UserLogout = 221,
             WEB_CONSOLE_USER_LOGGED_OFF_SUCCESSFULLY = 222,
             WEB_CONSOLE_USER_LOGIN_SUCCESSFUL = 223,
-            InPlaceEncryptionDecryptionSessionKeyExchanged = 224
+            InPlaceEncryptionDecryptionSessionKeyExchanged = 224,
+            OptionalNotificationShown = 225,
+            DataControlReportEvents = 226
         }
 
         /// <summary>Where an event comes from or what it is about.</summary>

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 
+using Caltavex.Common.Domain;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Xml;
@@ -19,6 +20,9 @@ namespace Caltavex.Common.Policy
     public static class DlpPolicyUtils
     {
         private const string LegacyRootElement_ = "protectorPolicy";
+        private const string SecurityRulesDefinition_ = "$7-^$SecRules";
+        private const string FingerPrintsElement_ = "fingerPrints";
+        private const string FingerPrintsPathElement_ = "path";
 
         #region Ids
 
@@ -217,6 +221,315 @@ namespace Caltavex.Common.Policy
                     return "Mobile";
                 default:
                     return null;
+            }
+        }
+
+        #endregion
+
+        #region Rules and predicates of the repository
+
+        /// <summary>The metadata of the newest revision of a definition.</summary>
+        public static PolicyDefinition GetDefMetadata(this IDefinitionManager definitionManager, object defId)
+        {
+            if (definitionManager == null) throw new ArgumentNullException("definitionManager");
+            return definitionManager.GetDefMetadata(defId, null);
+        }
+
+        /// <summary>
+        /// The data security rules of the policy: the targets of the items of each of its bodies'
+        /// security rules definitions. A policy not stored yet has none.
+        /// </summary>
+        public static IList<DataSecurityRule> GetAllPolicySecurityRules(this DlpPolicy policy, IPolicyManager policyManager)
+        {
+            if (policy == null) throw new ArgumentNullException("policy");
+            List<DataSecurityRule> rules = new List<DataSecurityRule>();
+            foreach (string feature in policy.GetFeaturesStrings())
+            {
+                BasePolicyBody body = policy.GetBody(feature);
+                PolicyDefinition definition = body == null ? null : GetPolicyDefinition(body, SecurityRulesDefinition_);
+                if (definition == null || definition.Id == null)
+                {
+                    continue;
+                }
+                foreach (DefItem item in GetAllItems(definition.Id, policyManager))
+                {
+                    DefItem target = new DefItemRef(item).TargetItem;
+                    if (target != null)
+                    {
+                        rules.Add(new DataSecurityRule(target));
+                    }
+                }
+            }
+            return rules;
+        }
+
+        /// <summary>The classification rules of the repository.</summary>
+        public static IList<ClassificationRule> GetAllClassificationRules(IPolicyManager policyManager)
+        {
+            return GetAllItems(ReservedDefinitions.Classification, policyManager).Select(item => new ClassificationRule(item)).ToList();
+        }
+
+        /// <summary>The context predicates of the repository.</summary>
+        public static IList<ContextPredicate> GetAllContextPredicates(IDefinitionManager definitionManager)
+        {
+            return GetAllItems(ReservedDefinitions.Context, definitionManager).Select(item => new ContextPredicate(item)).ToList();
+        }
+
+        /// <summary>
+        /// The named context, complex and token predicates of the repository, the editors'
+        /// building blocks; token predicates (keywords, patterns, fingerprints) only when the
+        /// licence enables them.
+        /// </summary>
+        public static IList<BasePredicate> GetAllNamedPredicates(IPolicyManager policyManager, ILicensingInfo licensingInfo)
+        {
+            List<BasePredicate> predicates = new List<BasePredicate>();
+            predicates.AddRange(GetAllItems(ReservedDefinitions.Context, policyManager).Select(item => (BasePredicate)new ContextPredicate(item)));
+            predicates.AddRange(GetAllItems(ReservedDefinitions.ComplexPredicate, policyManager).Select(item => (BasePredicate)new ComplexPredicate(item)));
+            if (IsTokenRulesLicensed_(licensingInfo))
+            {
+                predicates.AddRange(GetAllItems(ReservedDefinitions.PredicatesTokens, policyManager).Select(item => (BasePredicate)new TokenPredicate(item)));
+            }
+            return predicates.FindAll(predicate => !string.IsNullOrEmpty(predicate.Name));
+        }
+
+        /// <summary>A new complex predicate in the complex predicates definition.</summary>
+        public static ComplexPredicate CreateNewComplexPredicate(IPolicyManager policyManager)
+        {
+            return new ComplexPredicate(GetDefMetadata(policyManager, ReservedDefinitions.ComplexPredicate));
+        }
+
+        /// <summary>A new context predicate in the context predicates definition.</summary>
+        public static ContextPredicate CreateNewContextPredicate(IPolicyManager policyManager)
+        {
+            return new ContextPredicate(GetDefMetadata(policyManager, ReservedDefinitions.Context));
+        }
+
+        /// <summary>A new tokenization rule in the tokenization rules definition.</summary>
+        public static TokenizationRule CreateNewTokenizationRule(IPolicyManager policyManager)
+        {
+            return new TokenizationRule(GetDefMetadata(policyManager, ReservedDefinitions.TokenRulees));
+        }
+
+        /// <summary>A new token predicate in the token predicates definition.</summary>
+        public static TokenPredicate CreateNewTokenPredicate(IPolicyManager policyManager)
+        {
+            return new TokenPredicate(GetDefMetadata(policyManager, ReservedDefinitions.PredicatesTokens));
+        }
+
+        /// <summary>A new classification rule in the classification rules definition.</summary>
+        public static ClassificationRule CreateNewClassificationRule(IPolicyManager policyManager)
+        {
+            return new ClassificationRule(GetDefMetadata(policyManager, ReservedDefinitions.Classification));
+        }
+
+        /// <summary>A new data security rule in the data security rules definition.</summary>
+        public static DataSecurityRule CreateNewDataSecurityRule(IPolicyManager policyManager)
+        {
+            return new DataSecurityRule(GetDefMetadata(policyManager, ReservedDefinitions.CoreSecurity));
+        }
+
+        /// <summary>The classification rules the rule's predicate names (its tag predicates, at any depth).</summary>
+        public static IList<ClassificationRule> GetSecurityRuleClassifications(DataSecurityRule rule)
+        {
+            if (rule == null) throw new ArgumentNullException("rule");
+            List<ClassificationRule> result = new List<ClassificationRule>();
+            AddClassifications_(rule.Predicate, result);
+            return result;
+        }
+
+        /// <summary>
+        /// The channel the rule applies to; null when it names none. For an application group or
+        /// a device, <paramref name="customChannel"/> is the id of the item named, otherwise null.
+        /// </summary>
+        public static Channels? GetSecurityRuleChannel(DataSecurityRule rule, out object customChannel)
+        {
+            if (rule == null) throw new ArgumentNullException("rule");
+            customChannel = null;
+            string relatedValue;
+            Channels channel;
+            try
+            {
+                channel = RulesUtils.GetRelatedChannel(rule, out relatedValue);
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
+            if (channel == Channels.ApplicationGroup || channel == Channels.Device)
+            {
+                customChannel = relatedValue;
+            }
+            return channel;
+        }
+
+        /// <summary>The role a predicate's tag gives it; <see cref="PredicateTagValues.None"/> when it has none.</summary>
+        public static PredicateTagValues GetPredicateTag(BasePredicate predicate)
+        {
+            if (predicate == null) throw new ArgumentNullException("predicate");
+            PredicateTagValues tag;
+            return Enum.TryParse(predicate.Tag, out tag) && Enum.IsDefined(typeof(PredicateTagValues), tag) ? tag : PredicateTagValues.None;
+        }
+
+        /// <summary>
+        /// Whether the licence allows editing the classification rule: its keyword, pattern and
+        /// fingerprint predicates need their feature. Without licence information nothing is
+        /// allowed; a new rule (null) needs only the licence information.
+        /// </summary>
+        public static bool ValidateClassificationLicense(ClassificationRule rule, ILicensingInfo licensingInfo)
+        {
+            if (licensingInfo == null)
+            {
+                return false;
+            }
+            return rule == null || !HasTokenPredicate_(rule.Predicate) || IsTokenRulesLicensed_(licensingInfo);
+        }
+
+        /// <summary>
+        /// The search arguments of a fingerprints rule: the fingerprinting settings and the paths
+        /// of the scanned documents.
+        /// </summary>
+        public static string WriteSearchProviderArgsFromFingerPrintsRule(FingerPrintsConfig config, ICollection<string> filePaths)
+        {
+            if (config == null) throw new ArgumentNullException("config");
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement(FingerPrintsElement_);
+            doc.AppendChild(root);
+            root.SetAttribute("maxScanPaths", config.MaximumScanPaths.ToString(CultureInfo.InvariantCulture));
+            root.SetAttribute("maxParallelScans", config.MaximumParallelScans.ToString(CultureInfo.InvariantCulture));
+            root.SetAttribute("minWeight", config.MinWeight.ToString(CultureInfo.InvariantCulture));
+            root.SetAttribute("batchSize", config.BatchSize.ToString(CultureInfo.InvariantCulture));
+            root.SetAttribute("wordsPerFingerprint", config.WordsPerFingerprint.ToString(CultureInfo.InvariantCulture));
+            root.SetAttribute("samplingRate", config.SamplingRate.ToString(CultureInfo.InvariantCulture));
+            if (filePaths != null)
+            {
+                foreach (string path in filePaths)
+                {
+                    XmlUtils.AddChildElement(root, doc, FingerPrintsPathElement_, path);
+                }
+            }
+            return doc.OuterXml;
+        }
+
+        /// <summary>Reads the search arguments of a fingerprints rule (see <see cref="WriteSearchProviderArgsFromFingerPrintsRule"/>).</summary>
+        public static FingerPrintsConfig ReadSearchProviderArgsFromFingerPrintsRule(TokenizationRule rule, out IList<string> filePaths)
+        {
+            if (rule == null) throw new ArgumentNullException("rule");
+            return ReadSearchProviderArgsFromFingerPrintsRule(rule.SearchProviderArgs, out filePaths);
+        }
+
+        /// <summary>Reads the search arguments of a fingerprints rule (see <see cref="WriteSearchProviderArgsFromFingerPrintsRule"/>).</summary>
+        public static FingerPrintsConfig ReadSearchProviderArgsFromFingerPrintsRule(string searchArgs, out IList<string> filePaths)
+        {
+            filePaths = new List<string>();
+            if (string.IsNullOrEmpty(searchArgs))
+            {
+                return new FingerPrintsConfig();
+            }
+            foreach (XmlNode path in XmlUtils.LoadXml(searchArgs).DocumentElement.SelectNodes(FingerPrintsPathElement_))
+            {
+                filePaths.Add(path.InnerText);
+            }
+            return new FingerPrintsConfig(searchArgs);
+        }
+
+        private static bool IsTokenRulesLicensed_(ILicensingInfo licensingInfo)
+        {
+            return licensingInfo != null && licensingInfo.IsFeatureEnabled(ApplicationFeatures.DLP_ENHANCE_7_2.ToString());
+        }
+
+        private static bool HasTokenPredicate_(BasePredicate predicate)
+        {
+            ComplexPredicate complex = predicate as ComplexPredicate;
+            return predicate is TokenPredicate || (complex != null && complex.Children.Any(HasTokenPredicate_));
+        }
+
+        private static void AddClassifications_(BasePredicate predicate, List<ClassificationRule> result)
+        {
+            TagPredicate tag = predicate as TagPredicate;
+            if (tag != null && tag.Rule != null)
+            {
+                result.Add(tag.Rule);
+            }
+            ComplexPredicate complex = predicate as ComplexPredicate;
+            if (complex != null)
+            {
+                foreach (BasePredicate child in complex.Children)
+                {
+                    AddClassifications_(child, result);
+                }
+            }
+        }
+
+        #endregion
+
+        #region Features of policies and agents
+
+        /// <summary>The licence features the bodies of a published policy need.</summary>
+        public static ApplicationFeatures GetFeaturesImpliedByPublishedPolicy(DlpPolicy policy)
+        {
+            if (policy == null) throw new ArgumentNullException("policy");
+            ApplicationFeatures features = ApplicationFeatures.None;
+            foreach (string feature in policy.GetFeaturesStrings())
+            {
+                features |= GetLicensedFeature_(feature);
+            }
+            return features;
+        }
+
+        /// <summary>
+        /// The features the agent enforces of those asked: an agent made for one feature
+        /// (discovery, content inspection, mobile devices, storage encryption) enforces that one only.
+        /// </summary>
+        public static ApplicationFeatures AdjustPolicyFeaturesByAgentInfo(AgentTypes agentType, AgentVersion agentVersion, ApplicationFeatures features)
+        {
+            switch (agentType)
+            {
+                case AgentTypes.Discovery:
+                    return features & ApplicationFeatures.Discovery;
+                case AgentTypes.Inspector:
+                    return features & ApplicationFeatures.Inspector;
+                case AgentTypes.Mobile:
+                case AgentTypes.MobileStandard:
+                case AgentTypes.MobileClient:
+                    return features & ApplicationFeatures.Mobile;
+                case AgentTypes.StorageEncryption:
+                    return features & (ApplicationFeatures.Encryptor | ApplicationFeatures.MediaEncryption | ApplicationFeatures.HardDiskEncryption);
+                default:
+                    return features;
+            }
+        }
+
+        /// <summary>
+        /// The features an agent of the version can enforce: agents before 5.0 (served the legacy
+        /// policy format) know device control and encryption only.
+        /// </summary>
+        public static ApplicationFeatures AdjustFeaturesToAgentCapabilities(AgentTypes agentType, AgentVersion agentVersion, ApplicationFeatures features)
+        {
+            if (agentVersion < AgentVersion.v5_0)
+            {
+                features &= ~(ApplicationFeatures.Inspector | ApplicationFeatures.Discovery | ApplicationFeatures.Mobile |
+                    ApplicationFeatures.ApplicationControl);
+            }
+            return features;
+        }
+
+        private static ApplicationFeatures GetLicensedFeature_(string bodyFeature)
+        {
+            switch (bodyFeature)
+            {
+                case PolicyFeatures.Protector:
+                case PolicyFeatures.ProtectorAgent:
+                    return ApplicationFeatures.Protector;
+                case PolicyFeatures.Encryptor:
+                    return ApplicationFeatures.Encryptor;
+                case PolicyFeatures.Inspector:
+                    return ApplicationFeatures.Inspector;
+                case PolicyFeatures.Discovery:
+                    return ApplicationFeatures.Discovery;
+                case PolicyFeatures.Mobile:
+                    return ApplicationFeatures.Mobile;
+                default:
+                    return ApplicationFeatures.None;
             }
         }
 

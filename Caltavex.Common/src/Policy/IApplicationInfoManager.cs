@@ -2,6 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 
+using Caltavex.Common.Policy.Inspector;
+
 namespace Caltavex.Common.Policy
 {
     /// <summary>
@@ -36,5 +38,12 @@ namespace Caltavex.Common.Policy
 
         /// <summary>Deletes an application group.</summary>
         void DeleteApplicationGroup(object groupId);
+
+        /// <summary>Commits a group with the applications and executables added to it and removed from it.</summary>
+        ApplicationGroup CommitApplicationGroupChanges(ApplicationGroup group, IList<object> appIdsToAdd, IList<object> appIdsToRemove,
+            IList<object> exeIdsToAdd, IList<object> exeIdsToRemove);
+
+        /// <summary>Creates an application group holding the applications and executables.</summary>
+        ApplicationGroup CreateNewApplicationGroup(IList<object> appIdsInGroup, IList<object> exeIdsInGroup, string groupName, string groupDescription);
     }
 }

@@ -62,6 +62,15 @@ namespace Caltavex.Common.Policy
         /// <summary>A chunk of the items of a definition at a revision, and the ids of the items that could not be read.</summary>
         IList<DefItem> GetAllDefItems(PolicyDefinition definition, ulong chunkSize, uint chunkNumber, uint revision, bool mustBeNewest, bool? builtIn, out bool moreItems, out IList<object> corruptedItems);
 
+        /// <summary>
+        /// The ids of the items of the newest revision of a definition whose value matches
+        /// <paramref name="value"/> as the mode says, with that revision.
+        /// </summary>
+        IList<object> CheckValueExistsInDef(object definitionId, string value, CompareModes compareMod, out uint revision);
+
+        /// <summary>The ids of the items of a definition at a revision whose value matches <paramref name="value"/> as the mode says.</summary>
+        IList<object> CheckValueExistsInDef(object definitionId, uint revision, string value, CompareModes compareMod);
+
         /// <summary>Whether an item of the definition has the name.</summary>
         bool IsItemNameUsed(object definitionId, string name);
 

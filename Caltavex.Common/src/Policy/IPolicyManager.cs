@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 
-using Caltavex.Common.Policy.Publishing;
+using Caltavex.Common.Domain;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Tasks;
 
@@ -127,7 +127,7 @@ namespace Caltavex.Common.Policy
         string GetDefaultPolicyTemplateBody();
 
         /// <summary>The publisher of the policies.</summary>
-        IPolicyPublisher PolicyPublisher { get; }
+        IPolicyPublisher PolicyPublisher { get; set; }
 
         /// <summary>The publishing configuration of a policy.</summary>
         IConfiguration GetPublishConfig(object policyId);
@@ -155,5 +155,8 @@ namespace Caltavex.Common.Policy
 
         /// <summary>The computers of the imported device list.</summary>
         IEnumerable GetDeviceListComputers();
+
+        /// <summary>The directory objects of the types, ids and names (the arrays go together).</summary>
+        DirectoryObject[] GetDirectoryObjects(DirectoryObject.ObjectType[] objTypes, uint[] objIds, string[] objNames);
     }
 }

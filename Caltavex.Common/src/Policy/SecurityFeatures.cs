@@ -25,6 +25,26 @@ namespace Caltavex.Common.Policy
             return new string[] { PolicyFeatures.Protector, PolicyFeatures.Inspector, PolicyFeatures.Discovery };
         }
 
+        /// <summary>The body feature of a licence feature (e.g. "$$$inspector" for Inspector); null when no body has it.</summary>
+        public static string GetSecurityFeature(ApplicationFeatures feature)
+        {
+            switch (feature)
+            {
+                case ApplicationFeatures.Protector:
+                    return PolicyFeatures.Protector;
+                case ApplicationFeatures.Encryptor:
+                    return PolicyFeatures.Encryptor;
+                case ApplicationFeatures.Inspector:
+                    return PolicyFeatures.Inspector;
+                case ApplicationFeatures.Discovery:
+                    return PolicyFeatures.Discovery;
+                case ApplicationFeatures.Mobile:
+                    return PolicyFeatures.Mobile;
+                default:
+                    return null;
+            }
+        }
+
         /// <summary>The feature name without its "$$$" prefix, e.g. "settings" for "$$$settings".</summary>
         public static string CleanFeaturePrefix(string featureName)
         {

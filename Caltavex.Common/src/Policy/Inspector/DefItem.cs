@@ -27,6 +27,7 @@ namespace Caltavex.Common.Policy.Inspector
         private string privateInfo_ = string.Empty;
         private bool builtIn_;
         private bool allowOnlyDirectDeletion_;
+        private CompareModes comparisonMode_ = CompareModes.Equals;
         private DateTime lastSaved_;
         private string lastSavedBy_ = string.Empty;
         private string childrenString_;
@@ -140,6 +141,13 @@ namespace Caltavex.Common.Policy.Inspector
         {
             get { return allowOnlyDirectDeletion_; }
             set { allowOnlyDirectDeletion_ = value; isDirty_ = true; }
+        }
+
+        /// <summary>How a value is compared with the item's value (a size item: bigger, smaller or both).</summary>
+        public CompareModes ComparisonMode
+        {
+            get { return comparisonMode_; }
+            set { comparisonMode_ = value; isDirty_ = true; }
         }
 
         /// <summary>When the item was last saved.</summary>
@@ -263,6 +271,7 @@ namespace Caltavex.Common.Policy.Inspector
             }
             element.SetAttribute("builtIn", builtIn_.ToString());
             element.SetAttribute("allowOnlyDirectDeletion", allowOnlyDirectDeletion_.ToString());
+            element.SetAttribute("comparisonMode", ((int)comparisonMode_).ToString(CultureInfo.InvariantCulture));
             element.SetAttribute("lastSaved", lastSaved_.Ticks.ToString(CultureInfo.InvariantCulture));
             element.SetAttribute("lastSavedBy", lastSavedBy_);
             XmlUtils.AddChildElement(element, doc, "name", name_);
@@ -279,6 +288,11 @@ namespace Caltavex.Common.Policy.Inspector
             DefItem item = new DefItem(id.Length == 0 ? null : DefinitionEntry.ParseId_(id), definition,
                 element.GetAttribute("builtIn") == bool.TrueString);
             item.allowOnlyDirectDeletion_ = element.GetAttribute("allowOnlyDirectDeletion") == bool.TrueString;
+            int mode;
+            if (Int32.TryParse(element.GetAttribute("comparisonMode"), NumberStyles.Integer, CultureInfo.InvariantCulture, out mode))
+            {
+                item.comparisonMode_ = (CompareModes)mode;
+            }
             long ticks;
             if (Int64.TryParse(element.GetAttribute("lastSaved"), NumberStyles.Integer, CultureInfo.InvariantCulture, out ticks))
             {

@@ -10,6 +10,9 @@ namespace Caltavex.Common.Policy.Inspector
         WhiteList,
         Blacklist,
         EmailAttachmentType,
-        AttachmentTypeWhitelist
+        AttachmentTypeWhitelist,
+
+        /// <summary>No role (the predicate has no tag or another one).</summary>
+        None = -1
     }
 }

@@ -1,9 +1,10 @@
 using System;
 using System.Collections;
 
+using Caltavex.Common.Policy.Publishing;
 using Caltavex.Utils.Config;
 
-namespace Caltavex.Common.Policy.Publishing
+namespace Caltavex.Common.Policy
 {
     /// <summary>Publishes and withdraws policies through their publishing chains.</summary>
     public interface IPolicyPublisher : IDisposable
