@@ -1,13 +1,21 @@
+using System.Globalization;
+using System.IO;
+using System.Xml;
+
 using Caltavex.Common.InspectorEntities;
+using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;
 
 namespace Caltavex.Common.DataInspector
 {
     /// <summary>
     /// One item of an incident, placed in the incident's item tree by its id and its parent's id.
+    /// In the incident XML it is a &lt;dataItem&gt; with its context, text and data reference.
     /// </summary>
     public class ItemData
     {
+        internal const string ElementName = "dataItem";
+
         /// <summary>
         /// Creates the item <paramref name="iid"/> under the item <paramref name="piid"/> (-1 for
         /// the root) with its data; a null <paramref name="rawInfo"/> gives the item no data.
@@ -17,6 +25,12 @@ namespace Caltavex.Common.DataInspector
             IID = iid;
             PIID = piid;
             RawInfo = rawInfo ?? new RawInfo();
+        }
+
+        /// <summary>Creates an item with its data (null for none) and context.</summary>
+        public ItemData(int iid, int piid, RawBytes data, Context ctx)
+            : this(iid, piid, new RawInfo(data, null, ctx))
+        {
         }
 
         /// <summary>The item id.</summary>
@@ -34,7 +48,68 @@ namespace Caltavex.Common.DataInspector
             get { return RawInfo.Bytes; }
         }
 
-        /// <summary>True when the item is described only by its context, without its data.</summary>
+        /// <summary>The item's context.</summary>
+        public Context Context
+        {
+            get { return RawInfo.Context; }
+        }
+
+        /// <summary>Where the item's data is kept for the console: its shadow id or file name; null when not kept.</summary>
+        public string DataId { get; set; }
+
+        /// <summary>Whether the item carries only context (no data of its own).</summary>
         public bool ContextOnly { get; set; }
+
+        /// <summary>Whether the item is a folder (its type says so, or its data is a folder).</summary>
+        public bool IsFolderItem()
+        {
+            if (Context != null && Context.GetSingleValue(SFieldStrings.ItemType) == ItemTypes.Directory.ToString())
+            {
+                return true;
+            }
+            return Data != null && Data.FilePath != null && Directory.Exists(Data.FilePath);
+        }
+
+        internal XmlElement ToXml_(XmlDocument doc)
+        {
+            XmlElement element = doc.CreateElement(ElementName);
+            element.SetAttribute("iid", IID.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("piid", PIID.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("contextOnly", ContextOnly.ToString());
+            if (RawInfo.Signature != null)
+            {
+                element.SetAttribute("signature", RawInfo.Signature);
+            }
+            if (Context != null)
+            {
+                element.AppendChild(Context.ToXml(doc));
+            }
+            if (RawInfo.Text != null)
+            {
+                element.AppendChild(doc.CreateElement("text")).InnerText = RawInfo.Text;
+            }
+            if (DataId != null)
+            {
+                element.AppendChild(doc.CreateElement("data")).InnerText = DataId;
+            }
+            return element;
+        }
+
+        internal static ItemData Parse_(XmlElement element)
+        {
+            XmlElement context = element["context"];
+            XmlElement text = element["text"];
+            XmlElement data = element["data"];
+            RawInfo rawInfo = new RawInfo(null, text == null ? null : text.InnerText, context == null ? null : Context.Parse(context));
+            if (element.HasAttribute("signature"))
+            {
+                rawInfo.Signature = element.GetAttribute("signature");
+            }
+            ItemData item = new ItemData(int.Parse(element.GetAttribute("iid"), CultureInfo.InvariantCulture),
+                int.Parse(element.GetAttribute("piid"), CultureInfo.InvariantCulture), rawInfo);
+            item.ContextOnly = element.GetAttribute("contextOnly") == bool.TrueString;
+            item.DataId = data == null ? null : data.InnerText;
+            return item;
+        }
     }
 }

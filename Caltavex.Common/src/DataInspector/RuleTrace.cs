@@ -1,3 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+
+using Caltavex.Common.Events.Inspector;
+using Caltavex.Common.Policy;
+using Caltavex.Common.Policy.Inspector;
+
 namespace Caltavex.Common.DataInspector
 {
     /// <summary>
@@ -5,6 +14,12 @@ namespace Caltavex.Common.DataInspector
     /// </summary>
     public class RuleTrace
     {
+        /// <summary>Creates an empty trace.</summary>
+        public RuleTrace()
+        {
+            EffectivePredicates = new List<BasePredicateTrace>();
+        }
+
         /// <summary>The rule's definition entry.</summary>
         public string RuleID { get; set; }
 
@@ -16,5 +31,56 @@ namespace Caltavex.Common.DataInspector
 
         /// <summary>What the user answered, as a serialised dictionary; null for nothing.</summary>
         public string AdditionalInfo { get; set; }
+
+        /// <summary>The security action the rule imposes.</summary>
+        public SecurityActions OverrideAction { get; set; }
+
+        /// <summary>How the predicates of the rule that decided evaluated.</summary>
+        public List<BasePredicateTrace> EffectivePredicates { get; private set; }
+
+        /// <summary>Takes the rule's entry, name, message and action.</summary>
+        public void PopulateFromRule(DataSecurityRule rule)
+        {
+            if (rule == null) throw new ArgumentNullException("rule");
+            RuleID = rule.ToDefItem(false).Entry.ToString();
+            Name = rule.Name;
+            Message = rule.Message == null ? null : rule.Message.Value;
+            OverrideAction = rule.Action;
+        }
+
+        internal XmlElement ToXml_(XmlDocument doc)
+        {
+            XmlElement element = doc.CreateElement("triggeredRule");
+            element.SetAttribute("id", RuleID ?? string.Empty);
+            element.SetAttribute("name", Name ?? string.Empty);
+            element.SetAttribute("overrideAction", ((int)OverrideAction).ToString(CultureInfo.InvariantCulture));
+            if (Message != null)
+            {
+                element.AppendChild(doc.CreateElement("message")).InnerText = Message;
+            }
+            if (AdditionalInfo != null)
+            {
+                element.AppendChild(doc.CreateElement("additionalInfo")).InnerText = AdditionalInfo;
+            }
+            foreach (BasePredicateTrace trace in EffectivePredicates)
+            {
+                element.AppendChild(trace.ToXml(doc));
+            }
+            return element;
+        }
+
+        internal static RuleTrace Parse_(XmlElement element)
+        {
+            RuleTrace trace = new RuleTrace();
+            trace.RuleID = element.GetAttribute("id");
+            trace.Name = element.GetAttribute("name");
+            trace.OverrideAction = (SecurityActions)int.Parse(element.GetAttribute("overrideAction"), CultureInfo.InvariantCulture);
+            XmlElement message = element["message"];
+            trace.Message = message == null ? null : message.InnerText;
+            XmlElement additionalInfo = element["additionalInfo"];
+            trace.AdditionalInfo = additionalInfo == null ? null : additionalInfo.InnerText;
+            trace.EffectivePredicates.AddRange(BasePredicateTrace.ParseAll_(element));
+            return trace;
+        }
     }
 }

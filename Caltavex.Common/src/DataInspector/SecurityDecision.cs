@@ -1,4 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+
+using Caltavex.Common.Policy;
+using Caltavex.Common.Policy.Inspector;
 
 namespace Caltavex.Common.DataInspector
 {
@@ -14,8 +20,41 @@ namespace Caltavex.Common.DataInspector
         {
             Message = string.Empty;
             DataStampTag = string.Empty;
+            SensitivityLevel = new SensitivityLevel(0, string.Empty, null);
             DataModifications = new List<IDataModificationRequest>();
         }
+
+        /// <summary>The decision a rule makes: its action, event, monitoring level and data stamp.</summary>
+        public SecurityDecision(DataSecurityRule rule)
+            : this(rule, rule.Action)
+        {
+        }
+
+        /// <summary>The decision a rule makes, with another action.</summary>
+        public SecurityDecision(DataSecurityRule rule, SecurityActions action)
+            : this()
+        {
+            if (rule == null) throw new ArgumentNullException("rule");
+            Action = action;
+            Events = rule.EventAction;
+            MonLevel = rule.MonitoringLevel;
+            if (rule.DataStamp != null && rule.DataStamp.EnableDataStamp)
+            {
+                DataStampTag = rule.DataStamp.DataStampTag ?? string.Empty;
+            }
+        }
+
+        /// <summary>The security action.</summary>
+        public SecurityActions Action { get; set; }
+
+        /// <summary>The event action.</summary>
+        public EventActions Events { get; set; }
+
+        /// <summary>The monitoring level (what of the data is kept).</summary>
+        public MonitoringLevels MonLevel { get; set; }
+
+        /// <summary>The sensitivity level of the data; a level with an empty name when none was set.</summary>
+        public SensitivityLevel SensitivityLevel { get; set; }
 
         /// <summary>The message shown to the user.</summary>
         public string Message { get; set; }
@@ -25,5 +64,31 @@ namespace Caltavex.Common.DataInspector
 
         /// <summary>The changes to make to the inspected data.</summary>
         public ICollection<IDataModificationRequest> DataModifications { get; private set; }
+
+        internal XmlElement ToXml_(XmlDocument doc)
+        {
+            XmlElement element = doc.CreateElement("securityDecision");
+            element.SetAttribute("action", ((int)Action).ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("events", ((int)Events).ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("monLevel", ((int)MonLevel).ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("message", Message ?? string.Empty);
+            element.SetAttribute("dataStampTag", DataStampTag ?? string.Empty);
+            element.SetAttribute("sensitivityLevel", SensitivityLevel.Name);
+            element.SetAttribute("sensitivityPriority", SensitivityLevel.Priority.ToString(CultureInfo.InvariantCulture));
+            return element;
+        }
+
+        internal static SecurityDecision Parse_(XmlElement element)
+        {
+            SecurityDecision decision = new SecurityDecision();
+            decision.Action = (SecurityActions)int.Parse(element.GetAttribute("action"), CultureInfo.InvariantCulture);
+            decision.Events = (EventActions)int.Parse(element.GetAttribute("events"), CultureInfo.InvariantCulture);
+            decision.MonLevel = (MonitoringLevels)int.Parse(element.GetAttribute("monLevel"), CultureInfo.InvariantCulture);
+            decision.Message = element.GetAttribute("message");
+            decision.DataStampTag = element.GetAttribute("dataStampTag");
+            decision.SensitivityLevel = new SensitivityLevel(int.Parse(element.GetAttribute("sensitivityPriority"), CultureInfo.InvariantCulture),
+                element.GetAttribute("sensitivityLevel"), null);
+            return decision;
+        }
     }
 }

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+
+using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;
 
 namespace Caltavex.Common.InspectorEntities
@@ -10,11 +13,44 @@ namespace Caltavex.Common.InspectorEntities
     /// </summary>
     public class RawInfo : IDisposable
     {
+        private string signature_;
+
         /// <summary>
         /// Creates an empty piece of data.
         /// </summary>
         public RawInfo()
         {
+        }
+
+        /// <summary>Creates the data of an item with its text and context.</summary>
+        public RawInfo(RawBytes bytes, string text, Context context)
+        {
+            Bytes = bytes;
+            Text = text;
+            Context = context;
+        }
+
+        /// <summary>The context of the item the data belongs to.</summary>
+        public Context Context { get; set; }
+
+        /// <summary>
+        /// A signature of the data (the hex SHA-1 of its bytes), telling equal data apart from
+        /// other data; null for an item without data. Set when read from an incident.
+        /// </summary>
+        public string Signature
+        {
+            get
+            {
+                if (signature_ == null && Bytes != null)
+                {
+                    using (SHA1 sha = SHA1.Create())
+                    {
+                        signature_ = BitConverter.ToString(sha.ComputeHash(Bytes.GetBytes())).Replace("-", string.Empty);
+                    }
+                }
+                return signature_;
+            }
+            set { signature_ = value; }
         }
 
         /// <summary>

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+
 using Caltavex.Utils.TextExtraction;
 
 namespace Caltavex.Common.Events.Inspector
@@ -52,7 +55,37 @@ namespace Caltavex.Common.Events.Inspector
         /// <summary>Adds a place the text was found.</summary>
         public void AddLocation(int location)
         {
-            Locations.Add(new MatchedItemLocation(location, Length));
+            Locations.Add(new MatchedItemLocation(location, Length) { MatchedItem = this });
+        }
+
+        /// <summary>The match as a &lt;match&gt; element with a &lt;location&gt; per place (the pattern is left out).</summary>
+        internal XmlElement ToXml_(XmlDocument doc)
+        {
+            XmlElement element = doc.CreateElement("match");
+            element.SetAttribute("itemId", ItemId.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("weight", Weight.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("dataItemId", DataItemId.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("lexem", Lexem ?? string.Empty);
+            element.SetAttribute("length", Length.ToString(CultureInfo.InvariantCulture));
+            foreach (MatchedItemLocation location in Locations)
+            {
+                element.AppendChild(doc.CreateElement("location")).InnerText = location.Location.ToString(CultureInfo.InvariantCulture);
+            }
+            return element;
+        }
+
+        /// <summary>Reads a match written by <see cref="ToXml_"/>.</summary>
+        internal static MatchedItem Parse_(XmlElement element)
+        {
+            List<int> locations = new List<int>();
+            foreach (XmlNode location in element.SelectNodes("location"))
+            {
+                locations.Add(int.Parse(location.InnerText, CultureInfo.InvariantCulture));
+            }
+            return new MatchedItem(long.Parse(element.GetAttribute("itemId"), CultureInfo.InvariantCulture),
+                int.Parse(element.GetAttribute("weight"), CultureInfo.InvariantCulture), null,
+                int.Parse(element.GetAttribute("dataItemId"), CultureInfo.InvariantCulture), element.GetAttribute("lexem"),
+                int.Parse(element.GetAttribute("length"), CultureInfo.InvariantCulture), locations.ToArray());
         }
     }
 }

@@ -18,5 +18,8 @@ namespace Caltavex.Common.Events.Inspector
 
         /// <summary>The match's length.</summary>
         public int Length { get; private set; }
+
+        /// <summary>The match the location belongs to.</summary>
+        public MatchedItem MatchedItem { get; internal set; }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
+using System.Xml;
 
 namespace Caltavex.Common.Policy.Inspector
 {
@@ -136,6 +138,46 @@ namespace Caltavex.Common.Policy.Inspector
         public Context Clone()
         {
             return Clone(defaultGenerator_);
+        }
+
+        /// <summary>
+        /// The context as a &lt;context id="" parentId=""&gt; element with a &lt;param name=""&gt;
+        /// per parameter holding its &lt;value&gt;s (the objects that are not text are left out).
+        /// </summary>
+        public XmlElement ToXml(XmlDocument doc)
+        {
+            XmlElement element = doc.CreateElement("context");
+            element.SetAttribute("id", id_.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("parentId", parentId_.ToString(CultureInfo.InvariantCulture));
+            foreach (KeyValuePair<string, List<string>> pair in info_)
+            {
+                XmlElement param = doc.CreateElement("param");
+                param.SetAttribute("name", pair.Key);
+                foreach (string value in pair.Value)
+                {
+                    param.AppendChild(doc.CreateElement("value")).InnerText = value ?? string.Empty;
+                }
+                element.AppendChild(param);
+            }
+            return element;
+        }
+
+        /// <summary>Reads a context written by <see cref="ToXml"/>.</summary>
+        public static Context Parse(XmlElement element)
+        {
+            Context context = new Context();
+            context.id_ = int.Parse(element.GetAttribute("id"), CultureInfo.InvariantCulture);
+            context.parentId_ = int.Parse(element.GetAttribute("parentId"), CultureInfo.InvariantCulture);
+            foreach (XmlElement param in element.SelectNodes("param"))
+            {
+                List<string> values = new List<string>();
+                foreach (XmlNode value in param.SelectNodes("value"))
+                {
+                    values.Add(value.InnerText);
+                }
+                context.info_[param.GetAttribute("name")] = values;
+            }
+            return context;
         }
 
         /// <summary>

@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
+using Caltavex.Common.Agent.Interfaces;
+using Caltavex.Common.Events.Inspector;
 using Caltavex.Utils;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Common.Policy.Inspector
 {
@@ -25,24 +28,13 @@ namespace Caltavex.Common.Policy.Inspector
         /// </summary>
         public static bool Evaluate(ContextPredicate predicate, Context context)
         {
-            ArgumentGuard.NotNull(predicate, "predicate");
-            ArgumentGuard.NotNull(context, "context");
-
+            string[] contextValues;
+            bool result;
+            if (Decided_(predicate, context, out contextValues, out result))
+            {
+                return result;
+            }
             CompareModes mode = predicate.CompareMode;
-            if ((mode & CompareModes.Ignore) != 0)
-            {
-                return true;
-            }
-            string[] contextValues = context[predicate.ContextParameter];
-            if (contextValues == null || contextValues.Length == 0)
-            {
-                return (mode & CompareModes.IfNone) != 0;
-            }
-            if ((mode & CompareModes.Any) != 0)
-            {
-                return true;
-            }
-
             int matched = 0;
             foreach (DefItem value in predicate.Values)
             {
@@ -60,6 +52,62 @@ namespace Caltavex.Common.Policy.Inspector
                 default:
                     return matched > 0;
             }
+        }
+
+        /// <summary>
+        /// Evaluates as <see cref="Evaluate(ContextPredicate, Context)"/> and records the result in
+        /// the trace. A predicate listing no values whose values definition is set tests whether
+        /// a context value is an item of that definition, looked up in the agent's machine and
+        /// user policies.
+        /// </summary>
+        public static bool Evaluate(ContextPredicate predicate, Context context, BasePredicateTrace trace,
+            IReadOnlyPolicyDataSource dataSource, Tracer tracer)
+        {
+            string[] contextValues;
+            bool result;
+            if (!Decided_(predicate, context, out contextValues, out result))
+            {
+                result = predicate.Values.Count == 0 && predicate.ParameterValuesDefinition != null && dataSource != null
+                    ? InDefinition_(predicate, contextValues, dataSource) != (predicate.ConditionalOperator == ConditionalOperators.None)
+                    : Evaluate(predicate, context);
+            }
+            if (trace != null)
+            {
+                trace.EvaluationResult = result;
+            }
+            if (tracer != null)
+            {
+                tracer.Debug("Context predicate {0} on {1} evaluated to {2}", predicate.Name, predicate.ContextParameter, result);
+            }
+            return result;
+        }
+
+        private static bool Decided_(ContextPredicate predicate, Context context, out string[] contextValues, out bool result)
+        {
+            ArgumentGuard.NotNull(predicate, "predicate");
+            ArgumentGuard.NotNull(context, "context");
+            CompareModes mode = predicate.CompareMode;
+            contextValues = context[predicate.ContextParameter];
+            bool missing = contextValues == null || contextValues.Length == 0;
+            result = (mode & CompareModes.Ignore) != 0 || (missing ? (mode & CompareModes.IfNone) != 0 : (mode & CompareModes.Any) != 0);
+            return (mode & CompareModes.Ignore) != 0 || missing || (mode & CompareModes.Any) != 0;
+        }
+
+        private static bool InDefinition_(ContextPredicate predicate, string[] contextValues, IReadOnlyPolicyDataSource dataSource)
+        {
+            CompareModes mode = predicate.CompareMode & ~CompareModes.IfNone;
+            foreach (string value in contextValues)
+            {
+                foreach (StorageType storage in new[] { StorageType.Machine, StorageType.User })
+                {
+                    IList<object> items = dataSource.CheckValueExistsInDef(storage, predicate.ParameterValuesDefinition.Id, value, mode);
+                    if (items != null && items.Count > 0)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         private static bool MatchesAny_(string parameter, IEnumerable<string> contextValues, string value, CompareModes mode)
