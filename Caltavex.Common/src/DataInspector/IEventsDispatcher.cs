@@ -5,5 +5,7 @@ namespace Caltavex.Common.DataInspector
     /// </summary>
     public interface IEventsDispatcher
     {
+        /// <summary>Queues an event for sending.</summary>
+        void Dispatch(Events.Event ev);
     }
 }

@@ -33,6 +33,9 @@ namespace Caltavex.Common.DataInspector
         /// <summary>The unique id of the inspection.</summary>
         string JobId { get; }
 
+        /// <summary>The security action decided (valid when <see cref="IsSecurityActionReady"/>).</summary>
+        Policy.SecurityActions SecurityAction { get; }
+
         /// <summary>True once the security action is decided.</summary>
         bool IsSecurityActionReady { get; }
 

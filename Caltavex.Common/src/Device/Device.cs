@@ -1,5 +1,7 @@
 using System;
 
+using Caltavex.Common.Policy;
+
 namespace Caltavex.Common.Device
 {
     /// <summary>
@@ -68,5 +70,45 @@ namespace Caltavex.Common.Device
 
         /// <summary>The part of the instance id that tells the device apart (its serial).</summary>
         public string IIDPF { get; private set; }
+    
+        /// <summary>
+        /// Whether two group members name the same device or network: equal device, instance and
+        /// serial ids and equal SSID and MAC address (missing ones count as empty; case ignored).
+        /// </summary>
+        public static bool AreEqual(CustomGroup.Member first, CustomGroup.Member second)
+        {
+            if (first == null || second == null)
+            {
+                return first == second;
+            }
+            foreach (string name in new[] { "deviceId", "deviceInstanceId", "serialNumber", "ssid", "mac" })
+            {
+                if (!string.Equals(first.GetAttribute(name) ?? string.Empty, second.GetAttribute(name) ?? string.Empty,
+                    StringComparison.OrdinalIgnoreCase))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>The device a group member names, by its device and instance ids and its "IsStorage" attribute.</summary>
+        public static Device CreateDevice(CustomGroup.Member member)
+        {
+            if (member == null) throw new ArgumentNullException("member");
+            string hid = member.GetAttribute("deviceId");
+            string iid = member.GetAttribute("deviceInstanceId");
+            if (string.IsNullOrEmpty(iid))
+            {
+                iid = null;
+            }
+            string ignored;
+            PortId.RestrictedPort port;
+            PortId.Extract(iid ?? hid, out ignored, out ignored, out ignored, out ignored, out ignored, out port);
+            bool isStorage;
+            bool.TryParse(member.GetAttribute("IsStorage"), out isStorage);
+            return new Device(port == PortId.RestrictedPort.FireWire ? PortType.FireWire : port == PortId.RestrictedPort.PCMCIA ? PortType.PCMCIA
+                : port == PortId.RestrictedPort.PCMCIA32 ? PortType.PCMCIA32 : PortType.USB, hid, iid, isStorage);
+        }
     }
 }

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Globalization;
 
+using Caltavex.Common.Policy;
+
 namespace Caltavex.Common.Device
 {
     /// <summary>
@@ -156,6 +158,47 @@ namespace Caltavex.Common.Device
         public static string FormatInstanceId(RestrictedPort port, string vendor, string model, string distinctId)
         {
             return FormatHardwareId(port, vendor, model) + "\\" + distinctId;
+        }
+
+        /// <summary>The hardware id of a group member's vendor and model on the port.</summary>
+        public static string FormatHardwareId(RestrictedPort port, CustomGroup.Member member)
+        {
+            return FormatHardwareId(port, member.GetAttribute("vendor"), member.GetAttribute("model"));
+        }
+
+        /// <summary>The instance id of a group member's vendor, model and serial number on the port; null without a serial number.</summary>
+        public static string FormatInstanceId(RestrictedPort port, CustomGroup.Member member)
+        {
+            string serialNumber = member.GetAttribute("serialNumber");
+            return string.IsNullOrEmpty(serialNumber) ? null
+                : FormatInstanceId(port, member.GetAttribute("vendor"), member.GetAttribute("model"), serialNumber);
+        }
+
+        /// <summary>The bus of a group member's device id (the text before its first '\', e.g. "USB" or "1394").</summary>
+        public static string GetPortOfMember(CustomGroup.Member member)
+        {
+            string id = member.GetAttribute("deviceId") ?? member.GetAttribute("deviceInstanceId") ?? string.Empty;
+            int slash = id.IndexOf('\\');
+            return slash < 0 ? id : id.Substring(0, slash);
+        }
+
+        /// <summary>Whether the member was entered as a free text device id (its "isFreeText" attribute).</summary>
+        public static bool IsFreeTextMember(CustomGroup.Member member)
+        {
+            bool freeText;
+            return bool.TryParse(member.GetAttribute("isFreeText"), out freeText) && freeText;
+        }
+
+        /// <summary>Whether the member is a 16-bit PCMCIA device.</summary>
+        public static bool IsPcmcia16(CustomGroup.Member member)
+        {
+            return string.Equals(GetPortOfMember(member), "PCMCIA", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>Whether the member is a 32-bit PCMCIA (CardBus, on the PCI bus) device.</summary>
+        public static bool IsPcmcia32(CustomGroup.Member member)
+        {
+            return string.Equals(GetPortOfMember(member), "PCI", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

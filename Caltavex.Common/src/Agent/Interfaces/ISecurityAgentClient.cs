@@ -1,3 +1,5 @@
+using Caltavex.Common.Policy;
+
 namespace Caltavex.Common.Agent.Interfaces
 {
     /// <summary>
@@ -21,5 +23,8 @@ namespace Caltavex.Common.Agent.Interfaces
         /// Tells the client the message center configuration changed.
         /// </summary>
         void ConfigurationUpdated(string messageCenterConfig);
+
+        /// <summary>Asks the client to do a user action (see <see cref="SimonUserActions"/>).</summary>
+        void PerformAction(SimonUserActions actionType, params object[] actionParameters);
     }
 }
