@@ -1,6 +1,8 @@
 using System;
 using System.Xml;
 
+using Caltavex.Common.Policy.Inspector;
+
 namespace Caltavex.Common.Messaging
 {
     /// <summary>
@@ -42,6 +44,7 @@ namespace Caltavex.Common.Messaging
         }
 
         private const string TEMPLATE_ID_ = "templateId";
+        private const string WINDOW_TEMPLATE_TYPE_ = "Caltavex.UI.Common.Messaging.WindowTemplate, Caltavex.UI.Common.Messaging";
 
         private readonly XmlElement metadata_;
 
@@ -55,6 +58,29 @@ namespace Caltavex.Common.Messaging
             doc.LoadXml(metadata);
             metadata_ = doc.DocumentElement;
             Layout = layout;
+        }
+
+        /// <summary>The layout a message item holds: its value is the metadata, its public information the layout.</summary>
+        public MessageCenterLayout(DefItem item)
+            : this(item.Value, item.PublicInfo)
+        {
+        }
+
+        /// <summary>
+        /// The template of the layout: a <see cref="MobileTemplate"/> for a mobile layout, else the
+        /// message window template of the UI messaging library (which implements
+        /// <see cref="IMessageTemplate"/>), made from the layout's XML.
+        /// </summary>
+        public IMessageTemplate GetTemplate()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(Layout);
+            if (doc.DocumentElement.Name == MobileTemplate.RootElement)
+            {
+                return new MobileTemplate(Layout);
+            }
+            Type windowTemplate = Type.GetType(WINDOW_TEMPLATE_TYPE_, true);
+            return (IMessageTemplate)Activator.CreateInstance(windowTemplate, Layout);
         }
 
         /// <summary>The window template XML.</summary>

@@ -9,7 +9,8 @@ namespace Caltavex.Common.Messaging
     /// </summary>
     public class MobileTemplate : IMessageTemplate
     {
-        private const string ROOT_ = "mobileTemplate";
+        internal const string RootElement = "mobileTemplate";
+        private const string ROOT_ = RootElement;
         private const string SUBJECT_ = "subject";
         private const string BODY_ = "body";
         private const string TEXT_ = "text";
