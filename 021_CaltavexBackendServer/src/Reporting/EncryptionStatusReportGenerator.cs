@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
+using Caltavex.Common.Domain;
 using Caltavex.Common.Reporting;
 
 namespace Caltavex.Backend.Server.Reporting

@@ -7,6 +7,7 @@ using System.Resources;
 using System.Text;
 using System.Xml;
 
+using Caltavex.Common.Domain;
 using Caltavex.Common.Reporting;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.DB;

@@ -43,5 +43,11 @@ namespace Caltavex.Common.Domain
 
         /// <summary>The endpoint status kept when <see cref="SearchOption"/> is <see cref="SearchOptions.EndpointStatus"/>.</summary>
         public EndpointStatuses EndpointStatus { get; set; }
+
+        /// <summary>The authentication status searched for (with <see cref="SearchOptions.AuthenticationStatus"/>).</summary>
+        public Policy.AuthenticationStatus AuthenticationStatus { get; set; }
+
+        /// <summary>The encryption status searched for (with <see cref="SearchOptions.Encrypted"/>).</summary>
+        public EncryptionStatus EncryptionStatus { get; set; }
     }
 }

@@ -12,6 +12,9 @@ namespace Caltavex.Common.Domain
     /// </summary>
     public interface IDomainManager : IDomainObjectResolver
     {
+        /// <summary>Sets the authentication status of a host's device.</summary>
+        void UpdateDeviceStatus(string hostName, Policy.AuthenticationStatus status);
+
         /// <summary>Sends the message to the hosts under the given containers.</summary>
         void NotifyClients(ClientNotifications message, uint[] dnPks);
 
