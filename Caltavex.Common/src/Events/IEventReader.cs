@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Caltavex.Common.Domain;
+using Caltavex.Common.InspectorEntities;
 using Caltavex.Common.Queries;
 using Caltavex.Utils.Async;
 
@@ -52,5 +53,12 @@ namespace Caltavex.Common.Events
 
         /// <summary>Reads one chunk of a shadowed file.</summary>
         byte[] GetShadowedFile(Guid repositoryId, string filePath, string hostName, int chunkNumber, out int totalBytes, out bool isEof);
+
+        /// <summary>
+        /// A chunk of a shadowed file by its shadow id, with the file's size, repository, path and
+        /// encryption data, and whether the chunk is the last.
+        /// </summary>
+        byte[] GetShadowedFileByUid(string shadowUid, int chunkNumber, out int totalBytes, out Guid repositoryId, out string filePath,
+            out EncryptionData encryptionData, out bool isEof);
     }
 }

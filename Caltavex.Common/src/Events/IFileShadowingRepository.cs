@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Xml;
 
+using Caltavex.Common.InspectorEntities;
+
 namespace Caltavex.Common.Events
 {
     /// <summary>A place shadowed files are kept in (a folder or share).</summary>
@@ -24,6 +26,12 @@ namespace Caltavex.Common.Events
 
         /// <summary>Sets the repository up from its configuration and the shared settings (<see cref="FileShadowingConfigItems"/>).</summary>
         void Init(FileShadowingRepositoryConfiguration config, IDictionary additionalConfig);
+
+        /// <summary>
+        /// Stores a shadowed file's bytes (encrypted with the encryption data, which the
+        /// repository may fill in) and returns where it was stored.
+        /// </summary>
+        FileShadowInfo Write(string fileName, DateTime creationTimeGMT, byte[] array, ref EncryptionData data);
 
         /// <summary>Reads one chunk of a stored file.</summary>
         byte[] Read(string path, int chunkNumber, out int totalBytes, out bool isEof);
