@@ -499,7 +499,7 @@ namespace Caltavex.Backend.Server.Events
 	        {
 	            string diskSize =
 	                eventLocalizer_.FormatStorageSize((ulong) ev.GetLongValue(Event.Attributes.DiskSize),
-	                                                  StorageSizeUnits.Mega);
+	                                                  StorageSizeUnits.MB);
 
 	            string_builder.AppendFormat(diskSizeFormat_, diskSize);
 	        }
@@ -566,7 +566,7 @@ namespace Caltavex.Backend.Server.Events
 
 			string eventDuration =
 				string.Format(remoteFileLoggingDetailsFormat_,
-					eventLocalizer_.FormatStorageSize((ulong)ev.GetLongValue(Event.Attributes.DiskSize), StorageSizeUnits.Mega),
+					eventLocalizer_.FormatStorageSize((ulong)ev.GetLongValue(Event.Attributes.DiskSize), StorageSizeUnits.MB),
 					ev[Event.Attributes.RemoteComputer],
 					ev[Event.Attributes.FileRemoteAccessLocal]);
 

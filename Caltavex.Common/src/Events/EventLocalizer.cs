@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Resources;
 using Caltavex.Common.Queries;
+using Caltavex.Utils;
 using Caltavex.Utils.Resources;
 
 namespace Caltavex.Common.Events
@@ -72,6 +73,12 @@ namespace Caltavex.Common.Events
                 unit++;
             }
             return size.ToString("0.##", CultureInfo) + " " + sizeUnits_[unit];
+        }
+
+        /// <summary>A size given in a unit as a number of the largest fitting unit ("1.5 GB").</summary>
+        public string FormatStorageSize(ulong size, StorageSizeUnits unit)
+        {
+            return FormatStorageSize(size * (ulong)unit);
         }
 
         /// <summary>A copy of the event whose id, type, scope and file operation read in the user's language.</summary>
