@@ -572,6 +572,16 @@ namespace Caltavex.Common.Events
         {
         }
 
+        /// <summary>
+        /// Creates an event stamped with the current time, of the type an event action gives: an
+        /// alert for an action that alerts, else a log.
+        /// </summary>
+        public Event(Ids id, Policy.EventActions action, Scopes scope, string user)
+            : this(id, (action & (Policy.EventActions.Alert | Policy.EventActions.AlertOnly | Policy.EventActions.AlertOnLog |
+                Policy.EventActions.RemoteAlert)) != 0 ? Types.Alert : Types.Log, scope, user)
+        {
+        }
+
         /// <summary>Creates an event stamped with the current time.</summary>
         public Event(Ids id, Types type, Scopes scope, string user) : this()
         {
