@@ -161,6 +161,32 @@ namespace Caltavex.Common.Policy
             return value_;
         }
 
+        /// <summary>
+        /// The length of the span's unit in milliseconds: the largest of a day, an hour, a minute
+        /// and a second that divides the span, else a millisecond.
+        /// </summary>
+        public long Units
+        {
+            get
+            {
+                long milliseconds = (long)value_.TotalMilliseconds;
+                foreach (long unit in new[] { 86400000L, 3600000L, 60000L, 1000L })
+                {
+                    if (milliseconds % unit == 0)
+                    {
+                        return unit;
+                    }
+                }
+                return 1;
+            }
+        }
+
+        /// <summary>The span as a number of <see cref="Units"/>.</summary>
+        public long Value
+        {
+            get { return (long)value_.TotalMilliseconds / Units; }
+        }
+
         /// <summary>Always <see cref="PropertyValueTypes.TimeSpan"/>.</summary>
         public override PropertyValueTypes PropertyValueType
         {
