@@ -49,7 +49,15 @@ namespace Caltavex.Common.Policy
             SyslogAddress,
             SyslogPort,
             SyslogSource,
-            SyslogMessagesType
+            SyslogMessagesType,
+            LoggingRestrictions,
+            RsaKeyForEncrypt,
+            WebServiceCert,
+            WebServiceLogsSubmitAlertsAuthenticatedUrl,
+            WebServiceLogsSubmitAlertsUrl,
+            WebServiceLogsSubmitLogsAuthenticatedUrl,
+            WebServiceLogsSubmitLogsUrl,
+            WebServiceLogsUrl
         }
 
         /// <summary>The ExchangeController items.</summary>
@@ -62,7 +70,8 @@ namespace Caltavex.Common.Policy
         /// <summary>The PortsAndDevicesProperties items.</summary>
         public enum PortsAndDevicesProperties
         {
-            PortAndDeviceStatus
+            PortAndDeviceStatus,
+            IgnorePS2KeyLoggers
         }
 
         /// <summary>The ContentInspection items.</summary>
@@ -93,13 +102,15 @@ namespace Caltavex.Common.Policy
         /// <summary>The ConnectionProperties items.</summary>
         public enum ConnectionProperties
         {
-            ConnProxyConfig
+            ConnProxyConfig,
+            ProxyConfiguration
         }
 
         /// <summary>The NetworkPrintersProperties items.</summary>
         public enum NetworkPrintersProperties
         {
-            NonSpoolingNetworkPrinterDefaultAction
+            NonSpoolingNetworkPrinterDefaultAction,
+            NonSpoolingNetworkPrinterSecurityAction
         }
 
         /// <summary>The HardDiskEncryptionProperties items.</summary>
@@ -128,7 +139,10 @@ namespace Caltavex.Common.Policy
         {
             Port,
             CatalogueUrl,
-            RelativeServerConsolePath
+            RelativeServerConsolePath,
+            DefinitionsDispatcherWebServiceUrl,
+            EventSinkWebServiceUrl,
+            ServerHostNames
         }
 
         /// <summary>How the agent tray icon is shown to the user.</summary>
@@ -155,7 +169,12 @@ namespace Caltavex.Common.Policy
             PasswordHashKey,
             PasswordMinLength,
             PasswordMustHaveDigit,
-            PasswordMustHaveUpperCase
+            PasswordMustHaveUpperCase,
+            PasswordRestrictionsXml,
+            WebServiceOtpCert,
+            WebServiceOtpInitAuthenticatedUrl,
+            WebServiceOtpInitUrl,
+            WebServiceOtpUrl
         }
 
         /// <summary>The MediaEncryptionProperties items.</summary>
@@ -167,7 +186,8 @@ namespace Caltavex.Common.Policy
             AllowAddingNewDevices,
             AlwaysEncryptNewMedia,
             DoPartialInspectionByDefault,
-            DoPostscriptInspectionByDefault
+            DoPostscriptInspectionByDefault,
+            IsAntiVirusScanEnabled
         }
 
         /// <summary>The FileShadowingProperties items.</summary>
@@ -175,7 +195,8 @@ namespace Caltavex.Common.Policy
         {
             FileShadowingMaxCacheSizeInMB,
             FileShadowingCacheEvictionThresholdPercent,
-            FileShadowingCacheCurrentSizeRefresh
+            FileShadowingCacheCurrentSizeRefresh,
+            FileEncodingSetting
         }
 
         /// <summary>The MediaEncryption items.</summary>
@@ -201,6 +222,8 @@ namespace Caltavex.Common.Policy
         {
             SIZE_UNIT_KB,
             SIZE_UNIT_MB,
+            SIZE_UNIT_GB,
+            SIZE_UNIT_TB,
             Size_KB = SIZE_UNIT_KB
         }
 
@@ -209,7 +232,13 @@ namespace Caltavex.Common.Policy
         {
             PolicyManagementServerUrl,
             CheckInterval,
-            PolicyAssociationThresholdInMB
+            PolicyAssociationThresholdInMB,
+            WebServiceCert,
+            WebServiceGetMachinePolicyAuthenticatedUrl,
+            WebServiceGetMachinePolicyUrl,
+            WebServiceGetUserPolicyAuthenticatedUrl,
+            WebServiceGetUserPolicyUrl,
+            WebServiceUrl
         }
 
         /// <summary>The FileShadowing items.</summary>
@@ -231,27 +260,53 @@ namespace Caltavex.Common.Policy
             MaxTextSizeToInspectInKB,
             MaximumTextLengthInKB,
             MinSizeForInspectionNotification,
-            SampleSizeInBytes
+            SampleSizeInBytes,
+            IsContentInspectionEnabled,
+            IsEnabled,
+            UserVisibleClassificationRulesReportXmlMetadata,
+            Vendor,
+            VendorConfigurationXml
         }
 
         /// <summary>The AuthenticationProperties items.</summary>
         public enum AuthenticationProperties
         {
+            WebServiceCert,
+            WebServiceRegisterMachineUrl,
+            WebServiceRegisterUrl,
+            WebServiceRegisterUserUrl,
+            WebServiceUpdateMachineIdUrl
         }
 
         /// <summary>The SecretExchangeProperties items.</summary>
         public enum SecretExchangeProperties
         {
+            WebServiceCert,
+            WebServiceGetMachineSecretsUrl,
+            WebServiceGetUserSecretsUrl,
+            WebServiceInsertMachineSecretUrl,
+            WebServiceInsertUserSecretUrl,
+            WebServiceRemoveAllMachineSecretsUrl,
+            WebServiceRemoveAllUserSecretsUrl,
+            WebServiceRemoveMachineSecretsUrl,
+            WebServiceRemoveUserSecretsUrl,
+            WebServiceUrl
         }
 
         /// <summary>The StorageEncryptionProperties items.</summary>
         public enum StorageEncryptionProperties
         {
+            EncryptionType,
+            InitVectorAes128,
+            InitVectorAes256,
+            SymKeyAes128,
+            SymKeyAes256
         }
 
         /// <summary>The DirectoryProviderProperties items.</summary>
         public enum DirectoryProviderProperties
         {
+            Provider
         }
     }
 }
