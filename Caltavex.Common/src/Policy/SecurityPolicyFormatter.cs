@@ -25,7 +25,11 @@ namespace Caltavex.Common.Policy
             DiscovererEncrypt,
             HardDiskEncryptionEnabled,
             ProcessFilteringEnabled,
-            ProcessFilteringEnabledBoolean
+            ProcessFilteringEnabledBoolean,
+            HardDiskEncryption,
+            MediaEncryption,
+            MasterBootRecordProtection,
+            BootableMediaProtection
         }
 
         /// <summary>The encryption kinds a policy can ask for.</summary>
@@ -79,6 +83,33 @@ namespace Caltavex.Common.Policy
                             groups_[element.Name].Add(new CustomGroup((XmlElement)groupNode));
                         }
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads a security policy text whose items and groups not set are those of
+        /// <paramref name="defaultPolicy"/> (none when null).
+        /// </summary>
+        public SecurityPolicyFormatter(string securityPolicy, SecurityPolicyFormatter defaultPolicy)
+            : this(securityPolicy)
+        {
+            if (defaultPolicy == null)
+            {
+                return;
+            }
+            foreach (KeyValuePair<string, string> item in defaultPolicy.items_)
+            {
+                if (!items_.ContainsKey(item.Key))
+                {
+                    items_[item.Key] = item.Value;
+                }
+            }
+            foreach (KeyValuePair<string, List<CustomGroup>> kind in defaultPolicy.groups_)
+            {
+                if (groups_[kind.Key].Count == 0)
+                {
+                    groups_[kind.Key].AddRange(kind.Value);
                 }
             }
         }
