@@ -1,8 +1,4 @@
-using System.Globalization;
-
-using Caltavex.Common.Policy;
 using Caltavex.Common.Queries;
-using Caltavex.Utils.Xml;
 
 namespace Caltavex.Common.Events
 {
@@ -77,32 +73,6 @@ namespace Caltavex.Common.Events
                 default:
                     return DataSource.Types.UNKNOWN;
             }
-        }
-
-        /// <summary>The data source of an event: its client data source by scope for an agent's event, else the server's.</summary>
-        public static DataSource.Types GetEventSourceType(EventSource source, Event ev)
-        {
-            return source is ClientEventSource ? GetClientEventSourceType(ev.Scope, ev.Id) : DataSource.Types.Server;
-        }
-
-        /// <summary>The id an event is dispatched to its actions under: the event id itself.</summary>
-        public static ushort GetDispatchedEventId(Event.Ids id)
-        {
-            return (ushort)id;
-        }
-
-        /// <summary>
-        /// The incident data of a shadowed file's event: an incident whose one item is the file
-        /// (<paramref name="escapedFileName"/>, already escaped for XML) kept under the shadow id,
-        /// decided with the shadow monitoring level (the event type does not change it).
-        /// </summary>
-        public static string GetIncidentData(Event.Types type, string escapedFileName, string shadowUid)
-        {
-            return string.Format(CultureInfo.InvariantCulture,
-                "<dataIncident><dataItem iid=\"0\" piid=\"-1\" contextOnly=\"False\"><context id=\"0\" parentId=\"-1\">" +
-                "<param name=\"DataLocation\"><value>{0}</value></param></context><data>{1}</data></dataItem>" +
-                "<securityDecision action=\"0\" events=\"0\" monLevel=\"{2}\" message=\"\" dataStampTag=\"\" sensitivityLevel=\"\" sensitivityPriority=\"0\"/>" +
-                "</dataIncident>", escapedFileName, XmlUtils.XmlEscape(shadowUid), (int)MonitoringLevels.Shadow);
         }
 
         /// <summary>Whether the event describes a WiFi network.</summary>
