@@ -44,37 +44,46 @@ namespace Caltavex.Common.DataInspector
         public ClassificationBinder Classifications { get; set; }
 
         /// <summary>
-        /// The incident as a &lt;dataIncident&gt; element: its &lt;dataItem&gt;s, decision,
-        /// triggered and effective rules and classifications (the inspection status stays out).
+        /// The incident as a &lt;dataIncident version="1"&gt; element: its
+        /// &lt;securityDecision&gt; (with the &lt;effectiveRules&gt;), its
+        /// &lt;incidentClassification&gt; (classification &lt;tags&gt; and triggered
+        /// &lt;securityRules&gt;) and its &lt;dataItem&gt;s. The inspection status stays out.
         /// </summary>
         public XmlElement ToXml(XmlDocument doc)
         {
             XmlElement element = doc.CreateElement(ElementName_);
+            element.SetAttribute("version", "1");
+            XmlElement decision = (XmlElement)element.AppendChild(SecurityDecision.ToXml_(doc));
+            XmlElement effectiveRules = (XmlElement)decision.AppendChild(doc.CreateElement("effectiveRules"));
+            foreach (string rule in ListEffectiveRules)
+            {
+                ((XmlElement)effectiveRules.AppendChild(doc.CreateElement(RuleTrace.ElementName))).SetAttribute("id", rule);
+            }
+            XmlElement classification = (XmlElement)element.AppendChild(doc.CreateElement("incidentClassification"));
+            XmlElement tags = (XmlElement)classification.AppendChild(doc.CreateElement("tags"));
+            if (Classifications != null)
+            {
+                foreach (Classification tag in Classifications.GetClassifications())
+                {
+                    tags.AppendChild(tag.ToXml_(doc));
+                }
+            }
+            XmlElement rules = (XmlElement)classification.AppendChild(doc.CreateElement("securityRules"));
+            foreach (RuleTrace rule in ListTriggeredRules)
+            {
+                rules.AppendChild(rule.ToXml_(doc));
+            }
             foreach (ItemData item in Incident)
             {
                 element.AppendChild(item.ToXml_(doc));
             }
-            element.AppendChild(SecurityDecision.ToXml_(doc));
-            foreach (RuleTrace rule in ListTriggeredRules)
-            {
-                element.AppendChild(rule.ToXml_(doc));
-            }
-            foreach (string rule in ListEffectiveRules)
-            {
-                element.AppendChild(doc.CreateElement("effectiveRule")).InnerText = rule;
-            }
-            if (Classifications != null)
-            {
-                XmlElement classifications = (XmlElement)element.AppendChild(doc.CreateElement("classifications"));
-                foreach (Classification classification in Classifications.GetClassifications())
-                {
-                    classifications.AppendChild(classification.ToXml_(doc));
-                }
-            }
             return element;
         }
 
-        /// <summary>Reads an incident written by <see cref="ToXml"/>.</summary>
+        /// <summary>
+        /// Reads an incident written by <see cref="ToXml"/>; <see cref="Classifications"/> is
+        /// null when the incident has no classification tags.
+        /// </summary>
         public static IncidentInfo Parse(XmlElement element)
         {
             List<ItemData> items = new List<ItemData>();
@@ -87,20 +96,20 @@ namespace Caltavex.Common.DataInspector
             if (decision != null)
             {
                 info.SecurityDecision = SecurityDecision.Parse_(decision);
+                foreach (XmlElement rule in decision.SelectNodes("effectiveRules/" + RuleTrace.ElementName))
+                {
+                    info.ListEffectiveRules.Add(rule.GetAttribute("id"));
+                }
             }
-            foreach (XmlElement rule in element.SelectNodes("triggeredRule"))
+            foreach (XmlElement rule in element.SelectNodes("incidentClassification/securityRules/" + RuleTrace.ElementName))
             {
                 info.ListTriggeredRules.Add(RuleTrace.Parse_(rule));
             }
-            foreach (XmlNode rule in element.SelectNodes("effectiveRule"))
-            {
-                info.ListEffectiveRules.Add(rule.InnerText);
-            }
-            XmlElement classifications = element["classifications"];
-            if (classifications != null)
+            XmlNodeList tags = element.SelectNodes("incidentClassification/tags/classification");
+            if (tags.Count > 0)
             {
                 info.Classifications = new ClassificationBinder();
-                foreach (XmlElement classification in classifications.SelectNodes("classification"))
+                foreach (XmlElement classification in tags)
                 {
                     info.Classifications.AddClassification(Classification.Parse_(classification));
                 }

@@ -10,7 +10,8 @@ namespace Caltavex.Common.DataInspector
 {
     /// <summary>
     /// One item of an incident, placed in the incident's item tree by its id and its parent's id.
-    /// In the incident XML it is a &lt;dataItem&gt; with its context, text and data reference.
+    /// In the incident XML it is a &lt;dataItem iid="" piid=""&gt; with its &lt;signature&gt;,
+    /// context, text and &lt;shadowInfo&gt;&lt;shadowUid&gt;.
     /// </summary>
     public class ItemData
     {
@@ -75,11 +76,11 @@ namespace Caltavex.Common.DataInspector
             XmlElement element = doc.CreateElement(ElementName);
             element.SetAttribute("iid", IID.ToString(CultureInfo.InvariantCulture));
             element.SetAttribute("piid", PIID.ToString(CultureInfo.InvariantCulture));
-            element.SetAttribute("contextOnly", ContextOnly.ToString());
-            if (RawInfo.Signature != null)
+            if (ContextOnly)
             {
-                element.SetAttribute("signature", RawInfo.Signature);
+                element.SetAttribute("contextOnly", bool.TrueString);
             }
+            element.AppendChild(doc.CreateElement("signature")).InnerText = RawInfo.Signature ?? string.Empty;
             if (Context != null)
             {
                 element.AppendChild(Context.ToXml(doc));
@@ -90,25 +91,24 @@ namespace Caltavex.Common.DataInspector
             }
             if (DataId != null)
             {
-                element.AppendChild(doc.CreateElement("data")).InnerText = DataId;
+                element.AppendChild(doc.CreateElement("shadowInfo")).AppendChild(doc.CreateElement("shadowUid")).InnerText = DataId;
             }
             return element;
         }
 
         internal static ItemData Parse_(XmlElement element)
         {
+            int iid = int.Parse(element.GetAttribute("iid"), CultureInfo.InvariantCulture);
+            int piid = int.Parse(element.GetAttribute("piid"), CultureInfo.InvariantCulture);
             XmlElement context = element["context"];
             XmlElement text = element["text"];
-            XmlElement data = element["data"];
-            RawInfo rawInfo = new RawInfo(null, text == null ? null : text.InnerText, context == null ? null : Context.Parse(context));
-            if (element.HasAttribute("signature"))
-            {
-                rawInfo.Signature = element.GetAttribute("signature");
-            }
-            ItemData item = new ItemData(int.Parse(element.GetAttribute("iid"), CultureInfo.InvariantCulture),
-                int.Parse(element.GetAttribute("piid"), CultureInfo.InvariantCulture), rawInfo);
+            XmlNode shadowUid = element.SelectSingleNode("shadowInfo/shadowUid");
+            XmlElement signature = element["signature"];
+            RawInfo rawInfo = new RawInfo(null, text == null ? null : text.InnerText, context == null ? null : Context.Parse(context, iid, piid));
+            rawInfo.Signature = signature == null || signature.InnerText.Length == 0 ? null : signature.InnerText;
+            ItemData item = new ItemData(iid, piid, rawInfo);
             item.ContextOnly = element.GetAttribute("contextOnly") == bool.TrueString;
-            item.DataId = data == null ? null : data.InnerText;
+            item.DataId = shadowUid == null ? null : shadowUid.InnerText;
             return item;
         }
     }

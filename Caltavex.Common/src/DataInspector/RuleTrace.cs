@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Xml;
 
 using Caltavex.Common.Events.Inspector;
@@ -14,6 +13,8 @@ namespace Caltavex.Common.DataInspector
     /// </summary>
     public class RuleTrace
     {
+        internal const string ElementName = "rule";
+
         /// <summary>Creates an empty trace.</summary>
         public RuleTrace()
         {
@@ -50,10 +51,10 @@ namespace Caltavex.Common.DataInspector
 
         internal XmlElement ToXml_(XmlDocument doc)
         {
-            XmlElement element = doc.CreateElement("triggeredRule");
+            XmlElement element = doc.CreateElement(ElementName);
             element.SetAttribute("id", RuleID ?? string.Empty);
             element.SetAttribute("name", Name ?? string.Empty);
-            element.SetAttribute("overrideAction", ((int)OverrideAction).ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("overrideAction", OverrideAction.ToString());
             if (Message != null)
             {
                 element.AppendChild(doc.CreateElement("message")).InnerText = Message;
@@ -74,7 +75,9 @@ namespace Caltavex.Common.DataInspector
             RuleTrace trace = new RuleTrace();
             trace.RuleID = element.GetAttribute("id");
             trace.Name = element.GetAttribute("name");
-            trace.OverrideAction = (SecurityActions)int.Parse(element.GetAttribute("overrideAction"), CultureInfo.InvariantCulture);
+            SecurityActions action;
+            Enum.TryParse(element.GetAttribute("overrideAction"), out action);
+            trace.OverrideAction = action;
             XmlElement message = element["message"];
             trace.Message = message == null ? null : message.InnerText;
             XmlElement additionalInfo = element["additionalInfo"];

@@ -65,13 +65,17 @@ namespace Caltavex.Common.DataInspector
         /// <summary>The changes to make to the inspected data.</summary>
         public ICollection<IDataModificationRequest> DataModifications { get; private set; }
 
+        /// <summary>
+        /// The decision as &lt;securityDecision action="" description="" modifier="" level=""&gt;:
+        /// the action, message, event action and monitoring level by name.
+        /// </summary>
         internal XmlElement ToXml_(XmlDocument doc)
         {
             XmlElement element = doc.CreateElement("securityDecision");
-            element.SetAttribute("action", ((int)Action).ToString(CultureInfo.InvariantCulture));
-            element.SetAttribute("events", ((int)Events).ToString(CultureInfo.InvariantCulture));
-            element.SetAttribute("monLevel", ((int)MonLevel).ToString(CultureInfo.InvariantCulture));
-            element.SetAttribute("message", Message ?? string.Empty);
+            element.SetAttribute("action", Action.ToString());
+            element.SetAttribute("description", Message ?? string.Empty);
+            element.SetAttribute("modifier", Events.ToString());
+            element.SetAttribute("level", MonLevel.ToString());
             element.SetAttribute("dataStampTag", DataStampTag ?? string.Empty);
             element.SetAttribute("sensitivityLevel", SensitivityLevel.Name);
             element.SetAttribute("sensitivityPriority", SensitivityLevel.Priority.ToString(CultureInfo.InvariantCulture));
@@ -81,14 +85,21 @@ namespace Caltavex.Common.DataInspector
         internal static SecurityDecision Parse_(XmlElement element)
         {
             SecurityDecision decision = new SecurityDecision();
-            decision.Action = (SecurityActions)int.Parse(element.GetAttribute("action"), CultureInfo.InvariantCulture);
-            decision.Events = (EventActions)int.Parse(element.GetAttribute("events"), CultureInfo.InvariantCulture);
-            decision.MonLevel = (MonitoringLevels)int.Parse(element.GetAttribute("monLevel"), CultureInfo.InvariantCulture);
-            decision.Message = element.GetAttribute("message");
+            decision.Action = Parse_<SecurityActions>(element, "action");
+            decision.Events = Parse_<EventActions>(element, "modifier");
+            decision.MonLevel = Parse_<MonitoringLevels>(element, "level");
+            decision.Message = element.GetAttribute("description");
             decision.DataStampTag = element.GetAttribute("dataStampTag");
-            decision.SensitivityLevel = new SensitivityLevel(int.Parse(element.GetAttribute("sensitivityPriority"), CultureInfo.InvariantCulture),
-                element.GetAttribute("sensitivityLevel"), null);
+            int priority;
+            int.TryParse(element.GetAttribute("sensitivityPriority"), NumberStyles.Integer, CultureInfo.InvariantCulture, out priority);
+            decision.SensitivityLevel = new SensitivityLevel(priority, element.GetAttribute("sensitivityLevel"), null);
             return decision;
+        }
+
+        private static T Parse_<T>(XmlElement element, string name) where T : struct
+        {
+            T value;
+            return Enum.TryParse(element.GetAttribute(name), true, out value) ? value : default(T);
         }
     }
 }

@@ -141,8 +141,9 @@ namespace Caltavex.Common.Policy.Inspector
         }
 
         /// <summary>
-        /// The context as a &lt;context id="" parentId=""&gt; element with a &lt;param name=""&gt;
-        /// per parameter holding its &lt;value&gt;s (the objects that are not text are left out).
+        /// The context as a &lt;context id="" parentId=""&gt; element with an
+        /// &lt;item name=""&gt; per parameter holding its &lt;v&gt; values (the objects that are
+        /// not text are left out).
         /// </summary>
         public XmlElement ToXml(XmlDocument doc)
         {
@@ -151,31 +152,34 @@ namespace Caltavex.Common.Policy.Inspector
             element.SetAttribute("parentId", parentId_.ToString(CultureInfo.InvariantCulture));
             foreach (KeyValuePair<string, List<string>> pair in info_)
             {
-                XmlElement param = doc.CreateElement("param");
-                param.SetAttribute("name", pair.Key);
+                XmlElement item = doc.CreateElement("item");
+                item.SetAttribute("name", pair.Key);
                 foreach (string value in pair.Value)
                 {
-                    param.AppendChild(doc.CreateElement("value")).InnerText = value ?? string.Empty;
+                    item.AppendChild(doc.CreateElement("v")).InnerText = value ?? string.Empty;
                 }
-                element.AppendChild(param);
+                element.AppendChild(item);
             }
             return element;
         }
 
-        /// <summary>Reads a context written by <see cref="ToXml"/>.</summary>
-        public static Context Parse(XmlElement element)
+        /// <summary>
+        /// Reads a context written by <see cref="ToXml"/>; without id attributes it gets
+        /// <paramref name="id"/> and <paramref name="parentId"/>.
+        /// </summary>
+        public static Context Parse(XmlElement element, int id, int parentId)
         {
             Context context = new Context();
-            context.id_ = int.Parse(element.GetAttribute("id"), CultureInfo.InvariantCulture);
-            context.parentId_ = int.Parse(element.GetAttribute("parentId"), CultureInfo.InvariantCulture);
-            foreach (XmlElement param in element.SelectNodes("param"))
+            context.id_ = element.HasAttribute("id") ? int.Parse(element.GetAttribute("id"), CultureInfo.InvariantCulture) : id;
+            context.parentId_ = element.HasAttribute("parentId") ? int.Parse(element.GetAttribute("parentId"), CultureInfo.InvariantCulture) : parentId;
+            foreach (XmlElement item in element.SelectNodes("item"))
             {
                 List<string> values = new List<string>();
-                foreach (XmlNode value in param.SelectNodes("value"))
+                foreach (XmlNode value in item.SelectNodes("v"))
                 {
                     values.Add(value.InnerText);
                 }
-                context.info_[param.GetAttribute("name")] = values;
+                context.info_[item.GetAttribute("name")] = values;
             }
             return context;
         }
