@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
+using System.Xml;
 
 namespace Caltavex.Common.Policy.Inspector
 {
@@ -136,6 +138,50 @@ namespace Caltavex.Common.Policy.Inspector
         public Context Clone()
         {
             return Clone(defaultGenerator_);
+        }
+
+        /// <summary>
+        /// The context as a &lt;context id="" parentId=""&gt; element with an
+        /// &lt;item name=""&gt; per parameter holding its &lt;v&gt; values (the objects that are
+        /// not text are left out).
+        /// </summary>
+        public XmlElement ToXml(XmlDocument doc)
+        {
+            XmlElement element = doc.CreateElement("context");
+            element.SetAttribute("id", id_.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("parentId", parentId_.ToString(CultureInfo.InvariantCulture));
+            foreach (KeyValuePair<string, List<string>> pair in info_)
+            {
+                XmlElement item = doc.CreateElement("item");
+                item.SetAttribute("name", pair.Key);
+                foreach (string value in pair.Value)
+                {
+                    item.AppendChild(doc.CreateElement("v")).InnerText = value ?? string.Empty;
+                }
+                element.AppendChild(item);
+            }
+            return element;
+        }
+
+        /// <summary>
+        /// Reads a context written by <see cref="ToXml"/>; without id attributes it gets
+        /// <paramref name="id"/> and <paramref name="parentId"/>.
+        /// </summary>
+        public static Context Parse(XmlElement element, int id, int parentId)
+        {
+            Context context = new Context();
+            context.id_ = element.HasAttribute("id") ? int.Parse(element.GetAttribute("id"), CultureInfo.InvariantCulture) : id;
+            context.parentId_ = element.HasAttribute("parentId") ? int.Parse(element.GetAttribute("parentId"), CultureInfo.InvariantCulture) : parentId;
+            foreach (XmlElement item in element.SelectNodes("item"))
+            {
+                List<string> values = new List<string>();
+                foreach (XmlNode value in item.SelectNodes("v"))
+                {
+                    values.Add(value.InnerText);
+                }
+                context.info_[item.GetAttribute("name")] = values;
+            }
+            return context;
         }
 
         /// <summary>
