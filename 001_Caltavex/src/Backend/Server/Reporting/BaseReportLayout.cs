@@ -285,7 +285,7 @@ namespace Caltavex.Backend.Server.Reporting
 				string controlID = string.Empty;
 				string mainCotrolLink = string.Empty;
 				
-				string urlValue = mCustomerHandler(content, (long)identifierCode, out controlID, out mainCotrolLink);
+				string urlValue = mCustomerHandler(content, (long)identifierCode, ref controlID, ref mainCotrolLink);
 				if(mainCotrolLink == null || mainCotrolLink == string.Empty)
 				{
 					return;

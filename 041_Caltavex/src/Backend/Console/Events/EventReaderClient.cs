@@ -176,7 +176,7 @@ namespace Caltavex.Backend.Console.Events
 
 		public string Text { get; set; }
 
-		public Common.Domain.DirectoryObject.ObjectType ObjectTypes { get; set; }
+		public DirectoryObject.ObjectType ObjectTypes { get; set; }
 
 		public List<uint> OrganizationalUnits { get; set; }
 

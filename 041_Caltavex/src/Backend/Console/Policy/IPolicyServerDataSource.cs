@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.Collections;
 
-using Caltavex.CaltavexDB.RecordBuilder;
-using Caltavex.CaltavexDB.InteractionSvc;
 
 namespace Caltavex.Backend.Console.Policy
 {

@@ -1,6 +1,7 @@
 using Caltavex.Common.Domain;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
+using Caltavex.Common.Policy.Publishing;
 using Caltavex.Common.Device;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Config;

@@ -70,7 +70,7 @@ namespace Caltavex.Backend.Server.Reporting.SecurityIncidentsCausersReport
                 // The host supplies the link target and the hidden field's ID through the out
                 // parameters, and its data through the return value.
                 string hiddenControlData =
-                    htmlLayoutItemCreated_(content, (long)identifierCode, out hiddenControlId, out mainControlLink);
+                    htmlLayoutItemCreated_(content, (long)identifierCode, ref hiddenControlId, ref mainControlLink);
                 if (hiddenControlData == null || hiddenControlData == string.Empty)
                 {
                     return;
@@ -163,12 +163,12 @@ namespace Caltavex.Backend.Server.Reporting.SecurityIncidentsCausersReport
         /// Out parameters must be assigned on every path. With no subscriber, all three values come
         /// back empty.
         /// </summary>
-        private string subReport_HtmlLayoutItemCreated(string content, long identifier, out string hiddenControlId, out string mainControlLink)
+        private string subReport_HtmlLayoutItemCreated(string content, long identifier, ref string hiddenControlId, ref string mainControlLink)
         {
             if (htmlLayoutItemCreated_ != null)
             {
                return
-                    htmlLayoutItemCreated_(content, identifier, out hiddenControlId, out mainControlLink);
+                    htmlLayoutItemCreated_(content, identifier, ref hiddenControlId, ref mainControlLink);
             }
             else
             {

@@ -20,9 +20,9 @@ namespace Caltavex.Backend.Server.Reporting.SecurityIncidentsUsersWatch
 		/// Backing delegate for the event, so it can be called here both for this report's cells
 		/// and for those forwarded from the sub-report.
 		/// </summary>
-		private BaseReportLayout.LayoutHtmlEventHandler er;
+		private LayoutHtmlEventHandler er;
 
-		public override event BaseReportLayout.LayoutHtmlEventHandler HtmlLayoutItemCreated
+		public override event LayoutHtmlEventHandler HtmlLayoutItemCreated
 		{
 			add
 			{
@@ -48,7 +48,7 @@ namespace Caltavex.Backend.Server.Reporting.SecurityIncidentsUsersWatch
 			// Must follow InitializeComponent, which sets ReportSource; the cast fails unless it
 			// is a BaseSubReportLayout.
 			BaseSubReportLayout subReport =  (BaseSubReportLayout)xrSubreport2.ReportSource;
-			subReport.HtmlLayoutItemCreated +=new BaseReportLayout.LayoutHtmlEventHandler(subReport_HtmlLayoutItemCreated);
+			subReport.HtmlLayoutItemCreated +=new LayoutHtmlEventHandler(subReport_HtmlLayoutItemCreated);
 		}
 
 		#endregion

@@ -2,16 +2,17 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Collections.Generic;
-using Acme.Common.Domain;
-using Acme.Utils.Config;
-using Acme.Utils.Exceptions;
-using Acme.Utils.Services;
-using Acme.Utils.Tasks;
-using Acme.Utils.Trace;
-using Acme.Common.Policy;
-using Acme.Common.Policy.Inspector;
+using Caltavex.Common.Domain;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.Exceptions;
+using Caltavex.Utils.Services;
+using Caltavex.Utils.Tasks;
+using Caltavex.Utils.Trace;
+using Caltavex.Common.Policy;
+using Caltavex.Common.Policy.Inspector;
+using Caltavex.Common.Policy.Publishing;
 
-namespace Acme.Backend.Console.Policy
+namespace Caltavex.Backend.Console.Policy
 {
 	/// <summary>
 	/// Every wrapped member forwards to the inner manager unchanged. Any exception is logged and
