@@ -13,6 +13,7 @@ using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex.Backend.Server.Authentication
 {

@@ -2,6 +2,7 @@ using Caltavex.Common.Authentication;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Config;
 using Caltavex.Backend.Server.Authentication;
+using Caltavex.Backend.Server.Domain;
 
 
 namespace Caltavex.Backend.Server.Authentication

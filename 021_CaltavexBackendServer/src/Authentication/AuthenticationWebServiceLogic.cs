@@ -6,6 +6,7 @@ using Caltavex.Common.Domain;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Trace;
 using static Caltavex.Utils.TextUtils;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex.Backend.Server.Authentication
 {

@@ -33,7 +33,7 @@ namespace Caltavex.Backend.Server.Authentication
 
         #region IAuthenticationDataSource Members
 
-        public bool UpdateAuthenticator(Caltavex.Common.Authentication.IAuthenticator authenticator, string sourceId)
+        public bool UpdateAuthenticator(IAuthenticator authenticator, string sourceId)
         {
             // The cache entry is dropped before the inner update so that a failed update leaves
             // the key absent and the next GetAuthenticator reloads it from the inner source.
@@ -57,7 +57,7 @@ namespace Caltavex.Backend.Server.Authentication
             }
         }
 
-        public bool InsertAuthenticator(Caltavex.Common.Authentication.IAuthenticator authenticator, string sourceId)
+        public bool InsertAuthenticator(IAuthenticator authenticator, string sourceId)
         {
             lock (m_lock)
             {
@@ -74,18 +74,18 @@ namespace Caltavex.Backend.Server.Authentication
         /// Reads through: a miss goes to the inner source and a non-null result is cached; a null
         /// result is not cached, so repeated misses keep hitting the inner source.
         /// </summary>
-        public Caltavex.Common.Authentication.IAuthenticator GetAuthenticator(string objectID)
+        public IAuthenticator GetAuthenticator(string objectID)
         {
             lock (m_lock)
             {
                 if (cache_.Contains(objectID))
                 {
-                    return (Caltavex.Common.Authentication.IAuthenticator)cache_[objectID];
+                    return (IAuthenticator)cache_[objectID];
                 }
                 else
                 {
                     // Not found in cache, get from internal data source
-                    Caltavex.Common.Authentication.IAuthenticator authenticator = _internalDS.GetAuthenticator(objectID);
+                    IAuthenticator authenticator = _internalDS.GetAuthenticator(objectID);
                     if (authenticator != null)
                     {
                         updateCache_(authenticator);
@@ -96,7 +96,7 @@ namespace Caltavex.Backend.Server.Authentication
             }
         }
 
-        public bool UpdateObjectID(Caltavex.Common.Authentication.IAuthenticator oldAuthenticator, Caltavex.Common.Authentication.IAuthenticator newAuthenticator, out Caltavex.Common.Authentication.UpdateInternalIdContext eventData)
+        public bool UpdateObjectID(IAuthenticator oldAuthenticator, IAuthenticator newAuthenticator, out Caltavex.Common.Authentication.UpdateInternalIdContext eventData)
         {
             // Both keys are cleared first; on success only the new ID is cached, so the old ID is
             // never served from the cache afterwards.
@@ -146,7 +146,7 @@ namespace Caltavex.Backend.Server.Authentication
             return _internalDS.GetSymmetricKey(objectID);
         }
 
-        public Caltavex.Common.Authentication.IAuthenticator[] GetAllAuthenticators()
+        public IAuthenticator[] GetAllAuthenticators()
         {
             return _internalDS.GetAllAuthenticators();
         }
@@ -181,8 +181,8 @@ namespace Caltavex.Backend.Server.Authentication
                 // A new Hashtable is built each time instead of cleared, so a throw from
                 // GetAllAuthenticators leaves cache_ pointing at an empty table.
                 cache_ = new System.Collections.Hashtable();
-                Caltavex.Common.Authentication.IAuthenticator[] authenticators = _internalDS.GetAllAuthenticators();
-                foreach (Caltavex.Common.Authentication.IAuthenticator auth in authenticators)
+                IAuthenticator[] authenticators = _internalDS.GetAllAuthenticators();
+                foreach (IAuthenticator auth in authenticators)
                 {
                     updateCache_(auth);
                 }
@@ -193,7 +193,7 @@ namespace Caltavex.Backend.Server.Authentication
         /// Update the cache after change on the given authenticator
         /// </summary>
         /// <param name="authenticator"></param>
-        private void updateCache_(Caltavex.Common.Authentication.IAuthenticator authenticator)
+        private void updateCache_(IAuthenticator authenticator)
         {
             if (cache_.Contains(authenticator.ID))
             {

@@ -9,8 +9,6 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.DB;
-using RegConstants = Admin.App.ServerConstants.SRegistryConstants;
-using HiddenPolicyNames = Admin.App.ServerConstants.HiddenPolicyNames;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Authentication;

@@ -9,6 +9,7 @@ using Caltavex.Common.Cluster;
 using System.Xml;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Exceptions;
+using Caltavex.Backend.Server.Cluster;
 
 namespace Caltavex.Backend.Server.Device {
   /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
-using Caltavex.Backend.Server.DAL;
-using Caltavex.Backend.Server.DAL.DataSetSurrogate;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 

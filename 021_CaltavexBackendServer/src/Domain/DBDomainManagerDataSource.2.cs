@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
-using Caltavex.Backend.Server.Domain.Properties;
-using Caltavex.Backend.Server.Reporting.Reports;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.Utils.DB;

@@ -11,10 +11,8 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 
-using DbSettingsHelper = Caltavex.Backend.Server.Domain.DBDomainManagerDataSource.DbSettingsHelper;
 using System.Linq;
 using System.Data;
-using Caltavex.Backend.Utils.Config;
 
 namespace Caltavex.Backend.Server.Domain
 {
@@ -527,7 +525,7 @@ namespace Caltavex.Backend.Server.Domain
                         return new ArrayList(0);
                     }
 
-                    IList dnPksValues = this.ConvertToValues_(this.builder_, dnPks);
+                    IList dnPksValues = ConvertToValues_(builder_, dnPks);
                     whereClause = builder_.BinaryPred(
                                 BinOperators.In,
                                 builder_.ColumnName("DN"),

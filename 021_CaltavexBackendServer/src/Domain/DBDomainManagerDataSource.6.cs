@@ -15,7 +15,6 @@ using Caltavex.Utils.Services;
 using Caltavex.Common.Domain;
 
 using static Caltavex.Common.ClientConstants;
-using Caltavex.Backend.Server.UI;
 
 namespace Caltavex.Backend.Server.Domain
 {

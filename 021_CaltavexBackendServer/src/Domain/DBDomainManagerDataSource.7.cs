@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Data;
 using System.Globalization;
-using Agent = Caltavex.Backend.Agent.Controller;
-using Wizards = Caltavex.Backend.Controller.Wizards;
-using Domain = Caltavex.Common.Domain;
 using Caltavex.Utils;
-using Caltavex.Backend.Controller.Services;
 using Caltavex.Utils.DB;
 
 namespace Caltavex.Backend.Server.Domain
 {	
+	using Domain = Caltavex.Common.Domain;
 	public partial class DBDomainManagerDataSource : IDomainManagerDataSource, IDisposable
 	{	
 		#region Where clauses

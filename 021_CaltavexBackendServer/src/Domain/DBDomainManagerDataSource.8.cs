@@ -1,9 +1,6 @@
 using System;
-using Caltavex.Backend.Server.Modules;
 using Caltavex.Utils.Services;
-using Caltavex.Backend.Server.Database;
 using System.Collections;
-using Caltavex.Backend.Server.Communication.AgentController;
 using Caltavex.Common.Domain;
 using Caltavex.Utils.DB;
 using System.Data;

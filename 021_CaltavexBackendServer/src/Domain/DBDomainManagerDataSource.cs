@@ -8,7 +8,6 @@ using System.Threading;
 
 using Caltavex.Common.Agent;
 using Caltavex.Common.Domain;
-using Caltavex.Domain.DataAccess;
 using Caltavex.Utils;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
@@ -16,18 +15,6 @@ using Caltavex.Utils.Exceptions.DB;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 
-using SystemDBAttributes = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.AttributesDataTable;
-using SystemDBComputers = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.ComputersDataTable;
-using SystemDBContainerInfoRow = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.ContainerInfoRow;
-using SystemDBContainers = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.ContainersDataTable;
-using SystemDBDisks = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.DisksDataTable;
-using SystemDBGroups = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.GroupsDataTable;
-using SystemDBScriptDataTable = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.ScriptDataTable;
-using SystemDBUsers = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.UsersDataTable;
-using SystemDBContainersViewDataTable = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.ContainersViewDataTable;
-using SystemDBUsersViewDataTable = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.UsersViewDataTable;
-using SystemDBComputersViewDataTable = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.ComputersViewDataTable;
-using SystemDBGroupsViewDataTable = Caltavex.Backend.Server.SystemDatabase.SystemDbDataSet.GroupsViewDataTable;
 
 #endregion
 

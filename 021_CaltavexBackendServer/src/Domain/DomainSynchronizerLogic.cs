@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Xml;
 using Caltavex.Backend.Server;
-using Caltavex.Backend.Server.Sys;
 using System.Security.Principal;
 using Caltavex.Common.Domain;
 using System.Collections;

@@ -11,6 +11,7 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Crypto;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex.Backend.Server.Events
 {

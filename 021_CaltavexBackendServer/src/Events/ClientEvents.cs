@@ -17,14 +17,12 @@ using CaltavexCommon = Caltavex.Common;
 using CaltavexCommonDomain = Caltavex.Common.Domain;
 using CaltavexCommonEvents = Caltavex.Common.Events;
 using ManagementServerEvents = Caltavex.Backend.Server.Events;
-using ManagementServerConfig = Caltavex.Backend.Server.Config;
 using CaltavexUtils = Caltavex.Utils;
 using CaltavexUtilsExceptions = Caltavex.Utils.Exceptions;
 using CaltavexCommonInspectorEntities = Caltavex.Common.InspectorEntities;
 using CaltavexUtilsCollections = Caltavex.Utils.Collections;
 using CaltavexUtilsXml = Caltavex.Utils.Xml;
 using CaltavexUtilsCompression = Caltavex.Utils.CompressionUtils;
-using Services = Caltavex.Backend.Server.Services;
 
 namespace Caltavex.Backend.Server.Events
 {

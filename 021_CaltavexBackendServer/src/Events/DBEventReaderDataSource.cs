@@ -12,6 +12,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex.Backend.Server.Events
 {

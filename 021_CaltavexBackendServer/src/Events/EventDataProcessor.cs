@@ -17,6 +17,7 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using Caltavex.Common.Policy;
+using Caltavex.Backend.Server.Domain;
 
 
 namespace Caltavex.Backend.Server.Events

@@ -8,7 +8,6 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.DB;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Utils.Xml;
-using Caltavex.Backend.Server.Config;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common.Policy;

@@ -14,6 +14,7 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.DataTunnel;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 
 namespace Caltavex.Backend.Server.Events {

@@ -1,7 +1,6 @@
 using System.Web.Services;
 using Caltavex.Utils.Trace;
 using Caltavex.Common;
-using Caltavex.Backend.Server.Configuration;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Xml;
 using Caltavex.Common.Domain;

@@ -7,6 +7,7 @@ using static Caltavex.Utils.TextUtils;
 
 using Caltavex.Common;
 using Caltavex.Common.Domain;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex.Backend.Server.OTP {
 	/// <exclude/>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using Caltavex.AgentController.Messages;
 using Caltavex.Common;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;

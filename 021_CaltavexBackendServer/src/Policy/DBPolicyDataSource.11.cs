@@ -9,6 +9,7 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
+using ApplicationsGroupType = Caltavex.Backend.Server.Policy.ApplicationAndExecutableInfoTypes;
 
 namespace Caltavex.Backend.Server.Policy
 {

@@ -5,7 +5,6 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using System.Collections;
-using Caltavex.Backend.Server.Policy.EmailClients;
 using Caltavex.Common;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
@@ -259,7 +258,7 @@ namespace Caltavex.Backend.Server.Policy
 					// fromRevision.
 					if (fromRevision == 0)
 					{
-						revPred = GetDefItemNotRemovedPred_(bb);
+						revPred = (IBinaryPred)GetDefItemNotRemovedPred_(bb);
 					}
 					else
 					{

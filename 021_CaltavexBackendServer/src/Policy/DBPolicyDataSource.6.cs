@@ -14,18 +14,12 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Resources;
-using Caltavex.Policy.Messages;
                 
 using Caltavex.Common;
 using Caltavex.Common.Policy;
 using System.IO;
-using Caltavex.Agent.Controller_;
-using Caltavex.Agent.Controller_.Validator;
-using Caltavex.Agent.Controller_.Xml;
 using Caltavex.Common.Policy.Inspector;
-using MATe = Caltavex.Agent.Types.MessageArgumentsTypes;
 using Caltavex.Utils.Services;
-using Caltavex.Agent.Controller_.Controller;
 using System.Xml.Serialization;
 
 using Caltavex.Backend.Server.Policy;

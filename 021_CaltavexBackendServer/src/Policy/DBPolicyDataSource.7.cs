@@ -8,14 +8,11 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Services;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Backend.Server.Policy.Description;
-using Caltavex.Backend.Server.Policy.Factory;
 
 namespace Caltavex.Backend.Server.Policy
 {
     #region Policy DB Data source implementation
 
-    [Service("PolicyDataSource")]
     public partial class DBPolicyDataSource : IPolicyDataSource, IDefinitionDataSource, IApplicationInfoDataSource, IDisposable, IDefinitionToRevisionDS
     {
         /// <summary>

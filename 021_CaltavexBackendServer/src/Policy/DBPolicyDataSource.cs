@@ -11,7 +11,6 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.Services;
 
 
-using Caltavex.Backend.Utils.DataSource;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 

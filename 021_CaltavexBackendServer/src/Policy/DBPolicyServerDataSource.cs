@@ -4,7 +4,6 @@ namespace Caltavex.Backend.Server.Policy
     using System.Collections;
     using System.Data;
 
-    using Caltavex.AgentControllerManagement;
     using Caltavex.Backend.Console.Policy;
     using Caltavex.Common;
     using Caltavex.Common.Authentication;

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using System.Collections;
-using Caltavex.Backend.Server.Database;
-using Caltavex.Backend.Server.Operations;
-using Caltavex.Backend.Server.Config;
-using Caltavex.Backend.Server.LocationsLogic;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Policy;

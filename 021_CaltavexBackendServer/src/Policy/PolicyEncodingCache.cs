@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Caltavex.Backend.Server.Database;
-using Caltavex.Backend.Server.Operations;
-using Caltavex.Backend.Server.Config;
 using Caltavex.Common;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Domain;

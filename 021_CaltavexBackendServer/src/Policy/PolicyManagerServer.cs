@@ -18,6 +18,7 @@ namespace Caltavex.Backend.Server.Policy {
     using Caltavex.Common.Domain;
     using Caltavex.Utils.Resources;
     using DirectoryAccessType = Caltavex.Utils.WinOS.DirectoryAccessType;
+    using Caltavex.Backend.Console.Policy;
 
     /// <summary>
     /// Server implementation of the policy, definition and application-info managers. Every

@@ -17,6 +17,7 @@ namespace Caltavex.Backend.Server.Reporting
     using Caltavex.Utils.Services;
     using Caltavex.Utils.Trace;
     using Caltavex.Utils.Xml;
+    using Caltavex.Backend.Server.Policy;
 
     /// <summary>
     /// CommonlyExtractedReportGenerator is the report generator class

@@ -14,6 +14,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex.Backend.Server.Reporting
 {

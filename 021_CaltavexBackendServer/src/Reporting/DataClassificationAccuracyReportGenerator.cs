@@ -11,8 +11,6 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Queries;
 using Caltavex.Common.Reporting;
-using Caltavex.DBPolicyDataSource;
-using Caltavex.DBPolicyDataSource.Inspector;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DependencyInjection;
@@ -21,6 +19,7 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex.Backend.Server.Reporting
 {

@@ -21,6 +21,7 @@ using QueryDataSource = Caltavex.Common.Queries.DataSource;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Events;
 using Caltavex.Common.Device;
+using Caltavex.Backend.Server.Domain;
 
 
 namespace Caltavex.Backend.Server.Reporting

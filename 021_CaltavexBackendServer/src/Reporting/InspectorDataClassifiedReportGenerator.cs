@@ -25,6 +25,7 @@ namespace Caltavex.Backend.Server.Reporting
 {
     using System.Collections.Generic;
     using System;
+    using Caltavex.Backend.Server.Policy;
 
     /// <summary>
     /// Report generator for data classification report, 

@@ -12,8 +12,6 @@ using System.Threading;
 using System.Xml;
 using Caltavex.Backend.Console.Reporting;
 using Caltavex.Backend.Server.Events;
-using Caltavex.Backend.Server.Reporting.Queries;
-using Caltavex.Backend.Server.WebSite.Reporting.ReportCreation;
 using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Common.Mail;
@@ -28,6 +26,7 @@ using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Net.Mail;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex.Backend.Server.Reporting
 {

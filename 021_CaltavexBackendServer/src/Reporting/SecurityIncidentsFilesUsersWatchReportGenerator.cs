@@ -16,6 +16,7 @@ using Caltavex.Common;
 using System.Xml.XPath;
 using System;
 using System.Data;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex.Backend.Server.Reporting
 {

@@ -12,15 +12,12 @@ using Caltavex.Common.Queries;
 using static Caltavex.Common.Queries.DataSource;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.Policy;
-using Caltavex.DataManagerLayer.Entities;
-using Caltavex.DataManagerLayer.Entities.Queries;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Trace;
-using Caltavex.DataManagerLayer.TypeMapper;
 
 namespace Caltavex.Backend.Server.Reporting
 {
@@ -807,9 +804,9 @@ namespace Caltavex.Backend.Server.Reporting
          //make sure log row has a user name
          IPredicate emptAlertNamePred = builder.BinaryPred(BinOperators.NE, builder.ColumnName(ClientEventsProperties.UserName.ToString()), builder.Value(string.Empty));
 
-         IPredicate userNamesPred = PredicateUtils.CreateInSetPredicate(builder, ClientEventsProperties.UserName.ToString(), Caltavex.DBDomainManagerDataSource.BuildUserNamesSelectStatement(builder, unifiedContainers));
+         IPredicate userNamesPred = PredicateUtils.CreateInSetPredicate(builder, ClientEventsProperties.UserName.ToString(), Domain.DBDomainManagerDataSource.BuildUserNamesSelectStatement(builder, unifiedContainers));
 
-         IPredicate clientNamesPred = PredicateUtils.CreateInSetPredicate(builder, ClientEventsProperties.ComputerName.ToString(), Caltavex.DBDomainManagerDataSource.BuildClientNamesSelectStatement(builder, unifiedContainers));
+         IPredicate clientNamesPred = PredicateUtils.CreateInSetPredicate(builder, ClientEventsProperties.ComputerName.ToString(), Domain.DBDomainManagerDataSource.BuildClientNamesSelectStatement(builder, unifiedContainers));
 
          // A row qualifies if its user or its computer belongs to the selected containers, and in
          // either case the user name must not be empty.

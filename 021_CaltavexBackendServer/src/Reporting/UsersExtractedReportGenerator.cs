@@ -20,17 +20,13 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.Queries;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Reports.Layout.DataTip;
-using Caltavex.Reports.Layout;
 using Caltavex.Utils.Trace;
-using Caltavex.Reports.Layout.Tools;
-using Caltavex.Reports.Layout.Export;
-using Caltavex.Reports.Layout.Html;
 using Caltavex.Utils;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Config;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex.Backend.Server.Reporting
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using Caltavex.Backend.Console.Entities;
-using Caltavex.Backend.ServerConstants;
 using Caltavex.Common.Authentication;
 using Caltavex.Common.Secrets;
 using Caltavex.Utils;

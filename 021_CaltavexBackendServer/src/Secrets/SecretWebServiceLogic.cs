@@ -14,6 +14,7 @@ using Caltavex.Utils.Config;
 using static Caltavex.Utils.TextUtils;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex.Backend.Server.Secrets
 {

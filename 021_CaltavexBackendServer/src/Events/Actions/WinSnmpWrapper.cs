@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Caltavex.Logs;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
 

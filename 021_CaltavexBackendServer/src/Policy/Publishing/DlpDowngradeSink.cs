@@ -7,31 +7,24 @@ using System.Security.Principal;
 using System.Text;
 using System.Text.RegularExpressions;
 
-using Caltavex.Backend.Server.Datasources.AD;
-using Caltavex.Backend.Server.Scripting;
 using Caltavex.Backend.Server.Policy;
 
-using Caltavex.Backend.Server.Actions;
 
-using PolicyAttributeNames = Caltavex.Codebook.Policy.Inspector.Channels.AttributeNames;
-using DecideAttributeNames = Caltavex.Codebook.Policy.Inspector.Channels.Destination.Decide.Properties;
 using Caltavex.Common.Policy;
 using Caltavex.Backend.Console;
 using System.Xml;
 using Caltavex.Utils.Xml;
 using Caltavex.Common.Policy.Inspector;
 using Inspector = Caltavex.Common.Policy.Inspector;
-using Caltavex.Backend.Server.Datasources;
 using System.Data.Common;
 using System.Xml.XPath;
 using Caltavex.Common.Policy.Publishing;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Trace;
-using Caltavex.InterprocessCommunication;
 using Caltavex.Common.Messaging;
 using Caltavex.Common.InspectorEntities;
-using Caltavex.Backend.Server.Policy.Translations;
 using Caltavex.Utils.Resources;
+using Caltavex.Backend.Server.Policy.Legacy;
 
 namespace Caltavex.Backend.Server.Policy.Publishing
 {
