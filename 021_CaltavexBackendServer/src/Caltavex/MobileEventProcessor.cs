@@ -57,7 +57,7 @@ namespace Caltavex
 				try
 				{
 					ClientEventSource clientEventSource = context.Source as ClientEventSource;
-					if (null == clientEventSource || ev.Scope != Caltavex.Common.Constants.Scopes.ScopesEnum.Mobile)
+					if (null == clientEventSource || ev.Scope != Event.Scopes.Mobile)
 						continue;
 
 					// For mobile events, the endpoint address and the client version and build

@@ -1,3 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Caltavex.Common.Domain;
+using Caltavex.Utils.DB;
+
 namespace Caltavex.Backend.Server.Domain
 {
     public partial class DBDomainManagerDataSource
@@ -14,6 +20,121 @@ namespace Caltavex.Backend.Server.Domain
         {
             /// <summary>The DN (container PK) older versions filed the computers not in the domain under.</summary>
             public const uint VIRTUAL_OU_OLD = NOT_IN_DOMAIN_DNPK;
+        }
+
+        /// <summary>Reported names translated to directory names, keyed by object type and reported name.</summary>
+        private readonly Dictionary<string, string> translationCache_ = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Selects the names of the computers in the given containers (by DN PKs).</summary>
+        public static ISelect BuildClientNamesByDnPksSelectStatement(IQueryBuilder builder, System.Collections.IList dnPks)
+        {
+            return BuildClientNamesSelectStatement(builder, dnPks);
+        }
+
+        /// <summary>Selects the names of the users in the given containers (by DN PKs).</summary>
+        public static ISelect BuildUserNamesByDnPksSelectStatement(IQueryBuilder builder, System.Collections.IList dnPks)
+        {
+            return BuildUserNamesSelectStatement(builder, dnPks);
+        }
+
+        /// <summary>Selects the names of the mobile devices in the given containers (by DN PKs).</summary>
+        public static ISelect BuildDeviceNamesByDnPksSelectStatement(IQueryBuilder builder, System.Collections.IList dnPks)
+        {
+            if (dnPks.Count == 0)
+            {
+                throw new ArgumentException("query has no values");
+            }
+            return builder.Select(
+                new[] { builder.ColumnName("Name", "HostName") },
+                new IFromClause[] { builder.FromClause(Tables.mobiledevices.ToString()) },
+                builder.BinaryPred(BinOperators.OperIn, builder.ColumnName("DN"), builder.Set(ConvertToValues_(builder, dnPks))));
+        }
+
+        /// <inheritdoc />
+        public bool UpdateUsers(IEnumerable<DirectoryObject> users, DataTable containers, ILock syncLock, bool markUnused, out int totalUsers)
+        {
+            List<DirectoryObject> list = new List<DirectoryObject>(users);
+            totalUsers = list.Count;
+            return UpdateUsers(list, containers, syncLock, markUnused);
+        }
+
+        /// <inheritdoc />
+        public bool UpdateComputers(IEnumerable<DirectoryObject> computers, DataTable containers, ILock syncLock, bool markUnused, out int totalComputers)
+        {
+            List<DirectoryObject> list = new List<DirectoryObject>(computers);
+            totalComputers = list.Count;
+            return UpdateComputers(list, containers, syncLock, markUnused);
+        }
+
+        /// <inheritdoc />
+        public void CleanDeadObjects(ILock syncLock, DirectoryObject.ObjectType keepDeadObjectsTypes, bool doNotArchiveDeleted)
+        {
+            CleanDeadObjects(syncLock, keepDeadObjectsTypes);
+        }
+
+        /// <inheritdoc />
+        public int DeleteNotInDomainClients(uint containerId, bool doNotArchiveDeleted)
+        {
+            return DeleteNotInDomainClients(containerId);
+        }
+
+        /// <inheritdoc />
+        public int DeleteNotInDomainClients(uint[] hostPKeys, bool doNotArchiveDeleted)
+        {
+            return DeleteNotInDomainClients(hostPKeys);
+        }
+
+        /// <inheritdoc />
+        public int DeleteNotInDomainClients(string[] hostNames, bool doNotArchiveDeleted)
+        {
+            return DeleteNotInDomainClients(hostNames);
+        }
+
+        /// <inheritdoc />
+        public int DeleteNotInDomainClients(bool recursive, bool doNotArchiveDeleted)
+        {
+            return DeleteNotInDomainClients(recursive);
+        }
+
+        /// <inheritdoc />
+        public void InvalidateGroupCache(ILock syncLock)
+        {
+            DBManager manager = (DBManager)syncLock.State;
+            UpdateInvalidateGroupCache_(manager, Tables.computers);
+            UpdateInvalidateGroupCache_(manager, Tables.users);
+        }
+
+        /// <inheritdoc />
+        public void ClearTranslationCache(ILock syncLock)
+        {
+            lock (translationCache_)
+            {
+                translationCache_.Clear();
+            }
+        }
+
+        /// <inheritdoc />
+        public string GetCachedTranslatedName(string reportedName, DirectoryObject.ObjectType type)
+        {
+            string name;
+            lock (translationCache_)
+            {
+                return translationCache_.TryGetValue(TranslationKey_(type, reportedName), out name) ? name : null;
+            }
+        }
+
+        /// <inheritdoc />
+        public void AddTranslationToCache(DirectoryObject.TranslationCacheEntry entry)
+        {
+            lock (translationCache_)
+            {
+                translationCache_[TranslationKey_(entry.Type, entry.ReportedName)] = entry.DirectoryName;
+            }
+        }
+
+        private static string TranslationKey_(DirectoryObject.ObjectType type, string reportedName)
+        {
+            return (int)type + "|" + reportedName;
         }
     }
 }

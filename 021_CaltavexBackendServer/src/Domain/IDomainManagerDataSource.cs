@@ -22,7 +22,7 @@ namespace Caltavex.Backend.Server.Domain
 	/// <summary>
 	/// Data access interface for Domain Managers
 	/// </summary>
-	public interface IDomainManagerDataSource : IDisposable
+	public partial interface IDomainManagerDataSource : IDisposable
 	{
 		/// <summary>
 		/// Retrieves the lock used for mass directory object updates

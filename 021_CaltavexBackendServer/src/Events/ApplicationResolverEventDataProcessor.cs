@@ -72,11 +72,11 @@ namespace Caltavex.Backend.Server.Events
 
                     // Events with the first ID carry application details. The second ID reaches a
                     // handler that always throws, so such events are only logged as warnings.
-                    if (evt.Id == 2879053298L)
+                    if (evt.Id == Event.Ids.ApplicationResolver)
                     {
                         ProcessIncidentData_(evt);
                     }
-                    else if (evt.Id == 2879053299L)
+                    else if (evt.Id == Event.Ids.ApplicationResolverHit)
                     {
                         ProcessApplicationHit_();
                     }

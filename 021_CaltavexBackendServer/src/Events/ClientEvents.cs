@@ -30,7 +30,7 @@ namespace Caltavex.Backend.Server.Events
 
 	#region version 2
 
-	public static class EventUtils
+	public static partial class EventUtils
 	{
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace Caltavex.Backend.Server.Events
 	/// Implementation of the event reader data source using a DB
 	/// </summary>
 	[Service("EventReaderDataSource")]
-	public class DBEventReaderDataSource : IEventReaderDataSource, IDisposable
+	public partial class DBEventReaderDataSource : IEventReaderDataSource, IDisposable
 	{
 		#region Constants
 
@@ -962,7 +962,7 @@ namespace Caltavex.Backend.Server.Events
 							builder.ColumnName(QueriesTableColumns.Default.ToString()),
 							builder.ColumnName(QueriesTableColumns.QueryXml.ToString())
 						};
-					IExpression[] values = new[]
+					IExpression[] values = new IExpression[]
 						{
 							builder.Value(Convert.ToInt64(query.Type)),
 							builder.Value(query.Name),

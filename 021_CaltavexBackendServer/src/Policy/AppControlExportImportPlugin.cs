@@ -7,6 +7,7 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Resources;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy;
+using ProgramType = Caltavex.Backend.Server.Policy.ApplicationAndExecutableInfoTypes;
 
 namespace Caltavex.Backend.Server.Policy
 {

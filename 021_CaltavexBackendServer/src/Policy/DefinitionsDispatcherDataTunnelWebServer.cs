@@ -9,6 +9,7 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.DataTunnel;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
+using Caltavex.Common.Policy;
 
 
 namespace Caltavex.Backend.Server.Policy
@@ -262,7 +263,7 @@ namespace Caltavex.Backend.Server.Policy
                     }
 
                     // Tracing is configured first, so tracer_ exists before later steps can fail.
-                    TracerFactory.Configure(Caltavex.Admin.App.ServerConstants.ManagementServerConstants.ServerConfigurationFile, true);
+                    TracerFactory.Configure(Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants.ServerConfigurationFile, true);
 
                     TracerFactory.ThreadContext["WebService"] = typeof(DefinitionsDispatcherDataTunnelWebServer).Name;
 

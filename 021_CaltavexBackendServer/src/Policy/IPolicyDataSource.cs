@@ -11,7 +11,7 @@ namespace Caltavex.Backend.Server.Policy
     /// Full policy store combining definitions and application info with policies, publishing and
     /// transactions.
     /// </summary>
-    public interface IPolicyDataSource : IDefinitionDataSource, IApplicationInfoDataSource
+    public partial interface IPolicyDataSource : IDefinitionDataSource, IApplicationInfoDataSource
     {
         /// <summary>
         /// Id that can be passed to CreatePolicy so the policy is stored under it.

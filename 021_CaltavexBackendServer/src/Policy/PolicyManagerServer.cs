@@ -19,6 +19,7 @@ namespace Caltavex.Backend.Server.Policy {
     using Caltavex.Utils.Resources;
     using DirectoryAccessType = Caltavex.Utils.WinOS.DirectoryAccessType;
     using Caltavex.Backend.Console.Policy;
+    using Caltavex.Common.Policy.Publishing;
 
     /// <summary>
     /// Server implementation of the policy, definition and application-info managers. Every

@@ -22,7 +22,7 @@ using static Caltavex.Utils.TextUtils;
 
 namespace Caltavex.Backend.Server.Policy
 {
-    public static class PolicyWebServiceLogic
+    public static partial class PolicyWebServiceLogic
     {
         #region Constants
 

@@ -44,7 +44,7 @@ namespace Caltavex.Backend.Server.Reporting
 
         private PredicateSideBarBuilder sidebarBuilder_;
         private string[] logsQueryList_;
-        private DBPolicyDataSource.DBPolicyDataSource policyDataSource_;
+        private DBPolicyDataSource policyDataSource_;
         private string classificationName_;
         #endregion
 
@@ -55,7 +55,7 @@ namespace Caltavex.Backend.Server.Reporting
         {
             base.InitGenerator(tracer, layout, description, config);
             IServiceRegistry sr = DIUtils.GetComponent<IServiceRegistry>("commonServiceRegistry");
-            policyDataSource_ = sr.GetService<DBPolicyDataSource.DBPolicyDataSource>("PolicyDataSource");
+            policyDataSource_ = sr.GetService<DBPolicyDataSource>("PolicyDataSource");
         }
 
         public override void GenerateHtmlReport(string filter, DBManager dbMng, string filePath)

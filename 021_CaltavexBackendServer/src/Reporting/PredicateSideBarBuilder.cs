@@ -1529,14 +1529,14 @@ namespace Caltavex.Backend.Server.Reporting
                     string textBoxPrefix = GetControlId_(this.sideBarId_, sectionID, addedSubSection.ID, textID);
 
                     bool checkBstate = Convert.ToBoolean(addedSubSection.Predicator.Options[checkedID].InputValue);
-                    eTriStateStates checkState = checkBstate ? eTriStateStates.Checked : eTriStateStates.Unchecked;
+                    eTriStateStates checkBoxState = checkBstate ? eTriStateStates.Checked : eTriStateStates.Unchecked;
 
-                    string stateTemp = Convert.ToInt32(checkState).ToString();
+                    string stateTemp = Convert.ToInt32(checkBoxState).ToString();
 
                     string disabaledStr = checkBstate ? string.Empty : "disabled";
 
                     retHtml.AppendFormat(HTML_STRINGS.ENABLE_DISABLE_CHECKBOX, checkBoxPrefix, textBoxPrefix, stateTemp, 
-                        "..\\..\\TriState-" + checkState.ToString() + ".gif");
+                        "..\\..\\TriState-" + checkBoxState.ToString() + ".gif");
                     retHtml.Append("</TD>");
 
                     retHtml.Append("<TD nowrap style='height:16px;'>");

@@ -30,7 +30,7 @@ using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex.Backend.Server.Reporting
 {
-    public static class ReportingUtils
+    public static partial class ReportingUtils
     {
         #region Constants
 

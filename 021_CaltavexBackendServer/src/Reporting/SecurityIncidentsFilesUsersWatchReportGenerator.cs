@@ -874,7 +874,7 @@ namespace Caltavex.Backend.Server.Reporting
 			columns.Add(
 				builder.ColumnExpression(
 				builder.FuncConcat(
-					new[]
+					new IExpression[]
 						{
 							builder.FuncIf(
 							builder.UnaryPred(UnOperators.IsNull, builder.ColumnName(FileEventsProperties.FileOperation.ToString())),
@@ -988,7 +988,7 @@ namespace Caltavex.Backend.Server.Reporting
 					columns.Add(
 						builder.ColumnExpression(
 						builder.FuncConcat(
-							new[]
+							new IExpression[]
 								{
 									builder.FuncIf(
 									builder.UnaryPred(UnOperators.IsNull, builder.ColumnName(FileEventsProperties.FileOperation.ToString())),
