@@ -129,10 +129,15 @@ namespace Caltavex.Utils.DB
 
         /// <summary>
         /// The value as the ADO.NET providers take it: DBNull for null, numbers for enums and
-        /// unsigned numbers, text for GUIDs and characters.
+        /// unsigned numbers, text for GUIDs and characters; a value given a value (IValue) takes
+        /// that value's own.
         /// </summary>
         internal static object ToDbValue(object value)
         {
+            if (value is IValue)
+            {
+                return ToDbValue(((IValue)value).Value);
+            }
             if (value == null)
             {
                 return DBNull.Value;
