@@ -14,7 +14,7 @@ namespace Caltavex.Backend.Server.Cluster
    /// <summary>
    /// Allows access to a data source of the cluster's Nodes' data.
    /// </summary>
-   public class ClusterNodeDataSource : IClusterNodeDataSource, IDisposable
+   public partial class ClusterNodeDataSource : IClusterNodeDataSource, IDisposable
    {
       /// <summary>
       /// The name of the Nodes table.

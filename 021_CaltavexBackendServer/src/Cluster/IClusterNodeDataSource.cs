@@ -31,7 +31,7 @@ namespace Caltavex.Backend.Server.Cluster
 	/// <summary>
 	/// Data access interface for Nodes table
 	/// </summary>
-	public interface IClusterNodeDataSource : IDisposable
+	public partial interface IClusterNodeDataSource : IDisposable
 	{
 		/// <summary>
 		/// Checks if given cluster node is currently active

@@ -741,7 +741,7 @@ namespace Caltavex.Backend.Server.Events
 
 			using (impersonator_)
 			{
-				return FileUtils.GetDirectorySize(Location);
+				return (long)FileUtils.GetDirectorySize(Location);
 			}
 		}
 

@@ -1,0 +1,10 @@
+using Caltavex.Common.Cluster;
+
+namespace Caltavex.Backend.Server.Cluster
+{
+    public partial interface IClusterNodeDataSource
+    {
+        /// <summary>Whether the server is active in a role including the given one.</summary>
+        bool IsNodeActive(string serverName, ClusterNodeRole role);
+    }
+}
