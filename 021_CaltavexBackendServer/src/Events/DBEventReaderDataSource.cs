@@ -12,6 +12,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex.Backend.Server.Events
 {
@@ -19,7 +20,7 @@ namespace Caltavex.Backend.Server.Events
 	/// Implementation of the event reader data source using a DB
 	/// </summary>
 	[Service("EventReaderDataSource")]
-	public class DBEventReaderDataSource : IEventReaderDataSource, IDisposable
+	public partial class DBEventReaderDataSource : IEventReaderDataSource, IDisposable
 	{
 		#region Constants
 
@@ -961,7 +962,7 @@ namespace Caltavex.Backend.Server.Events
 							builder.ColumnName(QueriesTableColumns.Default.ToString()),
 							builder.ColumnName(QueriesTableColumns.QueryXml.ToString())
 						};
-					IExpression[] values = new[]
+					IExpression[] values = new IExpression[]
 						{
 							builder.Value(Convert.ToInt64(query.Type)),
 							builder.Value(query.Name),
