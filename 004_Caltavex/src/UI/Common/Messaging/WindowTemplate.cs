@@ -24,7 +24,7 @@ namespace Caltavex.UI.Common.Messaging
 	/// <summary>
 	/// Wraps the xml template with special support for the agent context
 	/// </summary>
-	public class WindowTemplate
+	public partial class WindowTemplate
 	{
 		#region Class Members
 
