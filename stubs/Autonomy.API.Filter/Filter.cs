@@ -138,6 +138,9 @@ namespace Autonomy.API.Filter
 
         /// <summary>Format of the subfile.</summary>
         public DocFormatInfo DocFormatInfo { get; internal set; }
+
+        /// <summary>Whether the written subfile is itself a container to extract.</summary>
+        public bool NeedsExtraction { get; internal set; }
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain
     /// policy database and key setup, and policy listing as XML. All state is fixed once in the
     /// static constructor.
     /// </summary>
-    public static class AgentUtils
+    public static partial class AgentUtils
     {
         public const string ALL_DATA_CLASSIFICATION_NAME = "All Data";
         public const int ALL_DATA_CLASSIFICATION_ID = 0;

@@ -7,7 +7,6 @@ using Caltavex.Common.Agent.Interfaces;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Backend.Agent.Controller.DataInspection;
-using Caltavex.Backend.Agent.Controller.Configurator;
 
 namespace Caltavex.Backend.Agent.Controller.AgentMain
 {

@@ -7,7 +7,6 @@ using Caltavex.Utils;
 using Caltavex.Utils.Trace;
 using System.Collections;
 
-using Caltavex.UICommon.Events;
 
 namespace Caltavex.Backend.Agent.Controller.Incident
 {

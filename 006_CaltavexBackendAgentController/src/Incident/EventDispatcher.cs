@@ -16,7 +16,7 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Files;
 using Caltavex.Utils.Trace;
-using ClientConstants = Caltavex.UI.Common.ClientConstants;
+using ClientConstants = Caltavex.Common.Events.Event;
 
 namespace Caltavex.Backend.Agent.Controller.Incident
 {

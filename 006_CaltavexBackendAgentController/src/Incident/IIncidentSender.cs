@@ -33,7 +33,7 @@ namespace Caltavex.Backend.Agent.Controller.Incident
 	/// RetryLater means the item stays queued for another attempt. Failed means the attempt gave
 	/// up.
 	/// </summary>
-	public enum EventTransmitResult {Success, RetryLater, Failed}
+	public enum EventTransmitResult {Success, RetryLater, Failed, Succeeded = Success}
 
 	public delegate void AsyncSendEventsEndedDelegate(bool success);
 	public delegate void AsyncDispatchEndedDelegate(string uid, DispatchResult result, Exception error);

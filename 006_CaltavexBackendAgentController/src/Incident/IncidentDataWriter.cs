@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 
-using Caltavex.Agent.Constants;
 using Caltavex.Backend.Agent.Controller.AgentMain;
 using Caltavex.Utils;
 using Caltavex.Utils.Resources;

@@ -25,7 +25,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy
   /// Saves DLP policies and definitions to SQLs.
   /// </summary>
   public class DLPPolicyDataSourceDB :
-    IReadWritePolicyDataSource
+    IReadWritePolicyDataSource, IDataRepository
   {
     #region Embedded Types
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Caltavex.Backend.Agent.Controller.GenericChannel;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;
 using Caltavex.Utils.Trace;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Remoting;
 using System.Xml.XPath;
-using Caltavex.Backend.Shared.Controller.TextExtraction;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
@@ -173,7 +172,7 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
 				parser = (parserConf != null) ? _CreateParser(parserConf) : null;
 				// A context match is accepted only if it actually starts parsing successfully;
 				// otherwise all parsers are probed by data, possibly picking the same one again.
-				if (parser == null || parser.StartParse(data, dataCtx) != ParserResult.Success)
+				if (parser == null || parser.StartParse(data, dataCtx) != ExtractionResult.Succeeded)
 				{// Need to check other parsers
 					parserConf = _FindParserByData(data, parserToIgnore, dataCtx);
 				}

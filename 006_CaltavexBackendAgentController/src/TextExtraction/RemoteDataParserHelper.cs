@@ -1,4 +1,3 @@
-using Caltavex.Backend.Agent.Controller.GenericChannel;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils;
 using Caltavex.Utils.Trace;

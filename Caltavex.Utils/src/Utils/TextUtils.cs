@@ -126,7 +126,7 @@ namespace Caltavex.Utils
         }
 
         /// <summary>The text without the control characters XML does not allow (tab, CR and LF stay).</summary>
-        public static string RemoveControlChars(string text)
+        public static string RemoveControlChars(this string text)
         {
             return Regex.Replace(text, @"[\x00-\x08\x0B\x0C\x0E-\x1F]", string.Empty);
         }

@@ -7,7 +7,6 @@ using Caltavex.Utils.Resources;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Agent.Interfaces;
 using Caltavex.Common.Events;
-using Caltavex.Backend.Agent.Controller.AgentMain.PolicyManagement;
 
 namespace Caltavex.Backend.Agent.Controller.AgentMain.MessageCenter
 {

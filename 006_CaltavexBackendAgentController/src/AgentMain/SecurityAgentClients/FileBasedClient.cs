@@ -7,7 +7,6 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.SecurityAgentClients
     using System.Threading;
     using System.Xml;
 
-    using Caltavex.Backend.Agent.Controller.Controller;
     using Caltavex.Common.Agent;
     using Caltavex.Common.Agent.Interfaces;
     using Caltavex.Common.Domain;

@@ -2,8 +2,6 @@ using Caltavex.ApplicationManagement;
 
 namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationResolver
 {
-	public delegate void OnFirstApplicationExecution(Product properties);
-
 	/// <summary>
 	/// A value of 0 means the application could not be resolved. The other values name the
 	/// attribute that identified the application.

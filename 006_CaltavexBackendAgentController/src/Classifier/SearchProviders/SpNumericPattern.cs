@@ -9,7 +9,6 @@ using Caltavex.Common.InspectorEntities;
 using Caltavex.Utils;
 using Caltavex.Utils.TextExtraction;
 using Caltavex.Utils.Trace;
-using Caltavex.CommonEntities.Policies;
 
 namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
 {

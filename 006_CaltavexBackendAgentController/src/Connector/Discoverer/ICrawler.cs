@@ -5,7 +5,8 @@ namespace Caltavex.Backend.Agent.Controller.Connector.Discoverer
 	public enum CrawlerAction
 	{
 		None = 0,
-		Inspect = 1
+		Inspect = 1,
+		DontInspect = None
 	}
 
 	/// <summary>

@@ -7,7 +7,6 @@ using Caltavex.Backend.Agent.Controller.AgentMain;
 using Caltavex.Backend.Agent.Controller.Policy;
 using Caltavex.Backend.Agent.Controller.Policy.Repository;
 using Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProviders;
-using Caltavex.Backend.Agent.Controller.TaskManager;
 using Caltavex.Common;
 using Caltavex.Common.Agent.Interfaces;
 using Caltavex.Common.InspectorEntities;

@@ -1,5 +1,6 @@
 using System;
 using Caltavex.Utils;
+using ENdocFmt = Caltavex.Common.InspectorEntities.FileFormats;
 
 namespace Caltavex.Backend.Agent.Controller.TextExtraction.KeyView
 {

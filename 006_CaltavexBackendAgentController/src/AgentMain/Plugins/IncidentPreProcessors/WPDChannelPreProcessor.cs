@@ -1,4 +1,3 @@
-using Caltavex.Backend.Agent.Controller.GenericChannel;
 using Caltavex.Common.Policy.Inspector;
 
 namespace Caltavex.Backend.Agent.Controller.AgentMain.Plugins.IncidentPreProcessors

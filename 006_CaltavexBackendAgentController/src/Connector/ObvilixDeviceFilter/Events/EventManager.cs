@@ -6,7 +6,6 @@ using System.Threading;
 using System.Xml;
 using Caltavex.Backend.Agent.Controller.AgentMain;
 using Caltavex.Backend.Agent.Controller.Connector.ObvilixDeviceFilter.Control;
-using Caltavex.Backend.Agent.Controller.Connector.ObvilixDeviceFilter.Utilities;
 using Caltavex.Backend.Agent.Controller.Incident;
 using Caltavex.Common.Agent.Interfaces;
 using static Caltavex.Common.Device.PortId;

@@ -24,17 +24,6 @@ using Caltavex.Backend.Agent.Controller.SecurityLayer;
 namespace Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProviders
 {
     /// <summary>
-    /// Outcome of a provider step. DenialAtSource is kept apart from Fail so a caller can tell a
-    /// refusal at the source from a failed fetch.
-    /// </summary>
-    public enum ProviderReturnValues
-    {
-        Success,
-        Fail,
-        DenialAtSource,
-    }
-
-    /// <summary>
     /// Shared update flow: fetch policies, compare them with the last committed snapshot and
     /// signature, then fetch only the definitions those policies reference. Subclasses supply the
     /// actual fetching.
