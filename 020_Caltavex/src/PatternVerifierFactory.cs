@@ -1,3 +1,4 @@
+using Caltavex.Backend.Agent.Controller.Classifier.Verifiers;
 namespace Caltavex
 {
     using System;

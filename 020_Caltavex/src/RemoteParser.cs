@@ -1,3 +1,4 @@
+using Caltavex.Backend.Agent.Controller.TextExtraction;
 using System;
 using System.Collections.Generic;
 using Caltavex.Utils;

@@ -1,3 +1,4 @@
+using Caltavex.Backend.Agent.Controller.TextExtraction;
 namespace Caltavex
 {
     using System;

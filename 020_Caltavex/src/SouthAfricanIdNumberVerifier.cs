@@ -1,3 +1,4 @@
+using Caltavex.Backend.Agent.Controller.Classifier.Verifiers;
 using System.Text;
 
 namespace Caltavex

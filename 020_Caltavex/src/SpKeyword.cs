@@ -1,3 +1,4 @@
+using Caltavex.Backend.Agent.Controller.Classifier.SearchProviders;
 namespace Caltavex
 {
     using System;
@@ -20,7 +21,7 @@ namespace Caltavex
         /// Finds the given keywords in every raw part and returns one MatchedItem for each distinct
         /// pattern and matched value within each scanned text or file.
         /// </summary>
-        public IList<MatchedItem> Search(RawInfo[] arrRi, ICollection<IPattern> words)
+        public IList<MatchedItem> Search(RawInfo[] arrRi, IEnumerable<IPattern> words)
         {
             List<MatchedItem> matchedItems = new List<MatchedItem>();
 

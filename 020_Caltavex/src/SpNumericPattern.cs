@@ -1,3 +1,5 @@
+using Caltavex.Backend.Agent.Controller.Classifier.SearchProviders;
+using Caltavex.Utils;
 using System;
 using System.Collections.Generic;
 using Caltavex.Common.Events.Inspector;
@@ -12,7 +14,7 @@ namespace Caltavex
     /// </summary>
     public class SpNumericPattern : IUnifiedSearchProvider
     {
-        public IList<MatchedItem> Search(RawInfo[] arrRi, ICollection<IPattern> words)
+        public IList<MatchedItem> Search(RawInfo[] arrRi, IEnumerable<IPattern> words)
         {
             List<MatchedItem> matchedItems = new List<MatchedItem>();
             // One tokenizer and one matcher serve every item. Each item resets the tokenizer input

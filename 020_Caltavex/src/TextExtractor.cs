@@ -1,3 +1,4 @@
+using Caltavex.Backend.Agent.Controller.TextExtraction;
 using System;
 using System.IO;
 using System.Xml;

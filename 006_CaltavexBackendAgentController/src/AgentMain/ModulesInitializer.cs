@@ -14,14 +14,12 @@ using Caltavex.Backend.Agent.Controller.ApplicationManagement;
 using Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationResolver;
 using Caltavex.Backend.Agent.Controller.ApplicationManagement.AutomaticWhiteLists;
 using Caltavex.Backend.Agent.Controller.DataInspection;
-using Caltavex.Backend.Agent.Controller.FormDetection;
 using Caltavex.Backend.Agent.Controller.Incident;
 using Caltavex.Backend.Agent.Controller.Policy;
 using Caltavex.Backend.Agent.Controller.Policy.Publishing;
 using Caltavex.Backend.Agent.Controller.SecurityLayer;
 using Caltavex.Backend.Agent.Controller.TextExtraction;
 using Caltavex.Backend.Agent.Controller.TextExtraction.WebTextExtractors;
-using Caltavex.Backend.Agent.Controller.UI.Server;
 using Caltavex.Common.Agent;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
@@ -269,7 +267,7 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain
                 ssl.GenerateKey(SSLKeyTypes.SSL_KT_SYMMETRIC_KEY, EncryptionKeyIndexes.DBInfoSymmetricKey);
             }
 
-            int handle = ssl.OpenKey(effectiveKeyIndex: EncryptionKeyIndexes.DBInfoSymmetricKey, algorithm: SSLEncryptionAlgorithms.SSL_EA_AES256);
+            int handle = ssl.OpenKey(EncryptionKeyIndexes.DBInfoSymmetricKey, SSLEncryptionAlgorithms.SSL_EA_AES256);
             try
             {
                 ssl.SetIV(handle, DBInfoIV);
@@ -483,7 +481,7 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain
             // event files get no such handler.
             ShadowFileCryptor shadowEncoder = new ShadowFileCryptor(shadowsTracer);
             return CreateFileRepository_(shadowsTracer, ShadowsRepositoryConsts.MetadataFileName, ShadowsRepositoryConsts.ShadowsFolder,
-                                         mutableConfig, (file, inPath, outPath) => shadowEncoder.EncodeShadow(file[1u], inPath, outPath));
+                                         mutableConfig, (file, inPath, outPath) => shadowEncoder.EncodeShadow(file[1u], inPath, outPath, SSLEncryptionAlgorithms.Aes256));
         }
 
         public IFileRepository CreateEventRepository(Tracer tracer, IConfiguration serviceConfig)

@@ -8,7 +8,6 @@ using System.Diagnostics;
 using Caltavex.Common.Agent;
 using Caltavex.Common.Agent.Interfaces;
 
-using Caltavex.Backend.Agent.Controller.Spooler;
 using Caltavex.Backend.Agent.Controller.Policy;
 using Caltavex.Backend.Agent.Controller.Incident;
 using Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationResolver;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Microsoft.Win32;
 
-using Caltavex.Utils.OS.WinOS;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Users;
 using Caltavex.Utils.WinOS;

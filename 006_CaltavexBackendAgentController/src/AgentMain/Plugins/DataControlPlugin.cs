@@ -4,6 +4,7 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using Caltavex.Versions;
+using AgentType = Caltavex.Common.Domain.AgentTypes;
 
 using Caltavex.Utils;
 using Caltavex.Utils.Plugins;
@@ -24,7 +25,6 @@ using Caltavex.Backend.Agent.Controller.Policy;
 using Caltavex.Backend.Agent.Controller.Connector;
 using Caltavex.Backend.Agent.Controller.DataInspection;
 using Caltavex.Backend.Agent.Controller.ApplicationManagement;
-using Caltavex.Backend.Agent.Controller.DataInspection.DataProcessors;
 using Caltavex.Backend.Agent.Controller.AgentMain.Plugins.IncidentPreProcessors;
 
 

@@ -8,7 +8,6 @@ using Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationResolver
 using Caltavex.Common;
 using Caltavex.Common.Agent.Plugins;
 using Caltavex.Utils;
-using Caltavex.Utils.OS.WinOS;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Users;
 using Caltavex.Utils.WinOS;

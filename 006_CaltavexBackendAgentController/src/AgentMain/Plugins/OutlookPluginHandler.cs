@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using Microsoft.Win32;
 
-using Caltavex.Utils.OS.WinOS;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Users;
 using Caltavex.Utils.WinOS;

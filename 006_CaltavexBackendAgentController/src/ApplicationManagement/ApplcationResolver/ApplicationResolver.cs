@@ -12,8 +12,6 @@ using Caltavex.ApplicationManagement;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.DB;
 using Caltavex.Utils;
-using Caltavex.Data.ClientConstants;
-using Caltavex.Backend.Agent.Controller.ApplicationManagement.Logic;
 
 namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationResolver
 {

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using System.Threading;
 using Caltavex.Backend.Agent.Controller.AgentMain;
-using Caltavex.Backend.Agent.Controller.AgentMain.Service;
 using Caltavex.Utils;
 using Caltavex.Utils.Trace;
 
