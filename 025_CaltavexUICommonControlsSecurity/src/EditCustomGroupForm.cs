@@ -25,7 +25,6 @@ using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Exceptions;
 using Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Logic;
-using Caltavex.UI.Common.Controls.Device;
 using Qios.DevSuite.Components;
 using Caltavex.Utils.Xml;
 using Caltavex.Common;

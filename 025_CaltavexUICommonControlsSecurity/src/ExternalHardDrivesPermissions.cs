@@ -6,6 +6,7 @@ using System.Resources;
 using Qios.DevSuite.Components;
 using Caltavex.UI.Common.Controls;
 using Caltavex.UI.Common.Controls.Layout;
+using Caltavex.Common.Policy;
 
 namespace Caltavex.UI.Common.Controls.SecurityPolicy
 {

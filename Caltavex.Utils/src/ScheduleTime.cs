@@ -42,6 +42,14 @@ namespace Caltavex.Utils
             return string.Format(CultureInfo.InvariantCulture, "{0:00}:{1:00}:{2:00}", Hour, Minute, Second);
         }
 
+        /// <summary>
+        /// The time in a DateTime format, such as "HH:mm".
+        /// </summary>
+        public string ToString(string format)
+        {
+            return DateTime.MinValue.Add(TimeOfDay).ToString(format, CultureInfo.InvariantCulture);
+        }
+
         internal static ScheduleTime Parse(string text)
         {
             TimeSpan t = TimeSpan.Parse(text, CultureInfo.InvariantCulture);

@@ -289,7 +289,7 @@ namespace Xceed.Editors
         }
 
         /// <summary>Adds an item made of one value per column.</summary>
-        public ComboBoxItem Add(object[] values)
+        public ComboBoxItem Add(params object[] values)
         {
             ComboBoxItem item = new ComboBoxItem(values);
             Add(item);

@@ -90,6 +90,20 @@ namespace Caltavex.UI.Common.Utils
         }
 
         /// <summary>
+        /// Gives the grid the console's colours; without <paramref name="showSelection"/> a selected
+        /// row keeps the colours of the other rows.
+        /// </summary>
+        public static void SetGridStyle(GridControl grid, bool showSelection)
+        {
+            SetGridStyle(grid);
+            if (!showSelection)
+            {
+                grid.SelectionBackColor = grid.InactiveSelectionBackColor = grid.BackColor;
+                grid.SelectionForeColor = grid.InactiveSelectionForeColor = grid.ForeColor;
+            }
+        }
+
+        /// <summary>
         /// Reads a colour from a text: a name ("Blue"), "#RRGGBB" or "R,G,B"; an empty or unreadable
         /// text gives Color.Empty.
         /// </summary>

@@ -61,7 +61,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Controls
 		{
 			public Images()
 			{
-				System.Resources.ResourceManager res = new System.Resources.ResourceManager( typeof( Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Controls.CustomGroupMember ) );
+				System.Resources.ResourceManager res = new System.Resources.ResourceManager( typeof( Caltavex.UI.Common.Controls.SecurityPolicy.CustomGroupMember ) );
 				_collapseImage = (Image) res.GetObject( "_collapseBtn.Normal" );
 				_expandImage = (Image) res.GetObject( "_collapseBtn.Selected" );
 			}

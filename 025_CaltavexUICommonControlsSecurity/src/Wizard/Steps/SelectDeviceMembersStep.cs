@@ -4,7 +4,6 @@ using System.Resources;
 using System.ComponentModel;
 using System.Collections;
 
-using Caltavex.UI.Common.Policy;
 using Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Controls;
 using Caltavex.UI.Common.Controls.SecurityPolicy.Utils;
 

@@ -46,6 +46,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
       public const string MEMBERS_DATA_SET                  = "members";
       public const string HIDDEN_COLUMNS_STRING_ARR         = "hiddenColumns";
       public const string READONLY_COLUMNS_STRING_ARR       = "readOnlyColumns";
+      public const string READ_ONLY_COLUMNS_STRING_ARR      = READONLY_COLUMNS_STRING_ARR;
     }
 
     private class Strings

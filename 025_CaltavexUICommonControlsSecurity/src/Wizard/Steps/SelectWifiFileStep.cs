@@ -8,6 +8,7 @@ using Caltavex.Utils.UI.Wizard;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common.Device;
 using Caltavex.Common.Policy;
+using Caltavex.UI.Common.Controls.SecurityPolicy.Utils;
 
 namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 
 using System.Resources;
 
-using Caltavex.UI.Common.Policy;
 using Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Controls;
 using Caltavex.UI.Common.Controls.SecurityPolicy.Utils;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Caltavex.UI.Common.Utils;
 
 namespace Caltavex.UI.Common.Controls.Basic
 {
@@ -74,6 +75,9 @@ namespace Caltavex.UI.Common.Controls.Basic
                 OnClick(EventArgs.Empty);
             }
         }
+
+        /// <summary>The borders kept unstretched when the image is drawn to the button's size; null stretches it whole.</summary>
+        public StretchBorders StretchBorders { get; set; }
 
         /// <summary>The image of the current state, or null.</summary>
         protected Image CurrentImage
@@ -152,7 +156,17 @@ namespace Caltavex.UI.Common.Controls.Basic
             Image image = CurrentImage;
             if (image != null)
             {
-                e.Graphics.DrawImage(image, ClientRectangle);
+                if (StretchBorders == null)
+                {
+                    e.Graphics.DrawImage(image, ClientRectangle);
+                }
+                else
+                {
+                    using (Image stretched = ImageStretcher.GetStretchedImage(image, ClientSize, StretchBorders))
+                    {
+                        e.Graphics.DrawImage(stretched, ClientRectangle);
+                    }
+                }
             }
             else
             {

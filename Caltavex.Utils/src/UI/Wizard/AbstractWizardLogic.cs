@@ -43,6 +43,12 @@ namespace Caltavex.Utils.UI.Wizard
             foreach (IWizardStep step in _steps) step.Localize(resourceManager);
         }
 
+        /// <summary>Resets every step.</summary>
+        public virtual void Reset()
+        {
+            foreach (IWizardStep step in _steps) step.Reset();
+        }
+
         /// <summary>The step after 'current' (null at the start) for the button.</summary>
         protected abstract IWizardStep GetNextStepCore(IWizardStep current, WizardButtons button);
 

@@ -15,8 +15,15 @@ namespace Caltavex.Utils.UI.Wizard
         /// <summary>Whether this is the wizard's last step.</summary>
         public bool IsLastStep { get; set; }
 
+        /// <summary>The step's configuration; steps replace or fill it directly.</summary>
+        protected IConfiguration _config = new ReadWriteMemoryConfiguration();
+
         /// <summary>The items the step reads and fills, an empty configuration at first.</summary>
-        public IConfiguration StepConfiguration { get; set; } = new ReadWriteMemoryConfiguration();
+        public IConfiguration StepConfiguration
+        {
+            get { return _config; }
+            set { _config = value; }
+        }
 
         /// <summary>Raised when the step wants a wizard button changed.</summary>
         public event ButtonStateChangedHandler ButtonStateChanged;

@@ -91,5 +91,8 @@ namespace Caltavex.Utils.UI.Wizard
 
         /// <summary>Sets the texts of the logic and its steps from the resources.</summary>
         void Localize(ResourceManager resourceManager);
+
+        /// <summary>Clears every step, so the wizard starts afresh.</summary>
+        void Reset();
     }
 }

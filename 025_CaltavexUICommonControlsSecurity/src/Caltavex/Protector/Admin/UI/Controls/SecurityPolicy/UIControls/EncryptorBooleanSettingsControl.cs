@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
 using System.Xml.XPath;
-using Caltavex.Protector.Admin.Common;
 using Syncfusion.Windows.Forms.Tools;
 
 namespace Caltavex.Protector.Admin.UI.Controls.SecurityPolicy.UIControls
