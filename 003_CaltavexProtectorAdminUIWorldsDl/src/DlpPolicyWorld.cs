@@ -30,6 +30,8 @@ using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
 {
+    using DlpPolicy = Caltavex.Common.Policy.DlpPolicy;
+
     public class DlpPolicyWorld : BaseWorld
     {
         #region Worlds location consts

@@ -16,7 +16,6 @@ using Caltavex.Common.Domain;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.UI.Common.Controls.SecurityPolicy;
-using Caltavex.UI.Common.Controls.Security.AtDevice;
 
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;

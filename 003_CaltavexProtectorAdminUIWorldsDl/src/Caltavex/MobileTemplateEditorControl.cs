@@ -5,9 +5,7 @@ using System.Windows.Forms;
 using System.Resources;
 using Caltavex.UI.Common.Controls;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.Constants;
 using Caltavex.Utils.Resources;
-using Caltavex.UI.Common.Align.Interfaces;
 using Caltavex.Common.Messaging;
 
 namespace Caltavex

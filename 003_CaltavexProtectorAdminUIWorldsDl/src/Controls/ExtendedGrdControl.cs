@@ -23,7 +23,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 			columns_.ColumnWidthChanged += columns_ColumnWidthChanged_;
 			InitializeComponent();
 
-			Common.Utils.ControlUtils.SetGridStyle(grid_);
+			Caltavex.UI.Common.Utils.ControlUtils.SetGridStyle(grid_);
 
 			grid_.AllowCellNavigation = true;
 			grid_.SingleClickEdit = true;
@@ -700,6 +700,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 			#region Constructor
 			public Column(string name, Type type) : this(name, type, null, null, null) { }
 
+			/// <summary>A column of values and their display texts, without images.</summary>
+			public Column(string name, Type type, IList<object> values, IList<string> displayValues) : this(name, type, values, displayValues, null) { }
+
 			/// <summary>
 			/// Only string and enum columns are allowed. An enum column needs equal-length values
 			/// and display values, images either null or the same length, and no null display text.
@@ -1297,6 +1300,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 				isEmpty_ = false;
 				onClick_ = null;
 			}
+
+			/// <summary>A non-empty cell with its own choices, without images.</summary>
+			public CellInfo(Object cellValue, IList<object> availableValues, IList<string> displayValues) : this(cellValue, availableValues, displayValues, null) { }
 
 			public CellInfo(bool isEmpty)
 				: this(null, null, null, null)

@@ -90,6 +90,16 @@ namespace Caltavex.UI.Common.Utils
         }
 
         /// <summary>
+        /// The height the control needs to show its grid bag layout at the controls' preferred
+        /// sizes: the layout's height, its top and bottom margins and the control's borders.
+        /// </summary>
+        public static int CalcaulateControlHeightWithGridBag(Control control, Syncfusion.Windows.Forms.Tools.GridBagLayout layout)
+        {
+            return layout.TopMargin + layout.BottomMargin + layout.PreferredLayoutSize().Height
+                + control.Height - control.ClientSize.Height;
+        }
+
+        /// <summary>
         /// Gives the grid the console's colours; without <paramref name="showSelection"/> a selected
         /// row keeps the colours of the other rows.
         /// </summary>

@@ -11,7 +11,6 @@ using Caltavex.Utils.Resources;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls;
 using Caltavex.UI.Common.Utils;
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Forms;
 using System.Collections;
 using Caltavex.Utils.Async;
 using Caltavex.Common.Policy;

@@ -169,9 +169,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             // gblMainForm_
             // 
             this.gblMainForm_.ContainerControl = this;
-            this.gblMainForm_.HorzFarMargin = ((uint)(5u));
-            this.gblMainForm_.HorzNearMargin = ((uint)(5u));
-            this.gblMainForm_.TopMargin = ((uint)(5u));
+            this.gblMainForm_.HorzFarMargin = ((int)(5u));
+            this.gblMainForm_.HorzNearMargin = ((int)(5u));
+            this.gblMainForm_.TopMargin = ((int)(5u));
             this.gblMainForm_.SetConstraints(this.pnlBottomButtons_, new Syncfusion.Windows.Forms.Tools.GridBagConstraints(0, 2, 1, 1, 0, 0, Syncfusion.Windows.Forms.Tools.AnchorTypes.Center, Syncfusion.Windows.Forms.Tools.FillType.Horizontal, new Syncfusion.Windows.Forms.Tools.Insets(0, 0, 0, 0), 0, 0, false));
             this.pnlBottomButtons_.Controls.Add(this.btnHelp_);
             this.pnlBottomButtons_.Controls.Add(this.btnClose_);
@@ -241,10 +241,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             // 
             // gblBottomButtons_
             // 
-            this.gblBottomButtons_.BottomMargin = ((uint)(5u));
+            this.gblBottomButtons_.BottomMargin = ((int)(5u));
             this.gblBottomButtons_.ContainerControl = this.pnlBottomButtons_;
-            this.gblBottomButtons_.HorzNearMargin = ((uint)(5u));
-            this.gblBottomButtons_.TopMargin = ((uint)(5u));
+            this.gblBottomButtons_.HorzNearMargin = ((int)(5u));
+            this.gblBottomButtons_.TopMargin = ((int)(5u));
             // 
             // DescriptiveImmutableClassificationRule
             // 

@@ -29,6 +29,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 
 using Destinations = Caltavex.Common.InspectorEntities;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl.DefinitionItems;
 using DataRow = Xceed.Grid.DataRow;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl

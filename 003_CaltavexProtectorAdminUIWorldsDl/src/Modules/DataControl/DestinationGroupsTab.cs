@@ -11,10 +11,7 @@ using System.Windows.Forms;
 using System.Xml;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Protector.Admin.UI.Common;
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Common;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls;
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls.Dialogs;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
@@ -22,6 +19,7 @@ using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Xml;
 using Xceed.Grid;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl.DefinitionItems;
 using EventArgs = System.EventArgs;
 
 #endregion

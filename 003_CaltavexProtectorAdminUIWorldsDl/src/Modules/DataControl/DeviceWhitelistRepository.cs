@@ -18,6 +18,7 @@ using Caltavex.UI.Common.Utils;
 using Caltavex.Utils;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl.DefinitionItems;
 using Caltavex.Utils.Xml;
 
 #endregion

@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Resources;
 using Xceed.Grid;
-using Caltavex.Admin.UI.Controls.SecurityPolicy;
 using Caltavex.Common;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
@@ -179,7 +178,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             // Initialize the control to be without explicit buttons 
             LayoutXPButton.SetButtonsWidthToMax(new LayoutXPButton[] { buttonRemove_, buttonAdd_ });
 
-            helpLinkLabel_.HelpTopic = Caltavex.Common.HelpTopics.PolicyWorld.DiscoveryPolicy.WhatIsRescan;
+            helpLinkLabel_.HelpTopic = HelpTopics.PolicyWorld.DiscoveryPolicy.WhatIsRescan;
         }
 
         /// <summary>

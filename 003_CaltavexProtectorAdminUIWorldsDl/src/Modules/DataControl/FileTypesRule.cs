@@ -542,7 +542,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             this.btnEdit_ = new Caltavex.UI.Common.Controls.Layout.LayoutXPButton();
             this.btnDelete_ = new Caltavex.UI.Common.Controls.Layout.LayoutXPButton();
             this.panel2 = new System.Windows.Forms.Panel();
-            this.basicRuleDetails_ = new Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.BasicRuleDetails();
+            this.basicRuleDetails_ = new Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl.BasicRuleDetails();
             this.gridBagLayoutBottom = new Syncfusion.Windows.Forms.Tools.GridBagLayout(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.mainGridBagLayout_)).BeginInit();
             this.panelBottom.SuspendLayout();

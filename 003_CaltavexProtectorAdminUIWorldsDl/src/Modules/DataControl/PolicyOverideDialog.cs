@@ -60,7 +60,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
         public enum PolicyOverrideSetttings
         {
             AllowOverride,
-            Disallow
+            Disallow,
+            Allow = AllowOverride
         }
 
         /// <summary>
@@ -92,7 +93,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             else
                 _radioDisallow.Checked = true;
 
-            _buttonHelp.HelpTopic = HelpTopics.CommonControls.Base;
+            _buttonHelp.HelpTopic = Caltavex.UI.Common.HelpTopics.CommonControls.Base;
         }
 
         /// <summary>

@@ -11,7 +11,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
     using Xceed.Grid.Viewers;
 
     using Caltavex.Common.Policy.Inspector;
-    using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Predicates;
     using Caltavex.UI.Common.Controls.Layout;
     using Caltavex.UI.Common.Utils;
     using Caltavex.Utils.Resources;

@@ -10,7 +10,6 @@ using Caltavex.Common.Policy;
 using Caltavex.UI.Common;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages;
-using Caltavex.Protector.Client.Common;
 using Caltavex.Utils.Resources;
 using Caltavex.UI.Common.Controls;
 using System.Resources;

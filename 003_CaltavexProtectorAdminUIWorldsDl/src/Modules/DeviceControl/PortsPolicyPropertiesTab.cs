@@ -20,7 +20,6 @@ using Caltavex.Utils.Resources;
 
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages;
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.UtilityForms;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.SecurityPolicy;

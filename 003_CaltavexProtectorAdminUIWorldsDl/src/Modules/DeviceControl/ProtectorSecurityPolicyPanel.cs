@@ -8,13 +8,10 @@ using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.FileMonitoring;
 using Caltavex.Utils;
 using UTIL = Caltavex.Utils.Resources;
-using Caltavex.Protector.Admin.UI.Common.RequestPermission;
 using Caltavex.Protector.Admin.UI.Controls;
 using System.Security.Cryptography.X509Certificates;
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl.AdvancedOptions;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
 {

@@ -13,8 +13,6 @@ using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using static Caltavex.Common.Domain.DirectoryObject;
 
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Core;
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.PolicyDataAssociation.UIControl;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls;
 
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;

@@ -3,7 +3,6 @@ using System.Resources;
 using Caltavex.Common;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Common;
 using Caltavex.Utils.Licensing;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Common.Constants;

@@ -10,7 +10,6 @@ using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using MessageBox = System.Windows.Forms.MessageBox;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Common;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Mobile
 {

@@ -7,6 +7,7 @@ using System.Text;
 using System.Windows.Forms;
 using Caltavex.Common.Agent.Interfaces;
 using Caltavex.Common.Messaging;
+using Caltavex.UI.Common.Messaging;
 using Caltavex.Common.Policy;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Resources;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Messaging;
+using Caltavex.UI.Common.Messaging;
 using Caltavex.Common.Agent.Interfaces;
 using System.Xml;
 using System.Resources;

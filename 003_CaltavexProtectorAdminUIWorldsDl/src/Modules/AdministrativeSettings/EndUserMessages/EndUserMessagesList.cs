@@ -1,6 +1,5 @@
 #region Using Directives
 
-using Caltavex.Scanners;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils;
 using Caltavex.Utils.Resources;

@@ -210,7 +210,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSet
 
             // The dialog closes only when the options tab saves. A false result keeps it open with
             // the edits intact. The cast holds only after Init has created the options tab.
-            if (((Administration.MessageOptions)optionsTab_).Save())
+            if (((MessageOptions)optionsTab_).Save())
             {
                 Close();
             }
@@ -450,7 +450,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSet
             this.AddTab_(MessageCenterLayoutTypes.Administration, ApplicationFeatures.CDSyncAgentApplication.ToString(), HelpTopics.PolicyWorld.EndUserMessages.AdministrationTab);
           
             //Options
-            optionsTab_ = new Administration.MessageOptions(componentsDataSoruce_);
+            optionsTab_ = new MessageOptions(componentsDataSoruce_);
             // The options tab is added with no license check, so the dialog always has at least
             // this tab.
             AddTab_(optionsTab_);

@@ -1,3 +1,4 @@
+using Caltavex.UI.Common.Messaging;
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages {
     /// <summary>
     /// Previews desktop layouts (fixed or popup windows). It either shows a live message through

@@ -1,3 +1,4 @@
+using Caltavex.Common.Messaging;
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages {
     /// <summary>
     /// Previews mobile layouts. layout.GetTemplate() must return a MobileTemplate, or the cast
