@@ -561,7 +561,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             if (policySettings.IsToLimitLogs)
             {
                 // When limiting is off, the box keeps the localized default set in Localize.
-                LogLimitUpDownBox_.Value = policySettings.LogLimit;
+                LogLimitUpDownBox_.Value = (long)policySettings.LogLimit;
             }
         }
 

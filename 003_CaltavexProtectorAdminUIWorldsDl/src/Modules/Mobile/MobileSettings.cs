@@ -79,7 +79,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Mobile
             SetAuthorizationComboBox_(settings_.AuthorizationMethod);
 
             cbUserLimit_.Checked = settings_.UseMultipleDeviceLimit;
-            cbUserLimit_.Value = settings_.MultipleDeviceLimit;
+            cbUserLimit_.Value = (long)settings_.MultipleDeviceLimit;
 
             cbAuthorizationMethod_.Enabled = editable_;
             cbUserLimit_.Enabled = editable_;
