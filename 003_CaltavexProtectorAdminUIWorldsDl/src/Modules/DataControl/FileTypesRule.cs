@@ -270,7 +270,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
                 // The stored values are replaced wholesale, so deletions in the list reach the
                 // predicate.
                 contextPred_.Values.Clear();
-                contextPred_.Values.AddRange(defItems_);
+                ((List<DefItem>)contextPred_.Values).AddRange(defItems_);
 
 				// Copy the UI changes to the predicate's properties
 				basicRuleDetails_.CommitChanges(contextPred_.ToDefItem());
