@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Resources;
 using Xceed.Grid;
-using Caltavex.Admin.UI.Controls.SecurityPolicy;
 using Caltavex.Common;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
@@ -179,7 +178,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             // Initialize the control to be without explicit buttons 
             LayoutXPButton.SetButtonsWidthToMax(new LayoutXPButton[] { buttonRemove_, buttonAdd_ });
 
-            helpLinkLabel_.HelpTopic = Caltavex.Common.HelpTopics.PolicyWorld.DiscoveryPolicy.WhatIsRescan;
+            helpLinkLabel_.HelpTopic = HelpTopics.PolicyWorld.DiscoveryPolicy.WhatIsRescan;
         }
 
         /// <summary>
@@ -562,7 +561,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             if (policySettings.IsToLimitLogs)
             {
                 // When limiting is off, the box keeps the localized default set in Localize.
-                LogLimitUpDownBox_.Value = policySettings.LogLimit;
+                LogLimitUpDownBox_.Value = (long)policySettings.LogLimit;
             }
         }
 
