@@ -6,7 +6,7 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
     /// <summary>
     /// Formats a given Distinguished Name for displaying on the control
     /// </summary>
-    public class DistinguishedNameFormatter : IFormatProvider, ICustomFormatter
+    public class DistinguishedNameFormatter : IFormatProvider, ICustomFormatter, Caltavex.UI.Common.Controls.Basic.IDomainFormatter
     {
         #region IFormatProvider members
 

@@ -284,6 +284,17 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 			Pending,
 			Approved,
 			LockedDown,
+			// The device states and names of other versions.
+			New,
+			NotAuthorized,
+			Locked,
+			WhiteListed,
+			Served_Unlicensed_Features,
+			All,
+			Served_OK = Served,
+			Active_Any_Conn = Served,
+			Approved_NoConn = Approved,
+			Waiting4Approval = Pending,
 		};
 		
 		#region Public types - Nested type: PolicyTypesFilter

@@ -19,11 +19,16 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 		OrgUnit,
 		Computers,
 		AllGateways,
+		// The names other versions give the same choices.
+		All = AllComputers,
+		Units = AllGateways,
 	}
 	/// <summary>
 	/// Unknown is -1 so Machine, User and Suspended keep the values 0, 1 and 2.
 	/// </summary>
-	public enum DisplayPolicyType { Unknown = -1, Machine, User, Suspended }
+	public enum DisplayPolicyType { Unknown = -1, Machine, User, Suspended,
+		// The names other versions give the same three types (and images).
+		External = Machine, Internal = User, Remote = Suspended, UserByUser = User, UserSuspended = Suspended }
 
 	#endregion
 

@@ -154,6 +154,14 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 			OU = 0,
 			Name = 1,
 			ByUser = 2,
+			// The names other versions give the tree and the text tabs.
+			Location = OU,
+			FullTree = OU,
+			Tree = OU,
+			Text = Name,
+			CONTAINS_TEXT_SEARCH = Name,
+			Filter = Name,
+			ByFilter = Name,
 		}
 
 		#endregion

@@ -60,7 +60,11 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 			Groups = 64,
 			Computers = 65,
 			AuthorizedDevices = 66,
-			UnauthorizedDevices = 67
+			UnauthorizedDevices = 67,
+			Hosts = 68,
+			Devices = 69,
+			HDEnc_ImagedHD = 70,
+			HDEnc_NonImagedHD = 71
 		}
 
 

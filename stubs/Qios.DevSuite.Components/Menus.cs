@@ -405,6 +405,12 @@ namespace Qios.DevSuite.Components
             strip_.Show(screenLocation);
         }
 
+        /// <summary>Shows the menu at a point of the screen for a control (the control gets no say).</summary>
+        public void ShowMenu(Point screenLocation, Control owner)
+        {
+            ShowMenu(screenLocation);
+        }
+
         void IQMenuOwner.RaiseActivated(QMenuEventArgs e)
         {
             if (MenuItemActivated != null)
