@@ -14,6 +14,7 @@ using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils.Resources;
 using Caltavex.UI.Common;
+using HelpTopics = Caltavex.UI.Common.HelpTopics;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Controls
 {

@@ -8,5 +8,6 @@ namespace Caltavex.UI.Common.HelpTopics
     {
         public static string Base = "HelpTopics_CommonControls_Base";
         public static string ChooseQueryFields = "HelpTopics_CommonControls_ChooseQueryFields";
+        public static string ExportClients = "HelpTopics_CommonControls_ExportClients";
     }
 }
