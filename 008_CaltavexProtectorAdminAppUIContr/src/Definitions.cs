@@ -20,7 +20,10 @@ namespace Caltavex.Protector.Admin.App.UI.Controls
 		ContentInspection,
 		Licensing,
 		Tampering,
-		SecureDevice
+		SecureDevice,
+		// The names other versions give the licensing page and the page holding the alert destinations.
+		License = Licensing,
+		AlertDestinations = LogsAndAlerts
 	}
 
 	/// <summary>
@@ -31,7 +34,9 @@ namespace Caltavex.Protector.Admin.App.UI.Controls
 		Empty,
 		Valid,
 		Invalid,
-		Partial
+		Partial,
+		// The name another version gives the state before anything was entered.
+		Uninitialized = Empty
 	}
 
     public delegate void GoToGlobalPolicyDelegate(object sender, LinkLabelLinkClickedEventArgs e);

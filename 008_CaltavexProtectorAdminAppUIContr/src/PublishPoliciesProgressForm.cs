@@ -235,11 +235,11 @@ namespace Caltavex.Protector.Admin.App.UI.Controls
 				publishProgress_ = null;
 				if (names == null)
 				{
-					settingsMgr_.PublishAllPolicies(publishConfig_, ref publishProgress_, ref keepAliveSponsor);
+					settingsMgr_.PublishAllPolicies(publishConfig_, out publishProgress_, out keepAliveSponsor);
 				}
 				else
 				{
-					settingsMgr_.PublishPolicies(names, publishConfig_, ref publishProgress_, ref keepAliveSponsor);
+					settingsMgr_.PublishPolicies(names, publishConfig_, out publishProgress_, out keepAliveSponsor);
 				}
 
 				// Polling needs both the sampler and the sponsor. If either is missing, there is

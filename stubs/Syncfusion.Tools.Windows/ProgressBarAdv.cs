@@ -59,7 +59,7 @@ namespace Syncfusion.Windows.Forms.Tools
         /// </summary>
         public ProgressBarAdv()
         {
-            SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
+            SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.SupportsTransparentBackColor, true);
             GradientStartColor = GradientEndColor = SystemColors.Highlight;
             BorderColor = SystemColors.ControlDark;
             FontColor = SystemColors.ControlText;
