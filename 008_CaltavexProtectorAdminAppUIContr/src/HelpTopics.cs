@@ -11,8 +11,15 @@ namespace Caltavex.Protector.Admin.App.UI.Controls
             public static string Base = "HelpTopics_CommonAppControls_Base";
             public static string SystemBackup = "HelpTopics_CommonAppControls_SystemBackup";
 
+            public abstract class DeviceWorld
+            {
+                public static string GrantDeviceAccessKey = "HelpTopics_CommonAppControls_DeviceWorld_GrantDeviceAccessKey";
+            }
+
             public abstract class Administration
             {
+                public static string ClientsPanel = "HelpTopics_CommonAppControls_Administration_ClientsPanel";
+                public static string LogsAndAlertsPanel = "HelpTopics_CommonAppControls_Administration_LogsAndAlertsPanel";
                 public static string ChangeDomain = "HelpTopics_CommonAppControls_Administration_ChangeDomain";
                 public static string ChangeUserGroup = "HelpTopics_CommonAppControls_Administration_ChangeUserGroup";
                 public static string DBMaintenance = "HelpTopics_CommonAppControls_Administration_DBMaintenance";

@@ -6,7 +6,7 @@ using System.Resources;
 using System.Windows.Forms;
 using Caltavex.Common.Secrets;
 using Caltavex.Protector.Admin.App.UI.Controls;
-using Caltavex.Protector.Admin.App.UI.Controls.HelpTopics;
+using static Caltavex.Protector.Admin.App.UI.Controls.HelpTopics;
 using Caltavex.UI.Common.Controls;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;

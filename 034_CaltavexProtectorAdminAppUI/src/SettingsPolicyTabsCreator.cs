@@ -3,7 +3,6 @@ using Caltavex.Common.Policy.Inspector;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
 using Caltavex.Utils.Licensing;
 using System.Collections.Generic;
-using Caltavex.Protector.Admin.App.Console;
 using Caltavex.Protector.Admin.UI.Controls.SecurityPolicy;
 using Caltavex.Protector.Admin.App.UI.GlobalPolicy;
 using Caltavex.Common;

@@ -28,6 +28,13 @@ namespace Xceed.Editors
         /// <summary>Whether the whole text is selected when the area gets the focus.</summary>
         public bool SelectOnFocus { get; set; }
 
+        /// <summary>Whether the area can take the focus (false leaves it to the editor around it).</summary>
+        public new bool CanSelect
+        {
+            get { return base.CanSelect; }
+            set { SetStyle(ControlStyles.Selectable, value); }
+        }
+
         /// <summary>The input mask: '#' takes a digit, '?' a letter, '&amp;' any character; others are literals.</summary>
         public string Mask
         {

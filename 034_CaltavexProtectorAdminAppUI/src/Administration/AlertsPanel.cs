@@ -11,7 +11,6 @@ using Xceed.UI;
 using Syncfusion.Windows.Forms;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Utils;
-using CaltavexControls.Common;
 using Caltavex.Common.Policy;
 using Caltavex.Protector.Admin.App.UI.Controls;
 

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Login;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
-using UI.Common;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.XP;

@@ -9,7 +9,6 @@ using Caltavex.UI.Common.Utils;
 using Caltavex.Utils;
 using Caltavex.Utils.Resources;
 
-using Caltavex.Protector.Admin.UI.Worlds.Policy;
 
 namespace Caltavex.Protector.Admin.App.UI.Administration
 {

@@ -1,4 +1,4 @@
-namespace Caltavex
+namespace Caltavex.Protector.Admin.App.UI
 {
     partial class PanelGeneral
     {

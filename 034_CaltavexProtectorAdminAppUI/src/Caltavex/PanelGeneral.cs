@@ -20,9 +20,10 @@ using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 using Caltavex.Utils.Resources;
 using Caltavex.ErasIntegration;
 using Caltavex.Protector.Admin.App.UI.Controls;
+using HelpTopics = Caltavex.Protector.Admin.App.UI.Controls.HelpTopics;
 using Caltavex.Protector.Admin.App.UI.Administration;
 
-namespace Caltavex
+namespace Caltavex.Protector.Admin.App.UI
 {
     public partial class PanelGeneral : UserControl, IAdministrationPanel
    {

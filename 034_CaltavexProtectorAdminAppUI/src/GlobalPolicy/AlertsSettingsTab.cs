@@ -20,10 +20,10 @@ using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Features;
 
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
+using HelpTopics = Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.HelpTopics;
 using Caltavex.Protector.Admin.App;
 using Caltavex.Protector.Admin.App.UI.Administration;
 using Caltavex.Protector.Admin.App.UI.Controls;
-using Caltavex.Protector.Admin.App.Console;
 
 using Caltavex.Protector.Admin.App.UI.GlobalPolicy.Controls;
 

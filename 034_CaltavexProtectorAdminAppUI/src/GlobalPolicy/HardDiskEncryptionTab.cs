@@ -9,10 +9,7 @@ using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
 using Syncfusion.Windows.Forms.Tools;
 using Caltavex.Common.Policy.Inspector;
-using Caltavex.Protector.Admin.App.UI.Forms;
-using Caltavex.Protector.Admin.LogReporter;
 using Caltavex.Utils.Resources;
-using Caltavex.Protector.Admin.App.UI.Worlds;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
 using Caltavex.Protector.Admin.UI.Controls.SecurityPolicy.UIControls;
 

@@ -15,7 +15,6 @@ using Caltavex.UI.Common.Controls;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Utils;
-using Caltavex.UI.Controls.Dialogs;
 using Syncfusion.Windows.Forms.Tools;
 
 namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy

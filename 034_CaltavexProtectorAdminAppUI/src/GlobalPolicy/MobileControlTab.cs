@@ -10,7 +10,7 @@ using Caltavex.Common.Policy;
 
 using Caltavex.Protector.Admin.App.UI.GlobalPolicy.Controls;
 
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.HelpTopics.PolicyWorld;
+using HelpTopics = Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.HelpTopics;
 
 namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
 {

@@ -11,7 +11,7 @@ using Caltavex.Utils.Resources;
 
 using Caltavex.Protector.Admin.App.UI.GlobalPolicy.Controls;
 
-using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.HelpTopics.PolicyWorld;
+using HelpTopics = Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.HelpTopics;
 using Caltavex.UI.Common.Controls.Basic;
 
 namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy

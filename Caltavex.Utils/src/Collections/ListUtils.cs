@@ -68,7 +68,7 @@ namespace Caltavex.Utils.Collections
         }
 
         /// <summary>The values of enum <typeparamref name="T"/> named in <paramref name="names"/>; other names are left out.</summary>
-        public static ICollection<T> GetEnumList<T>(IEnumerable<string> names) where T : struct
+        public static IList<T> GetEnumList<T>(IEnumerable<string> names) where T : struct
         {
             List<T> values = new List<T>();
             foreach (string name in names)

@@ -9,7 +9,6 @@ namespace Caltavex.Protector.Admin.App.UI.Administration.Controls
     using Caltavex.Utils.Resources;
     using Caltavex.Utils.WinOS;
     using Caltavex.Common.Policy;
-    using Caltavex.Protector.Common;
     using Caltavex.Protector.Admin.App.UI.Administration;
     using Syncfusion.Windows.Forms.Tools;
 
