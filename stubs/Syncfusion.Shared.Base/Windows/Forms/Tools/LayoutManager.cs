@@ -194,6 +194,7 @@ namespace Syncfusion.Windows.Forms.Tools
         public virtual void RemoveLayoutComponent(Control control)
         {
             controls_.Remove(control);
+            control.SizeChanged -= Control_SizeChanged_;
             preferred_.Remove(control);
             minimum_.Remove(control);
             initial_.Remove(control);
@@ -254,7 +255,8 @@ namespace Syncfusion.Windows.Forms.Tools
         protected abstract void Arrange(Rectangle area);
 
         /// <summary>
-        /// Adds the control to the known controls, keeping its present size as its default size.
+        /// Adds the control to the known controls, keeping its present size as its default size;
+        /// a size given to it later, other than by this layout, becomes its default size.
         /// </summary>
         protected void Register(Control control)
         {
@@ -262,6 +264,17 @@ namespace Syncfusion.Windows.Forms.Tools
             {
                 controls_.Add(control);
                 initial_[control] = control.Size;
+                control.SizeChanged += Control_SizeChanged_;
+            }
+        }
+
+        private void Control_SizeChanged_(object sender, EventArgs e)
+        {
+            if (!inLayout_)
+            {
+                Control control = (Control)sender;
+                initial_[control] = control.Size;
+                Relayout();
             }
         }
 
