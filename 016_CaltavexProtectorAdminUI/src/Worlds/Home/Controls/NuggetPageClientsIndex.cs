@@ -5,7 +5,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Home.Controls
 	using System.Windows.Forms;
 	using System.Reflection;
 
-	using Caltavex.Protector.Admin.BL.Policy;
 	using Caltavex.Utils.Resources;
 
 	/// <summary>

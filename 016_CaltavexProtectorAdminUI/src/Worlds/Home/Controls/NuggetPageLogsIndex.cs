@@ -21,7 +21,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Home.Controls
 	/// <summary>
 	/// Summary description for NuggetPageLogsIndex.
 	/// </summary>
-	public class NuggetPageLogsIndex : Caltavex.Protector.Admin.UI.Controls.Home.BaseNuggetPage
+	public class NuggetPageLogsIndex : BaseNuggetPage
 	{
 		#region Types, Constants and Variables
 		/// <summary>

@@ -17,7 +17,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Home.Controls
 	/// <summary>
 	/// Summary description for NuggetPageLogsRecent.
 	/// </summary>
-	public class NuggetPageLogsRecent : Caltavex.Protector.Admin.UI.Controls.Home.BaseNuggetPage, IProvideLayoutInformation
+	public class NuggetPageLogsRecent : BaseNuggetPage, IProvideLayoutInformation
 	{
 		#region Types, Constants and Variables
 		private abstract class Strings

@@ -10,7 +10,6 @@ using Caltavex.Protector.Admin.UI.Controls.Home;
 using Caltavex.Protector.ProtectorContract;
 using Caltavex.UI.Common;
 using Caltavex.UI.Common.Controls.Layout;
-using Caltavex.UI.Common.DataManagement;
 using Caltavex.UI.Common.Features;
 using Caltavex.Utils;
 using Caltavex.Utils.DependencyInjection;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
-using Caltavex.Protector.Admin.Utils.Resources;
 using Caltavex.Protector.Admin.UI.Controls.Home;
 using Caltavex.UI.Common.Features;
 using Caltavex.UI.Common.Utils;
