@@ -19,6 +19,7 @@ using Xceed.Grid;
 using Xceed.UI;
 
 using UserEventsProperties = Caltavex.Common.Events.ClientEventsProperties;
+using ScopeTypes = Caltavex.Common.Events.Event.Scopes;
 
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Events

@@ -6,10 +6,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
   using System.Windows.Forms;
   using Caltavex.Common;
   using Caltavex.Common.Reporting;
-  using Caltavex.Protector.Admin.Domain;
-  using Caltavex.Protector.Admin.UI.Common.Help;
-  using Caltavex.Protector.Admin.UI.Common.Interfaces;
-  using Caltavex.Protector.Admin.UI.Common.UIUtils;
   using Caltavex.Protector.Admin.UI.Worlds.Reports.Controls;
   using Caltavex.UI.Common.Controls.Basic;
   using Caltavex.UI.Common.Controls.Layout;

@@ -138,7 +138,7 @@ namespace Caltavex.Utils.Xml
         /// <summary>
         /// Returns the attribute's value; a missing attribute gives null, or throws when required.
         /// </summary>
-        public static string GetAttributeValue(XmlElement element, string name, bool required)
+        public static string GetAttributeValue(this XmlElement element, string name, bool required)
         {
             return GetAttributeValue(element, name, null, required);
         }
@@ -239,7 +239,7 @@ namespace Caltavex.Utils.Xml
         /// Returns the first child element of the given name; none found gives null, or throws when
         /// required.
         /// </summary>
-        public static XmlElement GetFirstMatchingChildXmlElement(XmlElement parent, string name, bool required)
+        public static XmlElement GetFirstMatchingChildXmlElement(this XmlElement parent, string name, bool required)
         {
             return GetFirstMatchingChildXmlElement(parent, name, null, null, required, true);
         }

@@ -21,8 +21,6 @@ using Syncfusion.Windows.Forms.Tools.MultiColumnTreeView;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer
 {
-	public delegate Boolean ItemSelectedCallback( ItemData item, bool isFolderNode, MatchedItemLocation match, out bool wasExtracted );
-	public delegate void ExpansionFailedCallback( Errors error, String userName, String message );
 
 	public class DataItemsTreeManager
 	{

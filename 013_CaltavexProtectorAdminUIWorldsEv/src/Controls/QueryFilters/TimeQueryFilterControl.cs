@@ -740,7 +740,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.QueryFilters
             }
 
             // The designer limits this box to 1 through 9999999.
-            udRecentValue.Value = timeFilter.RecentValue;
+            udRecentValue.Value = (long)timeFilter.RecentValue;
         }
 
         private void _Localize(ResourceManager manager)

@@ -49,6 +49,15 @@ namespace Caltavex.UI.Common.Controls.Layout
         }
 
         /// <summary>
+        /// Whether the panel can take the focus.
+        /// </summary>
+        public new bool CanSelect
+        {
+            get { return base.CanSelect; }
+            set { SetStyle(ControlStyles.Selectable, value); }
+        }
+
+        /// <summary>
         /// The border drawn around the panel.
         /// </summary>
         public new EnhancedBorderStyle BorderStyle
