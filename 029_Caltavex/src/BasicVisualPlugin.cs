@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Resources;
 using Caltavex.Utils.Resources;
 using Caltavex.UI.Common.Utils.Platform;
-using Caltavex.UI.Common.Base.SystemObjects.Licensing;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.Protector.Admin.UI.Controls.Domain;
 using Caltavex.Protector.Admin.UI.Worlds.Domain;

@@ -18,7 +18,7 @@ using Caltavex.Utils.Services;
 using Xceed.Grid;
 
 using Caltavex.Protector.Admin.UI.Controls.Domain;
-using Caltavex.Protector.Admin.UI.Controls.Domain.DomainGrid;
+using static Caltavex.Protector.Admin.UI.Controls.Domain.DomainGrid;
 
 using Regex = System.Text.RegularExpressions.Regex;
 using RegexOptions = System.Text.RegularExpressions.RegexOptions;

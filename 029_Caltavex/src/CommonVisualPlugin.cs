@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Common;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
-using Caltavex.UI.Common.Base.SystemObjects.Licensing;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Gridable;
 using Caltavex.UI.Common.Utils;
@@ -54,7 +53,7 @@ namespace Caltavex
 
 				string text = GetCellText_(cell);
 
-				SizeF size = ControlUtils.MeasureDisplayStringWidth(System.Drawing.Graphics.FromHwnd(cell.GridControl.Handle), text, cell.Font);
+				SizeF size = ControlUtils.MeasureDisplayStringWidth(System.Drawing.Graphics.FromHwnd(cell.GridControl.Handle), text, cell.Font).Size;
 
 				return (int)size.Height;
 			}
@@ -66,7 +65,7 @@ namespace Caltavex
 
 				string text = GetCellText_(cell);
 
-				SizeF size = ControlUtils.MeasureDisplayStringWidth(System.Drawing.Graphics.FromHwnd(cell.GridControl.Handle), text, cell.Font);
+				SizeF size = ControlUtils.MeasureDisplayStringWidth(System.Drawing.Graphics.FromHwnd(cell.GridControl.Handle), text, cell.Font).Size;
 
 				return (int)size.Width;
 			}

@@ -12,7 +12,7 @@ using Caltavex.Utils.Resources;
 using Xceed.Grid;
 
 using Caltavex.Protector.Admin.UI.Controls.Domain;
-using Caltavex.Protector.Admin.UI.Controls.Domain.DomainGrid;
+using static Caltavex.Protector.Admin.UI.Controls.Domain.DomainGrid;
 
 namespace Caltavex
 {

@@ -3,7 +3,7 @@ using System;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain;
-using Caltavex.Protector.Admin.UI.Controls.Domain.DomainGrid;
+using static Caltavex.Protector.Admin.UI.Controls.Domain.DomainGrid;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Gridable;
 using Caltavex.UI.Common.Utils.Platform;

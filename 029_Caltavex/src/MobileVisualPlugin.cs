@@ -1,6 +1,6 @@
 using Caltavex.Common;
 using Caltavex.Protector.Admin.UI.Controls.Domain;
-using Caltavex.Protector.Admin.UI.Controls.Domain.DomainGrid;
+using static Caltavex.Protector.Admin.UI.Controls.Domain.DomainGrid;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Utils.Platform;
 using Caltavex.Utils.Resources;

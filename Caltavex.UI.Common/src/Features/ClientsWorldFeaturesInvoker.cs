@@ -1,3 +1,5 @@
+using Caltavex.Common.Cluster;
+
 namespace Caltavex.UI.Common.Features
 {
     /// <summary>
@@ -33,6 +35,12 @@ namespace Caltavex.UI.Common.Features
         public void GrantDataRecoveryKey()
         {
             InvokeFeature("GrantDataRecoveryKey");
+        }
+
+        /// <summary>The configured cluster nodes (feature "GetAllClusterNodes" of the console).</summary>
+        public ClusterNode[] GetAllClusterNodes()
+        {
+            return (ClusterNode[])InvokeFeature("GetAllClusterNodes");
         }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.ComponentModel;
+using System.Windows.Forms;
 using Xceed.Editors;
 
 namespace Caltavex.UI.Common.Controls.Basic
@@ -8,6 +10,28 @@ namespace Caltavex.UI.Common.Controls.Basic
     /// </summary>
     public class CaltavexTextBoxArea : TextBoxArea
     {
+        private const int WM_PASTE_ = 0x0302;
+
+        /// <summary>Takes over a paste; true when it did, so the default paste is skipped.</summary>
+        internal Func<bool> PasteHandler_;
+
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == WM_PASTE_ && PasteHandler_ != null && PasteHandler_())
+            {
+                return;
+            }
+            base.WndProc(ref m);
+        }
+
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if ((keyData == (Keys.Control | Keys.V) || keyData == (Keys.Shift | Keys.Insert)) && PasteHandler_ != null && PasteHandler_())
+            {
+                return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
     }
 
     /// <summary>
@@ -16,11 +40,25 @@ namespace Caltavex.UI.Common.Controls.Basic
     public class CaltavexWinTextBox : WinTextBox
     {
         /// <summary>
+        /// Raised when the user pastes into the box; the handler then does the paste itself.
+        /// </summary>
+        public new event EventHandler Paste;
+
+        /// <summary>
         /// Creates the text box.
         /// </summary>
         public CaltavexWinTextBox()
             : base(new CaltavexTextBoxArea())
         {
+            ((CaltavexTextBoxArea)TextBoxArea).PasteHandler_ = delegate
+            {
+                if (Paste == null)
+                {
+                    return false;
+                }
+                Paste(this, EventArgs.Empty);
+                return true;
+            };
         }
 
         /// <summary>

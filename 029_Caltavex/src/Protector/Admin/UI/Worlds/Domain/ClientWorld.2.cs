@@ -26,18 +26,10 @@ using CellsFormatter = Caltavex.UI.Common.Utils.GridXMLExporter.CellsFormatter;
 using Caltavex.UI.Common.Utils.Platform;
 using Caltavex.UI.Common.Utils.Platform.Worlds;
 
-using Caltavex.Protector.Admin.UI.Commands;
 using Caltavex.Protector.Admin.UI.Controls.Domain;
-using Caltavex.Protector.Admin.UI.Utils;
-using Caltavex.Protector.Admin.DataDomain;
 using Caltavex.Protector.Admin.UI.Worlds.Controls;
 
 
-using Caltavex.Protector.Admin.UI.Worlds.Controls.Domain;
-using Caltavex.Protector.Integration.Sinks.Sm;
-using Caltavex.Protector.Admin.DataDomain.DCs;
-using Caltavex.Protector.Admin.UI.Worlds.Controls.Domain.ClientWorld.Grid;
-using Caltavex.Protector.Common.Data;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Domain {
     /// <summary>

@@ -15,7 +15,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
     using Caltavex.Common.Encryptor;
     using Caltavex.Common.Login;
     using Caltavex.UI.Common.Controls.Basic;
-    using Caltavex.UI.Common.Logging;
     using Caltavex.UI.Common.Utils.Platform;
     using Caltavex.UI.Common.Utils.Platform.Worlds;
     using Caltavex.Utils.DependencyInjection;
@@ -36,10 +35,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
     using Xceed.SmartUI;
     using Xceed.SmartUI.Controls.ToolBar;
 
-    using Caltavex.Protector.Admin.UI.Controls.Domain.Dialogs;
-    using Caltavex.Protector.Admin.UI.Controls.Domain.Internal;
-    using Caltavex.UI.Common.Dialogs.Internal;
-    using Caltavex.Protector.Admin.UI.Controls.Domain.Internal.TreeNodes.Computers;
 
 
     /// <include file='ClientWorld.xml' path='ClientWorld/Code[@file="ClientWorld.cs"]/ClientWorld'/>
