@@ -19,7 +19,7 @@ using Caltavex.Utils.Services;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Reports
 {
-    using Controls.Domain.Internals;
+    using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 
     public class ReportSchedulerWrapper
     {

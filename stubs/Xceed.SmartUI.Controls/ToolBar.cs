@@ -40,6 +40,12 @@ namespace Xceed.SmartUI.Controls.ToolBar
             : base(text)
         {
         }
+
+        /// <summary>Creates a tool showing the image of that index in the tool bar's image list.</summary>
+        public Tool(int imageIndex)
+        {
+            ImageIndex = imageIndex;
+        }
     }
 
     /// <summary>

@@ -257,6 +257,13 @@ namespace Xceed.SmartUI
             Changed_();
         }
 
+        /// <summary>Adds an item with that text and returns its position.</summary>
+        public int Add(string text)
+        {
+            Add(new SmartItem(text));
+            return list_.Count - 1;
+        }
+
         /// <summary>Adds items.</summary>
         public void AddRange(object[] items)
         {

@@ -19,7 +19,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer
     { 
         Success = 0,
         GeneralFailure,
-        AccessDenied
+        AccessDenied,
+        FilterFailure
     }
 
     /// <summary>

@@ -3,6 +3,8 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Xml;
 
+using Caltavex.Common.Queries;
+
 namespace Caltavex.UI.Common.Utils.Platform
 {
     /// <summary>
@@ -45,6 +47,32 @@ namespace Caltavex.UI.Common.Utils.Platform
                 defaults.LoadXml(defaultColumnsXml);
                 ReadColumns_(defaults.DocumentElement);
             }
+        }
+
+        /// <summary>
+        /// Reads the view's columns from the storage, or else shows the data source's visible
+        /// columns in their order.
+        /// </summary>
+        public ColumnsConfig(string storageName, string name, DataSource dataSource)
+            : this(storageName, name, DefaultColumnsXml_(dataSource))
+        {
+        }
+
+        private static string DefaultColumnsXml_(DataSource dataSource)
+        {
+            XmlDocument document = new XmlDocument();
+            XmlElement root = document.CreateElement("columns");
+            foreach (DataSourceColumn column in dataSource)
+            {
+                if (column.Visible)
+                {
+                    XmlElement element = document.CreateElement(COLUMN_TAG_);
+                    element.SetAttribute("name", column.Name);
+                    element.SetAttribute("order", root.ChildNodes.Count.ToString());
+                    root.AppendChild(element);
+                }
+            }
+            return root.OuterXml;
         }
 
         /// <summary>
