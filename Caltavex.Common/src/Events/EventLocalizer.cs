@@ -35,7 +35,18 @@ namespace Caltavex.Common.Events
 
         private static ResourceManager Resources_
         {
-            get { return resourceManager_ ?? (resourceManager_ = LocalizationUtils.OpenResource(ResourceName)); }
+            get
+            {
+                if (resourceManager_ == null)
+                {
+                    // Aliased enumeration values (Scopes.Device and Scopes.DEVICE) name one value,
+                    // which ToString gives under either name: keys are matched without case.
+                    ResourceManager manager = LocalizationUtils.OpenResource(ResourceName);
+                    manager.IgnoreCase = true;
+                    resourceManager_ = manager;
+                }
+                return resourceManager_;
+            }
         }
 
         /// <summary>The value in the user's language: an enumeration value's string, any other value's text.</summary>
