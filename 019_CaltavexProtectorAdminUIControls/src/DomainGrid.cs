@@ -491,7 +491,7 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 			var ret = new Dictionary<HardwareTypes, Dictionary<AgentCombinedStatuses, uint>>();
 			foreach (HardwareTypes type in Enum.GetValues(typeof (HardwareTypes)))
 			{
-				ret.Add (type, new Dictionary<AgentCombinedStatuses, uint>());
+				ret[type] = new Dictionary<AgentCombinedStatuses, uint>();
 				foreach (AgentCombinedStatuses status in Enum.GetValues(typeof (AgentCombinedStatuses)))
 				{
 					ret[type][status] = 0 ;

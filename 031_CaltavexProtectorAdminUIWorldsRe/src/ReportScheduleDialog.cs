@@ -123,7 +123,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
 			// passes the same-format check for links.
 			ReportExportFormats format = GetFirstFormatAllowed_();
 
-			schedule_ = ReportSchedule.GetSchedule(reportId, false, today, 1, ScheduledReportsTimeUnits.DAYS, String.Empty,
+			schedule_ = ReportSchedule.GetSchedule(reportId, false, today, 1, ScheduledReportsTimeUnits.Days, String.Empty,
 												   MailSender.GetSender(), format, false, null, String.Empty,
 												   format, false, true, false, true);
 

@@ -132,37 +132,37 @@ namespace Caltavex.Common
         PolicyWorldEndUserMessagesHDEncryptionTab = 1L << 57,
         [VisibleFeature(false)]
         PolicyWorldEndUserMessagesApplicationControlTab = 1L << 58,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         Encryption = Encryptor,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         ENCRYPTION = Encryptor,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         DataDiscovery = Discovery,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         DataDiscoverer = Discovery,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         ContentInspector = Inspector,
         [VisibleFeature(false)]
         DLP = DataSecurity,
         [VisibleFeature(false)]
         ADVANCED_DLP = DataSecurity,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         ErasIntegration = ERAS,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         ERAS_INTEGRATION = ERAS,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         CaltavexERASWorksAsIntegrationFeature = ERAS,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         MobileManagement = Mobile,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         ReportsEnabled = Reporting,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         DISK_ENCRYPTION = HardDiskEncryption,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         APPLICATION_CONTROLL = ApplicationControl,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         MEDIA_PROTECT = MediaEncryption,
-        [VisibleFeature(true)]
+        [VisibleFeature(false)]
         DevicesControl = DeviceControl
     }
 }

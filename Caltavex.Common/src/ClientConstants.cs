@@ -13,6 +13,8 @@ namespace Caltavex.Common
         public const string DICTIONARY_KEY_TAG_AGENT_VERSION = "[AgentVersion]";
         /// <summary>The data tunnel response entry carrying the overall result.</summary>
         public const string DICTIONARY_KEY_TAG_RESULT = "[Result]";
+        /// <summary>The key of the token a demo client sends.</summary>
+        public const string DICTIONARY_KEY_TAG_DEMO_CLIENT_TOKEN = "[DemoClientToken]";
         /// <summary>The agent's registry key under the company key.</summary>
         public const string DataProtectionAgentKey = "DataProtectionAgent";
         /// <summary>The secure-storage item that preserves the policy signature verification key.</summary>

@@ -1,3 +1,6 @@
+using System.Globalization;
+using System.IO;
+using Caltavex.Common.Policy;
 using Caltavex.Common.Queries;
 using Caltavex.Utils.Xml;
 using Xunit;
@@ -37,6 +40,32 @@ namespace Caltavex.Tests.Common
             finally
             {
                 Query.DatasourceConfig = null;
+            }
+        }
+
+        /// <summary>The built-in queries the database maintenance adds are read from query files.</summary>
+        [Fact]
+        public void QueriesExportedToAFileImportWithTheirFilters()
+        {
+            Query.DatasourceConfig = new DataSourceConfig(XmlUtils.LoadXml(Config_).DocumentElement);
+            string file = Path.GetTempFileName();
+            try
+            {
+                Query query = Query.Create(DataSource.Types.Device, 7);
+                query.Name = "Ann's devices";
+                ((TextFilter)query.Body["UserName"]).Text = "ann";
+                QueryUtils.ExportQueries(new[] { query }, file);
+
+                Query read = Assert.Single(QueryUtils.ImportQueries(file, new PolicyEntitiesLocalizer(CultureInfo.InvariantCulture)));
+
+                Assert.Equal(DataSource.Types.Device, read.Type);
+                Assert.Equal("Ann's devices", read.Name);
+                Assert.Equal("ann", ((TextFilter)read.Body["UserName"]).Text);
+            }
+            finally
+            {
+                Query.DatasourceConfig = null;
+                File.Delete(file);
             }
         }
     }

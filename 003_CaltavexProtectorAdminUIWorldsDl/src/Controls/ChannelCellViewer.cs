@@ -22,8 +22,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 
         public void AddChannelName(Channels channel, String channelName)
         {
-            // Registering the same channel twice throws ArgumentException.
-            channelsNames_.Add(channel, channelName);
+            // Aliased names of one channel register it again: the last name stays.
+            channelsNames_[channel] = channelName;
         }
 
         protected override Image GetImageCore(object value, CellImageFormatInfo formatInfo, GridElement gridElement)

@@ -98,7 +98,7 @@ namespace Caltavex.Backend.Agent.Controller.Classifier
 
             foreach (TokenizationRule.SearchTypes searchType in Enum.GetValues(typeof(TokenizationRule.SearchTypes)))
             {
-                searchTypeToTokenPreds_.Add(searchType, new List<TokenPredicate>());
+                searchTypeToTokenPreds_[searchType] = new List<TokenPredicate>();
             }
         }
 

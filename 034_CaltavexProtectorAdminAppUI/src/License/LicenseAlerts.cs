@@ -53,7 +53,7 @@ namespace Caltavex.Protector.Admin.App.UI.License
 
             // Every feature is visited; a feature without an alert gives an empty string, which
             // AddAlert skips, so only features with a matching warning add a line.
-            Array values = Enum.GetValues(typeof(ApplicationFeatures));
+            Array values = new System.Collections.Generic.List<ApplicationFeatures>(ApplicationFeaturesFactory.GetAllFeatures()).ToArray();
 
             // Expired and ExpiryWarning share one alert text per feature. Either bit, when the
             // filter also allows it, lists all expiry alerts, so a filter cannot keep one kind and

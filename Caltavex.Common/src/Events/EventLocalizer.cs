@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Reflection;
 using System.Resources;
 using Caltavex.Common.Queries;
 using Caltavex.Utils;
@@ -39,8 +40,8 @@ namespace Caltavex.Common.Events
             {
                 if (resourceManager_ == null)
                 {
-                    // Aliased enumeration values (Scopes.Device and Scopes.DEVICE) name one value,
-                    // which ToString gives under either name: keys are matched without case.
+                    // Callers name one column in several casings (Time, TIME): keys are matched
+                    // without case.
                     ResourceManager manager = LocalizationUtils.OpenResource(ResourceName);
                     manager.IgnoreCase = true;
                     resourceManager_ = manager;
@@ -55,8 +56,23 @@ namespace Caltavex.Common.Events
             if (value is Enum)
             {
                 Type type = value.GetType();
-                string typeName = type.FullName.Substring(type.Namespace.Length + 1);
-                return GetString_(typeName + "_" + value) ?? value.ToString();
+                string prefix = type.FullName.Substring(type.Namespace.Length + 1) + "_";
+                // An aliased value has several names and ToString gives any of them: its names
+                // are tried in declaration order, and without a string the first one shows.
+                string first = null;
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Static))
+                {
+                    if (Equals(field.GetValue(null), value))
+                    {
+                        string text = GetString_(prefix + field.Name);
+                        if (text != null)
+                        {
+                            return text;
+                        }
+                        first = first ?? field.Name;
+                    }
+                }
+                return first ?? value.ToString();
             }
             return Convert.ToString(value, CultureInfo);
         }

@@ -25,6 +25,7 @@ namespace Caltavex.Common.Policy
         FloppyDisk = 17,
         Windows2000Volume = 18,
         Scsi = 19,
-        WirelessUsbNonStorage = 20
+        WirelessUsbNonStorage = 20,
+        ExternalHardDrives = 21
     }
 }

@@ -30,6 +30,5 @@ namespace Caltavex.Common.Policy
         StoreAndForward = 22,
         CloudStorage = 23,
         GoogleDrive = 24,
-        MicorosoftOffice = MicrosoftOffice
     }
 }

@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Xml;
+
+using Caltavex.Common.Policy;
+using Caltavex.Utils.Xml;
 
 namespace Caltavex.Common.Queries
 {
@@ -26,6 +31,32 @@ namespace Caltavex.Common.Queries
                 root.AppendChild(element);
             }
             document.Save(fileName);
+        }
+
+        /// <summary>
+        /// Reads the queries of a file written by <see cref="ExportQueries"/>, the names of
+        /// built-in entities ("$$KEY$$") put in the localizer's language. The queries are not stored yet.
+        /// </summary>
+        public static Query[] ImportQueries(string fileName, PolicyEntitiesLocalizer localizer)
+        {
+            XmlDocument document = new XmlDocument();
+            document.Load(fileName);
+            string xml = localizer == null ? document.OuterXml : localizer.Localize(document.OuterXml);
+            List<Query> queries = new List<Query>();
+            foreach (XmlElement element in XmlUtils.LoadXml(xml).DocumentElement.SelectNodes("query"))
+            {
+                DataSource.Types type = (DataSource.Types)Enum.Parse(typeof(DataSource.Types), element.GetAttribute("type"));
+                Query query = Query.Create(type, (long)DataSource.SuperTypes.Generic);
+                query.Name = element.GetAttribute("name");
+                query.Description = element.GetAttribute("description");
+                XmlElement body = element.SelectSingleNode("*") as XmlElement;
+                if (body != null)
+                {
+                    query.Body = new Query.QueryBody(body.OuterXml);
+                }
+                queries.Add(query);
+            }
+            return queries.ToArray();
         }
     }
 }

@@ -8,6 +8,5 @@ namespace Caltavex.Common.Reporting
         Days = 1,
         Weeks = 2,
         Months = 3,
-        DAYS = Days
     }
 }

@@ -253,7 +253,7 @@ namespace Caltavex.Utils.Resources
         /// </summary>
         public static string GetString<T>(ResourceManager resourceManager, T key, params object[] args) where T : struct, Enum
         {
-            return GetString(resourceManager, CultureInfo, EnumKey_(key), args);
+            return GetString(resourceManager, CultureInfo, key, args);
         }
 
         /// <summary>
@@ -261,7 +261,24 @@ namespace Caltavex.Utils.Resources
         /// </summary>
         public static string GetString<T>(ResourceManager resourceManager, CultureInfo culture, T key, params object[] args) where T : struct, Enum
         {
-            return GetString(resourceManager, culture, EnumKey_(key), args);
+            string found = null;
+            string prefix = EnumKey_(key);
+            prefix = prefix.Substring(0, prefix.Length - key.ToString().Length);
+            // An aliased value has several names and ToString gives any of them: its names are
+            // tried in declaration order, and without a string the first one is the key.
+            foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (Equals(field.GetValue(null), key))
+                {
+                    if (HasString_(resourceManager, culture, prefix + field.Name))
+                    {
+                        found = prefix + field.Name;
+                        break;
+                    }
+                    found = found ?? prefix + field.Name;
+                }
+            }
+            return GetString(resourceManager, culture, found ?? EnumKey_(key), args);
         }
 
         /// <summary>
@@ -400,6 +417,18 @@ namespace Caltavex.Utils.Resources
         #endregion
 
         #region Implementation
+
+        private static bool HasString_(ResourceManager resourceManager, CultureInfo culture, string key)
+        {
+            try
+            {
+                return resourceManager.GetString(key, culture) != null;
+            }
+            catch (MissingManifestResourceException)
+            {
+                return false;
+            }
+        }
 
         /// <summary>
         /// The resource key of an enum value: "&lt;type's name within its namespace&gt;_&lt;value&gt;".

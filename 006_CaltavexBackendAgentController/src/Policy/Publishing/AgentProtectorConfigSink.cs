@@ -109,7 +109,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Publishing
             {
                 foreach (RawBuiltinFileTypeGroups fileType in Enum.GetValues(typeof(RawBuiltinFileTypeGroups)))
                 {
-                    if (fileType != RawBuiltinFileTypeGroups.MicorosoftOffice && fileType != RawBuiltinFileTypeGroups.StoreAndForward)
+                    if (fileType != RawBuiltinFileTypeGroups.MicrosoftOffice && fileType != RawBuiltinFileTypeGroups.StoreAndForward)
                     {
                         securityPolicy.SetSecurityOfBuiltInFileTypeGroup(fileType, false, SecurityActions.Allow);
 

@@ -19,7 +19,14 @@ namespace Caltavex.Common.Policy.Publishing
             policy_ = policy;
         }
 
-        /// <summary>The policy being published.</summary>
+        /// <summary>Starts publishing a policy given as its published text alone (no policy object).</summary>
+        public PublishedPolicy(string plainText)
+        {
+            if (plainText == null) throw new ArgumentNullException("plainText");
+            PlainText = plainText;
+        }
+
+        /// <summary>The policy being published (null when only its text was given).</summary>
         public DlpPolicy Policy
         {
             get { return policy_; }
