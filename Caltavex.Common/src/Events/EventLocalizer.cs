@@ -57,22 +57,24 @@ namespace Caltavex.Common.Events
             {
                 Type type = value.GetType();
                 string prefix = type.FullName.Substring(type.Namespace.Length + 1) + "_";
-                // An aliased value has several names and ToString gives any of them: its names
-                // are tried in declaration order, and without a string the first one shows.
+                // An aliased value has several names and ToString gives any of them: without a
+                // string for that name the others are tried in declaration order, and without
+                // any string the first one shows.
+                string text = GetString_(prefix + value);
                 string first = null;
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Static))
                 {
+                    if (text != null)
+                    {
+                        return text;
+                    }
                     if (Equals(field.GetValue(null), value))
                     {
-                        string text = GetString_(prefix + field.Name);
-                        if (text != null)
-                        {
-                            return text;
-                        }
+                        text = GetString_(prefix + field.Name);
                         first = first ?? field.Name;
                     }
                 }
-                return first ?? value.ToString();
+                return text ?? first ?? value.ToString();
             }
             return Convert.ToString(value, CultureInfo);
         }
