@@ -19,7 +19,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
 		GlobalSettings,
 		SettingsManager,
 		LicensingService,
-        MessagingHandler
+        MessagingHandler,
+        SettingsPolicyBody,
+        Policy,
+        LicensingInfo
 	}
 
 	public interface IPolicyTabsCreatorFactory

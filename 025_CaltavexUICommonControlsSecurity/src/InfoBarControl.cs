@@ -23,8 +23,8 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
             Settings,
             SecurityNonDevice,
             DeviceNoRestricted,
-            DeviceRestricted
-
+            DeviceRestricted,
+            None
         }
 
         #endregion

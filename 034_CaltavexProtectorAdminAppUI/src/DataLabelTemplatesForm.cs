@@ -757,7 +757,7 @@ namespace Caltavex.Protector.Admin.App.UI
         /// <summary>
         /// Save location in Global Settings.
         /// </summary>
-        private static readonly string CONFIG_NAME = SettingsPolicyProperties.ContentInspection.ToString();
+        private static readonly string CONFIG_NAME = SettingsPolicyProperties.ContentInspection.SensitivityLevel.ToString();
 
         /// <summary>
         /// Sensitivity levels configuration.

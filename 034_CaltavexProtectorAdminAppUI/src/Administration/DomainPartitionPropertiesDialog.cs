@@ -278,7 +278,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
 						// The configuration must hold a DomainPartitionsManager under this key, or
 						// the cast throws.
 						DomainPartitionsManager dpm = (DomainPartitionsManager)_configuration["domainPartitionsManager"];
-						ArrayList names = new ArrayList(dpm.DomainPartitionsNames);
+						ArrayList names = new ArrayList((ICollection)dpm.DomainPartitionsNames);
 
 						// ArrayList.Contains uses string equality, so the check is case-sensitive.
 						// It runs only for a new partition, so renaming an existing one is not

@@ -284,7 +284,7 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
 			}
 
             //show warning if the user enables logging without messages
-            if (Event.Ids.UserEventLogging == e.EventName)
+            if ((ClientEvents)Event.Ids.UserEventLogging == e.EventName)
 		    {
 		        // This reads the stored value before the assignment below overwrites it. The
 		        // warning shows only when the stored action is Log and the new action is something
@@ -303,24 +303,24 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
 			
             currSettingsPolicyBody[String.Format(SettingsPolicyBody.ClientEventsValueFormat, e.EventName.ToString())] = e.EventAction;
 
-			if (Event.Ids.FileAccessToRemovable == e.EventName)
+			if ((ClientEvents)Event.Ids.FileAccessToRemovable == e.EventName)
 			{
 				// MachineBlocked has no row of its own, so it always takes the action chosen for
 				// FileAccessToRemovable.
 				currSettingsPolicyBody[String.Format(SettingsPolicyBody.ClientEventsValueFormat, ((ClientEvents)Event.Ids.MachineBlocked).ToString())] = e.EventAction;
 			}
 
-			if (Event.Ids.ClearedCacheEventLog == e.EventName)
+			if ((ClientEvents)Event.Ids.ClearedCacheEventLog == e.EventName)
 			{
 				currSettingsPolicyBody[String.Format(SettingsPolicyBody.ClientEventsValueFormat, ((ClientEvents)Event.Ids.ClearedCacheEventLog).ToString())] = e.EventAction;
 			}
 			
-			if (Event.Ids.ClipboardPaste == e.EventName)
+			if ((ClientEvents)Event.Ids.ClipboardPaste == e.EventName)
 			{
 				currSettingsPolicyBody[String.Format(SettingsPolicyBody.ClientEventsValueFormat, ((ClientEvents)Event.Ids.ClipboardPaste).ToString())] = e.EventAction;
 			}
 
-			if (Event.Ids.HardDiskEncrypted == e.EventName)
+			if ((ClientEvents)Event.Ids.HardDiskEncrypted == e.EventName)
 			{
 			    // HardDiskUnencrypted has no row either; the HardDiskEncrypted row sets both
 			    // events to the same action.
@@ -418,7 +418,7 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
 		{
 			LogAlertGridControl.LogAlertGridRow row = new LogAlertGridControl.LogAlertGridRow();
 			row.LocalizedEventName = eventLocalizer_.ToString(id);
-			row.EventName = id;
+			row.EventName = (ClientEvents)id;
 			row.EventAction = GetEventAction_(row.EventName);
 			logAlertGridControl_.AddRow(row);
 		}

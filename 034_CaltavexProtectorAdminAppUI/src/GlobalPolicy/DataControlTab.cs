@@ -33,7 +33,7 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
         /// <summary>
         /// Key of this tab's XML in globalSettingsPolicyBody_.
         /// </summary>
-        private static readonly string CONFIG_NAME = SettingsPolicyProperties.ContentInspection.ToString();
+        private static readonly string CONFIG_NAME = SettingsPolicyProperties.ContentInspection.SensitivityLevel.ToString();
         private const int MAX_SENSITIVITY_NAME_LENGTH = 254;
 
         private enum Strings
