@@ -12,7 +12,7 @@ using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;
 
-namespace Caltavex.Backend.Console.Policy
+namespace Acme.Backend.Console.Policy
 {
 	/// <summary>
 	/// Every wrapped member forwards to the inner manager unchanged. Any exception is logged and
