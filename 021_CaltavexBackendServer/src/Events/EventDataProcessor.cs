@@ -322,7 +322,7 @@ namespace Caltavex.Backend.Server.Events
 			// zero.
 			uint numOfMissingEvents = recentSequence > firstMissedSequence ?
 				recentSequence - firstMissedSequence :
-				recentSequence - Event.MinSequenceNumber + (Event.MaxSequenceNumber - firstMissedSequence) + 1;
+				(uint)(recentSequence - Event.MinSequenceNumber + (Event.MaxSequenceNumber - firstMissedSequence) + 1);
 			ev[Event.Attributes.ProcessingMissedEventsCount] = numOfMissingEvents.ToString();
 
 			string details = string.Format(clientLimitExceededDetailsFormat_,

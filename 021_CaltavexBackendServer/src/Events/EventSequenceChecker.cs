@@ -120,7 +120,7 @@ namespace Caltavex.Backend.Server.Events
 										user = e.User;
 									}
 
-									sb.Append(FormatMissingSequenceRange(sequenceNumber, currentSequenceNumber, Event.MinSequenceNumber, Event.MaxSequenceNumber));
+									sb.Append(FormatMissingSequenceRange(sequenceNumber, currentSequenceNumber, (uint)Event.MinSequenceNumber, (uint)Event.MaxSequenceNumber));
 								}
 
 								sequenceNumber = currentSequenceNumber;
@@ -169,7 +169,7 @@ namespace Caltavex.Backend.Server.Events
 						eventTimeGMT = firstEvent[Event.Attributes.EventTimeGMT];
 						user = firstEvent.User;
 					}
-					sb.Append(FormatMissingSequenceRange(newLastSequenceNumber, previousSequenceNumber, Event.MinSequenceNumber, Event.MaxSequenceNumber));
+					sb.Append(FormatMissingSequenceRange(newLastSequenceNumber, previousSequenceNumber, (uint)Event.MinSequenceNumber, (uint)Event.MaxSequenceNumber));
 				}
 
 				if (bLogMissingEvent)
@@ -231,7 +231,7 @@ namespace Caltavex.Backend.Server.Events
 		{
 			if (++sequenceNumber > Event.MaxSequenceNumber)
 			{
-				sequenceNumber = Event.MinSequenceNumber;
+				sequenceNumber = (uint)Event.MinSequenceNumber;
 			}
 
 			return sequenceNumber;
@@ -246,7 +246,7 @@ namespace Caltavex.Backend.Server.Events
 		{
 			if (--sequenceNumber < Event.MinSequenceNumber)
 			{
-				sequenceNumber = Event.MaxSequenceNumber;
+				sequenceNumber = (uint)Event.MaxSequenceNumber;
 			}
 
 			return sequenceNumber;

@@ -13,6 +13,7 @@ namespace Caltavex.Backend.Server.Events
 	using Caltavex.Common;
 	using Caltavex.Common.Classifier;
     using Caltavex.Common.Events;
+    using FileOperations = Caltavex.Common.Events.Event.FileOperations;
     using Caltavex.Common.Events.Inspector;
 	using Caltavex.Common.Policy.Inspector;
 	using Caltavex.Common.DataInspector;

@@ -5,6 +5,8 @@ using Caltavex.Common.Agent.Interfaces;
 using Caltavex.Common.Policy;
 using System.Xml;
 using System.Collections.Generic;
+using LayoutType = Caltavex.UI.Common.Messaging.WindowTemplate.LayoutType;
+using MessageWindowType = Caltavex.UI.Common.Messaging.WindowTemplate.MessageWindowType;
 
 namespace Caltavex.Backend.Server.Policy
 {

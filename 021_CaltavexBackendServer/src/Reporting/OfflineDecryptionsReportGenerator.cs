@@ -16,6 +16,7 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using Queries = Caltavex.Common.Queries;
+using FileEvent = Caltavex.Common.Events.Event;
 using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex.Backend.Server.Reporting

@@ -87,6 +87,14 @@ namespace Caltavex.Utils
             /// <inheritdoc/>
             public string Replace(string input)
             {
+                bool replaced;
+                return Replace(input, out replaced);
+            }
+
+            /// <summary>The rewritten string; <paramref name="replaced"/> tells whether a rule matched.</summary>
+            public string Replace(string input, out bool replaced)
+            {
+                replaced = true;
                 foreach (RuleGroup group in groups_)
                 {
                     foreach (Rule rule in group.Rules)
@@ -98,6 +106,7 @@ namespace Caltavex.Utils
                         }
                     }
                 }
+                replaced = false;
                 return input;
             }
 

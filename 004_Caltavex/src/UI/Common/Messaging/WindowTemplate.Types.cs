@@ -36,6 +36,8 @@ namespace Caltavex.UI.Common.Messaging
             /// <summary>Same as <see cref="Corner"/>.</summary>
             POPUP = Corner,
             /// <summary>Same as <see cref="Corner"/>.</summary>
+            PopUp = Corner,
+            /// <summary>Same as <see cref="Corner"/>.</summary>
             Normal = Corner,
             /// <summary>Same as <see cref="DelayedRemovalPopup"/>.</summary>
             RemoveDelayedPopup = DelayedRemovalPopup
