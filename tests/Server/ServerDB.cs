@@ -1,0 +1,25 @@
+using Caltavex.Utils.DB;
+using Caltavex.Utils.Trace;
+
+namespace Caltavex.Tests.Server
+{
+    /// <summary>The MariaDB test database .ci/run prepares on 127.0.0.1, with tables made by each test.</summary>
+    internal static class ServerDB
+    {
+        /// <summary>A pooled factory on caltavex_test, after running <paramref name="sql"/> (the test's tables).</summary>
+        public static IDBManagerFactory Open(params string[] sql)
+        {
+            DBInfo info = new DBInfo("caltavex_test", "caltavex_test", "", "127.0.0.1", "caltavex_test", 3306, 1000000,
+                                     DBProviders.MySql, false, "");
+            IDBManagerFactory factory = PooledDBManagerFactory.Instance(
+                DBProviderFactory.GetDBProvider(new Tracer(new NullTraceWriter()), info));
+            DBManager db = factory.AcquireConnectedDBManager();
+            foreach (string statement in sql)
+            {
+                db.ExecuteNonQuery(statement);
+            }
+            factory.ReleaseDBManager(db);
+            return factory;
+        }
+    }
+}
