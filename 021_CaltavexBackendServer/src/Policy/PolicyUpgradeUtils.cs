@@ -19,6 +19,7 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Exceptions;
+using UGLYUGLYCopyOfLayoutXml = Caltavex.UI.Common.Messaging.WindowTemplate.Xml;
 
 
 namespace Caltavex.Backend.Server.Policy
