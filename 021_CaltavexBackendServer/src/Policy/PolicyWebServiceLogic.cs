@@ -19,6 +19,7 @@ using Caltavex.Utils.Collections;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using static Caltavex.Utils.TextUtils;
+using PolicyConstants = Caltavex.Common.Domain.DirectoryObject;
 
 namespace Caltavex.Backend.Server.Policy
 {

@@ -71,11 +71,12 @@ namespace Caltavex.Utils.DB
         }
 
         /// <summary>
-        /// column LIKE pattern: wildcards in the pattern act as such.
+        /// column LIKE %value%: the column contains the value (an empty value matches every row),
+        /// as callers ask for the rows of a feature or a name.
         /// </summary>
         public static IPredicate CreateLikePredicate(IQueryBuilder builder, string column, string pattern)
         {
-            return builder.BinaryPred(BinOperators.Like, builder.ColumnName(column), builder.Value(pattern));
+            return builder.BinaryPred(BinOperators.Like, builder.ColumnName(column), builder.Value("%" + pattern + "%"));
         }
 
         /// <summary>
@@ -83,7 +84,7 @@ namespace Caltavex.Utils.DB
         /// </summary>
         public static IPredicate CreateLikePredicateWithFreeSuffix(IQueryBuilder builder, string column, string prefix)
         {
-            return CreateLikePredicate(builder, column, prefix + "%");
+            return builder.BinaryPred(BinOperators.Like, builder.ColumnName(column), builder.Value(prefix + "%"));
         }
 
         /// <summary>
