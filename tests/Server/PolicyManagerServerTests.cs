@@ -1,4 +1,5 @@
 using System.Collections;
+using Acme.Backend.Console.Policy;
 using Caltavex.Backend.Server.Policy;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
@@ -11,7 +12,7 @@ using Xunit;
 
 namespace Caltavex.Tests.Server
 {
-    /// <summary>The policy manager on its MariaDB policies table, as the console creates, lists and deletes policies.</summary>
+    /// <summary>The policy manager on its MariaDB policies table, as the console creates, lists and deletes policies through 041's adapter.</summary>
     public class PolicyManagerServerTests
     {
         [Fact]
@@ -26,8 +27,10 @@ namespace Caltavex.Tests.Server
             {
                 Tracer tracer = new Tracer(new NullTraceWriter());
                 IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1000000002u }, { "builtinPolicySettingsName", "Settings" } });
-                PolicyManagerServer manager = new PolicyManagerServer(tracer, config, new DBPolicyDataSource(tracer, factory, "<exportImportPlugIns/>"),
-                    new PolicyPublisher(tracer, new PublishChainProvider()), new DBPolicyServerDataSource(tracer, factory));
+                // The console reaches the server's manager through its errors adapter.
+                IPolicyManager manager = new PolicyManagerErrorsAdapter(tracer, new PolicyManagerServer(tracer, config,
+                    new DBPolicyDataSource(tracer, factory, "<exportImportPlugIns/>"),
+                    new PolicyPublisher(tracer, new PublishChainProvider()), new DBPolicyServerDataSource(tracer, factory)));
 
                 DlpPolicy template = DlpPolicy.CreateOfflinePolicy(false);
                 template.SetBody(new SettingsPolicyBody(), SettingsPolicyBody.Version);
@@ -36,7 +39,9 @@ namespace Caltavex.Tests.Server
                 Assert.True(manager.IsPolicyNameUsed("Sales"));
                 SOperationAbortedException clash = Assert.Throws<SOperationAbortedException>(
                     () => manager.CreatePolicy("Sales", "admin", "", body, PolicyOptions.Device, new ArrayList(), false, true, true));
-                Assert.Equal(Errors.PolicyNameExists, clash.Error);
+                Assert.Equal(Errors.UnknownError, clash.Error);
+                Assert.Equal("CreatePolicy", clash.Context);
+                Assert.Equal(Errors.PolicyNameExists, ((SOperationAbortedException)clash.InnerException).Error);
                 Assert.Equal("admin", Assert.Single(manager.GetPoliciesMetadata()).LastSavedBy);
 
                 manager.DeletePolicy(sales);
