@@ -480,7 +480,8 @@ namespace Caltavex.Common.Events
             Wifi = WiFi,
             _admin = Admin,
             FileProtectionLayerFileShadow = 60,
-            BackendStorageEncryption = 61
+            BackendStorageEncryption = 61,
+            Incident = 62
         }
 
         /// <summary>How an event is handled: logged, alerted...</summary>

@@ -118,6 +118,15 @@ namespace Caltavex.Common.Reporting
             return new ProtectorReport(xml);
         }
 
+        /// <summary>A new report of the generator, showing the given side-bar controls (e.g. a drill-down's).</summary>
+        public static ProtectorReport CreateOfflineReport(string generatorId, ReportCommonControls controls)
+        {
+            ProtectorReport report = new ProtectorReport("<report><metadata/></report>");
+            report.GeneratorId = generatorId;
+            report.Controls = controls;
+            return report;
+        }
+
         /// <summary>A report read from its XML, with the given id.</summary>
         public static ProtectorReport CreateReport(string xml, object id)
         {

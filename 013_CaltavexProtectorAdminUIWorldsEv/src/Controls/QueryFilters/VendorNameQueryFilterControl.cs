@@ -11,7 +11,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.QueryFilters
 	using Common;
 	using Common.Events;
 	using Common.Queries;
-	using UI.Common;
 
 	using Caltavex.Backend.Console.Common;
 
