@@ -698,7 +698,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 		public class Column : EventArgs
 		{
 			#region Constructor
-			public Column(string name, Type type) : this(name, type, null, null, null) { }
+			public Column(string name, Type type) : this(name, type, null, (IList<string>)null, null) { }
+
+			/// <summary>A column with one display text (how the newer tabs give a text column).</summary>
+			public Column(string name, Type type, IList<object> values, string displayValue, IList<Image> images) : this(name, type, values, new[] { displayValue }, images) { }
 
 			/// <summary>A column of values and their display texts, without images.</summary>
 			public Column(string name, Type type, IList<object> values, IList<string> displayValues) : this(name, type, values, displayValues, null) { }

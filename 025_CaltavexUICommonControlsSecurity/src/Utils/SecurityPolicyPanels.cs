@@ -21,6 +21,10 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Utils
         FileShadowing,
         FileControl,
         PolicyPermissions,
-        HardDiskEncryption
+        HardDiskEncryption,
+        /// <summary>The device control panel (devices and storage) of the newer console.</summary>
+        DeviceControl = DeviceApproval,
+        /// <summary>The Wi-Fi panel of the newer console.</summary>
+        Wifi = WiFiControl
     }
 }

@@ -157,7 +157,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 
             fullApplicationName = mainRule_.GetRelatedValue(out reservedDefinition);
 
-            DefItem[] returnedDefinitions = policyManager_.GetDefItems(ReservedDefinitions.ApplicationGroups, (IList<object>)new object[] { fullApplicationName }, null, false, out policyDefinition);
+            IList<DefItem> returnedDefinitions = policyManager_.GetDefItems(ReservedDefinitions.ApplicationGroups, (IList<object>)new object[] { fullApplicationName }, null, false, out policyDefinition);
 
             // Assumes the lookup returns at least one definition; an empty result throws here.
             return returnedDefinitions[0].Name;

@@ -237,7 +237,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 			{
 				try
 				{
-					policyManager_.ExportDefItem(item.Id, ReservedDefinitions.SmartDefs.DataDefs.CLASSIFICATION_RULES, item.Path);
+					policyManager_.ExportDefItem(item.Id, ReservedDefinitions.ClassificationRules, item.Path);
 				}
 				catch (SOperationAbortedException ex)
 				{
@@ -350,7 +350,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 
 			int i = 0;
 
-			while (policyManager_.IsItemNameUsed(ReservedDefinitions.SmartDefs.DataDefs.CLASSIFICATION_RULES, clone.Name))
+			while (policyManager_.IsItemNameUsed(ReservedDefinitions.ClassificationRules, clone.Name))
 			{
 				clone.Name = string.Format(fmt, ++i, rule.Name);
 			}
@@ -392,20 +392,20 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 			string fmt = customizedLocal + "({0}) {1}";
 			foreach (BasePredicate bp in pred.Children)
 			{
-				ReservedDefinitions itemType = ReservedDefinitions.SmartDefs.DataDefs.COMPLEX_PREDICATES;
+				ReservedDefinitions itemType = ReservedDefinitions.COMPLEX_PREDICATES;
 				switch (bp.Type)
 				{
 					case PredicateTypes.FileTypeCondition:
-						itemType = ReservedDefinitions.SmartDefs.DataDefs.FILE_TYPE_PREDICATES;
+						itemType = ReservedDefinitions.ContextPredicates;
 						break;
 					case PredicateTypes.KeywordCondition:
-						itemType = ReservedDefinitions.SmartDefs.DataDefs.KEYWORDS_PREDICATES;
+						itemType = ReservedDefinitions.PredicatesTokens;
 						break;
 					case PredicateTypes.ComplexPredicate:
 						RenameSubRules_((ComplexPredicate)bp, customizedLocal);
 						break;
 				}
-				if (itemType != ReservedDefinitions.SmartDefs.DataDefs.COMPLEX_PREDICATES)
+				if (itemType != ReservedDefinitions.COMPLEX_PREDICATES)
 				{
 					string name_ = bp.Name;
 					bp.Name = customizedLocal + name_;

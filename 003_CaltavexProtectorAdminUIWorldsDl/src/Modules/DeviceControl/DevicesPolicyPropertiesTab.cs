@@ -928,7 +928,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
       string displayTitle = "DevicesPolicyPropertiesTab_DeleteDeviceGroupTitle";
 
       // The group name fills the confirmation text.
-      if (MessageBoxResult.OK == MessageBoxUtils.ShowOkCancelQuestion(this,
+      if (DialogResult.OK == MessageBoxUtils.ShowOkCancelQuestion(this,
                                                                   LocalizationUtils.GetString(resourceManager_,
                                                                                               displayText, groupName),
                                                                   LocalizationUtils.GetString(resourceManager_,

@@ -575,7 +575,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
 			messageInfo.CellValue = message;
 
 			// insert the fil etype info
-			object fileTypeAction = fileTypeInfo ?? policyFormatter_.GetFileTypeControlActionOfStorageDevicesActivity(device);
+			object fileTypeAction = (object)fileTypeInfo ?? policyFormatter_.GetFileTypeControlActionOfStorageDevicesActivity(device);
 
 			//insert the security action
 			actionInfo.CellValue = securityAction;
