@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Caltavex.Common;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
@@ -8,15 +9,21 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
     /// </summary>
     internal static class DBDomainManagerDataSource
     {
-        /// <summary>The name of each feature set in the flags (aliases once), in flag order.</summary>
+        /// <summary>
+        /// The name of each single feature set in the flags, in declaration order; of aliases the
+        /// first declared name (Enum.ToString may give another alias, or several joined).
+        /// </summary>
         public static IList<string> FeatureFlagsToNameList(ApplicationFeatures features)
         {
             List<string> names = new List<string>();
-            foreach (ApplicationFeatures feature in ApplicationFeaturesFactory.GetAllFeatures())
+            List<long> seen = new List<long>();
+            foreach (FieldInfo field in typeof(ApplicationFeatures).GetFields(BindingFlags.Public | BindingFlags.Static))
             {
-                if ((features & feature) == feature)
+                long flag = System.Convert.ToInt64(field.GetValue(null));
+                if (flag != 0 && (flag & (flag - 1)) == 0 && ((long)features & flag) == flag && !seen.Contains(flag))
                 {
-                    names.Add(feature.ToString());
+                    seen.Add(flag);
+                    names.Add(field.Name);
                 }
             }
             return names;

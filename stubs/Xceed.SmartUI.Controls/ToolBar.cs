@@ -208,14 +208,12 @@ namespace Xceed.SmartUI.Controls.ToolBar
                     return;
                 }
                 selectedItem_ = value;
+                filling_ = true;
                 Combo_.SelectedItem = value;
+                filling_ = false;
                 if (SelectedItemChanged != null)
                 {
                     SelectedItemChanged(this, EventArgs.Empty);
-                }
-                if (value != null)
-                {
-                    value.PerformClick();
                 }
             }
         }
@@ -249,6 +247,11 @@ namespace Xceed.SmartUI.Controls.ToolBar
                     return;
                 }
                 SelectedItem = item;
+                // Only a pick in the list clicks the entry; setting SelectedItem in code does not.
+                if (item != null)
+                {
+                    item.PerformClick();
+                }
             };
             return combo;
         }

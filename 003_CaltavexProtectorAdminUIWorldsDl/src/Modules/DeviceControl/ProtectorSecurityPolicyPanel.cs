@@ -38,7 +38,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
 
             // Policies on this panel are not shown with an order, and they belong to the Inspector
             // category that the license check and dialog also use.
-            category_ = PolicyCategory.Inspector;
+            category_ = PolicyCategory.Protector;
             this.VisiblePolicyOrder = false;
         }
 
