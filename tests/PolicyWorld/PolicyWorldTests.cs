@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
@@ -8,13 +9,16 @@ using System.Xml;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl;
+using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.SecurityPolicy;
 using Caltavex.UI.Common.Controls.SecurityPolicy.Utils;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Platform.Features;
+using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Xunit;
 
@@ -22,7 +26,9 @@ namespace Caltavex.Tests.PolicyWorld
 {
     /// <summary>
     /// The policy world as the console loads it: only licensed panels open, and a panel lists the
-    /// policies of its feature. The Add-Members wizard's device reader groups a device list.
+    /// policies of its feature. The device reader of the Add-Members wizard groups a device list;
+    /// a channel's e-mail settings keep a whitelist of attachment types; the file size rule
+    /// editor stores its bounds in bytes.
     /// </summary>
     public class PolicyWorldTests
     {
@@ -85,6 +91,62 @@ namespace Caltavex.Tests.PolicyWorld
             {
                 form.Execute(false, 100, manager, SecurityPolicyPanels.DeviceControl, CustomGroup.GroupTypes.DistinctDevices, out ex);
                 Assert.Equal(Errors.ReadFromFileFailed, ex.Error);
+            }
+        }
+
+        [Fact]
+        public void EmailSettingsKeepTheCheckedAttachmentTypesAsTheRulesWhitelist()
+        {
+            PolicyDefinition formatsDef = PolicyDefinition.CreateOfflineDefinition(false);
+            List<DefItem> formats = new List<DefItem> { formatsDef.GenerateDefItem("pdf", "", ""), formatsDef.GenerateDefItem("doc", "", "") };
+            formats[0].Id = 1;
+            formats[1].Id = 2;
+            IPolicyManager manager = Fake_<IPolicyManager>(call =>
+                call.MethodName == "GetDefMetadata" ? PolicyDefinition.CreateOfflineDefinition(false) : (object)formats);
+            DataSecurityRule rule = new DataSecurityRule(PolicyDefinition.CreateOfflineDefinition(false));
+            rule.Predicate = new ComplexPredicate(PolicyDefinition.CreateOfflineDefinition(false));
+            EmailSettingsTab tab = new EmailSettingsTab(manager, "$$$inspector");
+            tab.Initialize(rule, null);
+            CheckedListBox list = FindAll_<CheckedListBox>(tab)[0];
+            Assert.Empty(list.CheckedItems);
+            list.SetItemChecked(1, true);
+            tab.Save(rule, null);
+
+            ComplexPredicate attachments = (ComplexPredicate)Assert.Single(rule.Predicate.Children);
+            ContextPredicate whitelist = (ContextPredicate)Assert.Single(attachments.Children);
+            Assert.Equal("EmailAttachmentType AttachmentTypeWhitelist None", attachments.Tag + " " + whitelist.Tag + " " + whitelist.ConditionalOperator);
+            Assert.Equal(new object[] { 2 }, new List<DefItem>(whitelist.Values).ConvertAll(v => v.Id));
+            tab = new EmailSettingsTab(manager, "$$$inspector");
+            tab.Initialize(rule, null);
+            list = FindAll_<CheckedListBox>(tab)[0];
+            Assert.Equal(new[] { 1 }, new List<int>(list.CheckedIndices.Cast<int>()));
+            list.SetItemChecked(1, false);
+            tab.Save(rule, null);
+            Assert.Empty(rule.Predicate.Children);
+        }
+
+        [Fact]
+        public void FileSizeRuleStoresBothBoundsInBytesWithTheirUnits()
+        {
+            IPolicyManager manager = Fake_<IPolicyManager>(call =>
+                call.MethodName == "GetDefMetadata" ? PolicyDefinition.CreateOfflineDefinition(false)
+                : call.MethodName == "CommitItemTree" ? call.GetArg(0) : (object)(call.MethodName == "IsValidDefName"));
+            using (FilePropertiesSizeRule form = new FilePropertiesSizeRule())
+            {
+                form.Init(manager, LocalizationUtils.OpenResource(DlpPolicyWorld.RESOURCE_NAME), null, null);
+                foreach (string bound in new[] { "Bigger", "Smaller" })
+                {
+                    ((LayoutCheckBox)form.Controls.Find("_chk" + bound + "Than", true)[0]).Checked = true;
+                    ((LayoutComboBox)form.Controls.Find("_cmb" + bound + "Than", true)[0]).SelectedIndex = 2;
+                    ((LayoutUpDownBox)form.Controls.Find("_nud" + bound + "Than", true)[0]).Value = bound == "Bigger" ? 2 : 3;
+                }
+                ((Xceed.Editors.WinTextBox)form.Controls.Find("_textboxRuleName", true)[0]).TextBoxArea.Text = "Big files";
+                form.Show();
+                ((Button)form.Controls.Find("_btnOK", true)[0]).PerformClick();
+
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                DefItem sizes = ((ContextPredicate)form.Predicate).ParameterValuesDefinition.ModificationsDescriptor.AddedItems[0];
+                Assert.Equal("2097152x3145728 mbxmb TriggerAndNoTrigger", sizes.Value + " " + sizes.PublicInfo + " " + sizes.ComparisonMode);
             }
         }
 
