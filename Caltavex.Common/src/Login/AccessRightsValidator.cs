@@ -15,7 +15,15 @@ namespace Caltavex.Common.Login
         /// <exception cref="Caltavex.Utils.Exceptions.SOperationAbortedException">INSUFFICIENT_ACCESS_RIGHTS: he does not, and throwOnFailure.</exception>
         public bool Validate(string resource, AccessRights.Rights rights, bool throwOnFailure)
         {
-            PrivilegedPrincipal principal = login_.GetLoggedInPrincipal() as PrivilegedPrincipal;
+            PrivilegedPrincipal principal = null;
+            try
+            {
+                principal = login_.GetLoggedInPrincipal() as PrivilegedPrincipal;
+            }
+            catch (Caltavex.Utils.Exceptions.SOperationAbortedException) when (!throwOnFailure)
+            {
+                // No one is logged on (a console started without a login): no rights.
+            }
             if (principal != null && principal.AccessRights.HasRights(resource, rights))
             {
                 return true;

@@ -6,7 +6,9 @@ using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
+using Caltavex.Protector.Admin.App.UI;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Exceptions;
@@ -50,13 +52,16 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             registry.RegisterService(domainManager);
             registry.RegisterService(new DomainTreeLogic(identity_ == null ? null : domainManager, true));
             registry.RegisterService(new PolicyManagerErrorsAdapter(tracer_, Manager_<IPolicyManager>(managementServer_.GetPolicyManager)));
+            registry.RegisterService(new PolicyTabsCreatorFactory(settingsManager));
+            registry.RegisterService<IImportPlugInFrontendFactory>(new ImportPlugInFrontendFactory());
 
             IEventReader eventReader = new EventReaderErrorsAdapter(Manager_<IEventReader>(managementServer_.GetEventReader), tracer_);
             DIUtils.AddDependencyInstance<IEventReaderClientFactory>(typeof(IEventReaderClientFactory).Name, new EventReaderClientFactory(config_, eventReader));
 
             Connection connection = Connection;
             EventWorld.Initializer events = new EventWorld.Initializer();
-            events.LoggedInUserName = identity_ == null ? null : identity_.Name;
+            // Without a login the log views go under the local user's name.
+            events.LoggedInUserName = identity_ == null ? Environment.UserName : identity_.Name;
             events.EventSinkURL = string.Format("{0}://{1}:{2}/{3}/{4}", connection.Protocol, connection.Host, connection.Port,
                 BrandingUtils.BrandText(BrandingUtils.BrandingConstants.IIS_CLIENT_APPLICATION_NAME), CommonConstants.EventSinkWebServiceUri);
             DIUtils.AddDependencyInstance(typeof(EventWorld.Initializer).FullName, events);

@@ -261,6 +261,11 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
                 DIUtils.AddDependencyInstance("ChannelsConfig", new ChannelsConfig((string)serverConfig[ServerConfigItems.ChannelsConfig]));
                 DIUtils.AddDependencyInstance("DataFingerprintsConfig", new FingerPrintsConfig((string)serverConfig[ServerConfigItems.DataFingerPrintsConfigString]));
             }
+            else
+            {
+                // Without a login the server's data sources are unknown: the logs world has none.
+                Query.DatasourceConfig = new DataSourceConfig(new Dictionary<DataSource.Types, DataSource>());
+            }
             RegisterWorldServices_(registry, settingsManager);
         }
 
