@@ -24,7 +24,7 @@ using Classification = System.Collections.Generic.IList<Caltavex.Common.Classifi
 
 namespace Caltavex.Backend.Agent.Controller.DataInspection
 {
-    public class DataInspector : IDataInspector
+    public partial class DataInspector : IDataInspector
     {
         #region priority timeouts
         /// <summary>
@@ -910,7 +910,7 @@ namespace Caltavex.Backend.Agent.Controller.DataInspection
         /// DisposeOnExit, which is true at creation and cleared when the incident is queued for the
         /// idle pass.
         /// </summary>
-        public class AgentIncidentInfo : IncidentInfo, IDisposable
+        public partial class AgentIncidentInfo : IncidentInfo, IDisposable
         {
             public AgentIncidentInfo(IInspectionStatus inspectionStatus, List<ItemData> incident, bool disposeOnExit)
                 : base(inspectionStatus, incident)

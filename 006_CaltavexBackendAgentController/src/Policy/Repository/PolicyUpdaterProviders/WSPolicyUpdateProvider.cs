@@ -393,7 +393,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProvi
         {
             wsClient_ = wsClient;
             sessionMapper_ = new DataTunnelSessionMapper(clientManager);
-            dataTunnelUrls_ = Convert.ToString(config_[SettingsPolicyProperties.DataTunnelProperties.ToString()]);
+            dataTunnelUrls_ = Convert.ToString(config_[nameof(SettingsPolicyProperties.DataTunnelProperties)]);
             wsClient_.Timeout = Convert.ToInt32(config_["PolicyUpdaterTimeOut"]);
         }
 
@@ -408,7 +408,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProvi
         protected override ProviderReturnValues GetPolicies_()
         {            
             // use a failover-safe address manager
-            IServerAddressManager addressManager = new ClusteredServerAddressManager(config_[SettingsPolicyProperties.PolicyProperties.ToString()] as string);
+            IServerAddressManager addressManager = new ClusteredServerAddressManager(config_[nameof(SettingsPolicyProperties.PolicyProperties)] as string);
             ProviderReturnValues result = ProviderReturnValues.Success;
 
             // loop through the failover servers and try to update policies
