@@ -13,6 +13,8 @@ namespace Caltavex.Common
         public const string DICTIONARY_KEY_TAG_AGENT_VERSION = "[AgentVersion]";
         /// <summary>The data tunnel response entry carrying the overall result.</summary>
         public const string DICTIONARY_KEY_TAG_RESULT = "[Result]";
+        /// <summary>The data tunnel request entry carrying a demo agent's token.</summary>
+        public const string DICTIONARY_KEY_TAG_DEMO_CLIENT_TOKEN = "[DemoClientToken]";
         /// <summary>The agent's registry key under the company key.</summary>
         public const string DataProtectionAgentKey = "DataProtectionAgent";
         /// <summary>The secure-storage item that preserves the policy signature verification key.</summary>
@@ -72,8 +74,9 @@ namespace Caltavex.Common
             PrivateKey,
             BackendClient,
             Internal,
+            /// <summary>An AES-256 key; the agent's security layer tells it from the other symmetric (3DES) keys.</summary>
+            AES256,
             SYMMETRIC = SymmetricKey,
-            AES256 = SymmetricKey,
             SSL_KT_SYMMETRIC_KEY = SymmetricKey,
             RSA_PUB = PublicKey,
             RSA_PRIV = PrivateKey
