@@ -8,6 +8,7 @@ using Caltavex.Protector.Admin.App.ManagementServer;
 using Caltavex.Backend.Server.Events;
 using Caltavex.Backend.Server.Events.Shadows;
 using Caltavex.Common.Events;
+using EventUtils = Caltavex.Backend.Server.Events.EventUtils;
 
 namespace Caltavex
 {
