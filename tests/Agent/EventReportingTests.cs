@@ -1,0 +1,81 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Xml;
+
+using Caltavex.Backend.Agent.Controller.AgentMain;
+using Caltavex.Backend.Agent.Controller.Incident;
+using Caltavex.Backend.Agent.Controller.Policy;
+using Caltavex.Backend.Agent.Controller.SecurityLayer;
+using Caltavex.Common;
+using Caltavex.Common.Events;
+using Caltavex.Common.Policy;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.DB;
+using Caltavex.Utils.DB.SQLite;
+using Caltavex.Utils.Files;
+using Caltavex.Utils.Trace;
+using Xunit;
+
+namespace Caltavex.Tests.Agent
+{
+    /// <summary>
+    /// The agent's event dispatcher writes a logged event into a session, hands the session to its
+    /// transmitter (here the file share one), drops it from its repository once delivered and
+    /// records the dispatch time. (The unsecure security layer the agent uses under Mono has no
+    /// RC4, so the session's events themselves are dropped there.)
+    /// </summary>
+    public class EventReportingTests
+    {
+        [Fact]
+        public void LoggedEventSessionIsDeliveredToTheShare()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "agent-events-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Tracer tracer = new Tracer(new NullTraceWriter());
+            ISecurityLayer ssl = SecurityLayerFactory.GetInstance();
+            using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048))
+            {
+                ssl.SetKey(rsa.ToXmlString(false), ClientConstants.SSLKeyTypes.RSA_PUB, EncryptionKeyIndexes.EventsPublicKey);
+            }
+            IConfiguration config = new ReadWriteMemoryConfiguration();
+            config[SettingsPolicyProperties.LoggingProperties.ImmediateLogsSend.ToString()] = true;
+            config[SettingsPolicyProperties.LoggingProperties.LoggingRestrictions.ToString()] = "";
+
+            string meta = Path.Combine(dir, "events.db");
+            DBFSFileRepository.CreateSQLiteMetadataDB(meta, "");
+            IFileRepository events = new DBFSFileRepository(tracer, Path.Combine(dir, "events"), "temp",
+                new SQLiteDBProvider(tracer, new DBInfo("", meta, DBProviders.SQLite)), null, config);
+            XmlDocument chain = new XmlDocument();
+            chain.LoadXml(ModulesInitializer.EventDispatcherConsts.ProcessingChainXml);
+            EventDispatcherInfo info = new EventDispatcherInfo();
+            info.DefaultAction = EventActions.Report;
+            info.EventsRepository = events;
+            info.ShadowRepository = events;
+            info.EffectivePolicies = "";
+            info.ProcessingChainInitXml = chain["eventProcessors"];
+            info.ProcessingChainConf = new Dictionary<string, object> { { "tracer", tracer } };
+            info.SlgHeaderInfo = new Hashtable { { Event.Attributes.HeaderClientHost, "host1" } };
+            info.EventSessionEncryptor = new EventSessionEncryptor(
+                ssl.OpenKey(EncryptionKeyIndexes.EventsPublicKey, ClientConstants.SSLEncryptionAlgorithms.SSL_EA_RSA2048), tracer);
+
+            string store = Path.Combine(dir, "datastorage.db");
+            EventDispatcher dispatcher = new EventDispatcher(tracer, new DBDataRepository(new PooledDBManagerFactory(
+                new SQLiteDBProvider(tracer, new DBInfo("", store, DBProviders.SQLite))), tracer), config);
+            dispatcher.StartOffline(info);
+            dispatcher.InitOnlineMode(new FileSystemEventTransmitter(Path.Combine(dir, "out"), Path.Combine(dir, "shadows"), tracer));
+            Event eve = new Event(Event.Ids.AdminUserLogon);
+            Assert.Equal(DispatchResult.Store, dispatcher.Dispatch(eve, null, EventActions.Log, "user"));
+            SpinWait.SpinUntil(() => events.GetFileIds().Count > 0, 5000);
+            dispatcher.SendEvents();
+            SpinWait.SpinUntil(() => events.GetFileIds().Count == 0, 5000);
+            dispatcher.StopWait();
+            Assert.Single(Directory.GetFiles(Path.Combine(dir, "out"), "log_*.slg"));
+            Assert.Empty(events.GetFileIds());
+            Assert.NotNull(dispatcher.LastEventsDispatch);
+        }
+    }
+}
