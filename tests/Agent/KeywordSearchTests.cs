@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Text;
+
+using Caltavex.Backend.Agent.Controller.Classifier.SearchProviders;
+using Caltavex.Common.Events.Inspector;
+using Caltavex.Common.InspectorEntities;
+using Caltavex.Common.Policy.Inspector;
+using Caltavex.Utils;
+using Caltavex.Utils.TextExtraction;
+using Xunit;
+
+namespace Caltavex.Tests.Agent
+{
+    using TokenPatternData = Caltavex.Backend.Agent.Controller.Classifier.SearchProviders.TokenPatternData;
+
+    /// <summary>
+    /// Content inspection: the classifier's keyword provider finds a rule's keywords in an item's
+    /// extracted text, one match per keyword and text with every place it occurs and the
+    /// keyword's weight.
+    /// </summary>
+    public class KeywordSearchTests
+    {
+        [Fact]
+        public void KeywordsAreFoundWithTheirPlacesAndWeights()
+        {
+            RawInfo item = new RawInfo();
+            item.Context = new Context();
+            item.TextBytesList = new List<RawBytes> {
+                new RawBytes(Encoding.Unicode.GetBytes("Project falcon is secret; falcon ships soon."), new RawBytesFSRepository(), true, Encoding.Unicode, "t.txt") };
+            IPattern[] words = { new TokenPatternData("falcon", 11, "5", 1, 1), new TokenPatternData("budget", 12, "3", 1, 1) };
+
+            IList<MatchedItem> found = new SpKeyword().Search(new[] { item }, words);
+
+            MatchedItem match = Assert.Single(found);
+            Assert.Equal(11, match.ItemId);
+            Assert.Equal(5, match.Weight);
+            Assert.Equal(2, match.Locations.Count);
+        }
+    }
+}
