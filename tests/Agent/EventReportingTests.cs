@@ -67,11 +67,13 @@ namespace Caltavex.Tests.Agent
                 new SQLiteDBProvider(tracer, new DBInfo("", store, DBProviders.SQLite))), tracer), config);
             dispatcher.StartOffline(info);
             dispatcher.InitOnlineMode(new FileSystemEventTransmitter(Path.Combine(dir, "out"), Path.Combine(dir, "shadows"), tracer));
-            Event eve = new Event(Event.Ids.AdminUserLogon);
-            Assert.Equal(DispatchResult.Store, dispatcher.Dispatch(eve, null, EventActions.Log, "user"));
-            SpinWait.SpinUntil(() => events.GetFileIds().Count > 0, 5000);
-            dispatcher.SendEvents();
-            SpinWait.SpinUntil(() => events.GetFileIds().Count == 0, 5000);
+            ManualResetEvent sent = new ManualResetEvent(false);
+            dispatcher.LogsSentSuccessfully += () => sent.Set();
+            Assert.Equal(DispatchResult.Store, dispatcher.Dispatch(new Event(Event.Ids.AdminUserLogon), null, EventActions.Log, "user"));
+            for (int i = 0; i < 50 && !sent.WaitOne(200); i++)
+            {
+                dispatcher.SendEvents();
+            }
             dispatcher.StopWait();
             Assert.Single(Directory.GetFiles(Path.Combine(dir, "out"), "log_*.slg"));
             Assert.Empty(events.GetFileIds());
