@@ -12,6 +12,7 @@ using Xunit;
 namespace Caltavex.Tests.Agent
 {
     using TokenPatternData = Caltavex.Backend.Agent.Controller.Classifier.SearchProviders.TokenPatternData;
+    using SpKeyword = Caltavex.Backend.Agent.Controller.Classifier.SearchProviders.SpKeyword;
 
     /// <summary>
     /// Content inspection: the classifier's keyword provider finds a rule's keywords in an item's

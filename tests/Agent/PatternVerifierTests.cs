@@ -3,6 +3,8 @@ using Xunit;
 
 namespace Caltavex.Tests.Agent
 {
+    using LuhnVerifier = Caltavex.Backend.Agent.Controller.Classifier.Verifiers.LuhnVerifier;
+
     /// <summary>
     /// The agent's classifier confirms a matched card number with the weighted check-digit test.
     /// </summary>

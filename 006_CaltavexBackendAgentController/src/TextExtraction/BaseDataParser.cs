@@ -14,7 +14,7 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
     /// reports a format it does not know, and passes GetText and GetContext to that nested parser
     /// while it is active.
     /// </summary>
-    public abstract class BaseDataParser : CAOBase, IDataParser
+    public abstract partial class BaseDataParser : CAOBase, IDataParser
     {
         string name_;
         IDataParser internalParser_ = null;
