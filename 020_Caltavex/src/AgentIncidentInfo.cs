@@ -6,6 +6,9 @@ using Caltavex.Common.Policy.Inspector;
 using System.IO;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
+using Caltavex.Backend.Agent.Controller.Classifier;
+using Caltavex.Backend.Agent.Controller.Policy;
+using Caltavex.Backend.Agent.Controller.TextExtraction;
 
 namespace Caltavex
 {

@@ -7,6 +7,7 @@ using Caltavex.Common.Policy.Inspector;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils;
 using Caltavex.Utils.Collections;
+using Caltavex.Backend.Agent.Controller.AgentMain.Plugins;
 namespace Caltavex
 {
     /// <summary>

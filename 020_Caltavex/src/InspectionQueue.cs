@@ -3,6 +3,7 @@ using System.Threading;
 using Caltavex.Utils;
 using Caltavex.Utils.ThreadPool.PriorityThreadPool;
 using Caltavex.Utils.Trace;
+using Caltavex.Common.DataInspector;
 
 namespace Caltavex
 {

@@ -9,7 +9,7 @@ namespace Caltavex.Common.DataInspector
 	/// <summary>
 	/// Describes the status of files inspection task
 	/// </summary>
-	public class InspectionStatus : IInspectionStatus
+	public partial class InspectionStatus : IInspectionStatus
 	{
         private Exception exception_;
 		private JobStatus jobStatus_;
