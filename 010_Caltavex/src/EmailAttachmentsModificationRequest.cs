@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 using System;
+using Caltavex.Common.DataInspector;
 
 namespace Caltavex
 {

@@ -333,7 +333,7 @@ namespace Caltavex.Utils.Xml
         /// <summary>
         /// Reverses <see cref="XmlEscape"/>: replaces the XML entities of a value by their characters.
         /// </summary>
-        public static string XmlDecodeValue(string value)
+        public static string XmlDecodeValue(this string value)
         {
             if (string.IsNullOrEmpty(value) || value.IndexOf('&') < 0)
             {
