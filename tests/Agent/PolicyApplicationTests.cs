@@ -9,6 +9,7 @@ using Caltavex.Common.Policy;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DB.SQLite;
+using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
 using Xunit;
 
@@ -74,6 +75,18 @@ namespace Caltavex.Tests.Agent
             Assert.Equal(7u, Convert.ToUInt32(stored[0].Id));
             Assert.True(stored[0].HasBody("DLP"));
             Assert.Empty(source.GetPolicies(StorageType.Machine, "PortScan"));
+        }
+
+        [Fact]
+        public void PoliciesAreReadOnlyFromMachineOrCurrentUserStorage()
+        {
+            Tracer tracer = new Tracer(new NullTraceWriter());
+            PooledDBManagerFactory factory = new PooledDBManagerFactory(new SQLiteDBProvider(tracer,
+                new DBInfo("", Path.Combine(Path.GetTempPath(), "agent-policy-" + Guid.NewGuid().ToString("N") + ".db"), DBProviders.SQLite)));
+            DLPPolicyDataSourceDB source = DLPPolicyDataSourceDB.CreateDLPPolicyDataSourceDB(factory, new DBDataRepository(factory, tracer), tracer);
+
+            Assert.Empty(source.GetPolicies(StorageType.User, ""));
+            Assert.Throws<SOperationAbortedException>(() => source.GetPolicies(StorageType.Remote, ""));
         }
     }
 }
