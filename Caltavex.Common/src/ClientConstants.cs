@@ -74,8 +74,9 @@ namespace Caltavex.Common
             PrivateKey,
             BackendClient,
             Internal,
+            /// <summary>An AES-256 key; the agent's security layer tells it from the other symmetric (3DES) keys.</summary>
+            AES256,
             SYMMETRIC = SymmetricKey,
-            AES256 = SymmetricKey,
             SSL_KT_SYMMETRIC_KEY = SymmetricKey,
             RSA_PUB = PublicKey,
             RSA_PRIV = PrivateKey
