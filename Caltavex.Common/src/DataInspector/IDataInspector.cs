@@ -5,10 +5,5 @@ namespace Caltavex.Common.DataInspector
     /// </summary>
     public interface IDataInspector
     {
-        /// <summary>Inspects the job and waits for its decision.</summary>
-        IInspectionStatus Inspect(IInspectionJob job);
-
-        /// <summary>Queues the job for inspection and returns at once.</summary>
-        void BeginInspect(IInspectionJob job);
     }
 }

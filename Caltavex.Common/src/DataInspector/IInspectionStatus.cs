@@ -41,8 +41,5 @@ namespace Caltavex.Common.DataInspector
 
         /// <summary>The data stamp tag the decision gives the data.</summary>
         string DataStampTag { get; }
-
-        /// <summary>The decision of the inspection once it is done.</summary>
-        SecurityDecision Decision { get; }
     }
 }
