@@ -5,7 +5,6 @@ using System.Text;
 using System.Reflection;
 using System.Windows.Forms;
 
-using Common;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.UI.Common.Controls.Basic;

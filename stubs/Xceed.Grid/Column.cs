@@ -112,7 +112,7 @@ namespace Xceed.Grid
         public int MaxWidth { get; set; }
 
         /// <summary>Whether the column shows.</summary>
-        public bool Visible
+        public override bool Visible
         {
             get { return visible_; }
             set { visible_ = value; InvalidateLayout_(); }

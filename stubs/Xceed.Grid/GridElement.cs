@@ -23,6 +23,9 @@ namespace Xceed.Grid
         /// <summary>Data the program keeps with the element.</summary>
         public object Tag { get; set; }
 
+        /// <summary>Whether the element shows.</summary>
+        public abstract bool Visible { get; set; }
+
         /// <summary>The grid the element belongs to, or null.</summary>
         public virtual GridControl GridControl
         {
@@ -198,7 +201,7 @@ namespace Xceed.Grid
         internal Rectangle DisplayBounds;
 
         /// <summary>Whether the element shows.</summary>
-        public virtual bool Visible
+        public override bool Visible
         {
             get { return visible_; }
             set { visible_ = value; if (GridControl != null) { GridControl.InvalidateLayout(); } }

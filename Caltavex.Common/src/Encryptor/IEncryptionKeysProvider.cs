@@ -1,3 +1,5 @@
+using Caltavex.Common.Policy;
+
 namespace Caltavex.Common.Encryptor
 {
     /// <summary>
@@ -5,5 +7,10 @@ namespace Caltavex.Common.Encryptor
     /// </summary>
     public interface IEncryptionKeysProvider
     {
+        /// <summary>The response to the challenge of the computer for a key of the type.</summary>
+        string[] GenerateResponse(EncryptionKeyType keyType, AgentVersion clientVersion, string hostName, string note, string[] challenge);
+
+        /// <summary>Mails the response given to the computer.</summary>
+        void SendEmail(EncryptionKeyType keyType, string hostName, string note, string response);
     }
 }

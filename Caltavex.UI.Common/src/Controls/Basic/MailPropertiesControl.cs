@@ -32,6 +32,7 @@ namespace Caltavex.UI.Common.Controls.Basic
         private const string FROM_LABEL_ = "MailPropertiesControl_From";
         private const string SUBJECT_LABEL_ = "MailPropertiesControl_Subject";
         private const string RECIPIENTS_LABEL_ = "MailPropertiesControl_Recipients";
+        private const string TEST_BUTTON_ = "MailPropertiesControl_Test";
 
         private readonly Label fromLabel_ = new Label();
         private readonly TextBox from_ = new TextBox();
@@ -39,6 +40,7 @@ namespace Caltavex.UI.Common.Controls.Basic
         private readonly TextBox subject_ = new TextBox();
         private readonly Label recipientsLabel_ = new Label();
         private readonly TextBox recipients_ = new TextBox();
+        private readonly Button test_ = new Button();
 
         /// <summary>Raised when the owner is to store a changed list of senders.</summary>
 #pragma warning disable 67
@@ -48,7 +50,7 @@ namespace Caltavex.UI.Common.Controls.Basic
         /// <summary>Raised when a field changes.</summary>
         public event EventGuiStateChangedHandler OnGuiStateChanged;
 
-        /// <summary>Raised when the sender is set to a configured one.</summary>
+        /// <summary>Raised when the user asks to test the sender, a configured one.</summary>
         public event EventValidateMailSender OnValidateMailSender;
 
         /// <summary>Creates the empty control.</summary>
@@ -58,13 +60,14 @@ namespace Caltavex.UI.Common.Controls.Basic
             recipients_.ScrollBars = ScrollBars.Vertical;
             TableLayoutPanel table = new TableLayoutPanel();
             table.Dock = DockStyle.Fill;
-            table.ColumnCount = 2;
+            table.ColumnCount = 3;
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             table.RowStyles.Add(new RowStyle(SizeType.AutoSize));
             table.RowStyles.Add(new RowStyle(SizeType.AutoSize));
             table.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
-            Control[] cells = { fromLabel_, from_, subjectLabel_, subject_, recipientsLabel_, recipients_ };
+            Control[] cells = { fromLabel_, from_, test_, subjectLabel_, subject_, recipientsLabel_, recipients_ };
             foreach (Control cell in cells)
             {
                 cell.Dock = DockStyle.Fill;
@@ -74,7 +77,10 @@ namespace Caltavex.UI.Common.Controls.Basic
                     cell.TextChanged += delegate { GuiStateChanged_(); };
                 }
             }
-            from_.Validating += from_Validating_;
+            table.SetColumnSpan(subject_, 2);
+            table.SetColumnSpan(recipients_, 2);
+            test_.AutoSize = true;
+            test_.Click += test_Click_;
             Controls.Add(table);
         }
 
@@ -112,14 +118,15 @@ namespace Caltavex.UI.Common.Controls.Basic
             fromLabel_.Text = LocalizationUtils.GetString(resourceManager, FROM_LABEL_);
             subjectLabel_.Text = LocalizationUtils.GetString(resourceManager, SUBJECT_LABEL_);
             recipientsLabel_.Text = LocalizationUtils.GetString(resourceManager, RECIPIENTS_LABEL_);
+            test_.Text = LocalizationUtils.GetString(resourceManager, TEST_BUTTON_);
         }
 
-        private void from_Validating_(object sender, CancelEventArgs e)
+        private void test_Click_(object sender, EventArgs e)
         {
             MailSender mailSender = MailMngr == null ? null : MailMngr.GetSender(From);
-            if (mailSender != null && OnValidateMailSender != null && !OnValidateMailSender(mailSender, FindForm()))
+            if (mailSender != null && OnValidateMailSender != null)
             {
-                e.Cancel = true;
+                OnValidateMailSender(mailSender, FindForm());
             }
         }
 

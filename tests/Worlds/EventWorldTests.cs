@@ -1,0 +1,119 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Resources;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Security.Principal;
+using System.Xml;
+using Caltavex.Backend.Console.Events;
+using Caltavex.Common.Events;
+using Caltavex.Common.Login;
+using Caltavex.Common.Queries;
+using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
+using Caltavex.Protector.Admin.UI.Worlds.Events;
+using Caltavex.UI.Common.Features;
+using Caltavex.UI.Common.Utils;
+using Caltavex.UI.Common.Utils.Platform.Worlds;
+using Caltavex.Utils;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.DependencyInjection;
+using Caltavex.Utils.Licensing;
+using Caltavex.Utils.Resources;
+using Caltavex.Utils.Services;
+using Xunit;
+
+namespace Caltavex.Tests.Worlds
+{
+    /// <summary>
+    /// The logs world, built by the worlds manager from what the console registers, lists the
+    /// queries the event reader has, most recently viewed first.
+    /// </summary>
+    public class EventWorldTests
+    {
+        private class Reader_ : RealProxy
+        {
+            private readonly Query[] queries_;
+
+            public Reader_(Query[] queries) : base(typeof(IEventReader))
+            {
+                queries_ = queries;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                if (call.MethodName != "GetAllQueries")
+                {
+                    throw new NotSupportedException(call.MethodName);
+                }
+                return new ReturnMessage(queries_, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private class Login_ : ILogin
+        {
+            public void Login(string userDomain, string userName, string password) { }
+            public IPrincipal GetLoggedInPrincipal() { return new PrivilegedPrincipal(new GenericIdentity("admin"), new AccessRights(), new List<uint>(), new List<uint>(), "Viewer"); }
+            public bool IsInRole(string roleName) { return false; }
+        }
+
+        private static Query Query_(string name, DateTime viewed)
+        {
+            Query query = Query.Create(DataSource.Types.ALL, 1);
+            query.Name = name;
+            query.LastViewedDate = viewed;
+            return query;
+        }
+
+        [Fact]
+        public void LogsWorldListsTheViewedQueriesNewestFirst()
+        {
+            Query[] queries = { Query_("Old", new DateTime(2020, 1, 1)), Query_("Never", TimingUtils.DateTimeNullValue), Query_("Recent", new DateTime(2021, 1, 1)) };
+            string brand = Path.Combine(Path.GetTempPath(), "EventWorldTests");
+            Directory.CreateDirectory(brand);
+            using (ResourceWriter writer = new ResourceWriter(Path.Combine(brand, "Branding.resources")))
+            {
+                MemoryStream background = new MemoryStream();
+                new Bitmap(4, 4).Save(background, ImageFormat.Png);
+                writer.AddResource("WORLDS_BACKGROUND", background.ToArray());
+            }
+            BrandingUtils.BrandDirectory = brand;
+            Query.DatasourceConfig = new DataSourceConfig(new Dictionary<DataSource.Types, DataSource>());
+            DIUtils.InitializeContainer();
+            try
+            {
+                BasicServiceRegistry registry = new BasicServiceRegistry();
+                registry.RegisterService<ILicensingInfo>(new LicensingInfo());
+                registry.RegisterService(new DomainTreeLogic(null, true));
+                DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", registry);
+                DIUtils.AddDependencyInstance("AccessRightsValidator", new AccessRightsValidator(new Login_()));
+                IEventReader reader = (IEventReader)new Reader_(queries).GetTransparentProxy();
+                DIUtils.AddDependencyInstance<IEventReaderClientFactory>(typeof(IEventReaderClientFactory).Name, new EventReaderClientFactory(new ReadWriteMemoryConfiguration(), reader));
+                EventWorld.Initializer initializer = new EventWorld.Initializer();
+                initializer.LoggedInUserName = "admin";
+                initializer.EventSinkURL = "http://127.0.0.1/EventSink.asmx";
+                DIUtils.AddDependencyInstance(typeof(EventWorld.Initializer).FullName, initializer);
+                XmlDocument xml = new XmlDocument();
+                xml.LoadXml("<worlds><world type='Caltavex.Protector.Admin.UI.Worlds.Events.EventWorld, Admin.UI.Worlds.Event'>"
+                    + "<windowConfig dataSourceType='DATA' fetchFullEventOnClick='true'/></world></worlds>");
+                new WorldsManager(new XmlWorldsConfiguration(xml)).GetWorlds(new LicensingInfo());
+
+                SortedList recent = new EventWorldFeaturesInvoker().GetRecentlyViewedQueries();
+
+                Assert.Equal(2, recent.Count);
+                Assert.Equal("Recent", ((RecentlyViewedInformation)recent.GetByIndex(0)).Name);
+                Assert.Equal("Old", ((RecentlyViewedInformation)recent.GetByIndex(1)).Name);
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+                BrandingUtils.BrandDirectory = null;
+                Query.DatasourceConfig = null;
+            }
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Windows.Forms;
+using Caltavex.Common.Reporting;
+using Caltavex.Protector.Admin.UI.Worlds.Reports;
+using Caltavex.UI.Common.Controls.Basic;
+using Caltavex.UI.Common.Controls.Layout;
+using Caltavex.Utils.DependencyInjection;
+using Caltavex.Utils.Resources;
+using Caltavex.Utils.Services;
+using Caltavex.Utils.Trace;
+using Xunit;
+
+namespace Caltavex.Tests.Worlds
+{
+    /// <summary>
+    /// The reports world's schedule dialog stores a recurring schedule that mails the report
+    /// through the configured sender.
+    /// </summary>
+    public class ReportsWorldTests
+    {
+        private class Manager_ : RealProxy
+        {
+            public ReportSchedule Stored;
+
+            public Manager_() : base(typeof(IReportingManager))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                if (call.MethodName == "SetReportSchedule")
+                {
+                    Stored = (ReportSchedule)call.Args[1];
+                }
+                else if (call.MethodName != "GetReportSchedule")
+                {
+                    throw new NotSupportedException(call.MethodName);
+                }
+                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private static T Field_<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        [Fact]
+        public void ScheduleDialogStoresAMailedRecurringSchedule()
+        {
+            DIUtils.InitializeContainer();
+            try
+            {
+                DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", new BasicServiceRegistry());
+                Manager_ manager = new Manager_();
+                ReportsWorld.Initializer initializer = new ReportsWorld.Initializer();
+                initializer.ReceiveSendersListHandler = delegate { return "<mailSenders><mailSender from='reports@example.com' smtpServer='127.0.0.1'/></mailSenders>"; };
+                ReportSchedulerWrapper scheduler = new ReportSchedulerWrapper(TracerFactory.GetTracer(typeof(ReportsWorldTests)), (IReportingManager)manager.GetTransparentProxy(),
+                    LocalizationUtils.OpenResource("Admin.UI.Worlds.Reports.Strings"), initializer);
+                scheduler.Show(ProtectorReport.CreateReport("<report><metadata exportFormats='PDF'/></report>", "7"), null);
+                Form dialog = Field_<Form>(scheduler, "_scheduleDlg");
+                Field_<RadioButton>(dialog, "rbEvery").Checked = true;
+                Field_<LayoutCheckBox>(dialog, "chkPublishByMail").Checked = true;
+                MailPropertiesControl mail = Field_<MailPropertiesControl>(dialog, "mailPropertiesControl");
+                mail.From = "reports@example.com";
+                mail.Recipients = new[] { "admin@example.com" };
+                mail.MailSubject = "Weekly";
+
+                Field_<LayoutXPButton>(dialog, "btnOk").PerformClick();
+
+                Assert.Equal("7", manager.Stored.ReportId);
+                Assert.True(manager.Stored.ScheduleActivated);
+                Assert.Equal("127.0.0.1", manager.Stored.Sender.SmtpServer);
+                Assert.Equal(new[] { "admin@example.com" }, manager.Stored.GetAddressees());
+                Assert.Equal(ReportExportFormats.PDF, manager.Stored.MailFormat);
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+            }
+        }
+    }
+}
