@@ -115,5 +115,18 @@ namespace Caltavex.Tests.Worlds
                 Query.DatasourceConfig = null;
             }
         }
+
+        [Fact]
+        public void FullEventsAreFetchedOnClickOnlyForTheConfiguredSource()
+        {
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml("<world><windowConfig dataSourceType='data' fetchFullEventOnClick='true'/></world>");
+            WindowConfig config = new WindowConfig(xml.DocumentElement);
+
+            Assert.True(config.FetchFullEventOnClick(DataSource.Types.DATA));
+            Assert.False(config.FetchFullEventOnClick(DataSource.Types.DEVICE));
+            xml.LoadXml("<world><windowConfig dataSourceType='DATA' fetchFullEventOnClick='yes'/></world>");
+            Assert.Throws<FormatException>(() => new WindowConfig(xml.DocumentElement));
+        }
     }
 }

@@ -3,14 +3,21 @@ using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
+using System.Xml;
+using Caltavex.Backend.Console.Reporting;
+using Caltavex.Common.Domain;
 using Caltavex.Common.Reporting;
+using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 using Caltavex.Protector.Admin.UI.Worlds.Reports;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
+using Caltavex.UI.Common.Utils.Platform.Worlds;
 using Caltavex.Utils.DependencyInjection;
+using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
+using Xceed.Grid;
 using Xunit;
 
 namespace Caltavex.Tests.Worlds
@@ -24,8 +31,9 @@ namespace Caltavex.Tests.Worlds
         private class Manager_ : RealProxy
         {
             public ReportSchedule Stored;
+            public ProtectorReport[] Reports = new ProtectorReport[0];
 
-            public Manager_() : base(typeof(IReportingManager))
+            public Manager_(Type type) : base(type)
             {
             }
 
@@ -35,6 +43,10 @@ namespace Caltavex.Tests.Worlds
                 if (call.MethodName == "SetReportSchedule")
                 {
                     Stored = (ReportSchedule)call.Args[1];
+                }
+                else if (call.MethodName == "GetAllReports")
+                {
+                    return new ReturnMessage(Reports, null, 0, call.LogicalCallContext, call);
                 }
                 else if (call.MethodName != "GetReportSchedule")
                 {
@@ -56,7 +68,7 @@ namespace Caltavex.Tests.Worlds
             try
             {
                 DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", new BasicServiceRegistry());
-                Manager_ manager = new Manager_();
+                Manager_ manager = new Manager_(typeof(IReportingManager));
                 ReportsWorld.Initializer initializer = new ReportsWorld.Initializer();
                 initializer.ReceiveSendersListHandler = delegate { return "<mailSenders><mailSender from='reports@example.com' smtpServer='127.0.0.1'/></mailSenders>"; };
                 ReportSchedulerWrapper scheduler = new ReportSchedulerWrapper(TracerFactory.GetTracer(typeof(ReportsWorldTests)), (IReportingManager)manager.GetTransparentProxy(),
@@ -77,6 +89,38 @@ namespace Caltavex.Tests.Worlds
                 Assert.Equal("127.0.0.1", manager.Stored.Sender.SmtpServer);
                 Assert.Equal(new[] { "admin@example.com" }, manager.Stored.GetAddressees());
                 Assert.Equal(ReportExportFormats.PDF, manager.Stored.MailFormat);
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+            }
+        }
+
+        [Fact]
+        public void ReportsWorldListsTheStoredReports()
+        {
+            DIUtils.InitializeContainer();
+            try
+            {
+                Manager_ manager = new Manager_(typeof(IReportingManager));
+                manager.Reports = new[] { ProtectorReport.CreateReport("<report><metadata name='Weekly incidents'/></report>", "1") };
+                BasicServiceRegistry registry = new BasicServiceRegistry();
+                registry.RegisterService(new ReportingManagerErrorsAdapter(TracerFactory.GetTracer(typeof(ReportsWorldTests)), (IReportingManager)manager.GetTransparentProxy()));
+                registry.RegisterService<IDomainManager>((IDomainManager)new Manager_(typeof(IDomainManager)).GetTransparentProxy());
+                registry.RegisterService(new DomainTreeLogic(null, true));
+                DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", registry);
+                DIUtils.AddDependencyInstance(typeof(ReportsWorld.Initializer).FullName, new ReportsWorld.Initializer());
+                XmlDocument xml = new XmlDocument();
+                xml.LoadXml("<worlds><world type='Caltavex.Protector.Admin.UI.Worlds.Reports.ReportsWorld, Admin.UI.Worlds.Reports'/></worlds>");
+                IWorld world = new WorldsManager(new XmlWorldsConfiguration(xml)).GetWorlds(new LicensingInfo())["ReportsWorld"];
+
+                using (Form form = new Form())
+                {
+                    form.Controls.Add(world.Control);
+                    form.Show();
+                    GridControl grid = Field_<GridControl>(world, "grid_");
+                    Assert.Equal("Weekly incidents", Assert.Single(grid.DataRows).Cells[0].Value);
+                }
             }
             finally
             {

@@ -22,9 +22,10 @@ namespace Caltavex.Common.Reporting
         {
         }
 
-        /// <summary>Reads a schedule from its XML.</summary>
+        /// <summary>Reads a schedule from its XML; null for none (an empty text, as a report without a schedule carries).</summary>
         public static ReportSchedule GetSchedule(string xml)
         {
+            if (string.IsNullOrEmpty(xml)) return null;
             XmlElement element = XmlUtils.LoadXml(xml).DocumentElement;
             ReportSchedule schedule = new ReportSchedule();
             string reportId = element.GetAttribute("reportId");
