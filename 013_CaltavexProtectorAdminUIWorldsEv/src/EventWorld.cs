@@ -236,7 +236,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 				foreach (DataSource.Types type in Enum.GetValues(typeof(DataSource.Types)))
 				{
 					DataSource tmpDataSource = Query.DatasourceConfig[type];
-					if (tmpDataSource != null && tmpDataSource.Visible)
+					if (tmpDataSource != null && tmpDataSource.Visible && !visibleTypes.ContainsValue(type))
 					{
                         bool enabled = false;
                         foreach (ApplicationFeatures appFeature in enabledAppFeatures)

@@ -715,7 +715,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 
             // A data source is listed only if it is configured, visible, and shares at least one
             // bit with an enabled licence feature.
-            foreach (DataSource.Types item in Enum.GetValues(typeof(DataSource.Types)))
+            foreach (DataSource.Types item in new HashSet<DataSource.Types>((DataSource.Types[])Enum.GetValues(typeof(DataSource.Types))))
             {
                 DataSource dataSource = Query.DatasourceConfig[item];
                 if (dataSource == null || dataSource.Visible == false)

@@ -9,6 +9,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Security.Principal;
 using System.Xml;
+using Caltavex.Backend.Console.Common;
 using Caltavex.Backend.Console.Events;
 using Caltavex.Common.Events;
 using Caltavex.Common.Login;
@@ -24,6 +25,7 @@ using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
+using Caltavex.Utils.Xml;
 using Xunit;
 
 namespace Caltavex.Tests.Worlds
@@ -51,6 +53,20 @@ namespace Caltavex.Tests.Worlds
                     throw new NotSupportedException(call.MethodName);
                 }
                 return new ReturnMessage(queries_, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private class Licence_ : RealProxy
+        {
+            public Licence_() : base(typeof(ILicensingInfo))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                object result = call.MethodName == "GetEnabledFeatures" ? new List<string> { "Protector" } : (object)(call.MethodName == "IsFeatureEnabled");
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
 
@@ -82,17 +98,24 @@ namespace Caltavex.Tests.Worlds
                 writer.AddResource("WORLDS_BACKGROUND", background.ToArray());
             }
             BrandingUtils.BrandDirectory = brand;
-            Query.DatasourceConfig = new DataSourceConfig(new Dictionary<DataSource.Types, DataSource>());
+            Query.DatasourceConfig = new DataSourceConfig(XmlUtils.LoadXml("<dataSources><dataSource type='Device' requiredFeature='Protector' index='1'>"
+                + "<column name='Time' type='System.DateTime' metadata='EventTimeGMT'/></dataSource></dataSources>").DocumentElement);
             DIUtils.InitializeContainer();
             try
             {
                 BasicServiceRegistry registry = new BasicServiceRegistry();
-                registry.RegisterService<ILicensingInfo>(new LicensingInfo());
+                registry.RegisterService<ILicensingInfo>((ILicensingInfo)new Licence_().GetTransparentProxy());
                 registry.RegisterService(new DomainTreeLogic(null, true));
+                File.WriteAllText(Path.Combine(brand, "vendors.xml"), "<Vendors/>");
+                registry.RegisterService(new XmlVendorMapper(Path.Combine(brand, "vendors.xml")));
                 DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", registry);
                 DIUtils.AddDependencyInstance("AccessRightsValidator", new AccessRightsValidator(new Login_()));
                 IEventReader reader = (IEventReader)new Reader_(queries).GetTransparentProxy();
-                DIUtils.AddDependencyInstance<IEventReaderClientFactory>(typeof(IEventReaderClientFactory).Name, new EventReaderClientFactory(new ReadWriteMemoryConfiguration(), reader));
+                ReadWriteMemoryConfiguration config = new ReadWriteMemoryConfiguration();
+                config["eventReaderUIPageSize"] = 50;
+                config["eventReaderUIPageCount"] = 1;
+                config["eventReaderDataSourcePageCount"] = 1;
+                DIUtils.AddDependencyInstance<IEventReaderClientFactory>(typeof(IEventReaderClientFactory).Name, new EventReaderClientFactory(config, reader));
                 EventWorld.Initializer initializer = new EventWorld.Initializer();
                 initializer.LoggedInUserName = "admin";
                 initializer.EventSinkURL = "http://127.0.0.1/EventSink.asmx";
@@ -100,7 +123,8 @@ namespace Caltavex.Tests.Worlds
                 XmlDocument xml = new XmlDocument();
                 xml.LoadXml("<worlds><world type='Caltavex.Protector.Admin.UI.Worlds.Events.EventWorld, Admin.UI.Worlds.Event'>"
                     + "<windowConfig dataSourceType='DATA' fetchFullEventOnClick='true'/></world></worlds>");
-                new WorldsManager(new XmlWorldsConfiguration(xml)).GetWorlds(new LicensingInfo());
+                EventWorld world = (EventWorld)new WorldsManager(new XmlWorldsConfiguration(xml)).GetWorlds(new LicensingInfo())["EventsWorld"];
+                Assert.Single(world.PagesControl);
 
                 SortedList recent = new EventWorldFeaturesInvoker().GetRecentlyViewedQueries();
 
