@@ -61,8 +61,8 @@ namespace Caltavex.Tests.Worlds
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        [Fact]
-        public void ScheduleDialogStoresAMailedRecurringSchedule()
+        /// <summary>Opens the schedule dialog of report 7 for a recurring schedule mailed to the recipients, and presses OK.</summary>
+        private static ReportSchedule Schedule_(string[] recipients)
         {
             DIUtils.InitializeContainer();
             try
@@ -79,21 +79,35 @@ namespace Caltavex.Tests.Worlds
                 Field_<LayoutCheckBox>(dialog, "chkPublishByMail").Checked = true;
                 MailPropertiesControl mail = Field_<MailPropertiesControl>(dialog, "mailPropertiesControl");
                 mail.From = "reports@example.com";
-                mail.Recipients = new[] { "admin@example.com" };
+                mail.Recipients = recipients;
                 mail.MailSubject = "Weekly";
 
                 Field_<LayoutXPButton>(dialog, "btnOk").PerformClick();
-
-                Assert.Equal("7", manager.Stored.ReportId);
-                Assert.True(manager.Stored.ScheduleActivated);
-                Assert.Equal("127.0.0.1", manager.Stored.Sender.SmtpServer);
-                Assert.Equal(new[] { "admin@example.com" }, manager.Stored.GetAddressees());
-                Assert.Equal(ReportExportFormats.PDF, manager.Stored.MailFormat);
+                dialog.Dispose();
+                return manager.Stored;
             }
             finally
             {
                 DIUtils.CloseContainer();
             }
+        }
+
+        [Fact]
+        public void ScheduleDialogStoresAMailedRecurringSchedule()
+        {
+            ReportSchedule stored = Schedule_(new[] { "admin@example.com" });
+
+            Assert.Equal("7", stored.ReportId);
+            Assert.True(stored.ScheduleActivated);
+            Assert.Equal("127.0.0.1", stored.Sender.SmtpServer);
+            Assert.Equal(new[] { "admin@example.com" }, stored.GetAddressees());
+            Assert.Equal(ReportExportFormats.PDF, stored.MailFormat);
+        }
+
+        [Fact]
+        public void ScheduleDialogRefusesMailWithoutRecipients()
+        {
+            Assert.Null(Schedule_(new string[0]));
         }
 
         [Fact]
