@@ -14,6 +14,7 @@ using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Trace;
 using Caltavex.Common.Cluster;
 using Caltavex.Backend.Server.Cluster;
+using Caltavex.Backend.Server.Policy.Publishing;
 
 namespace Caltavex
 {

@@ -5,6 +5,8 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 
+using Caltavex.Backend.Agent.Controller.Policy;
+using Caltavex.Backend.Server.Policy;
 using Caltavex.Backend.Server.Policy.Publishing;
 using Caltavex.Common;
 using Caltavex.Common.Agent;

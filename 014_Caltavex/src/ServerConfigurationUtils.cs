@@ -20,6 +20,8 @@ namespace Caltavex
 	using Common.Cluster;
 	using Backend.Server.Events;
 	using Backend.Server.Cluster;
+	using Backend.Server.Domain;
+	using Protector.Admin.App.ManagementServer;
 	using Utils;
 	using Utils.Xml;
 	using Utils.Trace;

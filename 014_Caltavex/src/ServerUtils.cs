@@ -26,11 +26,8 @@ using Caltavex.Utils.WinOS;
 using Caltavex;
 using Caltavex.Backend.Server;
 using Caltavex.Backend.Server.Events;
-using Caltavex.Backend.Server.Events.Handlers;
 using Caltavex.Backend.Server.Events.Actions;
-using Caltavex.Backend.Server.Environments;
-using Caltavex.Backend.Server.Environments.Filters;
-using Caltavex.Backend.Server.Policy.VirtualPolicy;
+using Caltavex.Backend.Server.Policy;
 using Caltavex.Backend.Server.Policy.Publishing;
 using Caltavex.Backend.Server.Secrets;
 using Caltavex.Common.Domain;
@@ -39,6 +36,7 @@ using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Secrets;
 using Caltavex.Common;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 
 namespace Caltavex

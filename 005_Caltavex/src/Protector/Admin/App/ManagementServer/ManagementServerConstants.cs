@@ -391,6 +391,26 @@ namespace Caltavex.Protector.Admin.App.ManagementServer
 			}
 		}
         /// <summary>
+        /// GatewayInstallDirectory: the web gateway's install files, beside the client's
+        /// </summary>
+        public static string GatewayInstallDirectory
+        {
+            get
+            {
+                return Path.Combine(Path.Combine(BinDirectory, "..\\"), "gateway");
+            }
+        }
+        /// <summary>
+        /// ReverseProxyInstallDirectory: the reverse proxy's install files, beside the client's
+        /// </summary>
+        public static string ReverseProxyInstallDirectory
+        {
+            get
+            {
+                return Path.Combine(Path.Combine(BinDirectory, "..\\"), "reverseproxy");
+            }
+        }
+        /// <summary>
         /// ConsoleInstallDirectoryName
         /// </summary>
         public static readonly string ConsoleInstallDirectoryName;
