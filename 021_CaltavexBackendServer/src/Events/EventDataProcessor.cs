@@ -17,6 +17,7 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using Caltavex.Common.Policy;
+using Caltavex.Backend.Server.Domain;
 
 
 namespace Caltavex.Backend.Server.Events
@@ -499,7 +500,7 @@ namespace Caltavex.Backend.Server.Events
 	        {
 	            string diskSize =
 	                eventLocalizer_.FormatStorageSize((ulong) ev.GetLongValue(Event.Attributes.DiskSize),
-	                                                  StorageSizeUnits.Mega);
+	                                                  StorageSizeUnits.MB);
 
 	            string_builder.AppendFormat(diskSizeFormat_, diskSize);
 	        }
@@ -566,7 +567,7 @@ namespace Caltavex.Backend.Server.Events
 
 			string eventDuration =
 				string.Format(remoteFileLoggingDetailsFormat_,
-					eventLocalizer_.FormatStorageSize((ulong)ev.GetLongValue(Event.Attributes.DiskSize), StorageSizeUnits.Mega),
+					eventLocalizer_.FormatStorageSize((ulong)ev.GetLongValue(Event.Attributes.DiskSize), StorageSizeUnits.MB),
 					ev[Event.Attributes.RemoteComputer],
 					ev[Event.Attributes.FileRemoteAccessLocal]);
 

@@ -11,8 +11,6 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Queries;
 using Caltavex.Common.Reporting;
-using Caltavex.DBPolicyDataSource;
-using Caltavex.DBPolicyDataSource.Inspector;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DependencyInjection;
@@ -21,6 +19,7 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex.Backend.Server.Reporting
 {
@@ -45,7 +44,7 @@ namespace Caltavex.Backend.Server.Reporting
 
         private PredicateSideBarBuilder sidebarBuilder_;
         private string[] logsQueryList_;
-        private DBPolicyDataSource.DBPolicyDataSource policyDataSource_;
+        private DBPolicyDataSource policyDataSource_;
         private string classificationName_;
         #endregion
 
@@ -56,7 +55,7 @@ namespace Caltavex.Backend.Server.Reporting
         {
             base.InitGenerator(tracer, layout, description, config);
             IServiceRegistry sr = DIUtils.GetComponent<IServiceRegistry>("commonServiceRegistry");
-            policyDataSource_ = sr.GetService<DBPolicyDataSource.DBPolicyDataSource>("PolicyDataSource");
+            policyDataSource_ = sr.GetService<DBPolicyDataSource>("PolicyDataSource");
         }
 
         public override void GenerateHtmlReport(string filter, DBManager dbMng, string filePath)

@@ -16,6 +16,7 @@ using Caltavex.Common;
 using System.Xml.XPath;
 using System;
 using System.Data;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex.Backend.Server.Reporting
 {
@@ -873,7 +874,7 @@ namespace Caltavex.Backend.Server.Reporting
 			columns.Add(
 				builder.ColumnExpression(
 				builder.FuncConcat(
-					new[]
+					new IExpression[]
 						{
 							builder.FuncIf(
 							builder.UnaryPred(UnOperators.IsNull, builder.ColumnName(FileEventsProperties.FileOperation.ToString())),
@@ -987,7 +988,7 @@ namespace Caltavex.Backend.Server.Reporting
 					columns.Add(
 						builder.ColumnExpression(
 						builder.FuncConcat(
-							new[]
+							new IExpression[]
 								{
 									builder.FuncIf(
 									builder.UnaryPred(UnOperators.IsNull, builder.ColumnName(FileEventsProperties.FileOperation.ToString())),

@@ -404,7 +404,9 @@ namespace Caltavex.Common.Events
             UserLogout = 221,
             WEB_CONSOLE_USER_LOGGED_OFF_SUCCESSFULLY = 222,
             WEB_CONSOLE_USER_LOGIN_SUCCESSFUL = 223,
-            InPlaceEncryptionDecryptionSessionKeyExchanged = 224
+            InPlaceEncryptionDecryptionSessionKeyExchanged = 224,
+            OptionalNotificationShown = 225,
+            DataControlReportEvents = 226
         }
 
         /// <summary>Where an event comes from or what it is about.</summary>
@@ -567,6 +569,16 @@ namespace Caltavex.Common.Events
 
         /// <summary>Creates a log event of the given id and scope.</summary>
         public Event(Ids id, Scopes scope) : this(id, Types.Log, scope, null)
+        {
+        }
+
+        /// <summary>
+        /// Creates an event stamped with the current time, of the type an event action gives: an
+        /// alert for an action that alerts, else a log.
+        /// </summary>
+        public Event(Ids id, Policy.EventActions action, Scopes scope, string user)
+            : this(id, (action & (Policy.EventActions.Alert | Policy.EventActions.AlertOnly | Policy.EventActions.AlertOnLog |
+                Policy.EventActions.RemoteAlert)) != 0 ? Types.Alert : Types.Log, scope, user)
         {
         }
 
