@@ -40,7 +40,7 @@ namespace Caltavex
 	/// Use this class to obtain server application common objects instances,
 	/// such as DB provider, configuration store, remoting configuration, etc.
 	/// </summary>
-	public abstract class ServerConfigurationUtils
+	public abstract partial class ServerConfigurationUtils
 	{
 		#region Public types
 

@@ -1339,7 +1339,7 @@ namespace Caltavex
             // is always set on the inner native object, while the wrapper is what gets returned,
             // so encrypted items are still decrypted. An enum value that matches no case leaves
             // the table name empty.
-            IConfiguration dbConfig = ServerConfigurationUtils.GetDBConfiguration(tracer, dbManager, tableName, null).Unwrap();
+            IConfiguration dbConfig = (IConfiguration)ServerConfigurationUtils.GetDBConfiguration(tracer, dbManager, tableName, null).Unwrap();
 
             ReadWriteDBConfiguration nativeDBConfig = dbConfig as ReadWriteDBConfiguration;
             IConfiguration resultConfig = nativeDBConfig;

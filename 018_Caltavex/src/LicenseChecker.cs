@@ -6,6 +6,7 @@ using System.Xml;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
+using Caltavex.Backend.Server.Domain;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;

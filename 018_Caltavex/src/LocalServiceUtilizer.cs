@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Security.AccessControl;
-using Caltavex.Admin.DBMaintenance.Common;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Events;

@@ -10,7 +10,6 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common.Domain;
-using Caltavex.Backend.Server.Database;
 
 namespace Caltavex
 {

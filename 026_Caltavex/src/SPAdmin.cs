@@ -14,7 +14,9 @@ using System.Xml;
 
 using Caltavex.Backend.Server;
 using Caltavex.Backend.Server.Authentication;
+using Caltavex.Backend.Server.Cluster;
 using Caltavex.Backend.Server.DB;
+using Caltavex.Backend.Server.Domain;
 using Caltavex.Backend.Server.Events;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Common;
@@ -24,6 +26,7 @@ using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.Secrets;
+using Caltavex.Protector.Admin.App.ManagementServer;
 using Caltavex.Utils;
 using Caltavex.Utils.Broadcast;
 using Caltavex.Utils.Config;

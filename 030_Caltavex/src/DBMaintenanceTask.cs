@@ -6,7 +6,6 @@ using Caltavex.Utils.Scheduler;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using Caltavex.Common.Events;
-using Caltavex.Backend.Configuration;
 
 
 namespace Caltavex {

@@ -7,7 +7,6 @@ using Caltavex.Utils.Xml;
 using Caltavex.Utils.Scheduler;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Common.Events;
-using Caltavex.Backend.Configuration;
 
 namespace Caltavex {
     public class ServerConfigurationBackuper : IInitializableScheduledTask {

@@ -884,7 +884,7 @@ namespace Caltavex
         private IConfiguration GetDBConfig_(DBInfo dbInfo, DBManager dbMgr)
         {
             //get the configuration from the DB
-            return ServerConfigurationUtils.GetDBServerConfiguration(this.tracer_, dbMgr, null,
+            return (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(this.tracer_, dbMgr, null,
                                                                      Encoding.Unicode.GetBytes(dbInfo.Password)).Unwrap();
         }
 

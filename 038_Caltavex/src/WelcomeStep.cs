@@ -239,7 +239,7 @@ namespace Caltavex
             }
 
             using (DBManager dbManager = new DBManager(DBProviderFactory.GetDBProvider(tracer_, dbInfo_), tracer_))
-            using (var config = ServerConfigurationUtils.GetDBServerConfiguration(tracer_, dbManager, null, Encoding.Unicode.GetBytes(dbInfo_.Password)).Unwrap())
+            using (var config = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(tracer_, dbManager, null, Encoding.Unicode.GetBytes(dbInfo_.Password)).Unwrap())
             {
                 // Starts as LicenseDoesntExist so that a missing key or any read failure below
                 // ends in the license dialog rather than in moving on.
@@ -523,7 +523,7 @@ namespace Caltavex
                 bool isAllValid = true;
                 bool isWithWarnings = false;
                 using (DBManager dbManager = new DBManager(DBProviderFactory.GetDBProvider(tracer_, dbInfo_), tracer_))
-                using (IConfiguration dbConfig = ServerConfigurationUtils.GetDBServerConfiguration(tracer_, dbManager, null, Encoding.Unicode.GetBytes(dbInfo_.Password)).Unwrap())
+                using (IConfiguration dbConfig = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(tracer_, dbManager, null, Encoding.Unicode.GetBytes(dbInfo_.Password)).Unwrap())
                 {
                     foreach (IUpgradeValidator validator in validatorList)
                     {
@@ -801,7 +801,7 @@ namespace Caltavex
         {
             IDBProvider dbProvider = DBProviderFactory.GetDBProvider(tracer_, dbInfo_);
             using (PooledDBManagerFactory pooledDBManagerFactory = PooledDBManagerFactory.Instance(tracer_, dbProvider))
-            using (IConfiguration dbConfig = ServerConfigurationUtils.GetDBServerConfiguration(tracer_, pooledDBManagerFactory.AcquireConnectedDBManager(), null).Unwrap())
+            using (IConfiguration dbConfig = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(tracer_, pooledDBManagerFactory.AcquireConnectedDBManager(), null).Unwrap())
             using (IConfiguration builtInPolicyDefaultSettingsConfig = new ReadWriteMemoryConfiguration())
             {
                 // In-memory layer supplying the built-in policy settings name that the layered

@@ -16,8 +16,7 @@ namespace Caltavex {
     using Caltavex.Backend.Server;
     using Caltavex.Backend.Server.DB;
     using Caltavex.Common.Events;
-    using Caltavex.AdminServer;
-    using Caltavex.Backend.Server.Services;
+    using Caltavex.Protector.Admin.App.ManagementServer;
     using Caltavex.Utils.Broadcast;
 
     internal class RestoreTool {
@@ -216,7 +215,7 @@ namespace Caltavex {
         }
 
         private static void UpdatingConfiguration_(DBManager dbManager) {
-            using(IConfiguration conf = ServerConfigurationUtils.GetDBAdminConfiguration(tracer_, dbManager, null).Unwrap()) {
+            using(IConfiguration conf = (IConfiguration)ServerConfigurationUtils.GetDBAdminConfiguration(tracer_, dbManager, null).Unwrap()) {
                 // The timestamps are written while holding the modification lock. If a write
                 // throws, ReleaseModificationLock is not reached; only the disposal of conf
                 // follows.

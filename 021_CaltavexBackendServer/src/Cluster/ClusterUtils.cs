@@ -24,5 +24,19 @@ namespace Caltavex.Backend.Server.Cluster
         {
             get { return ClusterNodeRole.Management; }
         }
+
+        /// <summary>
+        /// Gets the ID of a node serving in a role including the given one. The nodes table keeps
+        /// no role: every node there is a management node.
+        /// </summary>
+        /// <exception cref="NodeNotFoundException">No such node in that role.</exception>
+        public static int GetNodeID(this ClusterNodeDataSource dataSource, string serverName, ClusterNodeRole role)
+        {
+            if ((ClusterNodeRole.Management & role) != role)
+            {
+                throw new NodeNotFoundException(serverName, "No node serves in the role " + role);
+            }
+            return dataSource.GetNodeID(serverName);
+        }
     }
 }

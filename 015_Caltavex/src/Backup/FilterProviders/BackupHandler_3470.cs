@@ -56,7 +56,7 @@ namespace Caltavex.Backup.FilterProviders
             {
                 // The configuration is read through a DB manager that this method owns, so the
                 // finally block disposes it even when reading a key throws.
-                using (IConfiguration cfg = ServerConfigurationUtils.GetDBServerConfiguration(tracer_, dbMgr, null).Unwrap())
+                using (IConfiguration cfg = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(tracer_, dbMgr, null).Unwrap())
                 {
                     secretKeys["policySym"] = (string)cfg["policySymKey"];
                     secretKeys["policyRsa"] = (string)cfg["policyRsaConfig"];

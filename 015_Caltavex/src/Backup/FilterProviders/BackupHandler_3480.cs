@@ -52,7 +52,7 @@ namespace Caltavex.Backup.FilterProviders
             DBManager dbMgr = GetDBManager_();
             try
             {
-                using (IConfiguration cfg = ServerConfigurationUtils.GetDBServerConfiguration(tracer_, dbMgr, null).Unwrap())
+                using (IConfiguration cfg = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(tracer_, dbMgr, null).Unwrap())
                 {
                     secretKeys["policySym"] = (string)cfg["policySymKey"];
                     secretKeys["policyRsa"] = (string)cfg["policyRsaConfig"];
