@@ -7,10 +7,11 @@ using Caltavex.Utils.Crypto;
 using Caltavex.Common.Secrets;
 
 using System;
-using Caltavex.Backend.Server.ReportNotification;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.Domain;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex
 {

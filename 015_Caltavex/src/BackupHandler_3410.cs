@@ -10,8 +10,9 @@ using Caltavex.Common.Secrets;
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Caltavex.Backend.Server.ExtendedPolicy;
-using DBConstants = Caltavex.Backend.Server.DB.DBConstants;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Policy;
+using DBConstants = Caltavex.Utils.DB.DBConstants;
 
 namespace Caltavex
 {

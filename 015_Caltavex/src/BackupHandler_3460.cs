@@ -13,6 +13,8 @@ using System;
 using System.IO;
 using System.Data;
 using System.Collections.Generic;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex
 {
@@ -42,7 +44,7 @@ namespace Caltavex
 
             try
             {
-				Caltavex.Backend.Server.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
+				Caltavex.Backend.Console.Policy.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
 
                 Caltavex.Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 

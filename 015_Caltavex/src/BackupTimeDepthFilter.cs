@@ -11,6 +11,9 @@ using Caltavex.Common.Reporting;
 using Caltavex.Common.Secrets;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
+using Caltavex.Backend.Console.Policy;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex
 {

@@ -14,6 +14,9 @@ using Caltavex.Common.Secrets;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Common.Domain;
 using Caltavex.Common;
+using Caltavex.Backend.Console.Policy;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex
 {
@@ -405,7 +408,7 @@ namespace Caltavex
             secretKeys["dbInfo"] = Caltavex.Utils.Xml.XmlUtils.ToString(this.dbInfo_.LegacyToXml(true).DocumentElement, true);
 
             using (DBManager dbMgr = GetDBManager_())
-            using (IConfiguration config = (IConfiguration)Caltavex.Backend.Server.ServerConfigurationUtils.GetDBServerConfiguration(tracer_, dbMgr, null).Unwrap())
+            using (IConfiguration config = (IConfiguration)Caltavex.ServerConfigurationUtils.GetDBServerConfiguration(tracer_, dbMgr, null).Unwrap())
             {
                 secretKeys["policySym"] = (string) config["policySymKey"];
                 secretKeys["policyRsa"] = (string) config["policyRsaConfig"];
@@ -816,7 +819,7 @@ namespace Caltavex
                         tableName = "scheduledreports";
                         break;
                 }
-                object dbConfig = Caltavex.Backend.Server.ServerConfigurationUtils.GetDBConfiguration(tracer_, dbMgr, tableName, null).Unwrap();
+                object dbConfig = Caltavex.ServerConfigurationUtils.GetDBConfiguration(tracer_, dbMgr, tableName, null).Unwrap();
                 ReadWriteDBConfiguration rwDbConfig = dbConfig as ReadWriteDBConfiguration;
                 IConfiguration tempConfig = rwDbConfig;
 

@@ -16,13 +16,12 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.WinOS;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server;
-using Caltavex.Backend.Server.Logging;
 using Caltavex.Common.Events;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Common.Reporting;
 using Caltavex.Utils;
-using Caltavex.Backend.Server.WinServices.License;
 using Caltavex.Common.Policy;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex
 {

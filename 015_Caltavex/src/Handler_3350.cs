@@ -14,6 +14,7 @@ using Caltavex.Utils.DB;
 
 using Caltavex.Common.Secrets;
 using Caltavex.Backend.Server.DB;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex
 {

@@ -7,6 +7,7 @@ using Caltavex.Utils.Resources;
 
 using Caltavex.Utils.Exceptions;
 using Caltavex.Backend.Server.DB;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex
 {

@@ -16,8 +16,9 @@ using Caltavex.Utils.Exceptions;
 using SystemErrors = Caltavex.Utils.Exceptions.Errors;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.WinOS;
+using Caltavex.Backend.Server.Policy;
 
-using ManagementServerConstants = Caltavex.Admin.App.ServerConstants.Constants;
+using ManagementServerConstants = Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants;
 
 namespace Caltavex
 {

@@ -14,7 +14,6 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Broadcast;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Scheduler;
-using Caltavex.Backend.Server.DB.Utils;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Resources;
 

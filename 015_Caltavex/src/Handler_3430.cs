@@ -11,9 +11,9 @@ using Caltavex.Utils.Broadcast;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
-using Caltavex.Backend.Server.DB.Utils;
 using Caltavex.Utils.Config;
 using Caltavex.Common.Policy.Inspector;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex
 {

@@ -18,8 +18,8 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Scheduler;
-using Caltavex.Backend.Server.DB.Utils;
 using Caltavex.Common.Policy.Inspector;
+using Caltavex.Backend.Server.Policy;
 
 
 namespace Caltavex

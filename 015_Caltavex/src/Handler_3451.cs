@@ -5,14 +5,11 @@ using System.Data;
 using System.IO;
 using System.Xml;
 
-using Caltavex.Backend.Server.Cryptography;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server.Reporting;
-using Caltavex.Backend.Server.Services;
 using Caltavex.Common;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Reporting;
-using Caltavex.DB.DDL.Tables;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;
 using Caltavex.Utils.DB;

@@ -5,15 +5,12 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-using Caltavex.Backend.Server.Cryptography;
 using Caltavex.Backend.Server.DB;
-using Caltavex.Backend.Server.Services;
 using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Secrets;
-using Caltavex.DB.DDL.Tables;
 using Caltavex.Utils.Broadcast;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Crypto;

@@ -14,7 +14,7 @@ using Caltavex.Utils.Trace;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Events;
 using Caltavex.Utils.Xml;
-using Caltavex.AdminApp.Common;
+using Caltavex.Backend.Server.Cluster;
 
 namespace Caltavex
 {

@@ -10,7 +10,6 @@ using Caltavex.Common;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backup.FilterProviders;
 using Caltavex.Common.Events;
-using Caltavex.AdminApp.Common;
 
 namespace Caltavex
 {

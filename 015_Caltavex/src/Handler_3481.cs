@@ -1,7 +1,6 @@
 using System;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Backend.Server.DB;
-using Caltavex.AdminApp.Common;
 
 namespace Caltavex
 {

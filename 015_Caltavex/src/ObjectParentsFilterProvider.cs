@@ -10,6 +10,8 @@ using Caltavex.Common.Reporting;
 using Caltavex.Common.Secrets;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
+using Caltavex.Backend.Console.Policy;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex
 {

@@ -6,18 +6,8 @@ using System.Resources;
 using System.Security.Cryptography;
 using System.Text;
 using Caltavex.Backend.Server.Cluster;
-using Caltavex.Backend.Server.Cluster.Logging;
-using Caltavex.Backend.Server.Cluster.Reporting;
-using Caltavex.Backend.Server.Enumerations;
 using Caltavex.Backend.Server.Events;
-using Caltavex.Backend.Server.EventsEx;
-using Caltavex.Backend.Server.Exceptions;
-using Caltavex.Backend.Server.Exceptions.Users;
-using Caltavex.Backend.Server.Exceptions.Cluster;
-using Caltavex.Backend.Server.Policies;
 using Caltavex.Backend.Server.Reporting;
-using Caltavex.Backend.Server.Tasks;
-using Caltavex.Backend.Server.Utils;
 using Caltavex.Common;
 using Caltavex.Common.Cluster;
 using Caltavex.Common.Policy;
@@ -36,6 +26,8 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using System.Xml;
 using Caltavex.Utils.WinOS;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex
 {

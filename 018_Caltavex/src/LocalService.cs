@@ -39,12 +39,9 @@ using Common = Caltavex.Common;
 using Backend = Caltavex.Backend.Server;
 using Caltavex.Backend.Server;
 using Caltavex.Backend.Server.Domain;
-using Caltavex.Backend.Server.Security;
-using Caltavex.Backend.Server.Download;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server.Cluster;
 using Caltavex.Backend.Server.Reporting;
-using Caltavex.Backend.Server.Versioning;
 using Caltavex.Backend.Server.Secrets;
 using Caltavex.Backend.Server.Events;
 using Caltavex.Backend.Server.Authentication;
@@ -54,11 +51,11 @@ using Caltavex.Utils.Services;
 using Caltavex.Utils.Remoting;
 using Caltavex.Common.Mail;
 using Caltavex.Utils.DB;
-using Caltavex.Backend.Server.SCCConfig;
 using Caltavex.Utils.IIS;
 using Caltavex.Common.Cluster;
 
 using Caltavex.Utils.DependencyInjection;
+using Caltavex.Backend.Server.Policy;
 
 using RegexSearchReplace = Caltavex.Utils.TextUtils.RegexSearchReplace;
 

@@ -11,6 +11,7 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
+using Caltavex.Backend.Server;
 
 namespace Caltavex
 {

@@ -23,7 +23,7 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;
 
 using ClientInformation=Caltavex.Common.Domain.ClientInformation;
-using ManagementServerConstants=Caltavex.Admin.App.ServerConstants.ManagementServerConstants;
+using ManagementServerConstants=Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants;
 
 namespace Caltavex
 {

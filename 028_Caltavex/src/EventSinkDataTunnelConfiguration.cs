@@ -20,10 +20,10 @@ namespace Caltavex
 	using Caltavex.Common.Mail;
 	using Caltavex.Common.Authentication;
 	using Caltavex.Backend.Server.Authentication;
-	using Caltavex.Backend.Server.Authentication.Ldap;
 	using Caltavex.Utils.Resources;
 	using Caltavex.Common.Secrets;
 	using Caltavex.Backend.Server.Secrets;
+	using Caltavex.Backend.Server.Domain;
 
 	/// <summary>
 	/// Settings for the data tunnel web service, drawn from the service config and the database

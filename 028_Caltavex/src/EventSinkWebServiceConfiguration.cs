@@ -27,37 +27,18 @@ using System.Security.Cryptography;
 
 using static Caltavex.Common.Domain.DirectoryObject;
 using Caltavex.Utils.Remoting;
-using Caltavex.Backend.Server.Events.Actions.TriggerCondition;
-using Caltavex.Backend.Server.Events.FileShadowing;
 using Caltavex.Common.Secrets;
-using Caltavex.Backend.Server.Remoting;
 using Caltavex.Backend.Server.Authentication;
 
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Resources;
 using Caltavex.Common.InspectorEntities;
-using Caltavex.Backend.Server.BootKit.FilterPool;
-using Caltavex.Backend.Server.Filters.Encryption.Files.AutoEncryption;
-using Caltavex.Backend.Server.Filters.Encryption.Files;
-using Caltavex.Backend.Server.Storage;
 using Caltavex.Utils.Collections;
-using Caltavex.Backend.Server.Filters.Encryption.Files.AutoEncryption.EncryptionOu;
-using Caltavex.Backend.Server.Remoting.Monitoring;
-using Caltavex.Backend.Server.Devices.Connectivity;
-using Caltavex.Backend.Server.Connectivity.TransitInfo;
-using Caltavex.Backend.Server.Authentication.Vpn;
 using Caltavex.Utils.Xml;
-using Caltavex.Backend.Server.Devices.Hid;
-using Caltavex.Backend.Server.Storage.Apttg;
-using Caltavex.Backend.Server.Messaging;
-using Caltavex.Backend.Server.Devices.BlockDevices;
-using Caltavex.Backend.Server.Diagnostics;
-using Caltavex.Backend.Server.Backup.Search;
-using Caltavex.Backend.Server.Backup;
 using Caltavex.Common.Login;
+using Caltavex.Backend.Server.Secrets;
 
 
-using LWS = Caltavex.LocalWebServer.Proxy;
 
 namespace Caltavex
 {

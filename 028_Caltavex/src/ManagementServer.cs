@@ -53,7 +53,10 @@ using System.Runtime.Serialization.Formatters;
 using Caltavex.Backend.Server.Secrets;
 using Caltavex.Backend.Server.Policy.Publishing;
 using Caltavex.Backend.Server.Reporting;
-using Caltavex.Backend.Server.Grid;
+using Caltavex.Backend.Console.Policy;
+using Caltavex.Backend.Server.Cluster;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Policy;
 
 
 namespace Caltavex

@@ -5,6 +5,7 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Broadcast;
 using Caltavex.Backend.Server;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex
 {

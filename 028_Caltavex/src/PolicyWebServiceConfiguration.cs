@@ -19,6 +19,9 @@ using Caltavex.Common.Cluster;
 
 using Caltavex.Backend.Server.Policy;
 using Caltavex.Backend.Server.Policy.Publishing;
+using Caltavex.Backend.Console.Policy;
+using Caltavex.Backend.Server;
+using Caltavex.Backend.Server.Domain;
 
 
 namespace Caltavex

@@ -17,6 +17,7 @@ using Caltavex.Common.Cluster;
 
 using Caltavex.Backend.Server.Policy;
 using Caltavex.Backend.Server.Policy.Publishing;
+using Caltavex.Backend.Server.Cluster;
 
 namespace Caltavex
 {

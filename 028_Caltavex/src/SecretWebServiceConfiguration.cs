@@ -17,6 +17,8 @@ using Caltavex.Common.Authentication;
 
 using Caltavex.Backend.Console;
 using Caltavex.Common.Secrets;
+using Caltavex.Backend.Server;
+using Caltavex.Backend.Server.Domain;
 
 namespace Caltavex
 {

@@ -6,6 +6,8 @@ using Caltavex.Utils.Crypto;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Xml;
 using Caltavex.Backend.Server.DB;
+using Caltavex.Backend.Console.Policy;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex.Backup.FilterProviders
 {

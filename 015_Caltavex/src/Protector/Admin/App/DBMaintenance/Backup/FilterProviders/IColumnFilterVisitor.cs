@@ -1,9 +1,8 @@
 using Caltavex.Utils.DB;
 using static Caltavex.Common.Domain.DirectoryObject;
 
-using Sch = Caltavex.Protector.Admin.App.DBMaintenance.DbSchema;
 
-namespace Caltavex.Protector.Admin.App.DBMaintenance.Backup.FilterProviders
+namespace Caltavex
 {
     /*
 	 * Interface that allow to retrieve columns names of backuped tables
