@@ -22,6 +22,7 @@ using Caltavex.Common.Reporting;
 using Caltavex.Utils;
 using Caltavex.Common.Policy;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

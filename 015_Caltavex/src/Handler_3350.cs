@@ -15,6 +15,7 @@ using Caltavex.Utils.DB;
 using Caltavex.Common.Secrets;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server.Domain;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

@@ -16,6 +16,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Scheduler;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.Resources;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 
 namespace Caltavex

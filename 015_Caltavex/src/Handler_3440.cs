@@ -20,6 +20,7 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Scheduler;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 
 namespace Caltavex

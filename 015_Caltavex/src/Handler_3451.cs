@@ -16,6 +16,7 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Xml;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

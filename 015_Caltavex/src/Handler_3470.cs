@@ -12,9 +12,11 @@ using Caltavex.Common.Cluster;
 using Caltavex.Common;
 using Caltavex.Utils.Trace;
 using Caltavex.Common.Policy;
+using Inspector = Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Events;
 using Caltavex.Utils.Xml;
 using Caltavex.Backend.Server.Cluster;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

@@ -10,6 +10,7 @@ using Caltavex.Common;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backup.FilterProviders;
 using Caltavex.Common.Events;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

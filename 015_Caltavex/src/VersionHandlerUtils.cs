@@ -28,13 +28,14 @@ using System.Xml;
 using Caltavex.Utils.WinOS;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {
 	/// <summary>
 	/// This class contains the necessary actions that need to be taken when updating between versions.
 	/// </summary>
-	public static class VersionHandlerUtils
+	public static partial class VersionHandlerUtils
 	{
         public const uint MY_COMPANY_ID = 1;
         public const uint NOT_IN_DOMAIN_ID = 2;

@@ -56,6 +56,7 @@ using Caltavex.Common.Cluster;
 
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 using RegexSearchReplace = Caltavex.Utils.TextUtils.RegexSearchReplace;
 
@@ -166,7 +167,7 @@ namespace Caltavex
 
         private EventPolicy eventPolicy_;
         private IList serverEventActions_;
-        private Backend.Events.Actions.ServerAlertActionDispatcher serverAlertActionDispatcher_;
+        private Backend.Server.Events.Actions.ServerAlertActionDispatcher serverAlertActionDispatcher_;
         private EventProcessor eventProcessor_;
         private EventLocalizer eventLocalizer_;
 
@@ -401,7 +402,7 @@ namespace Caltavex
                     UpdateDBConfigDerivedConfiguration_();
                     dbConfig_.OnConfigurationChange += new ConfigurationChangeHandler(UpdateDBConfigDerivedConfiguration_);
 
-                    Backend.Events.Actions.EventExeDispatcher.ExeTimeout = TimeSpan.FromMilliseconds(ServerConfigurationUtils.EventExeActionTimeout);
+                    Backend.Server.Events.Actions.EventExeDispatcher.ExeTimeout = TimeSpan.FromMilliseconds(ServerConfigurationUtils.EventExeActionTimeout);
 
                     // Creates the Task Scheduler
                     tasksScheduler_ = CreateTasksScheduler_();
@@ -572,7 +573,7 @@ namespace Caltavex
                 {
                     DlpPolicy defaultPolicy = dataSource.GetPolicy(defaultPolicyName, false, false);
 
-                    defaultPolicyID = defaultPolicy.Id;
+                    defaultPolicyID = Convert.ToUInt64(defaultPolicy.Id);
 
                     dbConfig_.AcquireModificationLock();
 
@@ -729,7 +730,7 @@ namespace Caltavex
         {
             if (useGlobalPolicy)
             {
-                EventActions eventActions = GetClientEventAction(eventId);
+                EventActions eventActions = GetClientEventAction((ClientEvents)eventId);
                 ServerUtils.SubmitClientEvent(eventProcessor_, eventActions, clientId, hostName, clientVersion, clientBuildNumber, agentType, eventId, eventScope, userName, details);
                 return;
             }
@@ -1773,7 +1774,7 @@ namespace Caltavex
                     tracer_.Error("At least one event processor failed to initialize");
                 }
 
-                serverAlertActionDispatcher_ = (Backend.Events.Actions.ServerAlertActionDispatcher)
+                serverAlertActionDispatcher_ = (Backend.Server.Events.Actions.ServerAlertActionDispatcher)
                     eventProcessor_.GetProcessor("Server Alert Action Dispatcher");
             }
             catch (Exception exc)
@@ -1939,7 +1940,7 @@ namespace Caltavex
         {
             var dbManagerFactory = (IDBManagerFactory) ServerConfigurationUtils.GetPooledDBManagerFactory(tracer_).Unwrap();
             var reportDataSource = new DBReportDataSource(tracer_, dbManagerFactory);
-            var reportGeneratorsFactory = new Backend.Reporting.ManifestReportsFactory((string) dbConfig_["reportGenerators"], tracer_);
+            var reportGeneratorsFactory = new Backend.Server.Reporting.ManifestReportsFactory((string) dbConfig_["reportGenerators"], tracer_);
 
             const string reportingAppFeatureStr = nameof(ApplicationFeatures.Reporting);
             bool hasReportingLicense = LicensingInfo.IsFeatureEnabled(reportingAppFeatureStr);
@@ -2202,7 +2203,7 @@ namespace Caltavex
                 ruleList.Add(new RegexSearchReplace.Rule(search, replace));
             }
 
-            RegexSearchReplace transforms = WebServiceUtils.GetNameTransformerFromConfiguration("userNameTranslatorConfiguration", dbConfig_);
+            RegexSearchReplace transforms = (RegexSearchReplace)WebServiceUtils.GetNameTransformerFromConfiguration("userNameTranslatorConfiguration", dbConfig_);
             RegexSearchReplace.RuleGroup autoRuleGroup = transforms["Auto"];
             if (autoRuleGroup == null)
             {

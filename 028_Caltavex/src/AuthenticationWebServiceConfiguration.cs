@@ -12,6 +12,7 @@ using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
 using Caltavex.Backend.Server;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {

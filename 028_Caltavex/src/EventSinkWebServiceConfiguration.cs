@@ -37,6 +37,7 @@ using Caltavex.Utils.Collections;
 using Caltavex.Utils.Xml;
 using Caltavex.Common.Login;
 using Caltavex.Backend.Server.Secrets;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 
 

@@ -57,6 +57,7 @@ using Caltavex.Backend.Console.Policy;
 using Caltavex.Backend.Server.Cluster;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 
 namespace Caltavex

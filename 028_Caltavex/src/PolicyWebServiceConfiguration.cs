@@ -22,6 +22,7 @@ using Caltavex.Backend.Server.Policy.Publishing;
 using Caltavex.Backend.Console.Policy;
 using Caltavex.Backend.Server;
 using Caltavex.Backend.Server.Domain;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 
 namespace Caltavex
