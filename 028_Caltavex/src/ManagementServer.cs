@@ -58,6 +58,7 @@ using Caltavex.Backend.Server.Cluster;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Backend.Server.Policy;
 using Caltavex.Protector.Admin.App.ManagementServer;
+using ServerConfigurationConstants = Caltavex.Backend.Server.Policy.ConfigurationConstants;
 
 
 namespace Caltavex

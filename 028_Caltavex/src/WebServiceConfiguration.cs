@@ -16,7 +16,7 @@ namespace Caltavex
     /// Base for web service configurations that refresh themselves on a timer; subclasses supply
     /// Update_ and react to broadcast messages.
     /// </summary>
-    public abstract class WebServiceConfiguration : ReadWriteUpdatingMemoryConfiguration
+    public abstract partial class WebServiceConfiguration : ReadWriteUpdatingMemoryConfiguration
     {
         protected string configName_;
         protected IConfiguration config_;
