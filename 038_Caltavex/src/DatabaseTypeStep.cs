@@ -28,6 +28,7 @@ namespace Caltavex
         {
             Internal,
             External_MSSQL,
+            INTERNAL_DB = Internal,
         }
 
 		/// <summary>

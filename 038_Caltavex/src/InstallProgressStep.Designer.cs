@@ -27,6 +27,7 @@ namespace Caltavex {
     using Caltavex.Common.Policy.Publishing;
     using Caltavex.Backend.Server.Policy;
     using Caltavex.Backend.Server.DB;
+    using DatabaseType = DatabaseTypeStep.DatabaseType;
     using Caltavex.Utils.Xml;
     using Caltavex.Backend.Server.Cluster;
     using Caltavex.Protector.Admin.App.ManagementServer;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
+using Caltavex.Utils.Trace;
 using Microsoft.Win32;
 
 namespace Caltavex.Utils
@@ -32,6 +33,18 @@ namespace Caltavex.Utils
                 key.SetValue(fontName + " (TrueType)", fileName);
             }
             AddFontResource(target);
+        }
+
+        /// <summary>
+        /// Installs the BITS server extension of IIS with the Windows optional components manager,
+        /// unattended by the given answer file.
+        /// </summary>
+        public static void InstallBITS(string bitsIniPath, Tracer tracer)
+        {
+            string windows = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
+            int exitCode = ExecUtils.ExecuteFile(Path.Combine(windows, @"system32\sysocmgr.exe"), true,
+                string.Format("/i:\"{0}\" /u:\"{1}\" /q", Path.Combine(windows, @"inf\sysoc.inf"), bitsIniPath));
+            tracer.Info("BITS server extension installation ended with code {0}", exitCode);
         }
     }
 }
