@@ -41,7 +41,7 @@ using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {
-	public class ServerUtils
+	public partial class ServerUtils
 	{
 		public static string GetLocalIP(Tracer tracer, string computerName)
 		{
@@ -190,7 +190,7 @@ namespace Caltavex
 
 			try
 			{
-				eventProcessor.ProcessEvent(eventSource, null, eventObj, action);
+				eventProcessor.ProcessEvent(eventSource, null, eventObj, EventTypeOf_(action));
 			}
 			catch
 			{
@@ -214,7 +214,7 @@ namespace Caltavex
 
 			try
 			{
-				eventProcessor.ProcessEvent(eventSource, null, eventObj, action);
+				eventProcessor.ProcessEvent(eventSource, null, eventObj, EventTypeOf_(action));
 			}
 			catch
 			{
@@ -233,7 +233,7 @@ namespace Caltavex
 				return;
 			}
 
-			Caltavex.Common.Events.Event.Types eventType = action;
+			Caltavex.Common.Events.Event.Types eventType = EventTypeOf_(action);
             ClientEventSource eventSource = new ClientEventSource(clientId, hostName, clientVersion, clientBuildNumber, agentType,
                 ClientEventSource.OSInfo.Unknown, true);
 			Caltavex.Common.Events.Event eventObj = new Caltavex.Common.Events.Event(eventId, eventType, eventScope, NormalizeUserName(userName));
@@ -263,7 +263,7 @@ namespace Caltavex
 				return;
 			}
 
-			Caltavex.Common.Events.Event.Types eventType = action;
+			Caltavex.Common.Events.Event.Types eventType = EventTypeOf_(action);
             ClientEventSource eventSource = new ClientEventSource(clientId, hostName, clientVersion, clientBuildNumber, agentType,
                 ClientEventSource.OSInfo.Unknown, true);
 			
@@ -313,7 +313,7 @@ namespace Caltavex
 				return;
 			}
 			
-			Caltavex.Common.Events.Event.Types eventType = action;
+			Caltavex.Common.Events.Event.Types eventType = EventTypeOf_(action);
             ClientEventSource eventSource = new ClientEventSource(clientId, hostName, clientVersion, clientBuildNumber, agentType,
                 ClientEventSource.OSInfo.Unknown, true);
 			
@@ -480,7 +480,7 @@ namespace Caltavex
 		public static bool IsLocalUsersSupported(DlpPolicy settingsPolicy)
 		{
 			SettingsPolicyBody settings = settingsPolicy.GetBody("$$$settings") as SettingsPolicyBody;
-            bool res = Convert.ToBoolean(settings[((int)SettingsPolicyProperties.HDEncryption).ToString()]);
+            bool res = Convert.ToBoolean(settings[SettingsPolicyProperties.HardDiskEncryptionProperties.UseLocalUsers.ToString()]);
             return res;
         }
 		
