@@ -174,7 +174,7 @@ namespace Caltavex
 
             try
             {
-				Backend.Server.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
+				Backend.Console.Policy.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
@@ -216,7 +216,7 @@ namespace Caltavex
 
             try
             {
-				Backend.Server.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
+				Backend.Console.Policy.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
@@ -257,7 +257,7 @@ namespace Caltavex
 
             try
             {
-				Backend.Server.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
+				Backend.Console.Policy.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
@@ -313,7 +313,7 @@ namespace Caltavex
 
             try
             {
-				Backend.Server.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
+				Backend.Console.Policy.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
