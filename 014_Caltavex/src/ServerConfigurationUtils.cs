@@ -20,6 +20,8 @@ namespace Caltavex
 	using Common.Cluster;
 	using Backend.Server.Events;
 	using Backend.Server.Cluster;
+	using Backend.Server.Domain;
+	using Protector.Admin.App.ManagementServer;
 	using Utils;
 	using Utils.Xml;
 	using Utils.Trace;
@@ -38,7 +40,7 @@ namespace Caltavex
 	/// Use this class to obtain server application common objects instances,
 	/// such as DB provider, configuration store, remoting configuration, etc.
 	/// </summary>
-	public abstract class ServerConfigurationUtils
+	public abstract partial class ServerConfigurationUtils
 	{
 		#region Public types
 

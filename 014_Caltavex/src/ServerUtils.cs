@@ -26,11 +26,8 @@ using Caltavex.Utils.WinOS;
 using Caltavex;
 using Caltavex.Backend.Server;
 using Caltavex.Backend.Server.Events;
-using Caltavex.Backend.Server.Events.Handlers;
 using Caltavex.Backend.Server.Events.Actions;
-using Caltavex.Backend.Server.Environments;
-using Caltavex.Backend.Server.Environments.Filters;
-using Caltavex.Backend.Server.Policy.VirtualPolicy;
+using Caltavex.Backend.Server.Policy;
 using Caltavex.Backend.Server.Policy.Publishing;
 using Caltavex.Backend.Server.Secrets;
 using Caltavex.Common.Domain;
@@ -39,11 +36,12 @@ using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Secrets;
 using Caltavex.Common;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 
 namespace Caltavex
 {
-	public class ServerUtils
+	public partial class ServerUtils
 	{
 		public static string GetLocalIP(Tracer tracer, string computerName)
 		{
@@ -192,7 +190,7 @@ namespace Caltavex
 
 			try
 			{
-				eventProcessor.ProcessEvent(eventSource, null, eventObj, action);
+				eventProcessor.ProcessEvent(eventSource, null, eventObj, EventTypeOf_(action));
 			}
 			catch
 			{
@@ -216,7 +214,7 @@ namespace Caltavex
 
 			try
 			{
-				eventProcessor.ProcessEvent(eventSource, null, eventObj, action);
+				eventProcessor.ProcessEvent(eventSource, null, eventObj, EventTypeOf_(action));
 			}
 			catch
 			{
@@ -235,7 +233,7 @@ namespace Caltavex
 				return;
 			}
 
-			Caltavex.Common.Events.Event.Types eventType = action;
+			Caltavex.Common.Events.Event.Types eventType = EventTypeOf_(action);
             ClientEventSource eventSource = new ClientEventSource(clientId, hostName, clientVersion, clientBuildNumber, agentType,
                 ClientEventSource.OSInfo.Unknown, true);
 			Caltavex.Common.Events.Event eventObj = new Caltavex.Common.Events.Event(eventId, eventType, eventScope, NormalizeUserName(userName));
@@ -265,7 +263,7 @@ namespace Caltavex
 				return;
 			}
 
-			Caltavex.Common.Events.Event.Types eventType = action;
+			Caltavex.Common.Events.Event.Types eventType = EventTypeOf_(action);
             ClientEventSource eventSource = new ClientEventSource(clientId, hostName, clientVersion, clientBuildNumber, agentType,
                 ClientEventSource.OSInfo.Unknown, true);
 			
@@ -315,7 +313,7 @@ namespace Caltavex
 				return;
 			}
 			
-			Caltavex.Common.Events.Event.Types eventType = action;
+			Caltavex.Common.Events.Event.Types eventType = EventTypeOf_(action);
             ClientEventSource eventSource = new ClientEventSource(clientId, hostName, clientVersion, clientBuildNumber, agentType,
                 ClientEventSource.OSInfo.Unknown, true);
 			
@@ -482,7 +480,7 @@ namespace Caltavex
 		public static bool IsLocalUsersSupported(DlpPolicy settingsPolicy)
 		{
 			SettingsPolicyBody settings = settingsPolicy.GetBody("$$$settings") as SettingsPolicyBody;
-            bool res = Convert.ToBoolean(settings[((int)SettingsPolicyProperties.HDEncryption).ToString()]);
+            bool res = Convert.ToBoolean(settings[SettingsPolicyProperties.HardDiskEncryptionProperties.UseLocalUsers.ToString()]);
             return res;
         }
 		

@@ -7,10 +7,11 @@ using Caltavex.Utils.Crypto;
 using Caltavex.Common.Secrets;
 
 using System;
-using Caltavex.Backend.Server.ReportNotification;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Common.Reporting;
 using Caltavex.Common.Domain;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Policy;
 
 namespace Caltavex
 {
@@ -35,7 +36,7 @@ namespace Caltavex
 
             try
             {
-				Backend.Server.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
+				Backend.Console.Policy.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 

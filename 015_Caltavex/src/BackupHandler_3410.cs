@@ -10,8 +10,9 @@ using Caltavex.Common.Secrets;
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Caltavex.Backend.Server.ExtendedPolicy;
-using DBConstants = Caltavex.Backend.Server.DB.DBConstants;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Policy;
+using DBConstants = Caltavex.Utils.DB.DBConstants;
 
 namespace Caltavex
 {
@@ -173,7 +174,7 @@ namespace Caltavex
 
             try
             {
-				Backend.Server.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
+				Backend.Console.Policy.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
@@ -215,7 +216,7 @@ namespace Caltavex
 
             try
             {
-				Backend.Server.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
+				Backend.Console.Policy.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
@@ -256,7 +257,7 @@ namespace Caltavex
 
             try
             {
-				Backend.Server.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
+				Backend.Console.Policy.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
@@ -312,7 +313,7 @@ namespace Caltavex
 
             try
             {
-				Backend.Server.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
+				Backend.Console.Policy.IPolicyServerDataSource policyServerDataSource = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 

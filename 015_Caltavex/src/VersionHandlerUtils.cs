@@ -6,18 +6,8 @@ using System.Resources;
 using System.Security.Cryptography;
 using System.Text;
 using Caltavex.Backend.Server.Cluster;
-using Caltavex.Backend.Server.Cluster.Logging;
-using Caltavex.Backend.Server.Cluster.Reporting;
-using Caltavex.Backend.Server.Enumerations;
 using Caltavex.Backend.Server.Events;
-using Caltavex.Backend.Server.EventsEx;
-using Caltavex.Backend.Server.Exceptions;
-using Caltavex.Backend.Server.Exceptions.Users;
-using Caltavex.Backend.Server.Exceptions.Cluster;
-using Caltavex.Backend.Server.Policies;
 using Caltavex.Backend.Server.Reporting;
-using Caltavex.Backend.Server.Tasks;
-using Caltavex.Backend.Server.Utils;
 using Caltavex.Common;
 using Caltavex.Common.Cluster;
 using Caltavex.Common.Policy;
@@ -36,13 +26,16 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using System.Xml;
 using Caltavex.Utils.WinOS;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Policy;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {
 	/// <summary>
 	/// This class contains the necessary actions that need to be taken when updating between versions.
 	/// </summary>
-	public static class VersionHandlerUtils
+	public static partial class VersionHandlerUtils
 	{
         public const uint MY_COMPANY_ID = 1;
         public const uint NOT_IN_DOMAIN_ID = 2;
@@ -1339,7 +1332,7 @@ namespace Caltavex
             // is always set on the inner native object, while the wrapper is what gets returned,
             // so encrypted items are still decrypted. An enum value that matches no case leaves
             // the table name empty.
-            IConfiguration dbConfig = ServerConfigurationUtils.GetDBConfiguration(tracer, dbManager, tableName, null).Unwrap();
+            IConfiguration dbConfig = (IConfiguration)ServerConfigurationUtils.GetDBConfiguration(tracer, dbManager, tableName, null).Unwrap();
 
             ReadWriteDBConfiguration nativeDBConfig = dbConfig as ReadWriteDBConfiguration;
             IConfiguration resultConfig = nativeDBConfig;

@@ -11,6 +11,8 @@ using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
+using Caltavex.Backend.Server;
+using Caltavex.Protector.Admin.App.ManagementServer;
 
 namespace Caltavex
 {
