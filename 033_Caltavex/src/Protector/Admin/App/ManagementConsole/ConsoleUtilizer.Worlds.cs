@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 
+using Caltavex.Backend.Console.Common;
 using Caltavex.Backend.Console.Domain;
 using Caltavex.Backend.Console.Events;
 using Caltavex.Common;
@@ -7,11 +9,13 @@ using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Protector.Admin.App.UI;
+using Caltavex.Protector.Admin.UI.Controls.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Exceptions;
+using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Remoting;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
@@ -24,6 +28,9 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
 {
     public static partial class ConsoleUtilizer
     {
+        private const string VENDORS_FILE_ = "vendors.xml";
+        private const string PLEASE_WAIT_PAGE_ = "pleasewait.htm";
+
         /// <summary>
         /// Initializes the console control for the session: its services, menu and worlds.
         /// </summary>
@@ -55,6 +62,23 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             registry.RegisterService(new PolicyTabsCreatorFactory(settingsManager));
             registry.RegisterService<IImportPlugInFrontendFactory>(new ImportPlugInFrontendFactory());
 
+            // A seat is served with a feature that the licence enables.
+            ILicensingInfo licensingInfo = registry.GetService<ILicensingInfo>();
+            DomainGrid.IsServedWithFeature isServed = delegate(string seatName, int seatType, ApplicationFeatures features)
+            {
+                foreach (ApplicationFeatures feature in Enum.GetValues(typeof(ApplicationFeatures)))
+                {
+                    if (feature != 0 && (features & feature) == feature && licensingInfo.IsFeatureEnabled(feature.ToString()))
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            };
+            registry.RegisterService<DomainGrid.IsServedWithFeature>(isServed);
+            registry.RegisterService(new ClientsPluginsManager(licensingInfo, isServed));
+            registry.RegisterService(new XmlVendorMapper(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, VENDORS_FILE_)));
+
             IEventReader eventReader = new EventReaderErrorsAdapter(Manager_<IEventReader>(managementServer_.GetEventReader), tracer_);
             DIUtils.AddDependencyInstance<IEventReaderClientFactory>(typeof(IEventReaderClientFactory).Name, new EventReaderClientFactory(config_, eventReader));
 
@@ -69,6 +93,9 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             ReportsWorld.Initializer reports = new ReportsWorld.Initializer();
             reports.LoggedInUserName = login_;
             reports.ReceiveSendersListHandler = delegate { return settingsManager.MailSendersXmlList; };
+            reports.PleaseWaitUrl = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, PLEASE_WAIT_PAGE_);
+            // The archive folder is on the server: the console can only ask for a full path.
+            reports.ValidatePath = delegate(string path) { return Path.IsPathRooted(path); };
             DIUtils.AddDependencyInstance(typeof(ReportsWorld.Initializer).FullName, reports);
         }
     }
