@@ -1010,11 +1010,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
             {
                 presentor_.OpenDlpPanel(PolicyCategory.Protector);
             }
-            else if (licensingInfo_.IsFeatureEnabled(ApplicationFeatures.Encryption.ToString()))
+            else if (licensingInfo_.IsFeatureEnabled(ApplicationFeatures.Encryptor.ToString()))
             {
                 presentor_.OpenDlpPanel(PolicyCategory.Encryptor);
             }
-            else if (licensingInfo_.IsFeatureEnabled(ApplicationFeatures.MobileManagement.ToString()))
+            else if (licensingInfo_.IsFeatureEnabled(ApplicationFeatures.Mobile.ToString()))
             {
                 presentor_.OpenDlpPanel(PolicyCategory.MobileManager);
             }

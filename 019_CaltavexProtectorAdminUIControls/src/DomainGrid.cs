@@ -620,7 +620,7 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 
 			if ((PolicyTypeFilter & PolicyTypesFilter.Inspector) != 0)
 			{
-				featureFilter |= ApplicationFeatures.ContentInspector;
+				featureFilter |= ApplicationFeatures.Inspector;
 			}
 
 			if ((PolicyTypeFilter & PolicyTypesFilter.Discovery) != 0)

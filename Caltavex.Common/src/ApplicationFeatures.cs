@@ -12,8 +12,6 @@ namespace Caltavex.Common
     {
         [VisibleFeature(false)]
         None = 0,
-        [VisibleFeature(false)]
-        Unknown = None,
         [VisibleFeature(true)]
         Protector = 1L << 0,
         [VisibleFeature(true)]
@@ -133,19 +131,7 @@ namespace Caltavex.Common
         [VisibleFeature(false)]
         PolicyWorldEndUserMessagesApplicationControlTab = 1L << 58,
         [VisibleFeature(false)]
-        Encryption = Encryptor,
-        [VisibleFeature(false)]
         ENCRYPTION = Encryptor,
-        [VisibleFeature(false)]
-        DataDiscovery = Discovery,
-        [VisibleFeature(false)]
-        DataDiscoverer = Discovery,
-        [VisibleFeature(false)]
-        ContentInspector = Inspector,
-        [VisibleFeature(false)]
-        DLP = DataSecurity,
-        [VisibleFeature(false)]
-        ADVANCED_DLP = DataSecurity,
         [VisibleFeature(false)]
         ErasIntegration = ERAS,
         [VisibleFeature(false)]
@@ -153,16 +139,12 @@ namespace Caltavex.Common
         [VisibleFeature(false)]
         CaltavexERASWorksAsIntegrationFeature = ERAS,
         [VisibleFeature(false)]
-        MobileManagement = Mobile,
-        [VisibleFeature(false)]
         ReportsEnabled = Reporting,
         [VisibleFeature(false)]
         DISK_ENCRYPTION = HardDiskEncryption,
         [VisibleFeature(false)]
         APPLICATION_CONTROLL = ApplicationControl,
         [VisibleFeature(false)]
-        MEDIA_PROTECT = MediaEncryption,
-        [VisibleFeature(false)]
-        DevicesControl = DeviceControl
+        MEDIA_PROTECT = MediaEncryption
     }
 }

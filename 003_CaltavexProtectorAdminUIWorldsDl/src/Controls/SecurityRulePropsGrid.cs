@@ -1122,7 +1122,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 			IDictionary<SecurityActions, string> availableActions = channelsConfig_.GetSecurityActions(feature_, channel);
 			// Encrypt is left out of both the viewer texts and the drop-down when the Encryption
 			// licence feature is off.
-			bool removeEncryptAction = !licensingInfo.IsFeatureEnabled(ApplicationFeatures.Encryption.ToString());
+			bool removeEncryptAction = !licensingInfo.IsFeatureEnabled(ApplicationFeatures.Encryptor.ToString());
 			foreach (KeyValuePair<SecurityActions,string> item in availableActions)
 			{
 				// Skip Encrypt action if encryption license feature is not enabled.

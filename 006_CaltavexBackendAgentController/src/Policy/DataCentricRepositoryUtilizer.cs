@@ -462,11 +462,11 @@ namespace Caltavex.Backend.Agent.Controller.Policy
 
             foreach (Channels channel in Enum.GetValues(typeof(Channels)))
             {
-                rulesPerChannelAndClassification_.Add(channel, new Dictionary<ClassificationRule, IList<AgentDataSecurityRule>>(new ClassificationComparer()));
+                rulesPerChannelAndClassification_[channel] = new Dictionary<ClassificationRule, IList<AgentDataSecurityRule>>(new ClassificationComparer());
 
                 // Each channel starts as Allowed with no other flags. Rules can only clear Allowed
                 // and add flags, so a channel with no rules stays fully allowed.
-                channelRestrictions_.Add(channel, ChannelRestrictions.Allowed);
+                channelRestrictions_[channel] = ChannelRestrictions.Allowed;
             }
 
             // Token dictionaries are registered again while rules are processed. GetDictionary

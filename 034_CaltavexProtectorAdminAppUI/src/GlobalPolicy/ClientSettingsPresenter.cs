@@ -182,7 +182,7 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
                 licensedTabs_.Add(new HardDiskEncryptionTab());
             }
 
-            if (features.Contains(ApplicationFeatures.DevicesControl))
+            if (features.Contains(ApplicationFeatures.DeviceControl))
             {
                 licensedTabs_.Add(new PortAndDeviceControlTab());
             }
@@ -193,7 +193,7 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
                 licensedTabs_.Add(new MediaEncryptionTab(licensingInfo));
             }
 
-            if (features.Contains(ApplicationFeatures.DataDiscovery))
+            if (features.Contains(ApplicationFeatures.Discovery))
             {
                 licensedTabs_.Add(new DataControlTab());
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Xml;
 using Caltavex.Utils.Collections;
 using Caltavex.Utils.Trace;
@@ -11,8 +12,8 @@ namespace Caltavex.Common.Events
     /// <summary>
     /// Runs events through a chain of processors (<see cref="IListProcessor"/>) loaded from
     /// configuration: each child element of the given tag names a processor by "name" and by
-    /// "type" (an assembly-qualified type name), and is handed to the processor's Init with the
-    /// shared objects.
+    /// "type" (a type of the assembly named by "assembly", or an assembly-qualified type name);
+    /// the processor's Init gets the element's "init" child and the shared objects.
     /// </summary>
     public abstract class BaseEventProcessor
     {
@@ -76,9 +77,11 @@ namespace Caltavex.Common.Events
                 string name = XmlUtils.GetAttributeValue(element, "name", string.Empty);
                 try
                 {
-                    Type type = Type.GetType(XmlUtils.GetAttributeValue(element, "type", true), true);
+                    string typeName = XmlUtils.GetAttributeValue(element, "type", true);
+                    string assembly = element.GetAttribute("assembly");
+                    Type type = assembly.Length == 0 ? Type.GetType(typeName, true) : Assembly.Load(assembly).GetType(typeName, true);
                     IListProcessor processor = (IListProcessor)Activator.CreateInstance(type);
-                    processor.Init(element, arguments);
+                    processor.Init(element["init"], arguments);
                     chain.Add(name, processor);
                 }
                 catch (Exception ex)

@@ -481,7 +481,8 @@ namespace Caltavex.Common.Events
             _admin = Admin,
             FileProtectionLayerFileShadow = 60,
             BackendStorageEncryption = 61,
-            Incident = 62
+            Incident = 62,
+            LOCAL = 63
         }
 
         /// <summary>How an event is handled: logged, alerted...</summary>

@@ -69,6 +69,7 @@ namespace Caltavex.Common.Reporting
             SingleDate,
             Specific,
             NoTimeFilter,
+            Date,
             RelativeTimeFrameType = Last,
             RangeTimeFrameType = Range,
             MANUAL = Custom,

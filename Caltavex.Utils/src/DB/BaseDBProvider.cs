@@ -57,6 +57,13 @@ namespace Caltavex.Utils.DB
         /// </summary>
         internal abstract DBException Translate(DbException e);
 
+        /// <summary>
+        /// Sets up a connection just opened.
+        /// </summary>
+        internal virtual void Opened(DbConnection connection)
+        {
+        }
+
         internal DbConnection OpenConnection()
         {
             DbConnection connection = Factory.CreateConnection();
@@ -64,6 +71,7 @@ namespace Caltavex.Utils.DB
             try
             {
                 connection.Open();
+                Opened(connection);
             }
             catch (DbException e)
             {

@@ -117,15 +117,18 @@ namespace Caltavex.Utils.TextExtraction
             public Node_(StringComparer comparer) { Next = new Dictionary<string, Node_>(comparer); }
         }
 
-        private readonly StringComparer comparer_;
+        private readonly StringComparer comparer_ = StringComparer.Ordinal;
+        private readonly bool acceptAlternativeTokensAfter_;
         private Node_ root_;
 
         /// <summary>
-        /// Creates the matcher; with 'equalCase' tokens match only in the same case.
+        /// Creates the matcher (tokens match in the same case); with 'acceptAlternativeTokensAfter'
+        /// a match is followed on to the longer patterns that go on with further tokens, otherwise
+        /// only the shortest pattern matching from a token is taken.
         /// </summary>
-        public TrieMatcher(CBCTokenizer tokenizer, bool equalCase) : base(tokenizer)
+        public TrieMatcher(CBCTokenizer tokenizer, bool acceptAlternativeTokensAfter) : base(tokenizer)
         {
-            comparer_ = equalCase ? StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase;
+            acceptAlternativeTokensAfter_ = acceptAlternativeTokensAfter;
             root_ = new Node_(comparer_);
         }
 
@@ -165,6 +168,7 @@ namespace Caltavex.Utils.TextExtraction
                     if (node.Patterns.Count > 0)
                     {
                         yield return CreateMatch(node.Patterns, tokens[i].Value, tokens[j].Value + tokens[j].Key.Length);
+                        if (!acceptAlternativeTokensAfter_) break;
                     }
                 }
             }

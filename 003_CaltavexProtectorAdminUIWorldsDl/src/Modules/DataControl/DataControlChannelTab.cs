@@ -278,7 +278,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 
         private void SetSecurityActionDropdown_()
         {
-            bool isAdvancedDlpEnabled = licensingInfo_.IsFeatureEnabled(ApplicationFeatures.ADVANCED_DLP.ToString());
+            bool isAdvancedDlpEnabled = licensingInfo_.IsFeatureEnabled(ApplicationFeatures.DataSecurity.ToString());
 
             IDictionary<SecurityActions, string> actions = channelsConfig_.GetSecurityActions(feature_, channel_);
             int count = 0;

@@ -125,7 +125,7 @@ namespace Caltavex.Backend.Server.Events.DomainUpdaterPlugins {
   /// </summary>
   internal class SettingsDomainUpdater : BaseDomainUpdaterPlugin {
     public SettingsDomainUpdater(Tracer tracer, IClientManager clientManager)
-      : base(tracer, clientManager, ApplicationFeatures.Unknown) {
+      : base(tracer, clientManager, ApplicationFeatures.None) {
     }
 
     #region IDomainUpdaterPlugin

@@ -14,7 +14,7 @@ namespace Caltavex.Backend.Server.Events.DomainUpdaterPlugins
     public class InspectorDomainUpdater : BaseDomainUpdaterPlugin
     {
         public InspectorDomainUpdater(Tracer tracer, IClientManager clientManager)
-            : base(tracer, clientManager, ApplicationFeatures.ContentInspector)
+            : base(tracer, clientManager, ApplicationFeatures.Inspector)
         {
         }
 

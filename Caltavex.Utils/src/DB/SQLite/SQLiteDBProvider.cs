@@ -45,6 +45,19 @@ namespace Caltavex.Utils.DB.SQLite
             get { return ConnectionString_(DBInfo.DBName, DBInfo.Password); }
         }
 
+        /// <summary>
+        /// Lets a statement wait up to 30 seconds for a lock another connection holds (the agent's
+        /// dispatcher writes the files others read) rather than fail at once.
+        /// </summary>
+        internal override void Opened(DbConnection connection)
+        {
+            using (DbCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "PRAGMA busy_timeout = 30000";
+                command.ExecuteNonQuery();
+            }
+        }
+
         internal override DBException Translate(DbException e)
         {
             SqliteException error = e as SqliteException;

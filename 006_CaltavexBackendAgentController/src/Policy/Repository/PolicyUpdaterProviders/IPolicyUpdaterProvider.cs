@@ -654,7 +654,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProvi
         private string GetLicensedFeatures_()
         {
             ApplicationFeatures features = ApplicationFeatures.General |
-                                           ApplicationFeatures.DLP |
+                                           ApplicationFeatures.DataSecurity |
                                            ApplicationFeatures.PortScan |
                                            ApplicationFeatures.SafePort;
             return features.ToString();

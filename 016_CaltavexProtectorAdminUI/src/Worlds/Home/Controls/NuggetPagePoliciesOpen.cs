@@ -131,7 +131,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Home.Controls
 			}
 
 			// Check Discoverer license
-			if (licensingInfo.IsFeatureEnabled(Common.ApplicationFeatures.DataDiscoverer.ToString()))
+			if (licensingInfo.IsFeatureEnabled(Common.ApplicationFeatures.Discovery.ToString()))
 			{
 				_itemDiscoverer.TaskIcon = DrawingImage.FromStream(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(IMAGE_DATA_DISCOVERER));
 				_itemDiscoverer.Description = LocalizationUtils.GetString(_resourceManager, Strings.NuggetPagePoliciesOpen_Discoverer);

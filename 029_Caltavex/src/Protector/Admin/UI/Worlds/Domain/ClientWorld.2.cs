@@ -177,7 +177,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain {
             policyTypesCombo_.Items.Clear();
             
             bool portFeatureExists = licensingInfo.IsFeatureEnabled(ApplicationFeatures.Port.ToString());
-            bool encryptionFeatureExists = licensingInfo.IsFeatureEnabled(ApplicationFeatures.Encryption.ToString());
+            bool encryptionFeatureExists = licensingInfo.IsFeatureEnabled(ApplicationFeatures.Encryptor.ToString());
             bool discoveryFeatureExists = licensingInfo.IsFeatureEnabled(ApplicationFeatures.Discovery.ToString());
             bool cdFeatureExists = licensingInfo.IsFeatureEnabled(ApplicationFeatures.ConfigurationData.ToString());
             bool avFeatureExists = licensingInfo.IsFeatureEnabled(ApplicationFeatures.Antivirus.ToString());
