@@ -6,7 +6,7 @@ namespace Caltavex.Utils.Crypto
 {
     /// <summary>
     /// The algorithms each kind of product data is protected with: policies (AES-256 and RSA-2048
-    /// signatures), client events (AES-256 session keys under RSA-2048), storage (AES-128 and
+    /// signatures), client events (RC4 session keys under RSA-2048), storage (AES-128 and
     /// AES-256), authentication (Rijndael-256) and secrets exchange (AES-256). The providers come
     /// without keys; the caller sets them. The "FromTLS" variants hand out one provider per thread.
     /// </summary>
@@ -100,11 +100,12 @@ namespace Caltavex.Utils.Crypto
         }
 
         /// <summary>
-        /// This thread's algorithm for client events' data (AES-256); true when it was just made.
+        /// This thread's algorithm for client events' data (RC4, the agents' session cipher, whose
+        /// sessions carry an 8-byte IV); true when it was just made.
         /// </summary>
         public static bool GetClientEventsSymmetricProviderFromTLS(out SymmetricAlgorithm algorithm)
         {
-            return FromTls_(ref clientEventsSymmetric_, AesCryptoServiceFactory.GetAesImplementation, out algorithm);
+            return FromTls_(ref clientEventsSymmetric_, () => new RC4(), out algorithm);
         }
 
         /// <summary>
