@@ -13,7 +13,8 @@ namespace Caltavex.Common.Events
     /// Runs events through a chain of processors (<see cref="IListProcessor"/>) loaded from
     /// configuration: each child element of the given tag names a processor by "name" and by
     /// "type" (a type of the assembly named by "assembly", or an assembly-qualified type name);
-    /// the processor's Init gets the element's "init" child and the shared objects.
+    /// the processor's Init gets the element's "init" child (or, without one, the element) and
+    /// the shared objects.
     /// </summary>
     public abstract class BaseEventProcessor
     {
@@ -81,7 +82,7 @@ namespace Caltavex.Common.Events
                     string assembly = element.GetAttribute("assembly");
                     Type type = assembly.Length == 0 ? Type.GetType(typeName, true) : Assembly.Load(assembly).GetType(typeName, true);
                     IListProcessor processor = (IListProcessor)Activator.CreateInstance(type);
-                    processor.Init(element["init"], arguments);
+                    processor.Init(element["init"] ?? element, arguments);
                     chain.Add(name, processor);
                 }
                 catch (Exception ex)
