@@ -34,7 +34,8 @@ namespace Caltavex.UI.Common.Utils.Platform.Worlds
 
         /// <summary>
         /// Creates and initializes the worlds whose licence features allow them, in configuration
-        /// order, keyed by world name; a world whose type cannot be loaded is traced and left out.
+        /// order, keyed by world name; a world whose type cannot be loaded or that fails to start is
+        /// traced and left out.
         /// </summary>
         public Dictionary<string, IWorld> GetWorlds(ILicensingInfo licensingInfo)
         {
@@ -52,8 +53,18 @@ namespace Caltavex.UI.Common.Utils.Platform.Worlds
                     tracer_.Warning("The world '{0}' cannot be loaded and is left out", worldConfig.TypeName);
                     continue;
                 }
-                IWorld world = CreateWorld_(type);
-                world.Initialize(worldConfig.Settings);
+                IWorld world;
+                try
+                {
+                    world = CreateWorld_(type);
+                    world.Initialize(worldConfig.Settings);
+                }
+                catch (Exception e)
+                {
+                    // A world that fails to start (e.g. its server calls fail) is left out too.
+                    tracer_.Error(e, "The world '{0}' failed to start and is left out", worldConfig.TypeName);
+                    continue;
+                }
                 worlds.Add(world.WorldName, world);
             }
             return worlds;

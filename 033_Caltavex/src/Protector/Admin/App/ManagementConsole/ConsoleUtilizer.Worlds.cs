@@ -13,6 +13,7 @@ using Caltavex.Protector.Admin.UI.Controls.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
 using Caltavex.UI.Common.Utils;
+using Caltavex.UI.Common.Utils.Platform;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
@@ -57,7 +58,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
         {
             IDomainManager domainManager = new DomainManagerErrorsAdapter(Manager_<IDomainManager>(managementServer_.GetDomainManager), tracer_);
             registry.RegisterService(domainManager);
-            registry.RegisterService(new DomainTreeLogic(identity_ == null ? null : domainManager, true));
+            registry.RegisterService(new DomainTreeLogic(domainManager, true));
             registry.RegisterService(new PolicyManagerErrorsAdapter(tracer_, Manager_<IPolicyManager>(managementServer_.GetPolicyManager)));
             registry.RegisterService(new PolicyTabsCreatorFactory(settingsManager));
             registry.RegisterService<IImportPlugInFrontendFactory>(new ImportPlugInFrontendFactory());
@@ -77,6 +78,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             };
             registry.RegisterService<DomainGrid.IsServedWithFeature>(isServed);
             registry.RegisterService(new ClientsPluginsManager(licensingInfo, isServed));
+            DIUtils.AddDependencyInstance(typeof(ApplicationsConfig).Name, new ApplicationsConfig());
             registry.RegisterService(new XmlVendorMapper(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, VENDORS_FILE_)));
 
             IEventReader eventReader = new EventReaderErrorsAdapter(Manager_<IEventReader>(managementServer_.GetEventReader), tracer_);

@@ -12,6 +12,7 @@ using System.Security.Principal;
 using Caltavex.Backend.Console.Device;
 using Caltavex.Backend.Console.Reporting;
 using Caltavex.Common.Device;
+using Caltavex.Common.Domain;
 using Caltavex.Common.Login;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Queries;
@@ -304,7 +305,13 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
 
             public override IMessage Invoke(IMessage msg)
             {
-                return new ReturnMessage(new SOperationAbortedException(Errors.NO_LOGGED_ON_PRINCIPAL_FOUND), (IMethodCallMessage)msg);
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                if (call.MethodName == "GetOrganizationHierarchy")
+                {
+                    // No directory is known without a login: the domain trees get an empty organization.
+                    return new ReturnMessage(new DirectoryObject[0], new object[] { call.Args[0], new uint[0] }, 2, call.LogicalCallContext, call);
+                }
+                return new ReturnMessage(new SOperationAbortedException(Errors.NO_LOGGED_ON_PRINCIPAL_FOUND), call);
             }
         }
 
