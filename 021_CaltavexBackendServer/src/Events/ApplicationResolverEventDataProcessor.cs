@@ -12,6 +12,7 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
 using Caltavex.Utils.Crypto;
 using Caltavex.Backend.Server.Policy;
+using EventScope = Caltavex.Common.Events.Event.Scopes;
 
 namespace Caltavex.Backend.Server.Events
 {

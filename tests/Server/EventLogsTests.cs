@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Caltavex.Protector.Admin.App.ManagementServer;
+using Caltavex.Backend.Server.Events;
+using Caltavex.Common.Events;
+using Caltavex.Common.Policy;
+using Caltavex.Common.Queries;
+using Caltavex.Utils.DB;
+using Caltavex.Utils.Trace;
+using Caltavex.Utils.Xml;
+using Xunit;
+
+namespace Caltavex.Tests.Server
+{
+    /// <summary>
+    /// The server's event log: an event the event writer stores (with the data source configuration the
+    /// server ships) is fetched by the event reader among all logs, on MariaDB.
+    /// </summary>
+    public class EventLogsTests
+    {
+        [Fact]
+        public void AStoredServerEventIsFetchedAmongAllLogs()
+        {
+            // Read as the server's configuration utilities read it (014, still Pending).
+            DataSourceConfig config = new DataSourceConfig(
+                XmlUtils.Load(ManagementServerConstants.DatasourceConfigurationFile, false).DocumentElement);
+            List<string> sql = new List<string>();
+            Dictionary<DataSource.Types, ulong?> maxEventIds = new Dictionary<DataSource.Types, ulong?>();
+            foreach (DataSource.Types type in DataSource.GetContainedTypes(DataSource.Types.All))
+            {
+                // Each log table with the columns its data source names.
+                maxEventIds[type] = null;
+                sql.Add("DROP TABLE IF EXISTS " + config[type].ReadTable);
+                sql.Add("CREATE TABLE " + config[type].ReadTable + " (" + string.Join(", ", config[type].Select(c => "`" + c.Name + "` " +
+                    (c.PrimaryKey ? "BIGINT AUTO_INCREMENT PRIMARY KEY" : c.TypeName == "System.String" ? "VARCHAR(255)" :
+                    c.TypeName == "System.DateTime" ? "DATETIME" : "BIGINT"))) + ")");
+            }
+            Tracer tracer = new Tracer(new NullTraceWriter());
+            Query.DatasourceConfig = config;
+            try
+            {
+                IDBManagerFactory factory = ServerDB.Open(sql.ToArray());
+                Event started = new Event(Event.Ids.AdminUserLogon, EventActions.Log, Event.Scopes.Service, "ann");
+                started[Event.Attributes.Details] = "logged on";
+                new DBEventWriterDataSource(tracer, factory, config).WriteEvent(new ServerEventSource("server"), started);
+
+                object cursorId;
+                bool hasMore;
+                DataTable events = new DBEventReaderDataSource(tracer, factory, config).Fetch(null, null, false, false, null, null,
+                    null, null, Query.Create(DataSource.Types.All, -2), 0, 10, maxEventIds, null, out cursorId, out hasMore);
+
+                DataRow row = Assert.Single(events.Rows.Cast<DataRow>());
+                Assert.Equal((ulong)DataSource.Types.Server, Convert.ToUInt64(row["dataSourceType"]));
+                Assert.Equal((long)Event.Ids.AdminUserLogon, Convert.ToInt64(row["EventId"]));
+                Assert.Equal("ann", row["User"]);
+                Assert.Equal("logged on", row["Details"]);
+                Assert.False(hasMore);
+            }
+            finally
+            {
+                Query.DatasourceConfig = null;
+            }
+        }
+    }
+}
