@@ -17,6 +17,7 @@ using System.Xml.XPath;
 using System;
 using System.Data;
 using Caltavex.Backend.Server.Domain;
+using TimeFrameTypes = Caltavex.Common.Reporting.ProtectorReport.TimeFrameTypes;
 
 namespace Caltavex.Backend.Server.Reporting
 {
