@@ -25,6 +25,8 @@ using Caltavex.Common.Messaging;
 using Caltavex.Common.InspectorEntities;
 using Caltavex.Utils.Resources;
 using Caltavex.Backend.Server.Policy.Legacy;
+using Caltavex.UI.Common.Messaging;
+using ContextParameters_344 = Caltavex.Backend.Server.Policy.LegacyEnumerations.ContextParameters_344;
 
 namespace Caltavex.Backend.Server.Policy.Publishing
 {
