@@ -56,6 +56,7 @@ namespace Caltavex.Tests.Server
                 Assert.Equal((long)Event.Ids.AdminUserLogon, Convert.ToInt64(row["EventId"]));
                 Assert.Equal("ann", row["User"]);
                 Assert.Equal("logged on", row["Details"]);
+                Assert.Equal((long)Event.Types.Log, Convert.ToInt64(row["EventType"]));
                 Assert.False(hasMore);
             }
             finally
