@@ -406,7 +406,7 @@ namespace Caltavex
         {
             // The flag follows the current license at each publish, so a revoked feature is
             // switched off on the next publish.
-            config["hardDiskEncryptionEnabled"] = licensingInfo.IsFeatureEnabled(ApplicationFeatures.DISK_ENCRYPTION.ToString());
+            config["hardDiskEncryptionEnabled"] = licensingInfo.IsFeatureEnabled(ApplicationFeatures.HardDiskEncryption.ToString());
         }
 
         public static void UpdateFileShadowingConfig(IConfiguration config)
@@ -570,9 +570,9 @@ namespace Caltavex
 
                 UpdateHardDiskEncryptionStatus(licensingInfo_, config);
                 UpdateFileShadowingConfig(config);
-                SetLicensedFeatureStatus(licensingInfo_, config, ApplicationFeatures.ENCRYPTION);
-                SetLicensedFeatureStatus(licensingInfo_, config, ApplicationFeatures.MEDIA_PROTECT);
-                SetLicensedFeatureStatus(licensingInfo_, config, ApplicationFeatures.APPLICATION_CONTROLL);
+                SetLicensedFeatureStatus(licensingInfo_, config, ApplicationFeatures.Encryptor);
+                SetLicensedFeatureStatus(licensingInfo_, config, ApplicationFeatures.MediaEncryption);
+                SetLicensedFeatureStatus(licensingInfo_, config, ApplicationFeatures.ApplicationControl);
 			}
 			catch (Exception ex)
 			{

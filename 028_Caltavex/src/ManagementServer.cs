@@ -864,7 +864,7 @@ namespace Caltavex
 				// visible URL of the site
 				string localhostname = EnvironmentUtils.GetFullComputerName();
 				string policyServerUrl = ServerUtils.GetWebServiceUrl(localhostname, pluginsVirDir, CommonConstants.PolicyWebServiceUri, port, !(host == null));
-				bool addErasHosts = localServiceUtilizer_.LicensingInfo.IsFeatureEnabled(ApplicationFeatures.ERAS_INTEGRATION.ToString()) && dbConfig_.HasItem("erasIntegration");
+				bool addErasHosts = localServiceUtilizer_.LicensingInfo.IsFeatureEnabled(ApplicationFeatures.ERAS.ToString()) && dbConfig_.HasItem("erasIntegration");
 
 				// Set up a visitor creator chained query with ERAS and Client notification.
 				List<IHostVisitorCreator> visitorCreators = new List<IHostVisitorCreator>();

@@ -464,7 +464,7 @@ namespace Caltavex
 
 		public Dictionary<long, List<string>> GetAllQueryAssociations()
 		{
-			if(!this.licensingInfo_.IsFeatureEnabled(ApplicationFeatures.ReportsEnabled.ToString()))
+			if(!this.licensingInfo_.IsFeatureEnabled(ApplicationFeatures.Reporting.ToString()))
 			{
 				// no License - no reports - no Association
 				return null;
@@ -485,7 +485,7 @@ namespace Caltavex
 
 		private void validateLicensing_()
 		{
-			if(!this.licensingInfo_.IsFeatureEnabled(ApplicationFeatures.ReportsEnabled.ToString()))
+			if(!this.licensingInfo_.IsFeatureEnabled(ApplicationFeatures.Reporting.ToString()))
 			{
 				throw new SOperationAbortedException(Errors.E_CAPABILITY_UPGRADE);
 			}

@@ -4,8 +4,8 @@ namespace Caltavex.Common
 {
     /// <summary>
     /// The features a licence enables, by the names the licence gives them. A flag set, so a
-    /// requirement may name several features (any one of them suffices). Names of other product
-    /// versions for the same feature are aliases of it.
+    /// requirement may name several features (any one of them suffices). Each feature has one
+    /// name, so its text is the name the licence gives it.
     /// </summary>
     [Flags]
     public enum ApplicationFeatures : long
@@ -129,22 +129,6 @@ namespace Caltavex.Common
         [VisibleFeature(false)]
         PolicyWorldEndUserMessagesHDEncryptionTab = 1L << 57,
         [VisibleFeature(false)]
-        PolicyWorldEndUserMessagesApplicationControlTab = 1L << 58,
-        [VisibleFeature(false)]
-        ENCRYPTION = Encryptor,
-        [VisibleFeature(false)]
-        ErasIntegration = ERAS,
-        [VisibleFeature(false)]
-        ERAS_INTEGRATION = ERAS,
-        [VisibleFeature(false)]
-        CaltavexERASWorksAsIntegrationFeature = ERAS,
-        [VisibleFeature(false)]
-        ReportsEnabled = Reporting,
-        [VisibleFeature(false)]
-        DISK_ENCRYPTION = HardDiskEncryption,
-        [VisibleFeature(false)]
-        APPLICATION_CONTROLL = ApplicationControl,
-        [VisibleFeature(false)]
-        MEDIA_PROTECT = MediaEncryption
+        PolicyWorldEndUserMessagesApplicationControlTab = 1L << 58
     }
 }

@@ -193,7 +193,7 @@ namespace Caltavex.ErasIntegration
 
             // With the feature off, the base report is returned untouched, even if it is null, and
             // no erasprofiles data is queried.
-            if (!licensingInfo_.IsFeatureEnabled(Caltavex.Common.ApplicationFeatures.CaltavexERASWorksAsIntegrationFeature.ToString()))
+            if (!licensingInfo_.IsFeatureEnabled(Caltavex.Common.ApplicationFeatures.ERAS.ToString()))
             {
                 return dataset;
             }

@@ -437,7 +437,7 @@ namespace Caltavex.ErasIntegration {
             tracer_.Info("Reading ERAS configuration");
             var erasConfig = default(ErasIntegrationConfig);
 
-            if(licenseInfo.IsFeatureEnabled(ApplicationFeatures.ErasIntegration.ToString()) && dbConfig_.HasItem(ERAS_INTEGRATION_CONFIG_KEY_)) {
+            if(licenseInfo.IsFeatureEnabled(ApplicationFeatures.ERAS.ToString()) && dbConfig_.HasItem(ERAS_INTEGRATION_CONFIG_KEY_)) {
                 try {
                     erasConfig = new ErasIntegrationConfig(
                         (string) dbConfig_[ERAS_INTEGRATION_CONFIG_KEY_]
