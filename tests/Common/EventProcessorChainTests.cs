@@ -19,7 +19,7 @@ namespace Caltavex.Tests.Common
         public void AgentChainLoadsFromTheNamedAssemblyAndAddsTheUser()
         {
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml("<eventProcessors><processor name='common' assembly='Caltavex.Backend.Agent.Controller' " +
+            doc.LoadXml("<eventProcessors><processor name='common' assembly='Backend.Agent.Controller' " +
                         "type='Caltavex.Backend.Agent.Controller.Incident.ClientCommonProcessor'>" +
                         "<init tracerKey='tracer' userNameKey='username' policyKey='policy' idKey='id'/></processor></eventProcessors>");
             Tracer tracer = new Tracer(new NullTraceWriter());
