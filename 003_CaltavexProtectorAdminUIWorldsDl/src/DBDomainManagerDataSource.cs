@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Caltavex.Common;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
@@ -9,21 +8,15 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
     /// </summary>
     internal static class DBDomainManagerDataSource
     {
-        /// <summary>
-        /// The name of each single feature set in the flags, in declaration order; of aliases the
-        /// first declared name (Enum.ToString may give another alias, or several joined).
-        /// </summary>
+        /// <summary>The name of each feature set in the flags, in flag order.</summary>
         public static IList<string> FeatureFlagsToNameList(ApplicationFeatures features)
         {
             List<string> names = new List<string>();
-            List<long> seen = new List<long>();
-            foreach (FieldInfo field in typeof(ApplicationFeatures).GetFields(BindingFlags.Public | BindingFlags.Static))
+            foreach (ApplicationFeatures feature in ApplicationFeaturesFactory.GetAllFeatures())
             {
-                long flag = System.Convert.ToInt64(field.GetValue(null));
-                if (flag != 0 && (flag & (flag - 1)) == 0 && ((long)features & flag) == flag && !seen.Contains(flag))
+                if ((features & feature) == feature)
                 {
-                    seen.Add(flag);
-                    names.Add(field.Name);
+                    names.Add(feature.ToString());
                 }
             }
             return names;

@@ -36,7 +36,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
         {
             _tabsCreator = tabsCreator;
 
-            // Policies on this panel are not shown with an order, and they belong to the Inspector
+            // Policies on this panel are not shown with an order, and they belong to the Protector
             // category that the license check and dialog also use.
             category_ = PolicyCategory.Protector;
             this.VisiblePolicyOrder = false;

@@ -67,9 +67,9 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             ILicensingInfo licensingInfo = registry.GetService<ILicensingInfo>();
             DomainGrid.IsServedWithFeature isServed = delegate(string seatName, int seatType, ApplicationFeatures features)
             {
-                foreach (ApplicationFeatures feature in Enum.GetValues(typeof(ApplicationFeatures)))
+                foreach (ApplicationFeatures feature in ApplicationFeaturesFactory.GetAllFeatures())
                 {
-                    if (feature != 0 && (features & feature) == feature && licensingInfo.IsFeatureEnabled(feature.ToString()))
+                    if ((features & feature) == feature && licensingInfo.IsFeatureEnabled(feature.ToString()))
                     {
                         return true;
                     }
