@@ -26,7 +26,8 @@ namespace Caltavex.Tests.Server
             // Read as the server's configuration utilities read it (014, still Pending).
             DataSourceConfig config = new DataSourceConfig(
                 XmlUtils.Load(ManagementServerConstants.DatasourceConfigurationFile, false).DocumentElement);
-            List<string> sql = new List<string>();
+            // A fetch from the first row records the query's last view in the saved queries table.
+            List<string> sql = new List<string>(ServerDB.QueriesTable);
             Dictionary<DataSource.Types, ulong?> maxEventIds = new Dictionary<DataSource.Types, ulong?>();
             foreach (DataSource.Types type in DataSource.GetContainedTypes(DataSource.Types.All))
             {

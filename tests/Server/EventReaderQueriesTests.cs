@@ -14,10 +14,7 @@ namespace Caltavex.Tests.Server
         [Fact]
         public void CreatesListsAndDeletesSavedQueries()
         {
-            using (IDBManagerFactory factory = ServerDB.Open("DROP TABLE IF EXISTS Queries",
-                "CREATE TABLE Queries (Id BIGINT AUTO_INCREMENT PRIMARY KEY, Name VARCHAR(255), Type BIGINT, Description TEXT, " +
-                "CreatedBy VARCHAR(255), Mutable TINYINT, `Default` TINYINT, QueryXml MEDIUMTEXT, " +
-                "LastModifiedDateTimeGMT DATETIME, LastViewedDateTimeGMT DATETIME)"))
+            using (IDBManagerFactory factory = ServerDB.Open(ServerDB.QueriesTable))
             {
                 DBEventReaderDataSource source = new DBEventReaderDataSource(new Tracer(new NullTraceWriter()), factory,
                     new DataSourceConfig(new Dictionary<DataSource.Types, DataSource>()));

@@ -6,6 +6,12 @@ namespace Caltavex.Tests.Server
     /// <summary>The MariaDB test database .ci/run prepares on 127.0.0.1, with tables made by each test.</summary>
     internal static class ServerDB
     {
+        /// <summary>The event reader's saved queries table (021 DBEventReaderDataSource), dropped and made anew.</summary>
+        public static readonly string[] QueriesTable = { "DROP TABLE IF EXISTS Queries",
+            "CREATE TABLE Queries (Id BIGINT AUTO_INCREMENT PRIMARY KEY, Name VARCHAR(255), Type BIGINT, Description TEXT, " +
+            "CreatedBy VARCHAR(255), Mutable TINYINT, `Default` TINYINT, QueryXml MEDIUMTEXT, " +
+            "LastModifiedDateTimeGMT DATETIME, LastViewedDateTimeGMT DATETIME)" };
+
         /// <summary>A pooled factory on caltavex_test, after running <paramref name="sql"/> (the test's tables).</summary>
         public static IDBManagerFactory Open(params string[] sql)
         {
