@@ -15,6 +15,19 @@ namespace Caltavex.Backend.Server.Cluster
         }
 
         /// <summary>
+        /// Inserts the node of a server in the given role; the nodes table keeps management
+        /// nodes only.
+        /// </summary>
+        public ClusterNode InsertNode(string serverName, ClusterNodeRole role, ClusterNodeInfo nodeInfo)
+        {
+            if ((ClusterNodeRole.Management & role) != role)
+            {
+                throw new System.ArgumentException("The nodes table keeps management nodes only", "role");
+            }
+            return InsertNode(serverName, nodeInfo);
+        }
+
+        /// <summary>
         /// The active nodes of a role; the management role's nodes come as ManagementClusterNode,
         /// built from each node's information.
         /// </summary>

@@ -303,6 +303,10 @@ namespace Caltavex.Backend.Server.DB
                         newSchemaScript = string.Format("CREATE DATABASE {0}", schemaName);
                     }
                     break;
+
+                case DBProviders.MySql:
+                    newSchemaScript = string.Format("CREATE DATABASE {0} CHARACTER SET utf8mb4", QuoteMySqlIdentifier_(schemaName));
+                    break;
             }
 
             dbManager.Connect();
@@ -376,6 +380,10 @@ namespace Caltavex.Backend.Server.DB
 						dropSchemaScirpt = string.Format("DROP DATABASE IF EXISTS {0}", schemaName);
                     }
                     break;
+
+                case DBProviders.MySql:
+                    dropSchemaScirpt = string.Format("DROP DATABASE IF EXISTS {0}", QuoteMySqlIdentifier_(schemaName));
+                    break;
             }
 
             dbManager.Connect();
@@ -390,6 +398,11 @@ namespace Caltavex.Backend.Server.DB
             }
         }
         #endregion
+
+        private static string QuoteMySqlIdentifier_(string value)
+        {
+            return "`" + value.Replace("`", "``") + "`";
+        }
 
         private static string EscapeMsSqlLiteral_(string value)
         {

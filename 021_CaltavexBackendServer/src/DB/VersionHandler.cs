@@ -32,6 +32,34 @@ namespace Caltavex.Backend.Server.DB
         /// </summary>
         RunAutomaticMaintenance= 0x0200,
         RecreateLogViews       = 0x0400,
+        // The programs that ask for an operation: a handler names the one it serves when it
+        // checks the running services, and none of them is a running task itself.
+        /// <summary>Asked for by the management server.</summary>
+        Server                 = 0x0800,
+        /// <summary>Asked for by the management console.</summary>
+        Console                = 0x1000,
+        /// <summary>Asked for by the server's task scheduler.</summary>
+        Scheduler              = 0x2000,
+        /// <summary>Asked for by the database maintenance tool.</summary>
+        DBMaintenanceTool      = 0x4000,
+        /// <summary>Asked for by the server installer.</summary>
+        Installer              = 0x8000,
+        /// <summary>Asked for by the management (local) service.</summary>
+        ManagementService      = 0x10000,
+        /// <summary>Asked for by the scheduled database maintenance task.</summary>
+        DBMaintenanceTask      = 0x20000,
+        /// <summary>Asked for by the administration console.</summary>
+        AdminConsole           = 0x40000,
+        /// <summary>Asked for by the server updater (patch).</summary>
+        Updater                = 0x80000,
+        /// <summary>Asked for by the central service.</summary>
+        CentralService         = 0x100000,
+        /// <summary>Asked for by the administration settings.</summary>
+        Administration         = 0x200000,
+        /// <summary>Asked for by the backup tool.</summary>
+        Backup                 = 0x400000,
+        /// <summary>Asked for by the setup.</summary>
+        Setup                  = 0x800000,
     }
 
     /// <summary>

@@ -24,6 +24,23 @@ namespace Caltavex.Backend.Server.Policy
         Info,
         Children,
         Action,
+        // Columns of the older policy tables, which the backups of those versions read.
+        PolicyID,
+        Version,
+        CaltavexPolicyVersion,
+        PolicyNotAssigned,
+        ChildOverridePolicy,
+        LastModified,
+        LastAssignedVersion,
+        DefinitionArchived,
+        DefinitionGroup,
+        DefItemType,
+        InspectorInternalData,
+        Item,
+        Access,
+        LogAdd,
+        LogMod,
+        LogDel,
         Last
 	}
 }

@@ -47,6 +47,18 @@ namespace Caltavex.Common.Policy.Inspector
             return new PolicyDefinition(null, 0, builtIn);
         }
 
+        /// <summary>
+        /// A definition that is not stored yet (no id), read from an exported document (its
+        /// items as modifications), such as a built-in definition file.
+        /// </summary>
+        public static PolicyDefinition CreateOfflineDefinition(XmlDocument definitionXml, bool builtIn)
+        {
+            PolicyDefinition result = ImportDefinition(definitionXml);
+            result.id_ = null;
+            result.builtIn_ = builtIn;
+            return result;
+        }
+
         /// <summary>Creates a definition from its stored metadata.</summary>
         public static PolicyDefinition CreateDefinition(string metadata, object id, bool builtIn)
         {
