@@ -794,7 +794,7 @@ namespace Caltavex.Backend.Server.Authentication
             return SECRET_VALUE_PREFIX + Convert.ToBase64String(encryptedBytes);
         }
 
-        private static readonly string[] TABLE_NAME = new string[] { "computers", "Users" };
+        private static readonly string[] TABLE_NAME = new string[] { "computers", "users" };
 
         private static readonly string[] REGISTRAION_ID_COL_NAME = new string[] { "ClientId", "UserId"};
 

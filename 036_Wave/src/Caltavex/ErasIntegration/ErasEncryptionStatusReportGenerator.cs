@@ -12,7 +12,7 @@ namespace Caltavex.ErasIntegration
 {
     public class ErasEncryptionStatusReportGenerator : EncryptionStatusReportGenerator
     {
-        private const string ERAS_PROFILES_TABLE_NAME = "erasprofiles";
+        private const string ERAS_PROFILES_TABLE_NAME = "ErasProfiles";
 
         private enum ErasProfilesTableColumns
         {

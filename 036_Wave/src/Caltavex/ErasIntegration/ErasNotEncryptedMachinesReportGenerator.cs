@@ -170,7 +170,7 @@ namespace Caltavex.ErasIntegration
             }
         }
 
-        private const String ERAS_PROFILES_TABLE_NAME = "erasprofiles";
+        private const String ERAS_PROFILES_TABLE_NAME = "ErasProfiles";
 
         // Same as PPE's generator, these should follow the columns in erasprofiles table
         private enum ErasProfilesTableColumns
