@@ -40,7 +40,7 @@ namespace Caltavex
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
-				IDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(dbMgrFactory, null);
+				IDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(tracer_.Clone("DBDomainManagerDataSource"), dbMgrFactory);
 
 				// Each provider contributes a set of container rows: those with policy or report
 				// associations, dummy containers, parents of other backed-up objects, and those

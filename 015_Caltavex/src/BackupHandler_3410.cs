@@ -261,7 +261,7 @@ namespace Caltavex
 
                 Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
-				DBDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(dbMgrFactory, null);
+				DBDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(tracer_.Clone("DBDomainManagerDataSource"), dbMgrFactory);
 
 				// Containers referenced as parents of backed-up objects are kept by
 				// ObjectParentsFilterProvider, so the saved objects still have their parents after

@@ -48,7 +48,7 @@ namespace Caltavex
 
                 Caltavex.Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
-				IDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(dbMgrFactory, null);
+				IDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(tracer_.Clone("DBDomainManagerDataSource"), dbMgrFactory);
 
 				// The provider order matches 3410, so only the dummy container selection differs.
 				ISelectFilterProvider[] selectFilterProviders = new ISelectFilterProvider[]

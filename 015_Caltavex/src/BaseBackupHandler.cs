@@ -222,7 +222,7 @@ namespace Caltavex
             {
                 IPolicyServerDataSource policyDataSource  = new DBPolicyServerDataSource(tracer_.Clone("DBPolicyDataSource"), dbMgrFactory);
                 IReportDataSource      reportsDataSource  = new DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
-                DBDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(dbMgrFactory);
+                DBDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(tracer_.Clone("DBDomainManagerDataSource"), dbMgrFactory);
 
                 ISelectFilterProvider[] reqFilterProviders = 
                     new ISelectFilterProvider[]{
@@ -316,7 +316,7 @@ namespace Caltavex
 
         protected virtual void BackupQueries_(string filePath)
         {
-            BackupTable_("queries", filePath);
+            BackupTable_("Queries", filePath);
         }
 
         protected virtual void BackupPolicies_(string filePath, IDBManagerFactory dbMgrFactory)
@@ -502,7 +502,7 @@ namespace Caltavex
 
         protected virtual void RestoreQueries_(string filePath)
         {
-            RestoreTable_("queries", filePath);
+            RestoreTable_("Queries", filePath);
         }
 
         protected virtual void RestoreUsers_(string filePath)

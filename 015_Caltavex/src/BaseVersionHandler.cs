@@ -698,19 +698,19 @@ namespace Caltavex
                         // neither can read keys while the other is replacing them.
                         break;
                         #region Backup/Restore Configuration
-                    case ServiceTypes.BackupConfiguration:
+                    case ServiceTypes.BackupSystemConfiguration:
                         if (
-                            ((runningServices & ServiceTypes.AutomaticMaintenance) != 0) ||
-                            ((runningServices & ServiceTypes.RestoreConfiguration) != 0))
+                            ((runningServices & ServiceTypes.RunAutomaticMaintenance) != 0) ||
+                            ((runningServices & ServiceTypes.RestoreSystemConfiguration) != 0))
                         {
                             tracer_.Error("Can not backup Configuration during maintenance or during restore configuration");
                             errorDetected = true;
                         }
                         break;
-                    case ServiceTypes.RestoreConfiguration:
+                    case ServiceTypes.RestoreSystemConfiguration:
                         if (
-                            ((runningServices & ServiceTypes.AutomaticMaintenance) != 0) ||
-                            ((runningServices & ServiceTypes.BackupConfiguration) != 0)
+                            ((runningServices & ServiceTypes.RunAutomaticMaintenance) != 0) ||
+                            ((runningServices & ServiceTypes.BackupSystemConfiguration) != 0)
                             )
                         {
                             tracer_.Error("Can not restore Configuration during maintenance or during backup configuration");
@@ -718,7 +718,7 @@ namespace Caltavex
                         }
                         break;
                     case ServiceTypes.BackupLogs:
-                        if ((runningServices & ServiceTypes.AutomaticMaintenance) != 0)
+                        if ((runningServices & ServiceTypes.RunAutomaticMaintenance) != 0)
                         {
                             tracer_.Error("Can not backup logs during maintenance");
                             errorDetected = true;
@@ -726,10 +726,10 @@ namespace Caltavex
                         break;
                     // Maintenance conflicts only with configuration backup or restore and with log
                     // backup. Key backup or restore may run alongside it.
-                    case ServiceTypes.AutomaticMaintenance:
-                        if ((runningServices & ServiceTypes.RestoreConfiguration) != 0
+                    case ServiceTypes.RunAutomaticMaintenance:
+                        if ((runningServices & ServiceTypes.RestoreSystemConfiguration) != 0
                             || (runningServices & ServiceTypes.BackupLogs) != 0
-                            || (runningServices & ServiceTypes.BackupConfiguration) != 0
+                            || (runningServices & ServiceTypes.BackupSystemConfiguration) != 0
                             )
                         {
                             tracer_.Error("Can not run automatic maintenance");
@@ -1172,7 +1172,7 @@ namespace Caltavex
 		{
 		    if (validateConcurrency)
 		    {
-		        CheckConcurrency_(ServiceTypes.BackupConfiguration, runningServices);
+		        CheckConcurrency_(ServiceTypes.BackupSystemConfiguration, runningServices);
 		    }
 
 		    return false;
@@ -1182,7 +1182,7 @@ namespace Caltavex
 		{			
             if (validateConcurrency)
             {
-                CheckConcurrency_(ServiceTypes.RestoreConfiguration, runningServices);
+                CheckConcurrency_(ServiceTypes.RestoreSystemConfiguration, runningServices);
             }
 
 			return false;
@@ -1265,7 +1265,7 @@ namespace Caltavex
 		{
             if (validateConcurrency)
             {
-                CheckConcurrency_(ServiceTypes.AutomaticMaintenance, runningServices);
+                CheckConcurrency_(ServiceTypes.RunAutomaticMaintenance, runningServices);
             }
 			// The out parameter has to be assigned before returning, including in this no-op base
 			// version.

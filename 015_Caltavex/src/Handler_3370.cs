@@ -160,7 +160,7 @@ namespace Caltavex
 			// insert the "My Company" group.
 			using (IDBManagerFactory dbManagerFactory = PooledDBManagerFactory.Instance (DBProviderFactory.GetDBProvider (tracer_, dbInfo_)))
 			{
-				DBDomainManagerDataSource ds = new DBDomainManagerDataSource(dbManagerFactory, null);
+				DBDomainManagerDataSource ds = new DBDomainManagerDataSource(tracer_, dbManagerFactory);
 				ds.UpdateContainer(1u, 
 					LocalizationUtils.GetString(resourceManager_, "MyCompanyContainerName"),
 					string.Empty);

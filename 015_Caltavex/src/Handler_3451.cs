@@ -162,7 +162,7 @@ namespace Caltavex
                     IQueryBuilder queryBuilder = dbMan.QueryBuilder;
                     IDeleteWhere deleteWhereStatement = queryBuilder.DeleteWhere("reports",
                                                                                  queryBuilder.BinaryPred(BinOperators.Equal,
-                                                                                                         queryBuilder.ColumnName(DBReportDataSource.ReportsTableColumns.ID.ToString()),
+                                                                                                         queryBuilder.ColumnName(DBReportDataSource.ReportsTableColumns.Id.ToString()),
                                                                                                          queryBuilder.Value(0)));
                     try
                     {

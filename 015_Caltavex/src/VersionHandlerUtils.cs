@@ -111,7 +111,7 @@ namespace Caltavex
         {
             using (IDBManagerFactory managerFactory = PooledDBManagerFactory.Instance(DBProviderFactory.GetDBProvider(tracer, dbInfo)))
             {
-                DBDomainManagerDataSource dbDomainManagerDataSource = new DBDomainManagerDataSource(managerFactory, null);
+                DBDomainManagerDataSource dbDomainManagerDataSource = new DBDomainManagerDataSource(tracer, managerFactory);
                 // Names are refreshed from resources for the two reserved container ids; the
                 // company container gets an empty second text.
                 dbDomainManagerDataSource.UpdateContainer(MY_COMPANY_ID, LocalizationUtils.GetString(resourceManager, MY_COMPANY_TEXT_KEY), string.Empty);

@@ -1,0 +1,1 @@
+CREATE TABLE `adminevents` (`Id` BIGINT AUTO_INCREMENT PRIMARY KEY, `EventId` BIGINT, `EventType` BIGINT, `Scope` BIGINT, `EventTimeGMT` DATETIME, `EventTimeLocal` DATETIME, `User` VARCHAR(255), `ClientHost` VARCHAR(255), `Details` TEXT, `HardwareType` INT NOT NULL DEFAULT 0, `PolicyName` VARCHAR(255), `IPAddresses` VARCHAR(255), `OSName` INT NOT NULL DEFAULT 0, `PolicyType` INT)

@@ -1,0 +1,1 @@
+CREATE TABLE `applicationinfo` (`pk` BIGINT AUTO_INCREMENT PRIMARY KEY, `InstallerName` VARCHAR(255), `Type` INT, `ProductName` VARCHAR(255), `ProductCode` VARCHAR(255), `ProductVersion` VARCHAR(255), `Manufacturer` VARCHAR(255), `ContactInfo` VARCHAR(255), `Website` VARCHAR(255), `Hits` INT NOT NULL DEFAULT 0)

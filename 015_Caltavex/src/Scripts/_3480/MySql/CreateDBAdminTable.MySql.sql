@@ -1,0 +1,1 @@
+CREATE TABLE `dbadmin` (`name` VARCHAR(255) NOT NULL PRIMARY KEY, `type` VARCHAR(255), `value` LONGTEXT)

@@ -1,0 +1,1 @@
+CREATE TABLE `definitionitems` (`Id` BIGINT NOT NULL, `DefId` BIGINT NOT NULL, `Name` VARCHAR(255), `Description` TEXT, `Value` MEDIUMTEXT, `Info` MEDIUMTEXT, `Children` MEDIUMTEXT, `BuiltIn` TINYINT NOT NULL DEFAULT 0, `Action` INT, `Revision` INT NOT NULL, `Last` TINYINT NOT NULL DEFAULT 1, KEY (`DefId`, `Id`))

@@ -1,0 +1,1 @@
+CREATE TABLE `definitionrelations` (`Id` BIGINT AUTO_INCREMENT PRIMARY KEY, `ParentType` INT, `ParentId` BIGINT, `ParentContainerId` BIGINT, `ParentOnlyDirectDelete` TINYINT NOT NULL DEFAULT 0, `ChildType` INT, `ChildId` BIGINT, `ChildContainerId` BIGINT, `ChildOnlyDirectDelete` TINYINT NOT NULL DEFAULT 0, `Name` VARCHAR(255))

@@ -1,0 +1,1 @@
+CREATE TABLE `ErasProfiles` (`FullHostName` VARCHAR(255) NOT NULL PRIMARY KEY, `NetBootGuid` VARCHAR(64), `Active` TINYINT, `LastAccessTime` DATETIME, `TPM` TEXT, `TrustedDrivesData` TEXT, `BitLocker` TEXT, `BIOS` TEXT, `Synched` TINYINT NOT NULL DEFAULT 1)

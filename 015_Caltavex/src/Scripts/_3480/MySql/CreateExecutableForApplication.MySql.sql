@@ -1,0 +1,1 @@
+CREATE TABLE `executableforapplication` (`applicationid` BIGINT NOT NULL, `executableid` BIGINT NOT NULL)

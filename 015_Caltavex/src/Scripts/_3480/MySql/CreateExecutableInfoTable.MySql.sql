@@ -1,0 +1,1 @@
+CREATE TABLE `executableinfo` (`pk` BIGINT AUTO_INCREMENT PRIMARY KEY, `Name` VARCHAR(1024), `Size` BIGINT, `CompanyName` VARCHAR(255), `ProductVersion` VARCHAR(255), `FileDescription` VARCHAR(1024), `InternalName` VARCHAR(255), `OriginalName` VARCHAR(255), `Hash` VARCHAR(255), `IssuedTo` VARCHAR(255), `IssuedBy` VARCHAR(255), `Hits` INT NOT NULL DEFAULT 0)

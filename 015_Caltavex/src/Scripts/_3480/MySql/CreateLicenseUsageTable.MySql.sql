@@ -1,0 +1,1 @@
+CREATE TABLE `licenseusage` (`SeatId` VARCHAR(255) NOT NULL PRIMARY KEY)

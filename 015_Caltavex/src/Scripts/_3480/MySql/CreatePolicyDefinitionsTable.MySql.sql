@@ -1,0 +1,1 @@
+CREATE TABLE `policydefinitions` (`Id` BIGINT NOT NULL, `Revision` INT NOT NULL, `Metadata` MEDIUMTEXT, `Name` VARCHAR(255), `IsCheckedOut` TINYINT NOT NULL DEFAULT 0, `BuiltIn` TINYINT NOT NULL DEFAULT 0, `Archived` TINYINT NOT NULL DEFAULT 0, `Feature` VARCHAR(255), PRIMARY KEY (`Id`, `Revision`))

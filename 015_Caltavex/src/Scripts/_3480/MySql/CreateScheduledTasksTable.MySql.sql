@@ -1,0 +1,1 @@
+CREATE TABLE `scheduledtasks` (`TaskName` VARCHAR(255) NOT NULL PRIMARY KEY, `LastRunBy` VARCHAR(255), `LastRun` DATETIME)

@@ -1,0 +1,1 @@
+CREATE TABLE `serverevents` (`Id` BIGINT AUTO_INCREMENT PRIMARY KEY, `EventId` BIGINT, `EventType` BIGINT, `Scope` BIGINT, `EventTimeGMT` DATETIME, `EventTimeLocal` DATETIME, `User` VARCHAR(255), `ClientHost` VARCHAR(255), `Details` TEXT, `HardwareType` INT NOT NULL DEFAULT 0)

@@ -1,0 +1,1 @@
+CREATE TABLE `shadowdata` (`ShadowUID` VARCHAR(64) NOT NULL PRIMARY KEY, `RepositoryPath` TEXT, `RepositoryGuid` VARCHAR(64), `Name` TEXT, `Status` INT NOT NULL DEFAULT 0, `EncryptionKey` TEXT, `EncryptionAlgorithm` VARCHAR(255), `CompressionAlgorithm` VARCHAR(255), `EncryptionIV` TEXT, `DataStart` BIGINT, `DataSize` BIGINT, `TimeStamp` DATETIME)

@@ -1,0 +1,1 @@
+CREATE VIEW `COMPUTERMODEL` AS SELECT `PK`, `Name` FROM `computers`

@@ -1,0 +1,1 @@
+CREATE TABLE `devices` (`PK` INT AUTO_INCREMENT PRIMARY KEY, `Vendor` INT, `Serial` VARCHAR(255), `OwnerName` VARCHAR(255), `OwnerNameID` INT, `Version` VARCHAR(64), `IsUpdated` TINYINT NOT NULL DEFAULT 0, `LastUsedTime` DATETIME, `Status` INT, `StatusRevisionNumber` INT NOT NULL DEFAULT 0)
