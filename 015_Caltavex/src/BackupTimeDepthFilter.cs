@@ -88,16 +88,16 @@ namespace Caltavex
         {
             return new string[]
                        {
-                           PoliciesTablesColumns.PolicyID.ToString(),
+                           PoliciesTablesColumns.Id.ToString(),
+                           PoliciesTablesColumns.Revision.ToString(),
+                           PoliciesTablesColumns.Metadata.ToString(),
+                           PoliciesTablesColumns.BuiltIn.ToString(),
+                           PoliciesTablesColumns.Body.ToString(),
                            PoliciesTablesColumns.Name.ToString(),
-                           PoliciesTablesColumns.Description.ToString(),
-                           PoliciesTablesColumns.CaltavexPolicyVersion.ToString(),
-                           PoliciesTablesColumns.PolicyNotAssigned.ToString(),
-                           PoliciesTablesColumns.ChildOverridePolicy.ToString(),
-                           PoliciesTablesColumns.Version.ToString(),
-                           PoliciesTablesColumns.LastModified.ToString(),
-                           PoliciesTablesColumns.Archived.ToString(),
-                           PoliciesTablesColumns.LastAssignedVersion.ToString()
+                           PoliciesTablesColumns.IsCheckedOut.ToString(),
+                           PoliciesTablesColumns.Feature.ToString(),
+                           PoliciesTablesColumns.PublishConfig.ToString(),
+                           PoliciesTablesColumns.Archived.ToString()
                        };
         }
 
@@ -130,14 +130,14 @@ namespace Caltavex
         {
             return new string[]
                        {
-                            PoliciesTablesColumns.PolicyID.ToString(),
+                            PoliciesTablesColumns.Id.ToString(),
+                            PoliciesTablesColumns.Revision.ToString(),
+                            PoliciesTablesColumns.Metadata.ToString(),
                             PoliciesTablesColumns.Name.ToString(),
-                            PoliciesTablesColumns.Description.ToString(),
-                            PoliciesTablesColumns.ChildOverridePolicy.ToString(),
-                            PoliciesTablesColumns.Version.ToString(),
-                            PoliciesTablesColumns.CaltavexPolicyVersion.ToString(),
-                            PoliciesTablesColumns.Archived.ToString(),
-                            PoliciesTablesColumns.LastAssignedVersion.ToString()
+                            PoliciesTablesColumns.IsCheckedOut.ToString(),
+                            PoliciesTablesColumns.BuiltIn.ToString(),
+                            PoliciesTablesColumns.Feature.ToString(),
+                            PoliciesTablesColumns.Archived.ToString()
                        };
         }
 
@@ -145,8 +145,7 @@ namespace Caltavex
     }
 
     /// <summary>
-    /// Keeps definition items whose DefinitionArchived flag is true and whose DefinitionGroup is
-    /// not 2; both conditions must hold.
+    /// Keeps the current row of each definition item (Last is true).
     /// </summary>
     public class NonArchivedDefinitionItemsFilterProvider : NonArchivedBaseFilterProvider
     {
@@ -162,35 +161,24 @@ namespace Caltavex
 
         public override IPredicate GetFilter()
         {
-            return PredicateUtils.CombinePredicates
-                (
-                    _builder,
-                    _GetFilter(PoliciesTablesColumns.DefinitionArchived.ToString(), true),
-                    _builder.BinaryPred
-                        (
-                        BinOperators.NotEqual, 
-                        _builder.ColumnName(PoliciesTablesColumns.DefinitionGroup.ToString()), 
-                        _builder.Value(2)
-                        ),
-                    BinOperators.And
-                );
+            return _GetFilter(PoliciesTablesColumns.Last.ToString(), true);
         }
 
         public override string[] GetColumnNames()
         {
             return new string[]
                        {
-                            PoliciesTablesColumns.PolicyID.ToString(),
-                            PoliciesTablesColumns.Item.ToString(),
-                            PoliciesTablesColumns.ChildOverridePolicy.ToString(),
-                            PoliciesTablesColumns.Access.ToString(),
-                            PoliciesTablesColumns.LogAdd.ToString(),
-                            PoliciesTablesColumns.LogMod.ToString(),
-                            PoliciesTablesColumns.LogDel.ToString(),
-                            PoliciesTablesColumns.CaltavexPolicyVersion.ToString(),
-                            PoliciesTablesColumns.DefinitionGroup.ToString(),
-                            PoliciesTablesColumns.Name.ToString(),   
-                            PoliciesTablesColumns.DefinitionArchived.ToString()  
+                            PoliciesTablesColumns.Id.ToString(),
+                            PoliciesTablesColumns.DefId.ToString(),
+                            PoliciesTablesColumns.Name.ToString(),
+                            PoliciesTablesColumns.Description.ToString(),
+                            PoliciesTablesColumns.Value.ToString(),
+                            PoliciesTablesColumns.Info.ToString(),
+                            PoliciesTablesColumns.Children.ToString(),
+                            PoliciesTablesColumns.BuiltIn.ToString(),
+                            PoliciesTablesColumns.Action.ToString(),
+                            PoliciesTablesColumns.Revision.ToString(),
+                            PoliciesTablesColumns.Last.ToString()
                        };
         }
 

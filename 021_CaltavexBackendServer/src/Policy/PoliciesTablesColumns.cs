@@ -24,23 +24,9 @@ namespace Caltavex.Backend.Server.Policy
         Info,
         Children,
         Action,
-        // Columns of the older policy tables, which the backups of those versions read.
-        PolicyID,
-        Version,
-        CaltavexPolicyVersion,
-        PolicyNotAssigned,
-        ChildOverridePolicy,
-        LastModified,
-        LastAssignedVersion,
-        DefinitionArchived,
-        DefinitionGroup,
+        // Columns of the 3.4.3 definition items table, which its upgrade reads.
         DefItemType,
         InspectorInternalData,
-        Item,
-        Access,
-        LogAdd,
-        LogMod,
-        LogDel,
         Last
 	}
 }
