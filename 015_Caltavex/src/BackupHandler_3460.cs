@@ -54,12 +54,12 @@ namespace Caltavex
 				ISelectFilterProvider[] selectFilterProviders = new ISelectFilterProvider[]
 				{
 					new PolicyAssociationsFilterProvider(policyServerDataSource, 
-														 DirectoryObject.ObjectType.OU,
+														 DirectoryObject.ObjectType.Container,
 														 dbMgrFactory,
 														 columnFilterVisitor_),	
 
                     new ReportsAssociationsFilterProvider(reportingDataSource,
-                                                          DirectoryObject.ObjectType.OU,
+                                                          DirectoryObject.ObjectType.Container,
                                                           dbMgrFactory,
                                                           columnFilterVisitor_),
 
@@ -74,7 +74,7 @@ namespace Caltavex
 													new RegisteredUsersFilterProvider(dbMgrFactory, columnFilterVisitor_),
 													columnFilterVisitor_),
 
-					new SecretExchangeFilterProvider(	DirectoryObject.ObjectType.OU,
+					new SecretExchangeFilterProvider(	DirectoryObject.ObjectType.Container,
 														dbMgrFactory,
 														columnFilterVisitor_)
 				};

@@ -37,13 +37,15 @@ namespace Caltavex.Utils.DB
         }
 
         /// <summary>
-        /// Inserts the rows written by WriteXml into the table.
+        /// Restores the table to the rows written by WriteXml: the rows it holds are replaced by
+        /// them.
         /// </summary>
         public static void ReadXml(DBManager dbManager, string tableName, XmlReader reader)
         {
             DataTable table = new DataTable();
             table.ReadXml(reader);
             IQueryBuilder builder = dbManager.QueryBuilder;
+            dbManager.Delete(builder.DeleteWhere(tableName, null));
             IList columns = new ArrayList();
             foreach (DataColumn column in table.Columns)
             {

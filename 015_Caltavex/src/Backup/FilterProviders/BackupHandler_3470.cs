@@ -209,7 +209,7 @@ namespace Caltavex.Backup.FilterProviders
                 {
                     new Caltavex.Backup.FilterProviders.NonAuthenticatedDeviceFilterProvider(dbMgrFactory)
                 };
-                TableToXmlFile_( "Mobiledevices", filePath, mobilefilterProviders, null );
+                TableToXmlFile_( "mobiledevices", filePath, mobilefilterProviders, null );
             }
             catch (Exception e)
             {
@@ -298,7 +298,7 @@ namespace Caltavex.Backup.FilterProviders
 
         protected virtual void RestoreMobileDevice_(string filePath)
         {
-            RestoreTable_("Mobiledevices", filePath);
+            RestoreTable_("mobiledevices", filePath);
         }
 
         protected virtual void RestoreLicenseUsage_(string filePath)
