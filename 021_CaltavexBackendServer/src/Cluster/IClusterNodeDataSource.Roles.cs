@@ -6,5 +6,8 @@ namespace Caltavex.Backend.Server.Cluster
     {
         /// <summary>Whether the server is active in a role including the given one.</summary>
         bool IsNodeActive(string serverName, ClusterNodeRole role);
+
+        /// <summary>The active nodes of a role.</summary>
+        ClusterNode[] GetActiveNodes(ClusterNodeRole role);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using Caltavex.Common;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;
@@ -209,6 +210,17 @@ namespace Caltavex.Backend.Server.Policy.Publishing
 			public const string EventsFolderUserDomain = "eventsFolderUserDomain";
 
 			#endregion unused
+		}
+
+		/// <summary>
+		/// The configuration entry that carries a feature's licence state through the publish: the
+		/// feature's name in camel case followed by "Status", as
+		/// <see cref="ConfigItems.MediaEncryptionStatusBoolean"/> carries MediaEncryption's.
+		/// </summary>
+		public static string GetConfigLicensingEntry(ApplicationFeatures feature)
+		{
+			string name = feature.ToString();
+			return char.ToLowerInvariant(name[0]) + name.Substring(1) + "Status";
 		}
 
 		private IDefinitionDataSource defDataSource_;

@@ -43,6 +43,30 @@ namespace Caltavex.Common.Policy.Publishing
             }
         }
 
+        /// <summary>
+        /// The agent protection settings text in the form of release 3.4.3; the text carries no
+        /// format version, so it is handed on as it is.
+        /// </summary>
+        public static string DowngradeTo34SP3(string agentPolicy)
+        {
+            // Release 3.4.3's other differences in this text are not known here.
+            return agentPolicy;
+        }
+
+        /// <summary>The agent protection settings text in the form of release 3.4.5 (see <see cref="DowngradeTo34SP3"/>).</summary>
+        public static string DowngradeTo345(string agentPolicy)
+        {
+            // Release 3.4.5's other differences in this text are not known here.
+            return agentPolicy;
+        }
+
+        /// <summary>The agent protection settings text in the form of release 3.4.7 (see <see cref="DowngradeTo34SP3"/>).</summary>
+        public static string DowngradeTo347(string agentPolicy)
+        {
+            // Release 3.4.7's other differences in this text are not known here.
+            return agentPolicy;
+        }
+
         /// <summary>Nothing to withdraw.</summary>
         public void Unpublish(IConfiguration config, DlpPolicy master, Dictionary<PolicyTypes, PublishedPolicy> policies,
             IConfiguration persist)
