@@ -269,8 +269,8 @@ namespace Caltavex
 		private static void SetData_ (string key, string value, DBManager dbMgr, IDBProvider provider)
 		{
 			List<IColumnName> cols = new List<IColumnName>();
-			cols.Add (provider.ColumnName (DataRepositoryConsts.DataTableColumns._Key.ToString ()));
-			cols.Add (provider.ColumnName (DataRepositoryConsts.DataTableColumns._Value.ToString ()));
+			cols.Add (provider.ColumnName (DataRepositoryConsts.DataTableColumns.Key.ToString ()));
+			cols.Add (provider.ColumnName (DataRepositoryConsts.DataTableColumns.Data.ToString ()));
 
 			List<IValue> vals = new List<IValue> ();
 			vals.Add (provider.Value (key));
