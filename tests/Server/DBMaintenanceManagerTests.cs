@@ -101,3 +101,16 @@ namespace Caltavex.Tests.Server
         }
     }
 }
+
+namespace Caltavex.Tests.Server
+{
+    /// <summary>The backup format the setup's restore step checks a backup file against.</summary>
+    public class DBMaintenanceBackupVersionTests
+    {
+        [Fact]
+        public void TheBackupFormatIsThatOfTheNewestHandlerWithOne()
+        {
+            Assert.Equal(3480, DBMaintenanceManagerFactory.GetBackupFileVersion(new Tracer(new NullTraceWriter())));
+        }
+    }
+}
