@@ -248,14 +248,14 @@ namespace Caltavex.Backend.Server.DB
         {
             tracer_.Info("DB maintenance: {0} (version {1})", task, version == null ? "current" : version.ToString());
             IVersionHandler handler = Handler_(version);
-            RunAsTask_(task, delegate(IVersionHandler unused, ServiceTypes running, bool validate)
+            RunAsTask_(task, delegate(ServiceTypes running, bool validate)
             {
                 for (; handler != null; handler = versionManager_.GetPreviousVersionHandler(handler))
                 {
                     if (operation(handler, running, validate))
                     {
                         tracer_.Info("DB maintenance: {0} done by the handler of version {1}", task, handler.Version);
-                        return true;
+                        return;
                     }
                 }
                 throw new SOperationAbortedException(Errors.ERR_DB_OPERATION_FAILED, task);
@@ -270,7 +270,7 @@ namespace Caltavex.Backend.Server.DB
         {
             tracer_.Info("DB maintenance: {0} from version {1}", task, fromVersion);
             IVersionHandler from = Handler_(fromVersion);
-            RunAsTask_(task, delegate(IVersionHandler unused, ServiceTypes running, bool validate)
+            RunAsTask_(task, delegate(ServiceTypes running, bool validate)
             {
                 for (IVersionHandler handler = versionManager_.GetNextVersionHandler(from); handler != null;
                      handler = versionManager_.GetNextVersionHandler(handler))
@@ -278,7 +278,6 @@ namespace Caltavex.Backend.Server.DB
                     tracer_.Info("DB maintenance: {0} to version {1}", task, handler.Version);
                     operation(handler, running, validate);
                 }
-                return true;
             });
         }
 
@@ -286,17 +285,17 @@ namespace Caltavex.Backend.Server.DB
         /// Records the task while the operation runs; the operation gets the tasks the active
         /// servers run besides it, and checks them when there is a tasks data source.
         /// </summary>
-        private void RunAsTask_(ServiceTypes task, Operation_ operation)
+        private void RunAsTask_(ServiceTypes task, Action<ServiceTypes, bool> operation)
         {
             if (tasksDataSource_ == null)
             {
-                operation(null, ServiceTypes.None, false);
+                operation(ServiceTypes.None, false);
                 return;
             }
             ServiceTypes running = tasksDataSource_.AddTask(task);
             try
             {
-                operation(null, running, true);
+                operation(running, true);
             }
             finally
             {
