@@ -81,6 +81,7 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
 
         private const int TRIPLEDES_IV_SIZE = 8;
         private const int AES256_IV_SIZE = 16;
+        private const int RC4_IV_SIZE = 8;
         
         private Dictionary<EncryptionKeyIndexes, KeyInfo> _keys = new Dictionary<EncryptionKeyIndexes, KeyInfo>();
         private Dictionary<int, HandleInfo> _handles = new Dictionary<int, HandleInfo>();
@@ -122,6 +123,7 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
             {
 
                 case ClientConstants.SSLKeyTypes.SYMMETRIC:
+                case ClientConstants.SSLKeyTypes.BackendClient:
                     {
 
                         using (SymmetricAlgorithm sa = CryptoUtils.GetPolicySymmetricAlgorithmProvider())
@@ -157,14 +159,22 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
                     {
                         SymmetricAlgorithm tripleDES = CryptoUtils.GetPolicySymmetricAlgorithmProvider();
                         tripleDES.Key = Convert.FromBase64String(key.Value);
-                        tripleDES.IV = new byte[TRIPLEDES_IV_SIZE];
+                        tripleDES.IV = new byte[tripleDES.BlockSize / 8];
                         return _CreateNewHandle(tripleDES, key.Type);
                     }
+                case ClientConstants.SSLEncryptionAlgorithms.AES256:
+                case ClientConstants.SSLEncryptionAlgorithms.Rijndael:
+                    {
+                        SymmetricAlgorithm aes = encryptionAlgorithm == ClientConstants.SSLEncryptionAlgorithms.Rijndael ? Rijndael.Create() : AesCryptoServiceFactory.GetAesImplementation();
+                        aes.Key = Convert.FromBase64String(key.Value);
+                        return _CreateNewHandle(aes, _SSLEncryptionAlgorithmToSSLKeyTypes(encryptionAlgorithm));
+                    }
                 case ClientConstants.SSLEncryptionAlgorithms.RSA:
+                case ClientConstants.SSLEncryptionAlgorithms.RSA_MD5:
                     {
                         RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
                         rsa.FromXmlString(key.Value);
-                        return _CreateNewHandle(rsa, key.Type);
+                        return _CreateNewHandle(rsa, rsa.PublicOnly ? ClientConstants.SSLKeyTypes.RSA_PUB : ClientConstants.SSLKeyTypes.RSA_PRIV);
                     }
                 default:
                     throw new SecurityLayerException("The method or operation is not implemented.", null, ClientConstants.SSLErrorCodes.ERROR_NOT_SUPPORTED);
@@ -206,6 +216,7 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
             SymmetricAlgorithm symmetricAlgorithm;
             switch (handle.Type)
             {
+                case ClientConstants.SSLKeyTypes.AES256:
                 case ClientConstants.SSLKeyTypes.SYMMETRIC:
                     {
                         symmetricAlgorithm = (SymmetricAlgorithm)handle.EncryptionAlgorithm;
@@ -238,11 +249,18 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
             HandleInfo handle = GetHandle(keyHandle);
             switch (handle.Type)
             {
+                case ClientConstants.SSLKeyTypes.AES256:
                 case ClientConstants.SSLKeyTypes.SYMMETRIC:
                     {
                         SymmetricAlgorithm symmetricAlgorithm = (SymmetricAlgorithm)handle.EncryptionAlgorithm;
                         try
                         {
+                            // A shorter IV (the agent's 8-byte database IV under AES) fills the
+                            // start of a zeroed block.
+                            if (IV.Length < symmetricAlgorithm.BlockSize / 8)
+                            {
+                                Array.Resize(ref IV, symmetricAlgorithm.BlockSize / 8);
+                            }
                             symmetricAlgorithm.IV = IV;
                         }
                         catch (Exception ex)
@@ -279,13 +297,13 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
             {
                 throw new SecurityLayerException("Encryption algorithm is not supported.", null, ClientConstants.SSLErrorCodes.ERROR_NOT_SUPPORTED);
             }
-            if (ClientConstants.SSLHashTypes.SHA1 != hashType)
+            if (ClientConstants.SSLHashTypes.SHA1 != hashType && ClientConstants.SSLHashTypes.MD5 != hashType)
             {
                 throw new SecurityLayerException("Hashing algorithm is not supported.", null, ClientConstants.SSLErrorCodes.ERROR_NOT_SUPPORTED);
             }
             
             RSACryptoServiceProvider rsa = (RSACryptoServiceProvider)handle.EncryptionAlgorithm;
-            using (HashAlgorithm ha = SHA1.Create())
+            using (HashAlgorithm ha = ClientConstants.SSLHashTypes.MD5 == hashType ? (HashAlgorithm)MD5.Create() : SHA1.Create())
             {
                 return rsa.SignData(dataBuffer, ha);
             }
@@ -463,6 +481,9 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
                     symAlg = AesCryptoServiceFactory.GetAesImplementation();
                     symAlg.Padding = PaddingMode.Zeros;
                     break;
+                case ClientConstants.SSLEncryptionAlgorithms.RC4:
+                    symAlg = new RC4();
+                    break;
                 default:
                     throw new SecurityLayerException("Encryption algorithm is not supported.", null, ClientConstants.SSLErrorCodes.ERROR_NOT_SUPPORTED);
             }
@@ -474,8 +495,10 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
             switch (encryptionAlgorithm)
             {
                 case ClientConstants.SSLEncryptionAlgorithms.AES256:
+                case ClientConstants.SSLEncryptionAlgorithms.Rijndael:
                     return ClientConstants.SSLKeyTypes.AES256;
                 case ClientConstants.SSLEncryptionAlgorithms.TRIPLEDES:
+                case ClientConstants.SSLEncryptionAlgorithms.RC4:
                     return ClientConstants.SSLKeyTypes.SYMMETRIC;
                 default:
                     throw new SecurityLayerException("Encryption algorithm is not supported.", null, ClientConstants.SSLErrorCodes.ERROR_NOT_SUPPORTED);
@@ -488,6 +511,8 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
             {
                 case ClientConstants.SSLEncryptionAlgorithms.TRIPLEDES:
                     return TRIPLEDES_IV_SIZE;
+                case ClientConstants.SSLEncryptionAlgorithms.RC4:
+                    return RC4_IV_SIZE;
                 case ClientConstants.SSLEncryptionAlgorithms.AES256:
                     return AES256_IV_SIZE;
                 default:
