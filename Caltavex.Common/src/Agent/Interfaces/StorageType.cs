@@ -22,16 +22,16 @@ namespace Caltavex.Common.Agent.Interfaces
         USER = User,
         /// <summary>The user store as published in the registry.</summary>
         PolicyUserRegistry = User,
-        /// <summary>The policies received from the server.</summary>
-        Remote = 2,
-        /// <summary>The policies kept on disk.</summary>
-        Disk = 3,
-        /// <summary>The policies kept in memory.</summary>
-        Memory = 4,
-        /// <summary>The policies kept for good.</summary>
-        Permanent = 5,
-        /// <summary>The agent's built-in policies.</summary>
-        Internal = 6,
+        /// <summary>The user store: the policies received from the server for the user.</summary>
+        Remote = User,
+        /// <summary>The user store (read before the machine store).</summary>
+        Disk = User,
+        /// <summary>The machine store (read when the user store holds none).</summary>
+        Memory = Machine,
+        /// <summary>The user store.</summary>
+        Permanent = User,
+        /// <summary>The machine store: the agent's built-in policies.</summary>
+        Internal = Machine,
         /// <summary>The policies of the installation.</summary>
         SETUP = 7,
         /// <summary>Any store.</summary>
