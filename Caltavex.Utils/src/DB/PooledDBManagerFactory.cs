@@ -68,10 +68,6 @@ namespace Caltavex.Utils.DB
         {
             lock (idle_)
             {
-                if (disposed_)
-                {
-                    throw new ObjectDisposedException(GetType().Name);
-                }
                 while (idle_.Count > 0)
                 {
                     DBManager idle = idle_.Pop();
@@ -125,7 +121,9 @@ namespace Caltavex.Utils.DB
         }
 
         /// <summary>
-        /// Disconnects the idle managers; managers released later are disconnected too.
+        /// Disconnects the idle managers; managers released later are disconnected too. The
+        /// factory still hands out new managers (the agent's first run reopens a disposed data
+        /// source's factory).
         /// </summary>
         public void Dispose()
         {
