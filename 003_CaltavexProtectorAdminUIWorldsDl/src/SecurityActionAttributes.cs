@@ -24,7 +24,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
             {
                 case SecurityActions.Block:
                 case SecurityActions.Deny:
-                case SecurityActions.Denied:
                 case SecurityActions.PopUpDenied:
                 case SecurityActions.Forbidden:
                 case SecurityActions.NoAccess:

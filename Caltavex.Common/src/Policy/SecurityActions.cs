@@ -22,7 +22,8 @@ namespace Caltavex.Common.Policy
         DoNothing = 13,
         Classify = 14,
         IgnoreActivity = 15,
-        Monitor = 16,
+        /// <summary>The agent's decision when no rule blocks: the data goes on, monitored (the data control plug-in answers it as <see cref="Allow"/>).</summary>
+        Monitor = Allow,
         RemoveableEncryption = 17,
         InsertOk = 18,
         DontCare = 19,
@@ -62,11 +63,13 @@ namespace Caltavex.Common.Policy
         RemediateAction = 53,
         TokenCreate = 54,
         AllowWithMessage = 55,
-        Denied = 56,
+        /// <summary>The agent's name of <see cref="Deny"/> (its rule merging order).</summary>
+        Denied = Deny,
         PopUpDenied = 57,
         PopUpApprove = 58,
         PopUpNotify = 59,
-        Permitted = 60,
+        /// <summary>The agent's name of <see cref="Allow"/> (its rule merging order).</summary>
+        Permitted = Allow,
         ApplyFilteringWhenSuspended = 61,
         BlockData = 62,
         RegularAccess = 63,
