@@ -33,7 +33,8 @@ namespace Caltavex.Common.Policy
             SystemInformation = 1000000007,
             IdFifoPort = 1000000008,
             BaseAgentConfigurationId = 1000000009,
-            GlobalSettingsPolicy = 1000000010,
+            /// <summary>The global settings policy (the id the agent's settings connector and the server's broadcasts name).</summary>
+            GlobalSettingsPolicy = 2147482647,
             _GlobalSettingsPolicy = GlobalSettingsPolicy,
             GlobalSettingsPolicyID = GlobalSettingsPolicy,
             GlobalSettings = GlobalSettingsPolicy,
