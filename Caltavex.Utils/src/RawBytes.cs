@@ -6,8 +6,10 @@ using System.Text;
 namespace Caltavex.Utils
 {
     /// <summary>
-    /// A block of data held in memory or in a file. Serialized (over remoting or a data tunnel)
-    /// it carries its contents and arrives as data in memory.
+    /// A block of data held in memory or in a file. Serialized it carries its contents and
+    /// arrives as data in memory; remoted (not persisted, e.g. between the agent and its text
+    /// extraction process, whose text files the agent's keyword search scans) it also carries
+    /// its file's path and arrives as that file when the file is there.
     /// </summary>
     [Serializable]
     public class RawBytes : ISerializable, IDisposable
@@ -90,20 +92,32 @@ namespace Caltavex.Utils
             DeleteFileOnDisposal = deleteFileOnDisposal;
         }
 
-        /// <summary>Restores serialized data, in memory.</summary>
+        /// <summary>
+        /// Restores serialized data: its file, left in place on disposal, when it is here; else
+        /// the data in memory.
+        /// </summary>
         protected RawBytes(SerializationInfo info, StreamingContext context)
         {
-            data_ = (byte[])info.GetValue("data", typeof(byte[]));
+            string file = info.GetString("file");
+            if (file != null && System.IO.File.Exists(file))
+            {
+                filePath_ = file;
+            }
+            else
+            {
+                data_ = (byte[])info.GetValue("data", typeof(byte[]));
+                DeleteFileOnDisposal = true;
+            }
             string encoding = info.GetString("encoding");
             Encoding = encoding == null ? null : Encoding.GetEncoding(encoding);
             Id = info.GetString("id");
-            DeleteFileOnDisposal = true;
         }
 
         /// <summary>Serializes the contents.</summary>
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue("data", GetBytes());
+            info.AddValue("file", (context.State & StreamingContextStates.Persistence) == 0 ? filePath_ : null);
             info.AddValue("encoding", Encoding == null ? null : Encoding.WebName);
             info.AddValue("id", Id);
         }
