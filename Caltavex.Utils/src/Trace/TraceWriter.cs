@@ -89,6 +89,12 @@ namespace Caltavex.Utils.Trace
                 {
                     CloseWriter_();
                 }
+                catch (ObjectDisposedException)
+                {
+                    // The file was closed under the writer (its stream finalized as the
+                    // application domain unloads): the next entry opens it again.
+                    writer_ = null;
+                }
             }
         }
 
