@@ -25,8 +25,7 @@ namespace Caltavex.Tests.Agent
     /// <summary>
     /// The agent's event dispatcher writes a logged event into a session, hands the session to its
     /// transmitter (here the file share one), drops it from its repository once delivered and
-    /// records the dispatch time. (The unsecure security layer the agent uses under Mono has no
-    /// RC4, so the session's events themselves are dropped there.)
+    /// records the dispatch time.
     /// </summary>
     public class EventReportingTests
     {

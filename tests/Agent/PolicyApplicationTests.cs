@@ -86,7 +86,7 @@ namespace Caltavex.Tests.Agent
             DLPPolicyDataSourceDB source = DLPPolicyDataSourceDB.CreateDLPPolicyDataSourceDB(factory, new DBDataRepository(factory, tracer), tracer);
 
             Assert.Empty(source.GetPolicies(StorageType.User, ""));
-            Assert.Throws<SOperationAbortedException>(() => source.GetPolicies(StorageType.Remote, ""));
+            Assert.Throws<SOperationAbortedException>(() => source.GetPolicies(StorageType.Any, ""));
         }
     }
 }
