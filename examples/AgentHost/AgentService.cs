@@ -55,6 +55,7 @@ namespace Caltavex.Examples.AgentHost
             AgentUtils.DoFirstRunInitialization(tracer_);
 
             ModulesInitializer init = new ModulesInitializer(tracer_);
+            init.DeleteTextExtractionFolder(DateTime.Now);
             ReadWriteDBConfiguration dbConfig = init.CreateDbConfiguration();
             DLPPolicyDataSourceDB policyDataSource = init.CreateDataSource(tracer_);
             PolicyUpdaterSessionPool.Init(policyDataSource, tracer_.Clone(typeof(PolicyUpdaterSessionPool).Name));
