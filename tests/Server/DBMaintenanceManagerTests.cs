@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Reflection;
 using Caltavex.Backend.Server.Cluster;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server.Domain;
@@ -37,6 +38,8 @@ namespace Caltavex.Tests.Server
                 db.ExecuteNonQuery(((string)row[1] == "VIEW" ? "DROP VIEW `" : "DROP TABLE `") + row[0] + "`");
             }
             db.DBInfo.ToXml(false).Save(ManagementServerConstants.DBInfoFile);
+            // The version handlers read that file through the server's cache, which an earlier test may have filled.
+            typeof(ServerConfigurationUtils).GetField("dbInfo_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             nodes_ = new ClusterNodeDataSource(tracer_, factory_, 5);
             maintenance_ = DBMaintenanceManagerFactory.GetDBMaintenanceManager(tracer_,
                 new DBMaintenanceTasksDataSource(tracer_, "dbmaintenancetasks", nodes_, factory_, db.DBInfo));
