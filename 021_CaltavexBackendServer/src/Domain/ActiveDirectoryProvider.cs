@@ -162,6 +162,16 @@ namespace Caltavex.Backend.Server.Domain
         }
 
         /// <summary>
+        /// Begins the synchronization as above and gives the domain controller it contacts.
+        /// </summary>
+        public bool BeginSynchronization(bool tryIncremental, XmlElement config, out string dcName)
+        {
+            bool incremental = BeginSynchronization(tryIncremental, config);
+            dcName = newDc_;
+            return incremental;
+        }
+
+        /// <summary>
         /// Saves the DC, invocation ID and next USN so the next BeginSynchronization can resume
         /// incrementally. All three must be present, or the next run falls back to a full sync.
         /// </summary>

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Caltavex.Common.Domain;
+using Caltavex.Common.Events;
 using Caltavex.Utils.DB;
+using Caltavex.Utils.Trace;
 
 namespace Caltavex.Backend.Server.Domain
 {
@@ -24,6 +26,31 @@ namespace Caltavex.Backend.Server.Domain
 
         /// <summary>Reported names translated to directory names, keyed by object type and reported name.</summary>
         private readonly Dictionary<string, string> translationCache_ = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// Creates the data source the server's services use; without a tracer it traces under
+        /// its own type. The data source submits no server events itself.
+        /// </summary>
+        public DBDomainManagerDataSource(IDBManagerFactory dbMgrFactory, SubmitServerEventDelegate submitServerEvent, Tracer tracer = null)
+            : this(tracer ?? TracerFactory.GetTracer(typeof(DBDomainManagerDataSource)), dbMgrFactory)
+        {
+        }
+
+        /// <inheritdoc />
+        public DirectoryObject[] GetDomains()
+        {
+            ISelect select = builder_.Select(
+                new IExpression[] { builder_.ColumnName("PK"), builder_.ColumnName("Name"), builder_.ColumnName("DN"),
+                    builder_.ColumnName("LevelType"), builder_.ColumnName("IsVirtual") },
+                new IFromClause[] { builder_.FromClause(Tables.containers.ToString()) },
+                builder_.BinaryPred(BinOperators.Equal, builder_.ColumnName("Type"), builder_.Value(DirectoryObject.ObjectType.Domain.ToString())));
+            List<DirectoryObject> domains = new List<DirectoryObject>();
+            foreach (DataRow row in Select_(select).Rows)
+            {
+                domains.Add(DirectoryObjectFromRow_(DirectoryObject.ObjectType.Domain, Convert.ToUInt32(row["PK"]), row));
+            }
+            return domains.ToArray();
+        }
 
         /// <summary>Selects the names of the computers in the given containers (by DN PKs).</summary>
         public static ISelect BuildClientNamesByDnPksSelectStatement(IQueryBuilder builder, System.Collections.IList dnPks)

@@ -112,6 +112,17 @@ namespace Caltavex.Backend.Server.Domain
 			return /* Never fallback to full scan */ false;
 		}
 
+		/// <summary>
+		/// Begins the synchronization as above and gives the eDirectory server it reads (the host
+		/// of the LDAP path).
+		/// </summary>
+		public bool BeginSynchronization(bool tryIncremental, XmlElement config, out string dcName)
+		{
+			bool incremental = BeginSynchronization(tryIncremental, config);
+			dcName = baseDn_.Substring("LDAP://".Length).Split('/')[0];
+			return incremental;
+		}
+
 		public void EndSynchronization(XmlElement config)
 		{
 			if (this.root_ != null)

@@ -30,6 +30,9 @@ namespace Caltavex.Backend.Server.Domain
         /// <summary>Deletes the not-in-domain clients; deleted clients are not archived.</summary>
         int DeleteNotInDomainClients(bool recursive, bool doNotArchiveDeleted);
 
+        /// <summary>The domains among the containers.</summary>
+        DirectoryObject[] GetDomains();
+
         /// <summary>Marks the group memberships of users and computers to be recomputed.</summary>
         void InvalidateGroupCache(ILock syncLock);
 

@@ -15,6 +15,9 @@ namespace Caltavex.Common.Domain
         /// <summary>Starts a synchronisation, incremental when possible from the state kept in the element; true when incremental.</summary>
         bool BeginSynchronization(bool tryIncremental, XmlElement config);
 
+        /// <summary>Starts a synchronisation as the two-argument form does; gives the name of the directory server it reads.</summary>
+        bool BeginSynchronization(bool tryIncremental, XmlElement config, out string dcName);
+
         /// <summary>Ends a synchronisation, keeping the state the next incremental one starts from in the element.</summary>
         void EndSynchronization(XmlElement config);
 
