@@ -1817,7 +1817,7 @@ namespace Caltavex
 
                 internalIdProcessor_ = new InternalIdProcessor(internalIdProcessorTracer);
 
-                bool result = internalIdProcessor_.Load(internalIdProcessorConfig, internalIdProcessorArgs, "UpdateIdProcessor ");
+                bool result = internalIdProcessor_.Load(internalIdProcessorConfig, internalIdProcessorArgs, "UpdateIdProcessor");
                 if (result)
                 {
                     tracer_.Info("Successfully initialized update id processor");

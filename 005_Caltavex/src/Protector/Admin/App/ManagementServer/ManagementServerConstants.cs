@@ -1183,7 +1183,7 @@ namespace Caltavex.Protector.Admin.App.ManagementServer
 			/// <summary>
 			/// UpdateIdProcessorName
 			/// </summary>
-			public const string UpdateIdProcessor = "UpdateIdProcessor ";
+			public const string UpdateIdProcessor = "UpdateIdProcessor";
 
 			/// <summary>
 			/// ReportDataSource
