@@ -88,6 +88,14 @@ namespace Caltavex.Backend.Server.Cluster
 		}
 
 		/// <summary>
+		/// As above, for a node of the given role; the broadcast table keeps no role.
+		/// </summary>
+		public ClusterBroadcastDataSource(Tracer tracer, IDBManagerFactory factory, string serverNode, Caltavex.Common.Cluster.ClusterNodeRole role)
+			: this(tracer, factory, serverNode)
+		{
+		}
+
+		/// <summary>
 		/// Returns the highest sequence ID in the table, or 0 when the table is empty or the query
 		/// yields no value.
 		/// </summary>

@@ -22,6 +22,13 @@ namespace Caltavex.Backend.Server.Cluster
 		/// The prefix of the default friendly name
 		/// </summary>
 		public const string ClusterBroadcastSamplerTaskNamePrefix = "ClusterBroadcastSamplerTask";
+
+		/// <summary>
+		/// The source name the sampler's messages are broadcast under in this process, so the
+		/// local service knows them as come from the other nodes.
+		/// </summary>
+		public static readonly string InstanceID = string.Format("{0}[{1}]", ClusterBroadcastSamplerTaskNamePrefix,
+			System.Diagnostics.Process.GetCurrentProcess().Id);
 		#endregion
 
 		#region Helper members

@@ -32,11 +32,44 @@ namespace Caltavex.Backend.Server.Cluster
         /// <exception cref="NodeNotFoundException">No such node in that role.</exception>
         public static int GetNodeID(this ClusterNodeDataSource dataSource, string serverName, ClusterNodeRole role)
         {
+            CheckRole_(serverName, role);
+            return dataSource.GetNodeID(serverName);
+        }
+
+        /// <summary>
+        /// Gets the data of a node serving in a role including the given one.
+        /// </summary>
+        /// <exception cref="NodeNotFoundException">No such node in that role.</exception>
+        public static ClusterNode GetNodeData(this IClusterNodeDataSource dataSource, string serverName, ClusterNodeRole role)
+        {
+            CheckRole_(serverName, role);
+            return dataSource.GetNodeData(serverName);
+        }
+
+        /// <summary>
+        /// Inserts a node of the given role (a management node: the table keeps no role).
+        /// </summary>
+        /// <exception cref="NodeNotFoundException">The table can't hold a node of that role.</exception>
+        public static ClusterNode InsertNode(this IClusterNodeDataSource dataSource, string serverName, ClusterNodeRole role, ClusterNodeInfo nodeInfo)
+        {
+            CheckRole_(serverName, role);
+            return dataSource.InsertNode(serverName, nodeInfo);
+        }
+
+        /// <summary>
+        /// Updates the information of the given node.
+        /// </summary>
+        public static void UpdateNodeInfo(this IClusterNodeDataSource dataSource, ManagementClusterNode node)
+        {
+            dataSource.UpdateNode(node.Name, node.GetInfo());
+        }
+
+        private static void CheckRole_(string serverName, ClusterNodeRole role)
+        {
             if ((ClusterNodeRole.Management & role) != role)
             {
                 throw new NodeNotFoundException(serverName, "No node serves in the role " + role);
             }
-            return dataSource.GetNodeID(serverName);
         }
     }
 }
