@@ -84,7 +84,7 @@ namespace Caltavex
 							channel = new TcpChannel(props, null, formatterProvider);
 						}
 
-						ChannelServices.RegisterChannel(channel, true);
+						ChannelServices.RegisterChannel(channel, (object)channel is ISecurableChannel); // Mono's TcpChannel is not securable
 						tracer.Info("Registered publisher channel '{0}' on port {1}", PublisherChannelName, port);
 						return;
 					}
@@ -141,7 +141,7 @@ namespace Caltavex
 				BinaryClientFormatterSinkProvider clientFormatter = new BinaryClientFormatterSinkProvider();
 
 				TcpChannel channel = new TcpChannel(props, clientFormatter, serverFormatter);
-				ChannelServices.RegisterChannel(channel, true);
+				ChannelServices.RegisterChannel(channel, (object)channel is ISecurableChannel); // Mono's TcpChannel is not securable
 				tracer.Info("Registered client channel '{0}'", PublisherClientChannelName);
   			}
 		}
