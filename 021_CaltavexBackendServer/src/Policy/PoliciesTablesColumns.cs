@@ -24,6 +24,9 @@ namespace Caltavex.Backend.Server.Policy
         Info,
         Children,
         Action,
+        // Columns of the 3.4.3 definition items table, which its upgrade reads.
+        DefItemType,
+        InspectorInternalData,
         Last
 	}
 }
