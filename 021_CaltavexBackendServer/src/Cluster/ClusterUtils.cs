@@ -47,16 +47,6 @@ namespace Caltavex.Backend.Server.Cluster
         }
 
         /// <summary>
-        /// Inserts a node of the given role (a management node: the table keeps no role).
-        /// </summary>
-        /// <exception cref="NodeNotFoundException">The table can't hold a node of that role.</exception>
-        public static ClusterNode InsertNode(this IClusterNodeDataSource dataSource, string serverName, ClusterNodeRole role, ClusterNodeInfo nodeInfo)
-        {
-            CheckRole_(serverName, role);
-            return dataSource.InsertNode(serverName, nodeInfo);
-        }
-
-        /// <summary>
         /// Updates the information of the given node.
         /// </summary>
         public static void UpdateNodeInfo(this IClusterNodeDataSource dataSource, ManagementClusterNode node)
