@@ -14,14 +14,9 @@ namespace Caltavex.Utils
             string Replace(string input);
         }
 
-        /// <summary>Leaves strings as they are.</summary>
-        public class NullSearchReplace : ISearchReplace
+        /// <summary>Leaves strings as they are: a regular-expression rewriter without rules, as the callers take it.</summary>
+        public class NullSearchReplace : RegexSearchReplace
         {
-            /// <summary>Returns <paramref name="input"/>.</summary>
-            public string Replace(string input)
-            {
-                return input;
-            }
         }
 
         /// <summary>
