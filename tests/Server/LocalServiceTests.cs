@@ -1,0 +1,178 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Xml;
+using Caltavex.Backend.Server.Cluster;
+using Caltavex.Backend.Server.DB;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.DB;
+using Caltavex.Utils.Trace;
+using Xunit;
+
+namespace Caltavex.Tests.Server
+{
+    /// <summary>
+    /// The management server's local service (018) starts on MariaDB: its start path, run in an
+    /// application domain of its own whose bin folder (ExternalBinPath) holds the test's settings
+    /// (the shipped serverconfig.xml on a port of the test's, caltavex_test emptied and made anew by
+    /// the database maintenance), traces each step through the localServiceStarted broadcast and
+    /// creates the scheduled tasks of serverconfig.xml; with another server version in the
+    /// database it stops.
+    /// </summary>
+    public class LocalServiceTests
+    {
+        /// <summary>The local service's remoting port in these tests.</summary>
+        private const int Port_ = 18150;
+
+        [Fact]
+        public void StartsWithTheScheduledTasksOfItsSettings()
+        {
+            string log = RunService_(null);
+
+            Assert.Contains("Successfully created DB maintenance manager", log);
+            Assert.Contains("*** Service successfully started ***", log);
+            Assert.DoesNotContain("Failed to broadcast localServiceStarted message", log);
+            XmlDocument settings = new XmlDocument();
+            settings.Load(ShippedFile_("../serverconfig.xml"));
+            XmlNodeList tasks = settings.SelectNodes("/serverconfig/configuration[@name='localService']/scheduledTasks/task");
+            Assert.NotEqual(0, tasks.Count);
+            foreach (XmlElement task in tasks)
+            {
+                Assert.Contains("Task " + task.GetAttribute("name") + " created", log);
+            }
+        }
+
+        [Fact]
+        public void StopsWhenTheDatabaseIsOfAnotherVersion()
+        {
+            string log = RunService_("3.4.6298.0");
+
+            Assert.Contains("Detected version mismatch (3.4.9726.0 != 3.4.6298.0)", log);
+            Assert.Contains("*** Aborting server due to version mismatch ***", log);
+            Assert.DoesNotContain("Starting scheduled tasks", log);
+        }
+
+        /// <summary>
+        /// Runs the start path in its own domain on a new database (of <paramref name="serverVersion"/>
+        /// when given), stops the service, unloads the domain and returns the trace.
+        /// </summary>
+        private static string RunService_(string serverVersion)
+        {
+            string root = Path.Combine(Path.GetTempPath(), "caltavex-localservice-" + Guid.NewGuid().ToString("N"));
+            string bin = Path.Combine(root, "bin");
+            Directory.CreateDirectory(bin);
+            AppDomain domain = null;
+            try
+            {
+                WriteSettings_(root, bin);
+                AppDomainSetup setup = new AppDomainSetup();
+                setup.ApplicationBase = BinDirectory_;
+                setup.ConfigurationFile = Path.Combine(root, "service.config");
+                domain = AppDomain.CreateDomain("LocalServiceTests", null, setup);
+                LocalServiceHost host = (LocalServiceHost)domain.CreateInstanceAndUnwrap(typeof(LocalServiceHost).Assembly.FullName,
+                    typeof(LocalServiceHost).FullName);
+                host.CreateDatabase(serverVersion);
+                bool started = host.Start();
+                host.Stop();
+                Assert.Equal(serverVersion == null, started);
+                return File.ReadAllText(Path.Combine(root, "service.log"));
+            }
+            finally
+            {
+                if (domain != null)
+                {
+                    AppDomain.Unload(domain);
+                }
+                Directory.Delete(root, true);
+            }
+        }
+
+        /// <summary>
+        /// The shipped serverconfig.xml on the test's port, tracing to service.log; the
+        /// shipped data sources; the test database; ExternalBinPath naming the test's bin folder.
+        /// </summary>
+        private static void WriteSettings_(string root, string bin)
+        {
+            XmlDocument settings = new XmlDocument();
+            settings.Load(ShippedFile_("../serverconfig.xml"));
+            XmlElement tracer = (XmlElement)settings.SelectSingleNode("//tracer");
+            tracer.SetAttribute("file", Path.Combine(root, "service.log"));
+            settings.SelectSingleNode("/serverconfig/configuration[@name='localService']/item[@name='port']").InnerText = Port_.ToString();
+            settings.Save(Path.Combine(root, "serverconfig.xml"));
+            File.Copy(ShippedFile_("../datasourceconfig.xml"), Path.Combine(root, "datasourceconfig.xml"));
+            File.WriteAllText(Path.Combine(bin, "dbinfo.xml"), "<DBInfo user='caltavex_test' password='caltavex_test' domain='' " +
+                "host='127.0.0.1' name='caltavex_test' port='3306' maxQueryLength='1000000' provider='MySql' external='false' serviceName='' encrypted='false'/>");
+            File.WriteAllText(Path.Combine(root, "service.config"), "<configuration><appSettings><add key='ExternalBinPath' value='" + bin +
+                "'/></appSettings></configuration>");
+        }
+
+        private static string BinDirectory_
+        {
+            get { return Path.GetDirectoryName(typeof(LocalServiceTests).Assembly.Location); }
+        }
+
+        private static string ShippedFile_(string name)
+        {
+            return Path.GetFullPath(Path.Combine(BinDirectory_, name));
+        }
+    }
+
+    /// <summary>Runs the local service in the application domain the test made for it.</summary>
+    public class LocalServiceHost : MarshalByRefObject
+    {
+        private LocalService service_;
+
+        /// <summary>
+        /// Empties the database of bin/dbinfo.xml and creates the current schema in it as the
+        /// installer does; a given <paramref name="serverVersion"/> replaces the one it holds.
+        /// </summary>
+        public void CreateDatabase(string serverVersion)
+        {
+            Tracer tracer = new Tracer(new NullTraceWriter());
+            DBInfo info = ServerConfigurationUtils.GetDBInfo();
+            using (IDBManagerFactory factory = PooledDBManagerFactory.Instance(DBProviderFactory.GetDBProvider(tracer, info)))
+            using (ClusterNodeDataSource nodes = new ClusterNodeDataSource(tracer, factory, 5))
+            {
+                DBManager db = factory.AcquireConnectedDBManager();
+                foreach (DataRow row in db.Execute("SELECT TABLE_NAME, TABLE_TYPE FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = DATABASE()").Rows)
+                {
+                    db.ExecuteNonQuery(((string)row[1] == "VIEW" ? "DROP VIEW `" : "DROP TABLE `") + row[0] + "`");
+                }
+                DBMaintenanceManagerFactory.GetDBMaintenanceManager(tracer, new DBMaintenanceTasksDataSource(tracer, "dbmaintenancetasks", nodes, factory, info))
+                    .CreateSchema(typeof(DBMaintenanceManager).Assembly.GetName().Version, false);
+                if (serverVersion != null)
+                {
+                    using (IConfiguration config = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(tracer, db, null).Unwrap())
+                    {
+                        config.AcquireModificationLock();
+                        config["serverVersion"] = serverVersion;
+                        config.ReleaseModificationLock();
+                    }
+                }
+                factory.ReleaseDBManager(db);
+            }
+        }
+
+        /// <summary>Runs the start path as the service's start thread does; true when the service started.</summary>
+        public bool Start()
+        {
+            service_ = new LocalService(ServerConfigurationUtils.GetServerConfig("localService"));
+            Invoke_("LoadLocalService_", new object[] { new[] { LocalService.CMD_LINE_DEBUG } });
+            return service_.IsNodeVersionValid;
+        }
+
+        /// <summary>Stops the service as the service control does and lets its channels go.</summary>
+        public void Stop()
+        {
+            Invoke_("OnStop", null);
+            service_.Dispose();
+            TracerFactory.Shutdown();
+        }
+
+        private void Invoke_(string method, object[] args)
+        {
+            typeof(LocalService).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service_, args);
+        }
+    }
+}
