@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Reflection;
 using System.Xml;
+using Caltavex.Backend.Server.Authentication;
 using Caltavex.Backend.Server.Cluster;
 using Caltavex.Backend.Server.DB;
+using Caltavex.Common.Authentication;
+using Caltavex.Common.Cluster;
+using Caltavex.Protector.Admin.App.ManagementServer;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;
@@ -51,6 +56,60 @@ namespace Caltavex.Tests.Server
             Assert.Contains("Detected version mismatch (3.4.9726.0 != 3.4.6298.0)", log);
             Assert.Contains("*** Aborting server due to version mismatch ***", log);
             Assert.DoesNotContain("Starting scheduled tasks", log);
+        }
+
+        [Fact]
+        public void HandsAMergedInternalIdToEachDataSourceOfItsSettings()
+        {
+            XmlDocument settings = new XmlDocument();
+            settings.Load(ShippedFile_("../serverconfig.xml"));
+            List<UpdateInternalIdContext> updates = new List<UpdateInternalIdContext>();
+            Dictionary<string, object> args = new Dictionary<string, object> { { "Tracer", new Tracer(new NullTraceWriter()) } };
+            foreach (string key in new[] { "ReportDataSource", "PolicyDataSource", "SecretsDataSource" })
+            {
+                args[key] = new InternalIdsSeen_(updates);
+            }
+            InternalIdProcessor processor = new InternalIdProcessor(new Tracer(new NullTraceWriter()));
+            Assert.True(processor.Load((XmlElement)settings.SelectSingleNode("//configuration[@name='localService']/internalIdProcessors"),
+                args, ManagementServerConstants.InternalIdProcessingConfigDictionaryKeys.UpdateIdProcessor));
+
+            UpdateInternalIdContext merged = new UpdateInternalIdContext("7", "3");
+            processor.ProcessUpdateInternalId(merged);
+            Assert.Equal(new[] { merged, merged, merged }, updates);
+        }
+
+        [Fact]
+        public void ClusterNodesTaskKeepsThisNodeAndDropsTheSilentOnes()
+        {
+            using (IDBManagerFactory factory = ServerDB.Open("DROP TABLE IF EXISTS clusternodes",
+                "CREATE TABLE clusternodes (ServerName VARCHAR(255), ServerID INT AUTO_INCREMENT PRIMARY KEY, " +
+                "Timestamp DATETIME, BroadcastSequence BIGINT, Info TEXT)"))
+            using (ClusterNodeDataSource nodes = new ClusterNodeDataSource(new Tracer(new NullTraceWriter()), factory, 5))
+            {
+                ClusterNodeInfo info = new ClusterNodeInfo(1, 443, 80, 8443, 8080, "alpha", "", "", "", "console", "client", "127.0.0.1");
+                nodes.InsertNode("alpha", info);
+                nodes.InsertNode("beta", info);
+                DBManager db = factory.AcquireConnectedDBManager();
+                db.ExecuteNonQuery("UPDATE clusternodes SET Timestamp = NOW() - INTERVAL 1 HOUR");
+                factory.ReleaseDBManager(db);
+                int restarts = 0, updates = 0;
+                ClusterNodesTask task = new ClusterNodesTask();
+                XmlDocument init = new XmlDocument();
+                init.LoadXml("<init clusterNodesTracer='t' clusterNodesDataSource='n' serverName='s' serverRole='r' restartServerHandler='rs' nodesDataUpdatedHandler='u'/>");
+                task.Init("Cluster Nodes Maintenance", init.DocumentElement, new Dictionary<string, object> {
+                    { "t", new Tracer(new NullTraceWriter()) }, { "n", nodes }, { "s", "alpha" }, { "r", ClusterNodeRole.Management },
+                    { "rs", new RestartServerHandler(() => restarts++) }, { "u", new NodesDataUpdatedHandler(() => updates++) } });
+
+                object state;
+                task.Execute(true, null, out state);
+                Assert.Equal("alpha", state);
+                Assert.Equal(1, updates);
+                Assert.True(nodes.IsNodeActive("alpha"));
+
+                nodes.DeleteNode("alpha");
+                task.Execute(true, state, out state);
+                Assert.Equal(1, restarts);
+            }
         }
 
         /// <summary>
@@ -115,6 +174,23 @@ namespace Caltavex.Tests.Server
         private static string ShippedFile_(string name)
         {
             return Path.GetFullPath(Path.Combine(BinDirectory_, name));
+        }
+    }
+
+    /// <summary>A data source keeping client IDs: records the merges it is given.</summary>
+    internal class InternalIdsSeen_ : IInternalIdUpdatable
+    {
+        private readonly List<UpdateInternalIdContext> updates_;
+
+        public InternalIdsSeen_(List<UpdateInternalIdContext> updates)
+        {
+            updates_ = updates;
+        }
+
+        public bool UpdateInternalId(UpdateInternalIdContext context)
+        {
+            updates_.Add(context);
+            return true;
         }
     }
 
