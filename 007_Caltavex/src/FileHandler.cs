@@ -43,7 +43,7 @@ namespace Caltavex
                 // The configuration reader receives the database password as UTF-16 bytes taken
                 // from the connection info. This assumes a connected manager whose DBInfo is
                 // populated.
-                Utils.Config.IConfiguration configurations =
+                Utils.Config.IConfiguration configurations = (Utils.Config.IConfiguration)
                     ServerConfigurationUtils.GetDBServerConfiguration(tracer_, manager, null,
                     System.Text.Encoding.Unicode.GetBytes(manager.DBInfo.Password)).Unwrap();
 

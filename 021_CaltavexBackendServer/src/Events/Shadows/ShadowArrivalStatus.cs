@@ -16,6 +16,11 @@ namespace Caltavex.Backend.Server.Events.Shadows
         /// <summary>
         /// neither the event nor shadow are available.
         /// </summary>
-        Unknown
+        Unknown,
+        /// <summary>
+        /// the shadow's data is stored in the repository: the shadowdata Status a stored shadow
+        /// holds (true)
+        /// </summary>
+        Completed = 1
     }
 }
