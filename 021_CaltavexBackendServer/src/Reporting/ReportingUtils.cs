@@ -34,7 +34,7 @@ namespace Caltavex.Backend.Server.Reporting
     {
         #region Constants
 
-        public const string ContainersTableName = "Containers";
+        public const string ContainersTableName = "containers";
         public const string OrganizationValue = "Organization";
         private const int FetchRetryCount = 5;
         private const int FetchRetrySleep = 6;

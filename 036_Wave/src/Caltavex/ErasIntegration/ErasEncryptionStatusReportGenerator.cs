@@ -12,7 +12,7 @@ namespace Caltavex.ErasIntegration
 {
     public class ErasEncryptionStatusReportGenerator : EncryptionStatusReportGenerator
     {
-        private const string ERAS_PROFILES_TABLE_NAME = "erasprofiles";
+        private const string ERAS_PROFILES_TABLE_NAME = "ErasProfiles";
 
         private enum ErasProfilesTableColumns
         {
@@ -70,7 +70,7 @@ namespace Caltavex.ErasIntegration
                             qb.TableName(ERAS_PROFILES_TABLE_NAME),
                             qb.TableName("computers"),
                             qb.ColumnName(ErasProfilesTableColumns.FullHostName.ToString()),
-                            qb.ColumnName(ComputersTableColumns.FullHostName.ToString())),
+                            qb.ColumnName(ComputersTableColumns.AccessibleName.ToString())),
                     },
                 wherePredicate, null, null);
 
@@ -147,9 +147,9 @@ namespace Caltavex.ErasIntegration
 
             // Update the counters.
             // Not Encrypted.
-            detailedTable.Rows[0][(int)DataSetReportColumns.Num] = Convert.ToInt32(detailedTable.Rows[0][(int)DataSetReportColumns.Num]) + table.Rows.Count - encrypted;
+            detailedTable.Rows[0][(int)DataSetReportColumns.Count] = Convert.ToInt32(detailedTable.Rows[0][(int)DataSetReportColumns.Count]) + table.Rows.Count - encrypted;
             // Encrypted.
-            detailedTable.Rows[1][(int)DataSetReportColumns.Num] = Convert.ToInt32(detailedTable.Rows[1][(int)DataSetReportColumns.Num]) + encrypted;
+            detailedTable.Rows[1][(int)DataSetReportColumns.Count] = Convert.ToInt32(detailedTable.Rows[1][(int)DataSetReportColumns.Count]) + encrypted;
         }
 
         protected override DataSet GetReportDataSet_(DBManager dbManager, XmlNode containersFilter, XmlNode timeFilter)
@@ -196,8 +196,8 @@ namespace Caltavex.ErasIntegration
         {
             DataTable newTable = new DataTable("EncryptionDataDetails");
 
-            newTable.Columns.Add(DataSetReportColumns.TypeName.ToString(), typeof(string));
-            newTable.Columns.Add(DataSetReportColumns.Num.ToString(), typeof(int));
+            newTable.Columns.Add(DataSetReportColumns.Status.ToString(), typeof(string));
+            newTable.Columns.Add(DataSetReportColumns.Count.ToString(), typeof(int));
 
             newTable.Rows.Add(notEncryptedText_, 0);
             newTable.Rows.Add(encryptedText_, 0);

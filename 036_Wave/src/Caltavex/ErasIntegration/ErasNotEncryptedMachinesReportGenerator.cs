@@ -57,8 +57,8 @@ namespace Caltavex.ErasIntegration
                 new IColumnName[]
                 {
                     qb.ColumnName(ErasProfilesTableColumns.FullHostName.ToString()),
-                    qb.ColumnName(ComputersTableColumns.Domain.ToString()),
-                    qb.ColumnName(ComputersTableColumns.FQDN.ToString()),
+                    qb.ColumnName(ComputersTableColumns.FullDN.ToString()),
+                    qb.ColumnName(ComputersTableColumns.AccessibleName.ToString()),
                     qb.ColumnName(ErasProfilesTableColumns.BitLocker.ToString()),
                     qb.ColumnName(ErasProfilesTableColumns.TrustedDrivesData.ToString())
                     // note that we don't fetch the last access time column; the
@@ -71,7 +71,7 @@ namespace Caltavex.ErasIntegration
                         qb.TableName(ERAS_PROFILES_TABLE_NAME),
                         qb.TableName("computers"),
                         qb.ColumnName(ErasProfilesTableColumns.FullHostName.ToString()),
-                        qb.ColumnName(ComputersTableColumns.HostName.ToString())
+                        qb.ColumnName(ComputersTableColumns.AccessibleName.ToString())
                         )
                 },
                 filterPred,
@@ -156,7 +156,7 @@ namespace Caltavex.ErasIntegration
 
                 // We are interested in this computer, so we fetch all the details for it
                 // Note that the last date is MinValue since it is not fetched.
-                String name = row[ComputersTableColumns.Domain.ToString()].ToString();
+                String name = row[ComputersTableColumns.FullDN.ToString()].ToString();
                 String domain = LdapUtils.ExtractDomainName(name);
                 // A computer with no domain part is grouped under the not-in-domain text, so it
                 // still sorts into an OU group.
@@ -166,11 +166,11 @@ namespace Caltavex.ErasIntegration
                 }
 
                 // The last access date is always MinValue because that column is not selected.
-                detailedTable.Rows.Add(FixComputerName_(row[ComputersTableColumns.FQDN.ToString()].ToString()), DateTime.MinValue, domain);
+                detailedTable.Rows.Add(FixComputerName_(row[ComputersTableColumns.AccessibleName.ToString()].ToString()), DateTime.MinValue, domain);
             }
         }
 
-        private const String ERAS_PROFILES_TABLE_NAME = "erasprofiles";
+        private const String ERAS_PROFILES_TABLE_NAME = "ErasProfiles";
 
         // Same as PPE's generator, these should follow the columns in erasprofiles table
         private enum ErasProfilesTableColumns
@@ -233,7 +233,7 @@ namespace Caltavex.ErasIntegration
             DataView dv = detailedTable.DefaultView;
             // Rows are sorted by OU, then host name, so base and profile rows interleave instead
             // of staying in two blocks.
-            dv.Sort = DataSetReportColumns.HostOU.ToString() + " ASC, " + DataSetReportColumns.HostName + " ASC";
+            dv.Sort = DataSetReportColumns.DomainName.ToString() + " ASC, " + DataSetReportColumns.ComputerName + " ASC";
 
             // ToTable copies the sorted rows into a new table named Machines. The unsorted table
             // is then disposed and swapped out below.
@@ -270,9 +270,9 @@ namespace Caltavex.ErasIntegration
         {
             // same columns as the PPE report's table, so the data displays correctly
             DataTable detailedTable = new DataTable("Machines");
-            detailedTable.Columns.Add(DataSetReportColumns.HostName.ToString(), typeof(String));
-            detailedTable.Columns.Add(DataSetReportColumns.LastAccessDate.ToString(), typeof(DateTime));
-            detailedTable.Columns.Add(DataSetReportColumns.HostOU.ToString(), typeof(String));
+            detailedTable.Columns.Add(DataSetReportColumns.ComputerName.ToString(), typeof(String));
+            detailedTable.Columns.Add(DataSetReportColumns.EncryptionCompletedOn.ToString(), typeof(DateTime));
+            detailedTable.Columns.Add(DataSetReportColumns.DomainName.ToString(), typeof(String));
 
             return detailedTable;
         }
