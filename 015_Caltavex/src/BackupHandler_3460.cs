@@ -48,18 +48,18 @@ namespace Caltavex
 
                 Caltavex.Backend.Server.Reporting.IReportDataSource reportingDataSource = new Backend.Server.Reporting.DBReportDataSource(tracer_.Clone("DBReportDataSource"), dbMgrFactory);
 
-				IDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(dbMgrFactory, null);
+				IDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(tracer_.Clone("DBDomainManagerDataSource"), dbMgrFactory);
 
 				// The provider order matches 3410, so only the dummy container selection differs.
 				ISelectFilterProvider[] selectFilterProviders = new ISelectFilterProvider[]
 				{
 					new PolicyAssociationsFilterProvider(policyServerDataSource, 
-														 DirectoryObject.ObjectType.OU,
+														 DirectoryObject.ObjectType.Container,
 														 dbMgrFactory,
 														 columnFilterVisitor_),	
 
                     new ReportsAssociationsFilterProvider(reportingDataSource,
-                                                          DirectoryObject.ObjectType.OU,
+                                                          DirectoryObject.ObjectType.Container,
                                                           dbMgrFactory,
                                                           columnFilterVisitor_),
 
@@ -74,7 +74,7 @@ namespace Caltavex
 													new RegisteredUsersFilterProvider(dbMgrFactory, columnFilterVisitor_),
 													columnFilterVisitor_),
 
-					new SecretExchangeFilterProvider(	DirectoryObject.ObjectType.OU,
+					new SecretExchangeFilterProvider(	DirectoryObject.ObjectType.Container,
 														dbMgrFactory,
 														columnFilterVisitor_)
 				};
