@@ -468,7 +468,7 @@ namespace Caltavex
         // The domain-manager scope closes after the ids are looked up. The secret data source
         // below opens its own access through dbConfig.
         using (IDBManagerFactory dbManagerFactory = GetDBManagerFactory_())
-        using (DBDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(dbManagerFactory, null))
+        using (DBDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(tracer_, dbManagerFactory))
         {
           #region 1. Get Computer IDs
 
@@ -580,7 +580,7 @@ namespace Caltavex
       {
         uint computerId;
         using (IDBManagerFactory dbManagerFactory = GetDBManagerFactory_())
-        using (DBDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(dbManagerFactory, null))
+        using (DBDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(tracer_, dbManagerFactory))
         {
           // Get source computer ID
           try
@@ -672,7 +672,7 @@ namespace Caltavex
       {
         uint computerId;
         using (IDBManagerFactory dbManagerFactory = GetDBManagerFactory_())
-        using (DBDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(dbManagerFactory, null))
+        using (DBDomainManagerDataSource domainManagerDataSource = new DBDomainManagerDataSource(tracer_, dbManagerFactory))
         {
           // Get source computer ID
           try
@@ -863,7 +863,7 @@ namespace Caltavex
 
     private static DBDomainManagerDataSource GetDomainManagerDS_(IDBManagerFactory dbManagerFactory)
     {
-      return new DBDomainManagerDataSource(dbManagerFactory, null);
+      return new DBDomainManagerDataSource(tracer_, dbManagerFactory);
     }
 
     #endregion ## CheckAuthenticationStatus_ ##
@@ -1445,7 +1445,7 @@ namespace Caltavex
       string messageName = tableMessages_[tableName];
       using (IDBManagerFactory dbManagerFactory = GetDBManagerFactory_())
       {
-        ClusterBroadcastDataSource clusterBroadcastDataSource = new ClusterBroadcastDataSource(tracer_, dbManagerFactory, SERVER_NAME_NOT_IN_CLUSTER, ClusterNodeRole.Server);
+        ClusterBroadcastDataSource clusterBroadcastDataSource = new ClusterBroadcastDataSource(tracer_, dbManagerFactory, SERVER_NAME_NOT_IN_CLUSTER);
         clusterBroadcastDataSource.RegisterClusterBroadcast(messageName, null);
       }
     }

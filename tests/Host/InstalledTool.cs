@@ -7,7 +7,8 @@ namespace Caltavex.Tests.Host
 {
     /// <summary>
     /// An admin tool run from a scratch install folder: bin/ holds the tool, its config pointing
-    /// ExternalBinPath there and a dbinfo.xml on caltavex_test; ../database/bin the database client.
+    /// ExternalBinPath there and a dbinfo.xml on caltavex_test; ../serverconfig.xml the database
+    /// pool sizes; ../database/bin the database client.
     /// The tool's assemblies load from the build's bin/ (MONO_PATH).
     /// </summary>
     internal sealed class InstalledTool : IDisposable
@@ -39,6 +40,9 @@ namespace Caltavex.Tests.Host
 
             File.WriteAllText(DBInfoFile, "<dbinfo user=\"caltavex_test\" password=\"caltavex_test\" host=\"127.0.0.1\" " +
                                           "name=\"caltavex_test\" port=\"3306\" provider=\"MySql\" />");
+            File.WriteAllText(Path.Combine(Root, "serverconfig.xml"), "<serverconfig><configuration name=\"common\">" +
+                "<item name=\"dbConnectionPoolMinSize\" type=\"System.Int32\">1</item>" +
+                "<item name=\"dbConnectionPoolMaxSize\" type=\"System.Int32\">5</item></configuration></serverconfig>");
         }
 
         /// <summary>The install's dbinfo.xml.</summary>
