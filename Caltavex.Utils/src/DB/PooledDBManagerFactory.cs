@@ -68,10 +68,6 @@ namespace Caltavex.Utils.DB
         {
             lock (idle_)
             {
-                if (disposed_)
-                {
-                    throw new ObjectDisposedException(GetType().Name);
-                }
                 while (idle_.Count > 0)
                 {
                     DBManager idle = idle_.Pop();
@@ -125,7 +121,8 @@ namespace Caltavex.Utils.DB
         }
 
         /// <summary>
-        /// Disconnects the idle managers; managers released later are disconnected too.
+        /// Disconnects the idle managers; managers released later are disconnected too (the data
+        /// sources dispose the factory they were given, and its owner may still acquire from it).
         /// </summary>
         public void Dispose()
         {
