@@ -6,7 +6,8 @@ namespace Caltavex.Utils.WinOS
 {
     /// <summary>
     /// Windows services: existence, state, start and stop, and their registry settings. Where the
-    /// machine has no service control manager, no service exists and none starts.
+    /// machine has no service control manager, the services installed in the registry run under
+    /// Mono's service host (MonoServiceHost).
     /// </summary>
     public static class ServiceUtils
     {
@@ -30,6 +31,7 @@ namespace Caltavex.Utils.WinOS
             }
             catch (Exception e) when (e is InvalidOperationException || e is PlatformNotSupportedException || e is NotImplementedException)
             {
+                return !(e is InvalidOperationException) && MonoServiceHost.ImagePath(serviceName) != null;
             }
             return false;
         }
@@ -59,7 +61,14 @@ namespace Caltavex.Utils.WinOS
             if (!IsServiceExist(serviceName)) return false;
             using (ServiceController service = new ServiceController(serviceName))
             {
-                status = service.Status;
+                try
+                {
+                    status = service.Status;
+                }
+                catch (NotImplementedException)
+                {
+                    status = MonoServiceHost.Status(serviceName);
+                }
                 return true;
             }
         }
@@ -113,6 +122,10 @@ namespace Caltavex.Utils.WinOS
             catch (Exception e) when (e is InvalidOperationException || e is System.ServiceProcess.TimeoutException)
             {
                 return false;
+            }
+            catch (NotImplementedException)
+            {
+                return MonoServiceHost.ChangeState(serviceName, wanted, WAIT_);
             }
         }
     }
