@@ -60,7 +60,7 @@ namespace Caltavex
 			ServerTempFolder = InstallLocation != null ? Path.Combine (InstallLocation, "temp" ) : "temp";
 			DefinitionsFolder = Path.Combine(ServerTempFolder, "definitions");
 			BinFolder = InstallLocation != null ? Path.Combine(InstallLocation, "bin") : "bin";
-			SpAdminPath = Path.Combine(BinFolder, "spadmin.exe");
+			SpAdminPath = Path.Combine(BinFolder, "SPAdmin.exe");
 			ConsoleUpdaterPath = InstallLocation != null ? Path.Combine(InstallLocation, "consoleUpdater") : "consoleUpdater";
 			ManifestsFilePath = Path.Combine(ConsoleUpdaterPath, "manifests.xml");
 
@@ -68,7 +68,13 @@ namespace Caltavex
             // name with it.
             UpdaterUtils.ServerBinFolder = BinFolder;
             AppDomain.CurrentDomain.AssemblyResolve += UpdaterUtils.AssemblyResolve;
-            ConfigurationManager.AppSettings.Set("ExternalBinPath", BinFolder);
+            // Mono's AppSettings are read-only: the value goes through this program's config file
+            // (as 038's setup sets it) and the section is read again.
+            System.Configuration.Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove("ExternalBinPath");
+            config.AppSettings.Settings.Add("ExternalBinPath", BinFolder);
+            config.Save(ConfigurationSaveMode.Modified);
+            ConfigurationManager.RefreshSection("appSettings");
 		}
 
 		#endregion
