@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Data;
-using Caltavex.Tests.Server;
-using Caltavex.Utils.DB;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
@@ -38,49 +35,29 @@ namespace Caltavex.Tests.Host
             }
         }
 
-        /// <summary>A log backup as the server writes it (version.xml: schema version, server version; dbdump.sql).</summary>
-        private static string LogBackup_(string serverVersion)
-        {
-            string file = Path.GetTempFileName();
-            using (ZipOutputStream zip = new ZipOutputStream(File.Create(file)))
-            {
-                zip.PutNextEntry(new ZipEntry("version.xml"));
-                byte[] text = System.Text.Encoding.UTF8.GetBytes("3480" + Environment.NewLine + serverVersion);
-                zip.Write(text, 0, text.Length);
-                zip.PutNextEntry(new ZipEntry("dbdump.sql"));
-                text = System.Text.Encoding.UTF8.GetBytes("DROP TABLE IF EXISTS `ServerEvents`;\n" +
-                    "CREATE TABLE `ServerEvents` (`Id` BIGINT PRIMARY KEY, `Details` TEXT);\n" +
-                    "INSERT INTO `ServerEvents` VALUES (1, 'restored event');\n");
-                zip.Write(text, 0, text.Length);
-            }
-            return file;
-        }
-
         [Fact]
-        public void RestoreReplacesTheLogTablesFromABackupOfTheProductVersionOnly()
+        public void RestoreBringsBackTheServersLogBackupOfTheProductVersionOnly()
         {
-            IDBManagerFactory factory = ServerDB.Open("DROP VIEW IF EXISTS ServerEventsview", "DROP TABLE IF EXISTS ServerEvents, dbadmin",
-                "CREATE TABLE dbadmin (name VARCHAR(255) NOT NULL PRIMARY KEY, type VARCHAR(255), value LONGTEXT)",
-                "CREATE TABLE ServerEvents (Id BIGINT PRIMARY KEY, Details TEXT)", "INSERT INTO ServerEvents VALUES (2, 'current event')",
-                "CREATE VIEW ServerEventsview AS SELECT * FROM ServerEvents");
-            string backup = LogBackup_("3.4.9726.0");
-            string olderBackup = LogBackup_("3.4.6298.0");
+            string backup = Path.GetTempFileName();
+            string olderBackup = Path.GetTempFileName();
             try
             {
+                using (InstalledServerDB server = new InstalledServerDB())
                 using (InstalledTool tool = new InstalledTool("RestoreTool.exe"))
                 {
+                    server.Execute("INSERT INTO serverevents (EventId, Details) VALUES (7, 'backed up event')");
+                    server.Maintenance.BackupLogs(backup);
+                    server.Execute("UPDATE serverconfig SET value = '3.4.6298.0' WHERE name = 'serverVersion'");
+                    server.Maintenance.BackupLogs(olderBackup);
+                    server.Execute("DELETE FROM serverevents");
+
                     string output;
                     Assert.Equal(1, tool.Run(out output, "restore", "-backupFile", olderBackup, "-silent"));
                     Assert.Contains("Invalid backup file version: 3.4.6298.0 (assembly version: 3.4.9726.0)", output);
                     Assert.Equal(0, tool.Run(out output, "restore", "-backupFile", backup, "-silent"));
+                    Assert.Equal("backed up event", server.Execute("SELECT Details FROM servereventsview").Rows[0][0]);
+                    Assert.Equal(1, server.Execute("SELECT value FROM dbadmin WHERE name = 'serverLogsCreationTime'").Rows.Count);
                 }
-                DBManager db = factory.AcquireConnectedDBManager();
-                DataTable events = db.Execute("SELECT Details FROM ServerEventsview");
-                DataTable creationTime = db.Execute("SELECT value FROM dbadmin WHERE name = 'serverLogsCreationTime'");
-                factory.ReleaseDBManager(db);
-                Assert.Equal("restored event", events.Rows[0][0]);
-                Assert.Equal(1, events.Rows.Count);
-                Assert.Equal(1, creationTime.Rows.Count);
             }
             finally
             {

@@ -39,6 +39,8 @@ namespace Caltavex.Utils.WinOS
             if (wanted == ServiceControllerStatus.Running)
             {
                 string path = ImagePath(serviceName);
+                // A lock file left by a host that ended without stopping keeps the next from starting.
+                File.Delete(LockFile_(serviceName));
                 Process.Start(new ProcessStartInfo("mono-service", string.Format("-l:\"{0}\" -d:\"{1}\" -n:{2} \"{3}\"",
                     LockFile_(serviceName), Path.GetDirectoryName(path), serviceName, path)) { UseShellExecute = false }).WaitForExit();
             }

@@ -1,0 +1,74 @@
+using System;
+using System.Data;
+using System.IO;
+using Caltavex.Backend.Server.Cluster;
+using Caltavex.Backend.Server.DB;
+using Caltavex.Protector.Admin.App.ManagementServer;
+using Caltavex.Tests.Server;
+using Caltavex.Utils.DB;
+using Caltavex.Utils.Trace;
+
+namespace Caltavex.Tests.Host
+{
+    /// <summary>
+    /// The installed server's database: caltavex_test emptied and given 015's current schema, with
+    /// bin/dbinfo.xml pointing at it (the file found there before is put back).
+    /// </summary>
+    internal sealed class InstalledServerDB : IDisposable
+    {
+        private readonly string savedDBInfo_ = File.Exists(ManagementServerConstants.DBInfoFile) ? File.ReadAllText(ManagementServerConstants.DBInfoFile) : null;
+        private readonly ClusterNodeDataSource nodes_;
+
+        /// <summary>The tracer the server's parts get.</summary>
+        public readonly Tracer Tracer = new Tracer(new NullTraceWriter());
+
+        /// <summary>A factory on the database.</summary>
+        public readonly IDBManagerFactory Factory = ServerDB.Open();
+
+        /// <summary>The database's maintenance, as the local service runs it.</summary>
+        public readonly DBMaintenanceManager Maintenance;
+
+        public InstalledServerDB()
+        {
+            DBManager db = Factory.AcquireConnectedDBManager();
+            foreach (DataRow row in db.Execute("SELECT TABLE_NAME, TABLE_TYPE FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = DATABASE()").Rows)
+            {
+                db.ExecuteNonQuery(((string)row[1] == "VIEW" ? "DROP VIEW `" : "DROP TABLE `") + row[0] + "`");
+            }
+            db.DBInfo.ToXml(false).Save(ManagementServerConstants.DBInfoFile);
+            nodes_ = new ClusterNodeDataSource(Tracer, ServerDB.Open(), 5);
+            Maintenance = DBMaintenanceManagerFactory.GetDBMaintenanceManager(Tracer,
+                new DBMaintenanceTasksDataSource(Tracer, "dbmaintenancetasks", nodes_, Factory, db.DBInfo));
+            Factory.ReleaseDBManager(db);
+            Maintenance.CreateSchema(typeof(DBMaintenanceManager).Assembly.GetName().Version, false);
+        }
+
+        /// <summary>Runs the statement and returns its rows.</summary>
+        public DataTable Execute(string sql)
+        {
+            DBManager db = Factory.AcquireConnectedDBManager();
+            try
+            {
+                return db.Execute(sql);
+            }
+            finally
+            {
+                Factory.ReleaseDBManager(db);
+            }
+        }
+
+        public void Dispose()
+        {
+            nodes_.Dispose();
+            Factory.Dispose();
+            if (savedDBInfo_ == null)
+            {
+                File.Delete(ManagementServerConstants.DBInfoFile);
+            }
+            else
+            {
+                File.WriteAllText(ManagementServerConstants.DBInfoFile, savedDBInfo_);
+            }
+        }
+    }
+}
