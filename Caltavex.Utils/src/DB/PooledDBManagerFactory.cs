@@ -121,8 +121,9 @@ namespace Caltavex.Utils.DB
         }
 
         /// <summary>
-        /// Disconnects the idle managers; managers released later are disconnected too (the data
-        /// sources dispose the factory they were given, and its owner may still acquire from it).
+        /// Disconnects the idle managers; managers released later are disconnected too. The
+        /// factory still hands out new managers (the agent's first run reopens a disposed data
+        /// source's factory).
         /// </summary>
         public void Dispose()
         {
