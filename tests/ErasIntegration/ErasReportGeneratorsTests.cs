@@ -8,6 +8,7 @@ using Caltavex.Tests.Server;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Licensing;
+using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 using Xunit;
@@ -53,6 +54,8 @@ namespace Caltavex.Tests.ErasIntegration
             registry.RegisterService<ILicensingInfo>(licence);
             DIUtils.InitializeContainer();
             DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", registry);
+            // The server's brand (its reports' logos), as the server processes find it.
+            BrandingUtils.BrandAssembly = typeof(ManifestReportsFactory).Assembly;
             try
             {
                 ManifestReportsFactory manifest = new ManifestReportsFactory("<reportGenerators version=\"1\"><generator id=\"Eras\" " +
@@ -74,6 +77,7 @@ namespace Caltavex.Tests.ErasIntegration
             finally
             {
                 DIUtils.CloseContainer();
+                BrandingUtils.BrandAssembly = null;
             }
         }
 
