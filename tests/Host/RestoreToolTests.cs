@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
@@ -8,20 +7,6 @@ namespace Caltavex.Tests.Host
 {
     public class RestoreToolTests
     {
-        private static int Run_(out string error, params string[] args)
-        {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RestoreTool.exe") + "\" " + string.Join(" ", args));
-            info.UseShellExecute = false;
-            info.RedirectStandardError = info.RedirectStandardOutput = true;
-            using (Process process = Process.Start(info))
-            {
-                process.StandardOutput.ReadToEnd();
-                error = process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                return process.ExitCode;
-            }
-        }
-
         [Fact]
         public void RestoreRefusesABackupThatIsNoZipOrLacksItsDump()
         {
@@ -34,16 +19,50 @@ namespace Caltavex.Tests.Host
                 {
                     zip.PutNextEntry(new ZipEntry("readme.txt"));
                 }
-                string error;
-                Assert.Equal(1, Run_(out error, "restore", "-backupFile", notZip, "-silent"));
-                Assert.Contains("Failed extracting files from backup file", error);
-                Assert.Equal(1, Run_(out error, "restore", "-backupFile", noDump, "-silent"));
-                Assert.Contains("Invalid or corrupted backup file", error);
+                using (InstalledTool tool = new InstalledTool("RestoreTool.exe"))
+                {
+                    string error;
+                    Assert.Equal(1, tool.Run(out error, "restore", "-backupFile", notZip, "-silent"));
+                    Assert.Contains("Failed extracting files from backup file", error);
+                    Assert.Equal(1, tool.Run(out error, "restore", "-backupFile", noDump, "-silent"));
+                    Assert.Contains("Invalid or corrupted backup file", error);
+                }
             }
             finally
             {
                 File.Delete(notZip);
                 File.Delete(noDump);
+            }
+        }
+
+        [Fact]
+        public void RestoreBringsBackTheServersLogBackupOfTheProductVersionOnly()
+        {
+            string backup = Path.GetTempFileName();
+            string olderBackup = Path.GetTempFileName();
+            try
+            {
+                using (InstalledServerDB server = new InstalledServerDB())
+                using (InstalledTool tool = new InstalledTool("RestoreTool.exe"))
+                {
+                    server.Execute("INSERT INTO serverevents (EventId, Details) VALUES (7, 'backed up event')");
+                    server.Maintenance.BackupLogs(backup);
+                    server.Execute("UPDATE serverconfig SET value = '3.4.6298.0' WHERE name = 'serverVersion'");
+                    server.Maintenance.BackupLogs(olderBackup);
+                    server.Execute("DELETE FROM serverevents");
+
+                    string output;
+                    Assert.Equal(1, tool.Run(out output, "restore", "-backupFile", olderBackup, "-silent"));
+                    Assert.Contains("Invalid backup file version: 3.4.6298.0 (assembly version: 3.4.9726.0)", output);
+                    Assert.Equal(0, tool.Run(out output, "restore", "-backupFile", backup, "-silent"));
+                    Assert.Equal("backed up event", server.Execute("SELECT Details FROM servereventsview").Rows[0][0]);
+                    Assert.Equal(1, server.Execute("SELECT value FROM dbadmin WHERE name = 'serverLogsCreationTime'").Rows.Count);
+                }
+            }
+            finally
+            {
+                File.Delete(backup);
+                File.Delete(olderBackup);
             }
         }
     }
