@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Reflection;
 using Caltavex.Backend.Server.Cluster;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Protector.Admin.App.ManagementServer;
@@ -31,11 +32,10 @@ namespace Caltavex.Tests.Host
         public InstalledServerDB()
         {
             DBManager db = Factory.AcquireConnectedDBManager();
-            foreach (DataRow row in db.Execute("SELECT TABLE_NAME, TABLE_TYPE FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = DATABASE()").Rows)
-            {
-                db.ExecuteNonQuery(((string)row[1] == "VIEW" ? "DROP VIEW `" : "DROP TABLE `") + row[0] + "`");
-            }
+            ServerDB.DropAll(db);
             db.DBInfo.ToXml(false).Save(ManagementServerConstants.DBInfoFile);
+            // The version handlers read that file through the server's cache, which an earlier test may have filled.
+            typeof(ServerConfigurationUtils).GetField("dbInfo_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             nodes_ = new ClusterNodeDataSource(Tracer, ServerDB.Open(), 5);
             Maintenance = DBMaintenanceManagerFactory.GetDBMaintenanceManager(Tracer,
                 new DBMaintenanceTasksDataSource(Tracer, "dbmaintenancetasks", nodes_, Factory, db.DBInfo));

@@ -1,13 +1,13 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Reflection;
 using Caltavex.Backend.Server.Cluster;
 using Caltavex.Backend.Server.DB;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Backend.Server.Policy;
 using Caltavex.Common.Domain;
 using Caltavex.Protector.Admin.App.ManagementServer;
+using Caltavex.Tests.Host;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;
@@ -23,49 +23,19 @@ namespace Caltavex.Tests.Server
     public class DBMaintenanceManagerTests : IDisposable
     {
         private static readonly Version Current = typeof(DBMaintenanceManager).Assembly.GetName().Version;
+        private readonly InstalledServerDB server_ = new InstalledServerDB();
         private readonly Tracer tracer_ = new Tracer(new NullTraceWriter());
-        private readonly string savedDBInfo_ = File.Exists(ManagementServerConstants.DBInfoFile) ? File.ReadAllText(ManagementServerConstants.DBInfoFile) : null;
-        private readonly IDBManagerFactory factory_;
-        private readonly ClusterNodeDataSource nodes_;
-        private readonly DBMaintenanceManager maintenance_;
-
-        public DBMaintenanceManagerTests()
-        {
-            factory_ = ServerDB.Open();
-            DBManager db = factory_.AcquireConnectedDBManager();
-            foreach (DataRow row in db.Execute("SELECT TABLE_NAME, TABLE_TYPE FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = DATABASE()").Rows)
-            {
-                db.ExecuteNonQuery(((string)row[1] == "VIEW" ? "DROP VIEW `" : "DROP TABLE `") + row[0] + "`");
-            }
-            db.DBInfo.ToXml(false).Save(ManagementServerConstants.DBInfoFile);
-            // The version handlers read that file through the server's cache, which an earlier test may have filled.
-            typeof(ServerConfigurationUtils).GetField("dbInfo_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            nodes_ = new ClusterNodeDataSource(tracer_, factory_, 5);
-            maintenance_ = DBMaintenanceManagerFactory.GetDBMaintenanceManager(tracer_,
-                new DBMaintenanceTasksDataSource(tracer_, "dbmaintenancetasks", nodes_, factory_, db.DBInfo));
-            factory_.ReleaseDBManager(db);
-            maintenance_.CreateSchema(Current, false);
-        }
 
         public void Dispose()
         {
-            nodes_.Dispose();
-            factory_.Dispose();
-            if (savedDBInfo_ == null)
-            {
-                File.Delete(ManagementServerConstants.DBInfoFile);
-            }
-            else
-            {
-                File.WriteAllText(ManagementServerConstants.DBInfoFile, savedDBInfo_);
-            }
+            server_.Dispose();
         }
 
         [Fact]
         public void CreateSchemaMakesTheTablesTheServerReads()
         {
-            DBManager db = factory_.AcquireConnectedDBManager();
-            DirectoryObject ou = new DBDomainManagerDataSource(tracer_, factory_).CreateVirtualOU("Laptops");
+            DBManager db = server_.Factory.AcquireConnectedDBManager();
+            DirectoryObject ou = new DBDomainManagerDataSource(tracer_, server_.Factory).CreateVirtualOU("Laptops");
             Assert.Equal("Laptops", db.Execute("SELECT Name FROM containers WHERE PK = " + ou.Id).Rows[0][0]);
             using (IConfiguration config = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(tracer_, db, null).Unwrap())
             using (DBPolicyDataSource policies = new DBPolicyDataSource(tracer_, ServerDB.Open(), (string)config["exportImportPlugIns"]))
@@ -78,27 +48,27 @@ namespace Caltavex.Tests.Server
             {
                 Assert.Equal(90, dbAdmin["serverLogsMaxDays"]);
             }
-            factory_.ReleaseDBManager(db);
+            server_.Factory.ReleaseDBManager(db);
         }
 
         [Fact]
         public void ASystemConfigurationBackupRestores()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bak");
-            DBManager db = factory_.AcquireConnectedDBManager();
+            DBManager db = server_.Factory.AcquireConnectedDBManager();
             try
             {
-                maintenance_.BackupSystemConfiguration(file, "secret");
+                server_.Maintenance.BackupSystemConfiguration(file, "secret");
                 db.ExecuteNonQuery("DELETE FROM policies");
                 db.ExecuteNonQuery("UPDATE serverconfig SET value = 'other' WHERE name = 'serverVersion'");
 
-                maintenance_.RestoreConfiguration(file, Current, "secret");
+                server_.Maintenance.RestoreConfiguration(file, Current, "secret");
                 Assert.Equal("Allow All and Log", db.Execute("SELECT Name FROM policies").Rows[0][0]);
                 Assert.Equal("3.4.9726.0", db.Execute("SELECT value FROM serverconfig WHERE name = 'serverVersion'").Rows[0][0]);
             }
             finally
             {
-                factory_.ReleaseDBManager(db);
+                server_.Factory.ReleaseDBManager(db);
                 File.Delete(file);
             }
         }

@@ -211,10 +211,7 @@ namespace Caltavex.Tests.Server
             using (ClusterNodeDataSource nodes = new ClusterNodeDataSource(tracer, factory, 5))
             {
                 DBManager db = factory.AcquireConnectedDBManager();
-                foreach (DataRow row in db.Execute("SELECT TABLE_NAME, TABLE_TYPE FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = DATABASE()").Rows)
-                {
-                    db.ExecuteNonQuery(((string)row[1] == "VIEW" ? "DROP VIEW `" : "DROP TABLE `") + row[0] + "`");
-                }
+                ServerDB.DropAll(db);
                 DBMaintenanceManagerFactory.GetDBMaintenanceManager(tracer, new DBMaintenanceTasksDataSource(tracer, "dbmaintenancetasks", nodes, factory, info))
                     .CreateSchema(typeof(DBMaintenanceManager).Assembly.GetName().Version, false);
                 if (serverVersion != null)

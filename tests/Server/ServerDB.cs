@@ -1,3 +1,4 @@
+using System.Data;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;
 
@@ -11,6 +12,15 @@ namespace Caltavex.Tests.Server
             "CREATE TABLE Queries (Id BIGINT AUTO_INCREMENT PRIMARY KEY, Name VARCHAR(255), Type BIGINT, Description TEXT, " +
             "CreatedBy VARCHAR(255), Mutable TINYINT, `Default` TINYINT, QueryXml MEDIUMTEXT, " +
             "LastModifiedDateTimeGMT DATETIME, LastViewedDateTimeGMT DATETIME)" };
+
+        /// <summary>Drops every table and view of the test database.</summary>
+        public static void DropAll(DBManager db)
+        {
+            foreach (DataRow row in db.Execute("SELECT TABLE_NAME, TABLE_TYPE FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = DATABASE()").Rows)
+            {
+                db.ExecuteNonQuery(((string)row[1] == "VIEW" ? "DROP VIEW `" : "DROP TABLE `") + row[0] + "`");
+            }
+        }
 
         /// <summary>A pooled factory on caltavex_test, after running <paramref name="sql"/> (the test's tables).</summary>
         public static IDBManagerFactory Open(params string[] sql)
