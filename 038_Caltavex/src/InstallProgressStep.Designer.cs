@@ -31,6 +31,7 @@ namespace Caltavex {
     using Caltavex.Utils.Xml;
     using Caltavex.Backend.Server.Cluster;
     using Caltavex.Protector.Admin.App.ManagementServer;
+    using Caltavex.ApplicationManagement;
 
 	/// <summary>
 	/// Summary description for InstallProgressStep.

@@ -13,8 +13,8 @@ namespace Caltavex
         Error,
         Warning,
         // Names the older setup steps (SetupMSteps) use.
-        ERROR_TYPE_ERROR,
-        ERROR_TYPE_WARNING
+        ERROR_TYPE_ERROR = Error,
+        ERROR_TYPE_WARNING = Warning
     };
 
     public class ErrorInfo

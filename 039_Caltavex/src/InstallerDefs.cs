@@ -67,10 +67,10 @@ namespace Caltavex
         NonUpgradableVersion,
         JoinToCluster,
         ServerConfigNotSupported,
-        // Names the older setup steps (SetupMSteps) use.
-        New,
+        // Names the older setup steps (SetupMSteps) use; a mode one step sets under one name and
+        // another reads under another is one member under both names.
         Upgrade,
-        UPGRADE,
+        UPGRADE = Upgrade,
         UPGRADE_DB,
         UpgradeOldCaltavexProduct,
         UpgradeOldVersionInternalDB,
@@ -78,15 +78,16 @@ namespace Caltavex
         NonUpgradeable,
         Reinstall,
         Cluster,
-        JoinCluster,
-        RestoreDB,
-        RestoreFile,
         RestoreFromFile,
         RestoreFromInternalDB,
         RESTORE_FULL,
         RESTORE_COMPLETE,
         BackupRestore_RestoreOnOldDB,
-        BackupRestore_RestoreOnNewDB
+        BackupRestore_RestoreOnNewDB,
+        New = Install,
+        JoinCluster = Cluster,
+        RestoreDB = BackupRestore_RestoreOnOldDB,
+        RestoreFile = BackupRestore_RestoreOnNewDB
     }
 
     /// <summary>

@@ -14,15 +14,16 @@ namespace Caltavex
         InstalledSuccessfully,
         InstalledWithErrors,
         InstallationFailed,
-        // Names the older setup steps (SetupMSteps) use.
+        // Names the older setup steps (SetupMSteps) use: the install progress step sets the MTW_
+        // names, the finish step reads the others.
         MTW_NONE,
         MTW_OK,
         MTW_WARNING,
         MTW_FAIL,
-        Completed,
-        CompletedWithErrors,
-        Fail,
-        Canceled
+        Completed = MTW_OK,
+        CompletedWithErrors = MTW_WARNING,
+        Fail = MTW_FAIL,
+        Canceled = MTW_NONE
     };
 
     /// <summary>

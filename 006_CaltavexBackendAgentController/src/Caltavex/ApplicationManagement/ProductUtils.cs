@@ -129,6 +129,15 @@ namespace Caltavex.ApplicationManagement
 			return !string.Equals(Path.GetTempPath().TrimEnd('\\', '/'), path, StringComparison.OrdinalIgnoreCase);
 		}
 
+		/// <summary>
+		/// True when a product of the display name is in the machine's uninstall list: installed
+		/// for all users (a per-user installation is listed under the user's own key).
+		/// </summary>
+		public static bool IsApplicationForAllUsers(string displayName)
+		{
+			return RegistryProducts_(TracerFactory.GetTracer(typeof(ProductUtils))).Exists(product => product.Name == displayName);
+		}
+
 		private static List<RegProduct> RegistryProducts_(Tracer tracer)
 		{
 			List<RegProduct> products = new List<RegProduct>();
