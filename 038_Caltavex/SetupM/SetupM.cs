@@ -85,7 +85,7 @@ namespace Caltavex
             FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(8) };
             buttons.Controls.AddRange(new Control[] { cancel_, next_, back_ });
             cancel_.Click += delegate { frames_[current_].BeforeExit(); Close(); };
-            ClientSize = new Size(648, 512);
+            ClientSize = new Size(648, 572);
             StartPosition = FormStartPosition.CenterScreen;
             foreach (BaseFrameworkStep frame in frames_)
             {

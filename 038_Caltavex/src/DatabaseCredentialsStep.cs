@@ -999,7 +999,20 @@ namespace Caltavex
             // disabled box.
             string domain = (windowsRadioBtn_.Checked ? this.domainTxtBox_.Text : "");
             return new DBInfo(this.userNameTxtBox_.Text, this.passwordTxtBox_.Text, domain, this.dbServerTxtBox_.Text,
-                            schemaName, 0, 5000000, DBProviders.MSSql, true, string.Empty);
+                            schemaName, 0, 5000000, ExternalDBProvider_, true, string.Empty);
+        }
+
+        /// <summary>
+        /// The provider of the external database server: the setup's setting externalDBProvider,
+        /// SQL Server without it.
+        /// </summary>
+        private static DBProviders ExternalDBProvider_
+        {
+            get
+            {
+                string provider = System.Configuration.ConfigurationManager.AppSettings[WizardManager.ConfigKeys.externalDBProvider.ToString()];
+                return string.IsNullOrEmpty(provider) ? DBProviders.MSSql : (DBProviders)Enum.Parse(typeof(DBProviders), provider);
+            }
         }
 
         private void FireOnInstallModeChange_(InstallationMode mode)

@@ -18,7 +18,8 @@ namespace Caltavex
             passwordRestrictionsConfig,
             availableCultures,
             resourcesDirectory,
-            upgradeableVersionPrefixes
+            upgradeableVersionPrefixes,
+            externalDBProvider
         }
 
         /// <summary>
