@@ -62,16 +62,13 @@ namespace Caltavex.Utils.DB
         }
 
         /// <summary>
-        /// A connected manager: a released one that is still connected, else a new one.
+        /// A connected manager: a released one that is still connected, else a new one (also
+        /// after Dispose: callers dispose a data source holding the factory and go on using it).
         /// </summary>
         public DBManager AcquireConnectedDBManager()
         {
             lock (idle_)
             {
-                if (disposed_)
-                {
-                    throw new ObjectDisposedException(GetType().Name);
-                }
                 while (idle_.Count > 0)
                 {
                     DBManager idle = idle_.Pop();
