@@ -1,7 +1,12 @@
 using System;
+using System.Data;
 using System.IO;
+using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
+using Caltavex.Backend.Server.Cluster;
+using Caltavex.Backend.Server.DB;
+using Caltavex.Protector.Admin.App.ManagementServer;
 using Caltavex.Tests.Server;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils.Config;
@@ -86,6 +91,133 @@ namespace Caltavex.Tests.Install
                 BrandingUtils.BrandDirectory = null;
                 Directory.Delete(brand, true);
             }
+        }
+
+        /// <summary>
+        /// The install progress step's upgrade, through its own code, of caltavex_test holding the
+        /// schema of the version before this one (as its installer made it, with bin/dbinfo.xml
+        /// pointing at it and the server's serverconfig.xml): the upgrade is needed, and afterwards the database is of this version.
+        /// </summary>
+        [Fact]
+        public void InstallProgressStepUpgradesADatabaseOfThePreviousVersion()
+        {
+            Tracer tracer = new Tracer(new NullTraceWriter());
+            string savedDBInfo = File.Exists(ManagementServerConstants.DBInfoFile) ? File.ReadAllText(ManagementServerConstants.DBInfoFile) : null;
+            string serverConfig = ManagementServerConstants.ServerConfigurationFile;
+            string savedServerConfig = File.Exists(serverConfig) ? File.ReadAllText(serverConfig) : null;
+            IDBManagerFactory factory = ServerDB.Open();
+            DBManager db = factory.AcquireConnectedDBManager();
+            DBInfo dbInfo = db.DBInfo;
+            Version previous = PreviousVersion_();
+            // The folders the setup copies the built-in items to before the upgrade adds them.
+            string builtins = Path.GetDirectoryName(ManagementServerConstants.BuiltinQueriesDirectory.Replace('\\', '/'));
+            bool madeBuiltins = !Directory.Exists(builtins);
+            foreach (string folder in new[] { ManagementServerConstants.BuiltinQueriesDirectory, ManagementServerConstants.BuiltinDefinitionsDirectory,
+                ManagementServerConstants.BuiltinDefItemsDirectory, ManagementServerConstants.BuiltinDlpPoliciesDirectory })
+            {
+                Directory.CreateDirectory(folder);
+            }
+            try
+            {
+                foreach (DataRow row in db.Execute("SELECT TABLE_NAME, TABLE_TYPE FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = DATABASE()").Rows)
+                {
+                    db.ExecuteNonQuery(((string)row[1] == "VIEW" ? "DROP VIEW `" : "DROP TABLE `") + row[0] + "`");
+                }
+                dbInfo.ToXml(false).Save(ManagementServerConstants.DBInfoFile);
+                using (Stream template = typeof(DBMaintenanceManagerFactory).Assembly.GetManifestResourceStream("Caltavex.Configuration.serverconfig.xml"))
+                using (Stream file = File.Create(serverConfig))
+                {
+                    template.CopyTo(file);
+                }
+                using (ClusterNodeDataSource nodes = new ClusterNodeDataSource(tracer, factory, 5))
+                {
+                    DBMaintenanceManagerFactory.GetDBMaintenanceManager(tracer,
+                        new DBMaintenanceTasksDataSource(tracer, "dbmaintenancetasks", nodes, factory, dbInfo)).CreateSchema(previous, false);
+                }
+                ServerInstallUtils.SetServerVersion(tracer, dbInfo, previous.ToString());
+
+                DatabaseCredentialsStep databaseCredentials = new DatabaseCredentialsStep(new RestoreStep());
+                InstallModeStep installMode = new InstallModeStep(new RestoreModeStep(new DatabaseTypeStep(databaseCredentials)), databaseCredentials);
+                InstallProgressStep progress = new InstallProgressStep(installMode, null, null, null, null, null, null, null,
+                    new PreviousInstallation_(previous, dbInfo), string.Empty);
+                Assert.True((bool)Invoke_(progress, "DatabseUpgradeIsNeeded_"));
+                Invoke_(progress, "UpgradeDatabase_");
+
+                Assert.Equal(typeof(InstallProgressStep).Assembly.GetName().Version.ToString(),
+                    db.Execute("SELECT value FROM serverconfig WHERE name = 'serverVersion'").Rows[0][0]);
+                Assert.False((bool)Invoke_(progress, "DatabseUpgradeIsNeeded_"));
+            }
+            finally
+            {
+                factory.ReleaseDBManager(db);
+                factory.Dispose();
+                if (madeBuiltins)
+                {
+                    Directory.Delete(builtins, true);
+                }
+                Restore_(ManagementServerConstants.DBInfoFile, savedDBInfo);
+                Restore_(serverConfig, savedServerConfig);
+            }
+        }
+
+        /// <summary>Puts back the file's content as it was, or deletes it when there was none.</summary>
+        private static void Restore_(string path, string content)
+        {
+            if (content == null)
+            {
+                File.Delete(path);
+            }
+            else
+            {
+                File.WriteAllText(path, content);
+            }
+        }
+
+        /// <summary>
+        /// The product version of the schema before this one (the newest but one in Versions.xml).
+        /// </summary>
+        private static Version PreviousVersion_()
+        {
+            System.Xml.XmlDocument versions = new System.Xml.XmlDocument();
+            using (Stream stream = typeof(VersionManager).Assembly.GetManifestResourceStream("Caltavex.DB.Versions.xml"))
+            {
+                versions.Load(stream);
+            }
+            System.Xml.XmlNodeList handlers = versions.SelectNodes("/versions/handler");
+            return new Version(((System.Xml.XmlElement)handlers[handlers.Count - 2]).GetAttribute("assemblyVersion"));
+        }
+
+        private static object Invoke_(object target, string method)
+        {
+            try
+            {
+                return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
+        /// <summary>The installed server of the previous version, as the welcome step finds it.</summary>
+        private class PreviousInstallation_ : IUpgrade
+        {
+            private readonly Version version_;
+            private readonly DBInfo dbInfo_;
+
+            public PreviousInstallation_(Version version, DBInfo dbInfo)
+            {
+                version_ = version;
+                dbInfo_ = dbInfo;
+            }
+
+            public InstallationMode UpgradeMode { get { return InstallationMode.Upgrade; } }
+            public string InstallationDir { get { return Path.GetTempPath(); } }
+            public string UpgradeVersion { get { return version_.ToString(); } }
+            public string DBInfoString { get { return dbInfo_.ToXml(true).DocumentElement.OuterXml; } }
+            public LicensingUpgradeData LicensingData { get { return null; } }
+            public void ReloadDBInfo() { }
         }
 
         /// <summary>
