@@ -1003,15 +1003,17 @@ namespace Caltavex
         }
 
         /// <summary>
-        /// The provider of the external database server: the setup's setting externalDBProvider,
-        /// SQL Server without it.
+        /// The provider of the external database server: the setting externalDBProvider of the
+        /// setup's .config file (read from the file, whichever configuration system the process
+        /// uses), SQL Server without it.
         /// </summary>
         private static DBProviders ExternalDBProvider_
         {
             get
             {
-                string provider = System.Configuration.ConfigurationManager.AppSettings[WizardManager.ConfigKeys.externalDBProvider.ToString()];
-                return string.IsNullOrEmpty(provider) ? DBProviders.MSSql : (DBProviders)Enum.Parse(typeof(DBProviders), provider);
+                System.Configuration.KeyValueConfigurationElement provider = System.Configuration.ConfigurationManager.OpenExeConfiguration(
+                    System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings[WizardManager.ConfigKeys.externalDBProvider.ToString()];
+                return provider == null || provider.Value.Length == 0 ? DBProviders.MSSql : (DBProviders)Enum.Parse(typeof(DBProviders), provider.Value);
             }
         }
 
