@@ -62,8 +62,7 @@ namespace Caltavex.Utils.DB
         }
 
         /// <summary>
-        /// A connected manager: a released one that is still connected, else a new one (also
-        /// after Dispose: callers dispose a data source holding the factory and go on using it).
+        /// A connected manager: a released one that is still connected, else a new one.
         /// </summary>
         public DBManager AcquireConnectedDBManager()
         {
@@ -122,7 +121,9 @@ namespace Caltavex.Utils.DB
         }
 
         /// <summary>
-        /// Disconnects the idle managers; managers released later are disconnected too.
+        /// Disconnects the idle managers; managers released later are disconnected too. The
+        /// factory still hands out new managers (the agent's first run reopens a disposed data
+        /// source's factory).
         /// </summary>
         public void Dispose()
         {
