@@ -999,7 +999,22 @@ namespace Caltavex
             // disabled box.
             string domain = (windowsRadioBtn_.Checked ? this.domainTxtBox_.Text : "");
             return new DBInfo(this.userNameTxtBox_.Text, this.passwordTxtBox_.Text, domain, this.dbServerTxtBox_.Text,
-                            schemaName, 0, 5000000, DBProviders.MSSql, true, string.Empty);
+                            schemaName, 0, 5000000, ExternalDBProvider_, true, string.Empty);
+        }
+
+        /// <summary>
+        /// The provider of the external database server: the setting externalDBProvider of the
+        /// setup's .config file (read from the file, whichever configuration system the process
+        /// uses), SQL Server without it.
+        /// </summary>
+        private static DBProviders ExternalDBProvider_
+        {
+            get
+            {
+                System.Configuration.KeyValueConfigurationElement provider = System.Configuration.ConfigurationManager.OpenExeConfiguration(
+                    System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings[WizardManager.ConfigKeys.externalDBProvider.ToString()];
+                return provider == null || provider.Value.Length == 0 ? DBProviders.MSSql : (DBProviders)Enum.Parse(typeof(DBProviders), provider.Value);
+            }
         }
 
         private void FireOnInstallModeChange_(InstallationMode mode)

@@ -29,7 +29,8 @@ namespace Caltavex.Tests.Host
         /// <summary>The database's maintenance, as the local service runs it.</summary>
         public readonly DBMaintenanceManager Maintenance;
 
-        public InstalledServerDB()
+        /// <summary>The schema of <paramref name="version"/>, the current one when null.</summary>
+        public InstalledServerDB(Version version = null)
         {
             DBManager db = Factory.AcquireConnectedDBManager();
             ServerDB.DropAll(db);
@@ -40,7 +41,7 @@ namespace Caltavex.Tests.Host
             Maintenance = DBMaintenanceManagerFactory.GetDBMaintenanceManager(Tracer,
                 new DBMaintenanceTasksDataSource(Tracer, "dbmaintenancetasks", nodes_, Factory, db.DBInfo));
             Factory.ReleaseDBManager(db);
-            Maintenance.CreateSchema(typeof(DBMaintenanceManager).Assembly.GetName().Version, false);
+            Maintenance.CreateSchema(version ?? typeof(DBMaintenanceManager).Assembly.GetName().Version, false);
         }
 
         /// <summary>Runs the statement and returns its rows.</summary>

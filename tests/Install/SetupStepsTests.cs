@@ -1,4 +1,18 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Resources;
+using System.Windows.Forms;
+using Caltavex.Backend.Server.Cluster;
+using Caltavex.Backend.Server.DB;
+using Caltavex.Protector.Admin.App.ManagementServer;
+using Caltavex.Tests.Host;
+using Caltavex.Tests.Server;
+using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.Utils.Config;
+using Caltavex.Utils.Crypto;
+using Caltavex.Utils.DB;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Trace;
 using Xunit;
@@ -23,6 +37,200 @@ namespace Caltavex.Tests.Install
                 Assert.False(validator.Validate(config));
                 Assert.StartsWith("The installed server uses another language", validator.MessageString);
             }
+        }
+
+        /// <summary>
+        /// The database credentials step, joining the server database of this version in
+        /// caltavex_test on MariaDB (tests/App.config sets the setup's externalDBProvider): a wrong password
+        /// shows an error and keeps the wizard there, the right one moves on.
+        /// </summary>
+        [Fact]
+        public void DatabaseCredentialsStepRefusesAWrongPasswordAndAcceptsTheRightOne()
+        {
+            using (IDBManagerFactory factory = ServerDB.Open("DROP TABLE IF EXISTS serverconfig",
+                "CREATE TABLE serverconfig (name VARCHAR(255) NOT NULL PRIMARY KEY, type VARCHAR(255), value LONGTEXT)"))
+            {
+                DBManager db = factory.AcquireConnectedDBManager();
+                using (IConfiguration config = new ReadWriteDBConfiguration(new Tracer(new NullTraceWriter()), db, "serverconfig"))
+                {
+                    config.AcquireModificationLock();
+                    config["serverVersion"] = typeof(BaseStep).Assembly.GetName().Version.ToString();
+                    config["cryptoPasswordHash"] = CryptoUtils.GetHashedValue("caltavex_test");
+                    config.ReleaseModificationLock();
+                }
+                factory.ReleaseDBManager(db);
+            }
+            string brand = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(brand);
+            using (ResourceWriter writer = new ResourceWriter(Path.Combine(brand, "Branding.resources")))
+            {
+                writer.AddResource("DatabaseName", "caltavex_test");
+            }
+            BrandingUtils.BrandDirectory = brand;
+            try
+            {
+                using (Form form = new Form())
+                {
+                    DatabaseCredentialsStep step = new DatabaseCredentialsStep(new RestoreStep());
+                    step.OnGetInstallMode += delegate(out InstallationMode mode) { mode = InstallationMode.JoinCluster; };
+                    form.Controls.Add(step);
+                    form.Show();
+                    step.Init(new LayoutXPButton(), new LayoutXPButton(), new LayoutXPButton());
+                    step.Activate();
+                    step.Controls["_dbServerTxtBox"].Text = "127.0.0.1";
+                    step.Controls["_userNameTxtBox"].Text = "caltavex_test";
+
+                    step.Controls["_passwordTxtBox"].Text = "wrong";
+                    Assert.Equal(new[] { "Database" }, MessageBoxesClosed_(() => Assert.False(step.ValidateBeforeMovingNext())));
+
+                    step.Controls["_passwordTxtBox"].Text = "caltavex_test";
+                    Assert.Empty(MessageBoxesClosed_(() => Assert.True(step.ValidateBeforeMovingNext())));
+                }
+            }
+            finally
+            {
+                BrandingUtils.BrandDirectory = null;
+                Directory.Delete(brand, true);
+            }
+        }
+
+        /// <summary>
+        /// The install progress step's upgrade, through its own code, of caltavex_test holding the
+        /// schema of the version before this one (as its installer made it, with bin/dbinfo.xml
+        /// pointing at it and the server's serverconfig.xml): the upgrade is needed, and afterwards the database is of this version.
+        /// </summary>
+        [Fact]
+        public void InstallProgressStepUpgradesADatabaseOfThePreviousVersion()
+        {
+            Tracer tracer = new Tracer(new NullTraceWriter());
+            string serverConfig = ManagementServerConstants.ServerConfigurationFile;
+            string savedServerConfig = File.Exists(serverConfig) ? File.ReadAllText(serverConfig) : null;
+            Version previous = PreviousVersion_();
+            // The folders the setup copies the built-in items to before the upgrade adds them.
+            string builtins = Path.GetDirectoryName(ManagementServerConstants.BuiltinQueriesDirectory.Replace('\\', '/'));
+            bool madeBuiltins = !Directory.Exists(builtins);
+            foreach (string folder in new[] { ManagementServerConstants.BuiltinQueriesDirectory, ManagementServerConstants.BuiltinDefinitionsDirectory,
+                ManagementServerConstants.BuiltinDefItemsDirectory, ManagementServerConstants.BuiltinDlpPoliciesDirectory })
+            {
+                Directory.CreateDirectory(folder);
+            }
+            using (InstalledServerDB server = new InstalledServerDB(previous))
+            try
+            {
+                DBInfo dbInfo = ServerConfigurationUtils.GetDBInfo();
+                using (Stream template = typeof(DBMaintenanceManagerFactory).Assembly.GetManifestResourceStream("Caltavex.Configuration.serverconfig.xml"))
+                using (Stream file = File.Create(serverConfig))
+                {
+                    template.CopyTo(file);
+                }
+                ServerInstallUtils.SetServerVersion(tracer, dbInfo, previous.ToString());
+
+                DatabaseCredentialsStep databaseCredentials = new DatabaseCredentialsStep(new RestoreStep());
+                InstallModeStep installMode = new InstallModeStep(new RestoreModeStep(new DatabaseTypeStep(databaseCredentials)), databaseCredentials);
+                InstallProgressStep progress = new InstallProgressStep(installMode, null, null, null, null, null, null, null,
+                    new PreviousInstallation_(previous, dbInfo), string.Empty);
+                Assert.True((bool)Invoke_(progress, "DatabseUpgradeIsNeeded_"));
+                Invoke_(progress, "UpgradeDatabase_");
+
+                Assert.Equal(typeof(InstallProgressStep).Assembly.GetName().Version.ToString(),
+                    server.Execute("SELECT value FROM serverconfig WHERE name = 'serverVersion'").Rows[0][0]);
+                Assert.False((bool)Invoke_(progress, "DatabseUpgradeIsNeeded_"));
+            }
+            finally
+            {
+                if (madeBuiltins)
+                {
+                    Directory.Delete(builtins, true);
+                }
+                Restore_(serverConfig, savedServerConfig);
+            }
+        }
+
+        /// <summary>Puts back the file's content as it was, or deletes it when there was none.</summary>
+        private static void Restore_(string path, string content)
+        {
+            if (content == null)
+            {
+                File.Delete(path);
+            }
+            else
+            {
+                File.WriteAllText(path, content);
+            }
+        }
+
+        /// <summary>
+        /// The product version of the schema before this one (the newest but one in Versions.xml).
+        /// </summary>
+        private static Version PreviousVersion_()
+        {
+            System.Xml.XmlDocument versions = new System.Xml.XmlDocument();
+            using (Stream stream = typeof(VersionManager).Assembly.GetManifestResourceStream("Caltavex.DB.Versions.xml"))
+            {
+                versions.Load(stream);
+            }
+            System.Xml.XmlNodeList handlers = versions.SelectNodes("/versions/handler");
+            return new Version(((System.Xml.XmlElement)handlers[handlers.Count - 2]).GetAttribute("assemblyVersion"));
+        }
+
+        private static object Invoke_(object target, string method)
+        {
+            try
+            {
+                return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
+        /// <summary>The installed server of the previous version, as the welcome step finds it.</summary>
+        private class PreviousInstallation_ : IUpgrade
+        {
+            private readonly Version version_;
+            private readonly DBInfo dbInfo_;
+
+            public PreviousInstallation_(Version version, DBInfo dbInfo)
+            {
+                version_ = version;
+                dbInfo_ = dbInfo;
+            }
+
+            public InstallationMode UpgradeMode { get { return InstallationMode.Upgrade; } }
+            public string InstallationDir { get { return Path.GetTempPath(); } }
+            public string UpgradeVersion { get { return version_.ToString(); } }
+            public string DBInfoString { get { return dbInfo_.ToXml(true).DocumentElement.OuterXml; } }
+            public LicensingUpgradeData LicensingData { get { return null; } }
+            public void ReloadDBInfo() { }
+        }
+
+        /// <summary>
+        /// Runs the action and returns the captions of the message boxes it showed, each closed as
+        /// it came up.
+        /// </summary>
+        private static string[] MessageBoxesClosed_(Action action)
+        {
+            System.Collections.Generic.List<string> captions = new System.Collections.Generic.List<string>();
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form open in Application.OpenForms)
+                    {
+                        if (open.GetType().Name == "MessageBoxForm")
+                        {
+                            captions.Add(open.Text);
+                            open.Close();
+                            break;
+                        }
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return captions.ToArray();
         }
     }
 }
