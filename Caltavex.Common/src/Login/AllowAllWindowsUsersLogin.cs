@@ -17,7 +17,7 @@ namespace Caltavex.Common.Login
         /// <summary>Takes the Windows user already logged on.</summary>
         public void Login(WindowsIdentity identity)
         {
-            principal_ = new WindowsPrincipal(identity);
+            principal_ = Win32PrincipalUtils.GetWindowsPrincipal(identity);
         }
 
         /// <inheritdoc/>

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
+using WindowsLogon;
 
 namespace Caltavex.Utils.WinOS
 {
@@ -14,6 +15,7 @@ namespace Caltavex.Utils.WinOS
         private const int LOGON32_PROVIDER_DEFAULT_ = 0;
         private const int POLICY_CREATE_ACCOUNT_ = 0x10;
         private const int POLICY_LOOKUP_NAMES_ = 0x800;
+        private const int ERROR_LOGON_FAILURE_ = 1326;
 
         [StructLayout(LayoutKind.Sequential)]
         private struct LsaUnicodeString_
@@ -72,6 +74,11 @@ namespace Caltavex.Utils.WinOS
         /// </summary>
         public static string GetUserOrGroupNameFromSid(string sid)
         {
+            string name = IsWindows_ ? null : LogonService.LookupAccountSid(sid);
+            if (name != null)
+            {
+                return name;
+            }
             try
             {
                 return new SecurityIdentifier(sid).Translate(typeof(NTAccount)).Value;
@@ -87,6 +94,11 @@ namespace Caltavex.Utils.WinOS
         /// </summary>
         public static string GetSidForUser(string user, string domain)
         {
+            string sid = IsWindows_ ? null : LogonService.LookupAccountName(FormatWindowsIdentityName(user, domain));
+            if (sid != null)
+            {
+                return sid;
+            }
             NTAccount account = string.IsNullOrEmpty(domain) ? new NTAccount(user) : new NTAccount(domain, user);
             return account.Translate(typeof(SecurityIdentifier)).Value;
         }
@@ -102,17 +114,22 @@ namespace Caltavex.Utils.WinOS
         }
 
         /// <summary>
-        /// Logs the user on and returns his identity.
+        /// Logs the user on and returns his identity. Off Windows the logon stand-in
+        /// (stubs/WindowsLogon) logs on the accounts it lists.
         /// </summary>
         /// <exception cref="Win32Exception">Wrong account or password.</exception>
-        /// <exception cref="PlatformNotSupportedException">Not on Windows.</exception>
         public static WindowsIdentity GetWindowsIdentity(string user, string domain, string password)
         {
-            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-            {
-                throw new PlatformNotSupportedException("Windows logons are not available on this machine");
-            }
             IntPtr token;
+            if (!IsWindows_)
+            {
+                WindowsIdentity identity = LogonService.LogonUser(user, domain, password);
+                if (identity == null)
+                {
+                    throw new Win32Exception(ERROR_LOGON_FAILURE_, string.Format("Failed to log on user '{0}'", FormatWindowsIdentityName(user, domain)));
+                }
+                return identity;
+            }
             if (!LogonUser_(user, domain, password, LOGON32_LOGON_NETWORK_, LOGON32_PROVIDER_DEFAULT_, out token))
             {
                 throw new Win32Exception(Marshal.GetLastWin32Error(), string.Format("Failed to log on user '{0}'", FormatWindowsIdentityName(user, domain)));
@@ -134,8 +151,16 @@ namespace Caltavex.Utils.WinOS
         {
             using (WindowsIdentity identity = GetWindowsIdentity(user, domain, password))
             {
-                return new WindowsPrincipal(identity).IsInRole(WindowsBuiltInRole.Administrator);
+                return GetWindowsPrincipal(identity).IsInRole(WindowsBuiltInRole.Administrator);
             }
+        }
+
+        /// <summary>
+        /// The principal of a logged-on identity, whose roles are its Windows groups.
+        /// </summary>
+        public static WindowsPrincipal GetWindowsPrincipal(WindowsIdentity identity)
+        {
+            return LogonService.GetPrincipal(identity);
         }
 
         /// <summary>
@@ -161,6 +186,11 @@ namespace Caltavex.Utils.WinOS
             {
                 LsaClose_(policy);
             }
+        }
+
+        private static bool IsWindows_
+        {
+            get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
         }
 
         private static LsaUnicodeString_ ToLsaString_(string value)
