@@ -136,11 +136,11 @@ namespace Caltavex
 			{
 				if (impersonationSucceed_)
 				{
-					return ServerStatus.SERVER_STATUS_OK;
+					return ServerStatus.Ok;
 				}
 				else
 				{
-					return ServerStatus.SERVER_STATUS_PROBLEM;
+					return ServerStatus.ImpersonationFailed;
 				}
 			}
 		}
@@ -837,7 +837,7 @@ namespace Caltavex
 		{
 			ISecretDS encFileSecretDS = ServerUtils.GenerateSecretDataSource(tracer_.Clone(typeof(EncryptedSecretDS)), dbConfig_);
 			ISecretPlugin encPlugin = ServerUtils.CreateSecretPluginManager(encFileSecretDS, ServerUtils.GenerateSecretPluginConfig(tracer_, (string) dbConfig_["eventsRsaConfig"], 20));
-			IDomainObjectResolver domainObjectResolver = new DomainObjectResolver(dataSource);
+			IDomainObjectResolver domainObjectResolver = new DomainObjectResolver(tracer_, dataSource);
 			return new SecretManager(encPlugin, domainObjectResolver);
 		}
 

@@ -266,7 +266,7 @@ namespace Caltavex
 			webServiceTracer_ = tracer_.Clone(typeof(PolicyWebServiceLogic).Name);
 			
 			cacheInvalidator_ = new ExplicitCacheInvalidator();
-            domainManagerDataSource_ = new DBDomainManagerDataSource(factory, null);
+            domainManagerDataSource_ = new DBDomainManagerDataSource(tracer_, factory);
             // Order matters: the agent activator needs the domain manager data source and the
             // utilizer set just above, and the static local configuration stores references to
             // everything built before it.
@@ -396,7 +396,7 @@ namespace Caltavex
 		void SetDomainObjectResolver_()
 		{
 			ServerConfigurationUtils.SetDirectoryProviderConfig(dbConfig_, tracer_);
-			domainObjectResolver_ = new CachingDomainObjectResolver(domainManagerDataSource_);
+			domainObjectResolver_ = new CachingDomainObjectResolver(tracer_, domainManagerDataSource_);
 			try
             {
                 localConfig_.AcquireModificationLock();

@@ -228,11 +228,11 @@ namespace Caltavex
 				// All URL, certificate and host fields are replaced in one step under the lock,
 				// together with the node list.
 				PrePublishSink.ReloadWebServiceSettings(tracer_, supportedHostNameRegex_ , activeNodes, 
-				                         ref otpWebServiceUrls_, ref policyWebServiceUrls_, 
-				                         ref eventWebServiceUrls_, ref authenticationWebServiceUrls_, 
-				                         ref secretWebServiceUrls_, ref definitionsDispatcherWebServiceUrls_, ref eventSinkDataTunnelWebServiceUrls_,
-				                         ref webServiceCertificates_, ref webServiceCertificatesThumbPrints_, 
-				                         ref localWebServiceCertificate_, ref localWebServiceCertificateThumbPrint_, ref serverHostNames_);
+				                         out otpWebServiceUrls_, out policyWebServiceUrls_, 
+				                         out eventWebServiceUrls_, out authenticationWebServiceUrls_, 
+				                         out secretWebServiceUrls_, out definitionsDispatcherWebServiceUrls_, out eventSinkDataTunnelWebServiceUrls_,
+				                         out webServiceCertificates_, out webServiceCertificatesThumbPrints_, 
+				                         out localWebServiceCertificate_, out localWebServiceCertificateThumbPrint_, out serverHostNames_);
 			}
 		}
 

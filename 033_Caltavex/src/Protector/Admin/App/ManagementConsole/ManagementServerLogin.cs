@@ -141,7 +141,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             catch(SOperationAbortedException e)
             {
                 // Multiple roles associated with this user
-                if(e.Error == Errors.LOGIN_MULTIPLE_ROLES_ASSOCIATED)
+                if(e.Error == Errors.ERROR_FILE_LOGIN_ROLE_PICK_REQUIRED)
                 {
                     // The same credentials are sent again together with a role, either remembered
                     // or picked by the user.
@@ -180,7 +180,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             catch(SOperationAbortedException e)
             {
                 // Multiple roles associated with this user
-                if(e.Error == Errors.LOGIN_MULTIPLE_ROLES_ASSOCIATED)
+                if(e.Error == Errors.ERROR_FILE_LOGIN_ROLE_PICK_REQUIRED)
                 {
                     // Retries the current Windows account login with a role, either remembered or
                     // picked by the user.
@@ -264,7 +264,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             catch(SOperationAbortedException e)
             {
                 // role association was removed while user was logged in.
-                if(e.Error == Errors.LOGIN_MULTIPLE_ROLES_ASSOCIATED)
+                if(e.Error == Errors.ERROR_FILE_LOGIN_ROLE_PICK_REQUIRED)
                 {
                     // The remembered role is no longer accepted, so it is cleared to force the
                     // role dialog on the retry; without this the same role would be sent again and
@@ -308,7 +308,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             catch(SOperationAbortedException e)
             {
                 // role association was removed while user was logged in.
-                if(e.Error == Errors.LOGIN_MULTIPLE_ROLES_ASSOCIATED)
+                if(e.Error == Errors.ERROR_FILE_LOGIN_ROLE_PICK_REQUIRED)
                 {
                     // Clearing the remembered role makes the retry ask the user again instead of
                     // resending the rejected role.
