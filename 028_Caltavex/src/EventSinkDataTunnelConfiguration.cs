@@ -183,7 +183,7 @@ namespace Caltavex
             // Runs once here because the change handler only fires on later database updates.
             UpdateFileRepositoryManager_();
 
-            DBDomainManagerDataSource dbDomainManagerDataSource = new DBDomainManagerDataSource(tracer_, ServerConfigurationUtils.GetPooledDBManagerFactory().Unwrap() as IDBManagerFactory);
+            DBDomainManagerDataSource dbDomainManagerDataSource = new DBDomainManagerDataSource(ServerConfigurationUtils.GetPooledDBManagerFactory().Unwrap() as IDBManagerFactory, null);
 
             // accessed by DataTunnelWebservice (in web config )
             string dataTunnelVirtualRoot = (string)config_["dataTunnelVirtualRoot"];

@@ -107,7 +107,7 @@ namespace Caltavex
 			////////////////////////////////////////////////////////////
 			//Update configuration
 			this["Tracer"] = webServiceTracer_;
-			DBDomainManagerDataSource dbDataSource = new DBDomainManagerDataSource(tracer_, ServerConfigurationUtils.GetPooledDBManagerFactory().Unwrap() as IDBManagerFactory);
+			DBDomainManagerDataSource dbDataSource = new DBDomainManagerDataSource(ServerConfigurationUtils.GetPooledDBManagerFactory().Unwrap() as IDBManagerFactory, null);
 			this["OTPManager"] = new Backend.Server.Domain.OTPManager(tracer_.Clone(typeof(Backend.Server.Domain.OTPManager).Name), dbDataSource);
 			ILocalServiceUtilizer localServiceUtilizer = localServicePublisher_.Utilizer.Unwrap() as ILocalServiceUtilizer;
 			DBManager dbManager = ServerConfigurationUtils.GetDBManager(tracer_.Clone("serverconfig " + typeof(DBManager).Name)).Unwrap() as DBManager;

@@ -266,7 +266,7 @@ namespace Caltavex
 			webServiceTracer_ = tracer_.Clone(typeof(PolicyWebServiceLogic).Name);
 			
 			cacheInvalidator_ = new ExplicitCacheInvalidator();
-            domainManagerDataSource_ = new DBDomainManagerDataSource(tracer_, factory);
+            domainManagerDataSource_ = new DBDomainManagerDataSource(factory, null);
             // Order matters: the agent activator needs the domain manager data source and the
             // utilizer set just above, and the static local configuration stores references to
             // everything built before it.

@@ -169,8 +169,8 @@ namespace Caltavex
 			ServerConfigurationUtils.SetDirectoryProviderConfig(dbConfig_, tracer_);
 
 			//create Computer domain resolver, to enable rights by domains
-			DBDomainManagerDataSource ds = new DBDomainManagerDataSource(tracer_,
-				ServerConfigurationUtils.GetPooledDBManagerFactory().Unwrap() as IDBManagerFactory);
+			DBDomainManagerDataSource ds = new DBDomainManagerDataSource(
+				ServerConfigurationUtils.GetPooledDBManagerFactory().Unwrap() as IDBManagerFactory,null);
 			domainResolver_ = new CachingDomainObjectResolver(tracer_, ds);
 
 			// Prepare the configuration for the plugin data source.
