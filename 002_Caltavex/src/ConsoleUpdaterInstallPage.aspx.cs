@@ -134,7 +134,7 @@ namespace Caltavex
 		{
             config_ = ServerConfigurationUtils.GetServerConfig("consoleUpdaterSite");
             tracer_ = TracerFactory.GetTracer(typeof(ConsoleUpdaterInstallPage));
-            Assembly webServerAssembly = Assembly.LoadFrom(Path.Combine(ManagementServerConstants.BinDirectory, "Admin.App.WebServer.dll"));
+            Assembly webServerAssembly = Assembly.LoadFrom(Path.Combine(ManagementServerConstants.BinDirectory, "Caltavex.Backend.Server.dll"));
             
             ServerConfigurationUtils.ConfigureLocalizationUtils(tracer_, webServerAssembly);
             ServerConfigurationUtils.ConfigureAppBranding(tracer_, webServerAssembly);

@@ -137,7 +137,7 @@ namespace Caltavex
             // CreateSpecificCulture throws for an unknown culture name, which fails the update or
             // the change handler.
             CultureInfo tmpCultureInfo = CultureInfo.CreateSpecificCulture(cultureName);
-            ServerConfigurationUtils.ConfigureLocalizationUtils(tracer_, Assembly.LoadFrom(Path.Combine(ManagementServerConstants.BinDirectory, "Admin.App.WebServer.dll")));
+            ServerConfigurationUtils.ConfigureLocalizationUtils(tracer_, Assembly.LoadFrom(Path.Combine(ManagementServerConstants.BinDirectory, "Caltavex.Backend.Server.dll")));
 
             LocalizationUtils.CultureInfo = tmpCultureInfo;
             LocalizationUtils.FireDefaultConfigurationChanged();

@@ -253,7 +253,7 @@ namespace Caltavex
 
             // Localization setup loads this web server assembly from the bin directory before the
             // culture is applied, so the strings resolve in the new culture.
-            ServerConfigurationUtils.ConfigureLocalizationUtils(this.tracer_, Assembly.LoadFrom(Path.Combine(ManagementServerConstants.BinDirectory, "Admin.App.WebServer.dll")));
+            ServerConfigurationUtils.ConfigureLocalizationUtils(this.tracer_, Assembly.LoadFrom(Path.Combine(ManagementServerConstants.BinDirectory, "Caltavex.Backend.Server.dll")));
             
             LocalizationUtils.CultureInfo = cultureInfo;
             // Listeners are notified only after the culture is set, so they read the new value.

@@ -1725,7 +1725,7 @@ namespace Caltavex
 		{
 			string cultureName = (string) dbConfig_["cultureName"];
 			CultureInfo cultureInfo = CultureInfo.CreateSpecificCulture(cultureName);
-			Assembly uiAssembly = Assembly.LoadFrom(Path.Combine(ManagementServerConstants.BinDirectory, "Admin.App.WebServer.dll"));
+			Assembly uiAssembly = Assembly.LoadFrom(Path.Combine(ManagementServerConstants.BinDirectory, "Caltavex.Backend.Server.dll"));
 			ServerConfigurationUtils.ConfigureLocalizationUtils(tracer_, uiAssembly);
 			ServerConfigurationUtils.ConfigureAppBranding(tracer_, uiAssembly);
 

@@ -244,7 +244,7 @@ namespace Caltavex
         {
             string cultureName = (string)dbConfig_["cultureName"];
             CultureInfo cultureInfo =  CultureInfo.CreateSpecificCulture(cultureName);
-            ServerConfigurationUtils.ConfigureLocalizationUtils(tracer_, Assembly.LoadFrom(Path.Combine(ManagementServerConstants.BinDirectory, "Admin.App.WebServer.dll")));
+            ServerConfigurationUtils.ConfigureLocalizationUtils(tracer_, Assembly.LoadFrom(Path.Combine(ManagementServerConstants.BinDirectory, "Caltavex.Backend.Server.dll")));
             LocalizationUtils.CultureInfo = cultureInfo;
             LocalizationUtils.FireDefaultConfigurationChanged();
             tracer_.Info("base name is {0}", "Backend.Server.Strings");

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="Caltavex.Backend.Server.Authentication.AuthenticationWebService, Caltavex.Backend.Server" %>

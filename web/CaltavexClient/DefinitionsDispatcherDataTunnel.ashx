@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="Caltavex.Backend.Server.Policy.DefinitionsDispatcherDataTunnelWebServer, Caltavex.Backend.Server" %>

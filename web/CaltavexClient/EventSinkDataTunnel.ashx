@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="Caltavex.Backend.Server.Events.EventSinkDataTunnelWebServer, Caltavex.Backend.Server" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="Caltavex.Backend.Server.Events.EventSinkWebService, Caltavex.Backend.Server" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="Caltavex.Backend.Server.Policy.PolicyWebService, Caltavex.Backend.Server" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="Caltavex.Backend.Server.Secrets.SecretWebService, Caltavex.Backend.Server" %>
