@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
+using Caltavex.Utils.Exceptions;
 using WindowsLogon;
 
 namespace Caltavex.Utils.WinOS
@@ -117,22 +118,23 @@ namespace Caltavex.Utils.WinOS
         /// Logs the user on and returns his identity. Off Windows the logon stand-in
         /// (stubs/WindowsLogon) logs on the accounts it lists.
         /// </summary>
-        /// <exception cref="Win32Exception">Wrong account or password.</exception>
+        /// <exception cref="SOperationAbortedException">Errors.UserNotAuthenticated: wrong account or
+        /// password (the Win32Exception of the logon inside).</exception>
         public static WindowsIdentity GetWindowsIdentity(string user, string domain, string password)
         {
-            IntPtr token;
             if (!IsWindows_)
             {
                 WindowsIdentity identity = LogonService.LogonUser(user, domain, password);
                 if (identity == null)
                 {
-                    throw new Win32Exception(ERROR_LOGON_FAILURE_, string.Format("Failed to log on user '{0}'", FormatWindowsIdentityName(user, domain)));
+                    throw LogonFailure_(ERROR_LOGON_FAILURE_, user, domain);
                 }
                 return identity;
             }
+            IntPtr token;
             if (!LogonUser_(user, domain, password, LOGON32_LOGON_NETWORK_, LOGON32_PROVIDER_DEFAULT_, out token))
             {
-                throw new Win32Exception(Marshal.GetLastWin32Error(), string.Format("Failed to log on user '{0}'", FormatWindowsIdentityName(user, domain)));
+                throw LogonFailure_(Marshal.GetLastWin32Error(), user, domain);
             }
             try
             {
@@ -186,6 +188,13 @@ namespace Caltavex.Utils.WinOS
             {
                 LsaClose_(policy);
             }
+        }
+
+        private static SOperationAbortedException LogonFailure_(int win32Error, string user, string domain)
+        {
+            string name = FormatWindowsIdentityName(user, domain);
+            return new SOperationAbortedException(new Win32Exception(win32Error, string.Format("Failed to log on user '{0}'", name)),
+                Errors.UserNotAuthenticated, name);
         }
 
         private static bool IsWindows_
