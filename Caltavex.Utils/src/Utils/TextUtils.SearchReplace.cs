@@ -14,8 +14,9 @@ namespace Caltavex.Utils
             string Replace(string input);
         }
 
-        /// <summary>Leaves strings as they are.</summary>
-        public class NullSearchReplace : ISearchReplace
+        /// <summary>Leaves strings as they are: a RegexSearchReplace without rules, which is what
+        /// the web services' logic takes their name transformer for.</summary>
+        public class NullSearchReplace : RegexSearchReplace, ISearchReplace
         {
             /// <summary>Returns <paramref name="input"/>.</summary>
             public string Replace(string input)
