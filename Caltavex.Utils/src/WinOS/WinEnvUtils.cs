@@ -123,7 +123,9 @@ namespace Caltavex.Utils.WinOS
             exception = null;
             try
             {
-                return string.IsNullOrEmpty(IPGlobalProperties.GetIPGlobalProperties().DomainName);
+                // Off Windows a machine of no domain reports "(none)", the kernel's domain name.
+                string domainName = IPGlobalProperties.GetIPGlobalProperties().DomainName;
+                return string.IsNullOrEmpty(domainName) || domainName == "(none)";
             }
             catch (Exception e)
             {
