@@ -14,15 +14,9 @@ namespace Caltavex.Utils
             string Replace(string input);
         }
 
-        /// <summary>Leaves strings as they are: a RegexSearchReplace without rules, which is what
-        /// the web services' logic takes their name transformer for.</summary>
-        public class NullSearchReplace : RegexSearchReplace, ISearchReplace
+        /// <summary>Leaves strings as they are: a regular-expression rewriter without rules, as the callers take it.</summary>
+        public class NullSearchReplace : RegexSearchReplace
         {
-            /// <summary>Returns <paramref name="input"/>.</summary>
-            public string Replace(string input)
-            {
-                return input;
-            }
         }
 
         /// <summary>
