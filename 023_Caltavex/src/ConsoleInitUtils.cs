@@ -36,6 +36,7 @@ namespace Caltavex
 			BinaryServerFormatterSinkProvider serverControllerSink = new BinaryServerFormatterSinkProvider();
 			serverControllerSink.TypeFilterLevel = TypeFilterLevel.Full;
 			BinaryClientFormatterSinkProvider clientControllerSink = new BinaryClientFormatterSinkProvider();
+			clientControllerSink.Next = new ResponseReadingSinkProvider(); // Mono's HTTP channel leaves responses open
 
 			IDictionary props = new Hashtable(1);
 			props.Add("name", "HttpBinary");
