@@ -58,7 +58,8 @@ namespace Caltavex.Utils.Broadcast
             {
                 List<IMessageBroadcastReceiver> list;
                 if (!subscribers_.TryGetValue(messageName, out list)) subscribers_[messageName] = list = new List<IMessageBroadcastReceiver>();
-                if (!list.Contains(receiver)) list.Add(receiver);
+                // By reference: Equals on a remote receiver is a call, which fails for one gone.
+                if (!list.Exists(delegate(IMessageBroadcastReceiver r) { return ReferenceEquals(r, receiver); })) list.Add(receiver);
             }
         }
 
@@ -69,7 +70,7 @@ namespace Caltavex.Utils.Broadcast
         {
             lock (subscribers_)
             {
-                foreach (List<IMessageBroadcastReceiver> list in subscribers_.Values) list.Remove(receiver);
+                foreach (List<IMessageBroadcastReceiver> list in subscribers_.Values) list.RemoveAll(delegate(IMessageBroadcastReceiver r) { return ReferenceEquals(r, receiver); });
             }
         }
 
