@@ -9,15 +9,16 @@ namespace Caltavex.Common.Login
     public class PrivilegedPrincipal : IPrincipal
     {
         /// <summary>Creates the principal.</summary>
-        /// <param name="allowedContainers">The containers he may reach; null for all.</param>
+        /// <param name="allowedContainers">The containers he may reach; null or empty for all.</param>
         /// <param name="allowedContainersParents">The containers above them (shown, not reached).</param>
         public PrivilegedPrincipal(IIdentity identity, AccessRights accessRights, List<uint> allowedContainers,
             List<uint> allowedContainersParents, string roleName)
         {
             Identity = identity;
             AccessRights = accessRights;
-            AllowedContainers = allowedContainers;
-            AllowedContainersParents = allowedContainersParents;
+            // Kept as empty lists for "all", as the managers' proxies read them.
+            AllowedContainers = allowedContainers ?? new List<uint>();
+            AllowedContainersParents = allowedContainersParents ?? new List<uint>();
             RoleName = roleName;
         }
 
@@ -27,7 +28,7 @@ namespace Caltavex.Common.Login
         /// <summary>His rights.</summary>
         public AccessRights AccessRights { get; private set; }
 
-        /// <summary>The containers he may reach; null for all.</summary>
+        /// <summary>The containers he may reach; empty for all.</summary>
         public List<uint> AllowedContainers { get; private set; }
 
         /// <summary>The containers above those he may reach.</summary>
