@@ -794,13 +794,11 @@ namespace Caltavex.Backend.Server.Authentication
             return SECRET_VALUE_PREFIX + Convert.ToBase64String(encryptedBytes);
         }
 
-        // Indexed by AuthenticatorType: NONE (the local service's machine ID merges) and Machine
-        // read the computers table, User the users table.
-        private static readonly string[] TABLE_NAME = new string[] { "computers", "computers", "users" };
+        private static readonly string[] TABLE_NAME = new string[] { "computers", "users" };
 
-        private static readonly string[] REGISTRAION_ID_COL_NAME = new string[] { "ClientId", "ClientId", "UserId"};
+        private static readonly string[] REGISTRAION_ID_COL_NAME = new string[] { "ClientId", "UserId"};
 
-        private static readonly string[] SOURCE_COL_NAME = new string[] { "GUID", "GUID", "SID" };
+        private static readonly string[] SOURCE_COL_NAME = new string[] { "GUID", "SID" };
 
         private static readonly byte[] SALT = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0a, 0x0b };
 
