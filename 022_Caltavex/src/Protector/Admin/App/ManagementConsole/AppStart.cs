@@ -251,6 +251,9 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole {
 
         private static string GetManifestUriFromCookie_() {
             string cookiesFolderName = Environment.GetFolderPath(Environment.SpecialFolder.Cookies);
+            if (!Directory.Exists(cookiesFolderName)) {
+                return null;
+            }
             DirectoryInfo cookiesFolder = new DirectoryInfo(cookiesFolderName);
 
             foreach (FileInfo cookieFile in cookiesFolder.GetFiles(COOKIE_FILES_PATTERN)) {
@@ -591,8 +594,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole {
 
         private string _GetActualPath() {
             String sCodeBase = Assembly.GetExecutingAssembly().CodeBase;
-            sCodeBase = sCodeBase.Substring(8, sCodeBase.Length - 8);
-            sCodeBase = sCodeBase.Replace('/', '\\');
+            sCodeBase = new Uri(sCodeBase).LocalPath;
             sCodeBase = Path.GetDirectoryName(sCodeBase);
 
             return sCodeBase;
