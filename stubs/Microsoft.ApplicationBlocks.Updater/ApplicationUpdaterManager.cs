@@ -139,7 +139,8 @@ namespace Microsoft.ApplicationBlocks.Updater
                         {
                             string target = Path.Combine(location, source);
                             Directory.CreateDirectory(Path.GetDirectoryName(target));
-                            File.Copy(downloaded, target, true);
+                            File.Copy(downloaded, target + ".new", true);
+                            Replace_(target + ".new", target);
                         }
                     }
                     File.AppendAllLines(AppliedFile_, new[] { manifest.ManifestId });
@@ -190,10 +191,25 @@ namespace Microsoft.ApplicationBlocks.Updater
                     Directory.CreateDirectory(Path.GetDirectoryName(target));
                     if (entry.Name.Length > 0)
                     {
-                        entry.ExtractToFile(target, true);
+                        entry.ExtractToFile(target + ".new", true);
+                        Replace_(target + ".new", target);
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Puts the new file in the target's place as another file rather than rewriting the target:
+        /// a running program that has the old file loaded (the updater shares the console's
+        /// assemblies) keeps its copy.
+        /// </summary>
+        private static void Replace_(string newFile, string target)
+        {
+            if (File.Exists(target))
+            {
+                File.Delete(target);
+            }
+            File.Move(newFile, target);
         }
     }
 }
