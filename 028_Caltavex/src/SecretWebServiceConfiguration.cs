@@ -171,7 +171,7 @@ namespace Caltavex
 			//create Computer domain resolver, to enable rights by domains
 			DBDomainManagerDataSource ds = new DBDomainManagerDataSource(
 				ServerConfigurationUtils.GetPooledDBManagerFactory().Unwrap() as IDBManagerFactory,null);
-			domainResolver_ = new CachingDomainObjectResolver(ds);
+			domainResolver_ = new CachingDomainObjectResolver(tracer_, ds);
 
 			// Prepare the configuration for the plugin data source.
 			IDictionary<string, object> parameters = ServerUtils.GenerateSecretPluginConfig(
