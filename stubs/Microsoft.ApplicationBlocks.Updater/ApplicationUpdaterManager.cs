@@ -60,7 +60,6 @@ namespace Microsoft.ApplicationBlocks.Updater
             {
                 document.LoadXml(client.DownloadString(manifestUri));
             }
-            HashSet<string> applied = new HashSet<string>(File.Exists(AppliedFile_) ? File.ReadAllLines(AppliedFile_) : new string[0]);
             List<Manifest> manifests = new List<Manifest>();
             foreach (XmlElement element in document.SelectNodes("descendant-or-self::*[local-name()='manifest']"))
             {
@@ -82,7 +81,7 @@ namespace Microsoft.ApplicationBlocks.Updater
                     manifest.Application.Location = location != null ? location.InnerText : null;
                 }
                 bool forThisApplication = string.IsNullOrEmpty(manifest.Application.ApplicationId) || manifest.Application.ApplicationId == applicationId_;
-                if (forThisApplication && !applied.Contains(manifest.ManifestId))
+                if (forThisApplication && !File.Exists(Path.Combine(AppliedFolder_, manifest.ManifestId)))
                 {
                     manifests.Add(manifest);
                 }
@@ -143,7 +142,8 @@ namespace Microsoft.ApplicationBlocks.Updater
                             Replace_(target + ".new", target);
                         }
                     }
-                    File.AppendAllLines(AppliedFile_, new[] { manifest.ManifestId });
+                    Directory.CreateDirectory(AppliedFolder_);
+                    File.WriteAllText(Path.Combine(AppliedFolder_, manifest.ManifestId), string.Empty);
                 }
                 catch (Exception e)
                 {
@@ -156,10 +156,14 @@ namespace Microsoft.ApplicationBlocks.Updater
             }
         }
 
-        /// <summary>The file listing the ids of the manifests activated for this application.</summary>
-        private string AppliedFile_
+        /// <summary>
+        /// The folder holding a file named after each manifest activated for this application,
+        /// UAB/applications/{application id} in the updater's folder, where the console's update check
+        /// (037 Runner) looks for it from the console's folder beneath.
+        /// </summary>
+        private string AppliedFolder_
         {
-            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, applicationId_ + ".applied"); }
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UAB", "applications", applicationId_); }
         }
 
         private string DownloadFolder_(Manifest manifest)
