@@ -16,8 +16,8 @@ namespace Caltavex.Tests.Host
         public void MigrateDataMovesALegacyServerEventIntoTheServerEventsTable()
         {
             string key = new RSACryptoServiceProvider(1024).ToXmlString(false);
-            IDBManagerFactory factory = ServerDB.Open("DROP VIEW IF EXISTS ServerEventsview, servereventsview",
-                "DROP TABLE IF EXISTS serverconfig, oldserverevents, migrated_oldserverevents, ServerEvents, serverevents",
+            IDBManagerFactory factory = ServerDB.Open("DROP VIEW IF EXISTS ServerEventsview",
+                "DROP TABLE IF EXISTS serverconfig, oldserverevents, migrated_oldserverevents, ServerEvents",
                 "CREATE TABLE serverconfig (name VARCHAR(255) NOT NULL PRIMARY KEY, type VARCHAR(255), value LONGTEXT)",
                 "INSERT INTO serverconfig VALUES ('eventsRsaConfig', 'System.String', '" + key + "')",
                 "CREATE TABLE oldserverevents " + LegacyServerEventsColumns_,
