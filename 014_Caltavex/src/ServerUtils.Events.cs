@@ -13,5 +13,14 @@ namespace Caltavex
 		{
 			return new Event(default(Event.Ids), action, default(Event.Scopes), null).Type;
 		}
+
+		/// <summary>
+		/// The type a server or console event is processed as: Generic, the type the server alert
+		/// action dispatcher runs the server's event actions for, when the action alerts; else a log.
+		/// </summary>
+		private static Event.Types ServerEventTypeOf_(EventActions action)
+		{
+			return EventTypeOf_(action) == Event.Types.Alert ? Event.Types.Generic : Event.Types.Log;
+		}
 	}
 }

@@ -190,7 +190,7 @@ namespace Caltavex
 
 			try
 			{
-				eventProcessor.ProcessEvent(eventSource, null, eventObj, EventTypeOf_(action));
+				eventProcessor.ProcessEvent(eventSource, null, eventObj, ServerEventTypeOf_(action));
 			}
 			catch
 			{
@@ -214,7 +214,7 @@ namespace Caltavex
 
 			try
 			{
-				eventProcessor.ProcessEvent(eventSource, null, eventObj, EventTypeOf_(action));
+				eventProcessor.ProcessEvent(eventSource, null, eventObj, ServerEventTypeOf_(action));
 			}
 			catch
 			{
