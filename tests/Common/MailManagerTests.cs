@@ -22,6 +22,8 @@ namespace Caltavex.Tests.Common
             Assert.True(sender.Authenticate);
             Assert.Null(manager.GetSender("other@corp.example"));
             Assert.Equal("u", MailSender.GetSender(sender.ToXml()).UserName);
+            // What the console stores as the server's senders reads back the same.
+            Assert.Equal("p", new MailManager(manager.ToString()).GetSender("reports@corp.example").UserPassword);
         }
     }
 }

@@ -42,5 +42,20 @@ namespace Caltavex.Common.Mail
         {
             return senders_.Find(s => string.Equals(s.From, from, StringComparison.OrdinalIgnoreCase));
         }
+
+        /// <summary>
+        /// The senders as the XML text the constructor reads (the server keeps it as
+        /// "mailSendersXmlList").
+        /// </summary>
+        public override string ToString()
+        {
+            XmlDocument document = new XmlDocument();
+            document.AppendChild(document.CreateElement("mailSenders"));
+            foreach (MailSender sender in senders_)
+            {
+                document.DocumentElement.AppendChild(sender.ToElement(document));
+            }
+            return document.OuterXml;
+        }
     }
 }
