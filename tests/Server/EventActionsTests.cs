@@ -132,6 +132,20 @@ namespace Caltavex.Tests.Server
         }
 
         [Fact]
+        public void TheConsolesTestOfADestinationSendsItsTestText()
+        {
+            using (UdpClient syslog = Listener_())
+            {
+                EventProcessor processor = Chain_(Arguments_(), "Server Alert Action Dispatcher");
+
+                ((ServerAlertActionDispatcher)processor.GetProcessor("Server Alert Action Dispatcher")).DispatchTestAction(Syslog_(1, syslog));
+
+                IPEndPoint from = null;
+                Assert.Equal("<13>test of the event action 'syslog 1'", Encoding.UTF8.GetString(syslog.Receive(ref from)));
+            }
+        }
+
+        [Fact]
         public void AClientAlertTakesItsPolicysActionsElseTheGlobalOnes()
         {
             using (UdpClient global = Listener_())
