@@ -224,6 +224,7 @@ namespace Caltavex
         {
 
             ArrayList licensedQueries = new ArrayList();
+                if (queries == null) return null; // the data source's answer when no query is saved
 
                 ICollection<ApplicationFeatures> enabledFeatures = ListUtils.GetEnumList<ApplicationFeatures>(localServiceUtilizer_.LicensingInfo.GetEnabledFeatures());
 

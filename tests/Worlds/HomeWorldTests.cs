@@ -63,8 +63,8 @@ namespace Caltavex.Tests.Worlds
 
                 List<string> shown = new List<string>();
                 Collect_(home.Control, shown);
-                // Clients lacks the right, Reports the licence feature.
-                Assert.Equal(new[] { "Policies", "Logs", "More" }, shown);
+                // Clients lacks the right, Reports the licence feature; the tasks region comes first.
+                Assert.Equal(new[] { "Policies", "More", "Logs" }, shown);
             }
             finally
             {
