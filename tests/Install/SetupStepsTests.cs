@@ -98,9 +98,10 @@ namespace Caltavex.Tests.Install
         /// The install progress step's upgrade, through its own code, of caltavex_test holding the
         /// schema of the version before this one (as its installer made it, with bin/dbinfo.xml
         /// pointing at it and the server's serverconfig.xml): the upgrade is needed, and afterwards the database is of this version.
+        /// When the MSI then fails, the rollback gives back the previous version's database from the backup made before.
         /// </summary>
         [Fact]
-        public void InstallProgressStepUpgradesADatabaseOfThePreviousVersion()
+        public void InstallProgressStepUpgradesADatabaseOfThePreviousVersionAndRollsItBack()
         {
             Tracer tracer = new Tracer(new NullTraceWriter());
             string serverConfig = ManagementServerConstants.ServerConfigurationFile;
@@ -114,6 +115,10 @@ namespace Caltavex.Tests.Install
             {
                 Directory.CreateDirectory(folder);
             }
+            // The previous installation's folder and the step's folder for the database backup.
+            string install = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(Path.Combine(install, "Management Server"), "bin"));
+            string backup = DBUtils.GetTempFolder();
             using (InstalledServerDB server = new InstalledServerDB(previous))
             try
             {
@@ -128,16 +133,27 @@ namespace Caltavex.Tests.Install
                 DatabaseCredentialsStep databaseCredentials = new DatabaseCredentialsStep(new RestoreStep());
                 InstallModeStep installMode = new InstallModeStep(new RestoreModeStep(new DatabaseTypeStep(databaseCredentials)), databaseCredentials);
                 InstallProgressStep progress = new InstallProgressStep(installMode, null, null, null, null, null, null, null,
-                    new PreviousInstallation_(previous, dbInfo), string.Empty);
+                    new PreviousInstallation_(previous, dbInfo, install), string.Empty);
                 Assert.True((bool)Invoke_(progress, "DatabseUpgradeIsNeeded_"));
+                server.Execute("UPDATE policies SET Name = 'Before upgrade'");
+                Invoke_(progress, "BackupFilesAndDB_", backup);
                 Invoke_(progress, "UpgradeDatabase_");
 
                 Assert.Equal(typeof(InstallProgressStep).Assembly.GetName().Version.ToString(),
                     server.Execute("SELECT value FROM serverconfig WHERE name = 'serverVersion'").Rows[0][0]);
                 Assert.False((bool)Invoke_(progress, "DatabseUpgradeIsNeeded_"));
+
+                Invoke_(progress, "RollbackDB_", new Exception("The server MSI failed"), backup);
+                Assert.Equal(previous.ToString(), server.Execute("SELECT value FROM serverconfig WHERE name = 'serverVersion'").Rows[0][0]);
+                Assert.Equal("Before upgrade", server.Execute("SELECT Name FROM policies").Rows[0][0]);
             }
             finally
             {
+                Directory.Delete(install, true);
+                if (Directory.Exists(backup))
+                {
+                    Directory.Delete(backup, true);
+                }
                 if (madeBuiltins)
                 {
                     Directory.Delete(builtins, true);
@@ -173,11 +189,11 @@ namespace Caltavex.Tests.Install
             return new Version(((System.Xml.XmlElement)handlers[handlers.Count - 2]).GetAttribute("assemblyVersion"));
         }
 
-        private static object Invoke_(object target, string method)
+        private static object Invoke_(object target, string method, params object[] arguments)
         {
             try
             {
-                return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, null);
+                return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, arguments);
             }
             catch (TargetInvocationException e)
             {
@@ -191,15 +207,17 @@ namespace Caltavex.Tests.Install
         {
             private readonly Version version_;
             private readonly DBInfo dbInfo_;
+            private readonly string directory_;
 
-            public PreviousInstallation_(Version version, DBInfo dbInfo)
+            public PreviousInstallation_(Version version, DBInfo dbInfo, string directory)
             {
                 version_ = version;
                 dbInfo_ = dbInfo;
+                directory_ = directory;
             }
 
             public InstallationMode UpgradeMode { get { return InstallationMode.Upgrade; } }
-            public string InstallationDir { get { return Path.GetTempPath(); } }
+            public string InstallationDir { get { return directory_; } }
             public string UpgradeVersion { get { return version_.ToString(); } }
             public string DBInfoString { get { return dbInfo_.ToXml(true).DocumentElement.OuterXml; } }
             public LicensingUpgradeData LicensingData { get { return null; } }
