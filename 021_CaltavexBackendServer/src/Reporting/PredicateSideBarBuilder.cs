@@ -976,7 +976,7 @@ namespace Caltavex.Backend.Server.Reporting
                         tracer_.Debug("activating IPredicator of type {0}", predType);
 
                         // Create an instance of the requested predicator.
-                        Assembly ass = Assembly.Load(predAssembly);
+                        Assembly ass = LoadAssembly_(predAssembly);
                         Type t = ass.GetType(predType);
                         string colm = XmlUtils.GetAttributeValue(subsectionXml_, XmlAttributes.ATTR_SUBSECTION_COLUMN, true);
 
@@ -993,7 +993,7 @@ namespace Caltavex.Backend.Server.Reporting
                             tracer_.Debug("getting enum {0} type", enumType);
 
                             // Load the enum type
-                            ass = Assembly.Load(asmName);
+                            ass = LoadAssembly_(asmName);
                             Type enumT = ass.GetType(enumType);
 
                             string[] enumValues;
@@ -1026,7 +1026,7 @@ namespace Caltavex.Backend.Server.Reporting
                             {
                                 // Load the scope's enum
                                 string scopeEnumAssembly = XmlUtils.GetAttributeValue(subsectionXml_, XmlAttributes.ATTR_SUBSECTION_SCOPE_ENUM_ASSEMBLY, true);
-                                ass = Assembly.Load(scopeEnumAssembly);
+                                ass = LoadAssembly_(scopeEnumAssembly);
                                 string scopeEnumType = XmlUtils.GetAttributeValue(subsectionXml_, XmlAttributes.ATTR_SUBSECTION_SCOPE_ENUM_TYPE, true);
                                 Type scopeEnum = ass.GetType(scopeEnumType);
                                 // For which log scope this predicator is used
@@ -1121,6 +1121,16 @@ namespace Caltavex.Backend.Server.Reporting
                         tracer_.Error(ex, "_InitializePredicator failed");
                         throw SOperationAbortedException.FromException(ex, Errors.E_INITIALIZATION_FAILED);
                     }
+                }
+
+                /// <summary>
+                /// Loads an assembly the side-bar XML names by the product's short name
+                /// ("Backend.Server", "Common", "Utils"): Caltavex.Backend.Server, Caltavex.Common,
+                /// Caltavex.Utils in this build.
+                /// </summary>
+                private static Assembly LoadAssembly_(string name)
+                {
+                    return Assembly.Load(name.StartsWith("Caltavex.") ? name : "Caltavex." + name);
                 }
 
                 #endregion
