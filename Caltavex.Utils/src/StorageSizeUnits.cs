@@ -6,6 +6,10 @@ namespace Caltavex.Utils
         B = 1,
         KB = 1024,
         MB = 1024 * KB,
-        GB = 1024 * MB
+        GB = 1024 * MB,
+        /// <summary>The names the reports' side-bar XML gives the units (baseUnit).</summary>
+        KiloByte = KB,
+        MegaByte = MB,
+        GigaByte = GB
     }
 }

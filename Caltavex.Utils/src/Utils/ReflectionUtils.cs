@@ -38,13 +38,13 @@ namespace Caltavex.Utils
             return GetEnumValueAttribute(enumValue, attributeType) != null;
         }
 
-        /// <summary>The values of an enum except those in <paramref name="hide"/> (given as values or names).</summary>
+        /// <summary>The values of an enum except those in <paramref name="hide"/> (given as values or names), each value once (aliases share it).</summary>
         public static IList GetUnhiddenEnumValues(Type enumType, IList hide)
         {
             ArrayList values = new ArrayList();
             foreach (object value in Enum.GetValues(enumType))
             {
-                if (hide == null || (!hide.Contains(value) && !hide.Contains(value.ToString())))
+                if ((hide == null || (!hide.Contains(value) && !hide.Contains(value.ToString()))) && !values.Contains(value))
                 {
                     values.Add(value);
                 }
