@@ -54,6 +54,12 @@ namespace Caltavex
 			DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", commonRegistry_);
 			commonRegistry_.RegisterService(localServiceUtilizer_.LicensingInfo);
 			commonRegistry_.RegisterService(ServerConfigurationUtils.GetLicensedDatasourceConfig(localServiceUtilizer_.LicensingInfo));
+			// The report generators read the policy, event and domain data sources from the
+			// registry, as the local service registers them for its scheduled reports.
+			IDBManagerFactory dataSourcesDbManagerFactory = (IDBManagerFactory) ServerConfigurationUtils.GetPooledDBManagerFactory(tracer_).Unwrap();
+			commonRegistry_.RegisterService(new Caltavex.Backend.Server.Policy.DBPolicyDataSource(tracer_, dataSourcesDbManagerFactory, dbConfig_["exportImportPlugIns"] as string));
+			commonRegistry_.RegisterService(new Caltavex.Backend.Server.Events.DBEventReaderDataSource(tracer_, dataSourcesDbManagerFactory, ServerConfigurationUtils.GetDatasourceConfig()));
+			commonRegistry_.RegisterService(new DBDomainManagerDataSource(tracer_, dataSourcesDbManagerFactory));
 
 			configRenewalThread_ = new Thread(RenewConfigurationPeriodically_);
 			configRenewalThread_.IsBackground = true;

@@ -380,11 +380,11 @@ namespace Caltavex.Backend.Server.Events
 						IPredicate sourceTypesSelectPred;
 						// Same rule as GetSourceTypesUnionSelect_: maxEventIds needs an entry for
 						// every contained source type, and a value turns the select into "Id
-						// greater than max".
+						// at most max".
 						if (maxEventIds[sourceType].HasValue)
 						{
 							sourceTypesSelectPred = builder.BinaryPred(BinOperators.And, unionPredicate,
-								builder.BinaryPred(BinOperators.Greater,
+								builder.BinaryPred(BinOperators.LessOrEqual,
 									builder.ColumnName(ID_COLUMN),
 									builder.Value(maxEventIds[sourceType])));
 						}
@@ -1211,12 +1211,12 @@ namespace Caltavex.Backend.Server.Events
 					// filter.Type, for example the output of GetMaxEventIds for the same query.
 					if (maxEventIds[sourceType].HasValue)
 					{
-						// Only rows with Id above the stored maximum are read, so paging shows
-						// events newer than the snapshot taken by GetMaxEventIds; for example a
-						// stored max of 1000 limits that table to Id 1001 and up.
+						// Only rows up to the stored maximum are read, so paging keeps to the
+						// snapshot taken by GetMaxEventIds; for example a stored max of 1000
+						// limits that table to Id 1000 and below.
 						optimizedPredicate =
 							builder.BinaryPred(BinOperators.And, unionPredicate,
-											   builder.BinaryPred(BinOperators.Greater,
+											   builder.BinaryPred(BinOperators.LessOrEqual,
 																  builder.ColumnName(ID_COLUMN),
 																  builder.Value(maxEventIds[sourceType])));
 					}

@@ -1,0 +1,203 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Backend.Server.Events;
+using Caltavex.Backend.Server.Policy;
+using Caltavex.Backend.Server.Reporting;
+using Caltavex.Common;
+using Caltavex.Common.Mail;
+using Caltavex.Common.Queries;
+using Caltavex.Common.Reporting;
+using Caltavex.Tests.Host;
+using Caltavex.Utils;
+using Caltavex.Utils.DependencyInjection;
+using Caltavex.Utils.Resources;
+using Caltavex.Utils.Services;
+using Caltavex.Utils.WinOS;
+using Xunit;
+
+namespace Caltavex.Tests.Reporting
+{
+    /// <summary>
+    /// The reports of the installed server's manifest, run on its data by the reporting manager
+    /// and by the reports scheduler, with the data sources the server registers for them.
+    /// </summary>
+    public class ReportingServerTests
+    {
+        private const string SideBar_ = "SpecificControl___customizablesb__";
+
+        /// <summary>The device logs report of the query, showing the device columns.</summary>
+        private static string Filter_(long queryId)
+        {
+            string specific = "<" + SideBar_ + "QueryLevel__QueryLevelPred__" + queryId + ">True</" + SideBar_ + "QueryLevel__QueryLevelPred__" + queryId + ">";
+            foreach (string column in new[] { "ClientHost", "DeviceDescription", "Port" })
+            {
+                specific += "<" + SideBar_ + "FieldsLevel__AvailableFieldsPred__" + column + ">True</" + SideBar_ + "FieldsLevel__AvailableFieldsPred__" + column + ">";
+            }
+            return "<filter><common><containers/></common><specific>" + specific + "</specific><settings><queryType>Device</queryType></settings></filter>";
+        }
+
+        /// <summary>
+        /// Runs the test on the installed schema holding one blocked USB drive and a device logs
+        /// query, with the manifest of its configuration and the server's registry.
+        /// </summary>
+        private static void Run_(Action<InstalledServerDB, ManifestReportsFactory, long> test)
+        {
+            using (InstalledServerDB db = new InstalledServerDB())
+            {
+                db.Execute("INSERT INTO deviceevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, Details, DeviceDescription, Port) " +
+                    "VALUES (2, 3, 1, UTC_TIMESTAMP(), 'alice', 'pc1', 'blocked', 'Kingston DataTraveler', 'USB')");
+                DataSourceConfig sources = Caltavex.ServerConfigurationUtils.GetDatasourceConfig();
+                DBEventReaderDataSource events = new DBEventReaderDataSource(db.Tracer, db.Factory, sources);
+                Query query = Query.Create(DataSource.Types.Device, -2);
+                query.Name = "USB drives";
+                long queryId = events.CreateQuery(query, false).Id;
+                string manifest = Convert.ToString(db.Execute("SELECT value FROM serverconfig WHERE name = 'reportGenerators'").Rows[0][0]);
+
+                BasicServiceRegistry registry = new BasicServiceRegistry();
+                DIUtils.InitializeContainer();
+                DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", registry);
+                registry.RegisterService(new DBPolicyDataSource(db.Tracer, db.Factory, "<exportImportPlugIns version=\"1\"/>"));
+                registry.RegisterService(events);
+                registry.RegisterService(new DBDomainManagerDataSource(db.Tracer, db.Factory));
+                // Behind the licence filter: the full configuration stands for the licensed one.
+                registry.RegisterService(sources);
+                Query.DatasourceConfig = sources;
+                BrandingUtils.BrandAssembly = typeof(ManifestReportsFactory).Assembly;
+                try
+                {
+                    test(db, new ManifestReportsFactory(manifest, db.Tracer), queryId);
+                }
+                finally
+                {
+                    BrandingUtils.BrandAssembly = null;
+                    Query.DatasourceConfig = null;
+                    DIUtils.CloseContainer();
+                }
+            }
+        }
+
+        /// <summary>The text of the files of a report zip.</summary>
+        private static string Unzip_(byte[] zip)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            File.WriteAllBytes(dir + ".zip", zip);
+            try
+            {
+                CompressionUtils.ExtractZip32(dir + ".zip", dir);
+                return string.Concat(Directory.GetFiles(dir).Select(File.ReadAllText));
+            }
+            finally
+            {
+                File.Delete(dir + ".zip");
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void ManifestReportRunsOnTheLogsAndExportsHtmlPdfAndXls()
+        {
+            Run_((db, manifest, queryId) =>
+            {
+                ReportingManagerServer server = new ReportingManagerServer(db.Tracer, new DBReportDataSource(db.Tracer, db.Factory),
+                    manifest, db.Factory, "http://localhost/", () => null);
+                string dirPath;
+                string html = Unzip_(server.GenerateReport("CustomizablePortLogs", "1", Filter_(queryId), "USB", null, out dirPath));
+                Assert.Contains("Device Logs Report", html);
+                Assert.Contains("Kingston DataTraveler", html);
+                Assert.Contains("(Kingston DataTraveler) Tj", Unzip_(server.ExportReport("1", ReportExportFormats.PDF, "usb")));
+                Assert.Contains("<td", Unzip_(server.ExportReport("1", ReportExportFormats.Excel, "usb")));
+                server.DisposeReport("1");
+            });
+        }
+
+        [Fact]
+        public void ScheduledReportIsMailedOnlyBehindTheReportingLicence()
+        {
+            Run_((db, manifest, queryId) =>
+            {
+                DBReportDataSource reports = new DBReportDataSource(db.Tracer, db.Factory);
+                ProtectorReport report = ProtectorReport.CreateOfflineReport("<report><metadata generatorId='CustomizableAllLogs' name='USB drives'/></report>");
+                report.Filter = Filter_(queryId);
+                object reportId = reports.InsertReport(report);
+
+                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                try
+                {
+                    Task<string> mail = Task.Run(() => Receive_(listener));
+                    MailSender sender = MailSender.GetSender();
+                    sender.From = "reports@example.com";
+                    sender.SmtpServer = "127.0.0.1";
+                    sender.SmtpServerPort = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
+                    ReportSchedule schedule = ReportSchedule.GetSchedule(reportId, true, DateTime.UtcNow, 1, ScheduledReportsTimeUnits.Days,
+                        string.Empty, sender, ReportExportFormats.PDF, true, new[] { "admin@example.com" }, "Weekly USB", ReportExportFormats.PDF,
+                        false, false, false, true);
+
+                    // Without the reporting licence the scheduler's run sends nothing.
+                    object state;
+                    ScheduledReportsPublisher publisher = new ScheduledReportsPublisher(reports, manifest, db.Factory, db.Tracer, 10000,
+                        new WindowsUserImpersonator(), false, new ApplicationFeatures[0]);
+                    publisher.Execute(true, schedule.ToString(), out state);
+                    Assert.False(mail.Wait(500));
+
+                    publisher.RunScheduledReport(schedule);
+                    Assert.True(mail.Wait(20000));
+                    Assert.Contains("Subject: Weekly USB", mail.Result);
+                    Assert.Contains("admin@example.com", mail.Result);
+                    Assert.Contains(".PDF", mail.Result);
+                }
+                finally
+                {
+                    listener.Stop();
+                }
+            });
+        }
+
+        /// <summary>An SMTP receiver of one message: answers each command and returns the whole dialogue.</summary>
+        private static string Receive_(TcpListener listener)
+        {
+            using (TcpClient client = listener.AcceptTcpClient())
+            using (StreamReader reader = new StreamReader(client.GetStream(), Encoding.ASCII))
+            using (StreamWriter writer = new StreamWriter(client.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" })
+            {
+                StringBuilder received = new StringBuilder();
+                writer.WriteLine("220 test");
+                bool data = false;
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                {
+                    received.AppendLine(line);
+                    if (data)
+                    {
+                        if (line == ".")
+                        {
+                            data = false;
+                            writer.WriteLine("250 queued");
+                        }
+                    }
+                    else if (line.StartsWith("DATA"))
+                    {
+                        data = true;
+                        writer.WriteLine("354 go on");
+                    }
+                    else if (line.StartsWith("QUIT"))
+                    {
+                        writer.WriteLine("221 bye");
+                        break;
+                    }
+                    else
+                    {
+                        writer.WriteLine("250 ok");
+                    }
+                }
+                return received.ToString();
+            }
+        }
+    }
+}
