@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using Caltavex.Backend.Console.Reporting;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Backend.Server.Events;
 using Caltavex.Backend.Server.Policy;
@@ -15,6 +16,7 @@ using Caltavex.Common.Queries;
 using Caltavex.Common.Reporting;
 using Caltavex.Tests.Host;
 using Caltavex.Utils;
+using Caltavex.Utils.DB;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
@@ -155,6 +157,52 @@ namespace Caltavex.Tests.Reporting
                 finally
                 {
                     listener.Stop();
+                }
+            });
+        }
+
+        /// <summary>
+        /// The console's reporting client as the console registers it for the reports world,
+        /// joined to the server's reporting manager just behind the proxy's licence check: the
+        /// report window's generation, export, save and schedule.
+        /// </summary>
+        [Fact]
+        public void ConsoleClientRunsExportsSavesAndSchedulesTheReport()
+        {
+            Run_((db, manifest, queryId) =>
+            {
+                DBManager scheduleDb = db.Factory.AcquireConnectedDBManager();
+                string reportsDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+                ReportingManagerServer server = new ReportingManagerServer(db.Tracer, new DBReportDataSource(db.Tracer, db.Factory), manifest, db.Factory,
+                    "http://localhost/", () => Caltavex.ServerConfigurationUtils.GetScheduledReportsConfiguration(db.Tracer, scheduleDb, null));
+                IReportingManager console = new ReportingManagerErrorsAdapter(db.Tracer, new ReportingManagerClient(server, db.Tracer, Path.GetTempPath(), reportsDir));
+                try
+                {
+                    ProtectorReport report = ProtectorReport.CreateOfflineReport("<report><metadata generatorId='CustomizablePortLogs' name='USB drives'/></report>");
+                    report.Filter = Filter_(queryId);
+                    string page;
+                    Assert.Null(console.GenerateReport(report.GeneratorId, "7", report.Filter, "USB", null, out page));
+                    Assert.Contains("Kingston DataTraveler", string.Concat(Directory.GetFiles(Path.GetDirectoryName(page)).Select(File.ReadAllText)));
+                    string pdf = Path.Combine(reportsDir, "usb.PDF");
+                    console.ExportReport("7", ReportExportFormats.PDF, pdf);
+                    Assert.Contains("(Kingston DataTraveler) Tj", File.ReadAllText(pdf));
+
+                    ProtectorReport saved = console.SaveReport(report, false, false, null);
+                    Assert.Equal("USB drives", Assert.Single(console.GetAllReports()).Name);
+                    console.SetReportSchedule(saved.ID, ReportSchedule.GetSchedule(saved.ID, true, DateTime.UtcNow, 1, ScheduledReportsTimeUnits.Days,
+                        string.Empty, MailSender.GetSender(), ReportExportFormats.PDF, true, new[] { "admin@example.com" }, "Daily USB",
+                        ReportExportFormats.PDF, false, false, false, true));
+                    Assert.Equal("Daily USB", console.GetReportSchedule(saved.ID).MailSubject);
+                    console.DisposeReport("7");
+                    Assert.False(Directory.Exists(Path.Combine(reportsDir, "7")));
+                }
+                finally
+                {
+                    db.Factory.ReleaseDBManager(scheduleDb);
+                    if (Directory.Exists(reportsDir))
+                    {
+                        Directory.Delete(reportsDir, true);
+                    }
                 }
             });
         }

@@ -254,7 +254,9 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             registry.RegisterService<ILicensingInfo>(identity_ == null ? new LicensingInfo() : settingsManager.LicensingInfo);
             registry.RegisterService(new SecureDeviceManagerErrorsAdapter(tracer_, Manager_<ISecureDeviceManager>(managementServer_.GetSecureDeviceManager)));
             registry.RegisterService(new SecureDeviceProviderManagerErrorsAdapter(tracer_, Manager_<ISecureDeviceProviderManager>(managementServer_.GetSecureDeviceProviderManager)));
-            registry.RegisterService(new ReportingManagerErrorsAdapter(tracer_, Manager_<IReportingManager>(managementServer_.GetReportingManager)));
+            // The reports the server sends (zipped) are extracted for the report windows into the console's Reports folder.
+            registry.RegisterService(new ReportingManagerErrorsAdapter(tracer_, new ReportingManagerClient(Manager_<IReportingManager>(managementServer_.GetReportingManager),
+                tracer_, Path.GetTempPath(), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConsoleInitConstants.ReportsDirectoryName))));
             if (identity_ != null)
             {
                 Query.DatasourceConfig = settingsManager.DataSourceConfig;
