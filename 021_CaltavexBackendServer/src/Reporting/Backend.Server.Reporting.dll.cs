@@ -350,7 +350,7 @@ namespace Caltavex.Backend.Server.Reporting
 
 				System.IO.Directory.CreateDirectory(tempDirPath);
 
-				filePath = System.IO.Path.Combine(tempDirPath, "Report.html");
+				filePath = System.IO.Path.Combine(tempDirPath, "report.html");
 
 				reportGenerator = null;
 
