@@ -119,18 +119,6 @@ namespace Caltavex.Tests.Server
                 DBMaintenanceManagerFactory.GetDBMaintenanceManager(tracer, new DBMaintenanceTasksDataSource(tracer, "dbmaintenancetasks", nodes, factory, db.DBInfo))
                     .CreateSchema(typeof(DBMaintenanceManager).Assembly.GetName().Version, false);
                 nodes.InsertNode(ClusterUtils.ServerName, ClusterNodeRole.Management, new ClusterNodeInfo(1, 443, 80, 443, 80, ClusterUtils.ServerName, "", "", "", "CaltavexConsole", "CaltavexClient", "127.0.0.1"));
-
-                // The global settings policy, which the installer imports from its packages; this
-                // server of no domain supports local users.
-                IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1000000002u }, { "builtinPolicySettingsName", "Settings" } });
-                SettingsPolicyBody settings = new SettingsPolicyBody();
-                settings[SettingsPolicyProperties.HardDiskEncryptionProperties.UseLocalUsers.ToString()] = true;
-                DlpPolicy template = DlpPolicy.CreateOfflinePolicy(false);
-                template.SetBody(settings, SettingsPolicyBody.Version);
-                DlpPolicy global = new PolicyManagerServer(tracer, config, new DBPolicyDataSource(tracer, factory, "<exportImportPlugIns/>"),
-                    new PolicyPublisher(tracer, new PublishChainProvider()), new DBPolicyServerDataSource(tracer, factory))
-                    .CreatePolicy("Global Policy Settings", "admin", "", template.BodiesString, PolicyOptions.Computer, new ArrayList(), false, true, true);
-                db.ExecuteNonQuery("UPDATE policies SET Id = " + (uint)ReservedPolicyIds.ReservedIds.GlobalPolicy + " WHERE Id = " + global.Id);
                 factory.ReleaseDBManager(db);
             }
         }

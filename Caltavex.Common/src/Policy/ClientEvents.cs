@@ -37,6 +37,8 @@ namespace Caltavex.Common.Policy
         CentrallyManagedDeviceBlackListed = Event.Ids.CentrallyManagedDeviceBlackListed,
         ProcessingMissingEvents = Event.Ids.ProcessingMissingEvents,
         OptionalNotificationShown = Event.Ids.OptionalNotificationShown,
-        DataControlReportEvents = Event.Ids.DataControlReportEvents
+        DataControlReportEvents = Event.Ids.DataControlReportEvents,
+        /// <summary>A machine the server blocked (the event id 028's authentication configuration submits under the global policy).</summary>
+        FailedLoadMachineDataFromDB = Event.Ids.SystemRelatedEvents | Event.Ids.FailedLoadMachineDataFromDB
     }
 }
