@@ -47,7 +47,7 @@ namespace Caltavex
     /// Settings for the event sink web service; the database-backed members rebuild with the
     /// database config.
     /// </summary>
-    public class EventSinkWebServiceConfiguration : WebServiceConfiguration
+    public partial class EventSinkWebServiceConfiguration : WebServiceConfiguration
     {
         private Tracer eventSinkTracer_ = null;
         private Tracer eventProcessorTracer_ = null;
