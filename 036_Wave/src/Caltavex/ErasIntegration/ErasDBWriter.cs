@@ -179,8 +179,7 @@ namespace Caltavex.ErasIntegration
         }
 
         /// <summary>
-        /// Omitted columns take their database defaults. LastAccessTime is not inserted, so a new
-        /// row gets it only on a later update.
+        /// Omitted columns take their database defaults.
         /// </summary>
         private static IInsert CreateInsertStatement_(ErasProfile profile, IQueryBuilder builder)
         {
@@ -196,6 +195,8 @@ namespace Caltavex.ErasIntegration
             }
             columnNames.Add(builder.ColumnName("Active"));
             values.Add(builder.Value(profile.Active));
+            columnNames.Add(builder.ColumnName("LastAccessTime"));
+            values.Add(builder.Value(profile.LastAccessTime));
             if (profile.TPMData != null && !profile.TPMData.Empty)
             {
                 columnNames.Add(builder.ColumnName("TPM"));

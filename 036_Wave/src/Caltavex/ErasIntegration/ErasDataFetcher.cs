@@ -239,6 +239,10 @@ namespace Caltavex.ErasIntegration
 
             this.soapErasServiceClient_ = new ErasWebServiceSoapClient(binding, new EndpointAddress(url));
             this.soapErasServiceClient_.ClientCredentials.Windows.ClientCredential = nwCreds;
+            // Mono's HTTP transport takes the account of Windows (Negotiate) authentication from
+            // the user name credential.
+            this.soapErasServiceClient_.ClientCredentials.UserName.UserName = nwCreds.UserName;
+            this.soapErasServiceClient_.ClientCredentials.UserName.Password = nwCreds.Password;
 	    }
 
 	    /// <summary>
@@ -267,6 +271,14 @@ namespace Caltavex.ErasIntegration
             binding.ReliableSession.Enabled = true;
             binding.ReliableSession.Ordered = true;
             binding.ReliableSession.InactivityTimeout = new TimeSpan(0, 10, 0);
+            // Mono's WCF has neither Windows message security nor reliable sessions (it makes no
+            // channel of that shape): there the proxies send the same SOAP 1.2 requests without
+            // them.
+            if (Utils.EnvironmentUtils.IsMonoRuntime())
+            {
+                binding.Security.Mode = SecurityMode.None;
+                binding.ReliableSession.Enabled = false;
+            }
 
             EndpointAddress address = new EndpointAddress(new Uri(url),
                                                             EndpointIdentity.CreateUpnIdentity(erasServiceEndpointIdentity));

@@ -1,1 +1,1 @@
-CREATE VIEW `COMPUTERMODEL` AS SELECT `PK`, `Name` FROM `computers`
+CREATE VIEW `COMPUTERMODEL` AS SELECT `PK`, `AccessibleName` AS `Name` FROM `computers`
