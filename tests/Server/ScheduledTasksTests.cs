@@ -1,0 +1,174 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Xml;
+using Caltavex.Backend.Server.Cluster;
+using Caltavex.Common.Cluster;
+using Caltavex.Common.Events;
+using Caltavex.Utils.Broadcast;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.DB;
+using Caltavex.Utils.Trace;
+using Xunit;
+
+namespace Caltavex.Tests.Server
+{
+    /// <summary>
+    /// The local service's scheduled maintenance tasks, made from their entries in the shipped
+    /// serverconfig.xml (or as the service adds the backups), against the calls they make of the
+    /// local service and its message broadcaster; the cluster broadcast between two nodes of one
+    /// database on MariaDB.
+    /// </summary>
+    public class ScheduledTasksTests
+    {
+        private static readonly Tracer tracer_ = new Tracer(new NullTraceWriter());
+
+        /// <summary>Records the calls made through <typeparamref name="T"/>; Answer gives each its result.</summary>
+        private class Calls_<T> : RealProxy
+        {
+            public readonly List<IMethodCallMessage> Made = new List<IMethodCallMessage>();
+            public Func<string, object[], object> Answer = (method, args) => null;
+
+            public Calls_() : base(typeof(T)) { }
+
+            public T Object { get { return (T)GetTransparentProxy(); } }
+
+            public object[] Args(string method) { return Made.Single(m => m.MethodName == method).Args; }
+
+            public override IMessage Invoke(IMessage message)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)message;
+                Made.Add(call);
+                try
+                {
+                    object[] args = call.Args;
+                    object result = Answer(call.MethodName, args);
+                    return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+                }
+                catch (Exception e)
+                {
+                    return new ReturnMessage(e, call);
+                }
+            }
+        }
+
+        private static XmlElement Init_(string task)
+        {
+            XmlDocument settings = new XmlDocument();
+            settings.Load(Path.Combine(Path.GetDirectoryName(typeof(ScheduledTasksTests).Assembly.Location), "../serverconfig.xml"));
+            return (XmlElement)settings.SelectSingleNode("//scheduledTasks/task[@name='" + task + "']/init");
+        }
+
+        private static string BackupConfig_(string folder)
+        {
+            return "<BackupConfiguration><BackupType>Daily</BackupType><DayOfWeek>Sunday</DayOfWeek><DayOfMonth>1</DayOfMonth>" +
+                "<TimeOfDay>2000/01/01 03:00:00</TimeOfDay><Path>" + folder + "</Path><FilePassword>Backup1!</FilePassword></BackupConfiguration>";
+        }
+
+        [Fact]
+        public void DBMaintenanceRunsTheAutomaticMaintenanceAndReportsTablesAtTheirMinimum()
+        {
+            Calls_<ILocalServiceUtilizer> service = new Calls_<ILocalServiceUtilizer>();
+            service.Answer = (method, args) => { if (method == "RunAutomaticMaintenance") args[4] = true; return null; };
+            DBMaintenanceTask task = new DBMaintenanceTask();
+            task.Init("DB Maintenance", Init_("DB Maintenance"), new Dictionary<string, object> { { "DBMaintenaceTaskTracer", tracer_ },
+                { "LocalServiceUtilizer", service.Object }, { "DBAdminConfig", new ReadWriteMemoryConfiguration() } });
+
+            object state;
+            task.Execute(true, null, out state);
+            IDictionary<LogTables, int> depths = (IDictionary<LogTables, int>)service.Args("RunAutomaticMaintenance")[0];
+            Assert.Equal(Enum.GetValues(typeof(LogTables)).Length, depths.Count);
+            Assert.All(depths.Values, depth => Assert.Equal(180, depth));
+            Assert.Equal(Event.Ids.DBTablesReachedMinRows, service.Args("SubmitServerEvent")[1]);
+        }
+
+        [Fact]
+        public void LogsBackupMakesItsFolderAndReportsTheBackup()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "caltavex-logsbackup-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                Calls_<ILocalServiceUtilizer> service = new Calls_<ILocalServiceUtilizer>();
+                IConfiguration dbAdmin = new ReadWriteMemoryConfiguration(new Hashtable { { "logsBackupConfig", BackupConfig_(folder) } });
+                LogsBackuper task = new LogsBackuper(new ReadWriteMemoryConfiguration(), dbAdmin, service.Object, tracer_);
+
+                object state;
+                task.Execute(true, null, out state);
+                Assert.True(Directory.Exists(folder));
+                string file = (string)service.Args("BackupLogs")[0];
+                Assert.StartsWith(folder, file);
+                Assert.Equal(new object[] { Event.Scopes._admin, Event.Ids.BackupLogsCreated, file }, service.Args("SubmitServerEvent"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void AFailedConfigurationBackupIsReportedAndFails()
+        {
+            Calls_<ILocalServiceUtilizer> service = new Calls_<ILocalServiceUtilizer>();
+            service.Answer = (method, args) =>
+            {
+                if (method == "BackupServerSystemConfiguration") throw new DirectoryNotFoundException("/no/such/folder");
+                return null;
+            };
+            IConfiguration dbAdmin = new ReadWriteMemoryConfiguration(new Hashtable { { "systemBackupConfig", BackupConfig_("/no/such/folder") } });
+            ServerConfigurationBackuper task = new ServerConfigurationBackuper(new ReadWriteMemoryConfiguration(), dbAdmin, service.Object, tracer_);
+
+            object state;
+            Assert.Throws<DirectoryNotFoundException>(() => task.Execute(true, null, out state));
+            Assert.Equal("Backup1!", service.Args("BackupServerSystemConfiguration")[1]);
+            Assert.Equal(Event.Ids.BackupSystemConfigurationCreatationFailed, service.Args("SubmitServerEvent")[1]);
+        }
+
+        [Fact]
+        public void DefinitionsCacheMaintenanceAsksTheCachesToDropStaleDeltas()
+        {
+            Calls_<IMessageBroadcaster> broadcaster = new Calls_<IMessageBroadcaster>();
+            broadcaster.Answer = (method, args) => true;
+            DefinitionsCacheMaintenanceTask task = new DefinitionsCacheMaintenanceTask();
+            task.Init("Definitions Cache Maintenance", Init_("Definitions Cache Maintenance"), new Dictionary<string, object> {
+                { "Tracer", tracer_ }, { "StaleTimeSpan", "1.00:00:00" }, { "MessageBroadcaster", broadcaster.Object } });
+
+            object state;
+            task.Execute(true, null, out state);
+            Assert.Equal(new object[] { "invalidateNonConsecutiveDeltas", TimeSpan.FromDays(1) }, broadcaster.Args("BroadcastMessage"));
+        }
+
+        [Fact]
+        public void AClusterBroadcastReachesTheOtherNodeOnly()
+        {
+            using (IDBManagerFactory factory = ServerDB.Open("DROP TABLE IF EXISTS clusterbroadcast, clusternodes",
+                "CREATE TABLE clusterbroadcast (SequenceID BIGINT AUTO_INCREMENT PRIMARY KEY, ServerNode VARCHAR(255), Message VARCHAR(255), Argument TEXT)",
+                "CREATE TABLE clusternodes (ServerID INT AUTO_INCREMENT PRIMARY KEY, ServerName VARCHAR(255), Timestamp DATETIME, " +
+                "BroadcastSequence BIGINT NOT NULL DEFAULT 0, Info TEXT)"))
+            using (ClusterNodeDataSource nodes = new ClusterNodeDataSource(tracer_, factory, 5))
+            {
+                Dictionary<string, Calls_<IMessageBroadcaster>> received = new Dictionary<string, Calls_<IMessageBroadcaster>>();
+                Dictionary<string, ClusterBroadcastSamplerTask> samplers = new Dictionary<string, ClusterBroadcastSamplerTask>();
+                foreach (string node in new[] { "alpha", "beta" })
+                {
+                    nodes.InsertNode(node, new ClusterNodeInfo(1, 443, 80, 8443, 8080, node, "", "", "", "console", "client", "127.0.0.1"));
+                    received[node] = new Calls_<IMessageBroadcaster> { Answer = (method, args) => true };
+                    samplers[node] = new ClusterBroadcastSamplerTask();
+                    samplers[node].Init("Cluster Broadcaster Service", Init_("Cluster Broadcaster Service"), new Hashtable {
+                        { "clusterBroadcastTracer", tracer_ }, { "clusterBroadcastDataSource", new ClusterBroadcastDataSource(tracer_, factory, node) },
+                        { "serverName", node }, { "clientBroadcaster", received[node].Object }, { "clusterNodesDataSource", nodes } });
+                }
+
+                new ClusterBroadcastDataSource(tracer_, factory, "alpha").RegisterClusterBroadcast("dbConfigUpdated", "serverconfig");
+                object state;
+                samplers["alpha"].Execute(true, null, out state);
+                samplers["beta"].Execute(true, null, out state);
+                Assert.Empty(received["alpha"].Made);
+                Assert.Equal(new object[] { "dbConfigUpdated", "serverconfig" }, received["beta"].Args("BroadcastMessage"));
+            }
+        }
+    }
+}
