@@ -86,6 +86,8 @@ namespace Caltavex.Tests.ErasIntegration
                         new object[] { new ErasDBWriter(db.Factory), db.Factory, new XmlDocument().CreateElement("ErasWebSync"), 5,
                         dbConfig, new ErasIntegrationConfig((string)dbConfig["erasIntegration"]) }, null);
                     logic.GetMethod("Execute").Invoke(sync, new object[] { true });
+                    // The service's sync thread goes on with its database work outside any transaction.
+                    Assert.Null(System.Transactions.Transaction.Current);
 
                     DataTable rows = db.Execute("SELECT FullHostName, LastAccessTime, BitLocker FROM ErasProfiles ORDER BY FullHostName");
                     Assert.Equal(new object[] { "pc1.corp.local", "pc2.corp.local" }, new[] { rows.Rows[0][0], rows.Rows[1][0] });

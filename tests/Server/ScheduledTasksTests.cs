@@ -5,7 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Text.RegularExpressions;
 using System.Xml;
+using Caltavex.Backend.Server.Events;
 using Caltavex.Backend.Server.Cluster;
 using Caltavex.Common.Cluster;
 using Caltavex.Common.Events;
@@ -13,6 +15,7 @@ using Caltavex.Utils.Broadcast;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;
+using Caltavex.Tests.Host;
 using Xunit;
 
 namespace Caltavex.Tests.Server
@@ -168,6 +171,53 @@ namespace Caltavex.Tests.Server
                 samplers["beta"].Execute(true, null, out state);
                 Assert.Empty(received["alpha"].Made);
                 Assert.Equal(new object[] { "dbConfigUpdated", "serverconfig" }, received["beta"].Args("BroadcastMessage"));
+            }
+        }
+
+        [Fact]
+        public void ShadowRepositoryTasksKeepTheDefaultDepthAndRecordTheRepository()
+        {
+            string shadow = Path.Combine(Path.GetTempPath(), "caltavex-shadow-" + Guid.NewGuid().ToString("N"));
+            string old = Path.Combine(shadow, "2000", "01", "01");
+            string recent = Path.Combine(new[] { shadow }.Concat(DateTime.UtcNow.AddDays(-10).ToString("yyyy-MM-dd").Split('-')).ToArray());
+            Directory.CreateDirectory(old);
+            Directory.CreateDirectory(recent);
+            File.WriteAllText(Path.Combine(recent, "a.shd"), "12345");
+            FileShadowingRepositoryManager manager = null;
+            try
+            {
+                using (InstalledServerDB db = new InstalledServerDB())
+                using (ClusterNodeDataSource nodes = new ClusterNodeDataSource(tracer_, db.Factory, 5))
+                {
+                    nodes.InsertNode(ClusterUtils.ServerName, new ClusterNodeInfo(1, 443, 80, 8443, 8080, "alpha", "", "", "", "console", "client", "127.0.0.1"));
+                    // The installed default shadowing settings, the repository moved to the test's folder.
+                    string settings = Regex.Replace((string)db.Execute("SELECT value FROM serverconfig WHERE name = 'fileShadowingConfigXml'").Rows[0][0],
+                        "location=\"[^\"]*\"", "location=\"" + shadow + "\"");
+                    manager = ServerConfigurationUtils.GetFileRepositoryManager(tracer_);
+                    ServerConfigurationUtils.InitilizeRepositoryManager(tracer_, manager, new ReadWriteMemoryConfiguration(new Hashtable {
+                        { "domainUserName", "" }, { "domainUserDomain", "" }, { "domainUserPassword", "" }, { "fileShadowingConfigXml", settings } }));
+                    Dictionary<string, object> config = new Dictionary<string, object> { { "Tracer", tracer_ }, { "FileRepositoryManager", manager },
+                        { "RepositoryInfoTableName", "repositoryinfo" }, { "DBManagerFactory", db.Factory } };
+                    FileShadowingRepositoryDepthManager depth = new FileShadowingRepositoryDepthManager();
+                    depth.Init("File Shadowing Repository Depth Manager", Init_("File Shadowing Repository Depth Manager"), config);
+                    FileShadowingRepositoryInfoSynchronizer info = new FileShadowingRepositoryInfoSynchronizer();
+                    info.Init("File Shadowing Repository Info Synchronizer", Init_("File Shadowing Repository Info Synchronizer"), config);
+
+                    object state;
+                    depth.Execute(true, null, out state);
+                    info.Execute(true, null, out state);
+                    Assert.False(Directory.Exists(old));
+                    Assert.True(File.Exists(Path.Combine(recent, "a.shd")));
+                    Assert.Equal(5L, Convert.ToInt64(db.Execute("SELECT Size FROM repositoryinfo WHERE IsReachable = 1").Rows[0][0]));
+                }
+            }
+            finally
+            {
+                if (manager != null)
+                {
+                    manager.Dispose();
+                }
+                Directory.Delete(shadow, true);
             }
         }
     }

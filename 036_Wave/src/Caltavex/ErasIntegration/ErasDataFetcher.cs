@@ -273,16 +273,21 @@ namespace Caltavex.ErasIntegration
             binding.ReliableSession.InactivityTimeout = new TimeSpan(0, 10, 0);
             // Mono's WCF has neither Windows message security nor reliable sessions (it makes no
             // channel of that shape): there the proxies send the same SOAP 1.2 requests without
-            // them.
+            // them, and without the transaction flow channel, which leaves a transaction open on
+            // the calling thread (the database connections then enlist in it).
+            Binding channelBinding = binding;
             if (Utils.EnvironmentUtils.IsMonoRuntime())
             {
                 binding.Security.Mode = SecurityMode.None;
                 binding.ReliableSession.Enabled = false;
+                CustomBinding custom = new CustomBinding(binding);
+                custom.Elements.Remove<TransactionFlowBindingElement>();
+                channelBinding = custom;
             }
 
             EndpointAddress address = new EndpointAddress(new Uri(url),
                                                             EndpointIdentity.CreateUpnIdentity(erasServiceEndpointIdentity));
-            T serviceClient = (T)Activator.CreateInstance(typeof(T), binding, address);
+            T serviceClient = (T)Activator.CreateInstance(typeof(T), channelBinding, address);
 
             ClientCredentials cred = (ClientCredentials)typeof(T).InvokeMember("ClientCredentials", System.Reflection.BindingFlags.GetProperty, null, serviceClient, null);
             cred.Windows.ClientCredential = nwCreds;
