@@ -165,12 +165,27 @@ namespace Caltavex.Tests.Server
                         { "serverName", node }, { "clientBroadcaster", received[node].Object }, { "clusterNodesDataSource", nodes } });
                 }
 
+                ClusterBroadcastCleanerTask cleaner = new ClusterBroadcastCleanerTask();
+                cleaner.Init("Cluster Broadcaster Cleaner", Init_("Cluster Broadcaster Cleaner"), new Dictionary<string, object> { { "clusterBroadcastTracer", tracer_ },
+                    { "clusterBroadcastDataSource", new ClusterBroadcastDataSource(tracer_, factory, "alpha") }, { "clusterNodesDataSource", nodes } });
+                Func<int> messages = () =>
+                {
+                    DBManager db = factory.AcquireConnectedDBManager();
+                    try { return Convert.ToInt32(db.Execute("SELECT COUNT(*) FROM clusterbroadcast").Rows[0][0]); }
+                    finally { factory.ReleaseDBManager(db); }
+                };
+
                 new ClusterBroadcastDataSource(tracer_, factory, "alpha").RegisterClusterBroadcast("dbConfigUpdated", "serverconfig");
                 object state;
                 samplers["alpha"].Execute(true, null, out state);
+                cleaner.Execute(true, null, out state);
+                Assert.Equal(1, messages());
                 samplers["beta"].Execute(true, null, out state);
                 Assert.Empty(received["alpha"].Made);
                 Assert.Equal(new object[] { "dbConfigUpdated", "serverconfig" }, received["beta"].Args("BroadcastMessage"));
+                // Once every node has seen it, the cleaner drops it.
+                cleaner.Execute(true, null, out state);
+                Assert.Equal(0, messages());
             }
         }
 
