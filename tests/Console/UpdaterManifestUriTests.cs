@@ -14,7 +14,7 @@ namespace Caltavex.Tests.Console
     /// <summary>
     /// ManagementConsoleUpdater.exe looks for the server's manifest at the URI it cached
     /// (manifestsuri.txt beside it), then in IE cookies, then at defaultManifestUri; it starts the
-    /// console its appStart section names.
+    /// console its appStart section names, which looks for them as well.
     /// </summary>
     public class UpdaterManifestUriTests : IDisposable
     {
@@ -87,11 +87,21 @@ namespace Caltavex.Tests.Console
         public void TheConsoleOfARelativeFolderLiesUnderTheUpdatersFolder()
         {
             XmlDocument section = new XmlDocument();
-            section.LoadXml("<appStart applicationId=\"{x}\" folderName=\".\" executableName=\"ManagementConsole.exe\" />");
+            section.LoadXml("<appStart applicationId=\"{x}\" folderName=\"ManagementConsole\" executableName=\"ManagementConsole.exe\" />");
             object config = new AppStartConfigurationHandler().Create(null, null, section.DocumentElement);
 
             string updater = typeof(AppStart).Assembly.Location;
-            Assert.Equal(Path.Combine(Path.GetDirectoryName(updater), "ManagementConsole.exe"), config.GetType().GetProperty("ExecutablePath").GetValue(config));
+            Assert.Equal(Path.Combine(Path.GetDirectoryName(updater), "ManagementConsole", "ManagementConsole.exe"), config.GetType().GetProperty("ExecutablePath").GetValue(config));
+        }
+
+        [Fact]
+        public void TheConsoleFindsNoManifestCookieWhereThereIsNoCookieFolder()
+        {
+            Type runner = Assembly.Load("ManagementConsole").GetType("Caltavex.Protector.Admin.App.WinForm.Runner");
+            runner.GetField("tracer_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, TracerFactory.GetTracer(runner));
+
+            Assert.True(string.IsNullOrEmpty(Environment.GetFolderPath(Environment.SpecialFolder.Cookies)));
+            Assert.Null(runner.GetMethod("GetManifestUriFromCookie_", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
         }
     }
 }

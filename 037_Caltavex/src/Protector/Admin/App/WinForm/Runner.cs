@@ -484,6 +484,10 @@ namespace Caltavex.Protector.Admin.App.WinForm
     private static string GetManifestUriFromCookie_()
     {
       string cookiesDir = Environment.GetFolderPath(Environment.SpecialFolder.Cookies);
+      if (!Directory.Exists(cookiesDir))
+      {
+        return null;
+      }
       DirectoryInfo dir = new DirectoryInfo(cookiesDir);
 
       FileInfo[] cookieFiles = dir.GetFiles(COOKIE_FILES_PATTERN);
