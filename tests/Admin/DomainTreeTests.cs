@@ -48,7 +48,7 @@ namespace Caltavex.Tests.Admin
         }
 
         /// <summary>A directory that only lists its organization.</summary>
-        private class DomainManager_ : RealProxy
+        internal class DomainManager_ : RealProxy
         {
             private readonly DirectoryObject[] organization_;
 

@@ -598,9 +598,9 @@ namespace Caltavex.Backend.Server.Domain
                     // makes Enum.Parse throw, and that is reported as a database operation error.
                     Caltavex.Common.Domain.DirectoryObject.ObjectType objType = (Caltavex.Common.Domain.DirectoryObject.ObjectType)Enum.Parse(typeof(Caltavex.Common.Domain.DirectoryObject.ObjectType), type);
                     Caltavex.Common.Domain.DirectoryObject dirObj = this.DirectoryObjectFromRow_(objType, Convert.ToUInt32(row["PK"]), row);
-                    // Rows whose level type is not among the requested keys are dropped after the
-                    // query rather than filtered in SQL.
-                    if (lt.ContainsKey(dirObj.LevelType) == true)
+                    // The requested keys are the optional levels (virtual OUs, mobile, sites); a row of
+                    // another optional level is dropped after the query rather than filtered in SQL.
+                    if (dirObj.LevelType < LevelType.VirtualOUs || lt.ContainsKey(dirObj.LevelType) == true)
                     {
                         dirObjsList.Add(dirObj);
                     }

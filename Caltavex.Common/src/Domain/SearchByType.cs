@@ -12,7 +12,8 @@ namespace Caltavex.Common.Domain
         User = 4,
         DNPK = 8,
         HostName = 16,
-        All = Tree | Name | User,
+        /// <summary>The console grid's search of the checked tree paths, which the server runs as <see cref="DNPK"/>.</summary>
+        All = DNPK,
         ByName = Name,
         Names = Name,
         Users = User,
