@@ -204,7 +204,8 @@ namespace Caltavex.Utils.Tasks
             {
                 List<ITask> sample = samples_[status];
                 samples_[status] = new List<ITask>();
-                return Copies_(sample);
+                // A task that has gone on since is left to the sample of its present status.
+                return Copies_(sample.FindAll(t => t.Status == status));
             }
         }
 
