@@ -140,9 +140,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy {
 
 		private IDlpPolicyPanel GetPanel_(PolicyWorldPanel panel) 
 		{
-			// These two panel types take only a resource manager. All others also take a tabs
+			// These panel types take only a resource manager. All others also take a tabs
 			// creator. The constructor must match, or Activator throws.
-			if (panel.Category == PolicyCategory.ApprovedDevices || panel.Category == PolicyCategory.DataStorage)
+			if (panel.Category == PolicyCategory.ApprovedDevices || panel.Category == PolicyCategory.DataStorage
+				|| panel.Category == PolicyCategory.Classification || panel.Category == PolicyCategory.eCategoryApplicationGroups)
 				return (IDlpPolicyPanel)Activator.CreateInstance(panel.Type, new object[] { resourceManager_});
 			else
 				return (IDlpPolicyPanel)Activator.CreateInstance(panel.Type, new object[] { resourceManager_, policyTabsCreatorFactory_.GetPolicyTabsCreator(panel.Category) });

@@ -66,6 +66,38 @@ namespace Caltavex.Tests.PolicyWorld
         }
 
         [Fact]
+        public void DataProtectionGroupBuildsItsClassificationAndApplicationGroupPanels()
+        {
+            DIUtils.InitializeContainer();
+            try
+            {
+                IServiceRegistry registry = new BasicServiceRegistry();
+                registry.RegisterService(Fake_<IPolicyManager>(call =>
+                {
+                    Type type = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                    return type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
+                        : type.IsGenericType ? Activator.CreateInstance(typeof(List<>).MakeGenericType(type.GetGenericArguments())) : null;
+                }));
+                registry.RegisterService(Fake_<ILicensingInfo>(call => call.MethodName.StartsWith("IsFeature") ? (object)"Inspector".Equals(call.GetArg(0)) : null));
+                registry.RegisterService(Fake_<IPolicyTabsCreatorFactory>(call => new ProtectorPolicyTabsCreator()));
+                registry.RegisterService(Fake_<IImportPlugInFrontendFactory>(call => null));
+                DIUtils.AddDependencyInstance("commonServiceRegistry", registry);
+                using (DlpPolicyWorld world = new DlpPolicyWorld())
+                {
+                    Feature open = FeatureManager.GetFeature("OpenDlpPanel");
+                    open.Invoke(PolicyCategory.Classification);
+                    Assert.Single(FindAll_<DataClassificationPanel>(world));
+                    open.Invoke(PolicyCategory.eCategoryApplicationGroups);
+                    Assert.Single(FindAll_<Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl.Repositories.ApplicationGroupsPanel>(world));
+                }
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+            }
+        }
+
+        [Fact]
         public void DistinctDevicesOfTheListAreGroupedBySelectability()
         {
             XmlDocument list = new XmlDocument();
