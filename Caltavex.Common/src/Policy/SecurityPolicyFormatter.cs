@@ -11,7 +11,9 @@ namespace Caltavex.Common.Policy
     /// security actions and logging of ports, Wi-Fi links, storage and plug and play device
     /// groups, file type groups, the custom groups and the security properties. The text is
     /// <c>&lt;securityPolicy&gt;&lt;item name value/&gt;...&lt;storageGroups/&gt;&lt;pnpGroups/&gt;&lt;wifiGroups/&gt;&lt;/securityPolicy&gt;</c>;
-    /// a setting that was never set reads as Allow (security), None (logging, file actions).
+    /// a setting that was never set reads as the first choice its tab offers: Allow (security; all files
+    /// of a file type group), None (port logging), Ignore (storage logging), Log (plug and play and file
+    /// type logging), File (storage file control).
     /// </summary>
     [Serializable]
     public class SecurityPolicyFormatter
@@ -214,13 +216,13 @@ namespace Caltavex.Common.Policy
         /// <summary>What is logged of the activity of a built-in storage device group.</summary>
         public EventActions GetLoggingOfStorageDevicesActivity(BuiltinStorageDeviceGroups group)
         {
-            return GetLogging_("StorageLogging." + group);
+            return Get_("StorageLogging." + group, EventActions.Ignore);
         }
 
         /// <summary>What is logged of the activity of a custom storage device group.</summary>
         public EventActions GetLoggingOfStorageDevicesActivity(string groupName)
         {
-            return GetLogging_("CustomStorageLogging." + groupName);
+            return Get_("CustomStorageLogging." + groupName, EventActions.Ignore);
         }
 
         /// <summary>Sets what is logged of the activity of a built-in storage device group.</summary>
@@ -238,13 +240,13 @@ namespace Caltavex.Common.Policy
         /// <summary>The file type control of a built-in storage device group.</summary>
         public FileTypeControlActions GetFileTypeControlActionOfStorageDevicesActivity(BuiltinStorageDeviceGroups group)
         {
-            return GetFileActions_("StorageFileControl." + group);
+            return Get_("StorageFileControl." + group, FileTypeControlActions.File);
         }
 
         /// <summary>The file type control of a custom storage device group.</summary>
         public FileTypeControlActions GetFileTypeControlActionOfStorageDevicesActivity(string groupName)
         {
-            return GetFileActions_("CustomStorageFileControl." + groupName);
+            return Get_("CustomStorageFileControl." + groupName, FileTypeControlActions.File);
         }
 
         /// <summary>Sets the file type control of a built-in storage device group.</summary>
@@ -393,13 +395,13 @@ namespace Caltavex.Common.Policy
         /// <summary>What is logged of the activity of a built-in plug and play device group.</summary>
         public EventActions GetLoggingOfPnpDevicesActivity(BuiltinPnpDeviceGroups group)
         {
-            return GetLogging_("PnpLogging." + group);
+            return Get_("PnpLogging." + group, EventActions.Log);
         }
 
         /// <summary>What is logged of the activity of a custom plug and play device group.</summary>
         public EventActions GetLoggingOfPnpDevicesActivity(string groupName)
         {
-            return GetLogging_("CustomPnpLogging." + groupName);
+            return Get_("CustomPnpLogging." + groupName, EventActions.Log);
         }
 
         /// <summary>Sets what is logged of the activity of a built-in plug and play device group.</summary>
@@ -429,7 +431,7 @@ namespace Caltavex.Common.Policy
         /// <summary>What is logged of the activity of plug and play devices of no group.</summary>
         public EventActions GetLoggingOfUnknownPnpDevicesActivity()
         {
-            return GetLogging_("UnknownPnpLogging");
+            return Get_("UnknownPnpLogging", EventActions.Log);
         }
 
         /// <summary>Sets what is logged of the activity of plug and play devices of no group.</summary>
@@ -566,10 +568,10 @@ namespace Caltavex.Common.Policy
 
         #region File types
 
-        /// <summary>The security action of reading (or writing) files of a built-in file type group.</summary>
+        /// <summary>The security action of reading (or writing) files of a built-in file type group; unset, all files are allowed.</summary>
         public SecurityActions GetSecurityOfBuiltInFileTypeGroup(RawBuiltinFileTypeGroups group, bool isWrite)
         {
-            return GetSecurity_(FileTypeKey_("FileType.", group.ToString(), isWrite));
+            return Get_(FileTypeKey_("FileType.", group.ToString(), isWrite), SecurityActions.FilesAllowAll);
         }
 
         /// <summary>Sets the security action of reading (or writing) files of a built-in file type group.</summary>
@@ -578,10 +580,10 @@ namespace Caltavex.Common.Policy
             Set_(FileTypeKey_("FileType.", group.ToString(), isWrite), action);
         }
 
-        /// <summary>What is logged of reading (or writing) files of a built-in file type group.</summary>
+        /// <summary>What is logged of reading (or writing) files of a built-in file type group; unset, it is logged.</summary>
         public EventActions GetLoggingOfBuiltInFileTypeGroup(RawBuiltinFileTypeGroups group, bool isWrite)
         {
-            return GetLogging_(FileTypeKey_("FileTypeLogging.", group.ToString(), isWrite));
+            return Get_(FileTypeKey_("FileTypeLogging.", group.ToString(), isWrite), EventActions.Log);
         }
 
         /// <summary>Sets what is logged of reading (or writing) files of a built-in file type group.</summary>
@@ -600,11 +602,11 @@ namespace Caltavex.Common.Policy
 
         #region Properties
 
-        /// <summary>The value of a security property; null when it was never set.</summary>
+        /// <summary>The value of a security property; false when it was never set.</summary>
         public PropertyValue GetSecurityPropertyValue(SecurityProperties property)
         {
             string value;
-            return items_.TryGetValue("Property." + property, out value) ? PropertyValue.Parse(value) : null;
+            return items_.TryGetValue("Property." + property, out value) ? PropertyValue.Parse(value) : new BooleanPropertyValue(false);
         }
 
         /// <summary>Sets the value of a security property.</summary>
