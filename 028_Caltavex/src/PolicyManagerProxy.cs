@@ -709,7 +709,8 @@ namespace Caltavex
 
 		public IList<DefItem> GetAllDefItemsFirstChunk(PolicyDefinition definition, ulong chunkSize, bool? builtIn, out bool moreItems, out uint revision) 
 		{
-			throw new Exception("The method or operation is not implemented.");
+			PolicyDefinition stored;
+			return GetAllDefItemsFirstChunk(definition.Id, chunkSize, builtIn, out moreItems, out revision, out stored);
 		}
 
 		public IList<DefItem> GetAllDefItemsFirstChunk(object definitionId, ulong chunkSize, bool? builtIn, out bool moreItems, out uint revision, out PolicyDefinition definition, out IList<object> corruptedItems)
@@ -719,7 +720,8 @@ namespace Caltavex
 
 		public IList<DefItem> GetAllDefItemsFirstChunk(PolicyDefinition definition, ulong chunkSize, bool? builtIn, out bool moreItems, out uint revision, out IList<object> corruptedItems)
 		{
-			throw new Exception("The method or operation is not implemented.");
+			PolicyDefinition stored;
+			return GetAllDefItemsFirstChunk(definition.Id, chunkSize, builtIn, out moreItems, out revision, out stored, out corruptedItems);
 		}
 
 		public IList<DefItem> GetAllDefItems(object definitionId, ulong chunkSize, uint chunkNumber, uint revision, bool mustBeNewest, bool? builtIn, out bool moreItems, out PolicyDefinition definition)		
@@ -729,7 +731,8 @@ namespace Caltavex
 
 		public IList<DefItem> GetAllDefItems(PolicyDefinition definition, ulong chunkSize, uint chunkNumber, uint revision, bool mustBeNewest, bool? builtIn, out bool moreItems)												
 		{
-			throw new Exception("The method or operation is not implemented.");
+			PolicyDefinition stored;
+			return GetAllDefItems(definition.Id, chunkSize, chunkNumber, revision, mustBeNewest, builtIn, out moreItems, out stored);
 		}
 
 		public IList<DefItem> GetAllDefItems(object definitionId, ulong chunkSize, uint chunkNumber, uint revision, bool mustBeNewest, bool? builtIn, out bool moreItems, out PolicyDefinition definition, out IList<object> corruptedItems)
@@ -739,7 +742,8 @@ namespace Caltavex
 
 		public IList<DefItem> GetAllDefItems(PolicyDefinition definition, ulong chunkSize, uint chunkNumber, uint revision, bool mustBeNewest, bool? builtIn, out bool moreItems, out IList<object> corruptedItems)
 		{
-			throw new Exception("The method or operation is not implemented.");
+			PolicyDefinition stored;
+			return GetAllDefItems(definition.Id, chunkSize, chunkNumber, revision, mustBeNewest, builtIn, out moreItems, out stored, out corruptedItems);
 		}
 
 		public int GetDefValuesCount(object definitionId, uint? revision)
