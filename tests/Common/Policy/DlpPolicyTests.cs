@@ -63,6 +63,22 @@ namespace Caltavex.Tests.Common.Policy
         }
 
         [Fact]
+        public void BodyTextTheConsoleWritesGivesBackItsDefinitions()
+        {
+            // As the device control panel writes the body before saving: the security policy, then
+            // each definition's text.
+            ProtectorPolicyBody created = new ProtectorPolicyBody();
+            SecurityPolicyFormatter formatter = new SecurityPolicyFormatter(created.GetLegacyBody());
+            formatter.SetSecurityOfPort(Ports.USB, SecurityActions.Block);
+            string text = formatter.ToString();
+            foreach (PolicyDefinition definition in created.Definitions.Values) text += definition.ToString();
+
+            ProtectorPolicyBody saved = new ProtectorPolicyBody(text);
+            Assert.Equal(new[] { ProtectorPolicyBody.EndUserMessagesDefinitionName }, new List<string>(saved.Definitions.Keys));
+            Assert.Equal(SecurityActions.Block, new SecurityPolicyFormatter(saved.GetLegacyBody()).GetSecurityOfPort(Ports.USB));
+        }
+
+        [Fact]
         public void PublishedTextCarriesTheIdStoredTextDoesNot()
         {
             DlpPolicy policy = DlpPolicy.CreatePolicy(CreatePolicy_().ToString(), 42u, false);

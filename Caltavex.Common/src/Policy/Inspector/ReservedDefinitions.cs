@@ -4,7 +4,7 @@ namespace Caltavex.Common.Policy.Inspector
     /// The ids of the built-in definitions. Several names stand for one definition: the fullest
     /// name comes first.
     /// </summary>
-    public enum ReservedDefinitions : long
+    public enum ReservedDefinitions : ulong
     {
         /// <summary>The known applications (executables).</summary>
         ApplicationList = 0x40000000,
