@@ -30,6 +30,7 @@ using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Xml;
 
 using DBConfigItems = Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants.DBConfigItems;
+using ConfigItems = Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants.ConfigItems;
 
 namespace Caltavex
 {
@@ -73,7 +74,8 @@ namespace Caltavex
 
 		/// <summary>
 		/// A copy of the server's DB configuration; the single-role group is given by name as well
-		/// as by SID. Commit stores the changes made to it.
+		/// as by SID, and the cultures of the server's configuration file are added. Commit stores
+		/// the changes made to it.
 		/// </summary>
 		public IConfiguration ServerConfig
 		{
@@ -85,6 +87,7 @@ namespace Caltavex
 				{
 					config.AddAllItems(DBConfig_);
 					config[SINGLE_USER_ROLE_WINDOWS_GROUP_] = Win32PrincipalUtils.GetUserOrGroupNameFromSid((string)DBConfig_[DBConfigItems.SingleUserRoleWindowsGroupSidString]);
+					config[ConfigItems.AvailableCulturesString] = ServerConfigurationUtils.GetAvailableCulturesString();
 				}
 				finally
 				{
@@ -224,7 +227,8 @@ namespace Caltavex
 
 		/// <summary>
 		/// Stores every item of the configuration that differs from the server's in the server's
-		/// DB configuration (the single-role group by its SID); returns, by item name, the errors of
+		/// DB configuration (the single-role group by its SID; the cultures of the configuration
+		/// file stay out); returns, by item name, the errors of
 		/// the items that could not be stored.
 		/// </summary>
 		public IDictionary Commit(IConfiguration config, bool silent)
@@ -244,7 +248,7 @@ namespace Caltavex
 						{
 							CommitItem_(dbConfig, DBConfigItems.SingleUserRoleWindowsGroupSidString, Win32PrincipalUtils.GetSidForUser((string)value, null));
 						}
-						else
+						else if (itemName != ConfigItems.AvailableCulturesString)
 						{
 							CommitItem_(dbConfig, itemName, value);
 						}
