@@ -17,7 +17,7 @@ namespace Syncfusion.Windows.Forms.Tools
         Stretch,
         /// <summary>Same as Fill.</summary>
         ShowOnlyActiveCard,
-        /// <summary>The selected card keeps its preferred size; the others are hidden.</summary>
+        /// <summary>The container keeps its own size and the selected card fills it; the others are hidden.</summary>
         FixedSize,
         /// <summary>Every card fills the container and stays visible; the selected one is in front.</summary>
         Stack
@@ -136,9 +136,7 @@ namespace Syncfusion.Windows.Forms.Tools
                 bool selected = name == selectedCard_;
                 if (selected || LayoutMode == CardLayoutMode.Stack)
                 {
-                    card.Bounds = LayoutMode == CardLayoutMode.FixedSize
-                        ? new Rectangle(area.Location, GetPreferredSize(card))
-                        : area;
+                    card.Bounds = area;
                 }
 
                 bool visible = selected || LayoutMode == CardLayoutMode.Stack;

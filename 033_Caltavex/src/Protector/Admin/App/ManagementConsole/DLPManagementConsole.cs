@@ -621,8 +621,9 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             catch (SOperationAbortedException operationAbortedException)
             {
                 // The two compartmentalization errors become information boxes. Any other abort is
-                // rethrown.
-                if (operationAbortedException.Error == Errors.UserCompartmentalizationException)
+                // rethrown. The settings manager's adapter wraps the server's error.
+                Errors error = (operationAbortedException.InnerException as SOperationAbortedException ?? operationAbortedException).Error;
+                if (error == Errors.ERROR_FILE_LOGIN_ROLE_PICK_REQUIRED)
                 {
                     string messageBoxText = LocalizationUtils.GetString(resourceManager_, Strings.ManagementConsole_SingleRoleMode); ;
                     string messageBoxCaption = LocalizationUtils.GetString(resourceManager_, Strings.ManagementConsole_ChangeRoleErrorTitle);
@@ -630,7 +631,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
                     MessageBoxUtils.ShowInformation(messageBoxText, messageBoxCaption);
                     return;
                 }
-                if (operationAbortedException.Error == Errors.UserCompartmentalizationClosedException)
+                if (error == Errors.FILE_ERROR_SERVER_NOT_COMPARTMENTALIZED)
                 {
                     string messageBoxText = LocalizationUtils.GetString(resourceManager_, Strings.ManagementConsole_CompartmentalizationOff); ;
                     string messageBoxCaption = LocalizationUtils.GetString(resourceManager_, Strings.ManagementConsole_ChangeRoleErrorTitle);
