@@ -246,7 +246,8 @@ namespace Caltavex
 						object value = config[itemName];
 						if (itemName == SINGLE_USER_ROLE_WINDOWS_GROUP_)
 						{
-							CommitItem_(dbConfig, DBConfigItems.SingleUserRoleWindowsGroupSidString, Win32PrincipalUtils.GetSidForUser((string)value, null));
+							// No group (the schema's empty SID) has no name.
+							CommitItem_(dbConfig, DBConfigItems.SingleUserRoleWindowsGroupSidString, string.IsNullOrEmpty((string)value) ? "" : Win32PrincipalUtils.GetSidForUser((string)value, null));
 						}
 						else if (itemName != ConfigItems.AvailableCulturesString)
 						{

@@ -62,6 +62,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
 
             alertDestinations_.Dock = DockStyle.Fill;
             alertDestinations_.ShowEnableDestinationColumn = false;
+            alertDestinations_.AlertDestinationCategory = AlertDestinationsControl.AlertDestinationCategories.Server;
             alertDestinations_.OnSelectionChanged += alertDestinations_OnSelectionChanged_;
             alertDestinations_.OnAlertDestinationsChanged += alertDestinations_OnAlertDestinationsChanged_;
 
