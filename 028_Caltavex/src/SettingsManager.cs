@@ -228,7 +228,8 @@ namespace Caltavex
 		/// <summary>
 		/// Stores every item of the configuration that differs from the server's in the server's
 		/// DB configuration (the single-role group by its SID; the cultures of the configuration
-		/// file stay out); returns, by item name, the errors of
+		/// file and the event actions, which SetEventActions stores before, stay out); returns, by
+		/// item name, the errors of
 		/// the items that could not be stored.
 		/// </summary>
 		public IDictionary Commit(IConfiguration config, bool silent)
@@ -249,7 +250,7 @@ namespace Caltavex
 							// No group (the schema's empty SID) has no name.
 							CommitItem_(dbConfig, DBConfigItems.SingleUserRoleWindowsGroupSidString, string.IsNullOrEmpty((string)value) ? "" : Win32PrincipalUtils.GetSidForUser((string)value, null));
 						}
-						else if (itemName != ConfigItems.AvailableCulturesString)
+						else if (itemName != ConfigItems.AvailableCulturesString && itemName != DBConfigItems.EventActionManagerString)
 						{
 							CommitItem_(dbConfig, itemName, value);
 						}
