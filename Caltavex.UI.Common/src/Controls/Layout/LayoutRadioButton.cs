@@ -5,10 +5,10 @@ using Syncfusion.Windows.Forms.Tools;
 namespace Caltavex.UI.Common.Controls.Layout
 {
     /// <summary>
-    /// A radio button that tells layouts its size: with AutoSize the size of its circle and
+    /// An XP radio button that tells layouts its size: with AutoSize the size of its circle and
     /// text, otherwise the size it was given.
     /// </summary>
-    public class LayoutRadioButton : RadioButton, IProvideLayoutInformation
+    public class LayoutRadioButton : Caltavex.UI.Common.Controls.XP.XpRadioButton, IProvideLayoutInformation
     {
         private Size setSize_;
 
