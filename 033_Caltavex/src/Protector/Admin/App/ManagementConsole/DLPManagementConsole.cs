@@ -439,6 +439,16 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
         /// <summary>
         /// Shows ProtectorOnline's Help content
         /// </summary>
+        /// <summary>
+        /// Shows the data recovery key dialog; the server answers the client's recovery challenge.
+        /// </summary>
+        [FeatureAttribute(FeatureNames.GRANT_DATA_RECOVERY_KEY)]
+        public void GrantDataRecoveryKey()
+        {
+            EncryptionKeysFormFactory.ShowEncryptionForm(EncryptionKeyType.GeneralRecovery, "", this, null, null,
+                settingsManager_.ComputeRecoveryResponse, tracer_);
+        }
+
         [FeatureAttribute(FeatureNames.SHOW_HELP_TOPICS)]
         public void ShowHelpTopics()
         {
