@@ -44,6 +44,8 @@ namespace Caltavex
 	{
 		private const string ADMINISTRATION_RESOURCE_ = "administration";
 		private const string SINGLE_USER_ROLE_WINDOWS_GROUP_ = "singleUserRoleWindowsGroup";
+		private const string USER_ROLE_MANAGER_ = "userRoleManager";
+		private const string DOMAIN_PARTITIONS_MANAGER_ = "domainPartitionsManager";
 		private const string SCC_POLICY_NAME_ = "Global Policy Settings";
 
 		private readonly Tracer tracer_;
@@ -74,7 +76,8 @@ namespace Caltavex
 
 		/// <summary>
 		/// A copy of the server's DB configuration; the single-role group is given by name as well
-		/// as by SID, and the cultures of the server's configuration file are added. Commit stores
+		/// as by SID, the roles and domain partitions as their managers as well as XML, and the
+		/// cultures of the server's configuration file are added. Commit stores
 		/// the changes made to it.
 		/// </summary>
 		public IConfiguration ServerConfig
@@ -88,6 +91,8 @@ namespace Caltavex
 					config.AddAllItems(DBConfig_);
 					config[SINGLE_USER_ROLE_WINDOWS_GROUP_] = Win32PrincipalUtils.GetUserOrGroupNameFromSid((string)DBConfig_[DBConfigItems.SingleUserRoleWindowsGroupSidString]);
 					config[ConfigItems.AvailableCulturesString] = ServerConfigurationUtils.GetAvailableCulturesString();
+					config[USER_ROLE_MANAGER_] = new RoleManager((string)DBConfig_[DBConfigItems.UserRoleManagerXmlString]);
+					config[DOMAIN_PARTITIONS_MANAGER_] = new DomainPartitionsManager((string)DBConfig_[DBConfigItems.DomainPartitionsManagerXml]);
 				}
 				finally
 				{
@@ -227,10 +232,10 @@ namespace Caltavex
 
 		/// <summary>
 		/// Stores every item of the configuration that differs from the server's in the server's
-		/// DB configuration (the single-role group by its SID; the cultures of the configuration
-		/// file and the event actions, which SetEventActions stores before, stay out); returns, by
-		/// item name, the errors of
-		/// the items that could not be stored.
+		/// DB configuration (the single-role group by its SID, the role and partition managers as
+		/// their XML, not the XML copies; the cultures of the configuration file and the event
+		/// actions, which SetEventActions stores before, stay out); returns, by item name, the
+		/// errors of the items that could not be stored.
 		/// </summary>
 		public IDictionary Commit(IConfiguration config, bool silent)
 		{
@@ -250,7 +255,16 @@ namespace Caltavex
 							// No group (the schema's empty SID) has no name.
 							CommitItem_(dbConfig, DBConfigItems.SingleUserRoleWindowsGroupSidString, string.IsNullOrEmpty((string)value) ? "" : Win32PrincipalUtils.GetSidForUser((string)value, null));
 						}
-						else if (itemName != ConfigItems.AvailableCulturesString && itemName != DBConfigItems.EventActionManagerString)
+						else if (itemName == USER_ROLE_MANAGER_)
+						{
+							CommitItem_(dbConfig, DBConfigItems.UserRoleManagerXmlString, value.ToString());
+						}
+						else if (itemName == DOMAIN_PARTITIONS_MANAGER_)
+						{
+							CommitItem_(dbConfig, DBConfigItems.DomainPartitionsManagerXml, value.ToString());
+						}
+						else if (itemName != ConfigItems.AvailableCulturesString && itemName != DBConfigItems.EventActionManagerString
+							&& itemName != DBConfigItems.UserRoleManagerXmlString && itemName != DBConfigItems.DomainPartitionsManagerXml)
 						{
 							CommitItem_(dbConfig, itemName, value);
 						}
