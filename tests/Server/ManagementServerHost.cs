@@ -147,7 +147,7 @@ namespace Caltavex.Tests.Server
         /// <summary>
         /// The local service the server's web side reaches on its port: its start time, the
         /// utilizer (unlicensed; console and client events are taken, the consoles' activation
-        /// ignored, the rest unsupported) and the message broadcaster.
+        /// ignored, the web site is 1 on port 443, the rest unsupported) and the message broadcaster.
         /// </summary>
         private class LocalService_ : MarshalByRefObject, ILocalServicePublisher, ILocalServiceUtilizer
         {
@@ -200,8 +200,8 @@ namespace Caltavex.Tests.Server
             public string MachineFingerprint => throw new NotSupportedException();
             public void CreateLocalDomainUserAccount(string name, string password) => throw new NotSupportedException();
             public void CreateLocalWindowsGroup(string groupName) => throw new NotSupportedException();
-            public string GetWebSiteId(bool clientSite) => throw new NotSupportedException();
-            public void GetWebSiteInfo(string webSiteId, out int port, out string certificate, out string certificateThumbPrint) => throw new NotSupportedException();
+            public string GetWebSiteId(bool clientSite) => "1";
+            public void GetWebSiteInfo(string webSiteId, out int port, out string certificate, out string certificateThumbPrint) { port = 443; certificate = certificateThumbPrint = ""; }
             public void BackupLogs(string backupFileName) => throw new NotSupportedException();
             public void BackupKeys(string fileName, string password) => throw new NotSupportedException();
             public void BackupServerSystemConfiguration(string backupPath, string filePassword, bool deleteExistingBackup) => throw new NotSupportedException();

@@ -1,0 +1,55 @@
+using System;
+using System.Collections;
+using Caltavex.Common.Login;
+using Caltavex.Common.Mail;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.PasswordChecker;
+using Caltavex.Utils.Remoting;
+using Xunit;
+
+namespace Caltavex.Tests.Server
+{
+    /// <summary>
+    /// The administration settings' Apply on a new server, as the console does it: the event
+    /// actions go through SetEventActions while the console's copy of the server configuration
+    /// (taken before) is committed with its edited roles and no single-role group.
+    /// </summary>
+    public class SettingsManagerTests
+    {
+        [Fact]
+        public void ApplyStoresTheRolesAndKeepsTheNewEventActions()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    IManagementServer server = new ManagementServer();
+                    PrivilegedPrincipal principal = (PrivilegedPrincipal)server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1");
+                    KeepAliveSponsor sponsor;
+                    // As the console: a domain manager, then the settings manager.
+                    server.GetDomainManager(principal.Identity, out sponsor);
+                    ISettingsManager settings = (ISettingsManager)server.GetSettingsManager(principal.Identity, out sponsor).Unwrap();
+                    IConfiguration config = settings.ServerConfig;
+                    AppDomain.CurrentDomain.SetData("cultures", config["availableCultures"]);
+                    AppDomain.CurrentDomain.SetData("shortPassword", settings.GetServerPasswordChecker().CheckPassword("abc12"));
+
+                    settings.SetEventActions(new EventActionManager("<eventActionManager><eventActions><eventAction id=\"0\" name=\"Log\" type=\"EventLog\" details=\"\"/></eventActions><serverEvents/></eventActionManager>", new MailManager("")));
+                    string roles = ((RoleManager)config["userRoleManager"]).ToString().Replace("S-1-5-32-544", "S-1-5-32-545");
+                    config.AcquireModificationLock();
+                    config["userRoleManager"] = new RoleManager(roles);
+                    config.ReleaseModificationLock();
+                    IDictionary errors = settings.Commit(config, false);
+
+                    AppDomain.CurrentDomain.SetData("errors", errors.Count);
+                    AppDomain.CurrentDomain.SetData("roles", settings.ServerConfig["userRoleManagerXml"].Equals(roles));
+                    AppDomain.CurrentDomain.SetData("actions", settings.EventActionManager.EventActions.Count);
+                });
+                Assert.Equal("en-US:English", host["cultures"]);
+                Assert.False((bool)host["shortPassword"]);
+                Assert.Equal(0, host["errors"]);
+                Assert.True((bool)host["roles"]);
+                Assert.Equal(1, host["actions"]);
+            }
+        }
+    }
+}
