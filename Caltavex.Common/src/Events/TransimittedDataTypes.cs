@@ -5,7 +5,7 @@ namespace Caltavex.Common.Events
     {
         EVENT,
         SHADOW,
-        EventsRequest,
-        ShadowsRequest
+        EventsRequest = EVENT,
+        ShadowsRequest = SHADOW
     }
 }

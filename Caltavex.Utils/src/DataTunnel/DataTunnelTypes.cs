@@ -74,9 +74,17 @@ namespace Caltavex.Utils.DataTunnel
     {
         public static byte[] Write(IDictionary<string, object> data)
         {
+            // Data given as a file or as bytes travels as RawBytes carrying its contents.
+            Dictionary<string, object> wire = new Dictionary<string, object>();
+            foreach (KeyValuePair<string, object> pair in data)
+            {
+                FileInfo file = pair.Value as FileInfo;
+                byte[] bytes = pair.Value as byte[];
+                wire.Add(pair.Key, file != null ? new RawBytes(file.FullName) : bytes != null ? new RawBytes(bytes) : pair.Value);
+            }
             using (MemoryStream stream = new MemoryStream())
             {
-                new BinaryFormatter().Serialize(stream, new Dictionary<string, object>(data));
+                new BinaryFormatter().Serialize(stream, wire);
                 return stream.ToArray();
             }
         }
