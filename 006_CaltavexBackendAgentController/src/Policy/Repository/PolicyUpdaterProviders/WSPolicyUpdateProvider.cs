@@ -408,7 +408,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProvi
         protected override ProviderReturnValues GetPolicies_()
         {            
             // use a failover-safe address manager
-            IServerAddressManager addressManager = new ClusteredServerAddressManager(config_[nameof(SettingsPolicyProperties.PolicyProperties)] as string);
+            IServerAddressManager addressManager = new ClusteredServerAddressManager(config_[SettingsPolicyProperties.PolicyProperties.WebServiceUrl.ToString()] as string);
             ProviderReturnValues result = ProviderReturnValues.Success;
 
             // loop through the failover servers and try to update policies
