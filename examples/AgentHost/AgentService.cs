@@ -4,6 +4,7 @@
 // in the order the library's code implies, and no more.
 
 using System;
+using System.Threading;
 using System.Xml;
 
 using Caltavex.Backend.Agent.Controller.AgentMain;
@@ -43,6 +44,9 @@ namespace Caltavex.Examples.AgentHost
         private DataControlPlugin plugin_;
         private PipeDispatcherServer pipeServer_;
         private SecurityAgent securityAgent_;
+        private IEventTransmitter transmitter_;
+        private bool serverUrlSet_;
+        private readonly ManualResetEvent eventsSent_ = new ManualResetEvent(true);
 
         /// <summary>
         /// Starts the agent for the logged-on user; its log goes to <paramref name="logsFolder"/>.
@@ -51,6 +55,7 @@ namespace Caltavex.Examples.AgentHost
         /// </summary>
         public void Start(string logsFolder, string userName, string userSid, bool serverUrlSet)
         {
+            serverUrlSet_ = serverUrlSet;
             tracer_ = AgentUtils.CreateTracer(TracerName, logsFolder);
             AgentUtils.DoFirstRunInitialization(tracer_);
 
@@ -69,6 +74,7 @@ namespace Caltavex.Examples.AgentHost
             policyManager.SetCurrentUser(userName, userSid);
 
             dispatcher_ = new EventDispatcher(tracer_.Clone(typeof(EventDispatcher).Name), policyDataSource, serviceConfig);
+            dispatcher_.LogsSentSuccessfully += () => eventsSent_.Set();
             dispatcher_.StartOffline(init.CreateEventDispatcherInfo(tracer_, utilizer, init.CreateShadowRepository(tracer_, serviceConfig), serviceConfig));
 
             Caltavex.Utils.IRawBytesRepository repos = init.CreateRawBytesRepository();
@@ -100,7 +106,8 @@ namespace Caltavex.Examples.AgentHost
                 init.CreatePolicyDataTunnelClientManager(null, serviceConfig), policyDataSource);
             policyManager.InitOnlineMode(policyUpdater);
             securityAgent_.InitOnlineMode(policyUpdater);
-            dispatcher_.InitOnlineMode(init.GetEventTransmitter(serviceConfig, null));
+            transmitter_ = init.GetEventTransmitter(serviceConfig, null);
+            dispatcher_.InitOnlineMode(transmitter_);
 
             pipeServer_ = init.CreatePipeServer(tracer_.Clone(typeof(PipeDispatcherServer).Name));
             pipeServer_.Start();
@@ -112,12 +119,21 @@ namespace Caltavex.Examples.AgentHost
             tracer_.Info("Agent started");
         }
 
-        /// <summary>Stops the agent: its pipe, the plug-in and the event dispatcher (waiting for the queued events).</summary>
-        public void Stop()
+        /// <summary>
+        /// Stops the agent: its pipe, the plug-in, the event dispatcher (waiting for the queued
+        /// events) and its transmitter (ending the transfer under way). With a server, the agent first has up to <paramref name="sendTimeout"/> to send
+        /// the incidents it raised, as the running agent does within its send interval.
+        /// </summary>
+        public void Stop(TimeSpan sendTimeout)
         {
+            if (serverUrlSet_)
+            {
+                eventsSent_.WaitOne(sendTimeout);
+            }
             pipeServer_.Stop();
             plugin_.Dispose();
             dispatcher_.StopWait();
+            transmitter_.Dispose();
             tracer_.Info("Agent stopped");
         }
 
@@ -140,6 +156,7 @@ namespace Caltavex.Examples.AgentHost
             incident[Event.Attributes.DataControlIncidentData] = XmlUtils.XmlEscape(doc.OuterXml);
             Context context = info.Incident[0].Context;
             string user = context.Contains("ActiveUser") ? context["ActiveUser"][0] : null;
+            eventsSent_.Reset();
             dispatcher_.Dispatch(incident, null, action == EventActions.Alert ? EventActions.Alert : EventActions.Log, user);
         }
 

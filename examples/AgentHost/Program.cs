@@ -33,6 +33,7 @@ namespace Caltavex.Examples.AgentHost
 
         private const string PLUGIN_NAME_ = "DataControlPlugin";
         private const int PIPE_TIMEOUT_MILLISECONDS_ = 30000;
+        private static readonly TimeSpan SEND_TIMEOUT_ = TimeSpan.FromSeconds(30);
 
         /// <summary>The example's entry point.</summary>
         public static int Main(string[] args)
@@ -107,10 +108,13 @@ namespace Caltavex.Examples.AgentHost
             return agent;
         }
 
-        /// <summary>Stops the agent and unloads its application domain.</summary>
+        /// <summary>
+        /// Stops the agent (with a server, once it has sent its events or after 30 seconds) and
+        /// unloads its application domain.
+        /// </summary>
         public static void Stop(AgentService agent, AppDomain agentDomain)
         {
-            agent.Stop();
+            agent.Stop(SEND_TIMEOUT_);
             AppDomain.Unload(agentDomain);
         }
 
