@@ -77,7 +77,7 @@ namespace Caltavex.Utils
         /// <summary>The machine's fully qualified DNS name.</summary>
         public static string GetFullComputerName()
         {
-            return Dns.GetHostEntry(string.Empty).HostName;
+            return Dns.GetHostEntry(Dns.GetHostName()).HostName;
         }
 
         /// <summary>
