@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Xml;
@@ -35,7 +36,7 @@ namespace Caltavex.Tests.Agent
             string folder = Path.Combine(Path.GetTempPath(), "agent-start-" + Guid.NewGuid().ToString("N"));
             string scc = Path.Combine(folder, "ClientConfig.scc");
             Directory.CreateDirectory(folder);
-            string eventsKey = WriteFirstRunScc_(scc);
+            string eventsKey = WriteFirstRunScc(scc);
 
             AppDomain domain;
             AgentService agent = Program.Start(folder, scc, null, out domain);
@@ -69,10 +70,11 @@ namespace Caltavex.Tests.Agent
 
         /// <summary>
         /// A first-run .scc as the server's SccCreators writes it (policy tables, the global
-        /// settings policy, the definitions, the keys and the version) holding the test's rule;
-        /// returns the events key pair (the server keeps its private part).
+        /// settings policy with the given items too, the definitions, the keys and the version)
+        /// holding the test's rule; returns the events key pair (the server keeps its private
+        /// part), a new one unless given.
         /// </summary>
-        private static string WriteFirstRunScc_(string path)
+        internal static string WriteFirstRunScc(string path, string eventsKey = null, IDictionary<string, object> settingsItems = null)
         {
             Tracer tracer = new Tracer(new NullTraceWriter());
             PooledDBManagerFactory factory = new PooledDBManagerFactory(new SQLiteDBProvider(tracer, new DBInfo("", path, DBProviders.SQLite)));
@@ -90,6 +92,10 @@ namespace Caltavex.Tests.Agent
             settingsBody[SettingsPolicyProperties.LoggingProperties.EventLogBufferSizeFilter.ToString()] = 0L;
             settingsBody[SettingsPolicyProperties.ContentInspectionBuiltInProperties.MaximumTextLengthInKB.ToString()] = "512";
             settingsBody[SettingsPolicyProperties.NetworkPrintersProperties.NonSpoolingNetworkPrinterDefaultAction.ToString()] = SecurityActions.Unknown.ToString();
+            foreach (KeyValuePair<string, object> item in settingsItems ?? new Dictionary<string, object>())
+            {
+                settingsBody[item.Key] = item.Value;
+            }
             settings.SetBody(settingsBody);
             defs.CommitMachinePolicy(settings);
             DlpPolicy dlp = DlpPolicy.CreatePolicy(true, 100UL, 1u, false);
@@ -143,9 +149,12 @@ namespace Caltavex.Tests.Agent
             }
 
             DBDataRepository data = new DBDataRepository(factory, tracer);
-            string eventsKey;
             using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048))
             {
+                if (eventsKey != null)
+                {
+                    rsa.FromXmlString(eventsKey);
+                }
                 eventsKey = rsa.ToXmlString(true);
                 data.StoreData("eventDispatcherRsaConfig", rsa.ToXmlString(false), true);
             }
