@@ -334,7 +334,9 @@ namespace Syncfusion.Windows.Forms.Tools
 
         private void Container_Layout_(object sender, LayoutEventArgs e)
         {
-            if (initCount_ == 0)
+            // As the library, the container's layouts are followed only once it has a window:
+            // none while its constructor still builds it.
+            if (initCount_ == 0 && container_.IsHandleCreated)
             {
                 LayoutContainer();
             }
