@@ -944,6 +944,10 @@ namespace Caltavex
 		{
 			foreach (ConsoleInfo consoleInfo in validRemoteIdentities_.Values)
 			{
+				if (consoleInfo.DomainManager == null)
+				{
+					continue;
+				}
 				consoleInfo.DomainManager.WindowsImpersonator = impersonator_;
 				consoleInfo.DomainManager.ClientNotifier = GetClientNotifier_();
 			}

@@ -23,12 +23,8 @@ namespace Caltavex.Tests.Server
             {
                 host.Run(() =>
                 {
-                    IManagementServer server = new ManagementServer();
-                    PrivilegedPrincipal principal = (PrivilegedPrincipal)server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1");
-                    KeepAliveSponsor sponsor;
                     // As the console: a domain manager, then the settings manager.
-                    server.GetDomainManager(principal.Identity, out sponsor);
-                    ISettingsManager settings = (ISettingsManager)server.GetSettingsManager(principal.Identity, out sponsor).Unwrap();
+                    ISettingsManager settings = SettingsManager_(true);
                     IConfiguration config = settings.ServerConfig;
                     AppDomain.CurrentDomain.SetData("cultures", config["availableCultures"]);
                     AppDomain.CurrentDomain.SetData("shortPassword", settings.GetServerPasswordChecker().CheckPassword("abc12"));
@@ -50,6 +46,40 @@ namespace Caltavex.Tests.Server
                 Assert.True((bool)host["roles"]);
                 Assert.Equal(1, host["actions"]);
             }
+        }
+
+        [Fact]
+        public void ApplyReachesAConsoleWithoutADomainManager()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    ISettingsManager settings = SettingsManager_(false);
+                    IConfiguration config = settings.ServerConfig;
+                    config.AcquireModificationLock();
+                    config["domainGridRowsLimit"] = 400;
+                    config.ReleaseModificationLock();
+                    AppDomain.CurrentDomain.SetData("errors", settings.Commit(config, false).Count);
+                });
+                Assert.Equal(0, host["errors"]);
+            }
+        }
+
+        /// <summary>
+        /// The settings manager of the administrator logged in on a new server, after his domain
+        /// manager when asked to.
+        /// </summary>
+        private static ISettingsManager SettingsManager_(bool withDomainManager)
+        {
+            IManagementServer server = new ManagementServer();
+            PrivilegedPrincipal principal = (PrivilegedPrincipal)server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1");
+            KeepAliveSponsor sponsor;
+            if (withDomainManager)
+            {
+                server.GetDomainManager(principal.Identity, out sponsor);
+            }
+            return (ISettingsManager)server.GetSettingsManager(principal.Identity, out sponsor).Unwrap();
         }
     }
 }
