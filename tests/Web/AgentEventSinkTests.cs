@@ -11,6 +11,7 @@ using Caltavex.Common.Events;
 using Caltavex.Examples.AgentHost;
 using Caltavex.Tests.Agent;
 using Caltavex.Tests.Server;
+using Caltavex.Utils;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;
@@ -36,12 +37,8 @@ namespace Caltavex.Tests.Web
                 string folder = Path.Combine(Path.GetTempPath(), "agent-event-sink-" + Guid.NewGuid().ToString("N"));
                 string scc = Path.Combine(folder, "ClientConfig.scc");
                 Directory.CreateDirectory(folder);
-                string eventsKey;
-                using (IDBManagerFactory factory = ServerDB.Open())
-                {
-                    IConfiguration serverConfig = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(new Tracer(new NullTraceWriter()), factory.AcquireConnectedDBManager(), null).Unwrap();
-                    eventsKey = (string)serverConfig["eventsRsaConfig"];
-                }
+                host.Run(EventsKey_);
+                string eventsKey = (string)host["eventsKey"];
                 AgentStartTests.WriteFirstRunScc(scc, eventsKey, new Dictionary<string, object> { { "EventSinkWebServiceUrl", url } });
 
                 AppDomain domain;
@@ -63,10 +60,20 @@ namespace Caltavex.Tests.Web
                 {
                     DBManager db = factory.AcquireConnectedDBManager();
                     Assert.Equal(1L, Convert.ToInt64(db.Execute("SELECT COUNT(*) FROM dataevents WHERE EventId = " + (int)Event.Ids.DataControlReportEvents +
-                        " AND PolicyName LIKE 'Falcon policy%'").Rows[0][0]));
+                        " AND PolicyName LIKE 'Falcon policy%' AND ClientHost = '" + EnvironmentUtils.GetFullComputerName() + "'").Rows[0][0]));
                     factory.ReleaseDBManager(db);
                 }
                 Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>Keeps the server's events key, read where the server finds its database, as "eventsKey".</summary>
+        private static void EventsKey_()
+        {
+            using (IDBManagerFactory factory = ServerDB.Open())
+            {
+                IConfiguration serverConfig = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(new Tracer(new NullTraceWriter()), factory.AcquireConnectedDBManager(), null).Unwrap();
+                AppDomain.CurrentDomain.SetData("eventsKey", (string)serverConfig["eventsRsaConfig"]);
             }
         }
 
