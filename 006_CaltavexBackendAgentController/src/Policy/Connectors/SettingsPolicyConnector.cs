@@ -141,11 +141,11 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Connectors
 		}
 
         /// <summary>
-        /// Returs the data tunnel port number to listen on as determined by the Definitions Dispatcher
+        /// Returs the data tunnel URLs of the Definitions Dispatcher the settings policies publish
         /// </summary>
         /// <param name="policies">The Definitions Dispatcher policies</param>
         /// <param name="tracer">A tracer object for error reporting</param>
-        /// <returns>A data tunnel port or null if the policies couldn't be handled</returns>
+        /// <returns>The data tunnel URLs or null if the policies couldn't be handled</returns>
         public static string HandleDefinitionsDispatcherUrls(System.Collections.Generic.IList<Caltavex.Common.Policy.DlpPolicy> policies, Caltavex.Utils.Trace.Tracer tracer)
         {
             if (policies != null)
@@ -162,7 +162,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Connectors
                     Caltavex.Common.Policy.DlpPolicy globalSettingsPolicy = RemoveGlobalPolicy_(sPolicies, tracer);
                     Caltavex.Common.Policy.Inspector.SettingsPolicyBody body = ProcessPolicies_(globalSettingsPolicy, sPolicies, tracer);
 
-                    return body[Caltavex.Common.Policy.SettingsPolicyProperties.DataTunnelProperties.Port.ToString()] as string;
+                    return body[Caltavex.Common.Policy.SettingsPolicyProperties.DataTunnelProperties.DefinitionsDispatcherWebServiceUrl.ToString()] as string;
                 }
                 catch (System.Exception e)
                 {

@@ -393,7 +393,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProvi
         {
             wsClient_ = wsClient;
             sessionMapper_ = new DataTunnelSessionMapper(clientManager);
-            dataTunnelUrls_ = Convert.ToString(config_[nameof(SettingsPolicyProperties.DataTunnelProperties)]);
+            dataTunnelUrls_ = Convert.ToString(config_[SettingsPolicyProperties.DataTunnelProperties.DefinitionsDispatcherWebServiceUrl.ToString()]);
             wsClient_.Timeout = Convert.ToInt32(config_["PolicyUpdaterTimeOut"]);
         }
 
