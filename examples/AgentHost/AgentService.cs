@@ -18,6 +18,7 @@ using Caltavex.Backend.Agent.Controller.Policy.Connectors;
 using Caltavex.Backend.Agent.Controller.Policy.Repository;
 using Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProviders;
 using Caltavex.Backend.Agent.Controller.TextExtraction;
+using Caltavex.Backend.Console.Authentication;
 using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
@@ -69,6 +70,10 @@ namespace Caltavex.Examples.AgentHost
             IConfiguration serviceConfig = new ReadWriteMemoryConfiguration();
             init.FillServiceConfig(utilizer, userName, userSid, dbConfig, serviceConfig);
             SettingsPolicyConnector settingsConnector = new SettingsPolicyConnector(policyDataSource, serviceConfig, tracer_.Clone(typeof(SettingsPolicyConnector).Name));
+            if (serverUrlSet)
+            {
+                RegisterMachine_(dbConfig, serviceConfig);
+            }
             init.ConfigureProxy(serviceConfig);
             PolicyManager policyManager = new PolicyManager(policyDataSource, serviceConfig, tracer_.Clone(typeof(PolicyManager).Name));
             policyManager.SetCurrentUser(userName, userSid);
@@ -158,6 +163,51 @@ namespace Caltavex.Examples.AgentHost
             string user = context.Contains("ActiveUser") ? context["ActiveUser"][0] : null;
             eventsSent_.Reset();
             dispatcher_.Dispatch(incident, null, action == EventActions.Alert ? EventActions.Alert : EventActions.Log, user);
+        }
+
+        /// <summary>
+        /// Registers the machine with the server's authentication web service, as the native agent
+        /// process did, once: at the address the settings policy publishes for it
+        /// (<see cref="SettingsPolicyProperties.AuthenticationProperties.WebServiceRegisterUrl"/>),
+        /// under the agent's id, version and type. The machine token it answers is kept in the
+        /// agent's configuration database (agentconfig), whose items the service configuration
+        /// takes over its defaults at each start (ModulesInitializer.FillServiceConfig), and set in
+        /// the service configuration now: the policy updater sends it with its requests.
+        /// </summary>
+        private void RegisterMachine_(IConfiguration dbConfig, IConfiguration serviceConfig)
+        {
+            string urlItem = SettingsPolicyProperties.AuthenticationProperties.WebServiceRegisterUrl.ToString();
+            string url = serviceConfig.HasItem(urlItem) ? serviceConfig[urlItem] as string : null;
+            if (dbConfig.HasItem(AgentConfigurationKeys.MachineToken) || string.IsNullOrEmpty(url))
+            {
+                return;
+            }
+            try
+            {
+                using (AuthenticationWebServiceClient client = new AuthenticationWebServiceClient())
+                {
+                    client.Url = url;
+                    string token, symmetricKey;
+                    ClientConstants.WebServiceStatus status = (ClientConstants.WebServiceStatus)client.RegisterMachine(Convert.ToInt32(serviceConfig[AgentConfigurationKeys.AgentVersion]),
+                        (string)serviceConfig[AgentConfigurationKeys.AgentId], Convert.ToInt32(serviceConfig[AgentConfigurationKeys.AgentType]), out token, out symmetricKey);
+                    if (status != ClientConstants.WebServiceStatus.Success)
+                    {
+                        tracer_.Warning("The machine's registration answered {0}", status);
+                        return;
+                    }
+                    dbConfig.AcquireModificationLock();
+                    dbConfig[AgentConfigurationKeys.MachineToken] = token;
+                    dbConfig.ReleaseModificationLock();
+                    serviceConfig.AcquireModificationLock();
+                    serviceConfig[AgentConfigurationKeys.MachineToken] = token;
+                    serviceConfig.ReleaseModificationLock();
+                    tracer_.Info("The machine is registered as {0}", serviceConfig[AgentConfigurationKeys.AgentId]);
+                }
+            }
+            catch (Exception ex)
+            {
+                tracer_.Error(ex, "The machine's registration failed");
+            }
         }
 
         private void Error_(Exception ex)
