@@ -193,9 +193,13 @@ namespace Caltavex
 			get { return Convert.ToBoolean(DBConfig_[DBConfigItems.PublishPolicyServerBoolean]); }
 		}
 
+		/// <summary>
+		/// Whether policy permissions are merged with the clients' policies when publishing (the
+		/// publishing option beside PublishPolicyServer).
+		/// </summary>
 		public bool PolicyPermissionEnabled
 		{
-			get { throw NotInSource_("PolicyPermissionEnabled"); }
+			get { return Convert.ToBoolean(DBConfig_[DBConfigItems.PublishPolicyMergeEnabledBoolean]); }
 		}
 
 		public ApplicationFeatures FeaturesAllowingMultipleConsoles
@@ -553,8 +557,18 @@ namespace Caltavex
 			throw NotInSource_("LoadContentInspectionConfiguration");
 		}
 
+		/// <summary>
+		/// Reloads the cookie-to-URL translator of the assembly the last validated configuration
+		/// file named. An empty name (inspection turned off, or a file without a translator, whose
+		/// empty translator setting the panel stores) leaves no translator to load.
+		/// </summary>
 		public void ReloadContentInspectionCookieToUrlTranslator(string cookieToUrlTranslatorAssemblyName)
 		{
+			if (string.IsNullOrEmpty(cookieToUrlTranslatorAssemblyName))
+			{
+				tracer_.Info("No content inspection cookie to URL translator to load");
+				return;
+			}
 			throw NotInSource_("ReloadContentInspectionCookieToUrlTranslator");
 		}
 

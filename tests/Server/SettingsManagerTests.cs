@@ -3,6 +3,7 @@ using System.Collections;
 using Caltavex.Common.Login;
 using Caltavex.Common.Mail;
 using Caltavex.Utils.Config;
+using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.PasswordChecker;
 using Caltavex.Utils.Remoting;
 using Xunit;
@@ -67,13 +68,57 @@ namespace Caltavex.Tests.Server
         }
 
         /// <summary>
-        /// The settings manager of the administrator logged in on a new server, after his domain
-        /// manager when asked to.
+        /// File, Change Role on a compartmentalized server: the administrator's roles (those of his
+        /// Windows groups), and the chosen one's rights, which keep a log reviewer from the
+        /// administration. The policy permission follows the merge option; turning content inspection
+        /// off reloads no translator.
         /// </summary>
-        private static ISettingsManager SettingsManager_(bool withDomainManager)
+        [Fact]
+        public void ChangeRoleGivesTheChosenRolesRights()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    ISettingsManager settings = SettingsManager_(false);
+                    IConfiguration config = settings.ServerConfig;
+                    config.AcquireModificationLock();
+                    config["useCompartmentalizationBoolean"] = true;
+                    config["publishPolicyMergeEnabled"] = true;
+                    config["userRoleManager"] = new RoleManager(((RoleManager)config["userRoleManager"]).ToString()
+                        .Replace("\"Log Reviewers\" sid=\"\"", "\"Log Reviewers\" sid=\"S-1-5-32-545\""));
+                    config.ReleaseModificationLock();
+                    settings.Commit(config, false);
+                    settings.ReloadContentInspectionCookieToUrlTranslator("");
+
+                    settings = SettingsManager_(false, "Super Administrators");
+                    AppDomain.CurrentDomain.SetData("permission", settings.PolicyPermissionEnabled);
+                    AppDomain.CurrentDomain.SetData("roles", string.Join(",", settings.GetAssociatedRoles()));
+                    AppDomain.CurrentDomain.SetData("role", ((PrivilegedPrincipal)settings.ChangeRole("Log Reviewers")).RoleName);
+                    try
+                    {
+                        settings.Commit(config, false);
+                    }
+                    catch (SOperationAbortedException e)
+                    {
+                        AppDomain.CurrentDomain.SetData("refused", e.Error.ToString());
+                    }
+                });
+                Assert.True((bool)host["permission"]);
+                Assert.Equal("Super Administrators,Log Reviewers", host["roles"]);
+                Assert.Equal("Log Reviewers", host["role"]);
+                Assert.Equal("INSUFFICIENT_ACCESS_RIGHTS", host["refused"]);
+            }
+        }
+
+        /// <summary>
+        /// The settings manager of the administrator logged in on a new server (in the role given, when
+        /// he holds several), after his domain manager when asked to.
+        /// </summary>
+        private static ISettingsManager SettingsManager_(bool withDomainManager, string role = "")
         {
             IManagementServer server = new ManagementServer();
-            PrivilegedPrincipal principal = (PrivilegedPrincipal)server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1");
+            PrivilegedPrincipal principal = (PrivilegedPrincipal)server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1", role);
             KeepAliveSponsor sponsor;
             if (withDomainManager)
             {
