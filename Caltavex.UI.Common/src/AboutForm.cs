@@ -32,6 +32,8 @@ namespace Caltavex.UI.Common
             text_ = new LinkLabel();
             text_.Dock = DockStyle.Fill;
             text_.Text = text + "\n\n" + version;
+            // Only the addresses in the text are links, not the whole text a LinkLabel starts with.
+            text_.Links.Clear();
             foreach (Match match in URL_.Matches(text_.Text))
             {
                 text_.Links.Add(match.Index, match.Length, match.Value);
