@@ -178,6 +178,6 @@ namespace Caltavex.Common.Policy.Inspector
         UnknownChannel = 0xFFFF,
 
         /// <summary>Every channel.</summary>
-        All_Channels = 0xFFFFFFFF
+        All_Channels = 0x7FFFFFFF
     }
 }

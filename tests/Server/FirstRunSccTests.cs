@@ -1,0 +1,56 @@
+using System;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using Caltavex.Backend.Server.Policy;
+using Caltavex.Common.Agent;
+using Caltavex.Tests.Host;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.DB;
+using Caltavex.Utils.Licensing;
+using Xunit;
+
+namespace Caltavex.Tests.Server
+{
+    /// <summary>
+    /// The first-run policy file (.scc) of a machine's agent, as the server makes it for the
+    /// client installation folder, on a database made by 015's scripts. It starts behind the local
+    /// service's licence check: the licence given is an empty one.
+    /// </summary>
+    public class FirstRunSccTests
+    {
+        [Fact]
+        public void ServerWritesTheFirstRunScc()
+        {
+            string scc = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".scc");
+            using (InstalledServerDB server = new InstalledServerDB())
+            {
+                try
+                {
+                    DBManager db = server.Factory.AcquireConnectedDBManager();
+                    IConfiguration config = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(server.Tracer, db, null).Unwrap();
+                    server.Factory.ReleaseDBManager(db);
+                    using (DBPolicyDataSource policies = new DBPolicyDataSource(server.Tracer, server.Factory, (string)config["exportImportPlugIns"]))
+                    {
+                        Assert.True(SccCreators.CreateDlpAgentScc(scc, config, policies, new CultureInfo("en-US"), new LicensingInfo(), "Initial Policy", server.Tracer));
+                    }
+
+                    DBInfo info = new DBInfo(string.Empty, scc, DBProviders.SQLite);
+                    info.External = true;
+                    using (IDBManagerFactory file = PooledDBManagerFactory.Instance(DBProviderFactory.GetDBProvider(server.Tracer, info)))
+                    {
+                        DBManager data = file.AcquireConnectedDBManager();
+                        DataTable rows = data.Execute("SELECT Key, Data FROM datastorage");
+                        file.ReleaseDBManager(data);
+                        Assert.Equal(DataRepositoryConsts.SccVersion.ToString(), rows.Select("Key = 'version'")[0]["Data"]);
+                        Assert.Contains("Initial Policy", (string)rows.Select("Key = 'defaultProtectorPolicy'")[0]["Data"]);
+                    }
+                }
+                finally
+                {
+                    File.Delete(scc);
+                }
+            }
+        }
+    }
+}
