@@ -22,6 +22,7 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 
 using EventWorld = Caltavex.Protector.Admin.UI.Worlds.Events.EventWorld;
+using PolicyManagerClient = Caltavex.Backend.Console.Policy.PolicyManagerClient;
 using PolicyManagerErrorsAdapter = Acme.Backend.Console.Policy.PolicyManagerErrorsAdapter;
 using ReportsWorld = Caltavex.Protector.Admin.UI.Worlds.Reports.ReportsWorld;
 
@@ -59,7 +60,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
             IDomainManager domainManager = new DomainManagerErrorsAdapter(Manager_<IDomainManager>(managementServer_.GetDomainManager), tracer_);
             registry.RegisterService(domainManager);
             registry.RegisterService(new DomainTreeLogic(domainManager, true));
-            registry.RegisterService(new PolicyManagerErrorsAdapter(tracer_, Manager_<IPolicyManager>(managementServer_.GetPolicyManager)));
+            registry.RegisterService(new PolicyManagerErrorsAdapter(tracer_, new PolicyManagerClient(tracer_, Manager_<IPolicyManager>(managementServer_.GetPolicyManager))));
             registry.RegisterService(new PolicyTabsCreatorFactory(settingsManager));
             registry.RegisterService<IImportPlugInFrontendFactory>(new ImportPlugInFrontendFactory());
 
