@@ -14,41 +14,57 @@ using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSetting
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl;
 using Caltavex.Tests.Host;
 using Caltavex.Utils.Config;
+using Caltavex.Utils.DependencyInjection;
+using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;
+using Caltavex.Utils.Services;
 using Xunit;
 
 namespace Caltavex.Tests.PolicyWorld
 {
     /// <summary>
-    /// The ports tab of the default device control policy saved as its properties dialog saves it,
-    /// through the server's policy manager on a database made by 015's scripts (the built-in
-    /// channel items its Wi-Fi rules name), then opened and saved again.
+    /// The tabs of the default device control policy (file control, encryption, devices, ports)
+    /// saved as its properties dialog saves them, through the server's policy manager on a database
+    /// made by 015's scripts (the built-in channel items the ports tab's Wi-Fi rules name), then
+    /// opened and saved again.
     /// </summary>
     public class PortsTabSaveTests
     {
         [Fact]
         public void PortSettingSavedThroughThePolicyManagerReadsBack()
         {
-            using (InstalledServerDB server = new InstalledServerDB())
+            // The tabs find the licence in the console's service registry: an empty one here.
+            DIUtils.InitializeContainer();
+            IServiceRegistry registry = new BasicServiceRegistry();
+            registry.RegisterService<ILicensingInfo>(new LicensingInfo());
+            DIUtils.AddDependencyInstance("commonServiceRegistry", registry);
+            try
             {
-                IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1ul }, { "builtinPolicySettingsName", "Settings" } });
-                // The console reaches the server's manager through its client and errors adapter.
-                IPolicyManager manager = new PolicyManagerErrorsAdapter(server.Tracer, new PolicyManagerClient(server.Tracer, new PolicyManagerServer(server.Tracer, config,
-                    new DBPolicyDataSource(server.Tracer, server.Factory, "<exportImportPlugIns/>"),
-                    new PolicyPublisher(server.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(server.Tracer, server.Factory))));
+                using (InstalledServerDB server = new InstalledServerDB())
+                {
+                    IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1ul }, { "builtinPolicySettingsName", "Settings" } });
+                    // The console reaches the server's manager through its client and errors adapter.
+                    IPolicyManager manager = new PolicyManagerErrorsAdapter(server.Tracer, new PolicyManagerClient(server.Tracer, new PolicyManagerServer(server.Tracer, config,
+                        new DBPolicyDataSource(server.Tracer, server.Factory, "<exportImportPlugIns/>"),
+                        new PolicyPublisher(server.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(server.Tracer, server.Factory))));
 
-                SaveTab_(manager, Ports.PCMCIA, SecurityActions.Block);
-                DlpPolicy stored = SaveTab_(manager, Ports.SD, SecurityActions.Block);
+                    SaveTab_(manager, Ports.PCMCIA, SecurityActions.Block);
+                    DlpPolicy stored = SaveTab_(manager, Ports.SD, SecurityActions.Block);
 
-                SecurityPolicyFormatter settings = new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody());
-                Assert.Equal(SecurityActions.Block, settings.GetSecurityOfPort(Ports.PCMCIA));
-                Assert.Equal(SecurityActions.Block, settings.GetSecurityOfPort(Ports.SD));
-                // The tab's two Wi-Fi rules (access point and peer to peer links, on every channel), found again on the second save.
-                Assert.Equal(2, DlpPolicyUtils.GetAllPolicySecurityRules(stored, manager).Count);
+                    SecurityPolicyFormatter settings = new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody());
+                    Assert.Equal(SecurityActions.Block, settings.GetSecurityOfPort(Ports.PCMCIA));
+                    Assert.Equal(SecurityActions.Block, settings.GetSecurityOfPort(Ports.SD));
+                    // The tab's two Wi-Fi rules (access point and peer to peer links, on every channel), found again on the second save.
+                    Assert.Equal(2, DlpPolicyUtils.GetAllPolicySecurityRules(stored, manager).Count);
+                }
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
             }
         }
 
-        /// <summary>Opens the default policy's ports tab, sets the port's action, saves and returns the policy read anew.</summary>
+        /// <summary>Opens the default policy's tabs, sets the port's action, saves and returns the policy read anew.</summary>
         private static DlpPolicy SaveTab_(IPolicyManager manager, Ports port, SecurityActions action)
         {
             DlpPolicy policy = Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => Convert.ToUInt64(p.Id) == 1);
@@ -62,22 +78,28 @@ namespace Caltavex.Tests.PolicyWorld
                 { PolicyPropertiesContextItems.UIPolicyFormatter, formatter },
                 { PolicyPropertiesContextItems.MessagingHandler, new ProtectorMessagesHandler(policy, manager, resources) },
             };
-            IPolicyPropertyTab tab = new PortsPolicyPropertiesTab();
-            tab.Context = context;
-            tab.Initialize();
+            IPolicyPropertyTab[] tabs = new ProtectorPolicyTabsCreator().CreateTabs(context);
+            foreach (IPolicyPropertyTab tab in tabs)
+            {
+                tab.Context = context;
+                tab.Initialize();
+            }
             formatter.SetSecurityOfPort(port, action);
 
             // The dialog's save: the tabs' BeforeSave, the protector panel's BeforeSaving (the body
             // made anew from the tabs' settings text and the body's definitions), the tabs' Save.
-            Assert.True(tab.BeforeSave());
+            Assert.All(tabs, tab => Assert.True(tab.BeforeSave()));
             StringBuilder body = new StringBuilder(formatter.ToString());
             foreach (PolicyDefinition definition in policy.GetBody("$$$protector").Definitions.Values)
             {
                 body.Append(definition.ToString());
             }
             policy.SetBody("$$$protector", new ProtectorPolicyBody(body.ToString()), ProtectorPolicyBody.Version);
-            tab.Context = context;
-            tab.Save();
+            foreach (IPolicyPropertyTab tab in tabs)
+            {
+                tab.Context = context;
+                tab.Save();
+            }
             manager.CommitPolicy(policy, false, true);
             return Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => Convert.ToUInt64(p.Id) == 1);
         }
