@@ -23,7 +23,7 @@ using Xunit;
 namespace Caltavex.Tests.PolicyWorld
 {
     /// <summary>
-    /// The tabs of the default device control policy (file control, encryption, devices, ports)
+    /// The tabs of a device control policy made from the default one (file control, encryption, devices, ports)
     /// saved as its properties dialog saves them, through the server's policy manager on a database
     /// made by 015's scripts (the built-in channel items the ports tab's Wi-Fi rules name), then
     /// opened and saved again.
@@ -48,6 +48,13 @@ namespace Caltavex.Tests.PolicyWorld
                         new DBPolicyDataSource(server.Tracer, server.Factory, "<exportImportPlugIns/>"),
                         new PolicyPublisher(server.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(server.Tracer, server.Factory))));
 
+                    // A custom policy made from the default one, as the protector panel's New makes it.
+                    DlpPolicy template = Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => Convert.ToUInt64(p.Id) == 1);
+                    DlpPolicy copy = DlpPolicy.CreateOfflinePolicy(template.ToString(), false);
+                    copy.Name = "Sales";
+                    copy.SetBody("$$$protector", ProtectorPolicyBody.CreateFromBody((ProtectorPolicyBody)template.GetBody("$$$protector")), ProtectorPolicyBody.Version);
+                    manager.CreatePolicy(copy, false);
+
                     SaveTab_(manager, Ports.PCMCIA, SecurityActions.Block);
                     DlpPolicy stored = SaveTab_(manager, Ports.SD, SecurityActions.Block);
 
@@ -64,10 +71,10 @@ namespace Caltavex.Tests.PolicyWorld
             }
         }
 
-        /// <summary>Opens the default policy's tabs, sets the port's action, saves and returns the policy read anew.</summary>
+        /// <summary>Opens the policy's tabs, sets the port's action, saves and returns the policy read anew.</summary>
         private static DlpPolicy SaveTab_(IPolicyManager manager, Ports port, SecurityActions action)
         {
-            DlpPolicy policy = Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => Convert.ToUInt64(p.Id) == 1);
+            DlpPolicy policy = Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => p.Name == "Sales");
             SecurityPolicyFormatter formatter = new SecurityPolicyFormatter(policy.GetBody("$$$protector").GetLegacyBody());
             ResourceManager resources = LocalizationUtils.OpenResource(DlpPolicyWorld.RESOURCE_NAME);
             Dictionary<PolicyPropertiesContextItems, object> context = new Dictionary<PolicyPropertiesContextItems, object>
@@ -101,7 +108,7 @@ namespace Caltavex.Tests.PolicyWorld
                 tab.Save();
             }
             manager.CommitPolicy(policy, false, true);
-            return Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => Convert.ToUInt64(p.Id) == 1);
+            return Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => p.Name == "Sales");
         }
     }
 }
