@@ -1,0 +1,114 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Resources;
+using System.Text;
+using Acme.Backend.Console.Policy;
+using Caltavex.Backend.Console.Policy;
+using Caltavex.Backend.Server.Policy;
+using Caltavex.Common.Policy;
+using Caltavex.Common.Policy.Inspector;
+using Caltavex.Common.Policy.Publishing;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl;
+using Caltavex.Tests.Host;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.DependencyInjection;
+using Caltavex.Utils.Licensing;
+using Caltavex.Utils.Resources;
+using Caltavex.Utils.Services;
+using Xunit;
+
+namespace Caltavex.Tests.PolicyWorld
+{
+    /// <summary>
+    /// The tabs of a device control policy made from the default one (file control, encryption, devices, ports)
+    /// saved as its properties dialog saves them, through the server's policy manager on a database
+    /// made by 015's scripts (the built-in channel items the ports tab's Wi-Fi rules name), then
+    /// opened and saved again.
+    /// </summary>
+    public class PortsTabSaveTests
+    {
+        [Fact]
+        public void PortSettingSavedThroughThePolicyManagerReadsBack()
+        {
+            // The tabs find the licence in the console's service registry: an empty one here.
+            DIUtils.InitializeContainer();
+            IServiceRegistry registry = new BasicServiceRegistry();
+            registry.RegisterService<ILicensingInfo>(new LicensingInfo());
+            DIUtils.AddDependencyInstance("commonServiceRegistry", registry);
+            try
+            {
+                using (InstalledServerDB server = new InstalledServerDB())
+                {
+                    IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1ul }, { "builtinPolicySettingsName", "Settings" } });
+                    // The console reaches the server's manager through its client and errors adapter.
+                    IPolicyManager manager = new PolicyManagerErrorsAdapter(server.Tracer, new PolicyManagerClient(server.Tracer, new PolicyManagerServer(server.Tracer, config,
+                        new DBPolicyDataSource(server.Tracer, server.Factory, "<exportImportPlugIns/>"),
+                        new PolicyPublisher(server.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(server.Tracer, server.Factory))));
+
+                    // A custom policy made from the default one, as the protector panel's New makes it.
+                    DlpPolicy template = Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => Convert.ToUInt64(p.Id) == 1);
+                    DlpPolicy copy = DlpPolicy.CreateOfflinePolicy(template.ToString(), false);
+                    copy.Name = "Sales";
+                    copy.SetBody("$$$protector", ProtectorPolicyBody.CreateFromBody((ProtectorPolicyBody)template.GetBody("$$$protector")), ProtectorPolicyBody.Version);
+                    manager.CreatePolicy(copy, false);
+
+                    SaveTab_(manager, Ports.PCMCIA, SecurityActions.Block);
+                    DlpPolicy stored = SaveTab_(manager, Ports.SD, SecurityActions.Block);
+
+                    SecurityPolicyFormatter settings = new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody());
+                    Assert.Equal(SecurityActions.Block, settings.GetSecurityOfPort(Ports.PCMCIA));
+                    Assert.Equal(SecurityActions.Block, settings.GetSecurityOfPort(Ports.SD));
+                    // The tab's two Wi-Fi rules (access point and peer to peer links, on every channel), found again on the second save.
+                    Assert.Equal(2, DlpPolicyUtils.GetAllPolicySecurityRules(stored, manager).Count);
+                }
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+            }
+        }
+
+        /// <summary>Opens the policy's tabs, sets the port's action, saves and returns the policy read anew.</summary>
+        private static DlpPolicy SaveTab_(IPolicyManager manager, Ports port, SecurityActions action)
+        {
+            DlpPolicy policy = Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => p.Name == "Sales");
+            SecurityPolicyFormatter formatter = new SecurityPolicyFormatter(policy.GetBody("$$$protector").GetLegacyBody());
+            ResourceManager resources = LocalizationUtils.OpenResource(DlpPolicyWorld.RESOURCE_NAME);
+            Dictionary<PolicyPropertiesContextItems, object> context = new Dictionary<PolicyPropertiesContextItems, object>
+            {
+                { PolicyPropertiesContextItems.DlpPolicy, policy },
+                { PolicyPropertiesContextItems.ResourceManager, resources },
+                { PolicyPropertiesContextItems.PolicyManager, manager },
+                { PolicyPropertiesContextItems.UIPolicyFormatter, formatter },
+                { PolicyPropertiesContextItems.MessagingHandler, new ProtectorMessagesHandler(policy, manager, resources) },
+            };
+            IPolicyPropertyTab[] tabs = new ProtectorPolicyTabsCreator().CreateTabs(context);
+            foreach (IPolicyPropertyTab tab in tabs)
+            {
+                tab.Context = context;
+                tab.Initialize();
+            }
+            formatter.SetSecurityOfPort(port, action);
+
+            // The dialog's save: the tabs' BeforeSave, the protector panel's BeforeSaving (the body
+            // made anew from the tabs' settings text and the body's definitions), the tabs' Save.
+            Assert.All(tabs, tab => Assert.True(tab.BeforeSave()));
+            StringBuilder body = new StringBuilder(formatter.ToString());
+            foreach (PolicyDefinition definition in policy.GetBody("$$$protector").Definitions.Values)
+            {
+                body.Append(definition.ToString());
+            }
+            policy.SetBody("$$$protector", new ProtectorPolicyBody(body.ToString()), ProtectorPolicyBody.Version);
+            foreach (IPolicyPropertyTab tab in tabs)
+            {
+                tab.Context = context;
+                tab.Save();
+            }
+            manager.CommitPolicy(policy, false, true);
+            return Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => p.Name == "Sales");
+        }
+    }
+}
