@@ -29,7 +29,7 @@ using Caltavex.Utils.Services;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Reports
 {
-    public class ReportWindowsManager
+    public class ReportWindowsManager : IReportingErrorHandler
     {
         #region members
 
@@ -882,6 +882,14 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
         private string GenerateInstanceId_()
         {
             return Guid.NewGuid().ToString();
+        }
+
+        /// <summary>
+        /// Shows the error of a report's generation, export or listing that ran in the background.
+        /// </summary>
+        public void ExceptionHandler(Exception ex, ReportWindow curretReport, ReportsWorld.ReportingOperation operation)
+        {
+            ShowErrorMessageBox_(SOperationAbortedException.FromException(ex));
         }
 
         private void ShowErrorMessageBox_(SOperationAbortedException ex)

@@ -37,7 +37,7 @@ using Qios.DevSuite.Components;
 
 namespace Caltavex.Protector.Admin.UI.Worlds.Reports
 {
-    public class ReportsWorld : BaseWorld
+    public class ReportsWorld : BaseWorld, IReportingErrorHandler
     {
         #region Constants
         private abstract class Strings
@@ -505,6 +505,15 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
         #endregion
 
         #region Private Methods
+
+        /// <summary>
+        /// Shows the error of a report operation that ran in the background (the list of reports
+        /// for a new report).
+        /// </summary>
+        public void ExceptionHandler(Exception ex, ReportWindow curretReport, ReportingOperation operation)
+        {
+            ProcessException_(SOperationAbortedException.FromException(ex));
+        }
 
         private void ProcessException_(SOperationAbortedException ex)
         {
@@ -1759,8 +1768,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
 
 
         /// <summary>
-        /// The world itself is passed as the error handler through an "as" cast, so the handler is
-        /// null unless this type implements IReportingErrorHandler.
+        /// The world itself handles the listing's errors.
         /// </summary>
         private void CreateAsyncGetAllOp_(ReportsWorldAllReportsEventHandler callback)
         {

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using System.Xml;
 using Caltavex.Backend.Console.Reporting;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Backend.Server.Events;
@@ -21,6 +22,7 @@ using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.WinOS;
+using Caltavex.Utils.Xml;
 using Xunit;
 
 namespace Caltavex.Tests.Reporting
@@ -48,13 +50,13 @@ namespace Caltavex.Tests.Reporting
         /// Runs the test on the installed schema holding one blocked USB drive and a device logs
         /// query, with the manifest of its configuration and the server's registry.
         /// </summary>
-        private static void Run_(Action<InstalledServerDB, ManifestReportsFactory, long> test)
+        private static void Run_(Action<InstalledServerDB, ManifestReportsFactory, long> test, bool linkFilters = false)
         {
             using (InstalledServerDB db = new InstalledServerDB())
             {
                 db.Execute("INSERT INTO deviceevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, Details, DeviceDescription, Port) " +
                     "VALUES (2, 3, 1, UTC_TIMESTAMP(), 'alice', 'pc1', 'blocked', 'Kingston DataTraveler', 'USB')");
-                DataSourceConfig sources = Caltavex.ServerConfigurationUtils.GetDatasourceConfig();
+                DataSourceConfig sources = linkFilters ? LinkSources_() : Caltavex.ServerConfigurationUtils.GetDatasourceConfig();
                 DBEventReaderDataSource events = new DBEventReaderDataSource(db.Tracer, db.Factory, sources);
                 Query query = Query.Create(DataSource.Types.Device, -2);
                 query.Name = "USB drives";
@@ -82,6 +84,35 @@ namespace Caltavex.Tests.Reporting
                     DIUtils.CloseContainer();
                 }
             }
+        }
+
+        /// <summary>
+        /// The server's data source configuration with the filters the incidents and classification
+        /// reports' log links set (EventId, FileOperation, FileType, FileSize, BuiltinGroup, EventScope,
+        /// Port, Channel, the classification columns) and the link query types File, Configuration,
+        /// EventsTable (as Data) and MetaDataDeviceEV (as Device), which datasourceconfig.xml lacks.
+        /// </summary>
+        private static DataSourceConfig LinkSources_()
+        {
+            XmlDocument doc = XmlUtils.Load(Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants.DatasourceConfigurationFile, false);
+            foreach (string[] link in new[] { new[] { "File", "Data" }, new[] { "Configuration", "Data" }, new[] { "EventsTable", "Data" }, new[] { "MetaDataDeviceEV", "Device" } })
+            {
+                XmlElement copy = (XmlElement)doc.DocumentElement.SelectSingleNode("dataSource[@type='" + link[1] + "']").CloneNode(true);
+                copy.SetAttribute("type", link[0]);
+                doc.DocumentElement.AppendChild(copy);
+            }
+            foreach (XmlElement source in doc.DocumentElement.SelectNodes("dataSource"))
+            {
+                foreach (string column in new[] { "EventId", "FileOperation", "FileType", "BuiltinGroup", "EventScope", "Port", "Channel", "FileSize", "ClassifySuccesses", "ClassifyRemoved", "ClassifyAdded" })
+                {
+                    XmlElement element = (XmlElement)source.SelectSingleNode("column[@name='" + column + "']") ?? (XmlElement)source.AppendChild(doc.CreateElement("column"));
+                    element.SetAttribute("name", column);
+                    XmlElement filter = (XmlElement)element.AppendChild(doc.CreateElement("filter"));
+                    filter.SetAttribute("kind", column == "FileSize" ? "StorageSize" : column.StartsWith("Classify") ? "Text" : "Enumeration");
+                    filter.SetAttribute("column", column);
+                }
+            }
+            return new DataSourceConfig(doc.DocumentElement);
         }
 
         /// <summary>The text of the files of a report zip.</summary>
@@ -116,6 +147,47 @@ namespace Caltavex.Tests.Reporting
                 Assert.Contains("<td", Unzip_(server.ExportReport("1", ReportExportFormats.Excel, "usb")));
                 server.DisposeReport("1");
             });
+        }
+
+        /// <summary>
+        /// Each built-in report of the schema (one per generator of the manifest, as the reports
+        /// world's new report dialog lists them) runs with its own filter and exports PDF and XLS;
+        /// the incidents and classification reports count the agents' file incidents and the users'
+        /// classifications of the log views, and the accuracy report finds its classifications.
+        /// </summary>
+        [Fact]
+        public void EachBuiltinReportRunsOnTheLogViewsAndExports()
+        {
+            Run_((db, manifest, queryId) =>
+            {
+                db.Execute("INSERT INTO computers (Name, DN) VALUES ('pc1', 2)");
+                db.Execute("INSERT INTO dataevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, FileName, FileOperation, FileType, FileSize) VALUES " +
+                    "(111, 1, 26, UTC_TIMESTAMP(), 'alice', 'pc1', 'E:\\budget.xlsx', '1', '5', 204800), (108, 1, 26, UTC_TIMESTAMP(), 'bob', 'pc1', 'E:\\plan.docx', '1', '5', 51200)");
+                db.Execute("INSERT INTO userclassificationevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, UserName, Channel, Added, Removed, `Add`, `Remove`, `Match`, ClassifyIventId) " +
+                    "VALUES (218, 1, 0, UTC_TIMESTAMP(), 'carol', 'pc1', 'carol', 1, '1', '1', 1, 1, 1, 0)");
+                ReportingManagerServer server = new ReportingManagerServer(db.Tracer, new DBReportDataSource(db.Tracer, db.Factory), manifest, db.Factory, "http://localhost/", () => null);
+                ProtectorReport[] builtins = server.GetAllReports().Where(r => !r.IsMutable).ToArray();
+                Assert.Equal(12, builtins.Length);
+                foreach (ProtectorReport report in builtins)
+                {
+                    string dirPath;
+                    Assert.Contains(report.Name, Unzip_(server.GenerateReport(report.GeneratorId, "1", report.Filter, null, null, out dirPath)));
+                    Assert.Contains("Tj", Unzip_(server.ExportReport("1", ReportExportFormats.PDF, "r")));
+                    Assert.Contains("<td", Unzip_(server.ExportReport("1", ReportExportFormats.Excel, "r")));
+                    server.DisposeReport("1");
+                }
+                string html, path;
+                // The containers of the agents' computers (Not In Domain) and no containers (all users).
+                string filter = "<filter><common><containers>{0}</containers><timeFrame type='0' between='False'><last>7,2</last></timeFrame></common><specific/></filter>";
+                html = Unzip_(server.GenerateReport("SecurityIncidentTypesFile", "2", string.Format(filter, "2"), null, null, out path));
+                Assert.Contains("Blocked File Incidents by Type", html);
+                Assert.Contains("200 KB", html);
+                html = Unzip_(server.GenerateReport("SecurityIncidentsFilesUsersWatch", "3", string.Format(filter, "2"), null, null, out path));
+                Assert.Contains("50 KB", html);
+                Assert.Contains("(Not In) Tj", Unzip_(server.ExportReport("3", ReportExportFormats.PDF, "r")));
+                Assert.Contains("carol", Unzip_(server.GenerateReport("ClassifyingUsersActivity", "4", string.Format(filter, ""), null, null, out path)));
+                Assert.Contains("Data Classification Accuracy", Unzip_(server.GenerateReport("DataClassificationAccuracy", "5", string.Format(filter, ""), null, null, out path)));
+            }, true);
         }
 
         [Fact]
@@ -188,7 +260,7 @@ namespace Caltavex.Tests.Reporting
                     Assert.Contains("(Kingston DataTraveler) Tj", File.ReadAllText(pdf));
 
                     ProtectorReport saved = console.SaveReport(report, false, false, null);
-                    Assert.Equal("USB drives", Assert.Single(console.GetAllReports()).Name);
+                    Assert.Contains(console.GetAllReports(), r => r.Name == "USB drives" && r.IsMutable);
                     console.SetReportSchedule(saved.ID, ReportSchedule.GetSchedule(saved.ID, true, DateTime.UtcNow, 1, ScheduledReportsTimeUnits.Days,
                         string.Empty, MailSender.GetSender(), ReportExportFormats.PDF, true, new[] { "admin@example.com" }, "Daily USB",
                         ReportExportFormats.PDF, false, false, false, true));
