@@ -204,6 +204,9 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 			parameterTexts_.Add(OUSearchStatusBar.StatusBarParameters.Computers, Caltavex.Utils.Resources.LocalizationUtils.GetString<OUSearchStatusBar.StatusBarParameters>(OUSearchStatusBar.resourceManager_, OUSearchStatusBar.StatusBarParameters.Computers));
 			parameterTexts_.Add(OUSearchStatusBar.StatusBarParameters.AuthorizedDevices, Caltavex.Utils.Resources.LocalizationUtils.GetString<OUSearchStatusBar.StatusBarParameters>(OUSearchStatusBar.resourceManager_, OUSearchStatusBar.StatusBarParameters.AuthorizedDevices));
 			parameterTexts_.Add(OUSearchStatusBar.StatusBarParameters.UnauthorizedDevices, Caltavex.Utils.Resources.LocalizationUtils.GetString<OUSearchStatusBar.StatusBarParameters>(OUSearchStatusBar.resourceManager_, OUSearchStatusBar.StatusBarParameters.UnauthorizedDevices));
+			// The panels the clients world adds (Hosts, Devices, the hard-disk encryption counts).
+			foreach (StatusBarParameters added in new[] { StatusBarParameters.Hosts, StatusBarParameters.Devices, StatusBarParameters.HDEnc_ImagedHD, StatusBarParameters.HDEnc_NonImagedHD })
+				parameterTexts_.Add(added, Caltavex.Utils.Resources.LocalizationUtils.GetString<OUSearchStatusBar.StatusBarParameters>(resourceManager_, added));
 
 			Assembly assembly = Assembly.GetExecutingAssembly();
 			string nameSpace = typeof(OUSearchStatusBar).Namespace;
@@ -226,6 +229,8 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 			parameterImages_.Add(OUSearchStatusBar.StatusBarParameters.Computers, computer);
 			parameterImages_.Add(OUSearchStatusBar.StatusBarParameters.AuthorizedDevices, mobile);
 			parameterImages_.Add(OUSearchStatusBar.StatusBarParameters.UnauthorizedDevices, mobile);
+			parameterImages_.Add(StatusBarParameters.Hosts, computer);
+			parameterImages_.Add(StatusBarParameters.Devices, mobile);
 		}
 
 		private readonly Color StatusbarBorderColor = Color.FromArgb(192, 192, 192);

@@ -1,5 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using System.Windows.Forms;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Common.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain;
@@ -12,7 +18,8 @@ namespace Caltavex.Tests.Worlds
 {
     /// <summary>
     /// The clients world shows the organization of a new server (its built-in containers) in its
-    /// tree, and the computers of the checked containers in its grid.
+    /// tree, and the computers of the checked containers in its grid; its virtual OUs are made,
+    /// renamed and deleted on the server.
     /// </summary>
     public class ClientsWorldTests
     {
@@ -40,6 +47,95 @@ namespace Caltavex.Tests.Worlds
                 DataTable hosts = domain.GetAllExtendedHostsInfo(new DnPkHostInfoSearchOptions(new uint[] { 2 }, SearchByType.All, HostSearchType.Computers), 501);
                 Assert.Equal(1, hosts.Rows.Count);
                 Assert.Equal("LAPTOP-7", hosts.Rows[0]["HostName"]);
+            }
+        }
+
+        /// <summary>
+        /// A machine as its registration leaves it (no OS, status or licence reported yet) is
+        /// listed by the grid of the checked tree, a computer not yet served.
+        /// </summary>
+        [Fact]
+        public void TheGridListsARegisteredMachineOfTheCheckedTree()
+        {
+            using (InstalledServerDB server = new InstalledServerDB())
+            {
+                server.Execute("INSERT INTO computers (Name, DN, ClientId, AuthenticationStatus) VALUES ('PC-01', 2, 'PC-01', 4)");
+                DBDomainManagerDataSource domain = new DBDomainManagerDataSource(server.Tracer, server.Factory);
+                IDomainManager manager = (IDomainManager)new DomainManager_(domain).GetTransparentProxy();
+                using (ExtendedDomainTreeControl tree = new ExtendedDomainTreeControl())
+                using (DomainGrid grid = new DomainGrid())
+                {
+                    tree.Initialize(new DomainTreeLogic(manager, false), true);
+                    grid.Tree = tree;
+                    grid.DomainManager = manager;
+                    grid.Reload();
+                    // The grid queries on a pool thread and fills itself on the window's thread.
+                    for (int i = 0; i < 100 && grid.DataRows.Count == 0; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(100);
+                    }
+
+                    Assert.Equal(1, grid.DataRows.Count);
+                    Assert.Equal("PC-01", grid.DataRows[0].Cells["HostName"].Value);
+                    Assert.Equal((int)DomainGrid.AgentCombinedStatuses.NotServed, grid.DataRows[0].Cells["Status"].Value);
+                    Assert.Equal((int)HardwareTypes.Computer, grid.DataRows[0].Cells["HardwareType"].Value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A virtual OU made on the server comes back in the organization as a virtual OU (what the
+        /// world's menu offers rename and delete for), under its new name once renamed, and is gone
+        /// once deleted.
+        /// </summary>
+        [Fact]
+        public void AVirtualOUIsCreatedRenamedAndDeleted()
+        {
+            using (InstalledServerDB server = new InstalledServerDB())
+            {
+                DBDomainManagerDataSource domain = new DBDomainManagerDataSource(server.Tracer, server.Factory);
+                uint id = domain.CreateVirtualOU("Sales").Id;
+                domain.RenameVirtualOU(id, "Sales EMEA");
+
+                DirectoryObject unit = Organization_(domain).Single(o => o.Id == id);
+                Assert.True(unit.IsVirtualOU);
+                Assert.Equal("Sales EMEA", unit.Name);
+
+                domain.DeleteVirtualOUs(new[] { id });
+                Assert.DoesNotContain(Organization_(domain), o => o.Id == id);
+            }
+        }
+
+        private static DirectoryObject[] Organization_(DBDomainManagerDataSource domain)
+        {
+            return domain.GetOrganizationHierarchy(new uint[0], new Dictionary<LevelType, bool>
+                { { LevelType.VirtualOUs, true }, { LevelType.DomainVirtualOUs, true }, { LevelType.Mobile, true } });
+        }
+
+        /// <summary>The console's domain manager, answered by the server's data source as its domain manager does.</summary>
+        private class DomainManager_ : RealProxy
+        {
+            private readonly DBDomainManagerDataSource domain_;
+
+            public DomainManager_(DBDomainManagerDataSource domain) : base(typeof(IDomainManager))
+            {
+                domain_ = domain;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                switch (call.MethodName)
+                {
+                    case "GetOrganizationHierarchy":
+                        return new ReturnMessage(Organization_(domain_), new object[] { call.Args[0], new uint[0] }, 2, call.LogicalCallContext, call);
+                    case "GetAllExtendedHosts":
+                        return new ReturnMessage(domain_.GetAllExtendedHostsInfo((DnPkHostInfoSearchOptions)call.Args[0], 501),
+                            new object[] { call.Args[0], 500 }, 2, call.LogicalCallContext, call);
+                    default:
+                        throw new NotSupportedException(call.MethodName);
+                }
             }
         }
     }

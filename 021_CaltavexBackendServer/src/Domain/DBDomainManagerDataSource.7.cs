@@ -122,7 +122,8 @@ namespace Caltavex.Backend.Server.Domain
 											builder_.ColumnExpression(builder_.Value(null), "DiscoveryScanRevision"),
 											builder_.ColumnExpression(builder_.Value(null), "DiscoveryDateOfLastScan"),
 											builder_.ColumnExpression (builder_.Value (null), "SettingsEffectivePolicyName"),
-											builder_.ColumnExpression (builder_.Value (null), "SettingsMachinePolicyName")
+											builder_.ColumnExpression (builder_.Value (null), "SettingsMachinePolicyName"),
+											builder_.ColumnName("AuthenticationStatus"), builder_.ColumnName("EndpointStatus")
 											},
 					new IFromClause [] 	{builder_.FromClause (Tables.mobiledevices.ToString()), builder_.FromClause (Tables.containers.ToString())}, 
 					p, null, null, 
@@ -237,7 +238,8 @@ namespace Caltavex.Backend.Server.Domain
 											builder_.ColumnName("DiscoveryScanRevision"),
 											builder_.ColumnName("DiscoveryDateOfLastScan"),
 											builder_.ColumnName ("SettingsEffectivePolicyName"),
-											builder_.ColumnName ("SettingsMachinePolicyName")},
+											builder_.ColumnName ("SettingsMachinePolicyName"),
+											builder_.ColumnName("AuthenticationStatus"), builder_.ColumnName("EndpointStatus")},
 											
 					new IFromClause [] 	{builder_.FromClause (Tables.computers.ToString()), builder_.FromClause (Tables.containers.ToString())}, 
 					whereComputers, null, null, 
@@ -301,7 +303,8 @@ namespace Caltavex.Backend.Server.Domain
 											builder_.ColumnExpression(builder_.Value(null), "DiscoveryScanRevision"),
 											builder_.ColumnExpression(builder_.Value(null), "DiscoveryDateOfLastScan"),
 											builder_.ColumnExpression (builder_.Value (null), "SettingsEffectivePolicyName"),
-											builder_.ColumnExpression (builder_.Value (null), "SettingsMachinePolicyName")
+											builder_.ColumnExpression (builder_.Value (null), "SettingsMachinePolicyName"),
+											builder_.ColumnName("AuthenticationStatus"), builder_.ColumnName("EndpointStatus")
 											},
 					new IFromClause [] 	{builder_.FromClause (Tables.mobiledevices.ToString()), builder_.FromClause (Tables.containers.ToString())}, 
 					whereMobiles, null, null, 
@@ -376,7 +379,8 @@ namespace Caltavex.Backend.Server.Domain
 											builder_.ColumnName("DiscoveryScanRevision"),
 											builder_.ColumnName("DiscoveryDateOfLastScan"),
 											builder_.ColumnName ("SettingsEffectivePolicyName"),
-											builder_.ColumnName ("SettingsMachinePolicyName")
+											builder_.ColumnName ("SettingsMachinePolicyName"),
+											builder_.ColumnName("AuthenticationStatus"), builder_.ColumnName("EndpointStatus")
 											},
 											
 					new IFromClause [] 	{builder_.FromClause (Tables.computers.ToString()), builder_.FromClause (Tables.containers.ToString())}, 

@@ -29,7 +29,7 @@ namespace Caltavex.Common.Domain
             Mobile = 1 << 11,
             InetOrgPerson = 1 << 12,
             SecGroup = 1 << 13,
-            ADVirtualOU = 1 << 14,
+            VIRTUAL_OU = 1 << 14,
             DomainPartition = 1 << 15,
             DefaultNamingContext = 1 << 16,
             Configuration = 1 << 17,
@@ -57,7 +57,9 @@ namespace Caltavex.Common.Domain
             ORGANIZATIONAL_UNIT = OrganizationalUnit,
             UserGroup = Group,
             Groups = Group,
-            VIRTUAL_OU = ADVirtualOU,
+            // The server stores a virtual OU as an organizational unit marked IsVirtual, the one
+            // kind of container it reads that mark back for.
+            ADVirtualOU = OrganizationalUnit,
             ET_DIRECTORY_OBJECT_USER = User,
             ET_DIRECTORY_OBJECT_COMPUTER = Computer,
             ET_DIRECTORY_OBJECT_GROUP = Group,

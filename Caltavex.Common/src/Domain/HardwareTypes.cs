@@ -1,13 +1,14 @@
 namespace Caltavex.Common.Domain
 {
-    /// <summary>The kinds of host.</summary>
+    /// <summary>The kinds of host: the server's host queries and the agents' session headers give
+    /// 0 for a computer and 1 for a mobile device.</summary>
     public enum HardwareTypes
     {
-        Unknown = 0,
-        Computer = 1,
-        Device = 2,
-        Mobile = 3,
+        Computer = 0,
+        Device = 1,
+        Mobile = Device,
         Host = Computer,
+        Unknown = 2,
         All = 4
     }
 }
