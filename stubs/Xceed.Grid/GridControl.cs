@@ -584,7 +584,8 @@ namespace Xceed.Grid
                 if (cell.ParentColumn != null && row.boundRow_.Table.Columns.Contains(cell.ParentColumn.FieldName))
                 {
                     object v = row.boundRow_[cell.ParentColumn.FieldName];
-                    cell.SetValueSilently(v is DBNull ? null : v);
+                    // A bound cell keeps the table's DBNull: the callers read Value.ToString() of a column left empty.
+                    cell.SetValueSilently(v);
                 }
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Security.Cryptography;
 using System.Threading;
@@ -14,6 +15,7 @@ using Caltavex.Common;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Tests.Server;
+using Caltavex.Utils;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DB.SQLite;
@@ -25,7 +27,8 @@ namespace Caltavex.Tests.Web
 {
     /// <summary>
     /// An agent's logged event, in the session its dispatcher writes with the server's events key,
-    /// submitted to the event sink web service of CaltavexClient, lands in the server's log table;
+    /// submitted to the event sink web service of CaltavexClient, lands in the server's log table and
+    /// updates the client's record;
     /// data that is no session is refused as not worth resending.
     /// </summary>
     public class EventSinkWebServiceTests
@@ -35,6 +38,7 @@ namespace Caltavex.Tests.Web
         {
             using (ManagementServerHost host = new ManagementServerHost())
             {
+                ServerDB.Open("INSERT INTO computers (Name, DN, ClientId, AuthenticationStatus) VALUES ('LAPTOP-9', 2, 'LAPTOP-9', 4)").Dispose();
                 host.Run(() =>
                 {
                     EventSinkWebService service = new EventSinkWebService();
@@ -47,6 +51,10 @@ namespace Caltavex.Tests.Web
                 {
                     DBManager db = factory.AcquireConnectedDBManager();
                     Assert.Equal(1L, Convert.ToInt64(db.Execute("SELECT COUNT(*) FROM adminevents WHERE User = 'alice' AND EventId = " + (int)Event.Ids.AdminUserLogon).Rows[0][0]));
+                    // The client's record takes the session's version and OS (what the clients world shows).
+                    DataRow client = db.Execute("SELECT SoftwareVersion, OSName FROM computers WHERE Name = 'LAPTOP-9'").Rows[0];
+                    Assert.Equal("3.4", client["SoftwareVersion"]);
+                    Assert.Equal((int)OSNames.Windows7, Convert.ToInt32(client["OSName"]));
                     factory.ReleaseDBManager(db);
                 }
             }
@@ -87,7 +95,7 @@ namespace Caltavex.Tests.Web
             info.ProcessingChainConf = new Dictionary<string, object> { { "tracer", tracer } };
             info.SlgHeaderInfo = new Hashtable { { Event.Attributes.HeaderClientHost, "LAPTOP-9" }, { Event.Attributes.HeaderClientId, "LAPTOP-9" },
                 { Event.Attributes.HeaderAgentType, "2" }, { Event.Attributes.HeaderClientVersion, "3.4" }, { Event.Attributes.HeaderClientBuildNumber, "9726" },
-                { Event.Attributes.HeaderOSName, 0 }, { Event.Attributes.HeaderOSServicePack, 0 }, { Event.Attributes.HeaderHardwareType, 0 } };
+                { Event.Attributes.HeaderOSName, (int)OSNames.Windows7 }, { Event.Attributes.HeaderOSServicePack, 0 }, { Event.Attributes.HeaderHardwareType, 0 } };
             info.EventSessionEncryptor = new EventSessionEncryptor(
                 ssl.OpenKey(EncryptionKeyIndexes.EventsPublicKey, ClientConstants.SSLEncryptionAlgorithms.SSL_EA_RSA2048), tracer);
             EventDispatcher dispatcher = new EventDispatcher(tracer, new DBDataRepository(new PooledDBManagerFactory(
