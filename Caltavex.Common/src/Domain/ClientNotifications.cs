@@ -17,10 +17,12 @@ namespace Caltavex.Common.Domain
         SetPolicyServer,
         UpdateGPO,
         UpdateReg,
-        CollectLogs,
-        UpdatePolicyNoWait,
-        GetOTP,
-        DiscoveryRescan,
+        // The clients world's names of the notifications the task dialog and the agents know by the
+        // older ones.
+        CollectLogs = GET_LOG,
+        UpdatePolicyNoWait = UPDATE_POLICY,
+        GetOTP = INITIATE_OTP_CONN,
+        DiscoveryRescan = 17,
         eCollectLogsRequest,
         eCollectLogsRequestPC,
         ePolicyUpdateRequest,
