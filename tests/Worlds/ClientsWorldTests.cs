@@ -12,6 +12,7 @@ using Caltavex.Protector.Admin.UI.Controls.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 using Caltavex.Tests.Admin;
 using Caltavex.Tests.Host;
+using Caltavex.Utils.Exceptions.DB;
 using Xunit;
 
 namespace Caltavex.Tests.Worlds
@@ -87,7 +88,7 @@ namespace Caltavex.Tests.Worlds
         /// <summary>
         /// A virtual OU made on the server comes back in the organization as a virtual OU (what the
         /// world's menu offers rename and delete for), under its new name once renamed, and is gone
-        /// once deleted.
+        /// once deleted; a name taken is refused.
         /// </summary>
         [Fact]
         public void AVirtualOUIsCreatedRenamedAndDeleted()
@@ -101,6 +102,8 @@ namespace Caltavex.Tests.Worlds
                 DirectoryObject unit = Organization_(domain).Single(o => o.Id == id);
                 Assert.True(unit.IsVirtualOU);
                 Assert.Equal("Sales EMEA", unit.Name);
+                // A second one of the same name is refused as a duplicate (the world asks for another name).
+                Assert.ThrowsAny<DBExceptionDuplicateKey>(() => domain.CreateVirtualOU("Sales EMEA"));
 
                 domain.DeleteVirtualOUs(new[] { id });
                 Assert.DoesNotContain(Organization_(domain), o => o.Id == id);
