@@ -356,6 +356,18 @@ namespace Xceed.Grid
             {
                 return;
             }
+            if (value_ is bool)
+            {
+                // A Boolean value without a viewer shows as a check box, the grid's viewer of Boolean columns.
+                Rectangle r = e.ClientRectangle;
+                int size = Math.Min(13, Math.Min(r.Width, r.Height) - 2);
+                if (size > 0)
+                {
+                    ControlPaint.DrawCheckBox(e.Graphics, r.Left + (r.Width - size) / 2, r.Top + (r.Height - size) / 2, size, size,
+                        ButtonState.Flat | ((bool)value_ ? ButtonState.Checked : ButtonState.Normal));
+                }
+                return;
+            }
             Image image = value_ as Image;
             PaintText(e, image != null ? string.Empty : GetDisplayText(), image);
         }
