@@ -128,6 +128,7 @@ namespace Syncfusion.Windows.Forms.Tools
         private bool showCheckBoxes_;
         private bool propagating_;
         private Keys lastKey_;
+        private TreeNodeAdv keptSelection_;
 
         /// <summary>
         /// Creates an empty tree.
@@ -169,11 +170,19 @@ namespace Syncfusion.Windows.Forms.Tools
             get { return root_.Nodes; }
         }
 
-        /// <summary>The node with the focus; setting it selects that node alone.</summary>
+        /// <summary>The node with the focus; setting it selects that node alone. It stays once the
+        /// tree's window is gone (a closed dialog's), as the library's tree keeps it.</summary>
         public new TreeNodeAdv SelectedNode
         {
-            get { return base.SelectedNode as TreeNodeAdv; }
-            set { base.SelectedNode = value; }
+            get { return IsHandleCreated || keptSelection_ == null ? base.SelectedNode as TreeNodeAdv : keptSelection_; }
+            set { keptSelection_ = null; base.SelectedNode = value; }
+        }
+
+        /// <summary>Keeps the selected node, which Mono's tree view forgets with its window.</summary>
+        protected override void OnHandleDestroyed(EventArgs e)
+        {
+            keptSelection_ = base.SelectedNode as TreeNodeAdv;
+            base.OnHandleDestroyed(e);
         }
 
         /// <summary>Every selected node.</summary>
