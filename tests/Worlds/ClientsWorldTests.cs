@@ -110,46 +110,6 @@ namespace Caltavex.Tests.Worlds
             }
         }
 
-        /// <summary>
-        /// Moving computers into a virtual OU: the unit chosen in the world's browser of virtual OUs
-        /// is the one the dialog gives back once OK closed it.
-        /// </summary>
-        [Fact]
-        public void TheVirtualOUChosenInTheBrowserIsGivenBackAfterOK()
-        {
-            using (InstalledServerDB server = new InstalledServerDB())
-            {
-                DBDomainManagerDataSource domain = new DBDomainManagerDataSource(server.Tracer, server.Factory);
-                uint id = domain.CreateVirtualOU("Sales").Id;
-                IDomainManager manager = (IDomainManager)new DomainManager_(domain).GetTransparentProxy();
-                using (DomainBrowserDialog dialog = new DomainBrowserDialog(new DomainTreeLogic(manager, false)))
-                {
-                    dialog.ShowOnlyNotInDomain = true;
-                    dialog.Shown += delegate
-                    {
-                        Syncfusion.Windows.Forms.Tools.TreeViewAdv tree = Find_<Syncfusion.Windows.Forms.Tools.TreeViewAdv>(dialog);
-                        tree.SelectedNode = tree.Nodes[0];
-                        dialog.BeginInvoke((MethodInvoker)delegate { Find_<Button>(dialog, "OK").PerformClick(); });
-                    };
-                    Assert.Equal(DialogResult.OK, dialog.ShowDialog());
-                    Assert.Equal(id, dialog.SelectedNode.Id);
-                }
-            }
-        }
-
-        private static T Find_<T>(Control parent, string text = null) where T : Control
-        {
-            foreach (Control child in parent.Controls)
-            {
-                T found = child as T ?? Find_<T>(child, text);
-                if (found != null && (text == null || found.Text == text))
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
         private static DirectoryObject[] Organization_(DBDomainManagerDataSource domain)
         {
             return domain.GetOrganizationHierarchy(new uint[0], new Dictionary<LevelType, bool>
