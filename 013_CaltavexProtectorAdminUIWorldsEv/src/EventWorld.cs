@@ -726,7 +726,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 				// DateTime.Parse throws on a missing or malformed timestamp, and nothing here
 				// catches it.
 				DateTime dateTime = DateTime.Parse(queryData[QueryData.Fields.TIMESTAMP]);
-				TimeFilter timeFilter = (TimeFilter)query.Body[ClientEventsProperties.TIME.ToString()];
+				TimeFilter timeFilter = (TimeFilter)query.Body[ClientEventsProperties.EventTimeGMT.ToString()];
 				timeFilter.Enabled = true;
 				timeFilter.Modifier = TimeFilter.Modifiers.ON;
 				//The times displayed and asked for the user are in local time zone

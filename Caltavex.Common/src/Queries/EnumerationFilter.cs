@@ -7,8 +7,8 @@ namespace Caltavex.Common.Queries
 {
     /// <summary>
     /// Keeps rows whose column holds one of the chosen values of an enumeration. Include and
-    /// Exclude narrow the values offered: when Include has values only they are offered, and the
-    /// values in Exclude never are.
+    /// Exclude narrow the values offered: when Include is set only its values are offered, and the
+    /// values in Exclude never are; null when not set.
     /// </summary>
     [Serializable]
     public class EnumerationFilter : QueryFilter
@@ -24,10 +24,10 @@ namespace Caltavex.Common.Queries
         /// <summary>The values chosen.</summary>
         public ICollection<long> Values { get; set; }
 
-        /// <summary>The only values offered (all when empty).</summary>
+        /// <summary>The only values offered (all when null).</summary>
         public ICollection<long> Include { get; set; }
 
-        /// <summary>The values never offered.</summary>
+        /// <summary>The values never offered (none when null).</summary>
         public ICollection<long> Exclude { get; set; }
 
         /// <summary>The enumeration type of the column, by assembly-qualified name.</summary>
@@ -46,7 +46,7 @@ namespace Caltavex.Common.Queries
             base.Initialize(node);
             XmlElement element = (XmlElement)node;
             ColumnTypeName = element.GetAttribute("columnType");
-            Values = Read_(element, "values");
+            Values = Read_(element, "values") ?? new List<long>();
             Include = Read_(element, "include");
             Exclude = Read_(element, "exclude");
         }
@@ -70,8 +70,13 @@ namespace Caltavex.Common.Queries
             return builder.BinaryPred(BinOperators.In, builder.ColumnName(ColumnName), builder.Set(new List<long>(Values)));
         }
 
+        /// <summary>The values of a list attribute; null when it has none (a list not set).</summary>
         private static List<long> Read_(XmlElement element, string name)
         {
+            if (element.GetAttribute(name).Length == 0)
+            {
+                return null;
+            }
             List<long> values = new List<long>();
             foreach (string value in element.GetAttribute(name).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {

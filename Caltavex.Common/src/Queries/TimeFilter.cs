@@ -100,12 +100,12 @@ namespace Caltavex.Common.Queries
             Modifier = (Modifiers)Enum.Parse(typeof(Modifiers), element.GetAttribute("modifier"));
             RecentValue = decimal.Parse(element.GetAttribute("recentValue"), CultureInfo.InvariantCulture);
             RecentValueUnits = (Units)Enum.Parse(typeof(Units), element.GetAttribute("recentUnits"));
-            RangeFromTime = ReadTime_(element, "rangeFrom");
-            RangeToTime = ReadTime_(element, "rangeTo");
+            RangeFromTime = ReadTime_(element, "rangeFrom", RangeFromTime);
+            RangeToTime = ReadTime_(element, "rangeTo", RangeToTime);
             UseRangeToSection = element.GetAttribute("useRangeTo") == bool.TrueString;
             UseBetweenSection = element.GetAttribute("useBetween") == bool.TrueString;
-            BetweenFromTime = ReadTime_(element, "betweenFrom");
-            BetweenToTime = ReadTime_(element, "betweenTo");
+            BetweenFromTime = ReadTime_(element, "betweenFrom", BetweenFromTime);
+            BetweenToTime = ReadTime_(element, "betweenTo", BetweenToTime);
         }
 
         /// <inheritdoc/>
@@ -142,9 +142,11 @@ namespace Caltavex.Common.Queries
             return predicate;
         }
 
-        private static DateTime ReadTime_(XmlElement element, string name)
+        /// <summary>Reads a time attribute; the default when absent (a data source's filter gives no times).</summary>
+        private static DateTime ReadTime_(XmlElement element, string name, DateTime defaultValue)
         {
-            return DateTime.Parse(element.GetAttribute(name), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            string value = element.GetAttribute(name);
+            return value.Length == 0 ? defaultValue : DateTime.Parse(value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
         }
     }
 }
