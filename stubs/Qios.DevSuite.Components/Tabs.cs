@@ -339,8 +339,8 @@ namespace Qios.DevSuite.Components
             }
             if (activePage_ == null && pages.Count > 0)
             {
-                activePage_ = pages[0];
-                activePage_.RaiseActivated();
+                // The first page becomes active as any other: its handlers learn of it.
+                ActivateTabPage(pages[0]);
             }
             TabStripTop.buttons_.Clear();
             List<QTabPage> withButtons = pages.FindAll(p => p.ButtonVisible);
