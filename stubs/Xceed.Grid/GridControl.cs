@@ -584,7 +584,7 @@ namespace Xceed.Grid
                 if (cell.ParentColumn != null && row.boundRow_.Table.Columns.Contains(cell.ParentColumn.FieldName))
                 {
                     object v = row.boundRow_[cell.ParentColumn.FieldName];
-                    cell.SetValueSilently(v is DBNull ? null : v);
+                    cell.SetValueSilently(v);
                 }
             }
         }
