@@ -70,6 +70,12 @@ namespace Caltavex.Protector.Admin.App.WinForm
 
     private const string BROWSE_LOGS_FILE_NAME = @"/CaltavexLogsBrowse.xml";
 
+    // Under Mono named mutexes and events stay within their process: there the running console's
+    // process id in a lock file stands for the mutex, and a signal file beside the query file for the event.
+    private static readonly bool processLocalHandles_ = Type.GetType("Mono.Runtime") != null;
+    private const string CONSOLE_LOCK_FILE_NAME = @"/CaltavexManagementConsole.lock";
+    private const string BROWSE_LOGS_SIGNAL_FILE_NAME = BROWSE_LOGS_FILE_NAME + ".set";
+
     // Static fields
     private static Image waitFormBackground_;
     private static Tracer tracer_;
@@ -110,6 +116,10 @@ namespace Caltavex.Protector.Admin.App.WinForm
         // to create it; the browseLogs command relies on this to tell whether a console is already
         // running.
         Mutex mutex = new Mutex(true, CONSOLE_MUTEX_NAME, out firstRun);
+        if (processLocalHandles_)
+        {
+          firstRun = TakeConsoleLock_();
+        }
 
         // Must come before any other tracer use, since it replaces a tracer after some parts were
         // already set up.
@@ -246,17 +256,50 @@ namespace Caltavex.Protector.Admin.App.WinForm
       SerializeQueryData_(queryData_);
       EventWaitHandle handle = new EventWaitHandle(false, EventResetMode.AutoReset, CONSOLE_EVENT_NAME);
       handle.Set();
+      if (processLocalHandles_)
+      {
+        File.WriteAllText(Path.GetTempPath() + BROWSE_LOGS_SIGNAL_FILE_NAME, string.Empty);
+      }
+    }
+
+    /// <summary>
+    /// Takes the console's lock file unless it names a live process: true when this process holds it.
+    /// </summary>
+    private static bool TakeConsoleLock_()
+    {
+      string lockFile = Path.GetTempPath() + CONSOLE_LOCK_FILE_NAME;
+      try
+      {
+        if (!Process.GetProcessById(int.Parse(File.ReadAllText(lockFile))).HasExited)
+        {
+          return false;
+        }
+      }
+      catch (Exception e) when (e is IOException || e is FormatException || e is ArgumentException)
+      {
+        // No lock file, or its process is gone.
+      }
+      File.WriteAllText(lockFile, Process.GetCurrentProcess().Id.ToString());
+      return true;
     }
 
     private static void WaitForBrowseLogs_()
     {
       EventWaitHandle handle = new EventWaitHandle(false, EventResetMode.AutoReset, CONSOLE_EVENT_NAME);
+      string signalFile = Path.GetTempPath() + BROWSE_LOGS_SIGNAL_FILE_NAME;
+      // A signal no console took is dropped, as the event ends with the last process holding it.
+      File.Delete(signalFile);
       // This loop runs on its own thread and ends only when Main's finally sets stopThreads_.
       while (!stopThreads_)
       {
         // The 5 second timeout lets the loop notice stopThreads_ within about 5 seconds after Main
         // finishes; without it the thread would block until the next signal.
         bool wait = handle.WaitOne(5000, false);
+        if (processLocalHandles_ && File.Exists(signalFile))
+        {
+          File.Delete(signalFile);
+          wait = true;
+        }
         if (wait)
         {
           Caltavex.Common.Events.QueryData data = DeserializeQueryData_();
