@@ -346,17 +346,16 @@ namespace Qios.DevSuite.Components
             List<QTabPage> withButtons = pages.FindAll(p => p.ButtonVisible);
             int strip = StripHeight_(withButtons.Count > 0);
             int x = 2 + (TabStripTopConfiguration.ButtonAreaMargin != null ? TabStripTopConfiguration.ButtonAreaMargin.Left : 0);
-            using (Graphics g = CreateGraphics())
+            // Measured without the control's graphics, which would create its window (and its
+            // children's) while the page is still being built.
+            foreach (QTabPage page in withButtons)
             {
-                foreach (QTabPage page in withButtons)
-                {
-                    int w = TextRenderer.MeasureText(g, page.Text ?? string.Empty, Font).Width + 16 + (page.Icon != null ? 18 : 0);
-                    Size max = page.ButtonConfiguration.MaximumSize, min = TabStripTopConfiguration.ButtonConfiguration.MinimumSize;
-                    if (max.Width > 0) { w = Math.Min(w, max.Width); }
-                    if (min.Width > 0) { w = Math.Max(w, min.Width); }
-                    TabStripTop.buttons_.Add(new QTabButton(page, new Rectangle(x, 2, w, strip - 2), page == activePage_));
-                    x += w + Math.Max(0, TabStripTopConfiguration.ButtonSpacing);
-                }
+                int w = TextRenderer.MeasureText(page.Text ?? string.Empty, Font).Width + 16 + (page.Icon != null ? 18 : 0);
+                Size max = page.ButtonConfiguration.MaximumSize, min = TabStripTopConfiguration.ButtonConfiguration.MinimumSize;
+                if (max.Width > 0) { w = Math.Min(w, max.Width); }
+                if (min.Width > 0) { w = Math.Max(w, min.Width); }
+                TabStripTop.buttons_.Add(new QTabButton(page, new Rectangle(x, 2, w, strip - 2), page == activePage_));
+                x += w + Math.Max(0, TabStripTopConfiguration.ButtonSpacing);
             }
             bool closable = TabStripTopConfiguration.CloseButtonVisible || TabStripTop.NavigationArea.CloseButtonVisible;
             closeBounds_ = closable && activePage_ != null && strip > 0
