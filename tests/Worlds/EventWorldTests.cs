@@ -11,6 +11,7 @@ using System.Security.Principal;
 using System.Xml;
 using Caltavex.Backend.Console.Common;
 using Caltavex.Backend.Console.Events;
+using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
 using Caltavex.Common.Login;
 using Caltavex.Common.Queries;
@@ -105,7 +106,10 @@ namespace Caltavex.Tests.Worlds
             {
                 BasicServiceRegistry registry = new BasicServiceRegistry();
                 registry.RegisterService<ILicensingInfo>((ILicensingInfo)new Licence_().GetTransparentProxy());
-                registry.RegisterService(new DomainTreeLogic(null, true));
+                // The world's first window is built as its page becomes active: its domain tree waits for an organization.
+                DirectoryObject root = DirectoryObject.ExistingObject(DirectoryObject.ObjectType.Root, 1);
+                root.Name = "corp";
+                registry.RegisterService(new DomainTreeLogic((IDomainManager)new Admin.DomainTreeTests.DomainManager_(new[] { root }).GetTransparentProxy(), true));
                 File.WriteAllText(Path.Combine(brand, "vendors.xml"), "<Vendors/>");
                 registry.RegisterService(new XmlVendorMapper(Path.Combine(brand, "vendors.xml")));
                 DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", registry);
@@ -124,7 +128,7 @@ namespace Caltavex.Tests.Worlds
                 xml.LoadXml("<worlds><world type='Caltavex.Protector.Admin.UI.Worlds.Events.EventWorld, Admin.UI.Worlds.Event'>"
                     + "<windowConfig dataSourceType='DATA' fetchFullEventOnClick='true'/></world></worlds>");
                 EventWorld world = (EventWorld)new WorldsManager(new XmlWorldsConfiguration(xml)).GetWorlds(new LicensingInfo())["EventsWorld"];
-                Assert.Single(world.PagesControl);
+                Assert.True(Assert.Single(world.PagesControl).Value.Active);
 
                 SortedList recent = new EventWorldFeaturesInvoker().GetRecentlyViewedQueries();
 
