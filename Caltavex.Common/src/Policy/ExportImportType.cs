@@ -10,9 +10,11 @@ namespace Caltavex.Common.Policy
         Policy = 1,
         DefinitionItems = 2,
         ClassificationRule = 3,
-        Classification = 4,
+        /// <summary>A classification file (.scl), as the classification panel exports it.</summary>
+        Classification = 6,
         SPL = 5,
         SCL = 6,
-        Zip = 7
+        /// <summary>A policy file (.spl, a zip), as the policy panels export it.</summary>
+        Zip = 5
     }
 }
