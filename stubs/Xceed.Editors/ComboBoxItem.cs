@@ -300,6 +300,12 @@ namespace Xceed.Editors
         public void Add(ComboBoxItem item)
         {
             object[] values = item.Values;
+            // As the library, an item with more values than there are columns adds the columns
+            // its values need (Column1, Column2...).
+            for (int i = owner_.Columns.Count; i < values.Length; i++)
+            {
+                owner_.Columns.Add(new ColumnInfo("Column" + (i + 1), values[i] == null ? typeof(object) : values[i].GetType()));
+            }
             DataRow row = Rows_.AddNew();
             for (int i = 0; i < values.Length && i < row.Cells.Count; i++)
             {

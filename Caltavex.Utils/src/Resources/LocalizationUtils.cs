@@ -225,14 +225,15 @@ namespace Caltavex.Utils.Resources
         /// <summary>
         /// Returns the string of the key in the given culture, formatted with the arguments. A
         /// missing key throws Errors.ResourceNotFound when <paramref name="mustExist"/> is true
-        /// and otherwise reads as the key.
+        /// and otherwise reads as the key. Without a resource manager (a designer property set
+        /// before the control's Init gives it one) every key is missing.
         /// </summary>
         public static string GetString(ResourceManager resourceManager, CultureInfo culture, bool mustExist, string key, params object[] args)
         {
             string text = null;
             try
             {
-                text = resourceManager.GetString(key, culture);
+                text = resourceManager == null ? null : resourceManager.GetString(key, culture);
             }
             catch (MissingManifestResourceException)
             {
