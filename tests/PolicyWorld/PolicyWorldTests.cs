@@ -28,7 +28,8 @@ namespace Caltavex.Tests.PolicyWorld
     /// The policy world as the console loads it: only licensed panels open, and a panel lists the
     /// policies of its feature. The device reader of the Add-Members wizard groups a device list;
     /// a channel's e-mail settings keep a whitelist of attachment types; the file size rule
-    /// editor stores its bounds in bytes.
+    /// editor stores its bounds in bytes; a new classification opens its editor; the order dialog
+    /// commits the priorities it swapped.
     /// </summary>
     public class PolicyWorldTests
     {
@@ -95,6 +96,71 @@ namespace Caltavex.Tests.PolicyWorld
             {
                 DIUtils.CloseContainer();
             }
+        }
+
+        [Fact]
+        public void NewClassificationOpensWithTheNoneSensitivityFirst()
+        {
+            DIUtils.InitializeContainer();
+            try
+            {
+                DlpPolicy settings = DlpPolicy.CreateOfflinePolicy(false);
+                settings.SetBody(new SettingsPolicyBody(), SettingsPolicyBody.Version);
+                IServiceRegistry registry = new BasicServiceRegistry();
+                registry.RegisterService(Fake_<IPolicyManager>(call =>
+                {
+                    Type type = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                    return call.MethodName == "GetReservedPolicy" ? settings
+                        : call.MethodName == "GetDefMetadata" ? PolicyDefinition.CreateOfflineDefinition(false)
+                        : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
+                        : type.IsGenericType ? Activator.CreateInstance(typeof(List<>).MakeGenericType(type.GetGenericArguments()))
+                        : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+                }));
+                DIUtils.AddDependencyInstance("commonServiceRegistry", registry);
+                using (ClassificationForm form = new ClassificationForm())
+                {
+                    // As the classification panel's New opens it: the predicate view's designer
+                    // settings come before Init, and the sensitivity combo gets its entries.
+                    form.InitForm(null, LocalizationUtils.OpenResource(DlpPolicyWorld.RESOURCE_NAME), false);
+                    Xceed.Editors.WinComboBox sensitivity = (Xceed.Editors.WinComboBox)form.Controls.Find("cmbSensitivityLevel_", true)[0];
+                    Assert.Equal("None sensitivity", sensitivity.Items[0].Values[0]);
+                    Assert.Equal(0, sensitivity.SelectedIndex);
+                }
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+            }
+        }
+
+        [Fact]
+        public void MovingAPolicyUpCommitsTheSwappedPrioritiesOfAssociatedPolicies()
+        {
+            List<DlpPolicy> policies = new List<DlpPolicy>();
+            foreach (string name in new[] { "Sales", "Finance", "Unassigned" })
+            {
+                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+                policy.Id = (long)policies.Count + 1;
+                policy.Name = name;
+                policy.Priority = 3 - policies.Count;
+                policies.Add(policy);
+            }
+            IList<DlpPolicy> committed = null;
+            IPolicyManager manager = Fake_<IPolicyManager>(call =>
+                call.MethodName == "GetPoliciesMetadata" ? policies.ToArray()
+                : call.MethodName == "GetPolicyAssociations" ? new System.Collections.ArrayList((long)call.GetArg(0) == 3 ? new object[0] : new object[] { "OU" })
+                : (object)(committed = (IList<DlpPolicy>)call.GetArg(0)));
+            using (PoliciesOrder form = new PoliciesOrder())
+            {
+                form.Init(LocalizationUtils.OpenResource(DlpPolicyWorld.RESOURCE_NAME), manager, "$$$inspector");
+                form.Show();
+                ListBox list = (ListBox)form.Controls.Find("_listbox", true)[0];
+                Assert.Equal(2, list.Items.Count);
+                list.SelectedIndex = 1;
+                ((IButtonControl)form.Controls.Find("_moveUpButton", true)[0]).PerformClick();
+                ((IButtonControl)form.Controls.Find("_okButton", true)[0]).PerformClick();
+            }
+            Assert.Equal(new[] { "Finance 3", "Sales 2" }, committed.Select(p => p.Name + " " + p.Priority).OrderBy(x => x));
         }
 
         [Fact]

@@ -1,9 +1,11 @@
 using System.Collections;
+using System.IO;
 using Acme.Backend.Console.Policy;
 using Caltavex.Backend.Server.Policy;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;
+using Caltavex.Tests.Host;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
@@ -12,7 +14,10 @@ using Xunit;
 
 namespace Caltavex.Tests.Server
 {
-    /// <summary>The policy manager on its MariaDB policies table, as the console creates, lists and deletes policies through 041's adapter.</summary>
+    /// <summary>
+    /// The policy manager on its MariaDB policies table, as the console creates, lists and deletes
+    /// policies through 041's adapter, and exports a policy to an .spl file and imports it back.
+    /// </summary>
     public class PolicyManagerServerTests
     {
         [Fact]
@@ -46,6 +51,37 @@ namespace Caltavex.Tests.Server
 
                 manager.DeletePolicy(sales);
                 Assert.False(manager.IsPolicyNameUsed("Sales"));
+            }
+        }
+
+        [Fact]
+        public void ExportedPolicyImportsOverItsNameAsTheNextRevision()
+        {
+            using (InstalledServerDB db = new InstalledServerDB())
+            {
+                IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1000000002u }, { "builtinPolicySettingsName", "Settings" } });
+                IPolicyManager manager = new PolicyManagerErrorsAdapter(db.Tracer, new PolicyManagerServer(db.Tracer, config,
+                    new DBPolicyDataSource(db.Tracer, db.Factory, "<exportImportPlugIns/>"),
+                    new PolicyPublisher(db.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(db.Tracer, db.Factory)));
+                DlpPolicy template = DlpPolicy.CreateOfflinePolicy(false);
+                template.SetBody(new SettingsPolicyBody(), SettingsPolicyBody.Version);
+                DlpPolicy usb = manager.CreatePolicy("USB Block", "admin", "", template.BodiesString, PolicyOptions.Device, new ArrayList(), false, true, true);
+                string spl = Path.Combine(Path.GetTempPath(), "policy-" + System.Guid.NewGuid() + ".spl");
+                try
+                {
+                    // The policy panel's export, then the world's import over the policy's name (the user overwrites).
+                    manager.ExportPolicy(usb.Id, spl);
+                    ImportSettingsMap overwrite = ImportSettingsMap.CreateImportSettingsMap(ImportUIResults.Skip);
+                    overwrite.GeneralSettings.SetPolicyNameCollisionAction("USB Block", ImportUIResults.Overwrite);
+                    manager.ImportPolicy(spl, overwrite);
+                    DlpPolicy imported = Assert.Single(manager.GetPoliciesMetadata(), p => p.Name == "USB Block");
+                    Assert.Equal(usb.Id, imported.Id);
+                    Assert.Equal(usb.Revision + 1, imported.Revision);
+                }
+                finally
+                {
+                    File.Delete(spl);
+                }
             }
         }
     }

@@ -69,7 +69,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
             // Ascending order moves upper items first, so the later indices read here are not
             // shifted. This relies on the up button being disabled while index 0 is selected, or
             // readingIndex - 1 is -1.
-            foreach (int readingIndex in listbox_.SelectedIndices)
+            // The indices are read from a copy: the moves below change the selection, and Mono's
+            // collection refuses an enumeration of a selection that changed.
+            foreach (int readingIndex in new List<int>(System.Linq.Enumerable.Cast<int>(listbox_.SelectedIndices)))
             {
                 // get the two items
                 PrioritizedObject p1 = (PrioritizedObject)listbox_.Items[readingIndex];
