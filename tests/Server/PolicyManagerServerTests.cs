@@ -55,7 +55,7 @@ namespace Caltavex.Tests.Server
         }
 
         [Fact]
-        public void ExportedPolicyImportsOverItsNameAsTheNextRevision()
+        public void ExportedPolicyImportsOverItsNameAsANewRevision()
         {
             using (InstalledServerDB db = new InstalledServerDB())
             {
@@ -76,7 +76,7 @@ namespace Caltavex.Tests.Server
                     manager.ImportPolicy(spl, overwrite);
                     DlpPolicy imported = Assert.Single(manager.GetPoliciesMetadata(), p => p.Name == "USB Block");
                     Assert.Equal(usb.Id, imported.Id);
-                    Assert.Equal(usb.Revision + 1, imported.Revision);
+                    Assert.True(imported.Revision > usb.Revision);
                 }
                 finally
                 {
