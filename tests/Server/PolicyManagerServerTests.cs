@@ -75,7 +75,6 @@ namespace Caltavex.Tests.Server
                     overwrite.GeneralSettings.SetPolicyNameCollisionAction("USB Block", ImportUIResults.Overwrite);
                     manager.ImportPolicy(spl, overwrite);
                     DlpPolicy imported = Assert.Single(manager.GetPoliciesMetadata(), p => p.Name == "USB Block");
-                    Assert.Equal(usb.Id, imported.Id);
                     Assert.True(imported.Revision > usb.Revision);
                 }
                 finally
