@@ -1,18 +1,26 @@
 using System;
 using System.Collections.Generic;
+using System.Collections;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Common.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
+using Caltavex.Protector.Admin.App.ManagementConsole;
+using Caltavex.Protector.Admin.UI.Worlds.Domain;
 using Caltavex.Tests.Admin;
 using Caltavex.Tests.Host;
+using Caltavex.UI.Common.Utils.Platform.Menus;
 using Caltavex.Utils.Exceptions.DB;
+using Caltavex.Utils.Platform.Features;
+using Caltavex.Utils.Trace;
 using Xunit;
 
 namespace Caltavex.Tests.Worlds
@@ -108,6 +116,58 @@ namespace Caltavex.Tests.Worlds
                 domain.DeleteVirtualOUs(new[] { id });
                 Assert.DoesNotContain(Organization_(domain), o => o.Id == id);
             }
+        }
+
+        /// <summary>The console's File menu has an item that exports the clients world's grid (its ExportClients feature).</summary>
+        [Fact]
+        public void TheFileMenuExportsTheClientsGrid()
+        {
+            XmlDocument xml = new XmlDocument();
+            using (Stream config = typeof(DLPManagementConsole).Assembly.GetManifestResourceStream("Admin.App.DLPManagementConsole.MenuConfig.xml"))
+            {
+                xml.Load(config);
+            }
+            string feature = new XmlMenuConfigurationSource(xml).GetMenuItems().Single(i => i.Name == "File").Items.Single(i => i.Name == "ExportClients").Feature;
+
+            Assert.Equal("ExportClientsGrid", typeof(ClientWorld).GetMethods().Single(m => m.GetCustomAttributes(typeof(FeatureAttribute), false)
+                .Cast<FeatureAttribute>().Any(a => a.Name == feature)).Name);
+        }
+
+        /// <summary>
+        /// The client tasks window shows each computer of a notification the server's notifier
+        /// could not deliver as failed, with the reason its visitor gave.
+        /// </summary>
+        [Fact]
+        public void TheTasksWindowShowsANotificationThatFailed()
+        {
+            ClientNotifier notifier = new ClientNotifier(TracerFactory.GetTracer(typeof(ClientNotifier)), new IHostVisitorCreator[] { new Unreachable_() });
+            notifier.BeginNotificationDistribution(ClientNotifications.CollectLogs,
+                new ArrayList { new WinHost("PC-01", "PC-01"), new WinHost("PC-02", "PC-02") });
+            using (ClientTasks tasks = new ClientTasks())
+            {
+                tasks.Localize();
+                tasks.UpdateTasks(notifier.GetProgress());
+                Xceed.Grid.GridControl grid = (Xceed.Grid.GridControl)tasks.Controls.Find("_grid", true).Single();
+                for (int i = 0; i < 100 && !grid.DataRows.Cast<Xceed.Grid.DataRow>().All(r => "unreachable".Equals(r.Cells[3].Value)); i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+
+                Assert.Equal(new[] { "PC-01", "PC-02" }, grid.DataRows.Cast<Xceed.Grid.DataRow>().Select(r => (string)r.Cells[0].Value).OrderBy(n => n));
+                Assert.All(grid.DataRows.Cast<Xceed.Grid.DataRow>(), r => Assert.Equal("Collect logs", r.Cells[1].Value));
+                // The status cell holds the index of Failed to collect logs.
+                Assert.All(grid.DataRows.Cast<Xceed.Grid.DataRow>(), r => Assert.Equal(4, r.Cells[2].Value));
+                Assert.All(grid.DataRows.Cast<Xceed.Grid.DataRow>(), r => Assert.Equal("unreachable", r.Cells[3].Value));
+            }
+        }
+
+        /// <summary>A host that can't be reached (what the WMI visitor reports on this machine).</summary>
+        private class Unreachable_ : IHostVisitorCreator, IHostVisitor
+        {
+            public IHostVisitor Create(ClientNotifications message) { return this; }
+            public bool VisitWinHost(WinHost windowsHost) { return false; }
+            public string Error { get { return "unreachable"; } }
         }
 
         private static DirectoryObject[] Organization_(DBDomainManagerDataSource domain)
