@@ -9,7 +9,9 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Security.Principal;
 using System.Xml;
+using System.Linq;
 using Caltavex.Backend.Console.Common;
+using Caltavex.Backend.Server.Events;
 using Caltavex.Backend.Console.Events;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
@@ -17,6 +19,7 @@ using Caltavex.Common.Login;
 using Caltavex.Common.Queries;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 using Caltavex.Protector.Admin.UI.Worlds.Events;
+using Caltavex.Tests.Host;
 using Caltavex.UI.Common.Features;
 using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Utils.Platform.Worlds;
@@ -27,6 +30,7 @@ using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Xml;
+using ManagementServerConstants = Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants;
 using Xunit;
 
 namespace Caltavex.Tests.Worlds
@@ -141,6 +145,34 @@ namespace Caltavex.Tests.Worlds
                 DIUtils.CloseContainer();
                 BrandingUtils.BrandDirectory = null;
                 Query.DatasourceConfig = null;
+            }
+        }
+
+        /// <summary>
+        /// A new server has, for each shipped data source, one default query of its type (what
+        /// a logs window selects, and Edit Query opens), with the filters a new query of it gets.
+        /// </summary>
+        [Fact]
+        public void ANewServerHasADefaultQueryForEachDataSource()
+        {
+            using (InstalledServerDB server = new InstalledServerDB())
+            {
+                DataSourceConfig config = new DataSourceConfig(XmlUtils.Load(ManagementServerConstants.DatasourceConfigurationFile, false).DocumentElement);
+                Query[] queries = new DBEventReaderDataSource(server.Tracer, server.Factory, config).GetAllQueries(true);
+                Query.DatasourceConfig = config;
+                try
+                {
+                    foreach (DataSource source in config)
+                    {
+                        Query query = Assert.Single(queries, q => q.Type == source.Type && q.Default);
+                        Assert.False(query.Mutable);
+                        Assert.Equal(Query.Create(source.Type, 0).Body.Select(f => f.ColumnName), query.Body.Select(f => f.ColumnName));
+                    }
+                }
+                finally
+                {
+                    Query.DatasourceConfig = null;
+                }
             }
         }
 
