@@ -150,6 +150,31 @@ namespace Caltavex.UI.Common.Controls.Layout
             Form form = FindForm();
             if (form != null && DialogResult != DialogResult.None)
             {
+                // Mono closes a modal form as soon as its DialogResult is set; .NET closes it once
+                // the click is handled, so a Click handler that sets None (a refused input) keeps
+                // it open. Under Mono the result is held in the form's field until then.
+                System.Reflection.FieldInfo result = form.Modal ? typeof(Form).GetField("dialog_result",
+                    System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) : null;
+                if (result != null)
+                {
+                    bool closed = false;
+                    FormClosingEventHandler closing = (sender, args) => closed = !args.Cancel;
+                    form.FormClosing += closing;
+                    result.SetValue(form, DialogResult);
+                    try
+                    {
+                        base.OnClick(e);
+                    }
+                    finally
+                    {
+                        form.FormClosing -= closing;
+                    }
+                    if (!closed && form.DialogResult != DialogResult.None)
+                    {
+                        form.DialogResult = form.DialogResult;
+                    }
+                    return;
+                }
                 form.DialogResult = DialogResult;
             }
 
