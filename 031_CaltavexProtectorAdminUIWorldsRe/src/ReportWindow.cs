@@ -874,7 +874,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
         /// </summary>
         private HTMLDocument _GetReportsFrame()
         {
-            HTMLDocument mainDocument = (webBrowser.Document.DomDocument as HTMLDocument);
+            HTMLDocument mainDocument = _GetMainFrame();
 
             if (mainDocument != null)
             {
@@ -1001,15 +1001,28 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
             return SpecificControlsBuilder.ToString();
         }
 
+        /// <summary>
+        /// Null where the browser offers no mshtml document: Mono's WebBrowser has no document
+        /// while a page loads, and its HtmlDocument throws NotSupportedException for DomDocument,
+        /// so no frame of the page can be read there.
+        /// </summary>
         private HTMLDocument _GetMainFrame()
         {
-            HTMLDocument mainFrame = (webBrowser.Document.DomDocument as HTMLDocument);
-            return mainFrame;
+            try
+            {
+                HtmlDocument document = webBrowser.Document;
+                HTMLDocument mainFrame = (document == null ? null : document.DomDocument as HTMLDocument);
+                return mainFrame;
+            }
+            catch (NotSupportedException)
+            {
+                return null;
+            }
         }
 
         private HTMLDocument _GetFilterFrame()
         {
-            HTMLDocument mainDocument = (webBrowser.Document.DomDocument as HTMLDocument);
+            HTMLDocument mainDocument = _GetMainFrame();
 
             if (mainDocument != null)
             {

@@ -596,9 +596,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
             dialog.Icon = ControlUtils.CompanyIcon;
 		    dialog.BackColor = ControlUtils.CommonBackgroundColor;
 
-            // Starts as a new offline copy. That copy is kept only when the name changed, so a new
-            // name saves as a separate report.
-            ProtectorReport newReport = ProtectorReport.CreateOfflineReport(report.ToString());
+            // Starts as a new offline copy, without the report's ID (which its XML carries). That
+            // copy is kept only when the name changed, so a new name saves as a separate report.
+            ProtectorReport newReport = ProtectorReport.CreateReport(report.ToString(), null);
 
             dialog.InitialSelectedReportName = report.Name;
             dialog.Reports = reportingManager_.GetAllReports();

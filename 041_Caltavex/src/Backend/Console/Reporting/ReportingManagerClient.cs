@@ -211,9 +211,10 @@ namespace Caltavex.Backend.Console.Reporting
 
                 string tempDirPath = Path.GetDirectoryName(path);
 
-                string fileExt = Path.GetExtension(path);
-                // For example, path C:\out\r.pdf gives C:\out\ExportedReport.pdf as the name the
-                // server is asked to produce.
+                // The server names the file with the format's name as its extension. For example,
+                // path C:\out\r.pdf gives C:\out\ExportedReport.PDF as the name the server is
+                // asked to produce.
+                string fileExt = "." + format;
                 string tempFilePath = tempDirPath + @"\ExportedReport" + fileExt;
 
                 tracer_.Info("Calling ExportReport");

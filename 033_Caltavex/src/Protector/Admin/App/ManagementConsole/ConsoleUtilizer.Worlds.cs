@@ -59,7 +59,10 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
         {
             IDomainManager domainManager = new DomainManagerErrorsAdapter(Manager_<IDomainManager>(managementServer_.GetDomainManager), tracer_);
             registry.RegisterService(domainManager);
-            registry.RegisterService(new DomainTreeLogic(domainManager, true));
+            DomainTreeLogic treeLogic = new DomainTreeLogic(domainManager, true);
+            registry.RegisterService(treeLogic);
+            // The directory object picker the worlds' trees and grids open (the reports' containers tree).
+            registry.RegisterService(new SelectObjectForm(domainManager, treeLogic));
             registry.RegisterService(new PolicyManagerErrorsAdapter(tracer_, new PolicyManagerClient(tracer_, Manager_<IPolicyManager>(managementServer_.GetPolicyManager))));
             registry.RegisterService(new PolicyTabsCreatorFactory(settingsManager));
             registry.RegisterService<IImportPlugInFrontendFactory>(new ImportPlugInFrontendFactory());
