@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
@@ -12,12 +13,14 @@ using Caltavex.Protector.Admin.UI.Worlds.Reports;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Utils.Platform.Worlds;
+using Caltavex.Utils;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 using Xceed.Grid;
+using Xceed.SmartUI.Controls.ToolBar;
 using Xunit;
 
 namespace Caltavex.Tests.Worlds
@@ -32,6 +35,9 @@ namespace Caltavex.Tests.Worlds
         {
             public ReportSchedule Stored;
             public ProtectorReport[] Reports = new ProtectorReport[0];
+            public string Page;
+            public int Generated;
+            public ProtectorReport Saved;
 
             public Manager_(Type type) : base(type)
             {
@@ -48,7 +54,19 @@ namespace Caltavex.Tests.Worlds
                 {
                     return new ReturnMessage(Reports, null, 0, call.LogicalCallContext, call);
                 }
-                else if (call.MethodName != "GetReportSchedule")
+                else if (call.MethodName == "GenerateReport")
+                {
+                    Generated++;
+                    object[] args = call.Args;
+                    args[5] = Page;
+                    return new ReturnMessage(null, args, args.Length, call.LogicalCallContext, call);
+                }
+                else if (call.MethodName == "SaveReport")
+                {
+                    Saved = (ProtectorReport)call.Args[0];
+                    return new ReturnMessage(ProtectorReport.CreateReport(Saved, "8"), null, 0, call.LogicalCallContext, call);
+                }
+                else if (call.MethodName != "GetReportSchedule" && call.MethodName != "DisposeReport")
                 {
                     throw new NotSupportedException(call.MethodName);
                 }
@@ -139,6 +157,140 @@ namespace Caltavex.Tests.Worlds
             finally
             {
                 DIUtils.CloseContainer();
+            }
+        }
+
+        /// <summary>Pumps the window messages until the condition holds (at most 20 seconds).</summary>
+        private static void Wait_(Func<bool> condition)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(20);
+            while (!condition() && DateTime.UtcNow < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            Assert.True(condition());
+        }
+
+        /// <summary>
+        /// Opens report 7 (a time frame, no containers) in a report window of the reports world,
+        /// under Mono's WebBrowser with the engine stand-in, and waits until its page has loaded.
+        /// </summary>
+        private static void InWindow_(Action<Manager_, ReportWindow> test)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "pleasewait.htm"), "<html/>");
+            File.WriteAllText(Path.Combine(dir, "report.html"), "<html/>");
+            Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
+            DIUtils.InitializeContainer();
+            try
+            {
+                BasicServiceRegistry registry = new BasicServiceRegistry();
+                registry.RegisterService<IDomainManager>((IDomainManager)new Manager_(typeof(IDomainManager)).GetTransparentProxy());
+                registry.RegisterService(new DomainTreeLogic(null, true));
+                DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", registry);
+                Manager_ manager = new Manager_(typeof(IReportingManager));
+                manager.Page = Path.Combine(dir, "report.html");
+                ReportsWorld.Initializer initializer = new ReportsWorld.Initializer();
+                initializer.PleaseWaitUrl = Path.Combine(dir, "pleasewait.htm");
+                ReportWindowsManager windows = new ReportWindowsManager(LocalizationUtils.OpenResource("Admin.UI.Worlds.Reports.Strings"),
+                    TracerFactory.GetTracer(typeof(ReportsWorldTests)), (IReportingManager)manager.GetTransparentProxy(), initializer, null);
+                ReportWindow window = windows.OpenReport(ProtectorReport.CreateReport("<report><metadata name='Weekly' generatorId='G' mutable='True' controls='TimeFrame' exportFormats='PDF'/>" +
+                    "<filter><common><timeFrame type='0' between='False'><last>7,2</last></timeFrame></common><specific/></filter></report>", "7"));
+                using (window)
+                {
+                    Wait_(() => !window.IsNavigating);
+                    test(manager, window);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", null);
+                DIUtils.CloseContainer();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void ReportWindowRunsTheReportAndEnablesItsToolbarOnceThePageLoads()
+        {
+            InWindow_((manager, window) =>
+            {
+                Assert.True(Field_<SmartToolBar>(window, "smartToolBar1").Enabled);
+
+                window.RefreshReport();
+                Wait_(() => manager.Generated == 2 && !window.IsNavigating);
+                Assert.True(Field_<SmartToolBar>(window, "smartToolBar1").Enabled);
+            });
+        }
+
+        [Fact]
+        public void SaveAsSavesTheReportAsANewOneUnderTheNewName()
+        {
+            InWindow_((manager, window) =>
+            {
+                Timer dialog = new Timer { Interval = 100 };
+                dialog.Tick += delegate
+                {
+                    foreach (Form form in Application.OpenForms)
+                    {
+                        if (form is SaveAsReportForm)
+                        {
+                            dialog.Stop();
+                            Field_<Control>(form, "textBoxName_").Text = "Weekly copy";
+                            Field_<LayoutXPButton>(form, "buttonOK_").PerformClick();
+                            return;
+                        }
+                    }
+                };
+                dialog.Start();
+                window.SaveAsReport();
+                dialog.Dispose();
+
+                Assert.Equal("Weekly copy", manager.Saved.Name);
+                Assert.Null(manager.Saved.ID);
+                Assert.Equal("8", window.Report.ID);
+            });
+        }
+
+        [Fact]
+        public void ConsoleExportWritesTheServersFileUnderTheChosenName()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(Path.Combine(dir, "server"));
+            try
+            {
+                // The server's export: its file takes the format's name as extension (ExportedReport.PDF).
+                File.WriteAllText(Path.Combine(dir, "server", "ExportedReport.PDF"), "%PDF");
+                CompressionUtils.CreateZip32(Path.Combine(dir, "export.zip"), Path.Combine(dir, "server"));
+                ExportServer_ server = new ExportServer_(File.ReadAllBytes(Path.Combine(dir, "export.zip")));
+                ReportingManagerClient client = new ReportingManagerClient((IReportingManager)server.GetTransparentProxy(),
+                    TracerFactory.GetTracer(typeof(ReportsWorldTests)), dir, Path.Combine(dir, "Reports"));
+
+                client.ExportReport("7", ReportExportFormats.PDF, Path.Combine(dir, "weekly.pdf"));
+
+                Assert.Equal("%PDF", File.ReadAllText(Path.Combine(dir, "weekly.pdf")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private class ExportServer_ : RealProxy
+        {
+            private readonly byte[] zip_;
+
+            public ExportServer_(byte[] zip) : base(typeof(IReportingManager))
+            {
+                zip_ = zip;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                return new ReturnMessage(zip_, null, 0, call.LogicalCallContext, call);
             }
         }
     }
