@@ -90,11 +90,26 @@ namespace Xceed.Grid.Viewers
             {
                 return;
             }
+            // Its window first, so that its layout follows the new size.
+            control.CreateControl();
             control.Size = bounds.Size;
             using (Bitmap bitmap = new Bitmap(bounds.Width, bounds.Height))
             {
-                control.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bounds.Size));
+                DrawToBitmap_(control, bitmap, new Rectangle(Point.Empty, bounds.Size));
                 graphics.DrawImage(bitmap, bounds.Location);
+            }
+        }
+
+        /// <summary>Draws the control and, over it, its visible children (Mono's DrawToBitmap draws no children).</summary>
+        private static void DrawToBitmap_(Control control, Bitmap bitmap, Rectangle bounds)
+        {
+            control.DrawToBitmap(bitmap, bounds);
+            foreach (Control child in control.Controls)
+            {
+                if (child.Visible && child.Width > 0 && child.Height > 0)
+                {
+                    DrawToBitmap_(child, bitmap, new Rectangle(bounds.X + child.Left, bounds.Y + child.Top, child.Width, child.Height));
+                }
             }
         }
 
