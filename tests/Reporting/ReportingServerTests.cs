@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
-using System.Xml;
 using Caltavex.Backend.Console.Reporting;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Backend.Server.Events;
@@ -22,7 +21,6 @@ using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.WinOS;
-using Caltavex.Utils.Xml;
 using Xunit;
 
 namespace Caltavex.Tests.Reporting
@@ -50,13 +48,13 @@ namespace Caltavex.Tests.Reporting
         /// Runs the test on the installed schema holding one blocked USB drive and a device logs
         /// query, with the manifest of its configuration and the server's registry.
         /// </summary>
-        private static void Run_(Action<InstalledServerDB, ManifestReportsFactory, long> test, bool linkFilters = false)
+        private static void Run_(Action<InstalledServerDB, ManifestReportsFactory, long> test)
         {
             using (InstalledServerDB db = new InstalledServerDB())
             {
                 db.Execute("INSERT INTO deviceevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, Details, DeviceDescription, Port) " +
                     "VALUES (2, 3, 1, UTC_TIMESTAMP(), 'alice', 'pc1', 'blocked', 'Kingston DataTraveler', 'USB')");
-                DataSourceConfig sources = linkFilters ? LinkSources_() : Caltavex.ServerConfigurationUtils.GetDatasourceConfig();
+                DataSourceConfig sources = Caltavex.ServerConfigurationUtils.GetDatasourceConfig();
                 DBEventReaderDataSource events = new DBEventReaderDataSource(db.Tracer, db.Factory, sources);
                 Query query = Query.Create(DataSource.Types.Device, -2);
                 query.Name = "USB drives";
@@ -84,35 +82,6 @@ namespace Caltavex.Tests.Reporting
                     DIUtils.CloseContainer();
                 }
             }
-        }
-
-        /// <summary>
-        /// The server's data source configuration with the filters the incidents and classification
-        /// reports' log links set (EventId, FileOperation, FileType, FileSize, BuiltinGroup, EventScope,
-        /// Port, Channel, the classification columns) and the link query types File, Configuration,
-        /// EventsTable (as Data) and MetaDataDeviceEV (as Device), which datasourceconfig.xml lacks.
-        /// </summary>
-        private static DataSourceConfig LinkSources_()
-        {
-            XmlDocument doc = XmlUtils.Load(Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants.DatasourceConfigurationFile, false);
-            foreach (string[] link in new[] { new[] { "File", "Data" }, new[] { "Configuration", "Data" }, new[] { "EventsTable", "Data" }, new[] { "MetaDataDeviceEV", "Device" } })
-            {
-                XmlElement copy = (XmlElement)doc.DocumentElement.SelectSingleNode("dataSource[@type='" + link[1] + "']").CloneNode(true);
-                copy.SetAttribute("type", link[0]);
-                doc.DocumentElement.AppendChild(copy);
-            }
-            foreach (XmlElement source in doc.DocumentElement.SelectNodes("dataSource"))
-            {
-                foreach (string column in new[] { "EventId", "FileOperation", "FileType", "BuiltinGroup", "EventScope", "Port", "Channel", "FileSize", "ClassifySuccesses", "ClassifyRemoved", "ClassifyAdded" })
-                {
-                    XmlElement element = (XmlElement)source.SelectSingleNode("column[@name='" + column + "']") ?? (XmlElement)source.AppendChild(doc.CreateElement("column"));
-                    element.SetAttribute("name", column);
-                    XmlElement filter = (XmlElement)element.AppendChild(doc.CreateElement("filter"));
-                    filter.SetAttribute("kind", column == "FileSize" ? "StorageSize" : column.StartsWith("Classify") ? "Text" : "Enumeration");
-                    filter.SetAttribute("column", column);
-                }
-            }
-            return new DataSourceConfig(doc.DocumentElement);
         }
 
         /// <summary>The text of the files of a report zip.</summary>
@@ -187,7 +156,7 @@ namespace Caltavex.Tests.Reporting
                 Assert.Contains("(Not In) Tj", Unzip_(server.ExportReport("3", ReportExportFormats.PDF, "r")));
                 Assert.Contains("carol", Unzip_(server.GenerateReport("ClassifyingUsersActivity", "4", string.Format(filter, ""), null, null, out path)));
                 Assert.Contains("Data Classification Accuracy", Unzip_(server.GenerateReport("DataClassificationAccuracy", "5", string.Format(filter, ""), null, null, out path)));
-            }, true);
+            });
         }
 
         [Fact]
