@@ -73,12 +73,12 @@ namespace Caltavex.Backend.Server.Reporting
 				if(scopeType != null)
 				{
 					_scopesValue = new ArrayList();
-					Array optionValues = Enum.GetValues(scopeType);
+					Array optionValues = Enum.GetNames(scopeType);
 					foreach(object optionValue in optionValues)
 					{
-						if(scopes.Contains(optionValue.ToString()))
+						if(scopes.Contains(optionValue))
 						{
-							_scopesValue.Add(_builder.Value(Convert.ToInt64(optionValue)));
+							_scopesValue.Add(_builder.Value(Convert.ToInt64(Enum.Parse(scopeType, (string)optionValue))));
 						}
 					}
 				}

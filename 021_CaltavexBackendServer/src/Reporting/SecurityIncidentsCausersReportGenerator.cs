@@ -605,11 +605,11 @@ namespace Caltavex.Backend.Server.Reporting
 			ArrayList projection = new ArrayList();
 			if (useSubTypes)
 			{
-				// For External-scope events the subtype comes from EventWireless; for all other
+				// For Port-scope events the subtype comes from EventWireless; for all other
 				// scopes it comes from EventPerType. The result is aliased "subtypeid" so the
 				// callers can concatenate it and group on it.
 				projection.Add(builder.ColumnExpression(
-					builder.FuncIf(builder.BinaryPred(BinOperators.Eq, builder.ColumnName(ClientEventsProperties.Scope.ToString()), builder.Value(Convert.ToInt64(Common.Events.Event.Scopes.External, System.Globalization.CultureInfo.CurrentCulture.NumberFormat))),
+					builder.FuncIf(builder.BinaryPred(BinOperators.Eq, builder.ColumnName(ClientEventsProperties.Scope.ToString()), builder.Value(Convert.ToInt64(Common.Events.Event.Scopes.Port, System.Globalization.CultureInfo.CurrentCulture.NumberFormat))),
 					builder.ColumnName(ClientEventsProperties.EventWireless.ToString()),
 					builder.ColumnName(ClientEventsProperties.EventPerType.ToString())), "subtypeid"));
 			}
@@ -720,35 +720,35 @@ namespace Caltavex.Backend.Server.Reporting
 			{
 				useTypes = true;
 
-				// Fixed scope-to-column order for the fallback: Type1 Internal, Type2
-				// ApplicationControl, Type3 WiFiConnection, Type4 External. The merge after
+				// Fixed scope-to-column order for the fallback: Type1 Device, Type2
+				// Storage, Type3 WiFi, Type4 Port. The merge after
 				// SelectReportDataSet_ depends on Type1 and Type4 holding exactly these scopes.
-				columnsToTypes[OUsChartDataTableColumns.Type1Count.ToString()] = Convert.ToInt64(Common.Events.Event.Scopes.Internal).ToString();
-				columnsToTypes[OUsChartDataTableColumns.Type2Count.ToString()] = Convert.ToInt64(Common.Events.Event.Scopes.ApplicationControl).ToString();
-				columnsToTypes[OUsChartDataTableColumns.Type3Count.ToString()] = Convert.ToInt64(Common.Events.Event.Scopes.WiFiConnection).ToString();
-				columnsToTypes[OUsChartDataTableColumns.Type4Count.ToString()] = Convert.ToInt64(Common.Events.Event.Scopes.External).ToString();
+				columnsToTypes[OUsChartDataTableColumns.Type1Count.ToString()] = Convert.ToInt64(Common.Events.Event.Scopes.Device).ToString();
+				columnsToTypes[OUsChartDataTableColumns.Type2Count.ToString()] = Convert.ToInt64(Common.Events.Event.Scopes.Storage).ToString();
+				columnsToTypes[OUsChartDataTableColumns.Type3Count.ToString()] = Convert.ToInt64(Common.Events.Event.Scopes.WiFi).ToString();
+				columnsToTypes[OUsChartDataTableColumns.Type4Count.ToString()] = Convert.ToInt64(Common.Events.Event.Scopes.Port).ToString();
 
 				projectionForInnerSelect.Add(builder.ColumnExpression(
 					builder.FuncIf(
-					builder.BinaryPred(BinOperators.Eq, builder.ColumnName("subtype"), builder.Value(Convert.ToInt64(Common.Events.Event.Scopes.Internal))),
+					builder.BinaryPred(BinOperators.Eq, builder.ColumnName("subtype"), builder.Value(Convert.ToInt64(Common.Events.Event.Scopes.Device))),
 					builder.ColumnName("count"),
 					builder.Value(null)), OUsChartDataTableColumns.Type1Count.ToString()));
 				
 				projectionForInnerSelect.Add(builder.ColumnExpression(
 					builder.FuncIf(
-					builder.BinaryPred(BinOperators.Eq, builder.ColumnName("subtype"), builder.Value(Convert.ToInt64(Common.Events.Event.Scopes.ApplicationControl))),
+					builder.BinaryPred(BinOperators.Eq, builder.ColumnName("subtype"), builder.Value(Convert.ToInt64(Common.Events.Event.Scopes.Storage))),
 					builder.ColumnName("count"),
 					builder.Value(null)), OUsChartDataTableColumns.Type2Count.ToString()));
 				
 				projectionForInnerSelect.Add(builder.ColumnExpression(
 					builder.FuncIf(
-					builder.BinaryPred(BinOperators.Eq, builder.ColumnName("subtype"), builder.Value(Convert.ToInt64(Common.Events.Event.Scopes.WiFiConnection))),
+					builder.BinaryPred(BinOperators.Eq, builder.ColumnName("subtype"), builder.Value(Convert.ToInt64(Common.Events.Event.Scopes.WiFi))),
 					builder.ColumnName("count"),
 					builder.Value(null)), OUsChartDataTableColumns.Type3Count.ToString()));
 				
 				projectionForInnerSelect.Add(builder.ColumnExpression(
 					builder.FuncIf(
-					builder.BinaryPred(BinOperators.Eq, builder.ColumnName("subtype"), builder.Value(Convert.ToInt64(Common.Events.Event.Scopes.External))),
+					builder.BinaryPred(BinOperators.Eq, builder.ColumnName("subtype"), builder.Value(Convert.ToInt64(Common.Events.Event.Scopes.Port))),
 					builder.ColumnName("count"),
 					builder.Value(null)), OUsChartDataTableColumns.Type4Count.ToString()));
 
@@ -1091,19 +1091,19 @@ namespace Caltavex.Backend.Server.Reporting
 
 							switch (selectedScope)
 							{
-								case Common.Events.Event.Scopes.External:
+								case Common.Events.Event.Scopes.Port:
 									Common.Policy.Ports port = (Common.Policy.Ports) Convert.ToInt32(keysSplitted[1]);
 									titles[i] = LocalizationUtils.GetString(resourceManager_, resourcePefix + port.ToString());
 									break;
-								case Common.Events.Event.Scopes.Internal:
+								case Common.Events.Event.Scopes.Device:
 									Common.Policy.RawBuiltinDeviceGroups builtinDeviceGroup = (Common.Policy.RawBuiltinDeviceGroups) Convert.ToInt32(keysSplitted[1]);
 									titles[i] = LocalizationUtils.GetString(resourceManager_, resourcePefix + builtinDeviceGroup.ToString());
 									break;
-								case Common.Events.Event.Scopes.ApplicationControl:
+								case Common.Events.Event.Scopes.Storage:
 									Common.Policy.BuiltinStorageDeviceGroups builtinStorageGroup = (Common.Policy.BuiltinStorageDeviceGroups) Convert.ToInt32(keysSplitted[1]);
 									titles[i] = LocalizationUtils.GetString(resourceManager_, resourcePefix + builtinStorageGroup.ToString());
 									break;
-								case Common.Events.Event.Scopes.WiFiConnection:
+								case Common.Events.Event.Scopes.WiFi:
 									Common.Policy.BuiltinWifiLinks builtinWiFi = (Common.Policy.BuiltinWifiLinks) Convert.ToInt32(keysSplitted[1]);
 									titles[i] = LocalizationUtils.GetString(resourceManager_, resourcePefix + builtinWiFi.ToString());
 									break;
