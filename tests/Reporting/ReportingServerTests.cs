@@ -134,7 +134,8 @@ namespace Caltavex.Tests.Reporting
                     "(111, 1, 26, UTC_TIMESTAMP(), 'alice', 'pc1', 'E:\\budget.xlsx', '1', '5', 204800), (108, 1, 26, UTC_TIMESTAMP(), 'bob', 'pc1', 'E:\\plan.docx', '1', '5', 51200)");
                 db.Execute("INSERT INTO userclassificationevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, UserName, Channel, Added, Removed, `Add`, `Remove`, `Match`, ClassifyIventId) " +
                     "VALUES (218, 1, 0, UTC_TIMESTAMP(), 'carol', 'pc1', 'carol', 1, '1', '1', 1, 1, 1, 0)");
-                db.Execute("INSERT INTO deviceevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, BuiltinGroup) VALUES (153, 1, 19, UTC_TIMESTAMP(), 'dave', 'pc1', 1)");
+                db.Execute("INSERT INTO deviceevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, BuiltinGroup, Port) VALUES " +
+                    "(153, 1, 19, UTC_TIMESTAMP(), 'dave', 'pc1', 1, NULL), (153, 1, 43, UTC_TIMESTAMP(), 'erin', 'pc1', NULL, '2')");
                 ReportingManagerServer server = new ReportingManagerServer(db.Tracer, new DBReportDataSource(db.Tracer, db.Factory), manifest, db.Factory, "http://localhost/", () => null);
                 ProtectorReport[] builtins = server.GetAllReports().Where(r => !r.IsMutable).ToArray();
                 Assert.Equal(12, builtins.Length);
@@ -155,7 +156,7 @@ namespace Caltavex.Tests.Reporting
                 html = Unzip_(server.GenerateReport("SecurityIncidentsFilesUsersWatch", "3", string.Format(filter, "2"), null, null, out path));
                 Assert.Contains("50 KB", html);
                 Assert.Contains("(Not In) Tj", Unzip_(server.ExportReport("3", ReportExportFormats.PDF, "r")));
-                // A blocked device incident, of the side bar's Devices kind, counts in the chart of its scope.
+                // Blocked incidents of the side bar's Devices and Ports kinds count in the chart of their scopes.
                 Assert.Contains("Organizational unit", Unzip_(server.GenerateReport("SecurityIncidentsCausers", "6", string.Format(filter, "2"), null, null, out path)));
                 Assert.Contains("carol", Unzip_(server.GenerateReport("ClassifyingUsersActivity", "4", string.Format(filter, ""), null, null, out path)));
                 Assert.Contains("Data Classification Accuracy", Unzip_(server.GenerateReport("DataClassificationAccuracy", "5", string.Format(filter, ""), null, null, out path)));
