@@ -132,8 +132,10 @@ namespace Caltavex.Tests.Reporting
                 db.Execute("INSERT INTO computers (Name, DN) VALUES ('pc1', 2)");
                 db.Execute("INSERT INTO dataevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, FileName, FileOperation, FileType, FileSize) VALUES " +
                     "(111, 1, 26, UTC_TIMESTAMP(), 'alice', 'pc1', 'E:\\budget.xlsx', '1', '5', 204800), (108, 1, 26, UTC_TIMESTAMP(), 'bob', 'pc1', 'E:\\plan.docx', '1', '5', 51200)");
-                db.Execute("INSERT INTO userclassificationevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, UserName, Channel, Added, Removed, `Add`, `Remove`, `Match`, ClassifyIventId) " +
-                    "VALUES (218, 1, 0, UTC_TIMESTAMP(), 'carol', 'pc1', 'carol', 1, '1', '1', 1, 1, 1, 0)");
+                db.Execute("INSERT INTO definitionitems (Id, DefId, Name, Description, Value, Info, Children, Action, Revision) VALUES (5001, 1073741835, 'Confidential', '', 'Confidential', " +
+                    "'<defItem id=\"5001\" defId=\"1073741835\"><name>Confidential</name><value>Confidential</value></defItem>', '', 0, 0)");
+                db.Execute("INSERT INTO userclassificationevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, UserName, Channel, Added, Removed, `Add`, `Remove`, `Match`, ClassifyIventId, ClassificationId) " +
+                    "VALUES (218, 1, 0, UTC_TIMESTAMP(), 'carol', 'pc1', 'carol', 1, '1', '1', 1, 1, 1, 0, '5001')");
                 db.Execute("INSERT INTO deviceevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, BuiltinGroup, Port) VALUES " +
                     "(153, 1, 19, UTC_TIMESTAMP(), 'dave', 'pc1', 1, NULL), (153, 1, 43, UTC_TIMESTAMP(), 'erin', 'pc1', NULL, '2')");
                 ReportingManagerServer server = new ReportingManagerServer(db.Tracer, new DBReportDataSource(db.Tracer, db.Factory), manifest, db.Factory, "http://localhost/", () => null);
@@ -159,7 +161,12 @@ namespace Caltavex.Tests.Reporting
                 // Blocked incidents of the side bar's Devices and Ports kinds count in the chart of their scopes.
                 Assert.Contains("Organizational unit", Unzip_(server.GenerateReport("SecurityIncidentsCausers", "6", string.Format(filter, "2"), null, null, out path)));
                 Assert.Contains("carol", Unzip_(server.GenerateReport("ClassifyingUsersActivity", "4", string.Format(filter, ""), null, null, out path)));
-                Assert.Contains("Data Classification Accuracy", Unzip_(server.GenerateReport("DataClassificationAccuracy", "5", string.Format(filter, ""), null, null, out path)));
+                // The accuracy of the classification chosen in the side bar, on the e-mail channel.
+                string chosen = "SpecificControl___classificationAccuracySb__DataClassification__DataClassificationPred__5001";
+                html = Unzip_(server.GenerateReport("DataClassificationAccuracy", "5",
+                    string.Format(filter, "").Replace("<specific/>", "<specific><" + chosen + ">True</" + chosen + "></specific>"), null, null, out path));
+                Assert.Contains("How often the users kept", html);
+                Assert.Contains("100.0%", html);
             });
         }
 

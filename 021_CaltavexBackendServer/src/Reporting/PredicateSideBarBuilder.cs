@@ -1006,7 +1006,7 @@ namespace Caltavex.Backend.Server.Reporting
 
                                 foreach (Object item in Enum.GetValues(enumT))
                                 {
-                                    if (!includeNames.Contains(item.ToString()))
+                                    if (!Array.Exists((string[])includeNames.ToArray(typeof(string)), name => Enum.IsDefined(enumT, name) && Enum.Parse(enumT, name).Equals(item)))
                                     {
                                         outputEnumValues.Add(item.ToString());
                                     }
