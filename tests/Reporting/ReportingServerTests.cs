@@ -205,6 +205,7 @@ namespace Caltavex.Tests.Reporting
                     Assert.Contains("Subject: Weekly USB", mail.Result);
                     Assert.Contains("admin@example.com", mail.Result);
                     Assert.Contains(".PDF", mail.Result);
+                    Assert.Contains("The scheduled report USB drives is attached.", mail.Result);
                 }
                 finally
                 {
