@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
-using System.Xml;
 using Caltavex.Backend.Console.Reporting;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Backend.Server.Events;
@@ -22,7 +21,6 @@ using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.WinOS;
-using Caltavex.Utils.Xml;
 using Xunit;
 
 namespace Caltavex.Tests.Reporting
@@ -50,13 +48,13 @@ namespace Caltavex.Tests.Reporting
         /// Runs the test on the installed schema holding one blocked USB drive and a device logs
         /// query, with the manifest of its configuration and the server's registry.
         /// </summary>
-        private static void Run_(Action<InstalledServerDB, ManifestReportsFactory, long> test, bool linkFilters = false)
+        private static void Run_(Action<InstalledServerDB, ManifestReportsFactory, long> test)
         {
             using (InstalledServerDB db = new InstalledServerDB())
             {
                 db.Execute("INSERT INTO deviceevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, Details, DeviceDescription, Port) " +
                     "VALUES (2, 3, 1, UTC_TIMESTAMP(), 'alice', 'pc1', 'blocked', 'Kingston DataTraveler', 'USB')");
-                DataSourceConfig sources = linkFilters ? LinkSources_() : Caltavex.ServerConfigurationUtils.GetDatasourceConfig();
+                DataSourceConfig sources = Caltavex.ServerConfigurationUtils.GetDatasourceConfig();
                 DBEventReaderDataSource events = new DBEventReaderDataSource(db.Tracer, db.Factory, sources);
                 Query query = Query.Create(DataSource.Types.Device, -2);
                 query.Name = "USB drives";
@@ -84,35 +82,6 @@ namespace Caltavex.Tests.Reporting
                     DIUtils.CloseContainer();
                 }
             }
-        }
-
-        /// <summary>
-        /// The server's data source configuration with the filters the incidents and classification
-        /// reports' log links set (EventId, FileOperation, FileType, FileSize, BuiltinGroup, EventScope,
-        /// Port, Channel, the classification columns) and the link query types File, Configuration,
-        /// EventsTable (as Data) and MetaDataDeviceEV (as Device), which datasourceconfig.xml lacks.
-        /// </summary>
-        private static DataSourceConfig LinkSources_()
-        {
-            XmlDocument doc = XmlUtils.Load(Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants.DatasourceConfigurationFile, false);
-            foreach (string[] link in new[] { new[] { "File", "Data" }, new[] { "Configuration", "Data" }, new[] { "EventsTable", "Data" }, new[] { "MetaDataDeviceEV", "Device" } })
-            {
-                XmlElement copy = (XmlElement)doc.DocumentElement.SelectSingleNode("dataSource[@type='" + link[1] + "']").CloneNode(true);
-                copy.SetAttribute("type", link[0]);
-                doc.DocumentElement.AppendChild(copy);
-            }
-            foreach (XmlElement source in doc.DocumentElement.SelectNodes("dataSource"))
-            {
-                foreach (string column in new[] { "EventId", "FileOperation", "FileType", "BuiltinGroup", "EventScope", "Port", "Channel", "FileSize", "ClassifySuccesses", "ClassifyRemoved", "ClassifyAdded" })
-                {
-                    XmlElement element = (XmlElement)source.SelectSingleNode("column[@name='" + column + "']") ?? (XmlElement)source.AppendChild(doc.CreateElement("column"));
-                    element.SetAttribute("name", column);
-                    XmlElement filter = (XmlElement)element.AppendChild(doc.CreateElement("filter"));
-                    filter.SetAttribute("kind", column == "FileSize" ? "StorageSize" : column.StartsWith("Classify") ? "Text" : "Enumeration");
-                    filter.SetAttribute("column", column);
-                }
-            }
-            return new DataSourceConfig(doc.DocumentElement);
         }
 
         /// <summary>The text of the files of a report zip.</summary>
@@ -163,8 +132,12 @@ namespace Caltavex.Tests.Reporting
                 db.Execute("INSERT INTO computers (Name, DN) VALUES ('pc1', 2)");
                 db.Execute("INSERT INTO dataevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, FileName, FileOperation, FileType, FileSize) VALUES " +
                     "(111, 1, 26, UTC_TIMESTAMP(), 'alice', 'pc1', 'E:\\budget.xlsx', '1', '5', 204800), (108, 1, 26, UTC_TIMESTAMP(), 'bob', 'pc1', 'E:\\plan.docx', '1', '5', 51200)");
-                db.Execute("INSERT INTO userclassificationevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, UserName, Channel, Added, Removed, `Add`, `Remove`, `Match`, ClassifyIventId) " +
-                    "VALUES (218, 1, 0, UTC_TIMESTAMP(), 'carol', 'pc1', 'carol', 1, '1', '1', 1, 1, 1, 0)");
+                db.Execute("INSERT INTO definitionitems (Id, DefId, Name, Description, Value, Info, Children, Action, Revision) VALUES (5001, 1073741835, 'Confidential', '', 'Confidential', " +
+                    "'<defItem id=\"5001\" defId=\"1073741835\"><name>Confidential</name><value>Confidential</value></defItem>', '', 0, 0)");
+                db.Execute("INSERT INTO userclassificationevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, UserName, Channel, Added, Removed, `Add`, `Remove`, `Match`, ClassifyIventId, ClassificationId) " +
+                    "VALUES (218, 1, 0, UTC_TIMESTAMP(), 'carol', 'pc1', 'carol', 1, '1', '1', 1, 1, 1, 0, '5001')");
+                db.Execute("INSERT INTO deviceevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, BuiltinGroup, Port) VALUES " +
+                    "(153, 1, 19, UTC_TIMESTAMP(), 'dave', 'pc1', 1, NULL), (153, 1, 43, UTC_TIMESTAMP(), 'erin', 'pc1', NULL, '2')");
                 ReportingManagerServer server = new ReportingManagerServer(db.Tracer, new DBReportDataSource(db.Tracer, db.Factory), manifest, db.Factory, "http://localhost/", () => null);
                 ProtectorReport[] builtins = server.GetAllReports().Where(r => !r.IsMutable).ToArray();
                 Assert.Equal(12, builtins.Length);
@@ -185,9 +158,16 @@ namespace Caltavex.Tests.Reporting
                 html = Unzip_(server.GenerateReport("SecurityIncidentsFilesUsersWatch", "3", string.Format(filter, "2"), null, null, out path));
                 Assert.Contains("50 KB", html);
                 Assert.Contains("(Not In) Tj", Unzip_(server.ExportReport("3", ReportExportFormats.PDF, "r")));
+                // Blocked incidents of the side bar's Devices and Ports kinds count in the chart of their scopes.
+                Assert.Contains("Organizational unit", Unzip_(server.GenerateReport("SecurityIncidentsCausers", "6", string.Format(filter, "2"), null, null, out path)));
                 Assert.Contains("carol", Unzip_(server.GenerateReport("ClassifyingUsersActivity", "4", string.Format(filter, ""), null, null, out path)));
-                Assert.Contains("Data Classification Accuracy", Unzip_(server.GenerateReport("DataClassificationAccuracy", "5", string.Format(filter, ""), null, null, out path)));
-            }, true);
+                // The accuracy of the classification chosen in the side bar, on the e-mail channel.
+                string chosen = "SpecificControl___classificationAccuracySb__DataClassification__DataClassificationPred__5001";
+                html = Unzip_(server.GenerateReport("DataClassificationAccuracy", "5",
+                    string.Format(filter, "").Replace("<specific/>", "<specific><" + chosen + ">True</" + chosen + "></specific>"), null, null, out path));
+                Assert.Contains("How often the users kept", html);
+                Assert.Contains("100.0%", html);
+            });
         }
 
         [Fact]
@@ -225,6 +205,7 @@ namespace Caltavex.Tests.Reporting
                     Assert.Contains("Subject: Weekly USB", mail.Result);
                     Assert.Contains("admin@example.com", mail.Result);
                     Assert.Contains(".PDF", mail.Result);
+                    Assert.Contains("The scheduled report USB drives is attached.", mail.Result);
                 }
                 finally
                 {
