@@ -98,35 +98,35 @@ namespace Caltavex.Common.Policy.Inspector
         public string Name
         {
             get { return name_; }
-            set { name_ = value ?? string.Empty; isDirty_ = true; }
+            set { name_ = value ?? string.Empty; Edited_(); }
         }
 
         /// <summary>The item description.</summary>
         public string Description
         {
             get { return description_; }
-            set { description_ = value ?? string.Empty; isDirty_ = true; }
+            set { description_ = value ?? string.Empty; Edited_(); }
         }
 
         /// <summary>The item value.</summary>
         public string Value
         {
             get { return value_; }
-            set { value_ = value ?? string.Empty; isDirty_ = true; }
+            set { value_ = value ?? string.Empty; Edited_(); }
         }
 
         /// <summary>Information shown with the item.</summary>
         public string PublicInfo
         {
             get { return publicInfo_; }
-            set { publicInfo_ = value ?? string.Empty; isDirty_ = true; }
+            set { publicInfo_ = value ?? string.Empty; Edited_(); }
         }
 
         /// <summary>Information kept with the item and not shown.</summary>
         public string PrivateInfo
         {
             get { return privateInfo_; }
-            set { privateInfo_ = value ?? string.Empty; isDirty_ = true; }
+            set { privateInfo_ = value ?? string.Empty; Edited_(); }
         }
 
         /// <summary>Whether the item is built in (cannot be edited or deleted).</summary>
@@ -147,7 +147,7 @@ namespace Caltavex.Common.Policy.Inspector
         public CompareModes ComparisonMode
         {
             get { return comparisonMode_; }
-            set { comparisonMode_ = value; isDirty_ = true; }
+            set { comparisonMode_ = value; Edited_(); }
         }
 
         /// <summary>When the item was last saved.</summary>
@@ -245,6 +245,23 @@ namespace Caltavex.Common.Policy.Inspector
         public override string ToString()
         {
             return ToXml_(new XmlDocument()).OuterXml;
+        }
+
+        /// <summary>
+        /// Marks the item changed; a stored item's change is recorded in its definition's
+        /// modifications, which a commit of the definition writes.
+        /// </summary>
+        private void Edited_()
+        {
+            isDirty_ = true;
+            if (id_ != null && definition_ != null)
+            {
+                if (definition_.ModificationsDescriptor == null)
+                {
+                    definition_.ModificationsDescriptor = new DefModifications(definition_.Revision);
+                }
+                definition_.ModificationsDescriptor.EditItem(this);
+            }
         }
 
         private DefItem Copy_(object id, PolicyDefinition definition)
