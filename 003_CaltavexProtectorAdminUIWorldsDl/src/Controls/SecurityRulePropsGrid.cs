@@ -910,7 +910,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 				row.Cells[FieldNames.SECURITY_ACTION].Tag = channelsWithDestGroups.Contains(relatedChannel);
 				row.Cells[FieldNames.MONITOR_ACTION].Value = rule.EventAction;
 				row.Cells[FieldNames.MONITOR_LEVEL].Value = rule.MonitoringLevel;
-				row.Cells[FieldNames.DATA_LABEL].Value = rule.DataLabel;
+				row.Cells[FieldNames.DATA_LABEL].Value = rule.DataLabel ?? DataLabeling.Not_Defined;
 				// Runs after SetDataLabelCellViewer_, which sets ReadOnly from label availability.
 				// This check and the ReadOnly check below can only tighten that setting.
 				if (rule.Action == SecurityActions.Block)
@@ -1037,7 +1037,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 				row.Cells[FieldNames.SECURITY_ACTION].Value = rule.Action;
 				row.Cells[FieldNames.MONITOR_ACTION].Value = rule.EventAction;
 				row.Cells[FieldNames.MONITOR_LEVEL].Value = rule.MonitoringLevel;
-				row.Cells[FieldNames.DATA_LABEL].Value = rule.DataLabel;
+				row.Cells[FieldNames.DATA_LABEL].Value = rule.DataLabel ?? DataLabeling.Not_Defined;
 				row.Cells[FieldNames.MESSAGE].Value = GetLocalizedMessage_(rule);
 				row.Tag = rule;
 			}

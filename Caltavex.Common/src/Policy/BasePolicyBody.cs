@@ -39,6 +39,17 @@ namespace Caltavex.Common.Policy
                 : new List<PolicyDefinition>();
         }
 
+        /// <summary>
+        /// Names the security rules definition of a new body ("$7-^$SecRules"), still empty: the
+        /// policy's creation stores it, and the policy's tabs then keep the rules in it.
+        /// </summary>
+        protected void AddSecurityRulesDefinition_()
+        {
+            PolicyDefinition rules = PolicyDefinition.CreateOfflineDefinition(false);
+            rules.Name = "$7-^$SecRules";
+            definitions_[rules.Name] = rules;
+        }
+
         /// <summary>The feature of the body ("$$$protector", "$$$settings"...).</summary>
         public string FeatureName
         {

@@ -127,9 +127,9 @@ namespace Xceed.Grid.Viewers
                 return;
             }
             Column column = cell.ParentColumn;
-            string text = GetTextCore(cell.Value, new CellTextFormatInfo(column == null ? null : column.FormatProvider,
+            string text = NoValue_(cell) ? string.Empty : GetTextCore(cell.Value, new CellTextFormatInfo(column == null ? null : column.FormatProvider,
                 column == null ? null : column.FormatSpecifier), cell);
-            Image image = GetImageCore(cell.Value, new CellImageFormatInfo(e.ClientRectangle.Size), cell);
+            Image image = NoValue_(cell) ? null : GetImageCore(cell.Value, new CellImageFormatInfo(e.ClientRectangle.Size), cell);
             if (image != null && (ImageArea == ImageArea.BehindText || string.IsNullOrEmpty(text)))
             {
                 Rectangle r = e.ClientRectangle;
@@ -141,6 +141,12 @@ namespace Xceed.Grid.Viewers
             }
             cell.PaintText(e, text, image);
             handled = true;
+        }
+
+        /// <summary>Whether the cell holds no value: the viewer is then not asked for its text or image.</summary>
+        private static bool NoValue_(Cell cell)
+        {
+            return cell.Value == null || cell.Value is DBNull;
         }
 
         /// <summary>The value converted to a type, or the type's default when it can't be.</summary>
@@ -175,8 +181,8 @@ namespace Xceed.Grid.Viewers
             }
             else
             {
-                Image image = GetImageCore(cell.Value, new CellImageFormatInfo(Size.Empty), cell);
-                string text = GetTextCore(cell.Value, new CellTextFormatInfo(null, null), cell);
+                Image image = NoValue_(cell) ? null : GetImageCore(cell.Value, new CellImageFormatInfo(Size.Empty), cell);
+                string text = NoValue_(cell) ? string.Empty : GetTextCore(cell.Value, new CellTextFormatInfo(null, null), cell);
                 height = Math.Max(image == null ? 0 : image.Height + 2, TextRenderer.MeasureText(text, cell.Font).Height + 4);
             }
             if (QueryFittedHeight != null)
@@ -195,8 +201,8 @@ namespace Xceed.Grid.Viewers
             {
                 return Control.Width;
             }
-            Image image = GetImageCore(cell.Value, new CellImageFormatInfo(Size.Empty), cell);
-            string text = GetTextCore(cell.Value, new CellTextFormatInfo(null, null), cell);
+            Image image = NoValue_(cell) ? null : GetImageCore(cell.Value, new CellImageFormatInfo(Size.Empty), cell);
+            string text = NoValue_(cell) ? string.Empty : GetTextCore(cell.Value, new CellTextFormatInfo(null, null), cell);
             return (image == null ? 0 : image.Width + 2) + TextRenderer.MeasureText(text, cell.Font).Width + 6;
         }
 

@@ -12,10 +12,11 @@ namespace Caltavex.Common.Policy.Inspector
         /// <summary>The current version of the body.</summary>
         public const int Version = 3;
 
-        /// <summary>A body with default settings.</summary>
+        /// <summary>A body with default settings, its security rules definition named.</summary>
         public DiscoveryPolicyBody()
             : this(new DiscoveryPolicySettings().ToString(), null, null)
         {
+            AddSecurityRulesDefinition_();
         }
 
         /// <summary>A body holding the given settings text and definitions.</summary>

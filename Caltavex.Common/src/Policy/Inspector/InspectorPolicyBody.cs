@@ -12,10 +12,11 @@ namespace Caltavex.Common.Policy.Inspector
         /// <summary>The current version of the body.</summary>
         public const int Version = 4;
 
-        /// <summary>An empty body.</summary>
+        /// <summary>An empty body, with its security rules definition named.</summary>
         public InspectorPolicyBody()
             : this(string.Empty)
         {
+            AddSecurityRulesDefinition_();
         }
 
         /// <summary>A body holding the given settings text.</summary>
