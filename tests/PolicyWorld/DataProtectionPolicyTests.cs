@@ -1,0 +1,155 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Resources;
+using System.Windows.Forms;
+using Acme.Backend.Console.Policy;
+using Caltavex.Backend.Console.Policy;
+using Caltavex.Backend.Server.Policy;
+using Caltavex.Common.Agent.Interfaces;
+using Caltavex.Common.Policy;
+using Caltavex.Common.Policy.Inspector;
+using Caltavex.Common.Policy.Publishing;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
+using Caltavex.Tests.Host;
+using Caltavex.UI.Common.Messaging;
+using Caltavex.Utils.Config;
+using Caltavex.Utils.DependencyInjection;
+using Caltavex.Utils.Licensing;
+using Caltavex.Utils.Resources;
+using Caltavex.Utils.Services;
+using Xunit;
+
+namespace Caltavex.Tests.PolicyWorld
+{
+    /// <summary>
+    /// The data protection policy editor and the global end-user messages dialog on a database
+    /// made by 015's scripts (its channels configuration and message components), through the
+    /// server's policy manager as the console reaches it.
+    /// </summary>
+    public class DataProtectionPolicyTests
+    {
+        [Fact]
+        public void NewDataProtectionPolicyKeepsTheChannelActionsSaved()
+        {
+            Run_((server, manager) =>
+            {
+                // The panel's New: a policy with an empty data control body, created, then its channels tab saved.
+                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+                policy.SetBody("$$$inspector", new InspectorPolicyBody(), InspectorPolicyBody.Version);
+                policy.Name = "Finance";
+                policy = manager.CreatePolicy(policy, false);
+                IPolicyPropertyTab tab = ChannelsPropertiesFactory.GetChannelsPropertiesForm("$$$inspector", Resources_());
+                tab.Context = new Dictionary<PolicyPropertiesContextItems, object>
+                {
+                    { PolicyPropertiesContextItems.DlpPolicy, policy },
+                    { PolicyPropertiesContextItems.ResourceManager, Resources_() },
+                };
+                tab.Initialize();
+                foreach (Xceed.Grid.GridControl grid in FindAll_<Xceed.Grid.GridControl>((Control)tab))
+                {
+                    foreach (Xceed.Grid.DataRow row in grid.DataRows)
+                    {
+                        Channels channel = RulesUtils.GetRelatedChannel((DataSecurityRule)row.Tag);
+                        row.Cells["SecurityAction"].Value = channel == Channels.Email ? SecurityActions.Block : SecurityActions.AskUser;
+                    }
+                }
+                Assert.True(tab.BeforeSave());
+                tab.Save();
+                manager.CommitPolicy(policy, false, true);
+
+                DlpPolicy stored = Array.Find(manager.GetPoliciesMetadata("$$$inspector"), p => p.Name == "Finance");
+                List<string> rules = new List<DataSecurityRule>(DlpPolicyUtils.GetAllPolicySecurityRules(stored, manager))
+                    .ConvertAll(r => RulesUtils.GetRelatedChannel(r) + " " + r.Action);
+                rules.Sort();
+                Assert.Equal(new[] { "EMAIL Block", "InternetSearch AskUser", "Webmail AskUser" }, rules);
+            });
+        }
+
+        [Fact]
+        public void GlobalMessagesKeepTheAssistanceContactsAndRefuseABadAddress()
+        {
+            Run_((server, manager) =>
+            {
+                using (GlobalEndUsersDialogsForm form = new GlobalEndUsersDialogsForm(manager))
+                {
+                    form.Init();
+                    form.Localize(Resources_());
+                    MessageOptions options = FindAll_<MessageOptions>(form)[0];
+                    Text_(options, "textPhone_", "555-0100");
+                    Text_(options, "textEmail_", "helpdesk-at-example");
+                    // A bad address is refused (with a warning, closed here) before anything is written.
+                    using (Timer close = new Timer { Interval = 200 })
+                    {
+                        close.Tick += delegate
+                        {
+                            foreach (Form open in Application.OpenForms)
+                            {
+                                if (open.GetType().Name == "MessageBoxForm") { open.Close(); break; }
+                            }
+                        };
+                        close.Start();
+                        Assert.False(options.Save());
+                    }
+                    Text_(options, "textEmail_", "helpdesk@example.com");
+                    Assert.True(options.Save());
+                }
+                EndUserMessagesComponentsDataSource components = new EndUserMessagesComponentsDataSource(manager);
+                components.LoadData();
+                AssistanceInfo info = AssistanceInfo.Parse(components[MessageContextItems.AssistanceInfoControlId]);
+                Assert.Equal("helpdesk@example.com 555-0100", info.Email + " " + info.Phone);
+            });
+        }
+
+        private static void Run_(Action<InstalledServerDB, IPolicyManager> job)
+        {
+            DIUtils.InitializeContainer();
+            try
+            {
+                using (InstalledServerDB server = new InstalledServerDB())
+                {
+                    IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1ul }, { "builtinPolicySettingsName", "Settings" } });
+                    IPolicyManager manager = new PolicyManagerErrorsAdapter(server.Tracer, new PolicyManagerClient(server.Tracer, new PolicyManagerServer(server.Tracer, config,
+                        new DBPolicyDataSource(server.Tracer, server.Factory, "<exportImportPlugIns/>"),
+                        new PolicyPublisher(server.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(server.Tracer, server.Factory))));
+                    // What the console's login registers: the services, and the server's channels configuration.
+                    IServiceRegistry registry = new BasicServiceRegistry();
+                    registry.RegisterService<ILicensingInfo>(new LicensingInfo());
+                    registry.RegisterService<IPolicyManager>(manager);
+                    DIUtils.AddDependencyInstance("commonServiceRegistry", registry);
+                    DataTable channels = server.Execute("SELECT value FROM serverconfig WHERE name = 'channelsConfig'");
+                    DIUtils.AddDependencyInstance("ChannelsConfig", new ChannelsConfig((string)channels.Rows[0][0]));
+                    job(server, manager);
+                }
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+            }
+        }
+
+        private static ResourceManager Resources_()
+        {
+            return LocalizationUtils.OpenResource(DlpPolicyWorld.RESOURCE_NAME);
+        }
+
+        private static void Text_(Control parent, string name, string text)
+        {
+            ((Xceed.Editors.WinTextBox)parent.Controls.Find(name, true)[0]).TextBoxArea.Text = text;
+        }
+
+        private static List<T> FindAll_<T>(Control parent) where T : Control
+        {
+            List<T> found = new List<T>();
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T) found.Add((T)child);
+                found.AddRange(FindAll_<T>(child));
+            }
+            return found;
+        }
+    }
+}
