@@ -26,9 +26,9 @@ using Xunit;
 namespace Caltavex.Tests.PolicyWorld
 {
     /// <summary>
-    /// The data protection policy editor and the global end-user messages dialog on a database
-    /// made by 015's scripts (its channels configuration and message components), through the
-    /// server's policy manager as the console reaches it.
+    /// The data protection policy editor, its publishing and the global end-user messages dialog
+    /// on a database made by 015's scripts (its channels configuration and message components),
+    /// through the server's policy manager as the console reaches it.
     /// </summary>
     public class DataProtectionPolicyTests
     {
@@ -66,6 +66,24 @@ namespace Caltavex.Tests.PolicyWorld
                     .ConvertAll(r => RulesUtils.GetRelatedChannel(r) + " " + r.Action);
                 rules.Sort();
                 Assert.Equal(new[] { "EMAIL Block", "InternetSearch AskUser", "Webmail AskUser" }, rules);
+            });
+        }
+
+        [Fact]
+        public void DataProtectionPolicyForComputersAndUsersIsPublished()
+        {
+            Run_((server, manager) =>
+            {
+                // The panel's New gives a policy for computers and users (PolicyOptions.All).
+                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+                policy.SetBody("$$$inspector", new InspectorPolicyBody(), InspectorPolicyBody.Version);
+                policy.Name = "Finance";
+                policy = manager.CreatePolicy(policy, false);
+                Assert.Equal(PolicyOptions.All, policy.Options);
+                string name;
+                manager.PublishPolicy(policy.Id, null, out name);
+                Assert.Equal("Finance", name);
+                Assert.Equal(1, server.Execute("SELECT Id FROM publishedpolicies WHERE Id = " + Convert.ToInt64(policy.Id)).Rows.Count);
             });
         }
 

@@ -4,7 +4,7 @@ namespace Caltavex.Common.Policy
 {
     /// <summary>
     /// The scope and options of a policy: whom it applies to (computers, users or both), whether it is
-    /// mandatory, when an encryptor policy applies (during logon, at preboot) and how the console
+    /// mandatory (DuringLogon and PreBoot name the computers' and users' scopes as published) and how the console
     /// treats it. The values are flags.
     /// </summary>
     [Flags]
@@ -18,8 +18,8 @@ namespace Caltavex.Common.Policy
         Both = Computer | User,
         All = Both,
         Mandatory = 0x4,
-        DuringLogon = 0x8,
-        PreBoot = 0x10,
+        DuringLogon = Computer,
+        PreBoot = User,
         NewPolicy = 0x20,
         DisableOrder = 0x40,
         Disabled = 0x80,
