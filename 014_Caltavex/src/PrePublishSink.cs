@@ -573,6 +573,7 @@ namespace Caltavex
                 SetLicensedFeatureStatus(licensingInfo_, config, ApplicationFeatures.Encryptor);
                 SetLicensedFeatureStatus(licensingInfo_, config, ApplicationFeatures.MediaEncryption);
                 SetLicensedFeatureStatus(licensingInfo_, config, ApplicationFeatures.ApplicationControl);
+                config["AntiVirusScanEnabled"] = licensingInfo_.IsFeatureEnabled(ApplicationFeatures.DeviceAntiVirus.ToString());
 			}
 			catch (Exception ex)
 			{
