@@ -17,13 +17,14 @@ namespace Caltavex.Common.Policy.Inspector
         /// <summary>The name of the body's end-user messages definition.</summary>
         public const string EndUserMessagesDefinitionName = "$7-^$EndUserMsgs";
 
-        /// <summary>An empty body with an empty end-user messages definition, which the server creates with the policy.</summary>
+        /// <summary>An empty body with empty end-user messages and security rules definitions, which the server creates with the policy.</summary>
         public ProtectorPolicyBody()
             : this(string.Empty)
         {
             PolicyDefinition messages = PolicyDefinition.CreateOfflineDefinition(false);
             messages.Name = EndUserMessagesDefinitionName;
             Definitions[messages.Name] = messages;
+            AddSecurityRulesDefinition_();
         }
 
         /// <summary>
