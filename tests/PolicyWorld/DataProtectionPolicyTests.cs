@@ -122,7 +122,8 @@ namespace Caltavex.Tests.PolicyWorld
             });
         }
 
-        private static void Run_(Action<InstalledServerDB, IPolicyManager> job)
+        /// <summary>Runs a job on the server's policy manager as the console's login registers it.</summary>
+        internal static void Run_(Action<InstalledServerDB, IPolicyManager> job)
         {
             DIUtils.InitializeContainer();
             try

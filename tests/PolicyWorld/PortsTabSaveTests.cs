@@ -74,34 +74,18 @@ namespace Caltavex.Tests.PolicyWorld
         [Fact]
         public void NewDeviceControlPolicyKeepsItsWifiRules()
         {
-            DIUtils.InitializeContainer();
-            IServiceRegistry registry = new BasicServiceRegistry();
-            registry.RegisterService<ILicensingInfo>(new LicensingInfo());
-            DIUtils.AddDependencyInstance("commonServiceRegistry", registry);
-            try
+            DataProtectionPolicyTests.Run_((server, manager) =>
             {
-                using (InstalledServerDB server = new InstalledServerDB())
-                {
-                    IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1ul }, { "builtinPolicySettingsName", "Settings" } });
-                    IPolicyManager manager = new PolicyManagerErrorsAdapter(server.Tracer, new PolicyManagerClient(server.Tracer, new PolicyManagerServer(server.Tracer, config,
-                        new DBPolicyDataSource(server.Tracer, server.Factory, "<exportImportPlugIns/>"),
-                        new PolicyPublisher(server.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(server.Tracer, server.Factory))));
+                // The protector panel's New: an empty device control body, created, then its tabs saved.
+                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+                policy.SetBody("$$$protector", new ProtectorPolicyBody(), ProtectorPolicyBody.Version);
+                policy.Name = "Sales";
+                manager.CreatePolicy(policy, false);
+                DlpPolicy stored = SaveTab_(manager, Ports.USB, SecurityActions.Block);
 
-                    // The protector panel's New: an empty device control body, created, then its tabs saved.
-                    DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
-                    policy.SetBody("$$$protector", new ProtectorPolicyBody(), ProtectorPolicyBody.Version);
-                    policy.Name = "Sales";
-                    manager.CreatePolicy(policy, false);
-                    DlpPolicy stored = SaveTab_(manager, Ports.USB, SecurityActions.Block);
-
-                    Assert.Equal(SecurityActions.Block, new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody()).GetSecurityOfPort(Ports.USB));
-                    Assert.Equal(2, DlpPolicyUtils.GetAllPolicySecurityRules(stored, manager).Count);
-                }
-            }
-            finally
-            {
-                DIUtils.CloseContainer();
-            }
+                Assert.Equal(SecurityActions.Block, new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody()).GetSecurityOfPort(Ports.USB));
+                Assert.Equal(2, DlpPolicyUtils.GetAllPolicySecurityRules(stored, manager).Count);
+            });
         }
 
         /// <summary>Opens the policy's tabs, sets the port's action, saves and returns the policy read anew.</summary>

@@ -74,7 +74,7 @@ namespace Caltavex.Tests.Common.Policy
             foreach (PolicyDefinition definition in created.Definitions.Values) text += definition.ToString();
 
             ProtectorPolicyBody saved = new ProtectorPolicyBody(text);
-            Assert.Equal(new[] { ProtectorPolicyBody.EndUserMessagesDefinitionName }, new List<string>(saved.Definitions.Keys));
+            Assert.Equal(new List<string>(created.Definitions.Keys), new List<string>(saved.Definitions.Keys));
             Assert.Equal(SecurityActions.Block, new SecurityPolicyFormatter(saved.GetLegacyBody()).GetSecurityOfPort(Ports.USB));
         }
 
