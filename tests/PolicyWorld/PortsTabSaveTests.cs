@@ -71,6 +71,23 @@ namespace Caltavex.Tests.PolicyWorld
             }
         }
 
+        [Fact]
+        public void NewDeviceControlPolicyKeepsItsWifiRules()
+        {
+            DataProtectionPolicyTests.Run_((server, manager) =>
+            {
+                // The protector panel's New: an empty device control body, created, then its tabs saved.
+                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+                policy.SetBody("$$$protector", new ProtectorPolicyBody(), ProtectorPolicyBody.Version);
+                policy.Name = "Sales";
+                manager.CreatePolicy(policy, false);
+                DlpPolicy stored = SaveTab_(manager, Ports.USB, SecurityActions.Block);
+
+                Assert.Equal(SecurityActions.Block, new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody()).GetSecurityOfPort(Ports.USB));
+                Assert.Equal(2, DlpPolicyUtils.GetAllPolicySecurityRules(stored, manager).Count);
+            });
+        }
+
         /// <summary>Opens the policy's tabs, sets the port's action, saves and returns the policy read anew.</summary>
         private static DlpPolicy SaveTab_(IPolicyManager manager, Ports port, SecurityActions action)
         {
