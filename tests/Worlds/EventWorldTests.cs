@@ -149,7 +149,7 @@ namespace Caltavex.Tests.Worlds
         }
 
         /// <summary>
-        /// A new server has, for each shipped data source, one default query of its type (what
+        /// A new server has, for each shipped logs data source (the hidden report links aside), one default query of its type (what
         /// a logs window selects, and Edit Query opens), with the filters a new query of it gets.
         /// </summary>
         [Fact]
@@ -162,7 +162,7 @@ namespace Caltavex.Tests.Worlds
                 Query.DatasourceConfig = config;
                 try
                 {
-                    foreach (DataSource source in config)
+                    foreach (DataSource source in config.Where(s => s.Visible))
                     {
                         Query query = Assert.Single(queries, q => q.Type == source.Type && q.Default);
                         Assert.False(query.Mutable);
