@@ -77,7 +77,8 @@ namespace Caltavex
 		/// <summary>
 		/// A copy of the server's DB configuration; the single-role group is given by name as well
 		/// as by SID, the roles and domain partitions as their managers as well as XML, and the
-		/// cultures of the server's configuration file are added. Commit stores
+		/// cultures of the server's configuration file and the server's unique id (the backup
+		/// files' names) are added. Commit stores
 		/// the changes made to it.
 		/// </summary>
 		public IConfiguration ServerConfig
@@ -91,6 +92,7 @@ namespace Caltavex
 					config.AddAllItems(DBConfig_);
 					config[SINGLE_USER_ROLE_WINDOWS_GROUP_] = Win32PrincipalUtils.GetUserOrGroupNameFromSid((string)DBConfig_[DBConfigItems.SingleUserRoleWindowsGroupSidString]);
 					config[ConfigItems.AvailableCulturesString] = ServerConfigurationUtils.GetAvailableCulturesString();
+					config[ServerConfigItems.ServerUniqueIdString] = ServerUtils.GetServerUniqueId(DBConfig_, false);
 					config[USER_ROLE_MANAGER_] = new RoleManager((string)DBConfig_[DBConfigItems.UserRoleManagerXmlString]);
 					config[DOMAIN_PARTITIONS_MANAGER_] = new DomainPartitionsManager((string)DBConfig_[DBConfigItems.DomainPartitionsManagerXml]);
 				}
@@ -237,8 +239,8 @@ namespace Caltavex
 		/// <summary>
 		/// Stores every item of the configuration that differs from the server's in the server's
 		/// DB configuration (the single-role group by its SID, the role and partition managers as
-		/// their XML, not the XML copies; the cultures of the configuration file and the event
-		/// actions, which SetEventActions stores before, stay out); returns, by item name, the
+		/// their XML, not the XML copies; the cultures of the configuration file, the server's
+		/// unique id and the event actions, which SetEventActions stores before, stay out); returns, by item name, the
 		/// errors of the items that could not be stored.
 		/// </summary>
 		public IDictionary Commit(IConfiguration config, bool silent)
@@ -267,7 +269,8 @@ namespace Caltavex
 						{
 							CommitItem_(dbConfig, DBConfigItems.DomainPartitionsManagerXml, value.ToString());
 						}
-						else if (itemName != ConfigItems.AvailableCulturesString && itemName != DBConfigItems.EventActionManagerString
+						else if (itemName != ConfigItems.AvailableCulturesString && itemName != ServerConfigItems.ServerUniqueIdString
+							&& itemName != DBConfigItems.EventActionManagerString
 							&& itemName != DBConfigItems.UserRoleManagerXmlString && itemName != DBConfigItems.DomainPartitionsManagerXml)
 						{
 							CommitItem_(dbConfig, itemName, value);

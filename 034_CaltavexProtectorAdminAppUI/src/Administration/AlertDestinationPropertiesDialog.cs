@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
+using System.Xml;
 using Caltavex.Common.Events;
+using Caltavex.Common.Mail;
+using Caltavex.UI.Common.Features;
 using Caltavex.UI.Common.Controls.Basic;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Async;
@@ -86,7 +89,9 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
 
         /// <summary>
         /// OK needs a name and, when a rights check is set, administration rights; then the
-        /// values shown are written to the action.
+        /// values shown are written to the action, and an e-mail action's sender (its address and
+        /// SMTP settings, which the server reads from its mail senders by the action's "from") is
+        /// stored on the server.
         /// </summary>
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
@@ -107,9 +112,43 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
                 e.Cancel = true;
                 return;
             }
+            if (Types_[typeCombo_.SelectedIndex] == "Email" && !StoreMailSender_())
+            {
+                MessageBoxUtils.ShowError(GetString_("SenderNotSaved"), Text);
+                e.Cancel = true;
+                return;
+            }
             eventAction_.Name = nameBox_.Text.Trim();
             eventAction_.Type = Types_[typeCombo_.SelectedIndex];
             WriteProperties_(eventAction_);
+        }
+
+        /// <summary>
+        /// Puts the sender of the address shown, with the SMTP settings shown, in place of the
+        /// server's sender of that address and stores the senders (feature "UpdateMailManager").
+        /// </summary>
+        private bool StoreMailSender_()
+        {
+            MailSender sender = MailSender.GetSender();
+            sender.From = propertyBoxes_["from"].Text.Trim();
+            sender.SmtpServer = propertyBoxes_["smtpServer"].Text.Trim();
+            sender.SmtpServerPort = propertyBoxes_["smtpServerPort"].Text.Trim();
+            sender.UserName = propertyBoxes_["user"].Text.Trim();
+            sender.UserPassword = propertyBoxes_["password"].Text;
+            sender.Authenticate = sender.UserName.Length > 0;
+
+            XmlDocument senders = new XmlDocument();
+            string sendersXml = settingsManager_.MailSendersXmlList;
+            senders.LoadXml(string.IsNullOrEmpty(sendersXml) ? "<mailSenders/>" : sendersXml);
+            foreach (XmlElement old in senders.DocumentElement.SelectNodes("mailSender"))
+            {
+                if (string.Equals(old.GetAttribute("from"), sender.From, StringComparison.OrdinalIgnoreCase))
+                {
+                    senders.DocumentElement.RemoveChild(old);
+                }
+            }
+            senders.DocumentElement.AppendChild(senders.ImportNode(sender.ToXml().DocumentElement, true));
+            return new GeneralFeaturesInvoker().UpdateMailManager(new MailManager(senders.OuterXml));
         }
 
         private void ShowProperties_(string type)
