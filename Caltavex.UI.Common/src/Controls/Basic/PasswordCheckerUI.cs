@@ -35,6 +35,7 @@ namespace Caltavex.UI.Common.Controls.Basic
                 string minimum = restrictions.DocumentElement.GetAttribute(Rules_[i]);
                 box.Value = Math.Max(box.Minimum, Math.Min(box.Maximum, minimum.Length == 0 ? 0 : int.Parse(minimum, CultureInfo.InvariantCulture)));
                 box.ValueChanged += delegate { IsDirty = true; };
+                box.TextChanged += delegate { IsDirty = true; };
                 boxes_[i] = box;
                 Controls.Add(label);
                 Controls.Add(box);
@@ -54,10 +55,24 @@ namespace Caltavex.UI.Common.Controls.Basic
             XmlElement element = restrictions.CreateElement("passwordRestrictions");
             for (int i = 0; i < Rules_.Length; i++)
             {
-                element.SetAttribute(Rules_[i], ((int)boxes_[i].Value).ToString(CultureInfo.InvariantCulture));
+                element.SetAttribute(Rules_[i], ((int)Minimum_(boxes_[i])).ToString(CultureInfo.InvariantCulture));
             }
             restrictions.AppendChild(element);
             return new PasswordChecker(restrictions);
+        }
+
+        /// <summary>
+        /// The number typed in the box, within its range (Mono's box takes typed text as its value
+        /// only when it loses the focus to another box), else its value.
+        /// </summary>
+        private static decimal Minimum_(NumericUpDown box)
+        {
+            decimal typed;
+            if (!decimal.TryParse(box.Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out typed))
+            {
+                return box.Value;
+            }
+            return Math.Max(box.Minimum, Math.Min(box.Maximum, typed));
         }
     }
 }
