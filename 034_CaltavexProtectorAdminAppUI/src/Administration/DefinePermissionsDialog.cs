@@ -9,7 +9,9 @@ using Caltavex.Common.Login;
 using Caltavex.Protector.Admin.UI.Controls.Domain.Internals;
 using Caltavex.UI.Common.Utils;
 using Caltavex.Utils.Config;
+using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Resources;
+using Caltavex.Utils.WinOS;
 
 namespace Caltavex.Protector.Admin.App.UI.Administration
 {
@@ -110,7 +112,8 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
             using (RolePropertiesDialog dialog = CreateRoleDialog_(rights, false))
             {
                 dialog.RoleName = name;
-                dialog.UserGroup = role.GetAttribute("sid");
+                string sid = role.GetAttribute("sid");
+                dialog.UserGroup = sid.Length == 0 ? sid : Win32PrincipalUtils.GetUserOrGroupNameFromSid(sid);
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
                     WriteRole_(role, dialog, rights);
@@ -139,13 +142,27 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
         }
 
         /// <summary>
-        /// Writes the dialog's values to the role element; the rights come as numbers of
+        /// Writes the dialog's values to the role element; the user group (chosen by name) as its
+        /// SID, by which the server matches a user's groups; the rights come as numbers of
         /// AccessRights.Rights.
         /// </summary>
         private void WriteRole_(XmlElement role, RolePropertiesDialog dialog, AccessRights rights)
         {
+            string sid = string.Empty;
+            if (!string.IsNullOrEmpty(dialog.UserGroup))
+            {
+                try
+                {
+                    sid = Win32PrincipalUtils.GetSidForUser(dialog.UserGroup, null);
+                }
+                catch (Exception e)
+                {
+                    MessageBoxUtils.ShowError(ExceptionUtils.GetMessage(e), Text);
+                    return;
+                }
+            }
             role.SetAttribute("name", dialog.RoleName);
-            role.SetAttribute("sid", dialog.UserGroup ?? string.Empty);
+            role.SetAttribute("sid", sid);
             if (useDomainPartitions_)
             {
                 role.SetAttribute("domainPartition", dialog.DomainPartition ?? string.Empty);
