@@ -29,7 +29,8 @@ namespace Caltavex.Tests.Admin
 
             List<NumericUpDown> rules = Find_(panel);
             Assert.Equal(8, (int)rules[0].Value);
-            rules[3].Value = 2;
+            // Typed in the digits box, then Apply (the box has not taken the text as its value).
+            rules[3].Text = "2";
             bool showErrors;
             ICollection<string> errors;
             Assert.True(panel.Validate(out showErrors, out errors));
