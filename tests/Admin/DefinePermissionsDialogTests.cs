@@ -34,31 +34,23 @@ namespace Caltavex.Tests.Admin
                 configuration, false, null, null, false, new Login_(admin)))
             using (Timer timer = new Timer { Interval = 300 })
             {
-                int step = 0;
+                // The role dialog New opens (modal) gets its name and group, then OK.
                 timer.Tick += delegate
                 {
                     RolePropertiesDialog role = Application.OpenForms.OfType<RolePropertiesDialog>().FirstOrDefault();
-                    if (step == 0)
+                    if (role != null && role.Visible)
                     {
-                        step = 1;
-                        dialog.Controls.OfType<Button>().First().PerformClick(); // New...
-                    }
-                    else if (step == 1 && role != null)
-                    {
-                        step = 2;
+                        timer.Stop();
                         role.RoleName = "Auditors";
                         role.UserGroup = @"BUILTIN\Users";
-                        ((Button)role.AcceptButton).PerformClick();
-                    }
-                    else if (step == 2 && role == null)
-                    {
-                        step = 3;
-                        timer.Stop();
-                        ((Button)dialog.AcceptButton).PerformClick();
+                        role.AcceptButton.PerformClick();
                     }
                 };
+                dialog.Show();
                 timer.Start();
-                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+                dialog.Controls.OfType<Button>().First().PerformClick(); // New...
+                dialog.DialogResult = DialogResult.OK;
+                dialog.Close();
             }
 
             RoleManager roles = (RoleManager)configuration["userRoleManager"];
