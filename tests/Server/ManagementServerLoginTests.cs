@@ -1,5 +1,7 @@
 using System;
 using Caltavex.Common.Login;
+using Caltavex.Common.Policy;
+using Caltavex.Utils.Remoting;
 using Caltavex.Utils.Exceptions;
 using Xunit;
 
@@ -30,6 +32,31 @@ namespace Caltavex.Tests.Server
                 Assert.True((bool)host["canWritePolicies"]);
                 Assert.Equal(Errors.UserNotAuthenticated, host["wrongPassword"]);
                 Assert.Equal(Errors.FILE_LOGIN_ACCESS_DENIED, host["noRole"]);
+            }
+        }
+
+        /// <summary>
+        /// The global policy the console's editor edits (the settings policy, for computers and
+        /// users) is committed through the policy manager a logged-in console gets; only the
+        /// server's own global policy is held to machines.
+        /// </summary>
+        [Fact]
+        public void CommitsTheGlobalPolicyTheConsoleEdits()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    IManagementServer server = new ManagementServer();
+                    PrivilegedPrincipal principal = (PrivilegedPrincipal)server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1");
+                    KeepAliveSponsor sponsor;
+                    IPolicyManager manager = (IPolicyManager)server.GetPolicyManager(principal.Identity, out sponsor).Unwrap();
+                    DlpPolicy global = manager.GetReservedPolicy(ReservedPolicyIds.ReservedIds.Global);
+                    global.Description = "Edited";
+                    manager.CommitReservedPolicy(global);
+                    AppDomain.CurrentDomain.SetData("description", manager.GetReservedPolicy(ReservedPolicyIds.ReservedIds.Global).Description);
+                });
+                Assert.Equal("Edited", host["description"]);
             }
         }
 

@@ -33,6 +33,13 @@ namespace Caltavex.Common.Policy
             SystemInformation = 1000000007,
             IdFifoPort = 1000000008,
             BaseAgentConfigurationId = 1000000009,
+            /// <summary>
+            /// The server's global policy, the second of the two reserved global policies (the
+            /// upgrade gives neither group associations): machines only, its visibility read by
+            /// the policies that follow the global visibility.
+            /// </summary>
+            GlobalServerID_V3 = 1000000010,
+            CaltavexServerGlobalPolicyId = GlobalServerID_V3,
             /// <summary>The global settings policy (the id the agent's settings connector and the server's broadcasts name).</summary>
             GlobalSettingsPolicy = 2147482647,
             _GlobalSettingsPolicy = GlobalSettingsPolicy,
@@ -48,8 +55,6 @@ namespace Caltavex.Common.Policy
             GlobalPolicy = GlobalSettingsPolicy,
             Global = GlobalSettingsPolicy,
             GlobalPolicyId = GlobalSettingsPolicy,
-            GlobalServerID_V3 = GlobalSettingsPolicy,
-            CaltavexServerGlobalPolicyId = GlobalSettingsPolicy,
             MaxId = GlobalSettingsPolicy
         }
     }
