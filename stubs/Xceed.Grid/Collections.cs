@@ -233,7 +233,7 @@ namespace Xceed.Grid.Collections
     /// <summary>
     /// The data rows of a grid.
     /// </summary>
-    public class DataRowList : ReadOnlyDataRowList
+    public class DataRowList : ReadOnlyDataRowList, IList
     {
         private readonly GridControl grid_;
 
@@ -243,11 +243,15 @@ namespace Xceed.Grid.Collections
             grid_ = grid;
         }
 
-        /// <summary>Adds a new row made from the grid's data row template and returns it.</summary>
+        /// <summary>
+        /// Adds a new row made from the grid's data row template and returns it; a bound grid's new
+        /// row is a new row of its table too, which the row's cell values then fill.
+        /// </summary>
         public DataRow AddNew()
         {
             DataRow row = grid_.CreateDataRow();
             Add(row);
+            grid_.AddBoundRow(row);
             return row;
         }
 
@@ -280,6 +284,8 @@ namespace Xceed.Grid.Collections
         {
             Remove(rows_[index]);
         }
+
+        void IList.Remove(object value) { Remove(value as DataRow); }
 
         /// <summary>Removes every row.</summary>
         public void Clear()

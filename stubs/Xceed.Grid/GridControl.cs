@@ -569,6 +569,15 @@ namespace Xceed.Grid
             boundTable_.RowDeleted += BoundTable_RowChanged_;
         }
 
+        internal void AddBoundRow(DataRow row)
+        {
+            if (boundTable_ != null && row.boundRow_ == null)
+            {
+                row.boundRow_ = boundTable_.NewRow();
+                boundTable_.Rows.Add(row.boundRow_);
+            }
+        }
+
         private void AddBoundRow_(System.Data.DataRow r)
         {
             DataRow row = CreateDataRow();

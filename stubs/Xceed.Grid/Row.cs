@@ -132,6 +132,13 @@ namespace Xceed.Grid
             {
                 container_.Remove(this);
             }
+            DataRow row = this as DataRow;
+            if (row != null && row.boundRow_ != null && row.boundRow_.RowState != System.Data.DataRowState.Deleted
+                && row.boundRow_.RowState != System.Data.DataRowState.Detached)
+            {
+                // A bound row's table row goes with it.
+                row.boundRow_.Delete();
+            }
         }
 
         /// <summary>Scrolls the grid so the row shows.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Resources;
 using System.Windows.Forms;
 using Acme.Backend.Console.Policy;
@@ -122,6 +123,40 @@ namespace Caltavex.Tests.PolicyWorld
             });
         }
 
+        /// <summary>
+        /// A new e-mail destination group keeps the addresses added in its form, less the one
+        /// deleted before OK (the form commits the rows of its grid's table).
+        /// </summary>
+        [Fact]
+        public void NewMailDestinationGroupKeepsItsAddresses()
+        {
+            Run_((server, manager) =>
+            {
+                object id;
+                using (DestinationGroupPropsForm form = DestinationGroupPropsForm.Create(Channels.Mail))
+                {
+                    form.Init(manager, null);
+                    Text_(form, "textboxDestinationName_", "Partners");
+                    foreach (string address in new[] { "a@partner.example", "b@partner.example", "c@partner.example" })
+                    {
+                        Text_(form, "textBoxNewValue_", address);
+                        Handler_(form, "buttonAdd_Click_");
+                    }
+                    Xceed.Grid.GridControl grid = (Xceed.Grid.GridControl)form.Controls.Find("grid_", true)[0];
+                    grid.SelectedRows.Add(grid.DataRows[1]);
+                    Handler_(form, "buttonDelete_Click_");
+                    Handler_(form, "buttonOK_Click_");
+                    id = ((PolicyDefinition)typeof(DestinationGroupPropsForm).GetField("policyDefinition_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).Id;
+                }
+                bool more;
+                uint revision;
+                PolicyDefinition stored;
+                IList<DefItem> items = manager.GetAllDefItemsFirstChunk(id, 100, null, out more, out revision, out stored);
+                Assert.Equal("Partners", stored.Name);
+                Assert.Equal(new[] { "a@partner.example", "c@partner.example" }, items.Select(i => i.Value).OrderBy(v => v));
+            });
+        }
+
         /// <summary>Runs a job on the server's policy manager as the console's login registers it.</summary>
         internal static void Run_(Action<InstalledServerDB, IPolicyManager> job)
         {
@@ -148,6 +183,11 @@ namespace Caltavex.Tests.PolicyWorld
             {
                 DIUtils.CloseContainer();
             }
+        }
+
+        private static void Handler_(Form form, string name)
+        {
+            form.GetType().BaseType.GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
         }
 
         private static ResourceManager Resources_()
