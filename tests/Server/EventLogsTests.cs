@@ -4,9 +4,12 @@ using System.Data;
 using System.Linq;
 using Caltavex.Protector.Admin.App.ManagementServer;
 using Caltavex.Backend.Server.Events;
+using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Queries;
+using Caltavex.Tests.Host;
+using Caltavex.Utils;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.Xml;
@@ -85,6 +88,83 @@ namespace Caltavex.Tests.Server
             finally
             {
                 Query.DatasourceConfig = null;
+            }
+        }
+
+        /// <summary>
+        /// The filters the console's browseLogs fields (-MODEL -CLASS -ROUTER, -FILE -DESTINATION, -OS) and
+        /// the logs' "show this policy's logs" set, under the names the logs world looks them up by, are
+        /// in a new query of their logs and find, in the tables 015's scripts make, the event the event
+        /// writer stored, and not its neighbour.
+        /// </summary>
+        [Fact]
+        public void TheCommandLineAndPolicyFiltersFindTheStoredEventInTheInstalledSchema()
+        {
+            Dictionary<string, string> attributes = new Dictionary<string, string>
+            {
+                { ClientEventsProperties.DEVICE_MODEL.ToString(), Event.Attributes.ProcessingDeviceModel },
+                { ClientEventsProperties.DEVICE_CLASS.ToString(), Event.Attributes.ProcessingDeviceVendor },
+                { ClientEventsProperties.NETWORK_ROUTER.ToString(), Event.Attributes.ProcessingDeviceDistinctId },
+                { InspectorEventsProperties.FILE_NAME1.ToString(), Event.Attributes.FileName },
+                { FileEventsProperties.DEST_FILE.ToString(), Event.Attributes.DataControlDestinationDisplayName },
+                { ClientEventsProperties.POLICY_NAME.ToString(), Event.Attributes.PolicyName },
+                { ClientEventsProperties.OS_TYPE.ToString(), Event.Attributes.ProcessingClientOSName }
+            };
+            Dictionary<Event.Scopes, string[]> filters = new Dictionary<Event.Scopes, string[]>
+            {
+                { Event.Scopes.Device, new[] { "DEVICE_MODEL", "DEVICE_CLASS", "NETWORK_ROUTER", "OS_TYPE", "POLICY_NAME" } },
+                { Event.Scopes.Data, new[] { "FILE_NAME1", "DEST_FILE", "OS_TYPE", "POLICY_NAME" } },
+                { Event.Scopes.BDEP, new[] { "OS_TYPE" } },
+                { Event.Scopes.Agent, new[] { "OS_TYPE", "POLICY_NAME" } }
+            };
+            using (InstalledServerDB server = new InstalledServerDB())
+            {
+                DataSourceConfig config = new DataSourceConfig(XmlUtils.Load(ManagementServerConstants.DatasourceConfigurationFile, false).DocumentElement);
+                Query.DatasourceConfig = config;
+                try
+                {
+                    DBEventWriterDataSource writer = new DBEventWriterDataSource(server.Tracer, server.Factory, config);
+                    ClientEventSource source = new ClientEventSource("c1", "host1", "11", "1", AgentTypes.Standard, ClientEventSource.OSInfo.Unknown, false);
+                    foreach (KeyValuePair<Event.Scopes, string[]> kind in filters)
+                    {
+                        foreach (int os in new[] { (int)OSNames.Windows7, (int)OSNames.WindowsXP })
+                        {
+                            Event ev = new Event(Event.Ids.Blocked, Event.Types.Log, kind.Key, "ann");
+                            foreach (string attribute in attributes.Values)
+                            {
+                                ev[attribute] = attribute + os;
+                            }
+                            ev[Event.Attributes.ProcessingClientOSName] = os.ToString();
+                            writer.WriteEvent(source, ev);
+                        }
+
+                        DataSource.Types type = Caltavex.Common.Events.EventUtils.GetClientEventSourceType(kind.Key, Event.Ids.Blocked);
+                        Query query = Query.CreateOffline(type);
+                        foreach (string name in kind.Value)
+                        {
+                            IQueryFilter filter = query.Body[name];
+                            filter.Enabled = true;
+                            if (filter is EnumerationFilter)
+                            {
+                                ((EnumerationFilter)filter).Values = new long[] { (int)OSNames.Windows7 };
+                            }
+                            else
+                            {
+                                ((TextFilter)filter).Text = attributes[name] + (int)OSNames.Windows7;
+                            }
+                        }
+                        object cursorId;
+                        bool hasMore;
+                        DataTable events = new DBEventReaderDataSource(server.Tracer, server.Factory, config).Fetch(null, null, false, false, null, null,
+                            null, null, query, 0, 10, new Dictionary<DataSource.Types, ulong?> { { type, null } }, null, out cursorId, out hasMore);
+
+                        Assert.Equal((long)OSNames.Windows7, Convert.ToInt64(Assert.Single(events.Rows.Cast<DataRow>())["OSName"]));
+                    }
+                }
+                finally
+                {
+                    Query.DatasourceConfig = null;
+                }
             }
         }
 

@@ -8,8 +8,8 @@ namespace Caltavex.Common.Events
         /// <summary>The operating system of the agent's host.</summary>
         public class OSInfo
         {
-            /// <summary>The system is not known (the agent did not tell).</summary>
-            public static readonly OSInfo Unknown = new OSInfo(string.Empty, string.Empty);
+            /// <summary>The system is not known (the agent did not tell): named, as the agents name theirs, by its number.</summary>
+            public static readonly OSInfo Unknown = new OSInfo(((int)Caltavex.Utils.OSNames.Unknown).ToString(), string.Empty);
 
             /// <summary>Creates the information.</summary>
             public OSInfo(string name, string servicePack)

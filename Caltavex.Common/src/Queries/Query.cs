@@ -18,7 +18,7 @@ namespace Caltavex.Common.Queries
         /// <summary>The id of a query run offline (from imported log files), never stored.</summary>
         public const long OfflineId = -1;
 
-        /// <summary>The filters of a query, one per column, in the order of the columns.</summary>
+        /// <summary>The filters of a query, one per column, in the order of the columns, each found by its name.</summary>
         [Serializable]
         public class QueryBody : IEnumerable<IQueryFilter>
         {
@@ -43,13 +43,13 @@ namespace Caltavex.Common.Queries
                 }
             }
 
-            /// <summary>The filter of the column, or null; setting replaces it.</summary>
-            public IQueryFilter this[string columnName]
+            /// <summary>The filter of the name (its column's, unless named otherwise), or null; setting replaces it.</summary>
+            public IQueryFilter this[string name]
             {
-                get { return filters_.Find(f => f.ColumnName == columnName); }
+                get { return filters_.Find(f => f.Name == name); }
                 set
                 {
-                    int index = filters_.FindIndex(f => f.ColumnName == columnName);
+                    int index = filters_.FindIndex(f => f.Name == name);
                     if (index < 0)
                     {
                         filters_.Add((QueryFilter)value);
@@ -61,10 +61,10 @@ namespace Caltavex.Common.Queries
                 }
             }
 
-            /// <summary>Whether the body filters the column.</summary>
-            public bool HasFilter(string columnName)
+            /// <summary>Whether the body has the filter of the name.</summary>
+            public bool HasFilter(string name)
             {
-                return filters_.Exists(f => f.ColumnName == columnName);
+                return filters_.Exists(f => f.Name == name);
             }
 
             /// <summary>The body as an XML element of a new document.</summary>
@@ -145,7 +145,8 @@ namespace Caltavex.Common.Queries
                 {
                     if (column.HasFilter)
                     {
-                        Body[column.Name] = ((QueryFilter)column.Filter).Copy();
+                        QueryFilter filter = ((QueryFilter)column.Filter).Copy();
+                        Body[filter.Name] = filter;
                     }
                 }
             }

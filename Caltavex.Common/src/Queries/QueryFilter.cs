@@ -7,9 +7,9 @@ using Caltavex.Utils.Xml;
 namespace Caltavex.Common.Queries
 {
     /// <summary>
-    /// What every filter shares: the column, whether it applies, and its XML element
-    /// <c>&lt;filter kind=".." column=".." enabled=".." mandatory=".." .../&gt;</c>; the kinds add
-    /// their own attributes.
+    /// What every filter shares: the column, its name in a query's body, whether it applies, and its
+    /// XML element <c>&lt;filter kind=".." [name=".."] column=".." enabled=".." mandatory=".." .../&gt;</c>;
+    /// the kinds add their own attributes.
     /// </summary>
     [Serializable]
     public abstract class QueryFilter : IQueryFilter
@@ -17,8 +17,21 @@ namespace Caltavex.Common.Queries
         /// <summary>The tag of a filter's element.</summary>
         public const string Tag = "filter";
 
+        private string name_;
+
         /// <inheritdoc/>
         public string ColumnName { get; set; }
+
+        /// <summary>
+        /// The filter's name in a query's body: the column's, unless the filter is known by another
+        /// name (the logs world's command line and drill-downs name some filters as the console's
+        /// property enums do: OS_TYPE filters the OSName column).
+        /// </summary>
+        public string Name
+        {
+            get { return name_ ?? ColumnName; }
+            set { name_ = value == ColumnName ? null : value; }
+        }
 
         /// <inheritdoc/>
         public bool Enabled { get; set; }
@@ -48,6 +61,7 @@ namespace Caltavex.Common.Queries
         {
             XmlElement element = (XmlElement)node;
             ColumnName = element.GetAttribute("column");
+            Name = element.HasAttribute("name") ? element.GetAttribute("name") : null;
             Enabled = element.GetAttribute("enabled") == bool.TrueString;
             Mandatory = element.GetAttribute("mandatory") == bool.TrueString;
         }
@@ -66,6 +80,10 @@ namespace Caltavex.Common.Queries
         {
             XmlElement element = document.CreateElement(Tag);
             element.SetAttribute("kind", GetType().Name.Replace("Filter", string.Empty));
+            if (name_ != null)
+            {
+                element.SetAttribute("name", name_);
+            }
             element.SetAttribute("column", ColumnName);
             element.SetAttribute("enabled", Enabled.ToString());
             element.SetAttribute("mandatory", Mandatory.ToString());
