@@ -46,8 +46,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
     }
 
     /// <summary>
-    /// Pages through the events an event reader client reads: Fetch reads the first page, the
-    /// "Next" button the following one while the client has more. Each page is read on a worker
+    /// Pages through the events an event reader client reads: Fetch reads the first page anew, the
+    /// "First" button goes back to it, the "Next" button reads the following one while the client has more. Each page is read on a worker
     /// thread; OnBeforeFetch, OnAfterFetch and OnFetchError are raised on the control's thread.
     /// </summary>
     public class EventReaderClientNavigatorControl : UserControl
@@ -86,8 +86,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
                 Controls.Add(control);
             }
             pageLabel_.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            firstButton_.Click += delegate { Fetch_(true); };
-            nextButton_.Click += delegate { Fetch_(false); };
+            firstButton_.Click += delegate { Fetch_(true, false); };
+            nextButton_.Click += delegate { Fetch_(false, false); };
             Clear();
         }
 
@@ -97,10 +97,13 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
         /// <summary>Where fetch failures are traced.</summary>
         public Tracer Tracer { get; set; }
 
-        /// <summary>Reads the first page.</summary>
+        /// <summary>
+        /// Reads the first page anew (the client forgets the pages it read), as the client's
+        /// query or domain filter may have changed since.
+        /// </summary>
         public void Fetch()
         {
-            Fetch_(true);
+            Fetch_(true, true);
         }
 
         /// <summary>Forgets the pages read: no page is shown and none can be moved to.</summary>
@@ -125,7 +128,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
             UpdateButtons_();
         }
 
-        private void Fetch_(bool firstPage)
+        private void Fetch_(bool firstPage, bool anew)
         {
             if (fetching_ || ReaderClient == null)
             {
@@ -148,6 +151,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
                 Exception error = null;
                 try
                 {
+                    if (anew)
+                    {
+                        client.Reset();
+                    }
                     if (firstPage)
                     {
                         client.GetFirstPage();

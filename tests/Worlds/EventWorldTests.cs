@@ -8,7 +8,9 @@ using System.Resources;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Security.Principal;
+using System.Windows.Forms;
 using System.Xml;
+using System.Data;
 using System.Linq;
 using Caltavex.Backend.Console.Common;
 using Caltavex.Backend.Server.Events;
@@ -24,6 +26,7 @@ using Caltavex.UI.Common.Features;
 using Caltavex.UI.Common.Utils;
 using Caltavex.UI.Common.Utils.Platform.Worlds;
 using Caltavex.Utils;
+using Caltavex.Utils.Async;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DependencyInjection;
 using Caltavex.Utils.Licensing;
@@ -172,6 +175,71 @@ namespace Caltavex.Tests.Worlds
                 finally
                 {
                     Query.DatasourceConfig = null;
+                }
+            }
+        }
+
+        /// <summary>An event reader whose page of events is one row naming the query it was read for.</summary>
+        private class Pages_ : RealProxy
+        {
+            public Pages_() : base(typeof(IEventReader))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                object result;
+                switch (call.MethodName)
+                {
+                    case "GetMaxEventIds":
+                        result = new Dictionary<DataSource.Types, ulong?>();
+                        break;
+                    case "BeginFetchByOU":
+                        DataTable page = new DataTable("events");
+                        page.Columns.Add("Query");
+                        page.Rows.Add(((Query)call.Args[2]).Name);
+                        result = new AsyncOperationRunner(args => new FetchResult(null, false, page), null);
+                        break;
+                    default:
+                        throw new NotSupportedException(call.MethodName);
+                }
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        /// <summary>
+        /// A logs window's fetch (its query applied, Refresh, the "show this policy's logs" query) reads the first page anew
+        /// through the console's event reader client: once the client's query changed, it shows that query's events, not
+        /// the page it read before.
+        /// </summary>
+        [Fact]
+        public void AFetchAfterTheQueryChangedShowsTheNewQuerysEvents()
+        {
+            ReadWriteMemoryConfiguration config = new ReadWriteMemoryConfiguration();
+            config["eventReaderUIPageSize"] = 50;
+            config["eventReaderUIPageCount"] = 1;
+            config["eventReaderDataSourcePageCount"] = 1;
+            IEventReaderClient client = new EventReaderClientFactory(config, (IEventReader)new Pages_().GetTransparentProxy()).CreateEventReaderClient();
+            using (EventReaderClientNavigatorControl navigator = new EventReaderClientNavigatorControl { ReaderClient = client })
+            {
+                navigator.CreateControl();
+                foreach (string name in new[] { "Command Line Query", "Logs of policy Heron policy" })
+                {
+                    client.Filter = Query.CreateOffline(DataSource.Types.Data);
+                    client.Filter.Name = name;
+                    bool fetched = false;
+                    EventHandler done = (sender, e) => fetched = true;
+                    navigator.OnAfterFetch += done;
+                    navigator.Fetch();
+                    for (int i = 0; i < 200 && !fetched; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    navigator.OnAfterFetch -= done;
+
+                    Assert.Equal(name, Assert.Single(client.Data.Rows.Cast<System.Data.DataRow>())["Query"]);
                 }
             }
         }

@@ -45,6 +45,9 @@ namespace Caltavex.Common.Events
         /// <summary>Reads the next page.</summary>
         void GetNextPage();
 
+        /// <summary>Forgets the pages read, so the next first page is read anew.</summary>
+        void Reset();
+
         /// <summary>Reads one event.</summary>
         DataTable ReadEvent(object id, DataSource.Types type);
     }
