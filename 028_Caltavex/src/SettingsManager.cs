@@ -425,14 +425,24 @@ namespace Caltavex
 		}
 
 		/// <summary>
-		/// The groups of the directory (the domain's Windows groups).
+		/// The groups of the directory (the domain's Windows groups). The provider searches only
+		/// between BeginSynchronization and EndSynchronization: a full pass that keeps no state.
 		/// </summary>
 		public string[] GetAllDomainWindowsGroups()
 		{
+			IDirectoryProvider provider = DirectoryProviderFactory.Provider;
 			List<string> groups = new List<string>();
-			foreach (DirectoryObject group in DirectoryProviderFactory.Provider.GetAllGroups())
+			provider.BeginSynchronization(false, null);
+			try
 			{
-				groups.Add(group.Name);
+				foreach (DirectoryObject group in provider.GetAllGroups())
+				{
+					groups.Add(group.Name);
+				}
+			}
+			finally
+			{
+				provider.EndSynchronization(null);
 			}
 			return groups.ToArray();
 		}

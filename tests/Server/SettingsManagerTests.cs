@@ -112,6 +112,32 @@ namespace Caltavex.Tests.Server
         }
 
         /// <summary>
+        /// The role properties' group picker on a server in no directory: the groups are searched
+        /// within a synchronization the provider begins, so what fails is its opening of the
+        /// directory, not a search outside a synchronization.
+        /// </summary>
+        [Fact]
+        public void DomainGroupsAreSearchedWithinASynchronization()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    try
+                    {
+                        SettingsManager_(false).GetAllDomainWindowsGroups();
+                    }
+                    catch (Exception e)
+                    {
+                        AppDomain.CurrentDomain.SetData("trace", e.ToString());
+                    }
+                });
+                Assert.DoesNotContain("BeginSynchronization was not called", (string)host["trace"]);
+                Assert.Contains("ActiveDirectoryProvider.BeginSynchronization", (string)host["trace"]);
+            }
+        }
+
+        /// <summary>
         /// The settings manager of the administrator logged in on a new server (in the role given, when
         /// he holds several), after his domain manager when asked to.
         /// </summary>
