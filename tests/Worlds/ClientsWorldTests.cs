@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Security.Principal;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -18,8 +19,10 @@ using Caltavex.Protector.Admin.UI.Worlds.Domain;
 using Caltavex.Tests.Admin;
 using Caltavex.Tests.Host;
 using Caltavex.UI.Common.Utils.Platform.Menus;
+using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Exceptions.DB;
 using Caltavex.Utils.Platform.Features;
+using Caltavex.Utils.Remoting;
 using Caltavex.Utils.Trace;
 using Xunit;
 
@@ -159,6 +162,34 @@ namespace Caltavex.Tests.Worlds
                 // The status cell holds the index of Failed to collect logs.
                 Assert.All(grid.DataRows.Cast<Xceed.Grid.DataRow>(), r => Assert.Equal(4, r.Cells[2].Value));
                 Assert.All(grid.DataRows.Cast<Xceed.Grid.DataRow>(), r => Assert.Equal("unreachable", r.Cells[3].Value));
+            }
+        }
+
+        /// <summary>
+        /// Notify clients, a computer name the server doesn't know: the server refuses it with the
+        /// error the clients world answers with its "computer not found" message and the dialog again.
+        /// </summary>
+        [Fact]
+        public void AnUnknownComputerToNotifyIsRefusedAsTheConsoleExpects()
+        {
+            using (Caltavex.Tests.Server.ManagementServerHost host = new Caltavex.Tests.Server.ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    IManagementServer server = new ManagementServer();
+                    IPrincipal principal = server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1", "");
+                    KeepAliveSponsor sponsor;
+                    IDomainManager domain = (IDomainManager)server.GetDomainManager(principal.Identity, out sponsor).Unwrap();
+                    try
+                    {
+                        domain.ValidateClients(new[] { "PC-09" });
+                    }
+                    catch (SOperationAbortedException e)
+                    {
+                        AppDomain.CurrentDomain.SetData("unknown", e.Error == Errors.UnknownComputerForNotify);
+                    }
+                });
+                Assert.True((bool)host["unknown"]);
             }
         }
 

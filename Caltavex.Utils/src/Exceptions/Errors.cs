@@ -470,7 +470,6 @@ namespace Caltavex.Utils.Exceptions
         UnexpectedDefinitionError,
         UnexpectedError,
         UnexpectedResult,
-        UnknownComputerForNotify,
         UnknownErr,
         UnknownError,
         UnknownFailure,
@@ -504,6 +503,8 @@ namespace Caltavex.Utils.Exceptions
         eInvalidParameter,
         ePolicyNotFound,
         ePublishLockIsNotAcquired,
-        eUnknownServerError
+        eUnknownServerError,
+        // The console reads the server's refusal of names that are not its clients' (ValidateClients) under this name.
+        UnknownComputerForNotify = THERE_ARE_NOT_VALIDATE_CLIENT
     }
 }
