@@ -3,7 +3,9 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Common;
 using Caltavex.Common.Agent;
+using Caltavex.Protector.Admin.App.ManagementServer;
 using Caltavex.Tests.Host;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
@@ -49,6 +51,46 @@ namespace Caltavex.Tests.Server
                 finally
                 {
                     File.Delete(scc);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The administration's Clients page, Recreate on a folder that exists: the server writes
+        /// the policy files over the old ones and copies the agent's installation files in.
+        /// </summary>
+        [Fact]
+        public void RecreateReplacesTheFilesOfAnExistingFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string source = Path.GetFullPath(ManagementServerConstants.ClientInstallDirectory);
+            bool madeSource = !Directory.Exists(source);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "ClientConfig.scc"), "old");
+            Directory.CreateDirectory(source);
+            File.WriteAllText(Path.Combine(source, "a4-setup.txt"), "setup");
+            using (InstalledServerDB server = new InstalledServerDB())
+            {
+                try
+                {
+                    DBManager db = server.Factory.AcquireConnectedDBManager();
+                    IConfiguration config = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(server.Tracer, db, null).Unwrap();
+                    server.Factory.ReleaseDBManager(db);
+                    ServerUtils.CreateClientInstallFolder(server.Tracer, new LicensingInfo(), config, server.Factory, folder, "Legacy",
+                        new CultureInfo("en-US"), "Global Policy Settings", (string)config["policyRsaConfig"],
+                        Convert.FromBase64String((string)config["policySymKey"]), Products.TLM);
+
+                    Assert.NotEqual("old", File.ReadAllText(Path.Combine(folder, "ClientConfig.scc")));
+                    Assert.Equal("setup", File.ReadAllText(Path.Combine(folder, "a4-setup.txt")));
+                }
+                finally
+                {
+                    Directory.Delete(folder, true);
+                    File.Delete(Path.Combine(source, "a4-setup.txt"));
+                    if (madeSource)
+                    {
+                        Directory.Delete(source);
+                    }
                 }
             }
         }
