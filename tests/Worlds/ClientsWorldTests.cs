@@ -18,6 +18,7 @@ using Caltavex.Protector.Admin.App.ManagementConsole;
 using Caltavex.Protector.Admin.UI.Worlds.Domain;
 using Caltavex.Tests.Admin;
 using Caltavex.Tests.Host;
+using Caltavex.Tests.Server;
 using Caltavex.UI.Common.Utils.Platform.Menus;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Exceptions.DB;
@@ -166,13 +167,14 @@ namespace Caltavex.Tests.Worlds
         }
 
         /// <summary>
-        /// Notify clients, a computer name the server doesn't know: the server refuses it with the
-        /// error the clients world answers with its "computer not found" message and the dialog again.
+        /// Notify clients, computers named by the user: the server takes its clients' names, and
+        /// refuses a name it doesn't know with the error the clients world answers with its
+        /// "computer not found" message and the dialog again.
         /// </summary>
         [Fact]
-        public void AnUnknownComputerToNotifyIsRefusedAsTheConsoleExpects()
+        public void ComputersToNotifyAreValidatedAsTheConsoleExpects()
         {
-            using (Caltavex.Tests.Server.ManagementServerHost host = new Caltavex.Tests.Server.ManagementServerHost())
+            using (ManagementServerHost host = new ManagementServerHost())
             {
                 host.Run(() =>
                 {
@@ -180,9 +182,11 @@ namespace Caltavex.Tests.Worlds
                     IPrincipal principal = server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1", "");
                     KeepAliveSponsor sponsor;
                     IDomainManager domain = (IDomainManager)server.GetDomainManager(principal.Identity, out sponsor).Unwrap();
+                    ServerDB.Open("INSERT INTO computers (Name, AccessibleName, DN, ClientId, Served) VALUES ('PC-01', 'PC-01', 2, 'PC-01', 1), ('PC-02', 'PC-02', 2, 'PC-02', 1)");
+                    domain.ValidateClients(new[] { "PC-01", "PC-02" });
                     try
                     {
-                        domain.ValidateClients(new[] { "PC-09" });
+                        domain.ValidateClients(new[] { "PC-01", "PC-09" });
                     }
                     catch (SOperationAbortedException e)
                     {

@@ -7,9 +7,9 @@ namespace Caltavex.Common.Domain
     [Serializable]
     public class TextHostInfoSearchOptions : DnPkHostInfoSearchOptions
     {
-        /// <summary>Searches the hosts of the given names, matched in full.</summary>
+        /// <summary>Searches the hosts of each of the given names (an exact match reads the first name only).</summary>
         public TextHostInfoSearchOptions(uint[] dnPks, IList names)
-            : this(dnPks, names, SearchByType.HostName, HostSearchType.All, true)
+            : this(dnPks, names, SearchByType.HostName, HostSearchType.All, false)
         {
         }
 
