@@ -341,6 +341,12 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                // The tasks window is the world's own; left open (hidden, as its Close leaves it)
+                // it would take part in the application's exit when the console logs out.
+                clientTasks_.Dispose();
+            }
             base.Dispose(disposing);
         }
     }
