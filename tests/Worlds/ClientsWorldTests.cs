@@ -118,6 +118,25 @@ namespace Caltavex.Tests.Worlds
             }
         }
 
+        /// <summary>
+        /// The world's Move To virtual OU puts the selected computers under the virtual OU chosen
+        /// (where the tree lists them); a container that is no virtual OU takes none.
+        /// </summary>
+        [Fact]
+        public void ComputersMoveIntoAVirtualOUOnly()
+        {
+            using (InstalledServerDB server = new InstalledServerDB())
+            {
+                server.Execute("INSERT INTO computers (Name, DN, ClientId, AuthenticationStatus) VALUES ('PC-01', 2, 'PC-01', 4), ('PC-02', 2, 'PC-02', 4)");
+                DBDomainManagerDataSource domain = new DBDomainManagerDataSource(server.Tracer, server.Factory);
+                uint unit = domain.CreateVirtualOU("Lab").Id;
+
+                Assert.Equal(0, domain.MoveClientsIntoVirtualOU(new uint[] { 1 }, 3));
+                Assert.Equal(1, domain.MoveClientsIntoVirtualOU(new uint[] { 2 }, unit));
+                Assert.Equal(new[] { "2", unit.ToString() }, server.Execute("SELECT DN FROM computers ORDER BY PK").Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+            }
+        }
+
         /// <summary>The console's File menu has an item that exports the clients world's grid (its ExportClients feature).</summary>
         [Fact]
         public void TheFileMenuExportsTheClientsGrid()
