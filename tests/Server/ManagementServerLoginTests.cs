@@ -60,6 +60,38 @@ namespace Caltavex.Tests.Server
             }
         }
 
+        /// <summary>
+        /// The console's Change Role asks the server the roles of the logged-in user: refused while
+        /// roles are not restricted to domain partitions (as on a new server), his one role once
+        /// the administration's User Management turns that on.
+        /// </summary>
+        [Fact]
+        public void ChangeRoleFindsTheUsersRolesOnlyWithRolesRestrictedToPartitions()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                CrossAppDomainDelegate roles = () =>
+                {
+                    IManagementServer server = new ManagementServer();
+                    PrivilegedPrincipal principal = (PrivilegedPrincipal)server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1");
+                    try
+                    {
+                        AppDomain.CurrentDomain.SetData("roles", server.GetAssociatedRoles(principal.Identity));
+                    }
+                    catch (SOperationAbortedException e)
+                    {
+                        AppDomain.CurrentDomain.SetData("roles", e.Error);
+                    }
+                };
+                host.Run(roles);
+                Assert.Equal(Errors.FILE_ERROR_SERVER_NOT_COMPARTMENTALIZED, host["roles"]);
+
+                ServerDB.Open("UPDATE serverconfig SET value = 'True' WHERE name = 'useCompartmentalizationBoolean'").Dispose();
+                host.Run(roles);
+                Assert.Single((string[])host["roles"]);
+            }
+        }
+
         private static Errors LoginError_(IManagementServer server, string user, string password)
         {
             SOperationAbortedException e = Assert.Throws<SOperationAbortedException>(
