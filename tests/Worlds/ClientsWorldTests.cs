@@ -181,6 +181,57 @@ namespace Caltavex.Tests.Worlds
             }
         }
 
+        /// <summary>
+        /// The tasks window the world shows, once closed, goes with the world: the logout disposes
+        /// the worlds, then exits and starts the console again, and a window left open took part in
+        /// that exit (under Mono its Closing hides it again and cancels), so the console failed to start.
+        /// </summary>
+        [Fact]
+        public void AClosedTasksWindowGoesWithTheDisposedWorld()
+        {
+            ClientNotifier notifier = new ClientNotifier(TracerFactory.GetTracer(typeof(ClientNotifier)), new IHostVisitorCreator[] { new Unreachable_() });
+            notifier.BeginNotificationDistribution(ClientNotifications.CollectLogs, new ArrayList { new WinHost("PC-01", "PC-01") });
+            DirectoryObject root = DirectoryObject.ExistingObject(DirectoryObject.ObjectType.Root, 1);
+            root.Name = "corp";
+            IDomainManager manager = PolicyWorld.PolicyWorldTests.Fake_<IDomainManager>(call => call.MethodName == "get_ClientNotifier" ? notifier
+                : call.MethodName == "GetOrganizationHierarchy" ? new[] { root } : (object)null);
+            Caltavex.Utils.Licensing.ILicensingInfo licence = PolicyWorld.PolicyWorldTests.Fake_<Caltavex.Utils.Licensing.ILicensingInfo>(call => false);
+            DomainGrid.IsServedWithFeature served = (seat, type, features) => false;
+            Caltavex.Utils.Services.IServiceRegistry registry = new Caltavex.Utils.Services.BasicServiceRegistry();
+            registry.RegisterService(manager);
+            registry.RegisterService(licence);
+            registry.RegisterService(new DomainTreeLogic(manager, false));
+            registry.RegisterService(served);
+            registry.RegisterService(new ClientsPluginsManager(licence, served));
+            registry.RegisterService(PolicyWorld.PolicyWorldTests.Fake_<Caltavex.Common.Encryptor.IEncryptionKeysProvider>(call => null));
+            string brand = Path.Combine(Path.GetTempPath(), "ClientsWorldTests");
+            Directory.CreateDirectory(brand);
+            using (System.Resources.ResourceWriter writer = new System.Resources.ResourceWriter(Path.Combine(brand, "Branding.resources")))
+            {
+                writer.AddResource("ShowAuditor", "False");
+            }
+            Caltavex.Utils.Resources.BrandingUtils.BrandDirectory = brand;
+            Caltavex.Utils.DependencyInjection.DIUtils.InitializeContainer();
+            try
+            {
+                Caltavex.Utils.DependencyInjection.DIUtils.AddDependencyInstance("AccessRightsValidator",
+                    new Caltavex.Common.Login.AccessRightsValidator(PolicyWorld.PolicyWorldTests.Fake_<Caltavex.Common.Login.ILogin>(call => null)));
+                ClientWorld world = new ClientWorld(registry);
+                world.ShowClientTasks();
+                Form tasks = Application.OpenForms.OfType<ClientTasks>().Single();
+                tasks.Close();
+                world.Dispose();
+
+                Assert.True(tasks.IsDisposed);
+                Assert.Empty(Application.OpenForms.OfType<ClientTasks>());
+            }
+            finally
+            {
+                Caltavex.Utils.DependencyInjection.DIUtils.CloseContainer();
+                Caltavex.Utils.Resources.BrandingUtils.BrandDirectory = null;
+            }
+        }
+
         /// <summary>A host that can't be reached (what the WMI visitor reports on this machine).</summary>
         private class Unreachable_ : IHostVisitorCreator, IHostVisitor
         {
