@@ -122,6 +122,25 @@ namespace Caltavex.Tests.Worlds
             }
         }
 
+        /// <summary>
+        /// The world's Move To virtual OU puts the selected computers under the virtual OU chosen
+        /// (where the tree lists them); a container that is no virtual OU takes none.
+        /// </summary>
+        [Fact]
+        public void ComputersMoveIntoAVirtualOUOnly()
+        {
+            using (InstalledServerDB server = new InstalledServerDB())
+            {
+                server.Execute("INSERT INTO computers (Name, DN, ClientId, AuthenticationStatus) VALUES ('PC-01', 2, 'PC-01', 4), ('PC-02', 2, 'PC-02', 4)");
+                DBDomainManagerDataSource domain = new DBDomainManagerDataSource(server.Tracer, server.Factory);
+                uint unit = domain.CreateVirtualOU("Lab").Id;
+
+                Assert.Equal(0, domain.MoveClientsIntoVirtualOU(new uint[] { 1 }, 3));
+                Assert.Equal(1, domain.MoveClientsIntoVirtualOU(new uint[] { 2 }, unit));
+                Assert.Equal(new[] { "2", unit.ToString() }, server.Execute("SELECT DN FROM computers ORDER BY PK").Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+            }
+        }
+
         /// <summary>The console's File menu has an item that exports the clients world's grid (its ExportClients feature).</summary>
         [Fact]
         public void TheFileMenuExportsTheClientsGrid()
@@ -194,6 +213,57 @@ namespace Caltavex.Tests.Worlds
                     }
                 });
                 Assert.True((bool)host["unknown"]);
+            }
+        }
+
+        /// <summary>
+        /// The tasks window the world shows, once closed, goes with the world: the logout disposes
+        /// the worlds, then exits and starts the console again, and a window left open took part in
+        /// that exit (under Mono its Closing hides it again and cancels), so the console failed to start.
+        /// </summary>
+        [Fact]
+        public void AClosedTasksWindowGoesWithTheDisposedWorld()
+        {
+            ClientNotifier notifier = new ClientNotifier(TracerFactory.GetTracer(typeof(ClientNotifier)), new IHostVisitorCreator[] { new Unreachable_() });
+            notifier.BeginNotificationDistribution(ClientNotifications.CollectLogs, new ArrayList { new WinHost("PC-01", "PC-01") });
+            DirectoryObject root = DirectoryObject.ExistingObject(DirectoryObject.ObjectType.Root, 1);
+            root.Name = "corp";
+            IDomainManager manager = PolicyWorld.PolicyWorldTests.Fake_<IDomainManager>(call => call.MethodName == "get_ClientNotifier" ? notifier
+                : call.MethodName == "GetOrganizationHierarchy" ? new[] { root } : (object)null);
+            Caltavex.Utils.Licensing.ILicensingInfo licence = PolicyWorld.PolicyWorldTests.Fake_<Caltavex.Utils.Licensing.ILicensingInfo>(call => false);
+            DomainGrid.IsServedWithFeature served = (seat, type, features) => false;
+            Caltavex.Utils.Services.IServiceRegistry registry = new Caltavex.Utils.Services.BasicServiceRegistry();
+            registry.RegisterService(manager);
+            registry.RegisterService(licence);
+            registry.RegisterService(new DomainTreeLogic(manager, false));
+            registry.RegisterService(served);
+            registry.RegisterService(new ClientsPluginsManager(licence, served));
+            registry.RegisterService(PolicyWorld.PolicyWorldTests.Fake_<Caltavex.Common.Encryptor.IEncryptionKeysProvider>(call => null));
+            string brand = Path.Combine(Path.GetTempPath(), "ClientsWorldTests");
+            Directory.CreateDirectory(brand);
+            using (System.Resources.ResourceWriter writer = new System.Resources.ResourceWriter(Path.Combine(brand, "Branding.resources")))
+            {
+                writer.AddResource("ShowAuditor", "False");
+            }
+            Caltavex.Utils.Resources.BrandingUtils.BrandDirectory = brand;
+            Caltavex.Utils.DependencyInjection.DIUtils.InitializeContainer();
+            try
+            {
+                Caltavex.Utils.DependencyInjection.DIUtils.AddDependencyInstance("AccessRightsValidator",
+                    new Caltavex.Common.Login.AccessRightsValidator(PolicyWorld.PolicyWorldTests.Fake_<Caltavex.Common.Login.ILogin>(call => null)));
+                ClientWorld world = new ClientWorld(registry);
+                world.ShowClientTasks();
+                Form tasks = Application.OpenForms.OfType<ClientTasks>().Single();
+                tasks.Close();
+                world.Dispose();
+
+                Assert.True(tasks.IsDisposed);
+                Assert.Empty(Application.OpenForms.OfType<ClientTasks>());
+            }
+            finally
+            {
+                Caltavex.Utils.DependencyInjection.DIUtils.CloseContainer();
+                Caltavex.Utils.Resources.BrandingUtils.BrandDirectory = null;
             }
         }
 
