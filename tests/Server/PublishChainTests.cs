@@ -7,8 +7,11 @@ using Caltavex.Backend.Server.Policy.Publishing;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;
+using Caltavex.Protector.Admin.App.ManagementServer;
+using Caltavex.Tests.Host;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
+using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Trace;
 using Xunit;
 
@@ -86,6 +89,48 @@ namespace Caltavex.Tests.Server
                 Assert.NotNull(served);
                 Assert.Contains("Logon", served.PlainText);
                 Assert.NotNull(served.Payload);
+                Assert.NotNull(served.Signature);
+            }
+        }
+
+        /// <summary>
+        /// The global settings policy as 015's scripts make it (its options "Complex"), published
+        /// through the server's chain of a settings body and served for a machine.
+        /// </summary>
+        [Fact]
+        public void GlobalSettingsPolicyIsPublishedAndServedForAMachine()
+        {
+            using (InstalledServerDB server = new InstalledServerDB())
+            {
+                Tracer tracer = server.Tracer;
+                DBPolicyDataSource dataSource = new DBPolicyDataSource(tracer, server.Factory, "<exportImportPlugIns/>");
+                EncryptionSink encryption = EncryptionSink_();
+                PublishChainProvider serverChains = new PublishChainProvider();
+                PrePublishSink prePublish = new PrePublishSink(tracer, new LicensingInfo(), ServerConfigurationUtils.SupportedHostNamesPattern);
+                serverChains.AddChain(PolicyPublishTypes.Client, PolicyFeatures.Settings, new List<IPublishSink> {
+                    prePublish, new ConfigurationSink(dataSource), new PlainTextSink(dataSource), new DlpDowngradeSink(dataSource, null, true), new EncodingSink(true), encryption });
+                // The server's configuration as the management server gives it to a console's policy manager.
+                DBManager db = server.Factory.AcquireConnectedDBManager();
+                IConfiguration dbConfig = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(tracer, db, null).Unwrap();
+                server.Factory.ReleaseDBManager(db);
+                PolicyManagerServer manager = new PolicyManagerServer(tracer, new ReadOnlyLayeredConfiguration(
+                    new ReadWriteMemoryConfiguration(new Hashtable { { "builtinPolicySettingsName", "Global Policy Settings" } }), dbConfig),
+                    dataSource, new PolicyPublisher(tracer, serverChains), new DBPolicyServerDataSource(tracer, server.Factory));
+
+                string name;
+                manager.PublishPolicy(ReservedPolicyIds.ReservedIds.GlobalSettingsPolicy, null, out name);
+                Assert.Equal("Global Policy Settings", name);
+
+                PublishChainProvider webChains = new PublishChainProvider();
+                ILocalServiceUtilizer service = PolicyWorld.PolicyWorldTests.Fake_<ILocalServiceUtilizer>(call => new LicensingInfo());
+                webChains.AddChain(PolicyPublishTypes.PushAlways, PolicyFeatures.Settings, new List<IPublishSink> {
+                    new PolicyWebServicePrePublishSink(tracer, service, ServerConfigurationUtils.SupportedHostNamesPattern), new ConfigurationSink(dataSource), new PlainTextSink(dataSource), new DlpDowngradeSink(dataSource, null, true), new EncodingSink(true), encryption });
+                PublishedPolicy served = new PolicyServerPublishChain(tracer, webChains, dataSource).Publish(AgentVersion.v5_1,
+                    ReservedPolicyIds.ReservedIds.GlobalSettingsPolicy, PolicyPublishTypes.Cached, true, new ReadOnlyLayeredConfiguration(new ReadWriteMemoryConfiguration(
+                    new Hashtable { { "globalPolicyBody", dataSource.GetPolicy(ReservedPolicyIds.ReservedIds.GlobalPolicyId, false, true).GetBody(PolicyFeatures.Settings).ToString() } }), dbConfig));
+
+                Assert.NotNull(served);
+                Assert.Contains("UseLocalUsers", served.PlainText);
                 Assert.NotNull(served.Signature);
             }
         }

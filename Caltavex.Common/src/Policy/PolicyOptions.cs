@@ -23,6 +23,10 @@ namespace Caltavex.Common.Policy
         NewPolicy = 0x20,
         DisableOrder = 0x40,
         Disabled = 0x80,
-        Complex = 0x100
+        /// <summary>
+        /// The global settings policy's options (015's reserved policies, the policy upgrade): its
+        /// settings are for computers and users, and the publish takes only the three scopes.
+        /// </summary>
+        Complex = Both
     }
 }
