@@ -16,8 +16,8 @@ namespace Caltavex.Tests.PolicyWorld
         [Fact]
         public void ChoosingEncryptWritesItIntoThePolicy()
         {
+            // A new policy's settings, as the default policy's empty body gives them.
             SecurityPolicyFormatter settings = new SecurityPolicyFormatter(string.Empty);
-            settings.SetSecurityOfBuiltinStorageDeviceGroup(BuiltinStorageDeviceGroups.InternalStorage, SecurityActions.Allowed);
             Dictionary<PolicyPropertiesContextItems, object> context = new Dictionary<PolicyPropertiesContextItems, object>();
             context[PolicyPropertiesContextItems.UIPolicyFormatter] = settings;
             context[PolicyPropertiesContextItems.ResourceManager] = null;

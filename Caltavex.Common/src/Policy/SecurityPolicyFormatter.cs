@@ -201,10 +201,13 @@ namespace Caltavex.Common.Policy
 
         #region Storage devices
 
-        /// <summary>The security action of a built-in storage device group.</summary>
+        /// <summary>
+        /// The security action of a built-in storage device group. Internal disks, which only the
+        /// encryption tab sets (to Allowed or Encrypt), read as Allowed until set.
+        /// </summary>
         public SecurityActions GetSecurityOfBuiltinStorageDeviceGroup(BuiltinStorageDeviceGroups group)
         {
-            return GetSecurity_("Storage." + group);
+            return group == BuiltinStorageDeviceGroups.InternalStorage ? Get_("Storage." + group, SecurityActions.Allowed) : GetSecurity_("Storage." + group);
         }
 
         /// <summary>Sets the security action of a built-in storage device group.</summary>
