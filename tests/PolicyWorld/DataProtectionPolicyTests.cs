@@ -88,6 +88,30 @@ namespace Caltavex.Tests.PolicyWorld
             });
         }
 
+        /// <summary>
+        /// The encryption, mobile and discovery panels fix their policies' scopes (Mandatory,
+        /// NewPolicy, Disabled); each such policy is published.
+        /// </summary>
+        [Fact]
+        public void PoliciesWithTheScopesThePanelsFixArePublished()
+        {
+            Run_((server, manager) =>
+            {
+                PolicyOptions[] scopes = { PolicyOptions.Mandatory, PolicyOptions.NewPolicy, PolicyOptions.Disabled };
+                for (int i = 0; i < scopes.Length; i++)
+                {
+                    DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+                    policy.SetBody("$$$inspector", new InspectorPolicyBody(), InspectorPolicyBody.Version);
+                    policy.Name = "Scope " + i;
+                    policy.Options = scopes[i];
+                    policy = manager.CreatePolicy(policy, false);
+                    string name;
+                    manager.PublishPolicy(policy.Id, null, out name);
+                    Assert.Equal(1, server.Execute("SELECT Id FROM publishedpolicies WHERE Id = " + Convert.ToInt64(policy.Id)).Rows.Count);
+                }
+            });
+        }
+
         [Fact]
         public void GlobalMessagesKeepTheAssistanceContactsAndRefuseABadAddress()
         {

@@ -3,9 +3,9 @@ using System;
 namespace Caltavex.Common.Policy
 {
     /// <summary>
-    /// The scope and options of a policy: whom it applies to (computers, users or both), whether it is
-    /// mandatory (DuringLogon and PreBoot name the computers' and users' scopes as published) and how the console
-    /// treats it. The values are flags.
+    /// The scope of a policy: whom it applies to (computers, users or both; DuringLogon and PreBoot
+    /// name the computers' and users' scopes as published). The other names are the scopes the
+    /// panels fix for their policies. The values are flags.
     /// </summary>
     [Flags]
     public enum PolicyOptions
@@ -17,12 +17,17 @@ namespace Caltavex.Common.Policy
         User = 0x2,
         Both = Computer | User,
         All = Both,
-        Mandatory = 0x4,
+        /// <summary>The fixed scope of an encryption policy (its panel offers users only): the pre-boot scope.</summary>
+        Mandatory = User,
         DuringLogon = Computer,
         PreBoot = User,
-        NewPolicy = 0x20,
-        DisableOrder = 0x40,
-        Disabled = 0x80,
+        /// <summary>
+        /// The fixed scopes the mobile and discovery panels give their policies (the publish takes
+        /// only the three scopes): computers and users.
+        /// </summary>
+        NewPolicy = Both,
+        DisableOrder = Both,
+        Disabled = Both,
         /// <summary>
         /// The global settings policy's options (015's reserved policies, the policy upgrade): its
         /// settings are for computers and users, and the publish takes only the three scopes.
