@@ -3368,7 +3368,8 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
 			bool state = true;
 			IDataObject dataObject = Clipboard.GetDataObject();
 
-			if (dataObject.GetDataPresent(typeof(String)))
+			// Mono answers an empty clipboard with no data object (.NET with an empty one).
+			if (dataObject != null && dataObject.GetDataPresent(typeof(String)))
 			{
 				string clipboardString = (string)dataObject.GetData(typeof(String));
 
