@@ -165,13 +165,13 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 			// without it.
 			if(_group.Type == GroupTypes.BlockModel)
 			{
-				StepConfiguration[ConfigItems.HIDDEN_COLUMNS_STRING_ARR] = _deviceModelsHiddenColumns;
-				StepConfiguration[ConfigItems.READ_ONLY_COLUMNS_STRING_ARR] = _deviceModelsReadOnlyColumns;
+				StepConfiguration[ConfigItems.NEW_MEMBERS_HIDDEN_COLUMNS_STRING_ARR] = _deviceModelsHiddenColumns;
+				StepConfiguration[ConfigItems.NEW_MEMBERS_READ_ONLY_COLUMNS_STRING_ARR] = _deviceModelsReadOnlyColumns;
 			}
 			else
 			{
-				StepConfiguration[ConfigItems.HIDDEN_COLUMNS_STRING_ARR] = _distinctDevicesHiddenColumns;
-				StepConfiguration[ConfigItems.READ_ONLY_COLUMNS_STRING_ARR] = _distinctDevicesReadOnlyColumns;
+				StepConfiguration[ConfigItems.NEW_MEMBERS_HIDDEN_COLUMNS_STRING_ARR] = _distinctDevicesHiddenColumns;
+				StepConfiguration[ConfigItems.NEW_MEMBERS_READ_ONLY_COLUMNS_STRING_ARR] = _distinctDevicesReadOnlyColumns;
 			}
 
 			StepConfiguration.ReleaseModificationLock();

@@ -166,8 +166,8 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 			StepConfiguration.AcquireModificationLock();
 			StepConfiguration[ConfigItems.NEW_MEMBERS_DATA_SET] = newMembersSet;
 
-			StepConfiguration[ConfigItems.HIDDEN_COLUMNS_STRING_ARR] = _NEW_MEMBERS_HIDDEN_COLUMNS;
-			StepConfiguration[ConfigItems.READ_ONLY_COLUMNS_STRING_ARR] = _NEW_MEMBERS_READONLY_COLUMNS;
+			StepConfiguration[ConfigItems.NEW_MEMBERS_HIDDEN_COLUMNS_STRING_ARR] = _NEW_MEMBERS_HIDDEN_COLUMNS;
+			StepConfiguration[ConfigItems.NEW_MEMBERS_READ_ONLY_COLUMNS_STRING_ARR] = _NEW_MEMBERS_READONLY_COLUMNS;
 
 			StepConfiguration.ReleaseModificationLock();
 		}
