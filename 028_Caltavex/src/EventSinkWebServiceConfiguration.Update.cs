@@ -5,6 +5,7 @@ using Caltavex.Backend.Server;
 using Caltavex.Backend.Server.Authentication;
 using Caltavex.Backend.Server.Domain;
 using Caltavex.Backend.Server.Events;
+using Caltavex.Backend.Server.Policy;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.Utils.Config;
@@ -76,6 +77,9 @@ namespace Caltavex
                 arguments["EventWriterDataSource"] = new DBEventWriterDataSource(eventWriterDataSourceTracer_, dbManagerFactory_, ServerConfigurationUtils.GetDatasourceConfig());
                 arguments["DomainManagerDataSource"] = domainManagerDS;
                 arguments["ClientManager"] = new ClientManager(tracer_.Clone(typeof(IClientManager)), domainManagerDS);
+                // The application resolver keeps the applications the agents report.
+                arguments["DBManagerFactory"] = dbManagerFactory_;
+                arguments["PolicyDataSource"] = new DBPolicyDataSource(tracer_.Clone(typeof(DBPolicyDataSource).Name), dbManagerFactory_, dbConfig_["exportImportPlugIns"] as string);
                 EventProcessor eventProcessor = new EventProcessor(eventProcessorTracer_);
                 if (!eventProcessor.Load(ServerConfigurationUtils.GetEventProcessorConfig(configName_), arguments, "EventProcessor"))
                 {

@@ -586,9 +586,8 @@ namespace Caltavex.Backend.Server.Policy
                 dbManager.Select(select);                
                 // This runs on its own pooled manager, outside the caller's transaction.
                 object obj = dbManager.ExecuteScalar(select);                    
-                // Convert.ToUInt64 of DBNull returns 0, so when no group exists yet the first ID
-                // is 1.
-                return Convert.ToUInt64(obj) + 1;                    
+                // When no group exists yet the maximum is DBNull and the first ID is 1.
+                return (obj is DBNull ? 0 : Convert.ToUInt64(obj)) + 1;                    
             }
             catch (SOperationAbortedException)
             {
