@@ -270,7 +270,7 @@ namespace Caltavex.Tests.PolicyWorld
             }
         }
 
-        private static List<T> FindAll_<T>(Control parent) where T : Control
+        internal static List<T> FindAll_<T>(Control parent) where T : Control
         {
             List<T> found = new List<T>();
             foreach (Control child in parent.Controls)

@@ -88,8 +88,8 @@ namespace Caltavex.Tests.PolicyWorld
             });
         }
 
-        /// <summary>Opens the policy's tabs, sets the port's action, saves and returns the policy read anew.</summary>
-        private static DlpPolicy SaveTab_(IPolicyManager manager, Ports port, SecurityActions action)
+        /// <summary>Opens the policy's tabs, sets the port's action, runs the edit on them, saves and returns the policy read anew.</summary>
+        internal static DlpPolicy SaveTab_(IPolicyManager manager, Ports port, SecurityActions action, Action<IPolicyPropertyTab[]> edit = null)
         {
             DlpPolicy policy = Array.Find(manager.GetPoliciesMetadata("$$$protector"), p => p.Name == "Sales");
             SecurityPolicyFormatter formatter = new SecurityPolicyFormatter(policy.GetBody("$$$protector").GetLegacyBody());
@@ -109,6 +109,10 @@ namespace Caltavex.Tests.PolicyWorld
                 tab.Initialize();
             }
             formatter.SetSecurityOfPort(port, action);
+            if (edit != null)
+            {
+                edit(tabs);
+            }
 
             // The dialog's save: the tabs' BeforeSave, the protector panel's BeforeSaving (the body
             // made anew from the tabs' settings text and the body's definitions), the tabs' Save.
