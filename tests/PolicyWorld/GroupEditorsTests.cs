@@ -31,7 +31,8 @@ namespace Caltavex.Tests.PolicyWorld
         /// <summary>
         /// An application an agent reports goes through the event sink's application resolver as
         /// the shipped server configuration joins it, and the application group editor's Add
-        /// lists it among the uncategorized applications.
+        /// lists it among the uncategorized applications; a new group holding it is saved by the
+        /// editor's OK and read back.
         /// </summary>
         [Fact]
         public void ApplicationAnAgentReportsIsOfferedToTheGroupEditor()
@@ -71,6 +72,30 @@ namespace Caltavex.Tests.PolicyWorld
                     Assert.Equal("Notes", Assert.Single(apps.DataRows).Cells["Name"].Value);
                     Assert.Single(exes.DataRows);
                 }
+
+                // A new group's Add ticks the application in that editor; the group's OK saves it.
+                using (ApplicationGroupEditor_New editor = new ApplicationGroupEditor_New())
+                using (Timer pick = new Timer { Interval = 200 })
+                {
+                    editor.Init(manager, LocalizationUtils.OpenResource(DlpPolicyWorld.RESOURCE_NAME), ApplicationGroupEditor_New.AppGroupEditorWorkMode.NewGroup, null, null);
+                    ((Xceed.Editors.WinTextBox)editor.Controls.Find("_textboxGroupName", true)[0]).TextBoxArea.Text = "Notes group";
+                    pick.Tick += delegate
+                    {
+                        Form add = Application.OpenForms.OfType<ApplicationGroupEditor_New>().FirstOrDefault(f => f != editor);
+                        if (add == null) return;
+                        pick.Stop();
+                        foreach (Xceed.Grid.GridControl grid in PolicyWorldTests.FindAll_<Xceed.Grid.GridControl>(add))
+                        {
+                            Assert.Single(grid.DataRows).Cells["CheckBox"].Value = true;
+                        }
+                        add.DialogResult = DialogResult.OK;
+                    };
+                    pick.Start();
+                    Handler_(editor, "buttonAdd_Click_");
+                    Handler_(editor, "btnOk_Click_");
+                }
+                object group = manager.GetApplicationsCountByGroupId().Keys.Cast<object>().Single(id => Convert.ToUInt64(id) != 1073741848UL);
+                Assert.Equal("ABCDEF0123", ((System.Data.DataRow)Assert.Single(manager.GetExecutablesInfoByGroup(group).Rows))["hash"]);
             });
         }
 
@@ -111,6 +136,11 @@ namespace Caltavex.Tests.PolicyWorld
                 System.IO.File.Delete(file);
                 Assert.Equal("Mouse", Assert.Single(Enumerable.Range(0, logic.Group.Size).Select(i => logic.Group.GetMember(i).GetAttribute("description"))));
             });
+        }
+
+        private static void Handler_(Form form, string name)
+        {
+            form.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
         }
 
         private static void Next_(AddMembersWizard wizard)
