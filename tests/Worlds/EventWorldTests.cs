@@ -244,6 +244,84 @@ namespace Caltavex.Tests.Worlds
             }
         }
 
+        /// <summary>
+        /// The logs world's Export: the export dialog's OK writes the shown query's events, one
+        /// element each, to the file named.
+        /// </summary>
+        [Fact]
+        public void ExportWritesTheQuerysEventsToTheFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "EventWorldTests-export.xml");
+            File.Delete(file);
+            Query.DatasourceConfig = new DataSourceConfig(XmlUtils.LoadXml("<dataSources><dataSource type='Data' index='1'>"
+                + "<column name='Query' type='System.String' metadata='Description'/></dataSource></dataSources>").DocumentElement);
+            DIUtils.InitializeContainer();
+            try
+            {
+                DIUtils.AddDependencyInstance("AccessRightsValidator", new AccessRightsValidator(new Login_()));
+                ReadWriteMemoryConfiguration config = new ReadWriteMemoryConfiguration();
+                config["eventReaderUIPageSize"] = 50;
+                config["eventReaderUIPageCount"] = 1;
+                config["eventReaderDataSourcePageCount"] = 1;
+                IEventReaderClient client = new EventReaderClientFactory(config, (IEventReader)new Pages_().GetTransparentProxy()).CreateEventReaderClient();
+                client.Filter = Query.CreateOffline(DataSource.Types.Data);
+                client.Filter.Name = "Heron logs";
+                using (ExportQueryResultsDialog dialog = new ExportQueryResultsDialog(client, Caltavex.Utils.Trace.TracerFactory.GetTracer(typeof(EventWorldTests))))
+                {
+                    dialog.Show();
+                    ((Xceed.Editors.WinTextBox)dialog.Controls.Find("_textBoxPath", true)[0]).TextBoxArea.Text = file;
+                    ((IButtonControl)dialog.Controls.Find("_buttonOK", true)[0]).PerformClick();
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                }
+                XmlDocument written = XmlUtils.Load(file, false);
+                Assert.Equal("Heron logs", ((XmlElement)written.DocumentElement.SelectSingleNode("*")).GetAttribute("Query"));
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+                Query.DatasourceConfig = null;
+            }
+        }
+
+        /// <summary>
+        /// The incident viewer (what the full event view shows for one event): the event's
+        /// general fields in the left grid, the others in the component grid.
+        /// </summary>
+        [Fact]
+        public void IncidentViewerShowsTheEventsFields()
+        {
+            DataSourceConfig sources = new DataSourceConfig(XmlUtils.LoadXml("<dataSources><dataSource type='Data' index='1'>"
+                + "<column name='Computer' type='System.String' metadata='ComputerName' label='IncidentInfoControl_GeneralInfo'/>"
+                + "<column name='Description' type='System.String' metadata='Description'/></dataSource></dataSources>").DocumentElement);
+            DIUtils.InitializeContainer();
+            try
+            {
+                DIUtils.AddDependencyInstance("AccessRightsValidator", new AccessRightsValidator(new Login_()));
+                ReadWriteMemoryConfiguration viewer = new ReadWriteMemoryConfiguration();
+                viewer["IFilePuller"] = PolicyWorld.PolicyWorldTests.Fake_<Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer.IFilePuller>(call => null);
+                viewer["formatsConfig"] = new Dictionary<Caltavex.Common.InspectorEntities.FileFormats, bool>();
+                viewer["tempDirPath"] = Path.GetTempPath();
+                viewer["EventLocalizer"] = new EventLocalizer(LocalizationUtils.CultureInfo);
+                Event ev = new Event();
+                ev["ComputerName"] = "PC-7";
+                ev["Description"] = "Copied to USB";
+                using (IncidentInfoControl control = new IncidentInfoControl())
+                {
+                    control.Init(viewer, sources, false, true, Caltavex.Utils.Trace.TracerFactory.GetTracer(typeof(EventWorldTests)));
+                    control.SetEvent(ev, DataSource.Types.Data);
+                    foreach (string[] grid in new[] { new[] { "_gridGeneralInfo", "PC-7" }, new[] { "_gridComponentInfo", "Copied to USB" } })
+                    {
+                        Xceed.Grid.GridControl shown = (Xceed.Grid.GridControl)control.Controls.Find(grid[0], true)[0];
+                        Assert.Equal(grid[1], Assert.Single(shown.DataRows.Cast<Xceed.Grid.DataRow>()).Cells["AttributeValue"].Value);
+                    }
+                }
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+            }
+        }
+
         [Fact]
         public void FullEventsAreFetchedOnClickOnlyForTheConfiguredSource()
         {
