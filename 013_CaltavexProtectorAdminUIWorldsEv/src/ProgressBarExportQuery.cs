@@ -93,7 +93,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 		public void Execute()
 		{
 			// The worker starts before ShowDialog, which blocks until ProcessPages_ closes the
-			// form from its finally block.
+			// form from its finally block; the form's handle is made first, as the worker's
+			// Invoke calls need it (a page read at once came before ShowDialog made it).
+			CreateHandle();
 			thread_ = new Thread(new ThreadStart(ProcessPages_));
 			thread_.IsBackground = true;
 			thread_.Start();
