@@ -209,9 +209,16 @@ namespace Caltavex.Tests.PolicyWorld
             }
         }
 
-        private static void Handler_(Form form, string name)
+        /// <summary>Runs the form's private event handler of the name (declared on the form's type or a base).</summary>
+        internal static void Handler_(Form form, string name)
         {
-            form.GetType().BaseType.GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            Type type = form.GetType();
+            while (type.GetMethod(name, flags) == null)
+            {
+                type = type.BaseType;
+            }
+            type.GetMethod(name, flags).Invoke(form, new object[] { null, EventArgs.Empty });
         }
 
         private static ResourceManager Resources_()

@@ -91,8 +91,8 @@ namespace Caltavex.Tests.PolicyWorld
                         add.DialogResult = DialogResult.OK;
                     };
                     pick.Start();
-                    Handler_(editor, "buttonAdd_Click_");
-                    Handler_(editor, "btnOk_Click_");
+                    DataProtectionPolicyTests.Handler_(editor, "buttonAdd_Click_");
+                    DataProtectionPolicyTests.Handler_(editor, "btnOk_Click_");
                 }
                 object group = manager.GetApplicationsCountByGroupId().Keys.Cast<object>().Single(id => Convert.ToUInt64(id) != 1073741848UL);
                 Assert.Equal("ABCDEF0123", ((System.Data.DataRow)Assert.Single(manager.GetExecutablesInfoByGroup(group).Rows))["hash"]);
@@ -136,11 +136,6 @@ namespace Caltavex.Tests.PolicyWorld
                 System.IO.File.Delete(file);
                 Assert.Equal("Mouse", Assert.Single(Enumerable.Range(0, logic.Group.Size).Select(i => logic.Group.GetMember(i).GetAttribute("description"))));
             });
-        }
-
-        private static void Handler_(Form form, string name)
-        {
-            form.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
         }
 
         private static void Next_(AddMembersWizard wizard)
