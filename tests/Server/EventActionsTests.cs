@@ -100,9 +100,10 @@ namespace Caltavex.Tests.Server
                     Assert.Contains("Server event Directory Sync (Center), time: ", trap);
                     Assert.True(WaitFor_(() => File.Exists(Path.Combine(folder, "received"))));
                     Assert.Contains("Details: sync failed", File.ReadAllText(Path.Combine(folder, "received"), Encoding.Unicode));
-                    Assert.True(WaitFor_(() => Directory.Exists(Path.Combine(folder, "eventlog", "Application")) &&
-                        Directory.GetFiles(Path.Combine(folder, "eventlog", "Application")).Length > 0));
-                    Assert.Contains("Details: sync failed", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "eventlog", "Application"))[0]));
+                    // Mono's event log creates an entry's file before it writes the entry.
+                    string entries = Path.Combine(folder, "eventlog", "Application");
+                    Assert.True(WaitFor_(() => Directory.Exists(entries) && Directory.GetFiles(entries).Length > 0 &&
+                        File.ReadAllText(Directory.GetFiles(entries)[0]).Contains("Details: sync failed")));
                 }
             }
             finally
