@@ -226,10 +226,61 @@ namespace Caltavex.Tests.Worlds
         {
             ClientNotifier notifier = new ClientNotifier(TracerFactory.GetTracer(typeof(ClientNotifier)), new IHostVisitorCreator[] { new Unreachable_() });
             notifier.BeginNotificationDistribution(ClientNotifications.CollectLogs, new ArrayList { new WinHost("PC-01", "PC-01") });
+            World_(notifier, world =>
+            {
+                world.ShowClientTasks();
+                Form tasks = Application.OpenForms.OfType<ClientTasks>().Single();
+                tasks.Close();
+                world.Dispose();
+
+                Assert.True(tasks.IsDisposed);
+                Assert.Empty(Application.OpenForms.OfType<ClientTasks>());
+            });
+        }
+
+        /// <summary>
+        /// Update Client Policy (all computers) ORs its request flags into one notification; the
+        /// tasks window it opens names that task for each computer (it named none).
+        /// </summary>
+        [Fact]
+        public void TheTasksWindowNamesAClientPolicyUpdate()
+        {
+            ClientNotifier notifier = new ClientNotifier(TracerFactory.GetTracer(typeof(ClientNotifier)), new IHostVisitorCreator[] { new Unreachable_() });
+            World_(notifier, world =>
+            {
+                world.Localize();
+                // Runs the search dialog the world shows (its default choice: all computers).
+                System.Windows.Forms.Timer run = new System.Windows.Forms.Timer { Interval = 100 };
+                run.Tick += (sender, e) => Application.OpenForms.OfType<SearchDialog>().ToList().ForEach(d => d.DialogResult = DialogResult.OK);
+                run.Start();
+                world.UpdatePolicy();
+                run.Dispose();
+                ClientTasks tasks = Application.OpenForms.OfType<ClientTasks>().Single();
+                Xceed.Grid.GridControl grid = (Xceed.Grid.GridControl)tasks.Controls.Find("_grid", true).Single();
+                for (int i = 0; i < 100 && !grid.DataRows.Cast<Xceed.Grid.DataRow>().Any(r => "unreachable".Equals(r.Cells[3].Value)); i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+
+                Assert.Equal("PC-01", grid.DataRows[0].Cells[0].Value);
+                Assert.Equal("Update policy", grid.DataRows[0].Cells[1].Value);
+                tasks.Close();
+                world.Dispose();
+            });
+        }
+
+        /// <summary>
+        /// Runs a clients world whose domain manager hands notifications (to PC-01) to the given
+        /// notifier.
+        /// </summary>
+        private static void World_(ClientNotifier notifier, Action<ClientWorld> run)
+        {
             DirectoryObject root = DirectoryObject.ExistingObject(DirectoryObject.ObjectType.Root, 1);
             root.Name = "corp";
             IDomainManager manager = PolicyWorld.PolicyWorldTests.Fake_<IDomainManager>(call => call.MethodName == "get_ClientNotifier" ? notifier
-                : call.MethodName == "GetOrganizationHierarchy" ? new[] { root } : (object)null);
+                : call.MethodName == "GetOrganizationHierarchy" ? new[] { root }
+                : call.MethodName == "NotifyClients" ? Notify_(notifier, (ClientNotifications)call.GetArg(0)) : null);
             Caltavex.Utils.Licensing.ILicensingInfo licence = PolicyWorld.PolicyWorldTests.Fake_<Caltavex.Utils.Licensing.ILicensingInfo>(call => false);
             DomainGrid.IsServedWithFeature served = (seat, type, features) => false;
             Caltavex.Utils.Services.IServiceRegistry registry = new Caltavex.Utils.Services.BasicServiceRegistry();
@@ -251,20 +302,19 @@ namespace Caltavex.Tests.Worlds
             {
                 Caltavex.Utils.DependencyInjection.DIUtils.AddDependencyInstance("AccessRightsValidator",
                     new Caltavex.Common.Login.AccessRightsValidator(PolicyWorld.PolicyWorldTests.Fake_<Caltavex.Common.Login.ILogin>(call => null)));
-                ClientWorld world = new ClientWorld(registry);
-                world.ShowClientTasks();
-                Form tasks = Application.OpenForms.OfType<ClientTasks>().Single();
-                tasks.Close();
-                world.Dispose();
-
-                Assert.True(tasks.IsDisposed);
-                Assert.Empty(Application.OpenForms.OfType<ClientTasks>());
+                run(new ClientWorld(registry));
             }
             finally
             {
                 Caltavex.Utils.DependencyInjection.DIUtils.CloseContainer();
                 Caltavex.Utils.Resources.BrandingUtils.BrandDirectory = null;
             }
+        }
+
+        private static object Notify_(ClientNotifier notifier, ClientNotifications message)
+        {
+            notifier.BeginNotificationDistribution(message, new ArrayList { new WinHost("PC-01", "PC-01") });
+            return null;
         }
 
         /// <summary>A host that can't be reached (what the WMI visitor reports on this machine).</summary>

@@ -11,25 +11,25 @@ namespace Caltavex.Common.Domain
         SERVICE_STOP_MSG,
         NOTIFY_CACHE_CLEAR,
         INITIATE_OTP_CONN,
-        INIT_OTP,
-        OTP_KEY_STOLEN,
+        INIT_OTP = INITIATE_OTP_CONN,
+        OTP_KEY_STOLEN = INITIATE_OTP_CONN + 2,
         RELOAD_OTP_KEYS,
         SetPolicyServer,
         UpdateGPO,
         UpdateReg,
         // The clients world's names of the notifications the task dialog and the agents know by the
-        // older ones.
+        // older ones; its dialogs OR the request flags of one task, each that task's older value.
         CollectLogs = GET_LOG,
         UpdatePolicyNoWait = UPDATE_POLICY,
         GetOTP = INITIATE_OTP_CONN,
         DiscoveryRescan = 17,
-        eCollectLogsRequest,
-        eCollectLogsRequestPC,
-        ePolicyUpdateRequest,
-        eAvScanPolicyUpdateRequest,
-        eUpdateActivationRequest,
-        eUpdateEncryptionRequest,
-        eUpdateDiscoveryRequest,
-        eUpdateMobileRequest
+        eCollectLogsRequest = GET_LOG,
+        eCollectLogsRequestPC = GET_LOG,
+        ePolicyUpdateRequest = UPDATE_POLICY,
+        eAvScanPolicyUpdateRequest = UPDATE_POLICY,
+        eUpdateActivationRequest = UPDATE_POLICY,
+        eUpdateEncryptionRequest = UPDATE_POLICY,
+        eUpdateDiscoveryRequest = UPDATE_POLICY,
+        eUpdateMobileRequest = UPDATE_POLICY
     }
 }
