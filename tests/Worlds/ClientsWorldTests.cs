@@ -217,6 +217,70 @@ namespace Caltavex.Tests.Worlds
         }
 
         /// <summary>
+        /// Grant Suspend Password: once the client's InitOTP (the agent's call to the OTP web
+        /// service) has stored its sequences, the dialog's Generate, through the console's domain
+        /// manager, shows a password whose hash chain leads to the first period's hash the agent
+        /// was given; a client that never initialized gets the sequence's end (re-initialise).
+        /// </summary>
+        [Fact]
+        public void GenerateGivesAPasswordOfTheSequenceTheAgentHolds()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    ServerDB.Open("INSERT INTO computers (Name, AccessibleName, DN, ClientId, Served) VALUES ('PC-01', 'PC-01', 2, 'PC-01', 1), ('PC-02', 'PC-02', 2, 'PC-02', 1)").Dispose();
+                    byte[] hash, unused;
+                    int length, reInit;
+                    new Caltavex.Backend.Server.OTP.OTPWebService().InitOTP("PC-01", out hash, out unused, out unused, out unused, out unused, out length, out reInit);
+                    AppDomain.CurrentDomain.SetData("hash", hash);
+                    IManagementServer server = new ManagementServer();
+                    IPrincipal principal = server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1", "");
+                    KeepAliveSponsor sponsor;
+                    IDomainManager domain = (IDomainManager)server.GetDomainManager(principal.Identity, out sponsor).Unwrap();
+                    try
+                    {
+                        domain.GetNextOTP("PC-02", "", OTPTimePeriods.FifteenMinutes, 30, out unused, out length);
+                    }
+                    catch (SOperationAbortedException e)
+                    {
+                        AppDomain.CurrentDomain.SetData("uninitialized", e.Error.ToString());
+                    }
+                    Tracer tracer = TracerFactory.GetTracer(typeof(SuspendPwd));
+                    using (SuspendPwd dialog = new SuspendPwd())
+                    using (System.Windows.Forms.Timer errors = new System.Windows.Forms.Timer { Interval = 500 })
+                    {
+                        // An error dialog Generate shows is closed (the password stays empty).
+                        errors.Tick += delegate { Application.OpenForms.Cast<Form>().Where(f => f != dialog).ToList().ForEach(f => f.Close()); };
+                        errors.Start();
+                        dialog.Localize(Caltavex.Utils.Resources.LocalizationUtils.OpenResource("Admin.UI.Worlds.Domain.Strings"));
+                        dialog.Tracer = tracer;
+                        dialog.DomainMgr = new Caltavex.Backend.Console.Domain.DomainManagerErrorsAdapter(domain, tracer);
+                        dialog.HostName = "PC-01";
+                        dialog.Show();
+                        ((IButtonControl)dialog.Controls.Find("_generateBtn", true).Single()).PerformClick();
+                        AppDomain.CurrentDomain.SetData("password", ((Caltavex.UI.Common.Controls.Basic.CopyPasswordControl)dialog.Controls.Find("_copyPasswordControl", true).Single()).Password);
+                    }
+                });
+                Assert.Equal("ADM_OTP_Sequence_End", host["uninitialized"]);
+                string password = (string)host["password"];
+                // The sequence index, then the password's bytes in groups of two.
+                string[] groups = password.Split('-');
+                Assert.Equal(11, groups.Length);
+                byte[] value = Enumerable.Range(0, 20).Select(i => Convert.ToByte(string.Concat(groups.Skip(1)).Substring(i * 2, 2), 16)).ToArray();
+                byte[] agents = (byte[])host["hash"];
+                using (System.Security.Cryptography.SHA1 sha = System.Security.Cryptography.SHA1.Create())
+                {
+                    for (int i = 0; i < 500 && !value.SequenceEqual(agents); i++)
+                    {
+                        value = sha.ComputeHash(value);
+                    }
+                }
+                Assert.Equal(agents, value);
+            }
+        }
+
+        /// <summary>
         /// The tasks window the world shows, once closed, goes with the world: the logout disposes
         /// the worlds, then exits and starts the console again, and a window left open took part in
         /// that exit (under Mono its Closing hides it again and cancels), so the console failed to start.
