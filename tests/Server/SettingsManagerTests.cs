@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
+using Caltavex.Common.Domain;
 using Caltavex.Common.Login;
 using Caltavex.Common.Mail;
 using Caltavex.Utils.Config;
+using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.PasswordChecker;
 using Caltavex.Utils.Remoting;
@@ -64,6 +66,44 @@ namespace Caltavex.Tests.Server
                     AppDomain.CurrentDomain.SetData("errors", settings.Commit(config, false).Count);
                 });
                 Assert.Equal(0, host["errors"]);
+            }
+        }
+
+        /// <summary>
+        /// Define Domain Partitions, then Apply: a partition the console's copy of the
+        /// configuration gains (as the dialog makes it) is stored in the server's configuration
+        /// table, and the settings of a new login read it with its containers.
+        /// </summary>
+        [Fact]
+        public void CommittedPartitionsAreReadByANewLogin()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    ISettingsManager settings = SettingsManager_(false);
+                    IConfiguration config = settings.ServerConfig;
+                    DomainPartitionsManager partitions = new DomainPartitionsManager(((DomainPartitionsManager)config["domainPartitionsManager"]).ToString());
+                    string guid = partitions.AddDomainPartition("Sales team");
+                    partitions.ResetContainers(guid, new uint[] { 2 }, new uint[] { 1 });
+                    config.AcquireModificationLock();
+                    config["domainPartitionsManager"] = partitions;
+                    config.ReleaseModificationLock();
+                    AppDomain.CurrentDomain.SetData("errors", settings.Commit(config, false).Count);
+
+                    partitions = (DomainPartitionsManager)SettingsManager_(false).ServerConfig["domainPartitionsManager"];
+                    AppDomain.CurrentDomain.SetData("name", partitions.GetDomainPartitionProperty(guid, "name"));
+                    AppDomain.CurrentDomain.SetData("containers", partitions.AllowedContainers(guid).ToArray());
+                });
+                Assert.Equal(0, host["errors"]);
+                Assert.Equal("Sales team", host["name"]);
+                Assert.Equal(new uint[] { 2 }, host["containers"]);
+                using (IDBManagerFactory factory = ServerDB.Open())
+                {
+                    DBManager db = factory.AcquireConnectedDBManager();
+                    Assert.Contains("Sales team", (string)db.Execute("SELECT value FROM serverconfig WHERE name = 'domainPartitionsManagerXml'").Rows[0][0]);
+                    factory.ReleaseDBManager(db);
+                }
             }
         }
 
