@@ -589,13 +589,13 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 			{
 				int curType = GetIntFromCell(row, GridColumns.HARDWARE_TYPE);
 
-				if ((HardwareTypes)curType == type)
+				if ((HardwareTypes)curType == type || type == HardwareTypes.All)
 				{
 					var curStatus = (AgentCombinedStatuses) GetIntFromCell (row, GridColumns.STATUS);
 
 					foreach (AgentCombinedStatuses status in statuses)
 					{
-						if (status == curStatus)
+						if (status == curStatus || status == AgentCombinedStatuses.All)
 							hosts.Add (GetStringFromCell (row, GridColumns.HOST_NAME));
 					}
 				}

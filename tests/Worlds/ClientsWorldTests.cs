@@ -93,6 +93,9 @@ namespace Caltavex.Tests.Worlds
                     Assert.Equal("PC-01", grid.DataRows[0].Cells["HostName"].Value);
                     Assert.Equal((int)DomainGrid.AgentCombinedStatuses.NotServed, grid.DataRows[0].Cells["Status"].Value);
                     Assert.Equal((int)HardwareTypes.Computer, grid.DataRows[0].Cells["HardwareType"].Value);
+                    // Selected, it is the host the world's one-time password dialog is opened for.
+                    grid.Grid.SelectedRows.Add(grid.DataRows[0]);
+                    Assert.Equal(new[] { "PC-01" }, grid.GetSelectedHosts(HardwareTypes.All, DomainGrid.AgentCombinedStatuses.All));
                 }
             }
         }
