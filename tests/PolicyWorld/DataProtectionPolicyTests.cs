@@ -15,6 +15,7 @@ using Caltavex.Common.Policy.Publishing;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSettings.EndUserMessages;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Mobile;
 using Caltavex.Tests.Host;
 using Caltavex.UI.Common.Messaging;
 using Caltavex.Utils.Config;
@@ -178,6 +179,42 @@ namespace Caltavex.Tests.PolicyWorld
                 IList<DefItem> items = manager.GetAllDefItemsFirstChunk(id, 100, null, out more, out revision, out stored);
                 Assert.Equal("Partners", stored.Name);
                 Assert.Equal(new[] { "a@partner.example", "c@partner.example" }, items.Select(i => i.Value).OrderBy(v => v));
+            });
+        }
+
+        /// <summary>
+        /// A panel's New offers a default name the server's name check takes: the dialog accepted
+        /// as it opens stores the policy under that name (a refusal's message is closed here).
+        /// </summary>
+        [Fact]
+        public void NewPolicyAcceptedAsOfferedIsStoredUnderItsDefaultName()
+        {
+            Run_((server, manager) =>
+            {
+                string offered = null;
+                using (MobileSecurityPolicyPanel panel = new MobileSecurityPolicyPanel(Resources_(), new MobilePolicyTabsCreator()))
+                using (Timer accept = new Timer { Interval = 200 })
+                {
+                    accept.Tick += delegate
+                    {
+                        PolicyPropertyForm form = Application.OpenForms.OfType<PolicyPropertyForm>().FirstOrDefault();
+                        Form refusal = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                        if (refusal != null)
+                        {
+                            refusal.Close();
+                            form.DialogResult = DialogResult.Cancel;
+                        }
+                        else if (form != null && offered == null)
+                        {
+                            offered = ((TextBox)form.Controls.Find("_policyNameValueTxtbox", true)[0]).Text;
+                            form.DialogResult = DialogResult.OK;
+                        }
+                    };
+                    accept.Start();
+                    typeof(BaseSecurityPolicyPanel).GetMethod("CreateNewPolicy_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, null);
+                }
+                Assert.StartsWith("New Policy ", offered);
+                Assert.Contains(manager.GetPoliciesMetadata("$$$mobile"), p => p.Name == offered);
             });
         }
 

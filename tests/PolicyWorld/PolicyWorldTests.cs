@@ -66,6 +66,39 @@ namespace Caltavex.Tests.PolicyWorld
             }
         }
 
+        /// <summary>
+        /// The mobile panel opens under the Mobile feature, which its policy's tabs need; the
+        /// mobile policy feature alone opens none (its policies would show the General tab only).
+        /// </summary>
+        [Fact]
+        public void MobilePanelOpensUnderTheMobileFeatureOnly()
+        {
+            Assert.Equal(new[] { 0, 1 }, new[] { MobilePanels_("MobilePolicy"), MobilePanels_("Mobile") });
+        }
+
+        private static int MobilePanels_(string feature)
+        {
+            DIUtils.InitializeContainer();
+            try
+            {
+                IServiceRegistry registry = new BasicServiceRegistry();
+                registry.RegisterService(Fake_<IPolicyManager>(call => call.MethodName == "GetPoliciesMetadata" ? new DlpPolicy[0] : null));
+                registry.RegisterService(Fake_<ILicensingInfo>(call => call.MethodName.StartsWith("IsFeature") ? (object)feature.Equals(call.GetArg(0)) : null));
+                registry.RegisterService(Fake_<IPolicyTabsCreatorFactory>(call => new Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Mobile.MobilePolicyTabsCreator()));
+                registry.RegisterService(Fake_<IImportPlugInFrontendFactory>(call => null));
+                DIUtils.AddDependencyInstance("commonServiceRegistry", registry);
+                using (DlpPolicyWorld world = new DlpPolicyWorld())
+                {
+                    FeatureManager.GetFeature("OpenDlpPanel").Invoke(PolicyCategory.MobileManager);
+                    return FindAll_<Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Mobile.MobileSecurityPolicyPanel>(world).Count;
+                }
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+            }
+        }
+
         [Fact]
         public void DataProtectionGroupBuildsItsClassificationAndApplicationGroupPanels()
         {
