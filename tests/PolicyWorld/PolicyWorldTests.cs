@@ -11,6 +11,7 @@ using Caltavex.Common.Policy.Inspector;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Mobile;
 using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Controls.SecurityPolicy;
 using Caltavex.UI.Common.Controls.SecurityPolicy.Utils;
@@ -74,6 +75,41 @@ namespace Caltavex.Tests.PolicyWorld
         public void MobilePanelOpensUnderTheMobileFeatureOnly()
         {
             Assert.Equal(new[] { 0, 1 }, new[] { MobilePanels_("MobilePolicy"), MobilePanels_("Mobile") });
+        }
+
+        /// <summary>
+        /// The mobile settings tab's combo lists Manual (0) and Automatic (1): the method chosen
+        /// is the one saved in the policy's settings and described beside the combo.
+        /// </summary>
+        [Fact]
+        public void MobileSettingsTabSavesTheChosenAuthorizationMethod()
+        {
+            DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+            policy.SetBody("$$$mobile", new MobilePolicyBody(), MobilePolicyBody.Version);
+            using (MobileSettings tab = new MobileSettings())
+            {
+                System.Resources.ResourceManager resources = LocalizationUtils.OpenResource(DlpPolicyWorld.RESOURCE_NAME);
+                tab.Context = new Dictionary<PolicyPropertiesContextItems, object>
+                {
+                    { PolicyPropertiesContextItems.DlpPolicy, policy },
+                    { PolicyPropertiesContextItems.ResourceManager, resources },
+                };
+                tab.Editable = true;
+                tab.Initialize();
+                Func<string, object> field = name => typeof(MobileSettings)
+                    .GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tab);
+                Xceed.Editors.WinComboBox combo = (Xceed.Editors.WinComboBox)field("cbAuthorizationMethod_");
+                foreach (Xceed.Editors.ComboBoxItem item in combo.Items)
+                {
+                    if (LocalizationUtils.GetString(resources, MobileAuthorizationMethod.Manual).Equals(item[0]))
+                    {
+                        combo.SelectedItem = item;
+                    }
+                }
+                tab.Save();
+                Assert.Equal(MobileAuthorizationMethod.Manual, ((MobilePolicyBody)policy.GetBody("$$$mobile")).Settings.AuthorizationMethod);
+                Assert.Equal(LocalizationUtils.GetString(resources, "MobileSettings+Strings_ManualAuthorizationText"), ((Control)field("lblAuthorizationText_")).Text);
+            }
         }
 
         private static int MobilePanels_(string feature)

@@ -3,7 +3,7 @@ namespace Caltavex.Common.Policy.Inspector
     /// <summary>How mobile devices of a user are authorized.</summary>
     public enum MobileAuthorizationMethod
     {
-        Automatic = 0,
-        Manual = 1
+        Manual = 0,
+        Automatic = 1
     }
 }
