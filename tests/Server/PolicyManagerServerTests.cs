@@ -5,6 +5,7 @@ using Caltavex.Backend.Server.Policy;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Tests.Host;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
@@ -82,6 +83,50 @@ namespace Caltavex.Tests.Server
                     File.Delete(spl);
                 }
             }
+        }
+
+        [Fact]
+        public void ReimportedPolicyKeepsTheRuleItemsAlreadyOnTheServer()
+        {
+            using (InstalledServerDB db = new InstalledServerDB())
+            {
+                IPolicyManager manager = Manager_(db, "<exportImportPlugIns/>");
+                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+                policy.SetBody("$$$inspector", new InspectorPolicyBody(), InspectorPolicyBody.Version);
+                policy.Name = "Finance";
+                policy = manager.CreatePolicy(policy, false);
+                // The channels tab's default e-mail rule: its channel condition is an item of the
+                // reserved Context definition, whose values are unique.
+                new DefItemRef(policy.GetPolicyDefinition("$$$inspector", "$7-^$SecRules")).TargetItem =
+                    ChannelsProperties.GenerateChannelDsr(new[] { Channels.Email }, manager)[0].ToDefItem();
+                manager.CommitPolicy(policy, false, true);
+                string contexts = "SELECT Id, Value FROM definitionitems WHERE DefId = 1073741828 AND Last = 1";
+                System.Data.DataTable before = db.Execute(contexts);
+                string spl = Path.Combine(Path.GetTempPath(), "policy-" + System.Guid.NewGuid() + ".spl");
+                try
+                {
+                    // Exported, then imported again over its name: the condition clashes by value.
+                    manager.ExportPolicy(policy.Id, spl);
+                    ImportSettingsMap overwrite = ImportSettingsMap.CreateImportSettingsMap(ImportUIResults.Skip);
+                    overwrite.GeneralSettings.SetPolicyNameCollisionAction("Finance", ImportUIResults.Overwrite);
+                    manager.ImportPolicy(spl, overwrite);
+                }
+                finally
+                {
+                    File.Delete(spl);
+                }
+                System.Data.DataRow after = (System.Data.DataRow)Assert.Single(db.Execute(contexts).Rows);
+                Assert.Equal(before.Rows[0]["Id"], after["Id"]);
+                Assert.Equal(before.Rows[0]["Value"], after["Value"]);
+            }
+        }
+
+        private static IPolicyManager Manager_(InstalledServerDB db, string plugIns)
+        {
+            IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1000000002u }, { "builtinPolicySettingsName", "Settings" } });
+            return new PolicyManagerErrorsAdapter(db.Tracer, new PolicyManagerServer(db.Tracer, config,
+                new DBPolicyDataSource(db.Tracer, db.Factory, plugIns),
+                new PolicyPublisher(db.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(db.Tracer, db.Factory)));
         }
     }
 }

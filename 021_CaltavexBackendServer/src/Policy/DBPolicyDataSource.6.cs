@@ -407,8 +407,15 @@ namespace Caltavex.Backend.Server.Policy
 				case CompareModes.Containts:
 					pred = builder.BinaryPred(BinOperators.Like, builder.ColumnName(columnName), builder.Value("%" + value + "%"));
 					break;
+				case CompareModes.Like:
 				case CompareModes.Any:
 					pred = builder.BinaryPred(BinOperators.Like, builder.ColumnName(columnName), builder.Value(value));
+					break;
+				case CompareModes.Exact:
+					pred = builder.BinaryPred(BinOperators.Equals, builder.ColumnName(columnName), builder.Value(value));
+					break;
+				case CompareModes.IdenticalValuesWithoutCase:
+					pred = builder.BinaryPred(BinOperators.Equals, builder.UnaryPred(UnOperators.Lower, builder.ColumnName(columnName)), builder.UnaryPred(UnOperators.Lower, builder.Value(value)));
 					break;
 				case CompareModes.ExactNumeric:
 					pred = builder.BinaryPred(BinOperators.GreaterThan, builder.ColumnName(columnName), builder.Value(val));
