@@ -1,5 +1,7 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Acme.Backend.Console.Policy;
 using Caltavex.Backend.Server.Policy;
 using Caltavex.Common.Policy;
@@ -17,7 +19,8 @@ namespace Caltavex.Tests.Server
 {
     /// <summary>
     /// The policy manager on its MariaDB policies table, as the console creates, lists and deletes
-    /// policies through 041's adapter, and exports a policy to an .spl file and imports it back.
+    /// policies through 041's adapter, and exports a policy to an .spl file and imports it back
+    /// (with the rule items and the application groups' executables it names, already on the server).
     /// </summary>
     public class PolicyManagerServerTests
     {
@@ -60,10 +63,7 @@ namespace Caltavex.Tests.Server
         {
             using (InstalledServerDB db = new InstalledServerDB())
             {
-                IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1000000002u }, { "builtinPolicySettingsName", "Settings" } });
-                IPolicyManager manager = new PolicyManagerErrorsAdapter(db.Tracer, new PolicyManagerServer(db.Tracer, config,
-                    new DBPolicyDataSource(db.Tracer, db.Factory, "<exportImportPlugIns/>"),
-                    new PolicyPublisher(db.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(db.Tracer, db.Factory)));
+                IPolicyManager manager = Manager_(db, "<exportImportPlugIns/>");
                 DlpPolicy template = DlpPolicy.CreateOfflinePolicy(false);
                 template.SetBody(new SettingsPolicyBody(), SettingsPolicyBody.Version);
                 DlpPolicy usb = manager.CreatePolicy("USB Block", "admin", "", template.BodiesString, PolicyOptions.Device, new ArrayList(), false, true, true);
@@ -91,33 +91,71 @@ namespace Caltavex.Tests.Server
             using (InstalledServerDB db = new InstalledServerDB())
             {
                 IPolicyManager manager = Manager_(db, "<exportImportPlugIns/>");
-                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
-                policy.SetBody("$$$inspector", new InspectorPolicyBody(), InspectorPolicyBody.Version);
-                policy.Name = "Finance";
-                policy = manager.CreatePolicy(policy, false);
                 // The channels tab's default e-mail rule: its channel condition is an item of the
                 // reserved Context definition, whose values are unique.
-                new DefItemRef(policy.GetPolicyDefinition("$$$inspector", "$7-^$SecRules")).TargetItem =
-                    ChannelsProperties.GenerateChannelDsr(new[] { Channels.Email }, manager)[0].ToDefItem();
-                manager.CommitPolicy(policy, false, true);
-                string contexts = "SELECT Id, Value FROM definitionitems WHERE DefId = 1073741828 AND Last = 1";
-                System.Data.DataTable before = db.Execute(contexts);
-                string spl = Path.Combine(Path.GetTempPath(), "policy-" + System.Guid.NewGuid() + ".spl");
-                try
-                {
-                    // Exported, then imported again over its name: the condition clashes by value.
-                    manager.ExportPolicy(policy.Id, spl);
-                    ImportSettingsMap overwrite = ImportSettingsMap.CreateImportSettingsMap(ImportUIResults.Skip);
-                    overwrite.GeneralSettings.SetPolicyNameCollisionAction("Finance", ImportUIResults.Overwrite);
-                    manager.ImportPolicy(spl, overwrite);
-                }
-                finally
-                {
-                    File.Delete(spl);
-                }
-                System.Data.DataRow after = (System.Data.DataRow)Assert.Single(db.Execute(contexts).Rows);
-                Assert.Equal(before.Rows[0]["Id"], after["Id"]);
-                Assert.Equal(before.Rows[0]["Value"], after["Value"]);
+                DataSecurityRule rule = ChannelsProperties.GenerateChannelDsr(new[] { Channels.Email }, manager)[0];
+                ExportAndImportAgain_(manager, rule);
+                // The imported condition is the one already there, imported over it, not a second item of its value.
+                Assert.Single(db.Execute("SELECT Id FROM definitionitems WHERE DefId = 1073741828 AND Last = 1").Rows.Cast<System.Data.DataRow>());
+            }
+        }
+
+        [Fact]
+        public void ReimportedAppControlPolicyKeepsItsGroupsExecutable()
+        {
+            using (InstalledServerDB db = new InstalledServerDB())
+            {
+                // The schema's export/import plug-ins: the app-control one writes and reads the groups' executables.
+                string plugIns = (string)db.Execute("SELECT value FROM serverconfig WHERE name = 'exportImportPlugIns'").Rows[0][0];
+                IPolicyManager manager = Manager_(db, plugIns);
+                new DBPolicyDataSource(db.Tracer, db.Factory, plugIns).InsertExecutableInformation(
+                    new ExeProperties(@"C:\Notes\notes.exe") { ExecutableHash = "ABCDEF0123", Size = 12345 }, new CertificateProperties("notes.exe"));
+                ApplicationGroup group = manager.CreateNewApplicationGroup(new List<object>(),
+                    new List<object> { db.Execute("SELECT pk FROM executableinfo").Rows[0][0] }, "Editors", "");
+                // The channels tab's rule of an application group (its GenerateGroupChannelRule_), blocking it.
+                ContextPredicate channel = new ContextPredicate(manager.GetDefMetadata(ReservedDefinitions.ContextParameters));
+                channel.ContextParameter = "Channel";
+                channel.CompareMode = CompareModes.Equals;
+                channel.ConditionalOperator = ConditionalOperators.Or;
+                channel.ParameterValuesDefinition = manager.GetDefMetadata(ReservedDefinitions.Applications);
+                channel.Values.Add(manager.GetDefItems(ReservedDefinitions.Applications, new[] { group.Id }, null, false, out PolicyDefinition _)[0]);
+                ComplexPredicate predicate = new ComplexPredicate(manager.GetDefMetadata(ReservedDefinitions.PredicateOperators));
+                predicate.Children.Add(channel);
+                DataSecurityRule rule = new DataSecurityRule(manager.GetDefMetadata(ReservedDefinitions.DataSecurityRules));
+                rule.Predicate = predicate;
+                rule.Action = SecurityActions.Block;
+                ExportAndImportAgain_(manager, rule);
+                // The executable is imported into its group (number 1) again; its hash item is the one already there.
+                System.Data.DataRow exe = (System.Data.DataRow)Assert.Single(db.Execute(
+                    "SELECT GroupId FROM applicationgroups JOIN executableinfo ON Id = pk WHERE Hash = 'ABCDEF0123'").Rows);
+                Assert.Equal(1L, System.Convert.ToInt64(exe[0]));
+                Assert.Single(db.Execute("SELECT Id FROM definitionitems WHERE DefId = 1073741827 AND Value = 'ABCDEF0123' AND Last = 1").Rows.Cast<System.Data.DataRow>());
+            }
+        }
+
+        /// <summary>
+        /// A new data protection policy with the rule, exported, then imported again over its name
+        /// (the user overwrites it; the clashing items take the dialog's default).
+        /// </summary>
+        private static void ExportAndImportAgain_(IPolicyManager manager, DataSecurityRule rule)
+        {
+            DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+            policy.SetBody("$$$inspector", new InspectorPolicyBody(), InspectorPolicyBody.Version);
+            policy.Name = "Finance";
+            policy = manager.CreatePolicy(policy, false);
+            new DefItemRef(policy.GetPolicyDefinition("$$$inspector", "$7-^$SecRules")).TargetItem = rule.ToDefItem();
+            manager.CommitPolicy(policy, false, true);
+            string spl = Path.Combine(Path.GetTempPath(), "policy-" + System.Guid.NewGuid() + ".spl");
+            try
+            {
+                manager.ExportPolicy(policy.Id, spl);
+                ImportSettingsMap overwrite = ImportSettingsMap.CreateImportSettingsMap(ImportUIResults.Skip);
+                overwrite.GeneralSettings.SetPolicyNameCollisionAction("Finance", ImportUIResults.Overwrite);
+                manager.ImportPolicy(spl, overwrite);
+            }
+            finally
+            {
+                File.Delete(spl);
             }
         }
 

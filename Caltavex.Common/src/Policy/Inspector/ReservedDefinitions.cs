@@ -17,6 +17,7 @@ namespace Caltavex.Common.Policy.Inspector
         Applications = ApplicationGroups,
         ReferenceApplicationGroup = ApplicationGroups,
         GroupsId = ApplicationGroups,
+        ApplicationReputation_Applications = ApplicationGroups,
 
         /// <summary>The file formats.</summary>
         FileFormatsDefId = 0x40000002,
@@ -26,6 +27,7 @@ namespace Caltavex.Common.Policy.Inspector
 
         /// <summary>The applications with their group.</summary>
         ApplicationsGroup = 0x40000003,
+        ApplicationReputation_Checksums = ApplicationsGroup,
 
         /// <summary>The context predicates.</summary>
         Context = 0x40000004,
@@ -118,8 +120,6 @@ namespace Caltavex.Common.Policy.Inspector
         ENCRYPT_EMAIL = 0x4000001C,
         AppControlHash = 0x4000001D,
         AppControlGroupName = 0x4000001E,
-        ApplicationReputation_Applications = 0x4000001F,
-        ApplicationReputation_Checksums = 0x40000020,
         AntiSpyWare = 0x40000021,
         Devices = 0x40000022,
         MyCompanyDevicesDefinitionID = 0x40000023,
