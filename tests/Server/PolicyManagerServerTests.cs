@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Acme.Backend.Console.Policy;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Common.Messaging;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;
@@ -130,6 +131,24 @@ namespace Caltavex.Tests.Server
                     "SELECT GroupId FROM applicationgroups JOIN executableinfo ON Id = pk WHERE Hash = 'ABCDEF0123'").Rows);
                 Assert.Equal(1L, System.Convert.ToInt64(exe[0]));
                 Assert.Single(db.Execute("SELECT Id FROM definitionitems WHERE DefId = 1073741827 AND Value = 'ABCDEF0123' AND Last = 1").Rows.Cast<System.Data.DataRow>());
+            }
+        }
+
+        [Fact]
+        public void MessageOfAnOlderLayoutVersionIsReadUpgraded()
+        {
+            using (InstalledServerDB db = new InstalledServerDB())
+            {
+                IPolicyManager manager = Manager_(db, "<exportImportPlugIns/>");
+                // A global block-with-proceed message as an older server stored it (layout version 1).
+                PolicyDefinition messages = manager.GetDefMetadata(ReservedDefinitions.EndUserMessage);
+                DefItem message = messages.GenerateDefItem("<metadata version=\"1\" layoutType=\"Template\" global=\"True\" " +
+                    "securityAction=\"BlockWithProceed\" channel=\"Email\" />", "<window />", string.Empty);
+                message.Name = "ID_BLOCK_WITH_PROCEED_EMAIL";
+                manager.CommitItemTree(message, true, true);
+                // Read, it is upgraded: the server looks for the channel's proceed message by its exact name.
+                IList<DefItem> read = manager.GetAllDefItemsFirstChunk(ReservedDefinitions.EndUserMessage, 100, null, out bool _, out uint _, out PolicyDefinition _);
+                Assert.Equal(MessageCenterLayout.CurrentVersion, new MessageCenterLayout(Assert.Single(read)).Version);
             }
         }
 
