@@ -1,10 +1,14 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Acme.Backend.Console.Policy;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Common.Messaging;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
 using Caltavex.Common.Policy.Publishing;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Tests.Host;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
@@ -16,7 +20,8 @@ namespace Caltavex.Tests.Server
 {
     /// <summary>
     /// The policy manager on its MariaDB policies table, as the console creates, lists and deletes
-    /// policies through 041's adapter, and exports a policy to an .spl file and imports it back.
+    /// policies through 041's adapter, and exports a policy to an .spl file and imports it back
+    /// (with the rule items and the application groups' executables it names, already on the server).
     /// </summary>
     public class PolicyManagerServerTests
     {
@@ -59,10 +64,7 @@ namespace Caltavex.Tests.Server
         {
             using (InstalledServerDB db = new InstalledServerDB())
             {
-                IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1000000002u }, { "builtinPolicySettingsName", "Settings" } });
-                IPolicyManager manager = new PolicyManagerErrorsAdapter(db.Tracer, new PolicyManagerServer(db.Tracer, config,
-                    new DBPolicyDataSource(db.Tracer, db.Factory, "<exportImportPlugIns/>"),
-                    new PolicyPublisher(db.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(db.Tracer, db.Factory)));
+                IPolicyManager manager = Manager_(db, "<exportImportPlugIns/>");
                 DlpPolicy template = DlpPolicy.CreateOfflinePolicy(false);
                 template.SetBody(new SettingsPolicyBody(), SettingsPolicyBody.Version);
                 DlpPolicy usb = manager.CreatePolicy("USB Block", "admin", "", template.BodiesString, PolicyOptions.Device, new ArrayList(), false, true, true);
@@ -82,6 +84,106 @@ namespace Caltavex.Tests.Server
                     File.Delete(spl);
                 }
             }
+        }
+
+        [Fact]
+        public void ReimportedPolicyKeepsTheRuleItemsAlreadyOnTheServer()
+        {
+            using (InstalledServerDB db = new InstalledServerDB())
+            {
+                IPolicyManager manager = Manager_(db, "<exportImportPlugIns/>");
+                // The channels tab's default e-mail rule: its channel condition is an item of the
+                // reserved Context definition, whose values are unique.
+                DataSecurityRule rule = ChannelsProperties.GenerateChannelDsr(new[] { Channels.Email }, manager)[0];
+                ExportAndImportAgain_(manager, rule);
+                // The imported condition is the one already there, imported over it, not a second item of its value.
+                Assert.Single(db.Execute("SELECT Id FROM definitionitems WHERE DefId = 1073741828 AND Last = 1").Rows.Cast<System.Data.DataRow>());
+            }
+        }
+
+        [Fact]
+        public void ReimportedAppControlPolicyKeepsItsGroupsExecutable()
+        {
+            using (InstalledServerDB db = new InstalledServerDB())
+            {
+                // The schema's export/import plug-ins: the app-control one writes and reads the groups' executables.
+                string plugIns = (string)db.Execute("SELECT value FROM serverconfig WHERE name = 'exportImportPlugIns'").Rows[0][0];
+                IPolicyManager manager = Manager_(db, plugIns);
+                new DBPolicyDataSource(db.Tracer, db.Factory, plugIns).InsertExecutableInformation(
+                    new ExeProperties(@"C:\Notes\notes.exe") { ExecutableHash = "ABCDEF0123", Size = 12345 }, new CertificateProperties("notes.exe"));
+                ApplicationGroup group = manager.CreateNewApplicationGroup(new List<object>(),
+                    new List<object> { db.Execute("SELECT pk FROM executableinfo").Rows[0][0] }, "Editors", "");
+                // The channels tab's rule of an application group (its GenerateGroupChannelRule_), blocking it.
+                ContextPredicate channel = new ContextPredicate(manager.GetDefMetadata(ReservedDefinitions.ContextParameters));
+                channel.ContextParameter = "Channel";
+                channel.CompareMode = CompareModes.Equals;
+                channel.ConditionalOperator = ConditionalOperators.Or;
+                channel.ParameterValuesDefinition = manager.GetDefMetadata(ReservedDefinitions.Applications);
+                channel.Values.Add(manager.GetDefItems(ReservedDefinitions.Applications, new[] { group.Id }, null, false, out PolicyDefinition _)[0]);
+                ComplexPredicate predicate = new ComplexPredicate(manager.GetDefMetadata(ReservedDefinitions.PredicateOperators));
+                predicate.Children.Add(channel);
+                DataSecurityRule rule = new DataSecurityRule(manager.GetDefMetadata(ReservedDefinitions.DataSecurityRules));
+                rule.Predicate = predicate;
+                rule.Action = SecurityActions.Block;
+                ExportAndImportAgain_(manager, rule);
+                // The executable is imported into its group (number 1) again; its hash item is the one already there.
+                System.Data.DataRow exe = (System.Data.DataRow)Assert.Single(db.Execute(
+                    "SELECT GroupId FROM applicationgroups JOIN executableinfo ON Id = pk WHERE Hash = 'ABCDEF0123'").Rows);
+                Assert.Equal(1L, System.Convert.ToInt64(exe[0]));
+                Assert.Single(db.Execute("SELECT Id FROM definitionitems WHERE DefId = 1073741827 AND Value = 'ABCDEF0123' AND Last = 1").Rows.Cast<System.Data.DataRow>());
+            }
+        }
+
+        [Fact]
+        public void MessageOfAnOlderLayoutVersionIsReadUpgraded()
+        {
+            using (InstalledServerDB db = new InstalledServerDB())
+            {
+                IPolicyManager manager = Manager_(db, "<exportImportPlugIns/>");
+                // A global block-with-proceed message as an older server stored it (layout version 1).
+                PolicyDefinition messages = manager.GetDefMetadata(ReservedDefinitions.EndUserMessage);
+                DefItem message = messages.GenerateDefItem("<metadata version=\"1\" layoutType=\"Template\" global=\"True\" " +
+                    "securityAction=\"BlockWithProceed\" channel=\"Email\" />", "<window />", string.Empty);
+                message.Name = "ID_BLOCK_WITH_PROCEED_EMAIL";
+                manager.CommitItemTree(message, true, true);
+                // Read, it is upgraded: the server looks for the channel's proceed message by its exact name.
+                IList<DefItem> read = manager.GetAllDefItemsFirstChunk(ReservedDefinitions.EndUserMessage, 100, null, out bool _, out uint _, out PolicyDefinition _);
+                Assert.Equal(MessageCenterLayout.CurrentVersion, new MessageCenterLayout(Assert.Single(read)).Version);
+            }
+        }
+
+        /// <summary>
+        /// A new data protection policy with the rule, exported, then imported again over its name
+        /// (the user overwrites it; the clashing items take the dialog's default).
+        /// </summary>
+        private static void ExportAndImportAgain_(IPolicyManager manager, DataSecurityRule rule)
+        {
+            DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+            policy.SetBody("$$$inspector", new InspectorPolicyBody(), InspectorPolicyBody.Version);
+            policy.Name = "Finance";
+            policy = manager.CreatePolicy(policy, false);
+            new DefItemRef(policy.GetPolicyDefinition("$$$inspector", "$7-^$SecRules")).TargetItem = rule.ToDefItem();
+            manager.CommitPolicy(policy, false, true);
+            string spl = Path.Combine(Path.GetTempPath(), "policy-" + System.Guid.NewGuid() + ".spl");
+            try
+            {
+                manager.ExportPolicy(policy.Id, spl);
+                ImportSettingsMap overwrite = ImportSettingsMap.CreateImportSettingsMap(ImportUIResults.Skip);
+                overwrite.GeneralSettings.SetPolicyNameCollisionAction("Finance", ImportUIResults.Overwrite);
+                manager.ImportPolicy(spl, overwrite);
+            }
+            finally
+            {
+                File.Delete(spl);
+            }
+        }
+
+        private static IPolicyManager Manager_(InstalledServerDB db, string plugIns)
+        {
+            IConfiguration config = new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1000000002u }, { "builtinPolicySettingsName", "Settings" } });
+            return new PolicyManagerErrorsAdapter(db.Tracer, new PolicyManagerServer(db.Tracer, config,
+                new DBPolicyDataSource(db.Tracer, db.Factory, plugIns),
+                new PolicyPublisher(db.Tracer, new PublishChainProvider()), new DBPolicyServerDataSource(db.Tracer, db.Factory)));
         }
     }
 }
