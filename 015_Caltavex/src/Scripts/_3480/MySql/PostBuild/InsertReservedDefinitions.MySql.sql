@@ -29,8 +29,6 @@ INSERT INTO `policydefinitions` (`Id`, `Revision`, `Metadata`, `Name`, `IsChecke
 (1073741852, 0, '<definition id="1073741852" name="ENCRYPT_EMAIL" builtIn="True"/>', 'ENCRYPT_EMAIL', 0, 1, 0, NULL),
 (1073741853, 0, '<definition id="1073741853" name="AppControlHash" builtIn="True"/>', 'AppControlHash', 0, 1, 0, NULL),
 (1073741854, 0, '<definition id="1073741854" name="AppControlGroupName" builtIn="True"/>', 'AppControlGroupName', 0, 1, 0, NULL),
-(1073741855, 0, '<definition id="1073741855" name="ApplicationReputation_Applications" builtIn="True"/>', 'ApplicationReputation_Applications', 0, 1, 0, NULL),
-(1073741856, 0, '<definition id="1073741856" name="ApplicationReputation_Checksums" builtIn="True"/>', 'ApplicationReputation_Checksums', 0, 1, 0, NULL),
 (1073741857, 0, '<definition id="1073741857" name="AntiSpyWare" builtIn="True"/>', 'AntiSpyWare', 0, 1, 0, NULL),
 (1073741858, 0, '<definition id="1073741858" name="Devices" builtIn="True"/>', 'Devices', 0, 1, 0, NULL),
 (1073741859, 0, '<definition id="1073741859" name="MyCompanyDevicesDefinitionID" builtIn="True"/>', 'MyCompanyDevicesDefinitionID', 0, 1, 0, NULL),
