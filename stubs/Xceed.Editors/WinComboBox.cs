@@ -225,7 +225,7 @@ namespace Xceed.Editors
             }
             if (dropDown_ == null)
             {
-                dropDown_ = new ToolStripDropDown();
+                dropDown_ = new ListDropDown_(this);
                 dropDown_.Padding = Padding.Empty;
                 ToolStripControlHost host = new ToolStripControlHost(dropDownControl_);
                 host.Margin = Padding.Empty;
@@ -238,11 +238,12 @@ namespace Xceed.Editors
                 selectedItem_.row_.IsSelected = true;
                 dropDownControl_.CurrentRow = selectedItem_.row_;
             }
-            if (dropDownControl_.Size == fittedSize_)
-            {
-                fittedSize_ = new Size(Width, Math.Min(items_.Count, Math.Max(1, MaxDropDownItems)) * ItemHeight + 2);
-                dropDownControl_.Size = fittedSize_;
-            }
+            // Each side not set by the caller (still zero, or as last fitted) is fitted: a cell
+            // editor sets only the list's width, to its combo box's.
+            Size size = dropDownControl_.Size;
+            fittedSize_ = new Size(size.Width == 0 || size.Width == fittedSize_.Width ? Width : size.Width,
+                size.Height == 0 || size.Height == fittedSize_.Height ? Math.Min(items_.Count, Math.Max(1, MaxDropDownItems)) * ItemHeight + 2 : size.Height);
+            dropDownControl_.Size = fittedSize_;
             if (DropDownSize.Width > 0 || DropDownSize.Height > 0)
             {
                 dropDownControl_.Size = new Size(DropDownSize.Width > 0 ? DropDownSize.Width : dropDownControl_.Width,
@@ -271,6 +272,58 @@ namespace Xceed.Editors
         protected override void OnDropDownButtonClick()
         {
             ShowDropDown();
+        }
+
+        /// <summary>
+        /// The keys of the open list: Up and Down move through the items, Enter takes the item,
+        /// Escape closes the list. Mono hands them to the drop-down, not to the list's grid.
+        /// </summary>
+        private bool ListKey_(Keys keyData)
+        {
+            if (keyData == Keys.Enter || keyData == Keys.Escape)
+            {
+                CloseDropDown(keyData == Keys.Enter);
+                return true;
+            }
+            if (keyData != Keys.Up && keyData != Keys.Down || items_.Count == 0)
+            {
+                return false;
+            }
+            DataRow current = dropDownControl_.CurrentRow as DataRow;
+            int index = current != null ? items_.IndexOf(items_.ItemOf(current)) : SelectedIndex;
+            index = Math.Max(0, Math.Min(items_.Count - 1, index + (keyData == Keys.Up ? -1 : 1)));
+            DataRow row = items_[index].row_;
+            dropDownControl_.SelectedRows.Clear();
+            row.IsSelected = true;
+            dropDownControl_.CurrentRow = row;
+            row.BringIntoView();
+            return true;
+        }
+
+        private sealed class ListDropDown_ : ToolStripDropDown
+        {
+            private readonly WinComboBox owner_;
+
+            internal ListDropDown_(WinComboBox owner)
+            {
+                owner_ = owner;
+            }
+
+            protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+            {
+                return owner_.ListKey_(keyData) || base.ProcessCmdKey(ref msg, keyData);
+            }
+        }
+
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            // Mono moves the focus on Alt+Down before the text area's KeyDown sees it.
+            if (keyData == (Keys.Alt | Keys.Down))
+            {
+                ShowDropDown();
+                return true;
+            }
+            return base.ProcessDialogKey(keyData);
         }
 
         private void TextBoxArea_KeyDown_(object sender, KeyEventArgs e)

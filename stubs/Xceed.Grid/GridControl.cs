@@ -1136,6 +1136,32 @@ namespace Xceed.Grid
             }
         }
 
+        /// <summary>
+        /// Hands the click that started an edit to the part of the edit control under it, as a
+        /// click of its own, when the editor asks for it (a combo box opens its list).
+        /// </summary>
+        private void PassActivationClick_(Cell cell, Point location)
+        {
+            CellEditorManager manager = editor_ as CellEditorManager;
+            if (editedCell_ != cell || manager == null || !manager.HandleActivationClick)
+            {
+                return;
+            }
+            Control target = editControl_;
+            Point p = target.PointToClient(PointToScreen(location));
+            for (Control child = target.GetChildAtPoint(p); child != null && child.Visible; child = target.GetChildAtPoint(p))
+            {
+                p = child.PointToClient(target.PointToScreen(p));
+                target = child;
+            }
+            System.Reflection.MethodInfo wndProc = typeof(Control).GetMethod("WndProc",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            IntPtr point = (IntPtr)((p.Y << 16) | (p.X & 0xFFFF));
+            const int WM_LBUTTONDOWN = 0x201, WM_LBUTTONUP = 0x202, MK_LBUTTON = 1;
+            wndProc.Invoke(target, new object[] { Message.Create(target.Handle, WM_LBUTTONDOWN, (IntPtr)MK_LBUTTON, point) });
+            wndProc.Invoke(target, new object[] { Message.Create(target.Handle, WM_LBUTTONUP, IntPtr.Zero, point) });
+        }
+
         private void EditControl_KeyDown_(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Enter && !(sender is TextBoxBase && ((TextBoxBase)sender).Multiline))
@@ -1260,6 +1286,7 @@ namespace Xceed.Grid
                 if (SingleClickEdit && e.Button == MouseButtons.Left)
                 {
                     EnterEdit(cell);
+                    PassActivationClick_(cell, e.Location);
                 }
             }
             else if (element is Row)
