@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
 using System.Resources;
 using System.Text;
+using System.Windows.Forms;
 using Acme.Backend.Console.Policy;
 using Caltavex.Backend.Console.Policy;
 using Caltavex.Backend.Server.Policy;
@@ -86,6 +89,54 @@ namespace Caltavex.Tests.PolicyWorld
                 Assert.Equal(SecurityActions.Block, new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody()).GetSecurityOfPort(Ports.USB));
                 Assert.Equal(2, DlpPolicyUtils.GetAllPolicySecurityRules(stored, manager).Count);
             });
+        }
+
+        /// <summary>
+        /// A port's action chosen with the mouse in the physical ports grid: the click on the action
+        /// cell opens its combo's list, the click on an item takes it, and the dialog saves it.
+        /// </summary>
+        [Fact]
+        public void ActionChosenInThePortsGridComboIsSaved()
+        {
+            DataProtectionPolicyTests.Run_((server, manager) =>
+            {
+                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+                policy.SetBody("$$$protector", new ProtectorPolicyBody(), ProtectorPolicyBody.Version);
+                policy.Name = "Sales";
+                manager.CreatePolicy(policy, false);
+                DlpPolicy stored = SaveTab_(manager, Ports.USB, SecurityActions.Allow, tabs =>
+                {
+                    PortsPolicyPropertiesTab ports = tabs.OfType<PortsPolicyPropertiesTab>().Single();
+                    using (Form dialog = new Form { Size = new Size(800, 700) })
+                    {
+                        dialog.Controls.Add(ports);
+                        dialog.Show();
+                        ports.Activated();
+                        Application.DoEvents();
+                        Xceed.Grid.GridControl grid = PolicyWorldTests.FindAll_<Xceed.Grid.GridControl>(dialog.Controls.Find("_gridPhysicalPorts", true)[0]).Single();
+                        Click_(grid, grid.DataRows.Cast<Xceed.Grid.DataRow>().Single(r => Ports.PCMCIA.Equals(r.Tag)).Cells[1]);
+                        Xceed.Grid.GridControl list = PolicyWorldTests.FindAll_<Xceed.Editors.WinComboBox>(grid).Single().DropDownControl;
+                        Assert.True(list.Parent != null && list.Parent.Visible && list.Height > 0);
+                        Click_(list, list.DataRows.Cast<Xceed.Grid.DataRow>().Single(r => SecurityActions.Block.Equals(r.Cells["value"].Value)).Cells["name"]);
+                        dialog.Controls.Remove(ports);
+                    }
+                });
+                Assert.Equal(SecurityActions.Block, new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody()).GetSecurityOfPort(Ports.PCMCIA));
+            });
+        }
+
+        /// <summary>Clicks the grid where it shows the cell, as the mouse would.</summary>
+        private static void Click_(Xceed.Grid.GridControl grid, Xceed.Grid.Cell cell)
+        {
+            List<Point> points = Enumerable.Range(0, grid.Height / 4).SelectMany(y => Enumerable.Range(0, grid.Width / 8).Select(x => new Point(x * 8, y * 4)))
+                .Where(p => grid.GetVisualGridElementAtPoint(p) == cell).ToList();
+            Point at = points[points.Count / 2];
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0);
+            foreach (string name in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+            {
+                typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(grid, new object[] { e });
+            }
+            Application.DoEvents();
         }
 
         /// <summary>Opens the policy's tabs, sets the port's action, runs the edit on them, saves and returns the policy read anew.</summary>
