@@ -262,11 +262,29 @@ namespace Xceed.Editors
             {
                 dropDown_.Close();
             }
+            // The focus was in the list: it comes back to the combo box, as the keys go on there.
+            if (Visible && CanFocus)
+            {
+                Focus();
+            }
             DataRow row = dropDownControl_.CurrentRow as DataRow;
             if (commit && row != null)
             {
                 SelectedItem = items_.ItemOf(row);
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                if (dropDown_ != null)
+                {
+                    dropDown_.Dispose();
+                }
+                dropDownControl_.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnDropDownButtonClick()
