@@ -751,6 +751,16 @@ namespace Xceed.Grid
             get { int h = 0; foreach (Row r in footers_) { h += r.Height; } return h; }
         }
 
+        /// <summary>
+        /// The area the rows are shown in: the client area less the border and the scroll bars
+        /// shown (the callers fit their columns to its width, and size them again when a new row
+        /// brings the vertical scroll bar).
+        /// </summary>
+        public override Rectangle DisplayRectangle
+        {
+            get { EnsureLayout_(); return ViewRectangle_; }
+        }
+
         /// <summary>The area rows are drawn in: the client area less the border and scroll bars.</summary>
         private Rectangle ViewRectangle_
         {
