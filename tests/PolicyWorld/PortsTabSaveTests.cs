@@ -93,7 +93,8 @@ namespace Caltavex.Tests.PolicyWorld
 
         /// <summary>
         /// A port's action chosen with the mouse in the physical ports grid: the click on the action
-        /// cell opens its combo's list, the click on an item takes it, and the dialog saves it.
+        /// cell opens its combo's list, the click on an item takes it. USB's devices' own security
+        /// (bySource) enables the devices tab's groups, and the dialog saves it.
         /// </summary>
         [Fact]
         public void ActionChosenInThePortsGridComboIsSaved()
@@ -104,9 +105,12 @@ namespace Caltavex.Tests.PolicyWorld
                 policy.SetBody("$$$protector", new ProtectorPolicyBody(), ProtectorPolicyBody.Version);
                 policy.Name = "Sales";
                 manager.CreatePolicy(policy, false);
-                DlpPolicy stored = SaveTab_(manager, Ports.USB, SecurityActions.Allow, tabs =>
+                IPolicyPropertyTab[] shown = null;
+                DlpPolicy stored = SaveTab_(manager, Ports.SD, SecurityActions.Allow, tabs =>
                 {
+                    shown = tabs;
                     PortsPolicyPropertiesTab ports = tabs.OfType<PortsPolicyPropertiesTab>().Single();
+                    DevicesPolicyPropertiesTab devices = tabs.OfType<DevicesPolicyPropertiesTab>().Single();
                     using (Form dialog = new Form { Size = new Size(800, 700) })
                     {
                         dialog.Controls.Add(ports);
@@ -114,14 +118,25 @@ namespace Caltavex.Tests.PolicyWorld
                         ports.Activated();
                         Application.DoEvents();
                         Xceed.Grid.GridControl grid = PolicyWorldTests.FindAll_<Xceed.Grid.GridControl>(dialog.Controls.Find("_gridPhysicalPorts", true)[0]).Single();
-                        Click_(grid, grid.DataRows.Cast<Xceed.Grid.DataRow>().Single(r => Ports.PCMCIA.Equals(r.Tag)).Cells[1]);
+                        Click_(grid, grid.DataRows.Cast<Xceed.Grid.DataRow>().Single(r => Ports.USB.Equals(r.Tag)).Cells[1]);
                         Xceed.Grid.GridControl list = PolicyWorldTests.FindAll_<Xceed.Editors.WinComboBox>(grid).Single().DropDownControl;
                         Assert.True(list.Parent != null && list.Parent.Visible && list.Height > 0);
-                        Click_(list, list.DataRows.Cast<Xceed.Grid.DataRow>().Single(r => SecurityActions.Block.Equals(r.Cells["value"].Value)).Cells["name"]);
+                        Click_(list, list.DataRows.Cast<Xceed.Grid.DataRow>().Single(r => SecurityActions.bySource.Equals(r.Cells["value"].Value)).Cells["name"]);
                         dialog.Controls.Remove(ports);
+                        // The dialog makes the tabs editable and shows a tab anew when its page is chosen.
+                        devices.Editable = true;
+                        devices.Visible = false;
+                        dialog.Controls.Add(devices);
+                        devices.Visible = true;
+                        Assert.True(devices.Controls.Find("_btnNewDevice", true)[0].Enabled);
+                        dialog.Controls.Remove(devices);
                     }
                 });
-                Assert.Equal(SecurityActions.Block, new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody()).GetSecurityOfPort(Ports.PCMCIA));
+                foreach (Control tab in shown)
+                {
+                    tab.Dispose();
+                }
+                Assert.Equal(SecurityActions.bySource, new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody()).GetSecurityOfPort(Ports.USB));
             });
         }
 

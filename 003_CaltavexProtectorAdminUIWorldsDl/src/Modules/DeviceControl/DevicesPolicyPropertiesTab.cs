@@ -398,9 +398,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
       SecurityActions pcmciaSecurity = policyFormatter_.GetSecurityOfPort(Ports.Pcmcia);
       SecurityActions fireWireSecurity = policyFormatter_.GetSecurityOfPort(Ports.Firewire);
 
-      // When no port is MixedUsbAndCustomSecurity, the settings here have no effect. The
+      // When no port is bySource, the settings here have no effect. The
       // description then names all three ports, and the grids and buttons are disabled.
-      if (usbSecurity != SecurityActions.MixedUsbAndCustomSecurity && pcmciaSecurity != SecurityActions.MixedUsbAndCustomSecurity && fireWireSecurity != SecurityActions.MixedUsbAndCustomSecurity)
+      if (usbSecurity != SecurityActions.bySource && pcmciaSecurity != SecurityActions.bySource && fireWireSecurity != SecurityActions.bySource)
       {
         string strPorts = BuildPortsString_(
           new[] {
@@ -453,17 +453,17 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
     private Ports[] GetRestrictedPorts_(SecurityActions usbSecurity, SecurityActions pcmciaSecurity, SecurityActions firewireSecurity)
     {
       List<Ports> ports = new List<Ports>(3);
-      if (usbSecurity == SecurityActions.MixedUsbAndCustomSecurity)
+      if (usbSecurity == SecurityActions.bySource)
       {
         ports.Add(Ports.Usb);
       }
 
-      if (pcmciaSecurity == SecurityActions.MixedUsbAndCustomSecurity)
+      if (pcmciaSecurity == SecurityActions.bySource)
       {
         ports.Add(Ports.Pcmcia);
       }
 
-      if (firewireSecurity == SecurityActions.MixedUsbAndCustomSecurity)
+      if (firewireSecurity == SecurityActions.bySource)
       {
         ports.Add(Ports.Firewire);
       }
