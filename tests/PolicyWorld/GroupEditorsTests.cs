@@ -153,10 +153,7 @@ namespace Caltavex.Tests.PolicyWorld
         {
             DataProtectionPolicyTests.Run_((server, manager) =>
             {
-                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
-                policy.SetBody("$$$protector", new ProtectorPolicyBody(), ProtectorPolicyBody.Version);
-                policy.Name = "Sales";
-                manager.CreatePolicy(policy, false);
+                PortsTabSaveTests.NewPolicy_(manager);
                 DlpPolicy stored = PortsTabSaveTests.SaveTab_(manager, Ports.WiFi, SecurityActions.bySource, tabs =>
                 {
                     using (Timer fill = new Timer { Interval = 200 })

@@ -79,11 +79,8 @@ namespace Caltavex.Tests.PolicyWorld
         {
             DataProtectionPolicyTests.Run_((server, manager) =>
             {
-                // The protector panel's New: an empty device control body, created, then its tabs saved.
-                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
-                policy.SetBody("$$$protector", new ProtectorPolicyBody(), ProtectorPolicyBody.Version);
-                policy.Name = "Sales";
-                manager.CreatePolicy(policy, false);
+                // The protector panel's New, then its tabs saved.
+                NewPolicy_(manager);
                 DlpPolicy stored = SaveTab_(manager, Ports.USB, SecurityActions.Block);
 
                 Assert.Equal(SecurityActions.Block, new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody()).GetSecurityOfPort(Ports.USB));
@@ -101,10 +98,7 @@ namespace Caltavex.Tests.PolicyWorld
         {
             DataProtectionPolicyTests.Run_((server, manager) =>
             {
-                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
-                policy.SetBody("$$$protector", new ProtectorPolicyBody(), ProtectorPolicyBody.Version);
-                policy.Name = "Sales";
-                manager.CreatePolicy(policy, false);
+                NewPolicy_(manager);
                 IPolicyPropertyTab[] shown = null;
                 DlpPolicy stored = SaveTab_(manager, Ports.SD, SecurityActions.Allow, tabs =>
                 {
@@ -138,6 +132,15 @@ namespace Caltavex.Tests.PolicyWorld
                 }
                 Assert.Equal(SecurityActions.bySource, new SecurityPolicyFormatter(stored.GetBody("$$$protector").GetLegacyBody()).GetSecurityOfPort(Ports.USB));
             });
+        }
+
+        /// <summary>Creates the policy Sales with an empty device control body, as the protector panel's New does.</summary>
+        internal static void NewPolicy_(IPolicyManager manager)
+        {
+            DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+            policy.SetBody("$$$protector", new ProtectorPolicyBody(), ProtectorPolicyBody.Version);
+            policy.Name = "Sales";
+            manager.CreatePolicy(policy, false);
         }
 
         /// <summary>Clicks the grid where it shows the cell, as the mouse would.</summary>
