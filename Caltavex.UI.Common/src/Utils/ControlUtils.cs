@@ -69,7 +69,7 @@ namespace Caltavex.UI.Common.Utils
         public static Color GridColumnManagerForeColor { get { return Color.Black; } }
 
         /// <summary>
-        /// Gives the grid the console's colours: cells, lines, selection and column headers.
+        /// Gives the grid the console's colours (cells, lines, selection and column headers) and hides its row selectors.
         /// </summary>
         public static void SetGridStyle(GridControl grid)
         {
@@ -79,6 +79,7 @@ namespace Caltavex.UI.Common.Utils
             grid.SelectionForeColor = GridSelectionForeColor;
             grid.InactiveSelectionBackColor = GridInactiveSelectionBackColor;
             grid.InactiveSelectionForeColor = GridInactiveSelectionForeColor;
+            grid.RowSelectorPane.Visible = false;
             foreach (Row row in grid.FixedHeaderRows)
             {
                 if (row is ColumnManagerRow)
