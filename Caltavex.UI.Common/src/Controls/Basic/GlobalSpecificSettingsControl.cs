@@ -223,11 +223,13 @@ namespace Caltavex.UI.Common.Controls.Basic
             {
                 if (control.Visible || !Visible)
                 {
+                    IProvideLayoutInformation info = control as IProvideLayoutInformation;
+                    int height = info != null ? info.PreferredSize.Height : control.Height;
                     if (apply)
                     {
-                        control.SetBounds(x + indent, y, Math.Max(0, width - indent), control.Height);
+                        control.SetBounds(x + indent, y, Math.Max(0, width - indent), height);
                     }
-                    y += control.Height + 3;
+                    y += height + 3;
                 }
             }
             return y + SouthMargin;
