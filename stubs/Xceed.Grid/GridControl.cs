@@ -541,6 +541,7 @@ namespace Xceed.Grid
             {
                 boundTable_.RowChanged -= BoundTable_RowChanged_;
                 boundTable_.RowDeleted -= BoundTable_RowChanged_;
+                boundTable_.TableCleared -= BoundTable_TableCleared_;
             }
             dataSource_ = value;
             boundTable_ = value is System.Data.DataView ? ((System.Data.DataView)value).Table : value as System.Data.DataTable;
@@ -567,6 +568,7 @@ namespace Xceed.Grid
             }
             boundTable_.RowChanged += BoundTable_RowChanged_;
             boundTable_.RowDeleted += BoundTable_RowChanged_;
+            boundTable_.TableCleared += BoundTable_TableCleared_;
         }
 
         internal void AddBoundRow(DataRow row)
@@ -618,6 +620,12 @@ namespace Xceed.Grid
             {
                 FillBoundRow_(row);
             }
+            InvalidateLayout();
+        }
+
+        private void BoundTable_TableCleared_(object sender, System.Data.DataTableClearEventArgs e)
+        {
+            dataRows_.Clear();
             InvalidateLayout();
         }
 

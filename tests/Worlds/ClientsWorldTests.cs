@@ -189,6 +189,39 @@ namespace Caltavex.Tests.Worlds
         }
 
         /// <summary>
+        /// The tasks window, closed and opened for a second notification, shows only that
+        /// notification's computers, each with its own status.
+        /// </summary>
+        [Fact]
+        public void TheTasksWindowShowsOnlyTheNextNotificationAfterClosing()
+        {
+            ClientNotifier notifier = new ClientNotifier(TracerFactory.GetTracer(typeof(ClientNotifier)), new IHostVisitorCreator[] { new Unreachable_() });
+            using (ClientTasks tasks = new ClientTasks())
+            {
+                tasks.Localize();
+                tasks.Show();
+                Xceed.Grid.GridControl grid = (Xceed.Grid.GridControl)tasks.Controls.Find("_grid", true).Single();
+                foreach (string[] hosts in new[] { new[] { "PC-01", "PC-02" }, new[] { "PC-03" } })
+                {
+                    if (hosts[0] == "PC-03")
+                    {
+                        tasks.Close();
+                    }
+                    notifier.BeginNotificationDistribution(ClientNotifications.CollectLogs, new ArrayList(hosts.Select(h => new WinHost(h, h)).ToArray()));
+                    tasks.UpdateTasks(notifier.GetProgress());
+                    for (int i = 0; i < 100 && !grid.DataRows.Cast<Xceed.Grid.DataRow>().All(r => "unreachable".Equals(r.Cells[3].Value)); i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(50);
+                    }
+                }
+
+                Assert.Equal(new[] { "PC-03" }, grid.DataRows.Cast<Xceed.Grid.DataRow>().Select(r => (string)r.Cells[0].Value));
+                Assert.Equal("unreachable", grid.DataRows[0].Cells[3].Value);
+            }
+        }
+
+        /// <summary>
         /// Notify clients, computers named by the user: the server takes its clients' names, and
         /// refuses a name it doesn't know with the error the clients world answers with its
         /// "computer not found" message and the dialog again.
