@@ -29,6 +29,7 @@ namespace Caltavex.Common.Policy.Inspector
         ExactMatch = 0x2,
         EXACT_MATCH = ExactMatch,
         Exact = ExactMatch,
+        BinaryEquals = ExactMatch,
 
         /// <summary>The value starts with the predicate value.</summary>
         StartsWith = 0x4,
@@ -66,12 +67,6 @@ namespace Caltavex.Common.Policy.Inspector
 
         /// <summary>Any value holds.</summary>
         Any = 0x800,
-
-        /// <summary>
-        /// Equal, as the server's definition item lookups compare: a LIKE with no wildcards,
-        /// the Any case of their compare predicate. Used by those lookups only.
-        /// </summary>
-        BinaryEquals = Any,
 
         /// <summary>No test: the predicate holds.</summary>
         Ignore = 0x1000,
