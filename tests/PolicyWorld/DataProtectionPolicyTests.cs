@@ -51,7 +51,7 @@ namespace Caltavex.Tests.PolicyWorld
                     { PolicyPropertiesContextItems.ResourceManager, Resources_() },
                 };
                 tab.Initialize();
-                foreach (Xceed.Grid.GridControl grid in FindAll_<Xceed.Grid.GridControl>((Control)tab))
+                foreach (Xceed.Grid.GridControl grid in PolicyWorldTests.FindAll_<Xceed.Grid.GridControl>((Control)tab))
                 {
                     foreach (Xceed.Grid.DataRow row in grid.DataRows)
                     {
@@ -122,7 +122,7 @@ namespace Caltavex.Tests.PolicyWorld
                 {
                     form.Init();
                     form.Localize(Resources_());
-                    MessageOptions options = FindAll_<MessageOptions>(form)[0];
+                    MessageOptions options = PolicyWorldTests.FindAll_<MessageOptions>(form)[0];
                     Text_(options, "textPhone_", "555-0100");
                     Text_(options, "textEmail_", "helpdesk-at-example");
                     // A bad address is refused (with a warning, closed here) before anything is written.
@@ -266,17 +266,6 @@ namespace Caltavex.Tests.PolicyWorld
         private static void Text_(Control parent, string name, string text)
         {
             ((Xceed.Editors.WinTextBox)parent.Controls.Find(name, true)[0]).TextBoxArea.Text = text;
-        }
-
-        private static List<T> FindAll_<T>(Control parent) where T : Control
-        {
-            List<T> found = new List<T>();
-            foreach (Control child in parent.Controls)
-            {
-                if (child is T) found.Add((T)child);
-                found.AddRange(FindAll_<T>(child));
-            }
-            return found;
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Caltavex.Tests.SecurityPolicy
                 wizard.WizardLogic = logic;
                 wizard.Show();
                 IButtonControl next = (IButtonControl)wizard.Controls.Find("_buttonNext", true)[0];
-                WinTextBox fileName = FindAll_<WinTextBox>(wizard)[0];
+                WinTextBox fileName = Caltavex.Tests.PolicyWorld.PolicyWorldTests.FindAll_<WinTextBox>(wizard)[0];
                 fileName.TextBoxArea.Text = list + ".txt";
                 next.PerformClick();
                 Assert.Null(Members_(wizard));
@@ -57,7 +57,7 @@ namespace Caltavex.Tests.SecurityPolicy
                 MediaDataSet found = Members_(wizard);
                 Assert.Equal(3, found.Media.Rows.Count);
                 Assert.True(found.Media.FindByLongFingerprint("L1").AlreadyInGroup);
-                foreach (GridControl grid in FindAll_<GridControl>(wizard))
+                foreach (GridControl grid in Caltavex.Tests.PolicyWorld.PolicyWorldTests.FindAll_<GridControl>(wizard))
                 {
                     foreach (Xceed.Grid.DataRow row in grid.DataRows)
                     {
@@ -76,7 +76,7 @@ namespace Caltavex.Tests.SecurityPolicy
 
         private static MediaDataSet Members_(Control wizard)
         {
-            foreach (SelectMediaMembersStep step in FindAll_<SelectMediaMembersStep>(wizard))
+            foreach (SelectMediaMembersStep step in Caltavex.Tests.PolicyWorld.PolicyWorldTests.FindAll_<SelectMediaMembersStep>(wizard))
             {
                 if (step.StepConfiguration.HasItem("members")) return (MediaDataSet)step.StepConfiguration["members"];
             }
@@ -104,17 +104,6 @@ namespace Caltavex.Tests.SecurityPolicy
                 if (call.MethodName != "GetMediaListFromFile") throw new NotSupportedException(call.MethodName);
                 return new ReturnMessage(items_, null, 0, call.LogicalCallContext, call);
             }
-        }
-
-        private static List<T> FindAll_<T>(Control parent) where T : Control
-        {
-            List<T> found = new List<T>();
-            foreach (Control child in parent.Controls)
-            {
-                if (child is T) found.Add((T)child);
-                found.AddRange(FindAll_<T>(child));
-            }
-            return found;
         }
     }
 }
