@@ -1,9 +1,10 @@
 #!/usr/bin/env bash
 # Serves the management server's web applications, web/CaltavexConsole (the console's remoting
 # endpoint ManagementServer.rem and download pages) and web/CaltavexClient (the agents' web
-# services), with Mono's fastcgi-mono-server4 behind nginx on 127.0.0.1. They work with the
-# local service, bin/SPLocalService.exe -debug, which must be running.
-#   web/host.sh start [port]   http://127.0.0.1:<port>/ (default 8080); FastCGI on <port>+1
+# services), with Mono's fastcgi-mono-server4 behind nginx on this machine's addresses (the host
+# name's among them, where the agents reach the addresses the server publishes). They work with
+# the local service, bin/SPLocalService.exe -debug, which must be running.
+#   web/host.sh start [port]   http://127.0.0.1:<port>/ (default 8080, bin/iis.xml's port); FastCGI on 127.0.0.1:<port>+1
 #   web/host.sh stop           stops nginx and fastcgi-mono-server4
 # Needs Debian's nginx-light and mono-fastcgi-server4; logs and pid files go to bin/webhost/.
 set -eo pipefail
@@ -36,7 +37,7 @@ http {
     scgi_temp_path $run/scgi;
     client_max_body_size 100m;
     server {
-        listen 127.0.0.1:$port;
+        listen $port;
         root $root/web;
         location / {
             fastcgi_pass 127.0.0.1:$((port + 1));

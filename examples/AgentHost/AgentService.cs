@@ -7,6 +7,8 @@ using System;
 using System.Threading;
 using System.Xml;
 
+using Microsoft.Win32;
+
 using Caltavex.Backend.Agent.Controller.AgentMain;
 using Caltavex.Backend.Agent.Controller.AgentMain.Plugins;
 using Caltavex.Backend.Agent.Controller.ApplicationManagement;
@@ -48,6 +50,7 @@ namespace Caltavex.Examples.AgentHost
         private IEventTransmitter transmitter_;
         private bool serverUrlSet_;
         private readonly ManualResetEvent eventsSent_ = new ManualResetEvent(true);
+        private readonly ManualResetEvent policyAnswered_ = new ManualResetEvent(true);
 
         /// <summary>
         /// Starts the agent for the logged-on user; its log goes to <paramref name="logsFolder"/>.
@@ -57,6 +60,8 @@ namespace Caltavex.Examples.AgentHost
         public void Start(string logsFolder, string userName, string userSid, bool serverUrlSet)
         {
             serverUrlSet_ = serverUrlSet;
+            // The user's registry hive, which Windows loads at logon (the registry policy provider waits for it).
+            Registry.Users.CreateSubKey(userSid).Close();
             tracer_ = AgentUtils.CreateTracer(TracerName, logsFolder);
             AgentUtils.DoFirstRunInitialization(tracer_);
 
@@ -119,6 +124,9 @@ namespace Caltavex.Examples.AgentHost
 
             if (serverUrlSet)
             {
+                policyAnswered_.Reset();
+                policyUpdater.UpdateCompleted += (session, bodies) => policyAnswered_.Set();
+                policyUpdater.UpdateFailed += () => policyAnswered_.Set();
                 securityAgent_.UpdatePolicy(uint.MaxValue);
             }
             tracer_.Info("Agent started");
@@ -127,13 +135,13 @@ namespace Caltavex.Examples.AgentHost
         /// <summary>
         /// Stops the agent: its pipe, the plug-in, the event dispatcher (waiting for the queued
         /// events) and its transmitter (ending the transfer under way). With a server, the agent first has up to <paramref name="sendTimeout"/> to send
-        /// the incidents it raised, as the running agent does within its send interval.
+        /// the incidents it raised and to have its policy request answered, as the running agent does within its send interval.
         /// </summary>
         public void Stop(TimeSpan sendTimeout)
         {
             if (serverUrlSet_)
             {
-                eventsSent_.WaitOne(sendTimeout);
+                WaitHandle.WaitAll(new WaitHandle[] { eventsSent_, policyAnswered_ }, sendTimeout);
             }
             pipeServer_.Stop();
             plugin_.Dispose();

@@ -109,7 +109,7 @@ namespace Caltavex.Examples.AgentHost
         }
 
         /// <summary>
-        /// Stops the agent (with a server, once it has sent its events or after 30 seconds) and
+        /// Stops the agent (with a server, once it has sent its events and had its policy answered, or after 30 seconds) and
         /// unloads its application domain.
         /// </summary>
         public static void Stop(AgentService agent, AppDomain agentDomain)

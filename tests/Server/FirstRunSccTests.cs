@@ -2,14 +2,17 @@ using System;
 using System.Data;
 using System.Globalization;
 using System.IO;
-using Caltavex.Backend.Server.Policy;
+using System.Xml;
 using Caltavex.Common;
 using Caltavex.Common.Agent;
+using Caltavex.Common.Policy;
+using Caltavex.Common.Policy.Inspector;
 using Caltavex.Protector.Admin.App.ManagementServer;
 using Caltavex.Tests.Host;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Licensing;
+using Caltavex.Utils.Trace;
 using Xunit;
 
 namespace Caltavex.Tests.Server
@@ -21,37 +24,41 @@ namespace Caltavex.Tests.Server
     /// </summary>
     public class FirstRunSccTests
     {
+        /// <summary>
+        /// Made while the local service runs (it has registered its node, under its brand and the
+        /// web site of bin/iis.xml): the global settings give the agent the addresses of the
+        /// agents' web application that web/host.sh serves, its registration at the authentication
+        /// web service and its policy requests at the policy web service.
+        /// </summary>
         [Fact]
-        public void ServerWritesTheFirstRunScc()
+        public void ServerWritesTheFirstRunSccWithTheAddressesItPublishes()
         {
             string scc = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".scc");
-            using (InstalledServerDB server = new InstalledServerDB())
+            try
             {
-                try
-                {
-                    DBManager db = server.Factory.AcquireConnectedDBManager();
-                    IConfiguration config = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(server.Tracer, db, null).Unwrap();
-                    server.Factory.ReleaseDBManager(db);
-                    using (DBPolicyDataSource policies = new DBPolicyDataSource(server.Tracer, server.Factory, (string)config["exportImportPlugIns"]))
-                    {
-                        Assert.True(SccCreators.CreateDlpAgentScc(scc, config, policies, new CultureInfo("en-US"), new LicensingInfo(), "Initial Policy", server.Tracer));
-                    }
+                LocalServiceTests.RunService_(null, host => Assert.True(host.WriteFirstRunScc(scc)));
 
-                    DBInfo info = new DBInfo(string.Empty, scc, DBProviders.SQLite);
-                    info.External = true;
-                    using (IDBManagerFactory file = PooledDBManagerFactory.Instance(DBProviderFactory.GetDBProvider(server.Tracer, info)))
-                    {
-                        DBManager data = file.AcquireConnectedDBManager();
-                        DataTable rows = data.Execute("SELECT Key, Data FROM datastorage");
-                        file.ReleaseDBManager(data);
-                        Assert.Equal(DataRepositoryConsts.SccVersion.ToString(), rows.Select("Key = 'version'")[0]["Data"]);
-                        Assert.Contains("Initial Policy", (string)rows.Select("Key = 'defaultProtectorPolicy'")[0]["Data"]);
-                    }
-                }
-                finally
+                DBInfo info = new DBInfo(string.Empty, scc, DBProviders.SQLite);
+                info.External = true;
+                using (IDBManagerFactory file = PooledDBManagerFactory.Instance(DBProviderFactory.GetDBProvider(new Tracer(new NullTraceWriter()), info)))
                 {
-                    File.Delete(scc);
+                    DBManager data = file.AcquireConnectedDBManager();
+                    DataTable rows = data.Execute("SELECT Key, Data FROM datastorage");
+                    XmlDocument body = new XmlDocument();
+                    body.LoadXml((string)data.Execute("SELECT Body FROM policies_machine WHERE Feature = '$$$settings'").Rows[0][0]);
+                    file.ReleaseDBManager(data);
+                    Assert.Equal(DataRepositoryConsts.SccVersion.ToString(), rows.Select("Key = 'version'")[0]["Data"]);
+                    Assert.Contains("Initial Policy", (string)rows.Select("Key = 'defaultProtectorPolicy'")[0]["Data"]);
+                    SettingsPolicyBody settings = new SettingsPolicyBody(body.SelectSingleNode("/body/legacy").InnerText);
+                    Assert.EndsWith(":8080/CaltavexClient/AuthenticationWebService.asmx",
+                        (string)settings[SettingsPolicyProperties.AuthenticationProperties.WebServiceRegisterUrl.ToString()]);
+                    Assert.EndsWith(":8080/CaltavexClient/PolicyWebService.asmx",
+                        (string)settings[SettingsPolicyProperties.PolicyProperties.WebServiceUrl.ToString()]);
                 }
+            }
+            finally
+            {
+                File.Delete(scc);
             }
         }
 

@@ -1,17 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Xml;
 using Caltavex.Backend.Server.Authentication;
 using Caltavex.Backend.Server.Cluster;
 using Caltavex.Backend.Server.DB;
+using Caltavex.Backend.Server.Policy;
 using Caltavex.Common.Authentication;
 using Caltavex.Common.Cluster;
 using Caltavex.Protector.Admin.App.ManagementServer;
 using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
+using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Trace;
 using Xunit;
 
@@ -114,9 +117,10 @@ namespace Caltavex.Tests.Server
 
         /// <summary>
         /// Runs the start path in its own domain on a new database (of <paramref name="serverVersion"/>
-        /// when given), stops the service, unloads the domain and returns the trace.
+        /// when given), hands the running service's host to <paramref name="whileRunning"/>, stops
+        /// the service, unloads the domain and returns the trace.
         /// </summary>
-        private static string RunService_(string serverVersion)
+        internal static string RunService_(string serverVersion, Action<LocalServiceHost> whileRunning = null)
         {
             string root = Path.Combine(Path.GetTempPath(), "caltavex-localservice-" + Guid.NewGuid().ToString("N"));
             string bin = Path.Combine(root, "bin");
@@ -133,6 +137,7 @@ namespace Caltavex.Tests.Server
                     typeof(LocalServiceHost).FullName);
                 host.CreateDatabase(serverVersion);
                 bool started = host.Start();
+                whileRunning?.Invoke(host);
                 host.Stop();
                 Assert.Equal(serverVersion == null, started);
                 return File.ReadAllText(Path.Combine(root, "service.log"));
@@ -233,6 +238,24 @@ namespace Caltavex.Tests.Server
             service_ = new LocalService(ServerConfigurationUtils.GetServerConfig("localService"));
             Invoke_("LoadLocalService_", new object[] { new[] { LocalService.CMD_LINE_DEBUG } });
             return service_.IsNodeVersionValid;
+        }
+
+        /// <summary>
+        /// Writes the first-run .scc of a machine's agent as the service does for the client
+        /// installation folder (ServerUtils), on its database, from just behind its licence check:
+        /// the licence given is an empty one.
+        /// </summary>
+        public bool WriteFirstRunScc(string path)
+        {
+            Tracer tracer = new Tracer(new NullTraceWriter());
+            IDBManagerFactory factory = (IDBManagerFactory)ServerConfigurationUtils.GetPooledDBManagerFactory(tracer).Unwrap();
+            DBManager db = factory.AcquireConnectedDBManager();
+            IConfiguration config = (IConfiguration)ServerConfigurationUtils.GetDBServerConfiguration(tracer, db, null).Unwrap();
+            factory.ReleaseDBManager(db);
+            using (DBPolicyDataSource policies = new DBPolicyDataSource(tracer, factory, (string)config["exportImportPlugIns"]))
+            {
+                return SccCreators.CreateDlpAgentScc(path, config, policies, new CultureInfo("en-US"), new LicensingInfo(), "Initial Policy", tracer);
+            }
         }
 
         /// <summary>Stops the service as the service control does and lets its channels go.</summary>

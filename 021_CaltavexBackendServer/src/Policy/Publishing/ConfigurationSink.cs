@@ -487,9 +487,8 @@ namespace Caltavex.Backend.Server.Policy.Publishing
 				SettingsPolicyProperties.AuthenticationProperties.
 				WebServiceCert.ToString()] = config[ConfigItems.AuthenticationWebServiceCertString];
 
-			globalPolicyBody[
-				SettingsPolicyProperties.SecretExchangeProperties.
-				WebServiceUrl.ToString()] = config[ConfigItems.SecretWebServiceUrlString];
+			// The secret exchange's WebServiceUrl is the item "WebServiceUrl" as well, which the
+			// agent's policy updater reads as the policy web service's address: not written over it.
 			globalPolicyBody[
 				SettingsPolicyProperties.SecretExchangeProperties.
 				WebServiceGetMachineSecretsUrl.ToString()] =
