@@ -289,8 +289,7 @@ namespace Caltavex.Common.Policy
             WebServiceRemoveAllMachineSecretsUrl,
             WebServiceRemoveAllUserSecretsUrl,
             WebServiceRemoveMachineSecretsUrl,
-            WebServiceRemoveUserSecretsUrl,
-            WebServiceUrl
+            WebServiceRemoveUserSecretsUrl
         }
 
         /// <summary>The StorageEncryptionProperties items.</summary>
