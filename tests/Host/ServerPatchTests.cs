@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
 namespace Caltavex.Tests.Host
@@ -56,6 +57,10 @@ namespace Caltavex.Tests.Host
                 using (Stream patchZip = typeof(UpdaterVersionHandler).Assembly.GetManifestResourceStream("Caltavex.Resources.console.zip"))
                 {
                     Assert.Equal(new BinaryReader(patchZip).ReadBytes((int)patchZip.Length), File.ReadAllBytes(Path.Combine(updater, "console.zip")));
+                }
+                using (ZipFile console = new ZipFile(Path.Combine(updater, "console.zip")))
+                {
+                    Assert.NotEqual(-1, console.FindEntry("ManagementConsole.exe", true));
                 }
                 Assert.NotEqual(manifestId, ManifestId_(updater));
                 Assert.Equal(2, Directory.GetFiles(updater).Except(before).Count());
