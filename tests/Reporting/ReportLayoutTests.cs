@@ -4,6 +4,7 @@ using System.IO;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Backend.Server.Reporting.CustomizableLogsReport;
 using Caltavex.Backend.Server.Reporting.SecurityIncidentsCausersReport;
+using Caltavex.Backend.Server.Reporting.SecurityIncidentsUsersWatch;
 using Xunit;
 
 namespace Caltavex.Tests.Reporting
@@ -85,6 +86,39 @@ namespace Caltavex.Tests.Reporting
             Assert.Contains("containers of OU=Dev,DC=x", html);
             Assert.Contains("Sales", html);
             Assert.Contains("12", html);
+        }
+
+        [Fact]
+        public void UsersWatchLayoutAsksTheHostForTheUsersLink()
+        {
+            Hashtable captions = new Hashtable();
+            foreach (ReportCaptionKeys key in new[] { ReportCaptionKeys.TITLE, ReportCaptionKeys.SUBTITLE, ReportCaptionKeys.TIME_SUBTITLE,
+                ReportCaptionKeys.DESCRIPTION, ReportCaptionKeys.LABEL10, ReportCaptionKeys.LABEL14, ReportCaptionKeys.LABEL8,
+                ReportCaptionKeys.LABEL15, ReportCaptionKeys.LABEL16, ReportCaptionKeys.LABEL17, ReportCaptionKeys.LABEL5, ReportCaptionKeys.LABEL12 })
+            {
+                captions.Add(key, key.ToString());
+            }
+            DataSet ds = new SecurityIncidentsCausersReportDS();
+            ds.Tables["UsersIncidents"].Rows.Add("CORP\\ann", "4", "2", "", "1");
+            System.Collections.Generic.List<string> asked = new System.Collections.Generic.List<string>();
+            string path = Path.GetTempFileName();
+            using (SecurityIncidentsUsersWatchLayout layout = new SecurityIncidentsUsersWatchLayout())
+            {
+                layout.HtmlLayoutItemCreated += (string content, long id, ref string hiddenId, ref string link) =>
+                {
+                    asked.Add(id + ":" + content);
+                    hiddenId = "SIN$" + content;
+                    link = "~~" + hiddenId;
+                    return "state of " + content;
+                };
+                layout.SetLocalizedCaptions(captions);
+                layout.SetReportDatasource(ds);
+                layout.GenerateHtml(path);
+            }
+            string html = File.ReadAllText(path);
+            File.Delete(path);
+            Assert.Contains((long)IdentifiersCodes.HLINK3 + ":userslink", asked);
+            Assert.Contains("state of userslink", html);
         }
     }
 }

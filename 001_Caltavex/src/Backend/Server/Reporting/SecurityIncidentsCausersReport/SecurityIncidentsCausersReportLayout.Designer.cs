@@ -137,6 +137,7 @@ namespace Caltavex.Backend.Server.Reporting.SecurityIncidentsCausersReport
             this.xrLabel1.Size = new System.Drawing.Size(334, 24);
             this.xrLabel1.ParentStyleUsing.UseFont = false;
             this.xrLabel1.Text = "xrLabel1";
+            this.xrLabel1.Visible = false;
             this.xrLabel1.HtmlItemCreated += new DevExpress.XtraReports.UI.HtmlEventHandler(this.xrLabel1_HtmlItemCreated);
             // 
             // xrSubreport1

@@ -235,6 +235,8 @@ namespace Caltavex.Backend.Server.Reporting.SecurityIncidentsUsersWatch
 			this.xrLabel2.ParentStyleUsing.UseFont = false;
 			this.xrLabel2.Size = new System.Drawing.Size(334, 24);
 			this.xrLabel2.Text = "xrLabel2";
+			this.xrLabel2.Visible = false;
+			this.xrLabel2.HtmlItemCreated += new DevExpress.XtraReports.UI.HtmlEventHandler(this.xrLabel2_HtmlItemCreated);
 			// 
 			// xrSubreport2
 			// 
