@@ -254,7 +254,7 @@ namespace Caltavex
             downloadLabel_.Text = LocalizationUtils.GetString(resourceManager_, ResourceKeys.DOWNLOAD_LABEL, productDotNetName);
             downloadLinkLabel_.Text = LocalizationUtils.GetString(resourceManager_, ResourceKeys.DOWNLOAD_LINK_LABEL);
             // Shows the full installer address so it can be copied as well as clicked.
-            downloadLink_.Text = consoleMsiUrl;
+            downloadLink_.Text = HttpUtility.HtmlEncode(consoleMsiUrl);
             downloadLink_.NavigateUrl = consoleMsiUrl;
 
             connectionLabel_.Text = LocalizationUtils.GetString(resourceManager_, ResourceKeys.CONNECTION_LABEL);
