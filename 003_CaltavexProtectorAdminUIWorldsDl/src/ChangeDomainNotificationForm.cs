@@ -275,9 +275,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
 
         private void confirmButton_Click_(object sender, EventArgs e)
         {
-            // The result depends only on the button text. Only the exact text "OK" gives
-            // DialogResult.OK. Any other text, including the localized Yes label, gives Yes.
-            if (confirmButton_.Text == "OK")
+            // The result depends on the mode. In OK/cancel mode the No button is hidden and
+            // confirming gives DialogResult.OK. In yes/no/cancel mode it gives Yes.
+            if (!rejectButton_.Visible)
             {
                 DialogResult = DialogResult.OK;
             }
