@@ -97,7 +97,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 			}
 			set
 			{
-				grid_.SelectionMode = SelectionMode.One;
+				grid_.SelectionMode = value ? SelectionMode.One : SelectionMode.None;
 			}
 		}
 
@@ -170,7 +170,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 						newRow.Cells[i].CellViewerManager = new EnumCellViewer(columns_[i]);
 						components.Add(newRow.Cells[i].CellViewerManager);
 					}
-					else
+					else if (cellInfo.AvailableValues != null)
 					{
 						// A per-cell Column built from the CellInfo's own lists lets each row
 						// offer its own choices. For enum types its constructor checks the lists
@@ -1257,7 +1257,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 			/// </summary>
 			protected override void PaintCellForeground(Cell cell, GridPaintEventArgs e, ref bool handled)
 			{
-				int index = column_.Values.IndexOf(cell.Value);
+				int index = column_.Values == null ? -1 : column_.Values.IndexOf(cell.Value);
 				if (index == -1)
 					return;
 
