@@ -23,6 +23,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 		{
 			lock_ = new object();
 			uiControl_ = uiControl;
+			runners_ = new List<PathScannerAsync>();
 		}
 
 		/// <summary>
@@ -249,8 +250,16 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
 		{
 			if (OnCompletion != null)
 			{
-				// The flag is true when errorFiles_ holds at least one failed file.
-				OnCompletion(errorFiles_.Count > 0);
+				// The flag is true when any runner holds at least one failed file.
+				bool hasErrors = false;
+				foreach (PathScannerAsync runner in runners_)
+				{
+					if (runner.FailedFilesList.Count > 0)
+					{
+						hasErrors = true;
+					}
+				}
+				OnCompletion(hasErrors);
 			}
 		}
 
