@@ -153,7 +153,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls
                 _buttonEdit.Enabled = value;
                 _buttonDelete.Enabled = value;
                 
-                _grid.ReadOnly = true;
+                _grid.ReadOnly = !value;
 
                 _texboxFreeText.Enabled = value;
             }
