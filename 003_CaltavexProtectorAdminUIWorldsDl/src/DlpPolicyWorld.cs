@@ -772,6 +772,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
             {
                 try
                 {
+                    if (item.Exception != null)
+                    {
+                        continue;
+                    }
+
                     // Any name left in PolicyNames after CheckCollisions counts as a clash. OK
                     // marks every such policy name as Overwrite. Cancel marks the item Cancelled,
                     // so it is not imported and is reported as failed.
