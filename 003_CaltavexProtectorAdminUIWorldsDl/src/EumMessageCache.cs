@@ -285,7 +285,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
                         {
                             globalShown_.Add(channel, new Dictionary<string, bool>());
                         }
-                        globalShown_[channel][messageCenterLayout["securityAction"]] = messageCenterLayout.IsMessageGlobal();
+                        globalShown_[channel][messageCenterLayout["securityAction"]] = messageCenterLayout.IsMessageShown();
                     }
                 }
             }
