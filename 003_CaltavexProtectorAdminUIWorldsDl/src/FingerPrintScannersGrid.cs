@@ -508,6 +508,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
                 btnAdd_.Enabled = false;
                 btnRemove_.Enabled = false;
 
+                scanner_.OnCompletion -= new CompletedAllScansHandler(scanner_OnCompletion);
+                scanner_.OnFileScanned -= new FileScannedHandler(scanner_OnFileScanned);
+                scanner_.OnPathScanned -= new PathScannedHandler(scanner_OnPathScanned);
+                scanner_.OnPathStarted -= new PathScannedHandler(scanner_OnPathStarted_);
                 scanner_.OnCompletion += new CompletedAllScansHandler(scanner_OnCompletion);
                 scanner_.OnFileScanned += new FileScannedHandler(scanner_OnFileScanned);
                 scanner_.OnPathScanned += new PathScannedHandler(scanner_OnPathScanned);
@@ -676,9 +680,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
 
         private void RefreshButtonsStates_()
         {
-            btnAdd_.Enabled = true;
+            btnAdd_.Enabled = editAllowed_ && !scanning_;
             // Remove needs a selected row, and Scan needs at least one row.
-            btnRemove_.Enabled = gridScans_.SelectedRows.Count > 0;
+            btnRemove_.Enabled = editAllowed_ && !scanning_ && gridScans_.SelectedRows.Count > 0;
             btnScan_.Enabled = gridScans_.DataRows.Count > 0;
         }
         #endregion
