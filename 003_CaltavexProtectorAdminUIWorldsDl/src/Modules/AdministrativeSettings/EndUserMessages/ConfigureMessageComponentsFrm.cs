@@ -207,9 +207,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSet
          }
 
          // Save the multi selection explanation text
-         if (!txtMultiSelectionExpText.TextBoxArea.Text.Equals(string.Empty))
+         if (!txtMultiSelectionExpText.TextBoxArea.Text.Equals(string.Empty) && !txtMultiSelectionExpText.TextBoxArea.Text.Equals(initialInputText_))
          {
-            // Saved whenever the text is non-empty, even when it equals the placeholder.
+            // Saved whenever the text is non-empty and differs from the placeholder.
             dataSource_[MessageContextItems.JustificationMultiSelectionExplanationLabelControlId] =
                MessageCenterLayoutUtils.CreateXmlForLabel(MessageContextItems.JustificationMultiSelectionExplanationLabelControlId,
                txtMultiSelectionExpText.TextBoxArea.Text);
@@ -239,6 +239,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSet
                case Errors.GLOBAL_MSG_CENTER_FILE_ALREADY_EXISTS:
                   {
                      MessageBoxUtils.ShowError(resourceManager_, Errors.GLOBAL_MSG_CENTER_FILE_ALREADY_EXISTS);
+                     this.DialogResult = DialogResult.None;
                   }
                   break;
                default:
