@@ -353,6 +353,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSet
             // new one-based position. Options before it keep their rows.
             int position = _optionsList.IndexOf(editor);
             _optionsList.Remove(editor);
+            if ((_emptyOptionsList.RemoveAll(e => e == editor) > 0) && (_emptyOptionsList.Count == 0) && (OptionTextFilled != null))
+            {
+                OptionTextFilled();
+            }
             for (int i = position; i < _optionsList.Count; i++)
             {
                 OptionEditor currEditor = _optionsList[i];
