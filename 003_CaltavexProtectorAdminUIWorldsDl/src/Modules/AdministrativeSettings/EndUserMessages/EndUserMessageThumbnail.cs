@@ -137,6 +137,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSet
             if (this.layoutBag_.Layout.ShowMessage)
             {
                 Message = this.layoutBag_.Layout.GetTemplate().Description;
+                this.LnkPreviewEnabled = true;
             }
             else
             {
@@ -320,7 +321,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSet
                 }
                 catch (SOperationAbortedException soae)
                 {
-                    layoutBag_ = oldBag;
+                    layoutBag_.Layout = oldBag.Layout;
+                    layoutBag_.DefItem = oldBag.DefItem;
+                    // UpdateDefItem wrote the new layout into that same DefItem, so it is written
+                    // back from the old layout.
+                    layoutBag_.UpdateDefItem();
 
                     // These three size and length errors get an extra localized parameter in the
                     // error box.
