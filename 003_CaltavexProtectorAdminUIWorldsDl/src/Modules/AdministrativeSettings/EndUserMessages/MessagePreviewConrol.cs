@@ -43,6 +43,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.AdministrativeSet
         public void ShowPreviewDialog(Form dialogToShow)
         {
             this._RemoveLayoutPanel();
+            this.lblNoMessage.Visible = false;
             // The panel is 2 pixels larger than the dialog's client area to leave room for the
             // 1-pixel insets on every side. For example, a 300x200 client area gives a 302x202
             // panel.
