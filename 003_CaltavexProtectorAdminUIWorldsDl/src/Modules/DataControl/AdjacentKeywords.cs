@@ -85,6 +85,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             // Cleared so a repeated Init does not keep the previous predicate.
             tokenRule_ = null;
             tokenPred_ = null;
+            newPredicateMode_ = true;
 
             descLabel_.Init(string.Empty,
                LocalizationUtils.GetString<LocalizationStrings_>(resourceMgr_, LocalizationStrings_.DescAdd),
