@@ -562,6 +562,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 				case AppGroupEditorWorkMode.NewGroup:
 				case AppGroupEditorWorkMode.EditGroup:
 					ApplyGroupChanges_();
+					if (DialogResult == DialogResult.None)
+					{
+						break;
+					}
 					Close();
 					break;
 			}
@@ -832,6 +836,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 			else
 			{
 				MessageBox.Show(LocalizationUtils.GetString(resourceManager_, Strings.InvalidDefName));
+				DialogResult = DialogResult.None;
 			}
 		}
 

@@ -233,6 +233,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
                 DialogResult = DialogResult.OK;
                 Close();
             }
+            else
+            {
+                // The OK button has already set DialogResult to OK, which would close the dialog.
+                DialogResult = DialogResult.None;
+            }
         }
 
         private void _rdLast_CheckedChanged(object sender, System.EventArgs e)
