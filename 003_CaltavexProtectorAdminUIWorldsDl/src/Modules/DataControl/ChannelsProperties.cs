@@ -298,11 +298,19 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
         /// </summary>
         private void UpdateExistingDataSecurityRules_(ICollection<DefItem> rulesToKeep, PolicyDefinition dataSecuritRulesDef)
         {
-            bool endOfQuery;
+            bool moreItems;
             uint totalRecords;
+            uint queryId = 0;
 
-            IList<DefItem> existingRules = policyManager_.GetAllDefItemsFirstChunk(dataSecuritRulesDef,
-                CHUNK_SIZE, null, out endOfQuery, out totalRecords);
+            List<DefItem> existingRules = new List<DefItem>(policyManager_.GetAllDefItemsFirstChunk(dataSecuritRulesDef,
+                CHUNK_SIZE, null, out moreItems, out totalRecords));
+
+            while (moreItems)
+            {
+                queryId++;
+                existingRules.AddRange(policyManager_.GetAllDefItems(dataSecuritRulesDef, CHUNK_SIZE, queryId,
+                    totalRecords, true, null, out moreItems));
+            }
 
             foreach (DefItem existingRule in existingRules)
             {

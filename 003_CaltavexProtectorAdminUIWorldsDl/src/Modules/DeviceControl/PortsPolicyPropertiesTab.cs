@@ -334,10 +334,17 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
 
 			bool isPartial;
 			uint chunkSize;
-			// Only the first chunk is matched, at most CHUNK_SIZE (20) references.
-			IList<DefItem> dataSecurityRuleDefItems =
+			uint queryId = 0;
+			// The references are read in chunks of CHUNK_SIZE (20) until none are left.
+			List<DefItem> dataSecurityRuleDefItems = new List<DefItem>(
 				policyManager_.GetAllDefItemsFirstChunk(
-					secRulesDef, CHUNK_SIZE, null, out isPartial, out chunkSize);
+					secRulesDef, CHUNK_SIZE, null, out isPartial, out chunkSize));
+			while (isPartial)
+			{
+				queryId++;
+				dataSecurityRuleDefItems.AddRange(policyManager_.GetAllDefItems(
+					secRulesDef, CHUNK_SIZE, queryId, chunkSize, true, null, out isPartial));
+			}
 
 			IList<DefItemRef> defItems = new List<DefItemRef>(
 				dataSecurityRuleDefItems.Count);
