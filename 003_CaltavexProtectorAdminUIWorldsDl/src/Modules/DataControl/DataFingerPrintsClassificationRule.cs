@@ -194,7 +194,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             try
             {
                 // The form stays disabled for the whole save. It is re-enabled only when the user
-                // declines the failed-files warning or HandleCommitError_ runs. On success the
+                // declines the failed-files warning or an error handler runs. On success the
                 // form closes instead.
                 Enabled = false;
                 if (this.isScanResultsDirty_)
@@ -287,6 +287,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
         private void HandleAccessDeniedError_()
         {
             MessageBoxUtils.ShowError(this.resourceManager_, Errors.AccessDenied, new object[0]);
+            Enabled = true;
         }
 
         private void HandleCommitError_(object sender, Exception ex)
