@@ -183,6 +183,51 @@ namespace Caltavex.Tests.PolicyWorld
         }
 
         /// <summary>
+        /// An address of a stored destination group edited and left at once for the next row,
+        /// within the form's half-second pause after typing, changes that address only.
+        /// </summary>
+        [Fact]
+        public void AddressEditedAndLeftAtOnceKeepsTheNextAddress()
+        {
+            Run_((server, manager) =>
+            {
+                object id;
+                using (DestinationGroupPropsForm form = DestinationGroupPropsForm.Create(Channels.Mail))
+                {
+                    form.Init(manager, null);
+                    Text_(form, "textboxDestinationName_", "Partners");
+                    foreach (string address in new[] { "a@partner.example", "b@partner.example" })
+                    {
+                        Text_(form, "textBoxNewValue_", address);
+                        Handler_(form, "buttonAdd_Click_");
+                    }
+                    Handler_(form, "buttonOK_Click_");
+                    id = ((PolicyDefinition)typeof(DestinationGroupPropsForm).GetField("policyDefinition_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).Id;
+                }
+                using (DestinationGroupPropsForm form = DestinationGroupPropsForm.Create(Channels.Mail))
+                {
+                    form.Init(manager, id);
+                    form.Show();
+                    Xceed.Grid.GridControl grid = (Xceed.Grid.GridControl)form.Controls.Find("grid_", true)[0];
+                    Xceed.Grid.DataRow first = grid.DataRows.Cast<Xceed.Grid.DataRow>().Single(r => "a@partner.example".Equals(r.Cells[0].Value));
+                    first.Cells[0].EnterEdit();
+                    grid.Controls.OfType<Xceed.Editors.WinTextBox>().Single().TextBoxArea.Text = "c@partner.example";
+                    grid.CurrentCell = grid.DataRows.Cast<Xceed.Grid.DataRow>().Single(r => r != first).Cells[0];
+                    for (DateTime end = DateTime.Now.AddSeconds(1); DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                    {
+                        Application.DoEvents();
+                    }
+                    Handler_(form, "buttonOK_Click_");
+                }
+                bool more;
+                uint revision;
+                PolicyDefinition stored;
+                IList<DefItem> items = manager.GetAllDefItemsFirstChunk(id, 100, null, out more, out revision, out stored);
+                Assert.Equal(new[] { "b@partner.example", "c@partner.example" }, items.Select(i => i.Value).OrderBy(v => v));
+            });
+        }
+
+        /// <summary>
         /// A panel's New offers a default name the server's name check takes: the dialog accepted
         /// as it opens stores the policy under that name (a refusal's message is closed here).
         /// </summary>

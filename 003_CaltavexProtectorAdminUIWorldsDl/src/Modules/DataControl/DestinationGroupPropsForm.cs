@@ -516,6 +516,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
         /// </summary>
         private void DestinationGroupPropsForm_LeavingEdit_(object sender, EventArgs e)
         {
+            timerSelection_.Stop();
             int valInEnum;
             LeavingEditEventArgs evnt = (LeavingEditEventArgs)e;
             if (!CheckValidity_(Convert.ToString(evnt.NewValue), out valInEnum))
@@ -800,6 +801,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
                     // A new definition must be created before it can be committed. CreateDef
                     // returns the instance that CommitDef then needs.
                     policyDefinition_ = policyManager_.CreateDef(policyDefinition_, false);
+                    newDefinionMode_ = false;
                 }
 
                 // commit on all - whether this is an existing definition or a new one
@@ -808,6 +810,15 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 
             catch (SOperationAbortedException ex)
             {
+                if (newDefinionMode_)
+                {
+                    // the definition was not created, so the items generated for it are dropped
+                    foreach (System.Data.DataRow row in dataTable_.Rows)
+                    {
+                        ((DefItem)row[Columns.DEF_ITEM]).RemoveFromDefinition();
+                    }
+                }
+
                 switch (ex.Error)
                 {
                     // name errors
