@@ -288,7 +288,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 
 		private void OnAddButtonClick_(object sender, EventArgs e)
 		{
-			using (var form = GetDestinationGroupEditorForm_())
+			var form = GetDestinationGroupEditorForm_();
+			using (form == deviceWhitelistEditForm_ ? null : form)
 			{
 				form.Init(policyManager_, null);
 				if (form.ShowDialog() != DialogResult.OK)
@@ -312,7 +313,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 				return;
 			}
 
-			using (var form = GetDestinationGroupEditorForm_())
+			var form = GetDestinationGroupEditorForm_();
+			using (form == deviceWhitelistEditForm_ ? null : form)
 			{
 				form.Init(policyManager_, contextPredict.ParameterValuesDefinition.Id);
 				if (form.ShowDialog() != DialogResult.OK)
