@@ -114,7 +114,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             set {
                 // The previous list is emptied in place, so any other holder of that list sees it
                 // empty too. A null value is allowed, and _ReBuildGrids then shows no rows.
-                if (_predicateList != null) {
+                if (_predicateList != null && !ReferenceEquals(_predicateList, value)) {
                     _predicateList.Clear();
                 }
                 _predicateList = value; 
@@ -186,7 +186,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
                 return;
             }
             BasePredicate basePredicate = bag.Pred;
-            ReservedDefinitions reservedDefinition =( basePredicate.Type == PredicateTypes.Context) ? ReservedDefinitions.ContextDefinition :ReservedDefinitions.PredicateDefintion ;
+            ReservedDefinitions reservedDefinition =( basePredicate.Type == PredicateTypes.Context) ? ReservedDefinitions.ContextDefinition :( basePredicate.Type == PredicateTypes.Compound) ? ReservedDefinitions.CompoundDefinition :ReservedDefinitions.PredicateDefintion ;
             PolicyDefinition pd = 
                 _policyManager.GetDefMetadata(reservedDefinition );
             // The removal is only staged here. CommitDef persists it, and the local list and grids
