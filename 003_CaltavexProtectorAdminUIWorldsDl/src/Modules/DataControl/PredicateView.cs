@@ -27,6 +27,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 
 		private ComplexPredicate	_predicate;
 		private ComplexPredicate	_ExcludedPredicateHolder;
+		private ComplexPredicate	_unloadedExcludedPredicate;
 		private bool				_excludeShowing = false;
 		private string				_warnCaption;
 		private string				_warnMessage;
@@ -132,6 +133,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 						_ExcludedPredicateHolder.Children.Add(nCP);
 						
 						_predicate.Children.Add(_ExcludedPredicateHolder);
+					}
+					// A loaded NOT node that the exclude grid could not show is kept as it was.
+					if (_unloadedExcludedPredicate != null)
+					{
+						_predicate.Children.Add(_unloadedExcludedPredicate);
 					}
 					return _predicate;
 				}
@@ -257,6 +263,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 		/// </summary>
 		private void _RebulidPredicateView()
 		{			
+			_unloadedExcludedPredicate = null;
 			if (_predicate == null)
 			{
 				return;
@@ -285,9 +292,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 
 			if (nCP != null)
 			{
-				// Reusing the loaded NOT node keeps the getter writing back into the same object
+				// The loaded NOT node is kept as it is, unless the exclude grid shows it below. Then
+				// it is reused as the holder, so the getter writes back into the same object
 				// instead of the fresh holder made in Init.
-				_ExcludedPredicateHolder = nCP;
+				_unloadedExcludedPredicate = nCP;
 
 				// The exclude grid is loaded only when the NOT node wraps exactly one complex
 				// child; any other shape leaves that grid as it was.
@@ -297,6 +305,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 					{
 						if (bp.Type == PredicateTypes.Complex)
 						{
+							_ExcludedPredicateHolder = nCP;
+							_unloadedExcludedPredicate = null;
 							predicateViewerExclude.CurPredicate = (ComplexPredicate)bp;
 							if (predicateViewerExclude.CurPredicate.Children.Count > 0)
 							{
