@@ -120,8 +120,13 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl.Repos
             }
             else
             {
-                // This edits the first selected grid row. With no selection nothing opens.
-                _editMenu_MenuItemActivated(null, null);
+                // This edits the passed group, using the same work mode rules as the Edit menu.
+                var workMode = ApplicationGroupEditor_New.AppGroupEditorWorkMode.EditGroup;
+                if (group.BuiltIn && group.Id.ToString() == 1073741848ul.ToString())
+                {
+                    workMode = ApplicationGroupEditor_New.AppGroupEditorWorkMode.EditUncategorizeApps;
+                }
+                _EditGroup(workMode, group);
             }
         }
 
@@ -286,7 +291,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl.Repos
         void _editMenu_MenuItemActivated(object sender, QMenuEventArgs e)
         {
             // Only the first selected group is edited, even when several rows are selected.
-            if (_selectedGroups.Count > 0)
+            if (_selectedGroups != null && _selectedGroups.Count > 0)
             {
                 var workMode = ApplicationGroupEditor_New.AppGroupEditorWorkMode.EditGroup;
 
