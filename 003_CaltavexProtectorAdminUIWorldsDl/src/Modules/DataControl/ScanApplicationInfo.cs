@@ -66,12 +66,15 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             if (fd.ShowDialog() == DialogResult.OK)
             {
                 System.IO.StreamReader file = new System.IO.StreamReader(fd.FileName);
+                DataTable csv;
+                Dictionary<string, ApplicationStuff> groupByVendors = new Dictionary<string, ApplicationStuff>();
+                try
+                {
                 // Columns are looked up by name below. DataTable name lookup ignores case, so
                 // "product" and "Product" reach the same column. A missing column throws
                 // ArgumentException.
-                DataTable csv = CsvParser.Parse(file,true);
+                csv = CsvParser.Parse(file,true);
 
-                Dictionary<string, ApplicationStuff> groupByVendors = new Dictionary<string, ApplicationStuff>();
                 // These columns are appended last, so their position must match the positional
                 // values in the Rows.Add call below.
                 csv.Columns.Add("type");
@@ -125,7 +128,16 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
                 csv.Columns.Remove(csv.Columns["SHA256"]);
                 csv.Columns.Remove(csv.Columns["signed"]);
 
-                file.Close();
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                    return;
+                }
+                finally
+                {
+                    file.Close();
+                }
                 List<string> vendorId = new List<string>();
                 List<string> productId = new List<string>();
                 foreach (ApplicationStuff app in groupByVendors.Values)
