@@ -712,7 +712,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
     private void deviceWhiteListGrd_CellValueChanged_(object sender, ExtendedGrdControl.GridEventArgs e) {
       // The row id of the white list grid is the group name.
       var groupName = deviceWhiteListGrd_.SelectedRowId as string;
-      policyFormatter_.SetLoggingOfPnpDevicesActivity(groupName, (EventActions) e.Values[e.ColumnIndex]);
+      if (e.ColumnName == logColName_) {
+        policyFormatter_.SetLoggingOfPnpDevicesActivity(groupName, (EventActions) e.Values[e.ColumnIndex]);
+      }
     }
 
     /// <summary>
