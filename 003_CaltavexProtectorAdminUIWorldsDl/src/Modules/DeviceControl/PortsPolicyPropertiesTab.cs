@@ -1188,7 +1188,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DeviceControl
 			allowBlockActionInfo.Images = new Image[] { allowImage_, blockImage_ };
 
 			ExtendedGrdControl.CellInfo messageCellInfo = new ExtendedGrdControl.CellInfo();
-			messageCellInfo.OnClick = new EventHandler(Wifi_MessageOnClick_);
+			messageCellInfo.OnClick = new EventHandler(Port_MessageOnClick_);
 
 			AddPort_(gridWirelessPorts_, physicalPortInfo, allowBlockActionInfo, messageCellInfo, 
 				Ports.IrDA, wirelessImage_);
