@@ -138,6 +138,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Mobile
         void CheckBoxChanged_(object sender, EventArgs e)
         {
             cbUserLimit_.EnableUpDown = cbUserLimit_.Checked;
+            OnSettingsChanged_();
         }
 
         void Localize_(ResourceManager resourceManager)
@@ -215,6 +216,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.Mobile
             // Only Automatic and Manual have entries, so any other stored value throws
             // KeyNotFoundException here.
             lblAuthorizationText_.Text = localizedAuthorizationText_[mobileAuthorizationMethod];
+
+            if (settings_ != null && mobileAuthorizationMethod != settings_.AuthorizationMethod)
+            {
+                OnSettingsChanged_();
+            }
         }
 
         #endregion
