@@ -602,6 +602,16 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
                 {
                     MessageBoxUtils.ShowError(resourceMgr_, exc, policy_.Name);
                     e.Cancel = true;
+                    if (isNewPolicy)
+                    {
+                        try
+                        {
+                            policyManager_.DeletePolicy(policy_);
+                        }
+                        catch
+                        {
+                        }
+                    }
                     ResetPolicy_(savedPolicy);
                     return;
                 }
