@@ -115,14 +115,15 @@ namespace Caltavex.UI.Common.Messaging
         return null;
       }
 
-      // This enumerator is never disposed here, so its temporary copy stays in the store until the
-      // next manager deletes the history files.
-      Enumerator enumerator = new Enumerator(_storage);
-      for (bool hasNext = enumerator.MoveNext(); enumerator.Current != null && hasNext; hasNext = enumerator.MoveNext())
+      // The enumerator is disposed on every exit, so its temporary copy is removed from the store.
+      using (Enumerator enumerator = new Enumerator(_storage))
       {
-        if (enumerator.Current.Id == msgId)
+        for (bool hasNext = enumerator.MoveNext(); enumerator.Current != null && hasNext; hasNext = enumerator.MoveNext())
         {
-          return enumerator.Current;
+          if (enumerator.Current.Id == msgId)
+          {
+            return enumerator.Current;
+          }
         }
       }
 
