@@ -401,6 +401,19 @@ namespace Caltavex
             catch (Exception ex)
             {
                 tracer_.Error(ex, "Failed creating message window");
+                lock (windowsLock_)
+                {
+                    windows_.Remove(window);
+                }
+
+                var failedParam = state as ShowWindowParam;
+                if (failedParam != null)
+                {
+                    foreach (UserMessage msg in failedParam.Messages)
+                    {
+                        msg.SetHandled();
+                    }
+                }
             }
             finally
             {

@@ -406,6 +406,25 @@ namespace Caltavex.UI.Common.Messaging
       catch (Exception exc)
       {
         tracer_.Error(exc, "Failed creating message window");
+        if (window != null)
+        {
+          lock (windowsLock_)
+          {
+            windows_.Remove(window);
+            if (historyWindow_ == window)
+            {
+              historyWindow_ = null;
+            }
+          }
+        }
+        ShowWindowParam failedParam = state as ShowWindowParam;
+        if (failedParam != null)
+        {
+          foreach (Message message in failedParam.Messages)
+          {
+            message.SetHandled();
+          }
+        }
       }
       finally
       {
