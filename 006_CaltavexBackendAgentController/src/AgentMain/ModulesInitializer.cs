@@ -388,9 +388,11 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain
             string agentVersionBuildNumber;
             AgentUtils.GetAgentBuildInfo(out agentVersion, out agentVersionBuildNumber);
 
-            // Every write below happens under the modification lock, which must be released at the
-            // end; an exception between acquire and release leaves it held.
+            // Every write below happens under the modification lock, which is released at the
+            // end even when one of the writes throws.
             config.AcquireModificationLock();
+            try
+            {
             config["AgentType"] = AgentUtils.GetAgentType();
             config["DlpPolicyAuthKey"] = utilizer.GetData("policyEncryptionKey", true);
             config["PolicyUpdaterTimeOut"] = 2 * 60 * 60 * 1000; // 2 hours
@@ -416,8 +418,11 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain
             config["UserId"] = userSid;
             // The user name is lowercased so later lookups match regardless of case.
             config["UserName"] = userName.ToLower();
-
-            config.ReleaseModificationLock();
+            }
+            finally
+            {
+                config.ReleaseModificationLock();
+            }
         }
 
         public DLPPolicyDataSourceDB CreateDataSource(Tracer tracer)
