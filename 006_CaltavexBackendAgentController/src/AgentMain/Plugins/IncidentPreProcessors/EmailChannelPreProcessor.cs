@@ -45,9 +45,15 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.Plugins.IncidentPreProcess
             // This parameter will be used in order to know if an attachment exists, if so action dialog changes 
             bool hasAttachment = EvaluateHasAttachment_(initialItemsList);
             initialContext.AddInfo("HasEmailAttachment", hasAttachment.ToString(), true);
-            // The returned list is discarded, so the caller's list is left unchanged; only side
-            // effects on the bags and the disposed bytes of the original body and title remain.
-            initialItemsList = AddLocationToBody_(initialItemsList);
+            // The merged list replaces the contents of the caller's list, so the original body and
+            // title bags, whose bytes are disposed, are no longer kept.
+            IList<DataItemBag> mergedItemsList = AddLocationToBody_(initialItemsList);
+            if (!ReferenceEquals(mergedItemsList, initialItemsList))
+            {
+                initialItemsList.Clear();
+                foreach (DataItemBag itemBag in mergedItemsList)
+                    initialItemsList.Add(itemBag);
+            }
             return new ItemData(initialContext.Id, initialContext.ParentId, null, initialContext);
         }
 
