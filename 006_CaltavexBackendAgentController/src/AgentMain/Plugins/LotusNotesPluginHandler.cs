@@ -263,8 +263,13 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.Plugins
 				tracer_.Info("Installing Lotus Notes plugin in new ini file: {0}", iniFilePath);
 				var result = LotusPluginInstaller.Install(new[] {iniFilePath});
 				tracer_.Info("Plugin install result = {0}", result.ToString());
-				// Unlike CreateMonitors_, this directory gets no x86 adjustment.
+				installedIniFiles_.Add(iniFilePath);
+				// As in CreateMonitors_, this directory gets the x86 adjustment.
 				var assemblyFileDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+				if (ProcessUtils.Is64BitProcess() && isX86Location_)
+				{
+					assemblyFileDir = PluginsUtils.ChangeToX86Location(assemblyFileDir);
+				}
 				var monitor = new IniFileMonitor(tracer_, Application, iniFilePath, SECTION_NAME, "ExtMgr_AddIns",
 				                                 GetPluginDllPathRegex_(assemblyFileDir));
 				monitors_.Add(monitor);
