@@ -1462,7 +1462,7 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
 												builder_.ColumnAssignment(ApplicationDB.ProductNameField, 	builder_.Value(productName)), 
 												builder_.ColumnAssignment(ApplicationDB.MsiNameField, 		builder_.Value(msi)), 
 												builder_.ColumnAssignment(ApplicationDB.ProductCodeField, 	builder_.Value(productCode)), 
-												builder_.ColumnAssignment(ApplicationDB.ProductVersionField, 	builder_.Value(version)), 
+												builder_.ColumnAssignment(ApplicationDB.MsiVersionField, 	builder_.Value(version)), 
 												builder_.ColumnAssignment(ApplicationDB.PublisherField, 		builder_.Value(publisher)), 
 												builder_.ColumnAssignment(ApplicationDB.HelpLinkField, 		builder_.Value(helpLink)), 
 												builder_.ColumnAssignment(ApplicationDB.URLInfoAboutField, 	builder_.Value(urlInfoAbout)), 
