@@ -404,6 +404,8 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement
                         installers = GetBestMatchs_(installer.ProductName);
                         tempType = InstallerType.Installshield;
                         UpdateAppInfoFromDefItems_(appInfo, tempType, installers);
+                        if (appInfo.GroupIds.Count > 0)
+                            break;
                     }
                 }
             }
@@ -646,14 +648,13 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement
 
             // Decision order is exe hash, then each installer product name, then the lower-cased
             // file name, then the channel default. The first defined answer wins. Among
-            // installers, a DO_NOT_INSPECT stops the search, but otherwise the last installer's
-            // answer is kept, and that can be UNDEFINED.
+            // installers, the first defined answer stops the search.
             if (ret == InspectionDecision.UNDEFINED)
             {
                 foreach (InstallerProperties ip in properties.InstallerPropArray)
                 {
                     ret = appControlConfig_.GetChannelInspectionDecision(ip.InstType, ip.ProductName, channel);
-                    if (ret == InspectionDecision.DO_NOT_INSPECT)
+                    if (ret != InspectionDecision.UNDEFINED)
                         break;
                 }
             }
