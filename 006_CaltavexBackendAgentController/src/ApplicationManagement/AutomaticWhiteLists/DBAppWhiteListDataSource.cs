@@ -571,10 +571,11 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.AutomaticWhite
 										null);
 					using (DataTable resultTable = dbManager.Select(query))
 					{
-						// The early return leaves the serializable transaction without a commit or
-						// rollback; the finally block only releases the manager.
+						// The early return commits the serializable transaction first; the finally
+						// block only releases the manager.
 						if (resultTable.Rows.Count == 0)
 						{
+							dbManager.Commit();
 							return;
 						}
 
