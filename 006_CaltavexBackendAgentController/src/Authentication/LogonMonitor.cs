@@ -17,8 +17,8 @@ namespace Caltavex.Backend.Agent.Controller.Authentication
         const string SESAMI_ASK_CREDENTIALS_EVENT = @"Global\SesamiEvent";
         const string PIPE_SECURITY_DESCRIPTOR_STRING =
             "D:"
-            + "(A;OICI;GRGWGX;;;AU)" // Read, Write & Execute for Authenticated Users
-            + "(A;OICI;GA;;;BU)"; // Generic all (full control) for Builtin Users
+            + "(A;OICI;GA;;;SY)" // Generic all (full control) for Local System
+            + "(A;OICI;GA;;;BA)"; // Generic all (full control) for Builtin Administrators
 
         const long STATUS_USER_SESSION_DELETED = unchecked((int)0xC0000203);
         const long STATUS_SUCCESS = 0;
