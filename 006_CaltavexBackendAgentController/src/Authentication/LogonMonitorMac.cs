@@ -98,9 +98,7 @@ namespace Caltavex.Backend.Agent.Controller.Authentication
                                                    FilePermissions.S_IRUSR |
                                                    FilePermissions.S_IWUSR |
                                                    FilePermissions.S_IRGRP |
-                                                   FilePermissions.S_IWGRP |
-                                                   FilePermissions.S_IROTH |
-                                                   FilePermissions.S_IWOTH;
+                                                   FilePermissions.S_IROTH;
                 if (-1 == Syscall.chmod(SOCKET_PATH, mode))
                 {
                     _tracer.Error("chmod failed, error code {0}.", Stdlib.GetLastError());
