@@ -174,7 +174,7 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
                 return;
 
             // set middleToken in the middle
-            MatchedItem middleMatchedItem = new MatchedItem(Convert.ToInt32(middlePatternData.PublicInfo), Convert.ToInt32(middlePatternData.PublicInfo) / 2, middlePatternData, dataItemId, middleToken.Word, middleToken.Length, new int[] { middleToken.Location });
+            MatchedItem middleMatchedItem = new MatchedItem(middlePatternData.ItemId, Convert.ToInt32(middlePatternData.PublicInfo) / 2, middlePatternData, dataItemId, middleToken.Word, middleToken.Length, new int[] { middleToken.Location });
 
             matchedItems.Add(middleMatchedItem);
 
