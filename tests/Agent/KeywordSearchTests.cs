@@ -13,6 +13,7 @@ namespace Caltavex.Tests.Agent
 {
     using TokenPatternData = Caltavex.Backend.Agent.Controller.Classifier.SearchProviders.TokenPatternData;
     using SpKeyword = Caltavex.Backend.Agent.Controller.Classifier.SearchProviders.SpKeyword;
+    using SpPattern = Caltavex.Backend.Agent.Controller.Classifier.SearchProviders.SpPattern;
 
     /// <summary>
     /// Content inspection: the classifier's keyword provider finds a rule's keywords in an item's
@@ -36,6 +37,20 @@ namespace Caltavex.Tests.Agent
             Assert.Equal(11, match.ItemId);
             Assert.Equal(5, match.Weight);
             Assert.Equal(2, match.Locations.Count);
+        }
+
+        [Fact]
+        public void PatternWithoutPublicTagIsFound()
+        {
+            RawInfo item = new RawInfo();
+            item.Context = new Context();
+            item.Text = "Order 4711 ships soon.";
+
+            IList<MatchedItem> found = new SpPattern().Search(new[] { item }, new IPattern[] { new TokenPatternData("[0-9]+", 21, "", 1, 1) });
+
+            MatchedItem match = Assert.Single(found);
+            Assert.Equal(21, match.ItemId);
+            Assert.Equal(0, match.Weight);
         }
     }
 }

@@ -65,8 +65,8 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
                 string m = match.ToString();
                 foreach (Caltavex.Utils.TextExtraction.IPattern pattern in match.Patterns)
                 {
-                    // Every pattern must be a TokenPatternData whose PublicInfo converts to an
-                    // integer; otherwise creating the MatchedItem throws.
+                    // Every pattern must be a TokenPatternData whose PublicInfo is empty (read as
+                    // 0) or converts to an integer; otherwise creating the MatchedItem throws.
                     TokenPatternData tokenKeyword = pattern as TokenPatternData;
 
                     System.Collections.Generic.Dictionary<string, Caltavex.Common.Events.Inspector.MatchedItem> match2matchedItem;
@@ -78,7 +78,7 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
                     Caltavex.Common.Events.Inspector.MatchedItem mi;
                     if (!match2matchedItem.TryGetValue(m, out mi))
                     {
-                        mi = new Caltavex.Common.Events.Inspector.MatchedItem(tokenKeyword.ItemId, System.Convert.ToInt32(tokenKeyword.PublicInfo), pattern, dataItemId, m, match.Length, new int[0]);
+                        mi = new Caltavex.Common.Events.Inspector.MatchedItem(tokenKeyword.ItemId, string.IsNullOrEmpty(tokenKeyword.PublicInfo) ? 0 : System.Convert.ToInt32(tokenKeyword.PublicInfo), pattern, dataItemId, m, match.Length, new int[0]);
                         match2matchedItem.Add(m, mi);
                     }
                     mi.AddLocation(match.GlobalIndex);

@@ -49,9 +49,12 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
 
             foreach (System.Text.RegularExpressions.Match m in regMatches)
             {
-                // PublicInfo must convert to an int, or Convert throws. Each match records a
-                // single offset and its length in the text.
-                var ms = new MatchedItem(tokenData.ItemId, Convert.ToInt32(tokenData.PublicInfo),
+                // An empty PublicInfo is read as 0; any other value must convert to an int, or
+                // Convert throws. Each match records a single offset and its length in the text.
+                var publicInfo = string.IsNullOrEmpty(Convert.ToString(tokenData.PublicInfo))
+                                     ? 0
+                                     : Convert.ToInt32(tokenData.PublicInfo);
+                var ms = new MatchedItem(tokenData.ItemId, publicInfo,
                                             (IPattern)tokenData,
                                             dataItemId,
                                              m.Value,
