@@ -4,6 +4,9 @@ using Xunit;
 namespace Caltavex.Tests.Agent
 {
     using LuhnVerifier = Caltavex.Backend.Agent.Controller.Classifier.Verifiers.LuhnVerifier;
+    using PatternVerifierFactory = Caltavex.Backend.Agent.Controller.Classifier.Verifiers.PatternVerifierFactory;
+    using PolicyDefinition = Caltavex.Common.Policy.Inspector.PolicyDefinition;
+    using TokenizationRule = Caltavex.Common.Policy.Inspector.TokenizationRule;
 
     /// <summary>
     /// The agent's classifier confirms a matched card number with the weighted check-digit test.
@@ -21,6 +24,35 @@ namespace Caltavex.Tests.Agent
             Assert.False(verifier.Verify("4111 1111 1111 1112"));
             Assert.False(verifier.Verify("4111 1111 1111 111x"));
             Assert.False(verifier.Verify("0000 0000 0000 0000"));
+        }
+
+        /// <summary>A verifier of a policy's own type, taking its setting as its argument.</summary>
+        public class MinimumLengthVerifier : IPatternVerifier
+        {
+            private readonly int minimumLength_;
+
+            public MinimumLengthVerifier(string minimumLength)
+            {
+                minimumLength_ = int.Parse(minimumLength);
+            }
+
+            public bool Verify(string str)
+            {
+                return str.Length >= minimumLength_;
+            }
+        }
+
+        [Fact]
+        public void VerifierOfItsOwnTypeGetsTheValuesOfItsArguments()
+        {
+            TokenizationRule.TokenVerifier verifierData = new TokenizationRule.TokenVerifier(PolicyDefinition.CreateOfflineDefinition(true).GenerateDefItem(
+                "<verifier type=\"" + typeof(MinimumLengthVerifier).FullName + "\" assembly=\"" + typeof(MinimumLengthVerifier).Assembly.FullName + "\"><arg name=\"minimumLength\" value=\"5\"/></verifier>",
+                string.Empty, string.Empty));
+
+            IPatternVerifier verifier = PatternVerifierFactory.GetVerifier(verifierData);
+
+            Assert.True(verifier.Verify("12345"));
+            Assert.False(verifier.Verify("1234"));
         }
     }
 }

@@ -60,9 +60,9 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.Verifiers
                 int index = 0;
                 foreach (string key in args.Keys)
                 {
-                    // The constructor is given the argument keys, not their values, in the
+                    // The constructor is given the argument values, in the
                     // dictionary's enumeration order; each parameter must take a string.
-                    ctorParamsArr[index] = key;
+                    ctorParamsArr[index] = args[key];
                     index++;
                 }
             }
