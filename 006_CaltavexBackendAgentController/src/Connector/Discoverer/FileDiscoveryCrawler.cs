@@ -211,8 +211,9 @@ namespace Caltavex.Backend.Agent.Controller.Connector.Discoverer
 
         #region Load Discovery Configuration
         /// <summary>
-        /// A path counts as done if it sorts before the resume marker and is not a prefix of it, or
-        /// if it equals the marker. A folder that contains the marker is therefore still entered.
+        /// A path counts as done if, at the first path component where it differs from the resume
+        /// marker, it sorts before the marker, or if it equals the marker. A folder that contains
+        /// the marker is therefore still entered.
         /// For example, with marker "C:\a\b.txt", "C:\a" is entered, while "C:\0.txt" and the
         /// marker itself are skipped.
         /// </summary>
@@ -221,8 +222,16 @@ namespace Caltavex.Backend.Agent.Controller.Connector.Discoverer
             if (String.IsNullOrEmpty(fileLastScanned_))
                 return false;
 
-            int comp = fileLastScanned_.CompareTo(path);
-            return (comp > 0 && !fileLastScanned_.StartsWith(path)) || comp == 0;
+            char sep = Path.DirectorySeparatorChar;
+            string[] marker = fileLastScanned_.TrimEnd(sep).Split(sep);
+            string[] parts = path.TrimEnd(sep).Split(sep);
+            int common = Math.Min(marker.Length, parts.Length);
+            for (int i = 0; i < common; i++)
+            {
+                if (marker[i] != parts[i])
+                    return String.Join(sep.ToString(), marker, 0, i + 1).CompareTo(String.Join(sep.ToString(), parts, 0, i + 1)) > 0;
+            }
+            return marker.Length == parts.Length;
         }
 
         private void LoadDiscoveryConfig_(DiscoveryConfiguration config)
