@@ -79,6 +79,7 @@ namespace Caltavex.Backend.Agent.Controller.Connector.ObvilixDeviceFilter.Events
         private EventDispatcher eventDispatcher_;
         private ObvilixController controller_;
         private IUIProxy uiProxy_;
+        private readonly object logFileLock_ = new object();
 
         public enum DFEventId
         {
@@ -173,6 +174,18 @@ namespace Caltavex.Backend.Agent.Controller.Connector.ObvilixDeviceFilter.Events
         }
 
         private void ProcessLogFile_(string path)
+        {
+            lock (logFileLock_)
+            {
+                if (!File.Exists(path))
+                {
+                    return;
+                }
+                ProcessLogFileLocked_(path);
+            }
+        }
+
+        private void ProcessLogFileLocked_(string path)
         {
             byte[] key = new byte[32];
             byte[] iv = new byte[16];
