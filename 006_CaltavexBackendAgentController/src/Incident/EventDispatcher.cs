@@ -549,6 +549,11 @@ namespace Caltavex.Backend.Agent.Controller.Incident
                 EnqueueErrorAlert_(Event.Ids.EventSessionDiscarded, Event.Scopes.Agent,
                                    ex.ToString(), qEve, true, true);
             }
+            catch (OverflowException ex)
+            {
+                EnqueueErrorAlert_(Event.Ids.EventSessionDiscarded, Event.Scopes.Agent,
+                                   ex.ToString(), qEve, true, true);
+            }
             #endregion
 
             #region ProcessWithChain
@@ -630,6 +635,7 @@ namespace Caltavex.Backend.Agent.Controller.Incident
                         tracer_.Error(aEx, errorMessage);
                         EnqueueErrorAlert_(Event.Ids.Application, Event.Scopes.Agent,
                                            errorMessage, qEve, false, false);
+                        return;
                     }
                 }
 
@@ -687,8 +693,8 @@ namespace Caltavex.Backend.Agent.Controller.Incident
                 }
                 #endregion
 
-                // es can still be null here when creation failed with an error other than
-                // EVENTSESSION_NOT_INITIALIZED.
+                // es is set here; a creation failure with an error other than
+                // EVENTSESSION_NOT_INITIALIZED has already returned.
                 if (relevantFiles != null && relevantFiles.Count > 0)
                 {
                     string errMessage;
