@@ -77,6 +77,7 @@ namespace Caltavex.Backend.Agent.Controller.Incident
             {
                 _tracer.Debug("EventSessionEncryptor - Calling CloseKeyHandle in Secure Storage for temp key handle");
                 _securedStorage.CloseKeyHandle(_tempKeyHandle);
+                _tempKeyHandle = -1;
                 _tracer.Debug("EventSessionEncryptor - Called CloseKeyHandle in Secure Storage successfully");
             }
             //Unload key
