@@ -65,6 +65,39 @@ namespace Caltavex.Tests.Common
         }
 
         [Fact]
+        public void AgentDecryptsTheDataOfItsShadow()
+        {
+            using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(1024))
+            using (SymmetricAlgorithm aes = AesCryptoServiceFactory.GetAesImplementation())
+            {
+                aes.Padding = PaddingMode.Zeros;
+                aes.GenerateKey();
+                aes.IV = new byte[16];
+                byte[] plain = Encoding.ASCII.GetBytes("shadowed file content");
+                byte[] reversedKey = (byte[])aes.Key.Clone();
+                Array.Reverse(reversedKey);
+                byte[] wrappedKey = rsa.Encrypt(reversedKey, false);
+                byte[] id = Encoding.Unicode.GetBytes("guid");
+
+                MemoryStream file = new MemoryStream();
+                BinaryWriter writer = new BinaryWriter(file);
+                writer.Write(Encoding.ASCII.GetBytes(EncryptedFileShadowHeader.FILE_SHADOW_SECURITY_LAYER_WATERMARK));
+                writer.Write((byte)EncryptedFileShadowHeader.FILE_SHADOW_SECURITY_LAYER_VERSION);
+                writer.Write((byte)id.Length);
+                writer.Write(id);
+                writer.Write(7);
+                writer.Write(wrappedKey.Length);
+                writer.Write(wrappedKey);
+                writer.Write(aes.IV.Length);
+                writer.Write(aes.IV);
+                writer.Write((long)plain.Length);
+                writer.Write(BasicCryptoUtils.EncryptMessage(plain, aes));
+
+                Assert.Equal(plain, Caltavex.Backend.Agent.Controller.Incident.ShadowFileCryptor.DecryptShadow(file.ToArray(), rsa, false));
+            }
+        }
+
+        [Fact]
         public void DataWithoutHeaderIsPlain()
         {
             EncryptionData encryptionData = CommonCryptoUtils.GetEncrptionData(new byte[] { 1, 2, 3 }, 3);

@@ -37,7 +37,8 @@ namespace Caltavex.Backend.Agent.Controller.Incident
             EncryptionData encryptionData = CommonCryptoUtils.GetEncrptionData(data, data.Length);
             SymmetricAlgorithm symmetricAlgorithm = CommonCryptoUtils.GetSymmetricAlgorithm(encryptionData, rsaAlgorithm);
             // Prepare message data buffer for decryption
-            byte[] encryptedMessageBin = new byte[encryptionData.DataSize];
+            byte[] encryptedMessageBin = new byte[data.Length - encryptionData.DataStart];
+            Array.Copy(data, encryptionData.DataStart, encryptedMessageBin, 0, encryptedMessageBin.Length);
 
             byte[] decryptedMessage = BasicCryptoUtils.DecryptMessage(encryptedMessageBin, symmetricAlgorithm);
 
