@@ -536,7 +536,10 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Connectors
                         {
                             defItems = policyRepository_.GetAllDefItems(StorageType.Local, matchingPred.ParameterValuesDefinition.Id, 0, 1, out exists);
                         }
-                        customGroups.Add(defItems[0].PublicInfo);
+                        if (defItems != null && defItems.Count > 0)
+                        {
+                            customGroups.Add(defItems[0].PublicInfo);
+                        }
                     }
                 }
             }
