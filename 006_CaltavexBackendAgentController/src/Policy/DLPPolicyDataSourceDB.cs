@@ -1417,8 +1417,8 @@ namespace Caltavex.Backend.Agent.Controller.Policy
             while (reader.Read())
             {
               // Only <definition> elements are imported. ReadOuterXml advances the reader past the
-              // element, so the next Read continues after it.
-              if ((reader.NodeType == XmlNodeType.Element) && (reader.Name == "definition"))
+              // element onto the next node, which is checked again before the next Read.
+              while ((reader.NodeType == XmlNodeType.Element) && (reader.Name == "definition"))
               {
                 var definition = PolicyDefinition.ImportDefinition(reader.ReadOuterXml());
                 SaveDef_(definition, true, dbManager);
