@@ -148,6 +148,8 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository
 				sessionPool_ = PolicyUpdaterSessionPool.GetInstance();
 				policyDataSource_ = policyDataSource;
 				computerName_ = Convert.ToString(config_["ComputerName"]);
+				machineSignature_ = sessionPool_.GetSignature(computerName_, null, null);
+				machineSnapshot_ = sessionPool_.GetSnapshot(computerName_, null, null);
 			}
 
 			/// <summary>
@@ -236,8 +238,8 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository
 				{
 					tracer_.Warning("Another call for user {0} policy update preceded the current one. Ignoring update results and continuing with machine policies.", sessionContext_.UserName);
 				}
-				snapshotedSignature = sessionPool_.GetSignature(computerName_, null, null);
-				snapshot = sessionPool_.GetSnapshot(computerName_, null, null);
+				snapshotedSignature = machineSignature_;
+				snapshot = machineSnapshot_;
 				if(!CheckRequestMostRecent_(null, null, snapshotedSignature, snapshot))
 				{
 					tracer_.Warning("Another call for machine policy update preceded the current one. Aborting.");
@@ -264,6 +266,8 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository
 			private PolicyUpdaterSessionContext sessionContext_;
 			private PolicyUpdaterSessionPool sessionPool_;
 			private string computerName_;
+			private byte[] machineSignature_;
+			private int machineSnapshot_;
 
 			private IList<IPolicyUpdateProvider> providers_;
 
