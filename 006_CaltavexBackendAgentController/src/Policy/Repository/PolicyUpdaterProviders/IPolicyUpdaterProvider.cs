@@ -590,8 +590,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProvi
         }
 
         /// <summary>
-        /// The values built into tempConfig are not stored in any field, so publishConfig_ keeps
-        /// its previous value.
+        /// The values built into tempConfig become publishConfig_.
         /// </summary>
         protected override ProviderReturnValues ProcessPolicies_()
         {
@@ -603,6 +602,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository.PolicyUpdaterProvi
             tempConfig["licensedApplicationFeatures"] = this.GetLicensedFeatures_();
             tempConfig["clusterIdentifier"] = string.Empty;
             tempConfig.ReleaseModificationLock();
+            this.publishConfig_ = tempConfig;
 
             return ProviderReturnValues.Success;
         }
