@@ -196,8 +196,8 @@ namespace Caltavex.Backend.Agent.Controller.SecurityAnalyzer
             // Check if the rule has a Whitelist predicate
             foreach (var pred in rule.Predicate.Children)
             {
-                contextlessComplexTrace = PredicateTraceFactory.GetPredicateTrace(pred);
-                trace.EffectivePredicates.Add(contextlessComplexTrace);
+                var childTrace = PredicateTraceFactory.GetPredicateTrace(pred);
+                trace.EffectivePredicates.Add(childTrace);
 
                 if (pred.Type == PredicateTypes.Complex)
                 {
@@ -222,6 +222,7 @@ namespace Caltavex.Backend.Agent.Controller.SecurityAnalyzer
                     // When there are several complex children, only the last one without a
                     // whitelist is kept for evaluation.
                     contextlessComplexPredicate = pred as ComplexPredicate; //Since we went down one level (the WhiteList node) beforehand
+                    contextlessComplexTrace = childTrace;
                 }
             }
 
@@ -230,8 +231,9 @@ namespace Caltavex.Backend.Agent.Controller.SecurityAnalyzer
             //(Since we know that there's no whitelist match, it will check the blacklist! ONLY blacklist no whitelist)
             var bEffectiveResult = EvaluateComplexPredicate_(contextlessComplexPredicate, trace, context, dataSource, tracer);
             rootTrace.EvaluationResult = bEffectiveResult;
-            // If the rule has no children, this is still null here and the assignment throws.
-            contextlessComplexTrace.EvaluationResult = bEffectiveResult;
+            // If no complex child was kept, this is still null here and there is no trace to update.
+            if (contextlessComplexTrace != null)
+                contextlessComplexTrace.EvaluationResult = bEffectiveResult;
             return bEffectiveResult;
         }
 
