@@ -29,8 +29,9 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
                 }
                 else
                 {
-                    singletonInstance_ = new SecurityLayerWrapper();
-					singletonInstance_.Init(AgentEnvironmentUtils.AdaptPath(BrandingUtils.GetApplicationDataFolder()), SECURITY_LAYER_STORAGE_NAME);
+                    ISecurityLayer layer = new SecurityLayerWrapper();
+					layer.Init(AgentEnvironmentUtils.AdaptPath(BrandingUtils.GetApplicationDataFolder()), SECURITY_LAYER_STORAGE_NAME);
+                    singletonInstance_ = layer;
                 }
             }
             return singletonInstance_;
