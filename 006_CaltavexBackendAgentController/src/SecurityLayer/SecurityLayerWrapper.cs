@@ -485,10 +485,13 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
 			/// </summary>
 			private object _GetLockObj(int handle)
 			{
-				if(! _lockObjs.ContainsKey(handle))
-					_lockObjs[handle] = new object();
+				lock(_lockObjs)
+				{
+					if(! _lockObjs.ContainsKey(handle))
+						_lockObjs[handle] = new object();
 
-				return _lockObjs[handle];
+					return _lockObjs[handle];
+				}
 			}
 
 			#endregion
