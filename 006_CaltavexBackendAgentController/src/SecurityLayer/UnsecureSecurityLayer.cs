@@ -348,7 +348,9 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
 
         public ClientConstants.SSLErrorCodes EncryptFileWithEmbeddedKeys(byte[] guid, byte guidLength, int encryptionAlgorithm, int keyHandle, string inFile, string outFile)
         {
-            int tempKeyHandle = 0;
+            int tempKeyHandle = -1;
+            try
+            {
             byte[] encryptedTempKey = GenerateTempKey((ClientConstants.SSLEncryptionAlgorithms)encryptionAlgorithm, keyHandle, ref tempKeyHandle);
 
             GenerateIV(tempKeyHandle);
@@ -402,6 +404,11 @@ namespace Caltavex.Backend.Agent.Controller.SecurityLayer
             }
 
             return (ClientConstants.SSLErrorCodes.ERROR_SUCCESS);
+            }
+            finally
+            {
+                CloseKeyHandle(tempKeyHandle);
+            }
         }
 
 
