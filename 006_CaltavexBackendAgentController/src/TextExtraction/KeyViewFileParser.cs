@@ -751,9 +751,9 @@ public class KeyViewFileParser : BaseDataParser
                     }
                     else if (extractSubFileInfo.FileName != null)
                     {
-                        // When the filter reports only a name, the path is rebuilt from the
-                        // stripped archive name, not from the flattened extract name.
-                        newPath = Path.Combine(TempFilesFolder, fileName);
+                        // When the filter reports only a name, the path is the extract name
+                        // the subfile was written to.
+                        newPath = extractName;
                     }
                     if (newPath != null)
                     {
