@@ -222,7 +222,7 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
 					// Relies on every config name having a prototype; the comparison uses the
 					// prototype's Name, not the config key.
 					IDataParser parser = _parsersTable[kvp.Key];
-					if (parser.Name.Equals(parserToIgnore))
+					if (parser != null && parser.Name.Equals(parserToIgnore))
 					{
 						continue;
 					}
@@ -243,7 +243,7 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
 		{
 			foreach (IDataParser parser in _parsersTable.Values)
 			{
-				if ((parserToIgnore == null || parser.Name != parserToIgnore))
+				if (parser != null && (parserToIgnore == null || parser.Name != parserToIgnore))
 				{
                     bool canParse = false;
 					try
@@ -363,7 +363,10 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
             foreach(IDataParser parser in _parsersTable.Values)
             {
                 // Only the prototypes are disposed; clones handed to callers belong to them.
-                parser.Dispose();
+                if (parser != null)
+                {
+                    parser.Dispose();
+                }
             }
         }
         #endregion
