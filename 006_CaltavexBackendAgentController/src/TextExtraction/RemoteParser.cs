@@ -54,7 +54,8 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
         {
             tracer_.Debug("RemoteParser: StartParse was called");
 
-            if (VerifyRemoteConnection_(false) == RemoteObjectStatus.NoObject)
+            RemoteObjectStatus status = VerifyRemoteConnection_(false);
+            if (status == RemoteObjectStatus.NoObject)
             {
                 tracer_.Error("No remote parser {0} was found!", remoteParserName_);
                 return ExtractionResult.Failed;
@@ -67,6 +68,11 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
                 // StartParse on a replacement remote parser after a reconnect.
                 startParseData_ = data;
                 startParseInitialContext_ = initialContext;
+                if (status == RemoteObjectStatus.ObjectWasUpdated)
+                {
+                    remoteParser_.RawBytesRepository = rawBytesRepository_;
+                    remoteParser_.TempFilesFolder = tempFilesFolder_;
+                }
                 result = remoteParser_.StartParse(data, initialContext);
                 RemoteParser.MANAGER.SuccessfulRemoteCall();
                 return result;
@@ -149,7 +155,8 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
         {
             tracer_.Debug("RemoteParser: MoveNext was called");
 
-            if (VerifyRemoteConnection_(false) == RemoteObjectStatus.NoObject)
+            RemoteObjectStatus status = VerifyRemoteConnection_(false);
+            if (status == RemoteObjectStatus.NoObject)
             {
                 tracer_.Error("No remote parser {0} was found!", remoteParserName_);
                 avilableText = null;
@@ -159,6 +166,12 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
             ExtractionResult result = ExtractionResult.Failed;
             try
             {
+                if (status == RemoteObjectStatus.ObjectWasUpdated)
+                {
+                    remoteParser_.RawBytesRepository = rawBytesRepository_;
+                    remoteParser_.TempFilesFolder = tempFilesFolder_;
+                    remoteParser_.StartParse(startParseData_, startParseInitialContext_);
+                }
                 result = remoteParser_.MoveNext(ref data, out avilableText, extractAll);
                 RemoteParser.MANAGER.SuccessfulRemoteCall();
                 return result;
