@@ -44,9 +44,12 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
             {
                 _tracer.Warning(ex, "Failed to connect to the server!");
 
-                if (recreateExtractor || _theRemoteExtractor == null || _theRemoteExtractor.HasExited)
+                lock (_syncObj)
                 {
-                    _CreateExtractorProcess(true);
+                    if (recreateExtractor || _theRemoteExtractor == null || _theRemoteExtractor.HasExited)
+                    {
+                        _CreateExtractorProcess(true);
+                    }
                 }
 
                 return true;
@@ -230,7 +233,14 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
 
         void _ExtractorExited(object sender, EventArgs e)
         {
-            _tracer.Info("Extractor process was exited. Exit Code {0}!", _theRemoteExtractor.ExitCode);
+            try
+            {
+                _tracer.Info("Extractor process was exited. Exit Code {0}!", ((Process)sender).ExitCode);
+            }
+            catch (InvalidOperationException)
+            {
+                _tracer.Info("Extractor process was exited!");
+            }
         }
         #endregion
 
