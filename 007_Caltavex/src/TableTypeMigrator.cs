@@ -175,7 +175,7 @@ namespace Caltavex
                 },
                 PredicateUtils.CreateEqualsPredicate(
                     qb,
-                    FileEventsProperties.AdapterID.ToString(),
+                    InspectorEventsProperties.ClientVersion.ToString(),
                     "1.1"));
             manager.Update(update);
         }	// end of FixClientVersion_()

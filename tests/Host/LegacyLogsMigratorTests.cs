@@ -39,6 +39,26 @@ namespace Caltavex.Tests.Host
         }
 
         [Fact]
+        public void FixClientVersionRaisesOnlyTheRowsOfClientVersion11()
+        {
+            IDBManagerFactory factory = ServerDB.Open("DROP VIEW IF EXISTS InspectorEventsview",
+                "DROP TABLE IF EXISTS InspectorEvents",
+                "CREATE TABLE InspectorEvents (IncidentId BIGINT, ClientVersion VARCHAR(16))",
+                "INSERT INTO InspectorEvents VALUES (1, '1.1'), (2, '3.2')");
+            using (InstalledTool tool = new InstalledTool("LegacyLogsMigrator.exe"))
+            {
+                string output;
+                Assert.Equal(0, tool.Run(out output, "-i", tool.DBInfoFile, "-fixClientVersion"));
+                Assert.Contains("Finished legacy logs migrater", output);
+            }
+            DBManager db = factory.AcquireConnectedDBManager();
+            DataTable events = db.Execute("SELECT ClientVersion FROM InspectorEvents ORDER BY IncidentId");
+            factory.ReleaseDBManager(db);
+            Assert.Equal("3.3", events.Rows[0]["ClientVersion"]);
+            Assert.Equal("3.2", events.Rows[1]["ClientVersion"]);
+        }
+
+        [Fact]
         public void HelpShowsTheOptionsAndAMissingConfigFileIsReported()
         {
             using (InstalledTool tool = new InstalledTool("LegacyLogsMigrator.exe"))
