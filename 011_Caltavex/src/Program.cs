@@ -107,7 +107,12 @@ namespace Caltavex
 
 			// The service is stopped first so the files in bin are not in use while they are
 			// overwritten.
-			RunSPAdmin("/stop");
+			if (!RunSPAdmin("/stop"))
+			{
+				tracer.Error("Failed stopping the service. Aborting update process.");
+				Environment.ExitCode = 1;
+				return;
+			}
 			Console.WriteLine();
 			UpdateServer_(tracer);
 
@@ -139,6 +144,8 @@ namespace Caltavex
 		private static void UpdateServer_(Tracer tracer)
 		{
 			string tempFolder = null;
+			string binBackupFolder = null;
+			bool binReplaced = false;
 			Assembly executingAssembly = Assembly.GetExecutingAssembly();
 			try
 			{
@@ -146,11 +153,12 @@ namespace Caltavex
 				string timeStamp = DateTime.Now.ToString("yyyyMMdd_HHmm");
 				// The backup is a sibling of bin, e.g. "...\bin" is copied to
 				// "...\bin_<yyyyMMdd_HHmm>". Two runs in the same minute share backup names.
-				string binBackupFolder = string.Format("{0}_{1}", BinFolder, timeStamp);
+				binBackupFolder = string.Format("{0}_{1}", BinFolder, timeStamp);
 				FileUtils.CopyFolder(BinFolder, binBackupFolder, true);
 				tracer.Info("Server binaries backed up to {0}", binBackupFolder);
 
 				//extract update files
+				binReplaced = true;
 				using (Stream serverUpdateFile = executingAssembly.GetManifestResourceStream(UpdateResources.ServerZip))
 					UpdaterUtils.Unzip(serverUpdateFile, BinFolder, null);
 				tracer.Info("Update files extracted to {0}", BinFolder);
@@ -159,7 +167,7 @@ namespace Caltavex
 				// "console.zip" is backed up as "console_<timestamp>.zip" in the same folder.
 				string backupConsoleZipPath = Path.Combine (ConsoleUpdaterPath, String.Format ("{0}_{1}{2}", Path.GetFileNameWithoutExtension (consoleZipPath), timeStamp, Path.GetExtension (consoleZipPath)));
 				// This throws if console.zip is absent. The catch below then skips every later
-				// step, and bin has already been replaced.
+				// step and restores bin from its backup.
 				File.Copy(consoleZipPath, backupConsoleZipPath, true);
 				tracer.Info("{0} backed up to {1}", consoleZipPath, backupConsoleZipPath);
 				using (Stream consoleFile = executingAssembly.GetManifestResourceStream(UpdateResources.ConsoleZip))
@@ -199,6 +207,19 @@ namespace Caltavex
 			catch (Exception e)
 			{
 				tracer.Error("Failed updating server: {0}", e.Message);
+				Environment.ExitCode = 1;
+				if (binReplaced)
+				{
+					try
+					{
+						FileUtils.CopyFolder(binBackupFolder, BinFolder, true);
+						tracer.Info("Server binaries restored from {0}", binBackupFolder);
+					}
+					catch (Exception restoreError)
+					{
+						tracer.Error("Failed restoring server binaries: {0}", restoreError.Message);
+					}
+				}
 			}
 			finally
 			{
