@@ -74,6 +74,7 @@ namespace Caltavex
 			// The cache is keyed by full path, so a repeated request returns the same Assembly
 			// instance.
 			if (loadedAssemblies_.ContainsKey(assemblyPath)) return loadedAssemblies_[assemblyPath];
+			if (!File.Exists(assemblyPath)) return null;
 			using (FileStream inFile = new FileStream(assemblyPath, FileMode.Open, FileAccess.Read, FileShare.Read))
 			using (BinaryReader binaryReader = new BinaryReader(inFile))
 			{
