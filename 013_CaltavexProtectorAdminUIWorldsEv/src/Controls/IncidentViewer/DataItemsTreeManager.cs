@@ -137,7 +137,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer
 			if ( !nodesMap_.ContainsKey( itemId ) )
 			{
 				object[] objs = { itemId, match };
-				if ( hirarchyExpandAsyncWorker_.IsBusy )
+				if ( hirarchyExpandAsyncWorker_.IsBusy || nodeExpandAsyncWorker_.IsBusy )
 				{
 					expansionFailed_( Errors.CANT_EXCECUTE_MORE_THEN_ONE_JOB, null, null );
 				}
@@ -731,11 +731,17 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer
 				{
 					try
 					{
-						// Errors while filling are swallowed, leaving the node empty.
+						// Errors while filling are reported and the expand and collapse handlers restored.
 						FillNode_( nodeToExpand.Nodes, nodeData.IID, itemsList );
 					}
-					catch
-					{ }
+					catch ( Exception ex )
+					{
+						treeCtrl_.BeforeExpand -= treeCtrl_BeforeExpand_;
+						treeCtrl_.BeforeCollapse -= treeCtrl_BeforeCollapse_;
+						treeCtrl_.BeforeExpand += treeCtrl_BeforeExpand_;
+						treeCtrl_.BeforeCollapse += treeCtrl_BeforeCollapse_;
+						expansionFailed_( Errors.FAILED_TO_EXTRACTED_ITEM, null, ex.Message );
+					}
 				}
 			}
 		}
