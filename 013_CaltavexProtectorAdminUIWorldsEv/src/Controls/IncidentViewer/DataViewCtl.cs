@@ -813,7 +813,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer
                     // Waits until the canceled run has ended, so the next run does not overlap it.
                     while (loadAsyncWorker_.IsBusy)
                     {
-                        // Busy wait
+                        // Busy wait, pumping messages so the worker's Invoke calls can complete
+                        System.Windows.Forms.Application.DoEvents();
                         Thread.Sleep(100);                        
                     }
                 }
