@@ -119,6 +119,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer.File
 					subItemList.Add(ctxForSubItem);
 				}
 			}
+			catch (SOperationAbortedException)
+			{
+				throw;
+			}
 			catch (Exception ex)
 			{
 				throw SOperationAbortedException.WithFormat(
@@ -208,7 +212,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer.File
 						{
 							try
 							{
-								Directory.CreateDirectory(tmpSubItem.SubFileName);
+								Directory.CreateDirectory(Path.Combine(baseTempDir, TranslateLocation_(tmpSubItem.SubFileName)));
 								continue;
 							}
 							catch (Exception ex)
@@ -257,6 +261,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer.File
 					baseTempDir, baseTempDir, parentContext, idGenerator, filter);
 
 				return rawChildInfo.ToArray();
+			}
+			catch (SOperationAbortedException)
+			{
+				throw;
 			}
 			catch (Exception ex)
 			{
@@ -503,6 +511,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer.File
 
 				return rawBytes;
 			}
+			catch (SOperationAbortedException)
+			{
+				throw;
+			}
 			catch (Exception ex)
 			{
 				throw SOperationAbortedException.WithFormat(
@@ -595,7 +607,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer.File
 					return null;
 				}
 			}
-			String encodingName = kvEncString.Substring(0, KV_ENCODING_PREFIX.Length);
+			String encodingName = kvEncString.Substring(KV_ENCODING_PREFIX.Length);
             
 			try
 			{
