@@ -167,15 +167,14 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer.File
 			Clear();
 			Font = new Font(Font, FontStyle.Regular);
 
-			// The preview is _promoTextLength characters plus '\n', with the link right after it.
-			// _InsertLink throws if that position is past the new Text. OriginalText then holds
-			// the preview and link, not the full text.
+			// The preview is _promoTextLength characters plus '\n', with the link at the end of
+			// the control's Text. OriginalText then holds the preview and link, not the full text.
 			if (text.Length > _totalTextLimitation)
 			{
 				var promoText = TextUtils.TrimText(text, _promoTextLength) + '\n';
 				promoText.PadRight(_linkText.Length);
 				Text = promoText; 
-				_InsertLink(_linkText, _promoTextLength + 1);
+				_InsertLink(_linkText, Text.Length);
 				_originalText = Text;
 
 			}
@@ -430,7 +429,9 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer.File
 		{
 			try
 			{
-				Text = System.IO.File.ReadAllText(filePath, System.Text.Encoding.UTF8);
+				var fileText = System.IO.File.ReadAllText(filePath, System.Text.Encoding.UTF8);
+				Text = fileText;
+				_originalText = fileText;
 			}
 			catch (Exception e)
 			{
