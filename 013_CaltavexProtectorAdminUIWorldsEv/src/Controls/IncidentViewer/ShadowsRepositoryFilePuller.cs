@@ -41,7 +41,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer
                 return FilePullerResults.GeneralFailure;
             }
 
-            // Only the cache lookup is locked; the download runs outside the lock.
+            // Only the cache accesses are locked; the download runs outside the lock.
             lock (lock_)
             {
                 if (shadowsCache_.ContainsKey(item.DataId))
@@ -87,7 +87,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.IncidentViewer
                 bytes = new RawBytes(filePath, rawBytesRepository_);
                 // Only files that were wrapped successfully are cached, so a failed pull is
                 // retried on the next request.
-                shadowsCache_.Add(item.DataId, bytes);
+                lock (lock_)
+                {
+                    shadowsCache_[item.DataId] = bytes;
+                }
                 return FilePullerResults.Success;
             }
             catch (Exception x)
