@@ -92,7 +92,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.QueryFilters
                 //check that time range fulfills "from<=to" (if ToCheck is checked)
                 else if (radioRange.Checked &&
                     chkRangeTo.Checked &&
-                    dpRangeFrom.Value > dpRangeTo.Value)
+                    (dpRangeFrom.Value.Date + timeRangeFrom.Value.TimeOfDay) > (dpRangeTo.Value.Date + timeRangeTo.Value.TimeOfDay))
                 {
                     _errorMessage = LocalizationUtils.GetString(_resourceManager, Strings.TimeSelectorControl_InvalidDateRange);
                     bValid = false;
