@@ -288,6 +288,12 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events.Controls.QueryFilters
 			if (_filter != null)
 			{
 				_filter.Enabled = !_radioShowAll.Checked;
+
+				// The shown vendor becomes the filter text when specific-vendor mode is chosen.
+				if (_radioShowSpecific.Checked && _comboBox.SelectedItem != null)
+				{
+					_innerFilter.Text = Convert.ToString(_comboBox.SelectedItem.Values[(int)Columns.ID]);
+				}
 			}
 
 			_UpdateControls();
