@@ -1697,8 +1697,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
         /// Applies the query selected in cbQuery and starts a fetch. RefreshEventList sets
         /// refreshingEventList_ before calling this, so every path that does not end in a fetch
         /// clears the flag itself; a path that returned early without clearing it would block all
-        /// later refreshes. The early returns on internalQueryChange_ and on a null selection do
-        /// not clear it.
+        /// later refreshes. The early return on internalQueryChange_ does not clear it.
         /// </summary>
         private void ApplySelectedQuery_()
         {
@@ -1711,6 +1710,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 
             if (cbQuery.SelectedItem == null)
             {
+                refreshingEventList_ = false;
                 return;
             }
 
@@ -2177,8 +2177,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
         }
 
         /// <summary>
-        /// Builds an Event from a grid row using the window's own data source type. Unlike the
-        /// DataRow overload, null cell values are not turned into empty strings.
+        /// Builds an Event from a grid row using the window's own data source type. As in the
+        /// DataRow overload, null cell values become empty strings.
         /// </summary>
         private Event ToEvent_(CellRow row)
         {
@@ -2194,7 +2194,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
                 attribute = eventMapper_.GetAttribute(dialogType_, cell.ParentColumn.FieldName);
                 if(attribute != null)
                 {
-                    ev[attribute] = cell.Value.ToString();
+                    ev[attribute] = Convert.ToString(cell.Value);
                 }
             }
             return ev;
