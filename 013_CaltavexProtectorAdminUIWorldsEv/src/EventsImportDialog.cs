@@ -155,6 +155,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
             }
             catch (Exception ex)
             {
+                this._EnableControls(true);
                 MessageBoxUtils.ShowError(ExceptionUtils.GetMessage(ex), LocalizationUtils.GetString(_resourceManager, Strings.EventsImportDialog_Import_Error_Title));
             }
         }
