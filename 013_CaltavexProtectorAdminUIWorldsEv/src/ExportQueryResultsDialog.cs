@@ -242,7 +242,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 		private void _dropDownNumPages_OnValueChange(object sender, EventArgs e)
 		{
 			// The box is limited to 1..1000, so the long value always fits in an int.
-			_numPagesToExport = (int)_dropDownNumPages.Value;
+			if (_rb_SomePages.Checked)
+				_numPagesToExport = (int)_dropDownNumPages.Value;
 		}
 
 		/// <summary>
