@@ -114,7 +114,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 			if (_pages.Count > MaxVisiblePages)
 			{
 				this.Controls.Remove(page.Control);
+				int removedIndex = _pages.IndexOfKey(id);
 				_pages.Remove(id);
+				if (removedIndex < _currentPageIndex)
+					--_currentPageIndex;
 				page.Visible = false;
 			}
 			else
