@@ -220,12 +220,13 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 				}
 			}
 
-			// The dialog closes with OK only after Execute returns.
+			// The dialog closes with the export's result (OK, or Abort on a failed export) only after
+			// Execute returns.
 			ProgressBarExportQuery progressBarDialog = new ProgressBarExportQuery(_eventReaderClient, _textBoxPath.TextBoxArea.Text, _numPagesToExport, _tracer);
 			progressBarDialog.BackColor = this.BackColor;
 			progressBarDialog.Execute();
 
-			DialogResult = DialogResult.OK;
+			DialogResult = progressBarDialog.DialogResult;
 		}
 
 		/// <summary>

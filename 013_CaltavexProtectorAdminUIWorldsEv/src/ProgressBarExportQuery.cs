@@ -44,6 +44,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 		private int numPagesAlreadyCollected_;
 		private bool allPages_;
 		private bool threadRun_ = true;
+		private bool exportFailed_;
 		private NoParamsDelegate_ setProgressBarValueDelegate_;
 		private DataSource dataSource_;
 		private EventMappings eventMapper_;
@@ -101,7 +102,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 			thread_.Start();
 			ShowDialog();
 
-			DialogResult = DialogResult.OK;
+			DialogResult = exportFailed_ ? DialogResult.Abort : DialogResult.OK;
 		}
 
 		protected override void Dispose( bool disposing )
@@ -376,9 +377,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 			catch (Exception ex)
 			{
 				tracer_.Error(ex);
+				exportFailed_ = true;
 
-				// Only NoItemsToExport is rethrown, on the UI thread; other failures are just
-				// traced.
+				// Only NoItemsToExport is rethrown, on the UI thread; other failures are traced
+				// and reported through the dialog result.
 				if (ex.GetType() == typeof(SOperationAbortedException))
 				{
 					SOperationAbortedException e = (SOperationAbortedException)ex;
