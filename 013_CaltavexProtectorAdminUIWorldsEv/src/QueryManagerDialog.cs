@@ -971,7 +971,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
             // "Query" must match GridColumns.Query, because the column was created under that
             // name.
             Cell cell = row.Cells["Query"];
-            if ( e.KeyCode == Keys.F2 )
+            if ( e.KeyCode == Keys.F2 && !this.IsBuiltin_( row ) )
             {
                 gridQueries.AllowCellNavigation = true;
                 cell.EnterEdit();
