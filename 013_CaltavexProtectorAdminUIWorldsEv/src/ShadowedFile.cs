@@ -88,6 +88,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
             // Only the first part's encryption data is used; later parts do not touch it.
             EncryptionData encryptionData = new EncryptionData();
             Stream outputFileStream = null;
+            repositoryId_ = Guid.Empty;
+            filePath_ = null;
 
             while (!isLastPart)
             {
@@ -147,7 +149,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
 
                     /// create output file stream
                     outputFileStream = CreateFileStream_(outputFilePath,
-                                                         FileMode.OpenOrCreate,
+                                                         FileMode.Create,
                                                          decryptionAlgorithm,
                                                          encryptionData.CompressionAlgorithm);
 
