@@ -141,6 +141,7 @@ namespace Caltavex
             catch (Exception ex)
             {
                 tracer_.Fatal(ex, "Failed to initialize PrePublishSink");
+                throw;
             }
         }
 
