@@ -61,9 +61,8 @@ namespace Caltavex.Protector.Admin.App.ManagementServer
             {
                 throw new ArgumentNullException("tracer");
             }
-            // A failure here is only traced and not rethrown. The sink can then exist with a null
-            // data source or arrays, and later calls such as Dispose or a publish would fail on
-            // them.
+            // A failure here is traced and rethrown, so no sink exists with a null data source
+            // or arrays.
             try {
                 licensingInfo_ = licensingInfo;
                 tracer_ = tracer;
@@ -80,6 +79,7 @@ namespace Caltavex.Protector.Admin.App.ManagementServer
                 tracer_.Info("Successfully initialized PrePublishSink");
             } catch(Exception e) {
                 tracer_.Fatal(e, "Failed to initialize PrePublishSink");
+                throw;
             }
         }
 
