@@ -57,6 +57,7 @@ namespace Caltavex.Protector.Admin.App.ManagementServer
                 channelProperties["name"] = PublisherChannelName;
                 channelProperties["port"] = port;
                 channelProperties["machineName"] = "localhost";
+                channelProperties["bindTo"] = System.Net.IPAddress.Loopback.ToString();
 
                 //add handler to update http uri with observed ip
                 if (updateWithObservedUri && _addressUpdatingTrackingHandler == null)
@@ -125,6 +126,7 @@ namespace Caltavex.Protector.Admin.App.ManagementServer
                 channelProperties["name"] = PublisherClientChannelName;
                 channelProperties["port"] = callbackPort;
                 channelProperties["machineName"] = "localhost";
+                channelProperties["bindTo"] = System.Net.IPAddress.Loopback.ToString();
 
                 var serverSinkProvider = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
                 var clientSinkProvider = new BinaryClientFormatterSinkProvider();
