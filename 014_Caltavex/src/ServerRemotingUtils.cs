@@ -61,6 +61,7 @@ namespace Caltavex
 				props["name"] = PublisherChannelName;
 				props["port"] = port;
 				props["machineName"] = "localhost";
+				props["bindTo"] = System.Net.IPAddress.Loopback.ToString();
 
                 if (updateWithObservedUri && _addressUpdatingTrackingHandler == null)
                 {
@@ -135,6 +136,7 @@ namespace Caltavex
 				props["name"] = PublisherClientChannelName;
 				props["port"] = callbackPort;
 				props["machineName"] = "localhost";
+				props["bindTo"] = System.Net.IPAddress.Loopback.ToString();
 
 				BinaryServerFormatterSinkProvider serverFormatter = new BinaryServerFormatterSinkProvider();
 				serverFormatter.TypeFilterLevel = TypeFilterLevel.Full;
