@@ -718,12 +718,15 @@ namespace Caltavex
 
 				//import table data from xml file
 				tracer_.Info("Extract file {0} to table {1}", fileName, tableName);
-          		System.Xml.XmlReader reader = System.Xml.XmlReader.Create(fileName);
-                DBExportImportUtils.ReadXml(dbMgr, tableName, reader);
+          		using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(fileName))
+                {
+                    DBExportImportUtils.ReadXml(dbMgr, tableName, reader);
+                }
 			}
 			finally
 			{
                 RemoveIdentityInsert_(dbMgr, tableName);
+                dbMgr.Dispose();
 			}
 		}
 
