@@ -460,7 +460,7 @@ namespace Caltavex
 				// for some unknown yeason, we can get an exception, using a new 
 				// serverconfig and saving the old one as serverconfig.xml.old
 				tracer_.Info("Failed to replace serverconfig.xml. using new config file, old file will be saved as serverconfig.xml.old");
-				File.Copy(ManagementServerConstants.ServerConfigurationFile, ManagementServerConstants.ServerConfigurationFile + ".old");
+				File.Copy(ManagementServerConstants.ServerConfigurationFile, ManagementServerConstants.ServerConfigurationFile + ".old", true);
 				XmlDocument srcDoc = GetXmlDocConfiguration_(Configuration.ServerXml);	
 				srcDoc.Save(ManagementServerConstants.ServerConfigurationFile);
 			}

@@ -672,9 +672,8 @@ namespace Caltavex
 		    tracer_.Info("Failed to replace serverconfig.xml. using new config file, old file will be saved as serverconfig.xml.old");
 		    try
 		    {
-			// Without an overwrite flag this copy throws if a .old file is already there, and that
-			// exception goes out of the upgrade.
-			File.Copy(ManagementServerConstants.ServerConfigurationFile, ManagementServerConstants.ServerConfigurationFile + @".old");
+			// A .old file that is already there is overwritten.
+			File.Copy(ManagementServerConstants.ServerConfigurationFile, ManagementServerConstants.ServerConfigurationFile + @".old", true);
 			XmlDocument newServerXmlConfigFile = GetXmlDocConfiguration_(BaseVersionHandler.Configuration.ServerXml);
 			newServerXmlConfigFile.Save(ManagementServerConstants.ServerConfigurationFile);
 		    }
@@ -1087,6 +1086,7 @@ namespace Caltavex
 
 		    int count = Convert.ToInt32(dbManager.ExecuteScalar(select));
 		    isItEmpty = (count == 0);
+		    dbManager.Commit();
 		}
 		catch(Exception)
 		{

@@ -247,9 +247,8 @@ namespace Caltavex
                     tracer_.Info("Failed to replace serverconfig.xml. using new config file, old file will be saved as serverconfig.xml.old");
                     try
                     {
-                        // Without an overwrite flag, this copy throws if a ".old" file already
-                        // exists, and then the template is never written.
-                        File.Copy(ManagementServerConstants.ServerConfigurationFile, ManagementServerConstants.ServerConfigurationFile + ".old");
+                        // A ".old" file that is already there is overwritten.
+                        File.Copy(ManagementServerConstants.ServerConfigurationFile, ManagementServerConstants.ServerConfigurationFile + ".old", true);
                         XmlDocument xmlServerTemplateConfig = GetXmlDocConfiguration_(BaseVersionHandler.Configuration.ServerXml);
                         xmlServerTemplateConfig.Save(ManagementServerConstants.ServerConfigurationFile);
                     }

@@ -384,9 +384,8 @@ namespace Caltavex
                 tracer_.Info("Failed to replace serverconfig.xml. using new config file, old file will be saved as serverconfig.xml.old");
                 try
                 {
-                    // File.Copy is called without overwrite here, so an existing ".old" file makes
-                    // this copy throw, and the new config is then not written either.
-                    System.IO.File.Copy(ManagementServerConstants.ServerConfigurationFile, ManagementServerConstants.ServerConfigurationFile + ".old");
+                    // A ".old" file that is already there is overwritten.
+                    System.IO.File.Copy(ManagementServerConstants.ServerConfigurationFile, ManagementServerConstants.ServerConfigurationFile + ".old", true);
 
                     XmlDocument xmlConfigDoc_New = GetXmlDocConfiguration_(Configuration.ServerXml);
                     xmlConfigDoc_New.Save(ManagementServerConstants.ServerConfigurationFile);
