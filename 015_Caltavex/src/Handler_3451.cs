@@ -367,11 +367,12 @@ namespace Caltavex
             oldConfigXmlDoc.Load(backupFileName);
             try
             {
-                // The domainSynchronizer section is merged into the in-memory documents only;
-                // nothing in this branch saves either document back to disk.
+                // The domainSynchronizer section is merged into the old document, which is then
+                // saved back to the live config file.
                 XmlDocument xmlConfigDoc_New = GetXmlDocConfiguration_(Configuration.ServerXml);
                 // add Domain Synchronizer Configuration section
                 ConfigurationXmlUtils.AddConfigurationSection(xmlConfigDoc_New, oldConfigXmlDoc, "domainSynchronizer");
+                oldConfigXmlDoc.Save(ManagementServerConstants.ServerConfigurationFile);
             }
 
             catch (Exception exc)
