@@ -48,20 +48,25 @@ namespace Caltavex
                     Directory.CreateDirectory(tempConfigFolder);
                     tracer_.Info("Temp folder: {0}", tempConfigFolder);
 
-                    // Every file is written into the temp folder first; the zip is made only after
-                    // all of them succeed, so a failing step leaves no archive.
-                    Backup_(version, filePassword, dbMgrFactory, tempConfigFolder);
-
-                    //compress, password protected if password defined
-                    CompressionUtils.CreateZip64(fileName, tempConfigFolder, true, "*.*", filePassword);
-
-                    // Try to delete temp folder, no need to fail the entire operation if we don't delete all files
                     try
                     {
-                        Directory.Delete(tempConfigFolder, true);
-                        tracer_.Info("Deleted temp folder: {0}", tempConfigFolder);
+                        // Every file is written into the temp folder first; the zip is made only after
+                        // all of them succeed, so a failing step leaves no archive.
+                        Backup_(version, filePassword, dbMgrFactory, tempConfigFolder);
+
+                        //compress, password protected if password defined
+                        CompressionUtils.CreateZip64(fileName, tempConfigFolder, true, "*.*", filePassword);
                     }
-                    catch (Exception ex) { tracer_.Warning(ex, "Failed deleting temp folder: {0}", tempConfigFolder); }
+                    finally
+                    {
+                        // Try to delete temp folder, no need to fail the entire operation if we don't delete all files
+                        try
+                        {
+                            Directory.Delete(tempConfigFolder, true);
+                            tracer_.Info("Deleted temp folder: {0}", tempConfigFolder);
+                        }
+                        catch (Exception ex) { tracer_.Warning(ex, "Failed deleting temp folder: {0}", tempConfigFolder); }
+                    }
                 }
             }
             catch (Exception ex)

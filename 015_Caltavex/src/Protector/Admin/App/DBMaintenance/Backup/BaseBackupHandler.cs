@@ -68,14 +68,28 @@ namespace Caltavex.Protector.Admin.App.DBMaintenance.Backup
                     // The configuration files are written into a new temp folder and then zipped
                     // into the target file.
                     tempConfigFolder = DBUtils.GetTempFolder();
-                    Directory.CreateDirectory(tempConfigFolder);
-                    tracer_.Info("Temp Folder: {0}", tempConfigFolder);
+                    try
+                    {
+                        Directory.CreateDirectory(tempConfigFolder);
+                        tracer_.Info("Temp Folder: {0}", tempConfigFolder);
 
-                    Backup_(version, filePassword, dbMgrFactory, tempConfigFolder);
-                  
-                    // Everything in the temp folder is zipped under the same password that
-                    // encrypts the secrets file.
-                    CompressionUtils.CreateZip64(fileName, tempConfigFolder, true, "*.*", filePassword);
+                        Backup_(version, filePassword, dbMgrFactory, tempConfigFolder);
+
+                        // Everything in the temp folder is zipped under the same password that
+                        // encrypts the secrets file.
+                        CompressionUtils.CreateZip64(fileName, tempConfigFolder, true, "*.*", filePassword);
+                    }
+                    finally
+                    {
+                        if (Directory.Exists(tempConfigFolder))
+                        {
+                            try
+                            {
+                                Directory.Delete(tempConfigFolder, true);
+                            }
+                            catch (Exception){}
+                        }
+                    }
                 }
             }
             catch (Exception ex)
@@ -840,7 +854,7 @@ namespace Caltavex.Protector.Admin.App.DBMaintenance.Backup
             tracer_.Info("Restore DB Admin configuration");
             try
             {
-                using (IConfiguration dbConfig = GetDBConfig_(Configuration.Server))
+                using (IConfiguration dbConfig = GetDBConfig_(Configuration.Administration))
                 {
                     dbConfig.AcquireModificationLock();
                     try
@@ -911,8 +925,10 @@ namespace Caltavex.Protector.Admin.App.DBMaintenance.Backup
                     tracer_.Info("Extract file {0} to table {1}", fileName, tableName);
                     // The XML text is loaded into the named table, and the identity setting is
                     // reversed afterward even if the read fails.
-                    XmlReader reader = XmlReader.Create(fileName);
-                    DBUtils.ReadXml(dbMgr, tableName, reader);
+                    using (XmlReader reader = XmlReader.Create(fileName))
+                    {
+                        DBUtils.ReadXml(dbMgr, tableName, reader);
+                    }
                 }
                 finally
                 {
