@@ -126,7 +126,7 @@ namespace Caltavex.Protector.Admin.App.DBMaintenance.Backup.FilterProviders
         {
             // The parents are containers, so the container column set is used no matter which
             // child type produced them.
-            return DomainObjectsBaseFilterProvider.ColumnNamesByEntityType_(ObjectType.Container);
+            return ColumnNamesByEntityType_(ObjectType.Container);
         }
 
         #endregion Public Methods
