@@ -530,7 +530,7 @@ namespace Caltavex
                     }
                     catch (Exception exc)
                     {
-                        tracer_.Error(exc, "_PerformPolicyUpgrade encountered an error in attempt to upgrade policies of type: {0).", policyType);
+                        tracer_.Error(exc, "_PerformPolicyUpgrade encountered an error in attempt to upgrade policies of type: {0}.", policyType);
                     }
                 }
             }
@@ -1456,7 +1456,7 @@ namespace Caltavex
                 tracer_.Info("consoleApplicationName: {0}, clientApplicationName: {1}", consoleAppName, clientAppName);
 
                 string consoleInstallUrlPostfix;
-                if (clientCertificate != null)
+                if (consoleCertificate != null)
                 {
                     consoleInstallUrlPostfix = String.Format("https://{0}:{1}/{2}/consoleInstall.aspx",
                         ServerUtils.GetHostName(), consoleSSLPort, consoleApplicationName);
@@ -1502,7 +1502,7 @@ namespace Caltavex
                 ServerConfigurationUtils.GetWebAppInfo(out parentApplicationName, out installerServiceApplicationName, out consoleApplicationName, out clientApplicationName);
 
                 string consoleInstallUrlPostfix;
-                if (clientCertificate != null)
+                if (consoleCertificate != null)
                 {
                     consoleInstallUrlPostfix = String.Format("https://{0}:{1}/{2}/consoleInstall.aspx",
                         ServerUtils.GetHostName(), consoleSSLPort, consoleApplicationName);
@@ -1562,14 +1562,16 @@ namespace Caltavex
                 policyConfig_["policiesSnapshot"] = snapshotNumber;
 
                 tracer_.Info("Successfully incremented policies snapshot (#{0})", snapshotNumber);
-
-                policyConfig_.ReleaseModificationLock();
-
-                tracer_.Info("Successfully released policy configuration modification lock.");
             }
             catch (Exception ex)
             {
                 tracer_.Error(ex, "Failed to increment policies snapshot");
+            }
+            finally
+            {
+                policyConfig_.ReleaseModificationLock();
+
+                tracer_.Info("Successfully released policy configuration modification lock.");
             }
         }
 
@@ -2218,8 +2220,14 @@ namespace Caltavex
             }
 
             dbConfig_.AcquireModificationLock();
-            dbConfig_["userNameTranslatorConfiguration"] = transforms.ToXml();
-            dbConfig_.ReleaseModificationLock();
+            try
+            {
+                dbConfig_["userNameTranslatorConfiguration"] = transforms.ToXml();
+            }
+            finally
+            {
+                dbConfig_.ReleaseModificationLock();
+            }
 
             tracer_.Info("<< Finished updating domain regexes for translation guesses.");
         }
