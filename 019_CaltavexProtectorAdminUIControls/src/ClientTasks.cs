@@ -84,6 +84,7 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 
 		private System.Data.DataTable _gridDataTable = null;
 		private Hashtable _hostRowByHostID;
+		private Hashtable _finishedRowIndexes = new Hashtable();
 		private object _gridLock = new object();
 		private System.Resources.ResourceManager _resourceMgr = null;
 		#endregion
@@ -525,10 +526,14 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 			{
 				case Caltavex.Utils.Tasks.TaskStatus.Succeeded:
 				case Caltavex.Utils.Tasks.TaskStatus.Failed:
-					// One step for every finished report this call receives. The maximum is the
-					// number of distinct rows, for example 4 rows and 4 finished reports give
+					// One step for each row the first time it finishes. The maximum is the
+					// number of distinct rows, for example 4 rows that all finish give
 					// "4/4".
-					_progressBar.Value++;
+					if (!_finishedRowIndexes.ContainsKey(hostRowIndex))
+					{
+						_finishedRowIndexes[hostRowIndex] = true;
+						_progressBar.Value++;
+					}
 					break;
 			}
 		}
@@ -715,7 +720,8 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 			}
 			catch
 			{}
-			_hostRowByHostID.Clear();
+			if (_hostRowByHostID != null)
+				_hostRowByHostID.Clear();
 			// A null map tells the next UpdateTasks to clear the table and rebuild it.
 			_hostRowByHostID = null;
 			_progressBar.Value = 0;
@@ -770,6 +776,7 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 			if (_hostRowByHostID == null)
 			{
 				_hostRowByHostID = new Hashtable(_gridDataTable.Rows.Count);
+				_finishedRowIndexes.Clear();
 				_gridDataTable.Clear();
 			}
 
