@@ -1065,7 +1065,7 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 
 		/// <summary>
 		/// This only resets the cursor and raises OperationAborted for SOperationAbortedException.
-		/// Other exception types end here with no trace or event.
+		/// Other exception types are traced and raise no event.
 		/// </summary>
 		private void HandleException_(Exception e)
 		{
@@ -1080,6 +1080,8 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 				var operationAbortedException = e as SOperationAbortedException;
 				if (operationAbortedException != null)
 					OperationAborted(this, new OperationAbortedEventArgs(operationAbortedException));
+				else
+					tracer_.Error(e, "Error retrieving host information for grid reload");
 			}
 		}
 
