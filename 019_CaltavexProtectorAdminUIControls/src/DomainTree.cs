@@ -54,20 +54,24 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 					throw new ArgumentException("One of the parameters is not of type  DirectoryObject");
 				}
 
-				if (firstDirObject.LevelType == LevelType.Domain)
+				if (firstDirObject.LevelType == LevelType.Domain &&
+				    secondDirObject.LevelType != LevelType.Domain)
 				{
 					return 1;
 				}
-				if (secondDirObject.LevelType == LevelType.Domain)
+				if (secondDirObject.LevelType == LevelType.Domain &&
+				    firstDirObject.LevelType != LevelType.Domain)
 				{
 					return -1;
 				}
 
-				if (firstDirObject.LevelType == LevelType.OrganizationUnit)
+				if (firstDirObject.LevelType == LevelType.OrganizationUnit &&
+				    secondDirObject.LevelType != LevelType.OrganizationUnit)
 				{
 					return 1;
 				}
-				if (secondDirObject.LevelType == LevelType.OrganizationUnit)
+				if (secondDirObject.LevelType == LevelType.OrganizationUnit &&
+				    firstDirObject.LevelType != LevelType.OrganizationUnit)
 				{
 					return -1;
 				}
