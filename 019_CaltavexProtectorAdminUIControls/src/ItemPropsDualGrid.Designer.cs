@@ -16,6 +16,10 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
             {
                 LinkClicked(values);
             });
+            rightGrid_.LinkClicked += new ItemPropertiesGrid.LinkClickedDelegate((values) =>
+            {
+                LinkClicked(values);
+            });
 		}
 
 		public event ItemPropertiesGrid.LinkClickedDelegate LinkClicked = new ItemPropertiesGrid.LinkClickedDelegate((values) =>
