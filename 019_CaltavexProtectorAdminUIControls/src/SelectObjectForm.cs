@@ -944,7 +944,7 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 							usersCount++;
 							break;
 						}
-						case "OU":
+						case "OrganizationalUnit":
 						{
 							ousCount++;
 							break;
