@@ -176,8 +176,11 @@ namespace Caltavex
 
 					// Registered before the whitelist lookup so that file accesses and the exit of
 					// this process map to this app id.
-					appIds_[iPID] = appId;
-					exeHashes_[iPID] = exeHash;
+					lock (processMappingLock_)
+					{
+						appIds_[iPID] = appId;
+						exeHashes_[iPID] = exeHash;
+					}
 					string user = (string)serviceConfig_["UserId"];
 
 					string whiteList = whitelistProvider_.GetWhiteList(appId, user);
@@ -222,6 +225,7 @@ namespace Caltavex
 
 			// Processes that were never monitored have no app id, so their exit does not touch the
 			// whitelist store.
+			lock (processMappingLock_)
 			if (appIds_.ContainsKey(processId))
 			{
 				whitelistProvider_.EndRecording(appIds_[processId], processId.ToString(),
@@ -433,9 +437,10 @@ namespace Caltavex
 					{
 						IList<DefItem> defItems = GetBestMatchs_(installProps.ProductName);
 
-						// Each installer's match overwrites the groups and the monitored flag, so
-						// the last installer that is processed wins.
+						// The first installer whose match gives a group wins.
 						UpdateAppInfoFromDefItems_(appInfo, defItems, userName);
+						if (appInfo.GroupIds.Count > 0)
+							break;
 					}
 				}
             }
@@ -683,9 +688,8 @@ namespace Caltavex
 					channelInspectionDecision =
 							appControlConfig_.GetChannelInspectionDecision(
 								installProps.InstType, installProps.ProductName, channel);
-					// An Allow from any installer stops the search; any other decision may be
-					// replaced by the next installer's result.
-					if (channelInspectionDecision == InspectionDecision.Allow)
+					// The first installer with a known decision stops the search.
+					if (channelInspectionDecision != InspectionDecision.Unknown)
 					{
 						break;
 					}
@@ -935,6 +939,7 @@ namespace Caltavex
 		{
 			System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();
 
+			lock (processMappingLock_)
 			foreach (System.Diagnostics.Process p in processes)
 			{
 				// Counts only processes that this manager has mapped, skipping the one being
