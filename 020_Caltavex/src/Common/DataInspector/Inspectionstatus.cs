@@ -98,12 +98,12 @@ namespace Caltavex.Common.DataInspector
 
         public SecurityDecision Decision
         {
-            get { return securityDecision_; }
+            get { lock (lock_) { return securityDecision_; } }
         }
 
         public bool IsSecurityActionReady
         {
-            get { return isSecurityActionReady_; }
+            get { lock (lock_) { return isSecurityActionReady_; } }
         }
 
         #endregion
@@ -141,16 +141,15 @@ namespace Caltavex.Common.DataInspector
         {
             lock (lock_)
             {
+                // The decision is kept only with Complete; with other statuses the default decision
+                // stays and IsSecurityActionReady remains false.
+                if (newJobStatus == JobStatus.Complete)
+                {
+                    securityDecision_ = decision;
+                    isSecurityActionReady_ = true;
+                }
                 jobStatus_ = newJobStatus;
             }
-
-            // The decision is kept only with Complete; with other statuses the default decision
-            // stays and IsSecurityActionReady remains false.
-            if (newJobStatus == JobStatus.Complete)
-            {
-                securityDecision_ = decision;
-                isSecurityActionReady_ = true;
-            }  
             jobStatusEvent_.Set();//To unlock waiting thread
         }
 
