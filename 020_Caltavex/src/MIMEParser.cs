@@ -328,10 +328,10 @@ namespace Caltavex
                     if (string.IsNullOrEmpty(fileName)) { return; } // No need to parse text in body
 
                     bodyDecoded = mime.GetBodyDecoded();
-                    File.WriteAllText(attachment.TempFileName, bodyDecoded, Encoding.Default);
+                    File.WriteAllText(attachment.TempFileName, bodyDecoded, Encoding.UTF8);
                     attachment.FileSize = new FileInfo(attachment.TempFileName).Length;
-                    // DataSize counts characters, while FileSize counts bytes written in the
-                    // default code page.
+                    // DataSize counts characters, while FileSize counts bytes written as
+                    // UTF-8.
                     attachment.DataSize = bodyDecoded.Length;
 
                     tracer_.Info("Found text attachment named '{0}', file size {1}, data size {2}", attachment.FileName, attachment.FileSize, attachment.DataSize);
