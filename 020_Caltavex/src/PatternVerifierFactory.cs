@@ -101,9 +101,9 @@ namespace Caltavex
             {
                 argsArray = new object[args.Count];
                 int i = 0;
-                foreach (string argValue in args.Keys)
+                foreach (string argValue in args.Values)
                 {
-                    // Only the argument names (the keys) are passed, in dictionary enumeration
+                    // Only the argument values are passed, in dictionary enumeration
                     // order, and a constructor must match that count of strings.
                     argsArray[i] = argValue;
                     ++i;
