@@ -122,7 +122,8 @@ namespace Caltavex
 
                 // If no remote parser can be reached, the call fails quietly with Failed and
                 // nothing is forwarded.
-                if (VerifyRemoteConnection_(false) == RemoteObjectStatus.NoObject)
+                RemoteObjectStatus status = VerifyRemoteConnection_(false);
+                if (status == RemoteObjectStatus.NoObject)
                 {
                     tracer_.Error("No remote parser {0} was found!", remoteParserName_);
                     return ExtractionResult.Failed;
@@ -136,6 +137,11 @@ namespace Caltavex
                 {
                     startParseData_ = data;
                     startParseInitialContext_ = initialContext;
+                    if (status == RemoteObjectStatus.ObjectWasUpdated)
+                    {
+                        remoteParser_.RawBytesRepository = rawBytesRepository_;
+                        remoteParser_.TempFilesFolder = tempFilesFolder_;
+                    }
                     szText = remoteParser_.StartParse(data, initialContext, idGenerator);
                     MANAGER.SuccessfulRemoteCall();
                     return szText;
@@ -240,7 +246,8 @@ namespace Caltavex
 
                 // MoveNext relies on state left by StartParse on the remote side; after a
                 // reconnect that state is gone.
-                if (VerifyRemoteConnection_(false) == RemoteObjectStatus.NoObject)
+                RemoteObjectStatus status = VerifyRemoteConnection_(false);
+                if (status == RemoteObjectStatus.NoObject)
                 {
                     tracer_.Error("No remote parser {0} was found!", remoteParserName_);
                     avilableText = null;
@@ -250,6 +257,12 @@ namespace Caltavex
                 ExtractionResult szText = ExtractionResult.Failed;
                 try
                 {
+                    if (status == RemoteObjectStatus.ObjectWasUpdated)
+                    {
+                        remoteParser_.RawBytesRepository = rawBytesRepository_;
+                        remoteParser_.TempFilesFolder = tempFilesFolder_;
+                        remoteParser_.StartParse(startParseData_, startParseInitialContext_, idGenerator_);
+                    }
                     szText = remoteParser_.MoveNext(
                         ref data, 
                         out avilableText,
