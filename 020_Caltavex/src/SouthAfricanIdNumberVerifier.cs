@@ -1,5 +1,6 @@
 using Caltavex.Backend.Agent.Controller.Classifier.Verifiers;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Caltavex
 {
@@ -29,8 +30,7 @@ namespace Caltavex
         }
 
         /// <summary>
-        /// Expects digits only; a non-digit character makes int.Parse throw instead of returning
-        /// false.
+        /// Expects digits only; a candidate that does not match the field layout returns false.
         /// </summary>
         public bool _IsValid(string id)
         {
@@ -41,6 +41,11 @@ namespace Caltavex
 
             // Month and day must not be zero
             if (id.Substring(2, 2) == "00" || id.Substring(4, 2) == "00")
+            {
+                return false;
+            }
+
+            if (!Regex.IsMatch(id, "^" + REGEX_ID_PATTERN + "$"))
             {
                 return false;
             }

@@ -54,5 +54,19 @@ namespace Caltavex.Tests.Agent
             Assert.True(verifier.Verify("12345"));
             Assert.False(verifier.Verify("1234"));
         }
+
+        /// <summary>
+        /// The newer agent's identity number check: a South African number passes only with a
+        /// real month and its check digit, and a candidate holding a letter is refused, not thrown.
+        /// </summary>
+        [Fact]
+        public void SouthAfricanIdPassesOnlyWithARealDate()
+        {
+            IPatternVerifier verifier = new global::Caltavex.SouthAfricanIdNumberVerifier();
+
+            Assert.True(verifier.Verify("800101 5009 087"));
+            Assert.False(verifier.Verify("8013015009082"));
+            Assert.False(verifier.Verify("8001015009O87"));
+        }
     }
 }

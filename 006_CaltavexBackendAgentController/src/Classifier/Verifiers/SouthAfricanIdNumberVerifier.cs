@@ -33,10 +33,14 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.Verifiers
 				return false;
 			}
 
+			if (!System.Text.RegularExpressions.Regex.IsMatch(id, "^" + REGEX_ID_PATTERN + "$"))
+			{
+				return false;
+			}
+
 			int Sum = 0;
 			int C = 0;
 			int UnitsDigit = 0;
-			// int.Parse throws on any non-digit character, so callers must pass digits only.
 			int Tens = -1;
 			int temp = 0;
 
