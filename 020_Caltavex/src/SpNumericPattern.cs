@@ -61,9 +61,9 @@ namespace Caltavex
         {
             foreach (RawBytes item in ri.TextBytesList)
             {
-                // An empty file path stops the scan of all remaining files of this item, not just
-                // this one.
-                if (string.IsNullOrEmpty(item.FilePath)) { return; }
+                // An empty file path skips only this file; the remaining files of this item are
+                // still scanned.
+                if (string.IsNullOrEmpty(item.FilePath)) { continue; }
 
                 tokenizer.SetFileToTokenize(item.FilePath, item.Encoding);
                 ScanInnerFile_(matcher, matchedItems, tokenizer, ri.Context.Id);

@@ -52,5 +52,25 @@ namespace Caltavex.Tests.Agent
             Assert.Equal(21, match.ItemId);
             Assert.Equal(0, match.Weight);
         }
+
+        /// <summary>
+        /// The newer agent's numeric pattern provider scans every text file of an item, also those
+        /// after a text kept only in memory.
+        /// </summary>
+        [Fact]
+        public void NumericPatternsAreFoundInEveryTextFileOfAnItem()
+        {
+            RawInfo item = new RawInfo();
+            item.Context = new Context();
+            item.TextBytesList = new List<RawBytes> {
+                new RawBytes(Encoding.Unicode.GetBytes("Nothing to see here.")),
+                new RawBytes(Encoding.Unicode.GetBytes("Card 4111-1111-1111-1111 on file."), new RawBytesFSRepository(), true, Encoding.Unicode, "t.txt") };
+            IPattern[] patterns = { new global::Caltavex.TokenPatternData("####-####-####-####", 21, "4", 1, 1) };
+
+            IList<MatchedItem> found = new global::Caltavex.SpNumericPattern().Search(new[] { item }, patterns);
+
+            MatchedItem match = Assert.Single(found);
+            Assert.Equal(21, match.ItemId);
+        }
     }
 }
