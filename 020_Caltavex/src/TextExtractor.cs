@@ -94,6 +94,8 @@ namespace Caltavex
         /// <summary>
         /// Walks every item the iterator yields until the end, collecting the item infos. Throws
         /// NullReferenceException when no parser accepts the data, because the iterator is null.
+        /// The parser is disposed at the end; its temp folder stays, since the infos returned may
+        /// keep their bytes and texts there.
         /// </summary>
         public ExtractionResult Extract(
             RawBytes data,
@@ -106,29 +108,46 @@ namespace Caltavex
 
             List<RawInfo> extractedDataList = new List<RawInfo>();
             ExtractionResult result = ExtractionResult.Succeeded;
-            while (result != ExtractionResult.ReachedEnd &&
-                   result != ExtractionResult.ReachedEndWithErrors)
+            try
             {
-                int currentId, parentId;
-                result = iterator.ExtractNext(out currentId, out parentId);
-                switch (result)
+                while (result != ExtractionResult.ReachedEnd &&
+                       result != ExtractionResult.ReachedEndWithErrors)
                 {
-                    case ExtractionResult.ReachedEnd:
-                        break;
-                    case ExtractionResult.ReachedEndWithErrors:
-                        break;
-                    default:
-                        if (extractText)
-                        {
-                            // Text is extracted before the info is collected, so the collected
-                            // info carries its text list.
-                            iterator.ExtractText();
-                        }
-                        if (iterator.CurrentInfo != null)
-                        {
-                            extractedDataList.Add(iterator.CurrentInfo);
-                        }
-                        break;
+                    int currentId, parentId;
+                    result = iterator.ExtractNext(out currentId, out parentId);
+                    switch (result)
+                    {
+                        case ExtractionResult.ReachedEnd:
+                            break;
+                        case ExtractionResult.ReachedEndWithErrors:
+                            break;
+                        default:
+                            if (extractText)
+                            {
+                                // Text is extracted before the info is collected, so the collected
+                                // info carries its text list.
+                                iterator.ExtractText();
+                            }
+                            if (iterator.CurrentInfo != null)
+                            {
+                                extractedDataList.Add(iterator.CurrentInfo);
+                            }
+                            break;
+                    }
+                }
+            }
+            finally
+            {
+                if (iterator != null)
+                {
+                    try
+                    {
+                        iterator.CleanData();
+                    }
+                    catch (Exception e)
+                    {
+                        tracer_.Error(e, "Error disposing parser");
+                    }
                 }
             }
 

@@ -158,23 +158,32 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
             List<RawInfo> results = new  List<RawInfo>();
             ExtractionResult extractionResult = ExtractionResult.Succeeded;
 
-            // Loops until either end status. Failed or unknown steps still go on, and any info
-            // they produced is kept.
-            while  (extractionResult != ExtractionResult.ReachedEnd && extractionResult != ExtractionResult.ReachedEndWithErrors)
+            // The parser is disposed at the end; its temp folder stays, since the infos returned
+            // may keep their bytes and texts there.
+            try
             {
-                int currentId;
-                int parentId;
-                extractionResult = iter.ExtractNext(out currentId, out parentId);
-
-
-                if (extractionResult != ExtractionResult.ReachedEnd && extractionResult != ExtractionResult.ReachedEndWithErrors)
+                // Loops until either end status. Failed or unknown steps still go on, and any info
+                // they produced is kept.
+                while  (extractionResult != ExtractionResult.ReachedEnd && extractionResult != ExtractionResult.ReachedEndWithErrors)
                 {
-                    if  (extractText)
-                        iter.ExtractText();
+                    int currentId;
+                    int parentId;
+                    extractionResult = iter.ExtractNext(out currentId, out parentId);
 
-                    if (iter.CurrentInfo != null)
-                        results.Add(iter.CurrentInfo);
+
+                    if (extractionResult != ExtractionResult.ReachedEnd && extractionResult != ExtractionResult.ReachedEndWithErrors)
+                    {
+                        if  (extractText)
+                            iter.ExtractText();
+
+                        if (iter.CurrentInfo != null)
+                            results.Add(iter.CurrentInfo);
+                    }
                 }
+            }
+            finally
+            {
+                iter.CleanData();
             }
 
             extractedData = results.ToArray();
