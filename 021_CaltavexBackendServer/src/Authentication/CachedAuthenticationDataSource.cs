@@ -2,7 +2,7 @@ namespace Caltavex.Backend.Server.Authentication
 {
     /// <summary>
     /// Write-through cache over another authentication data source, keyed by authenticator ID;
-    /// reads, inserts and updates go through the cache under m_lock, while removals, key lookups
+    /// reads, inserts, updates and removals go through the cache under m_lock, while key lookups
     /// and bulk reads pass straight to the inner source.
     /// </summary>
     public class CachedAuthenticationDataSource : IAuthenticationDataSource
@@ -133,12 +133,19 @@ namespace Caltavex.Backend.Server.Authentication
         }
 
         /// <summary>
-        /// The entry for objectId stays in the cache, so GetAuthenticator can still return it from
-        /// memory until the cache is reloaded or the key is updated.
+        /// The entry for objectId is dropped from the cache, so GetAuthenticator goes to the inner
+        /// source for it afterwards.
         /// </summary>
         public void RemoveAuthenticator(string objectId)
         {
-            _internalDS.RemoveAuthenticator(objectId);
+            lock (m_lock)
+            {
+                if (cache_.Contains(objectId))
+                {
+                    cache_.Remove(objectId);
+                }
+                _internalDS.RemoveAuthenticator(objectId);
+            }
         }
 
         public string GetSymmetricKey(string objectID)
