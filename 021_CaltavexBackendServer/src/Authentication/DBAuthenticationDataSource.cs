@@ -762,6 +762,12 @@ namespace Caltavex.Backend.Server.Authentication
         /// </summary>
         private string Decrypt_(string value)
         {
+            // Secrets stored before encryption was introduced lack the prefix and are plain
+            if (!value.StartsWith(SECRET_VALUE_PREFIX, StringComparison.Ordinal))
+            {
+                return value;
+            }
+
             // Convert String to byte[]
             byte[] encryptedBytes = Convert.FromBase64String(value.Substring(SECRET_VALUE_PREFIX.Length));
 
