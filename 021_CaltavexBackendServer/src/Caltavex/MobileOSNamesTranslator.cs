@@ -22,8 +22,9 @@ namespace Caltavex
             doc.LoadXml(xmlConfig);
             patterns_ = new Dictionary<Regex, OSNames>();
             string osName;
-            foreach (XmlElement child in doc.DocumentElement.ChildNodes)
+            foreach (XmlNode child in doc.DocumentElement.ChildNodes)
             {
+                if (child.NodeType != XmlNodeType.Element) continue;
                 osName = child.Attributes[NAME_ATTR].Value;
                 // Elements whose Name is not an OSNames member are skipped silently rather than
                 // failing the load; a missing Name attribute still throws.
