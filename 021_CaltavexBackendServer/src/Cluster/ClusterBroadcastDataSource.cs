@@ -136,34 +136,39 @@ namespace Caltavex.Backend.Server.Cluster
 		public ClusterBroadcast[] GetUnsentBroadcasts(ulong lastSequenceID)
 		{
 			DBManager clusterBroadcastDbMgr = _dbMgrFactory.AcquireConnectedDBManager();
-			IQueryBuilder qb = clusterBroadcastDbMgr.QueryBuilder;
-			ISelect clusterBroadcastQuery = qb.Select(_allGetColumns, _fromClusterBroadcast, _GetNewMessagesPredicate(lastSequenceID, clusterBroadcastDbMgr), null, null);
+			DataTable resultsTable = null;
 
-			DataTable resultsTable = clusterBroadcastDbMgr.Select(clusterBroadcastQuery);
-			ClusterBroadcast[] broadcasts = new ClusterBroadcast[resultsTable.Rows.Count];
-			for (int numRow = 0; numRow < resultsTable.Rows.Count; numRow++)
-			{
-				// Result columns are looked up by enum member name, so the
-				// ClusterBroadcastTableColumns names must match the table's column names exactly.
-				ulong sequenceID = Convert.ToUInt64(resultsTable.Rows[numRow][ClusterBroadcastTableColumns.SequenceID.ToString()]);
-				string serverNode = Convert.ToString(resultsTable.Rows[numRow][ClusterBroadcastTableColumns.ServerNode.ToString()]);
-				string message = Convert.ToString(resultsTable.Rows[numRow][ClusterBroadcastTableColumns.Message.ToString()]);
-				string argumentString = Convert.ToString(resultsTable.Rows[numRow][ClusterBroadcastTableColumns.Argument.ToString()]);
-				// The argument is stored as Base64 text and only turned back into bytes here.
-				// Deserializing it is left to the consumer of ClusterBroadcast.
-				broadcasts[numRow] = new ClusterBroadcast(sequenceID, serverNode, message, Convert.FromBase64String(argumentString));
-			}
-
-			// The try covers only the return, so the table and the manager are released after the
-			// whole array has been built.
+			// The table and the manager are released once the whole array has been built, or
+			// when the select or the reading of a row fails.
 			try
 			{
+				IQueryBuilder qb = clusterBroadcastDbMgr.QueryBuilder;
+				ISelect clusterBroadcastQuery = qb.Select(_allGetColumns, _fromClusterBroadcast, _GetNewMessagesPredicate(lastSequenceID, clusterBroadcastDbMgr), null, null);
+
+				resultsTable = clusterBroadcastDbMgr.Select(clusterBroadcastQuery);
+				ClusterBroadcast[] broadcasts = new ClusterBroadcast[resultsTable.Rows.Count];
+				for (int numRow = 0; numRow < resultsTable.Rows.Count; numRow++)
+				{
+					// Result columns are looked up by enum member name, so the
+					// ClusterBroadcastTableColumns names must match the table's column names exactly.
+					ulong sequenceID = Convert.ToUInt64(resultsTable.Rows[numRow][ClusterBroadcastTableColumns.SequenceID.ToString()]);
+					string serverNode = Convert.ToString(resultsTable.Rows[numRow][ClusterBroadcastTableColumns.ServerNode.ToString()]);
+					string message = Convert.ToString(resultsTable.Rows[numRow][ClusterBroadcastTableColumns.Message.ToString()]);
+					string argumentString = Convert.ToString(resultsTable.Rows[numRow][ClusterBroadcastTableColumns.Argument.ToString()]);
+					// The argument is stored as Base64 text and only turned back into bytes here.
+					// Deserializing it is left to the consumer of ClusterBroadcast.
+					broadcasts[numRow] = new ClusterBroadcast(sequenceID, serverNode, message, Convert.FromBase64String(argumentString));
+				}
+
 				return broadcasts;
 			}
 			finally
 			{
-				resultsTable.Clear();
-				resultsTable.Dispose();
+				if (resultsTable != null)
+				{
+					resultsTable.Clear();
+					resultsTable.Dispose();
+				}
 				_dbMgrFactory.ReleaseDBManager(clusterBroadcastDbMgr);
 			}
 		}
