@@ -186,6 +186,16 @@ namespace Caltavex.Tests.Server
                 // Once every node has seen it, the cleaner drops it.
                 cleaner.Execute(true, null, out state);
                 Assert.Equal(0, messages());
+
+                // A message whose argument can't be read is passed over: the next one still reaches
+                // the other node, once.
+                DBManager unreadable = factory.AcquireConnectedDBManager();
+                unreadable.ExecuteNonQuery("INSERT INTO clusterbroadcast (ServerNode, Message, Argument) VALUES ('alpha', 'dbConfigUpdated', 'AAAA')");
+                factory.ReleaseDBManager(unreadable);
+                new ClusterBroadcastDataSource(tracer_, factory, "alpha").RegisterClusterBroadcast("dbConfigUpdated", "policies");
+                samplers["beta"].Execute(true, null, out state);
+                samplers["beta"].Execute(true, null, out state);
+                Assert.Equal(new object[] { "dbConfigUpdated", "policies" }, received["beta"].Made.Skip(1).Single().Args);
             }
         }
 

@@ -126,13 +126,27 @@ namespace Caltavex.Backend.Server.Cluster
 				{
 					if (serverNode_ != broadcast.SourceNode) // don't broadcast my own messages
 					{
-						Object message = GetObjectFromByteArray_(broadcast.Argument);
-						bool ret = messageBroadcaster_.BroadcastMessage(broadcast.Message, message);
-						allBroadcasted &= ret;
-						if (!ret)
+						Object message = null;
+						bool readable = true;
+						try
 						{
-							tracer_.Warning("ClusterBroadcastSamplerTask - Failed sending message '{0}'", 
-								broadcast.Message);
+							message = GetObjectFromByteArray_(broadcast.Argument);
+						}
+						catch (Exception exc)
+						{
+							readable = false;
+							tracer_.Error(exc, "ClusterBroadcastSamplerTask - Failed reading argument of message '" + 
+								broadcast.Message + "'");
+						}
+						if (readable)
+						{
+							bool ret = messageBroadcaster_.BroadcastMessage(broadcast.Message, message);
+							allBroadcasted &= ret;
+							if (!ret)
+							{
+								tracer_.Warning("ClusterBroadcastSamplerTask - Failed sending message '{0}'", 
+									broadcast.Message);
+							}
 						}
 					}
 					if (allBroadcasted)
