@@ -32,6 +32,7 @@ namespace Caltavex.Tests.Server
                 db.ExecuteNonQuery("UPDATE clusternodes SET Timestamp = NOW() - INTERVAL 1 HOUR WHERE ServerName = 'beta'");
                 factory.ReleaseDBManager(db);
                 Assert.Single(nodes.GetActiveNodes());
+                Assert.False(nodes.IsNodeActive("beta"));
                 Assert.Equal(1, nodes.DeleteInactiveNodes());
                 Assert.Equal(7UL, nodes.GetMinimumBroadcastID());
                 Assert.False(nodes.IsNodeActive("beta"));

@@ -157,11 +157,12 @@ namespace Caltavex.Backend.Server.Cluster
 
             // create query expression
             ISelect selectNode = clusterNodesBuilder.Select(this._allGetColumns, this._fromNodes,
-               this._GetServerNamePredicate(serverName, clusterNodesDbManager));
+               clusterNodesBuilder.BinaryPred(BinOperators.And,
+               this._GetServerNamePredicate(serverName, clusterNodesDbManager),
+               this._GetActivePredicate(clusterNodesDbManager)));
 
             DataTable dataRecords = clusterNodesDbManager.Select(selectNode);
-            // A missing row and an inactive row are not told apart here. The check only asks
-            // whether a row with this server name exists. It ignores how old its timestamp is.
+            // A missing row and an inactive row are not told apart here. Both return false.
             if (dataRecords.Rows.Count == 0)
             {
                return false;
@@ -299,6 +300,8 @@ namespace Caltavex.Backend.Server.Cluster
          ISelect selectNodes = clusterNodesBuilder.Select(this._allGetColumns, this._fromNodes,
             null);
 
+         try
+         {
          DataTable dataRecords = clusterNodesDbManager.Select(selectNodes);
          // The array length matches the row count, so an empty table gives an empty array, not
          // null.
@@ -325,8 +328,6 @@ namespace Caltavex.Backend.Server.Cluster
                node);
          }
 
-         try
-         {
             // The manager is released only after every row has been converted.
             return retVal;
          }
@@ -410,6 +411,8 @@ namespace Caltavex.Backend.Server.Cluster
             this._fromNodes, this._GetActivePredicate(inactiveMinutes,
                                                       clusterNodesDbManager), null, null, null);
 
+         try
+         {
          DataTable dataRecords = clusterNodesDbManager.Select(selectNodes);
          ClusterNode[] retVal = new ClusterNode[dataRecords.Rows.Count];
          for (int i = 0; i < dataRecords.Rows.Count; i++)
@@ -433,8 +436,6 @@ namespace Caltavex.Backend.Server.Cluster
                node);
          }
 
-         try
-         {
             return retVal;
          }
          finally
@@ -622,10 +623,10 @@ namespace Caltavex.Backend.Server.Cluster
 
          // Inserting a server name that already exists depends on the table's constraints. If the
          // insert succeeds, GetNodeData returns only the first matching row.
-         clusterNodesDbManager.Insert(insertToNodes);
-
          try
          {
+            clusterNodesDbManager.Insert(insertToNodes);
+
             // GetNodeData acquires its own manager, so two managers from the factory are held at
             // once during this call.
             return this.GetNodeData(serverName);
