@@ -136,7 +136,14 @@ namespace Caltavex.Backend.Server.DB
                 this.tracer_.Error(e, "Faild to get external lock");
                 // Clears the field before rethrowing so that HasExternalnLock stays false and
                 // later calls take the internal lock again.
-                this.externalLockDBManager_.ReleaseLock(LOCK_NAME);
+                try
+                {
+                    this.externalLockDBManager_.ReleaseLock(LOCK_NAME);
+                }
+                catch (Exception releaseException)
+                {
+                    this.tracer_.Error(releaseException, "Failed to release external lock");
+                }
                 this.externalLockDBManager_.Dispose();
                 this.externalLockDBManager_ = null;
                 throw;
