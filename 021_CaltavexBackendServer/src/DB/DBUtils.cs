@@ -208,7 +208,7 @@ namespace Caltavex.Backend.Server.DB
                     // Flushes before appending the line that would reach the limit. For example,
                     // with a limit of 100, a buffer of 90 and a line of 10, the 90 characters are
                     // sent first.
-                    if (buffer.Length + line.Length >= dbMgr.DBInfo.MaxQueryLength)
+                    if (buffer.Length > 0 && buffer.Length + line.Length >= dbMgr.DBInfo.MaxQueryLength)
                     {
                         dbMgr.ExecuteNonQuery(buffer.ToString());
                         buffer = new StringBuilder();
