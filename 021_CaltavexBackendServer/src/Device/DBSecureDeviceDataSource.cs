@@ -283,7 +283,7 @@ namespace Caltavex.Backend.Server.Device
                                                 queryBuilder.ColumnAssignment(DevicesTableColumns.Version.ToString(),
                                                                               device.Version != null ? queryBuilder.Value(device.Version.ToString()) : queryBuilder.Value(dataRow[DevicesTableColumns.Version.ToString()])),
                                                 queryBuilder.ColumnAssignment(DevicesTableColumns.IsUpdated.ToString(),
-                                                                              !device.IsUpdated ? queryBuilder.Value(device.IsUpdated) : queryBuilder.Value(dataRow[DevicesTableColumns.IsUpdated.ToString()])),
+                                                                              device.IsUpdated ? queryBuilder.Value(device.IsUpdated) : queryBuilder.Value(dataRow[DevicesTableColumns.IsUpdated.ToString()])),
                                                 queryBuilder.ColumnAssignment(DevicesTableColumns.LastUsedTime.ToString(),
                                                                               device.LastUsed != null ? queryBuilder.Value(device.LastUsed) : queryBuilder.Value(dataRow[DevicesTableColumns.LastUsedTime.ToString()])),
                                                 queryBuilder.ColumnAssignment(DevicesTableColumns.Status.ToString(),
