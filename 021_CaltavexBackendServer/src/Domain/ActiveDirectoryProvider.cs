@@ -246,9 +246,12 @@ namespace Caltavex.Backend.Server.Domain
             {
                 impersonator_.Impersonate();
 
-                // Search_ is lazy, so the LDAP query runs when the caller enumerates the result,
-                // not inside this try block.
-                return Search_(GROUP_SEARCH_FILTER, GROUP_SEARCH_PROPERTIES, GroupFromResult_);
+                // Search_ is lazy, so the LDAP query runs while the caller enumerates the result,
+                // inside this try block.
+                foreach (DirectoryObject group in Search_(GROUP_SEARCH_FILTER, GROUP_SEARCH_PROPERTIES, GroupFromResult_))
+                {
+                    yield return group;
+                }
             }
             finally
             {
@@ -265,7 +268,10 @@ namespace Caltavex.Backend.Server.Domain
             {
                 impersonator_.Impersonate();
             
-                return Search_(USER_SEARCH_FILTER, USER_SEARCH_PROPERTIES, UserFromResult_);
+                foreach (DirectoryObject user in Search_(USER_SEARCH_FILTER, USER_SEARCH_PROPERTIES, UserFromResult_))
+                {
+                    yield return user;
+                }
             }
             finally
             {
@@ -282,7 +288,10 @@ namespace Caltavex.Backend.Server.Domain
             {
                 impersonator_.Impersonate();
 
-                return Search_(COMPUTER_SEARCH_FILTER, COMPUTER_SEARCH_PROPERTIES, ComputerFromResult_);
+                foreach (DirectoryObject computer in Search_(COMPUTER_SEARCH_FILTER, COMPUTER_SEARCH_PROPERTIES, ComputerFromResult_))
+                {
+                    yield return computer;
+                }
             }
             finally
             {
@@ -704,6 +713,7 @@ namespace Caltavex.Backend.Server.Domain
 
             string prefix = showEntireForest_ ? "GC://" : "LDAP://";
             string basePath;
+            string rootSuffix = string.Empty;
 
             // If a specific domain controller is configured, use it instead the default one
             if (!string.IsNullOrEmpty(configuredDCHostName_))
@@ -771,6 +781,7 @@ namespace Caltavex.Backend.Server.Domain
                 if (incremental_)
                 {
                     basePath = previousDc;
+                    rootSuffix = "/" + namingContext_;
                 }
                 else
                 {
@@ -857,7 +868,7 @@ namespace Caltavex.Backend.Server.Domain
 
             tracer_.Info("Returning prefix={0}, basePath={1}", prefix, basePath);
 
-            return new DirectoryEntry(prefix + basePath);
+            return new DirectoryEntry(prefix + basePath + rootSuffix);
         }
 
         /// <summary>
