@@ -47,6 +47,11 @@ namespace Caltavex.Backend.Server.Domain
 				{
 					_working = true;
 				}
+				else
+				{
+					_tracer.Error("Notification distribution is already running");
+					throw new InvalidOperationException("Notification distribution is already running");
+				}
 			}
 
 			_hosts = hosts;
@@ -175,10 +180,11 @@ namespace Caltavex.Backend.Server.Domain
 			lock(this)
 			{
 				_tracer.Info("Status changed- old status:{0}. new status:{1}", eventArgs.OldState, eventArgs.NewState);
-				if(eventArgs.NewState == TasksHandlerStatus.Stopped || eventArgs.NewState == TasksHandlerStatus.Aborted)
+				if(eventArgs.NewState == TasksHandlerStatus.Done || eventArgs.NewState == TasksHandlerStatus.Stopped || eventArgs.NewState == TasksHandlerStatus.Aborted)
 				{
-					// _working is also reset when the handler stops or aborts by itself, so
-					// IsDistributingNotification turns false without a Complete call.
+					// _working is also reset when the handler is done, stops or aborts by itself, so
+					// IsDistributingNotification turns false and the next distribution can begin
+					// without a Complete call.
 					_working = false;
 				}
 			}
