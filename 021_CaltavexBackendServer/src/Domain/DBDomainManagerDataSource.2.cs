@@ -829,11 +829,11 @@ namespace Caltavex.Backend.Server.Domain
 
         public int UnserveOldClients(ApplicationFeatures feature, int count)
         {
-            // The count most recently active clients are chosen for the feature; all of them are
+            // The count least recently active clients are chosen for the feature; all of them are
             // set to unserved.
             ISelect select = builder_.Select(new IColumnName[] { builder_.ColumnName("PK") },
                 new[] { builder_.FromClause(Tables.computers.ToString()) }, WhereServedWithFeature_(feature),
-                    new[] { builder_.OrderBy(builder_.ColumnName("LastActivityTime"), SortTypes.Descending) }, null, count);
+                    new[] { builder_.OrderBy(builder_.ColumnName("LastActivityTime"), SortTypes.Ascending) }, null, count);
 
             using (DbManagerProvider_ prov = GetDbManagerProvider_())
             {
