@@ -298,10 +298,9 @@ namespace Caltavex.Backend.Server.Domain
             }
             else
             {
-                // The array is sized one slot larger than the number of matched rows, so its last
-                // element is left at 0; with 3 matching containers the caller gets 4 entries, the
-                // final one 0. An empty match yields a zero-length array instead.
-                paths = new uint[domainInfoTable.Rows.Count + 1];
+                // The array is sized to the number of matched rows, one PK per matching
+                // container. An empty match yields a zero-length array instead.
+                paths = new uint[domainInfoTable.Rows.Count];
 
                 int index = 0;
                 foreach (DataRow row in domainInfoTable.Rows)
