@@ -45,11 +45,11 @@ namespace Caltavex.Backend.Server.Domain
 				// Now add served / unserved / both part of the predicate.
 				if (served)
 				{
-					where = builder_.BinaryPred (BinOperators.AND, where, WhereServed_ (true));
+					where = builder_.BinaryPred (blocked ? BinOperators.OR : BinOperators.AND, where, WhereServed_ (true));
 				}
 				else if (unserved)
 				{
-					where = builder_.BinaryPred (BinOperators.AND, where, WhereServed_ (false));
+					where = builder_.BinaryPred (blocked ? BinOperators.OR : BinOperators.AND, where, WhereServed_ (false));
 				}
 			}	
 			return where;
