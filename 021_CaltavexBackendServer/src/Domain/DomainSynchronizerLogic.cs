@@ -132,6 +132,7 @@ namespace Caltavex.Backend.Server.Domain
             IDirectoryProvider directoryProvider = DirectoryProviderFactory.Provider;
             bool changesDetected = false;
             bool directoryProviderSyncStarted = false;
+            bool syncPassCompleted = false;
 
             ILock syncLock = null;
             SyncDetails syncDetails = new SyncDetails();
@@ -199,8 +200,13 @@ namespace Caltavex.Backend.Server.Domain
                     //This part will sleep a moment before retrying
                     XmlUtils.SetAttributeValue(config_, ConfigurationKeys.FAILED_INCREMENTAL_ATTEMPTS, failedIncrementalAttempts.ToString(), false);
                     tracer_.Info("Sleeping " + timeBetweenRetriesInMinutes_ + " minutes before retrying incremental synchronization. Retry #" + failedIncrementalAttempts);
-                    // Blocks the calling thread for the whole delay. The lock is released only
-                    // when the recursive call starts, so it stays held while this thread sleeps.
+                    // Blocks the calling thread for the whole delay. The lock is released before
+                    // sleeping, so other lock users are not blocked during the delay.
+                    if (syncLock != null)
+                    {
+                        syncLock.Dispose();
+                        syncLock = null;
+                    }
                     System.Threading.Thread.Sleep(timeBetweenRetriesInMinutes_ * MILLISECONDS_IN_MINUTE);
 
                     // The retry gets the same arguments; only the stored failure count has
@@ -373,6 +379,7 @@ namespace Caltavex.Backend.Server.Domain
                 {
                     dataSource_.CleanDeadObjects(syncLock, keepDeadObjectsTypes_, doNotArchiveDeleted_);
                 }
+                syncPassCompleted = true;
             }
             catch (Exception e)
             {
@@ -396,7 +403,7 @@ namespace Caltavex.Backend.Server.Domain
                 {
                     // Passes the config only on success, so the provider does not keep sync state
                     // from a pass that failed.
-                    directoryProvider.EndSynchronization(hadExceptions == null ? config_ : null);
+                    directoryProvider.EndSynchronization(hadExceptions == null && syncPassCompleted ? config_ : null);
                     tracer_.Info("Synchronization complete after {0}, Changes Detected: {1}", (DateTime.Now - dtNow).ToString(), changesDetected.ToString());
                     // Listeners are told only when BeginSynchronization succeeded; a pass that
                     // failed before then fires no event.
