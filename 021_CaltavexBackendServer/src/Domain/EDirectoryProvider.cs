@@ -171,9 +171,10 @@ namespace Caltavex.Backend.Server.Domain
 			try
 			{
 				impersonator_.Impersonate();
-				// Search_ is lazy, so the finally block below disposes the impersonator before any
-				// result is read; the actual search runs later, when the caller enumerates.
-				return Search_(GROUP_SEARCH_FILTER, GROUP_SEARCH_PROPERTIES, GroupFromResult_);
+				// Search_ is lazy, so results are yielded here to keep the impersonation in place
+				// while the caller enumerates; the finally block runs once enumeration ends.
+				foreach (DirectoryObject group in Search_(GROUP_SEARCH_FILTER, GROUP_SEARCH_PROPERTIES, GroupFromResult_))
+					yield return group;
 			}
 			finally
 			{
@@ -189,7 +190,8 @@ namespace Caltavex.Backend.Server.Domain
 			try
 			{
 				impersonator_.Impersonate();
-				return Search_(USER_SEARCH_FILTER, USER_SEARCH_PROPERTIES, UserFromResult_);
+				foreach (DirectoryObject user in Search_(USER_SEARCH_FILTER, USER_SEARCH_PROPERTIES, UserFromResult_))
+					yield return user;
 			}
 			finally
 			{
@@ -205,7 +207,8 @@ namespace Caltavex.Backend.Server.Domain
 			try
 			{
 				impersonator_.Impersonate();
-				return Search_(COMPUTER_SEARCH_FILTER, COMPUTER_SEARCH_PROPERTIES, ComputerFromResult_);
+				foreach (DirectoryObject computer in Search_(COMPUTER_SEARCH_FILTER, COMPUTER_SEARCH_PROPERTIES, ComputerFromResult_))
+					yield return computer;
 			}
 			finally
 			{
