@@ -114,7 +114,8 @@ namespace Caltavex.Backend.Server.Events.Actions
             {
                 // The priority is facility*8+level. For example, User (1) with Warning (4) gives
                 // 12, and the datagram begins "<12>".
-                var msg = string.Format("<{0}>{1}", (int)facility_ * 8 + (int)level_, message);
+                var facilityCode = facility_ >= Facility.Local0 ? (int)facility_ + 6 : (int)facility_;
+                var msg = string.Format("<{0}>{1}", facilityCode * 8 + (int)level_, message);
                 // The text is sent as UTF-8 with no byte order mark, and nothing is added after
                 // the message.
                 var msgByteItems = Encoding.UTF8.GetBytes(msg);
@@ -181,7 +182,8 @@ namespace Caltavex.Backend.Server.Events.Actions
         }
 
         /// <summary>
-        /// The numeric value of each member is multiplied by 8 in the priority. Changing a value
+        /// The numeric value of each member is multiplied by 8 in the priority; Local0 to Local7 are
+        /// first shifted to the standard codes 16 to 23. Changing a value
         /// changes the prefix sent on the wire.
         /// </summary>
         public enum Facility
