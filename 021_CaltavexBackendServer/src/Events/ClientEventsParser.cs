@@ -417,7 +417,7 @@ namespace Caltavex.Backend.Server.Events
                 offset += EntryPayloadSizeComponentSizeInBytes_;
             }
 
-            if (eventsData.Length - offset < payloadSize)
+            if (payloadSize < 0 || eventsData.Length - offset < payloadSize)
                 throw new DataTruncatedException(offset, entryIndex, entryType);
             {
                 payloadOffset = offset;
