@@ -176,7 +176,7 @@ namespace Caltavex.Backend.Server.Events
 					foreach (DataSourceColumn column in columns)
 					{
 						// don't add columns which are specified in the configuration many times
-						if (!columnsNames.Contains(column.Name))
+						if (!_columnToIndex[dataSource.Type].ContainsKey(column.Name))
 						{
 							_columnToIndex[dataSource.Type][column.Name] = columnsCount;
 							columnsNames.Add(queryBuilder.ColumnName(column.Name));
