@@ -100,8 +100,11 @@ namespace Caltavex.Backend.Server.Events
                 }
 
 				// Updates the client if not uninstalled
-                clientManager_.UpdateClient(commonInfo);
-                tracer_.Info(string.Format("Domain manager updated. Client ID- {0}.", commonInfo.ClientId));
+                if (!uninstallReceived)
+                {
+                    clientManager_.UpdateClient(commonInfo);
+                    tracer_.Info(string.Format("Domain manager updated. Client ID- {0}.", commonInfo.ClientId));
+                }
             }
             catch (Exception exception)
             {
