@@ -79,12 +79,13 @@ namespace Caltavex.Backend.Server.Events.DomainUpdaterPlugins
 
                 case Event.Ids.IHDEStartEncryption:
                     {
-                        clientInfo["EncryptionStatus"] = (int)EncryptionStatus.Completed;
+                        clientInfo["EncryptionStatus"] = (int)EncryptionStatus.InProgress;
 
-                        // Update progress to 100 percent, since it was not updated yet
-                        clientInfo["EncryptionProgress"] = "100";
+                        // Update progress to 1 percent, it will be updated in the next HDE status notification
+                        clientInfo["EncryptionProgress"] = "1";
 
-                        clientInfo["EncryptionCompletedOn"] = evtGMTTime;
+                        clientInfo["EncryptionStartedOn"] = evtGMTTime;
+                        clientInfo["EncryptionCompletedOn"] = null;
 
                         break;
                     }
