@@ -152,6 +152,7 @@ namespace Caltavex.Backend.Server.Events
 						tracer_.Warning(ex);
 						return true;
 					}
+					throw;
 				}
 
 				if (previousSequenceNumber != newLastSequenceNumber)
