@@ -26,7 +26,7 @@ namespace Caltavex.Backend.Server.Events {
     public class EventSinkDataTunnelWebServer : BaseDataTunnelHttpServer {               
         private const string APP_CONFIG_KEY = "EventSinkDataTunnel_IConfiguration";
         private static readonly object LOCK = new object();
-        private static IConfiguration config_ = null;
+        private static volatile IConfiguration config_ = null;
         private static Tracer tracer_ = null;
 
         //
@@ -154,6 +154,7 @@ namespace Caltavex.Backend.Server.Events {
                     return;
                 }
 
+                IConfiguration config = null;
                 try {
                     TracerFactory.Configure(ManagementServerConstants.ServerConfigurationFile, true);                    
                     // Context set here as well, because initialization can run before
@@ -161,17 +162,18 @@ namespace Caltavex.Backend.Server.Events {
                     TracerFactory.ThreadContext["WebService"] = typeof(EventSinkDataTunnelWebServer).Name;
                     
                     // Read config file
-                    config_ = WebServiceUtils.GetConfigurationFromAppSettings(APP_CONFIG_KEY);
+                    config = WebServiceUtils.GetConfigurationFromAppSettings(APP_CONFIG_KEY);
 
                     // Inititalize static members
-                    config_.AcquireReadLock();
+                    config.AcquireReadLock();
                     try {
-                        tracer_ = (Tracer)config_["tracer"];
+                        tracer_ = (Tracer)config["tracer"];
                     }
                     finally {
-                        config_.ReleaseReadLock();
+                        config.ReleaseReadLock();
                     }
                     tracer_.Info("Successfully initialized Definition Dispatcher Data Tunnnel Web Server");                    
+                    config_ = config;
                 }
                 catch (Exception e) {
                     // tracer_ is null if the failure came before it was read from config, so
@@ -179,11 +181,10 @@ namespace Caltavex.Backend.Server.Events {
                     if (tracer_ != null) {
                         tracer_.Fatal(e, "Failed to initialize Definition Dispatcher Data Tunnnel Web Server");
                     }
-                    // Resets config_ to null so a later call retries the whole initialization
+                    // config_ stays null so a later call retries the whole initialization
                     // instead of finding a half-built state.
-                    if (config_ != null) {
-                        config_.Dispose();
-                        config_ = null;
+                    if (config != null) {
+                        config.Dispose();
                     }
                     throw;
                 }
@@ -327,9 +328,9 @@ namespace Caltavex.Backend.Server.Events {
             builder.AppendLine();
             builder.AppendFormat("ClientId: {0}", dictionary["[ClientId]"]);
             builder.AppendLine();
-            // The indexer throws KeyNotFoundException when "[ClientToken]" is absent; a null check
-            // alone does not cover that case.
-            builder.AppendFormat("Client token: {0}", dictionary["[ClientToken]"] != null ? "(hidden)" : "(none)");
+            // The indexer throws KeyNotFoundException when "[ClientToken]" is absent, so the key
+            // is checked before the value.
+            builder.AppendFormat("Client token: {0}", dictionary.ContainsKey("[ClientToken]") && dictionary["[ClientToken]"] != null ? "(hidden)" : "(none)");
 
             foreach (KeyValuePair<string, object> pair in dictionary) {
                 if (!pair.Key.Equals("[ClientToken]") && !pair.Key.Equals("[ClientId]")
