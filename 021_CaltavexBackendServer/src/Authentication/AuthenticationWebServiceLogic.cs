@@ -51,7 +51,7 @@ namespace Caltavex.Backend.Server.Authentication
 		//
 
 		private static Tracer			tracer_ = null;
-		private static IConfiguration	config_ = null;
+		private static volatile IConfiguration	config_ = null;
 
 		//
 		// data members
@@ -75,6 +75,7 @@ namespace Caltavex.Backend.Server.Authentication
 
 			lock (lock_)
 			{
+				IConfiguration config = null;
 				try
 				{
 					//
@@ -90,21 +91,21 @@ namespace Caltavex.Backend.Server.Authentication
 
 					TracerFactory.Configure(ManagementServerConstants.ServerConfigurationFile, true);
 
-					config_ = WebServiceUtils.GetConfigurationFromAppSettings(AppSettingsConfigurationKey_);
+					config = WebServiceUtils.GetConfigurationFromAppSettings(AppSettingsConfigurationKey_);
 
-					tracer_ = (Tracer)config_[ConfigItems.Tracer];
-					authenticationMng_ = (IAuthenticationManager)config_[ConfigItems.AuthenticationManager];
-					nameTransformer_ = (RegexSearchReplace)config_[ConfigItems.MachineNameTransformer];
+					tracer_ = (Tracer)config[ConfigItems.Tracer];
+					authenticationMng_ = (IAuthenticationManager)config[ConfigItems.AuthenticationManager];
+					nameTransformer_ = (RegexSearchReplace)config[ConfigItems.MachineNameTransformer];
+					config_ = config;
 				}
 				catch (Exception ex)
 				{
 					if (tracer_ != null)
 						tracer_.Fatal(ex, "Failed to initialize AuthenticationWebServiceLogic");
 
-					if (config_ != null)
+					if (config != null)
 					{
-						((IDisposable)config_).Dispose();
-						config_ = null;
+						((IDisposable)config).Dispose();
 					}
 
 					throw;

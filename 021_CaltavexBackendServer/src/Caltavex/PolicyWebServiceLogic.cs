@@ -49,7 +49,7 @@ namespace Caltavex
 		private static readonly object lock_ = new object();
 		
 		private static Tracer tracer_;
-		private static IConfiguration config_;
+		private static volatile IConfiguration config_;
 		private static IAgentActivator agentActivator_;
 		private static RegexSearchReplace nameTransformer_;
 		private static IDomainManagerDataSource domainManagerDataSource_;
@@ -318,6 +318,7 @@ namespace Caltavex
 			/* Second, more sturdy check, with locking, to see if there's work left to do, and what it is */
 			lock (lock_)
 			{
+				IConfiguration config = null;
 				try
 				{
 					if (config_ != null)
@@ -327,16 +328,17 @@ namespace Caltavex
 
 					/* Now load config to fetch Reporting */
 					TracerFactory.Configure(Admin.App.ServerConstants.ManagementServerConstants.ServerConfigurationFile, true);
-					config_ = WebServiceUtils.GetConfigurationFromAppSettings(APP_SETTINGS_CONFIG_KEY);
-					tracer_ = (Tracer)config_[ConfigItems.Tracer];
-					agentActivator_ = (IAgentActivator)config_[ConfigItems.AgentActivator];
-					nameTransformer_ = (RegexSearchReplace)config_[ConfigItems.MachineNameTransformer];
-					domainManagerDataSource_ = (IDomainManagerDataSource)config_[ConfigItems.DomainManagerDataSource];
+					config = WebServiceUtils.GetConfigurationFromAppSettings(APP_SETTINGS_CONFIG_KEY);
+					tracer_ = (Tracer)config[ConfigItems.Tracer];
+					agentActivator_ = (IAgentActivator)config[ConfigItems.AgentActivator];
+					nameTransformer_ = (RegexSearchReplace)config[ConfigItems.MachineNameTransformer];
+					domainManagerDataSource_ = (IDomainManagerDataSource)config[ConfigItems.DomainManagerDataSource];
 
-					PolicyRequestHandler.UpdateConfiguration(config_, 
+					PolicyRequestHandler.UpdateConfiguration(config, 
 						tracer_.CloneForSubComponent(typeof(PolicyRequestHandler)));
 
 					tracer_.Info("Successfully initialized PolicyWebServiceLogic");
+					config_ = config;
 				}
         catch (Exception error)
         {
@@ -345,10 +347,9 @@ namespace Caltavex
 					  tracer_.Fatal(error, "Failed to initialize PolicyWebServiceLogic");
 					}
 
-					if (config_ != null)
+					if (config != null)
 					{
-						config_.Dispose();
-						config_ = null;
+						config.Dispose();
 					}
 
 					throw;

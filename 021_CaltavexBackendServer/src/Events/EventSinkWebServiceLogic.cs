@@ -44,7 +44,7 @@ namespace Caltavex.Backend.Server.Events
 
 		private static readonly object lock_ = new object();
 				
-		private static IConfiguration configuration_;
+		private static volatile IConfiguration configuration_;
 		private static Tracer tracer_;
 		private static RSACryptoServiceProviderPool rsaPool_;
 		private static RegexSearchReplace nameTransformer_;
@@ -66,6 +66,7 @@ namespace Caltavex.Backend.Server.Events
 				if (configuration_ != null)
 					return;
 
+				IConfiguration configuration = null;
 				try
 				{
 					// Tracing is configured before the configuration is read, so failures while
@@ -74,27 +75,29 @@ namespace Caltavex.Backend.Server.Events
 						ManagementServerConstants.ServerConfigurationFile,
 						true);
 
-					configuration_ = WebServiceUtils.GetConfigurationFromAppSettings(AppSettingsConfigurationKey);
-					tracer_ = (Tracer)configuration_[ConfigItems.Tracer];
-					nameTransformer_ = (RegexSearchReplace)configuration_[ConfigItems.MachineNameTransformer];
+					configuration = WebServiceUtils.GetConfigurationFromAppSettings(AppSettingsConfigurationKey);
+					tracer_ = (Tracer)configuration[ConfigItems.Tracer];
+					nameTransformer_ = (RegexSearchReplace)configuration[ConfigItems.MachineNameTransformer];
 
 					tracer_.Info("EventSinkWebServiceLogic initialized");
 
-					// The pool is built last. If anything above throws, the catch disposes and
-					// clears configuration_, so the next constructor call retries the whole setup
-					// instead of seeing a half-initialized state.
+					// The pool is built last and configuration_ is set only after it. If anything
+					// above throws, the catch disposes the configuration and configuration_ stays
+					// null, so the next constructor call retries the whole setup instead of seeing
+					// a half-initialized state.
 					rsaPool_ = CryptoUtils.GetClientEventsRsaCryptoProviderPool(
 						MAX_RSA_PROVIDER_POOL_SIZE_,
-						(string)configuration_[ConfigItems.ClientEventsDecryptorKey]);
+						(string)configuration[ConfigItems.ClientEventsDecryptorKey]);
+					configuration_ = configuration;
 				}
 				catch
 				{
-					// configuration_ doubles as the "initialized" flag, so it must be cleared on
+					// configuration_ doubles as the "initialized" flag, so it must stay null on
 					// failure. tracer_ and nameTransformer_ may keep stale values until the next
 					// successful run overwrites them.
-					if (configuration_ != null)
+					if (configuration != null)
 					{
-						configuration_.Dispose();
+						configuration.Dispose();
 						configuration_ = null;
 					}
 

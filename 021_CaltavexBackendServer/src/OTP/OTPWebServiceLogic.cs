@@ -18,7 +18,7 @@ namespace Caltavex.Backend.Server.OTP {
       #region Singleton implementation
 
       private static object lock_ = new object();
-      private static IConfiguration configuration_ = null;
+      private static volatile IConfiguration configuration_ = null;
 
       private static Tracer tracer_ = null;
       private static RegexSearchReplace nameTransformer_ = null;
@@ -34,17 +34,18 @@ namespace Caltavex.Backend.Server.OTP {
                return;
             }
 
+            IConfiguration configuration = null;
             try {
                TracerFactory.Configure(ManagementServerConstants.ServerConfigurationFile, true);
                // Read Configuration object
-               configuration_ = WebServiceUtils.GetConfigurationFromAppSettings(AppSettingsConfigurationKey);
-               tracer_ = ((Tracer)(configuration_[ConfigItems.Tracer]));
-               nameTransformer_ = (RegexSearchReplace)configuration_[ConfigItems.MachineNameTransformer];
+               configuration = WebServiceUtils.GetConfigurationFromAppSettings(AppSettingsConfigurationKey);
+               tracer_ = ((Tracer)(configuration[ConfigItems.Tracer]));
+               nameTransformer_ = (RegexSearchReplace)configuration[ConfigItems.MachineNameTransformer];
                tracer_.Info("OTPWebServiceLogic initialized");
+               configuration_ = configuration;
             } catch {
-               if (null != configuration_) {
-                  configuration_.Dispose();
-                  configuration_ = null;
+               if (null != configuration) {
+                  configuration.Dispose();
                }
                throw;
             }

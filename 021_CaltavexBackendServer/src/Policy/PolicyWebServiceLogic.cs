@@ -66,7 +66,7 @@ namespace Caltavex.Backend.Server.Policy
 
         //General
         private static Tracer tracer_;
-        private static IConfiguration config_;
+        private static volatile IConfiguration config_;
 
         //Global seat limit
         private static IDomainObjectResolver domainObjectResolver_;
@@ -381,20 +381,21 @@ namespace Caltavex.Backend.Server.Policy
                     return;
                 }
 
+                IConfiguration config = null;
                 try
                 {
-                    config_ = WebServiceUtils.GetConfigurationFromAppSettings(APP_SETTINGS_CONFIG_KEY);
+                    config = WebServiceUtils.GetConfigurationFromAppSettings(APP_SETTINGS_CONFIG_KEY);
 
                     //General
-                    tracer_ = (Tracer) config_[ConfigItems.Tracer];
+                    tracer_ = (Tracer) config[ConfigItems.Tracer];
 
                     //Global seat limit
-                    domainObjectResolver_ = (IDomainObjectResolver)config_[ConfigItems.DomainObjectResolver];
-                    agentActivator_ = (IAgentActivator) config_[ConfigItems.AgentActivator];
-                    associationDataSource_ = (IPolicyServerDataSource)config_[ConfigItems.PolicyAssocDataSource];
+                    domainObjectResolver_ = (IDomainObjectResolver)config[ConfigItems.DomainObjectResolver];
+                    agentActivator_ = (IAgentActivator) config[ConfigItems.AgentActivator];
+                    associationDataSource_ = (IPolicyServerDataSource)config[ConfigItems.PolicyAssocDataSource];
 
                     //Machine name transformation
-                    nameTransformer_ = (ISearchReplace)config_[ConfigItems.MachineNameTransformer];
+                    nameTransformer_ = (ISearchReplace)config[ConfigItems.MachineNameTransformer];
 
                     //Policies caching and associations caching
                     idsToPoliciesCache_ = null;
@@ -414,7 +415,7 @@ namespace Caltavex.Backend.Server.Policy
                     }
 
                     //CacheInvalidator configuration
-                    cacheInvalidator_ = (ICacheInvalidator)config_[ConfigItems.CacheInvalidator];
+                    cacheInvalidator_ = (ICacheInvalidator)config[ConfigItems.CacheInvalidator];
                     cacheInvalidator_.InvalidatePolicy += InvalidateCachedPolicy_;
                     cacheInvalidator_.InvalidateAllPolicies += InvalidateAllCachedPolicies_;
                     cacheInvalidator_.InvalidateAllPolicyAssociations += InvalidateAllCachedAssociations_;
@@ -422,7 +423,7 @@ namespace Caltavex.Backend.Server.Policy
                     cacheInvalidator_.InvalidateAllPoliciesByFeature += InvalidateAllPoliciesByFeature_;
 
                     //Policy meta data cache
-                    policyDataSource_ = (IPolicyDataSource)config_[ConfigItems.PolicyDataSource];   //CAUTION: policyDataSource_ has to initialized before the policyMetadataCache_ and PolicyPublishChain_.IPolicyDataSource is used by these members.
+                    policyDataSource_ = (IPolicyDataSource)config[ConfigItems.PolicyDataSource];   //CAUTION: policyDataSource_ has to initialized before the policyMetadataCache_ and PolicyPublishChain_.IPolicyDataSource is used by these members.
                     BuildPolicyMetadataCache_();
 
                     if (policyMetadataCacheInvalidatorThread_ == null)
@@ -439,7 +440,7 @@ namespace Caltavex.Backend.Server.Policy
 
                     //Policy publishing
                     IPublishChainProvider publishChainProvider;
-                    publishChainProvider = (IPublishChainProvider)config_[ConfigItems.PolicyPublishChainProvider];
+                    publishChainProvider = (IPublishChainProvider)config[ConfigItems.PolicyPublishChainProvider];
                     publishChain_ = new PolicyServerPublishChain(tracer_.Clone(typeof(PolicyServerPublishChain).Name), publishChainProvider, policyDataSource_);
 
                     //Policy encoding cache
@@ -447,6 +448,7 @@ namespace Caltavex.Backend.Server.Policy
 
                     //Done
                     tracer_.Info("Successfully initialized PolicyWebServiceLogic");
+                    config_ = config;
                 }
                 catch (Exception e)
                 {
@@ -454,10 +456,9 @@ namespace Caltavex.Backend.Server.Policy
                     {
                         tracer_.Fatal(e, "Failed to initialize PolicyWebServiceLogic");
                     }
-                    if (config_ != null)
+                    if (config != null)
                     {
-                        config_.Dispose();
-                        config_ = null;
+                        config.Dispose();
                     }
                     throw;
                 }

@@ -48,7 +48,7 @@ namespace Caltavex.Backend.Server.Secrets
         /// </summary>
         private delegate void Action();
         private static Tracer tracer_;
-        private static IConfiguration config_;
+        private static volatile IConfiguration config_;
         private static IAuthenticationManager authenticationManager_;
         private static SecretManager secretManager_;
         private static RegexSearchReplace nameTransformer_;
@@ -450,6 +450,7 @@ namespace Caltavex.Backend.Server.Secrets
 
             lock (Lock)
             {
+                IConfiguration config = null;
                 try
                 {
                     // check again inside the lock 
@@ -460,16 +461,17 @@ namespace Caltavex.Backend.Server.Secrets
 
                     // read config file
                     TracerFactory.Configure(ManagementServerConstants.ServerConfigurationFile, true);
-                    // config_ is set before the member references are read; a failure in the lines
-                    // below leaves it non-null, which is why the catch disposes and clears it so
-                    // the next call retries.
-                    config_ = WebServiceUtils.GetConfigurationFromAppSettings(APP_SETTINGS_CONFIG_KEY);
+                    // config_ is set only after the member references are read; a failure in the
+                    // lines below leaves it null, and the catch disposes the configuration, so the
+                    // next call retries.
+                    config = WebServiceUtils.GetConfigurationFromAppSettings(APP_SETTINGS_CONFIG_KEY);
 
                     // get members references
-                    tracer_ = (Tracer)config_[ConfigItems.Tracer];
-                    authenticationManager_ = (IAuthenticationManager)config_[ConfigItems.AuthenticationManager];
-                    nameTransformer_ = (RegexSearchReplace)config_[ConfigItems.MachineNameTransformer];
-                    secretManager_ = (SecretManager)config_[ConfigItems.SecretManager];
+                    tracer_ = (Tracer)config[ConfigItems.Tracer];
+                    authenticationManager_ = (IAuthenticationManager)config[ConfigItems.AuthenticationManager];
+                    nameTransformer_ = (RegexSearchReplace)config[ConfigItems.MachineNameTransformer];
+                    secretManager_ = (SecretManager)config[ConfigItems.SecretManager];
+                    config_ = config;
                 }
                 catch (Exception e)
                 {
@@ -481,10 +483,9 @@ namespace Caltavex.Backend.Server.Secrets
                         tracer_.Fatal(e, "Failed to initialize SecretWebServiceLogic");
                     }
 
-                    if (null != config_)
+                    if (null != config)
                     {
-                        ((IDisposable)config_).Dispose();
-                        config_ = null;
+                        ((IDisposable)config).Dispose();
                     }
                     // Rethrows so the calling wrapper reports Error for this request; the catch
                     // there uses tracer_, which may be null if initialisation failed early.
