@@ -245,6 +245,11 @@ namespace Caltavex.Backend.Server.Events
 						throw;
                     }
 
+                    if (exc is PathTooLongException)
+                    {
+                        throw;
+                    }
+
                     FileShadowInfo fileShadowInfo;
                     // False means some writable repository is still active and not full, so the
                     // normal write is attempted again.
@@ -665,7 +670,7 @@ namespace Caltavex.Backend.Server.Events
 				catch (Exception exc)
 				{
 					SOperationAbortedException opAbortedExc = exc as SOperationAbortedException;
-					if ((opAbortedExc != null) && (opAbortedExc.Error == Errors.ShadowingFileAlreadyExists))
+					if (((opAbortedExc != null) && (opAbortedExc.Error == Errors.ShadowingFileAlreadyExists)) || (exc is PathTooLongException))
 					{
 						throw;
 					}
@@ -737,6 +742,10 @@ namespace Caltavex.Backend.Server.Events
                         throw; // parent needs to handle this
                     }
                     // continue with purge
+                }
+                catch (PathTooLongException)
+                {
+                    throw;
                 }
                 catch
                 {
