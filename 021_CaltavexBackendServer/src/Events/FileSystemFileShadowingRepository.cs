@@ -245,7 +245,7 @@ namespace Caltavex.Backend.Server.Events
 				long fileIndex = DateTime.Now.Ticks;
 
 				string relativePath;
-				string path = ConstructFilePathForWrite_(creationTimeGMT, ref fileName, fileIndex, EncryptionAlgorithms.Null != fileEncryptionData.CryptoAlgorithm, extension, out relativePath);
+				string path = ConstructFilePathForWrite_(creationTimeGMT, ref fileName, fileIndex, EncryptionAlgorithms.Null != fileEncryptionData.CryptoAlgorithm || StreamChanges.Encrypt == (changes & StreamChanges.Encrypt), extension, out relativePath);
 				// This check runs before impersonation, so it is made under the calling account
 				// rather than the repository account.
 				if (File.Exists(path))
