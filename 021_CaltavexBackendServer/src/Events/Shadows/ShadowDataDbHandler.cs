@@ -309,11 +309,12 @@ namespace Caltavex.Backend.Server.Events.Shadows
             if (row.IsNull(DbFieldsNames.Column_EncryptionAlgorithm) ||
                 row.IsNull(DbFieldsNames.Column_CompressionAlgorithm))
             {
-                // This default is 1, not -1, so these rows do not take the unencrypted branch.
-                // Key, IV, DataStart and DataSize keep whatever EncryptionData's constructor gives
-                // them.
-                encryptionData.CryptoAlgorithm = 1;
+                // -1 marks these rows as unencrypted, with no key or IV.
+                // DataStart and DataSize keep whatever EncryptionData's constructor gives them.
+                encryptionData.CryptoAlgorithm = -1;
                 encryptionData.CompressionAlgorithm = CompressionType.NONE;
+                encryptionData.Key = null;
+                encryptionData.IV = null;
             }
             else 
             {
