@@ -386,9 +386,9 @@ namespace Caltavex.Backend.Server.Policy
                     ContextPredicate contextPredicate = predicate as ContextPredicate;
                     if(contextPredicate.ContextParameter == "Channel")
                     {   // Only one value per channel
-                        // Dictionary.Add throws ArgumentException when two rules name the same
-                        // channel id, and only the first value of the predicate is read.
-                        channels.Add(contextPredicate.Values[0].Id, contextPredicate.Values[0].Value);
+                        // When two rules name the same channel id it is kept once, and only the
+                        // first value of the predicate is read.
+                        channels[contextPredicate.Values[0].Id] = contextPredicate.Values[0].Value;
                     }
 	            }
 	        }
