@@ -9,7 +9,7 @@ using Caltavex.Utils;
 namespace Caltavex.Backend.Server.Policy {
 
    public class CompiledDefinitionDeltaInfo : IDisposable {
-      public CompiledDefinitionDeltaInfo(RawBytes revisionsDelta, uint startRevision, uint endRevision) : this(revisionsDelta, startRevision, endRevision, DateTime.Now) {}
+      public CompiledDefinitionDeltaInfo(RawBytes revisionsDelta, uint startRevision, uint endRevision) : this(revisionsDelta, startRevision, endRevision, DateTime.UtcNow) {}
 
       private CompiledDefinitionDeltaInfo(RawBytes revisionsDelta, uint startRevision, uint endRevision, DateTime lastAccess) {
          ArgumentGuard.NotNull(revisionsDelta, "revisionsDelta");
