@@ -131,10 +131,10 @@ namespace Caltavex.Backend.Server.Policy
                     }
                     retVal.Add(zeroDelta.RevisionsDelta);
 
-                    // If client got whole definition and it is up to date than return current revision value
-                    if (zeroDelta.EndRevision == currentRevision)
+                    // If client got whole definition and it is up to date than return the revision the zero delta reaches
+                    if (zeroDelta.EndRevision >= currentRevision)
                     {
-                        return new CompiledDefinitionDeltasCacheValue(retVal, flushDecision, currentRevision);
+                        return new CompiledDefinitionDeltasCacheValue(retVal, flushDecision, zeroDelta.EndRevision);
                     }
 
                     // Old clients come with a "real" revision that is larger than 0
@@ -353,6 +353,7 @@ namespace Caltavex.Backend.Server.Policy
             // The definition may have been deleted from the DB before the cache was loaded.
             if (!defDeltasCache.Valid)
             {
+                defDeltasCache.Dispose();
                 return null;
             }
             foreach (XmlElement deltaElement in deltasNode.ChildNodes)
@@ -375,6 +376,7 @@ namespace Caltavex.Backend.Server.Policy
 #endregion
         public void Dispose()
         {
+            currentRevisionCache_.CacheInvalidated -= new EventHandler(OnCurrentRevisionCacheInvalidated_);
         }
 
         public override string ToString()

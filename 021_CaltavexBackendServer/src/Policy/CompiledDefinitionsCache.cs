@@ -101,20 +101,33 @@ namespace Caltavex.Backend.Server.Policy
             defDeltasCache = new CompiledDefinitionDeltasCache(defId, policyDataSource_, currentRevisionCache_, tempPath_, policySymKey_, tracer_.Clone(typeof(CompiledDefinitionDeltasCache).Name));
             if (!defDeltasCache.Valid)
             {//those conditions can still occur, probably in case of deleting a definition in a specific timing.
+                defDeltasCache.Dispose();
                 tracer_.Error("Definition {0} was found in the cache but was deleted from DB", defId.ToString());
                 throw new SOperationAbortedException(Errors.ERROR_UNKNOWN_POLICY, string.Format("Definition {0} was deleted and cannot be fetched.", defId.ToString()));
             }
+            bool added = false;
             lock (cacheAccessLock_)
             {
                 // Another thread may have added an entry meanwhile; that entry is kept. This call
-                // still answers from its own new instance.
+                // still answers from its own new instance, which is disposed afterwards.
                 if (!deltasCache_.ContainsKey(defId))
                 {
                     deltasCache_.Add(defId, defDeltasCache);
+                    added = true;
                 }
             }
             
-            return defDeltasCache.GetDeltas(startRevision);
+            try
+            {
+                return defDeltasCache.GetDeltas(startRevision);
+            }
+            finally
+            {
+                if (!added)
+                {
+                    defDeltasCache.Dispose();
+                }
+            }
         }
 
         public void Dispose()
