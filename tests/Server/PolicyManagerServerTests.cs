@@ -152,6 +152,22 @@ namespace Caltavex.Tests.Server
             }
         }
 
+        [Fact]
+        public void DefinitionModificationsSinceAHeldRevisionAreTheLaterOnes()
+        {
+            using (InstalledServerDB db = new InstalledServerDB())
+            {
+                IPolicyManager manager = Manager_(db, "<exportImportPlugIns/>");
+                // File name tags, one committed after the other.
+                manager.CommitItemTree(manager.GetDefMetadata(ReservedDefinitions.TagPredicate).GenerateDefItem("first", string.Empty, string.Empty), true, true);
+                uint held = manager.GetDefMetadata(ReservedDefinitions.TagPredicate).Revision;
+                manager.CommitItemTree(manager.GetDefMetadata(ReservedDefinitions.TagPredicate).GenerateDefItem("second", string.Empty, string.Empty), true, true);
+                // A client that holds the first tag's revision gets the second tag alone.
+                PolicyDefinition since = manager.GetDefModifications(ReservedDefinitions.TagPredicate, held, null);
+                Assert.Equal("second", Assert.Single(since.ModificationsDescriptor.AddedItems).Value);
+            }
+        }
+
         /// <summary>
         /// A new data protection policy with the rule, exported, then imported again over its name
         /// (the user overwrites it; the clashing items take the dialog's default).

@@ -254,7 +254,7 @@ namespace Caltavex.Backend.Server.Policy
 
 					IBinaryPred revPred = null;
 					// A zero fromRevision means the client holds nothing yet, so only items not
-					// marked removed are fetched; any later revision instead selects rows below
+					// marked removed are fetched; any later revision instead selects rows above
 					// fromRevision.
 					if (fromRevision == 0)
 					{
@@ -263,8 +263,8 @@ namespace Caltavex.Backend.Server.Policy
 					else
 					{
 						revPred = bb.BinaryPred(BinOperators.LESS,
-											 bb.ColumnName(PoliciesTablesColumns.Revision.ToString()),
-											 bb.Value(fromRevision));
+											 bb.Value(fromRevision),
+											 bb.ColumnName(PoliciesTablesColumns.Revision.ToString()));
 					}
 					IPredicate whereAll = PredicateUtils.CombinePredicates(bb, GetDefinitionIdsPred_(bb, normalizedDefId, null,
 																			   true), revPred, BinOperators.AND);
