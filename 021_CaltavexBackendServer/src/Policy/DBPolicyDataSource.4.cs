@@ -706,16 +706,10 @@ namespace Caltavex.Backend.Server.Policy
 				tracer_.Error(e, "GetPolicy found but failed to create the policy {0} ({1})",
 					row[PoliciesTablesColumns.Id.ToString()],
 					row[PoliciesTablesColumns.Name.ToString()]);
-				result = Caltavex.Common.Policy.DlpPolicy.CreatePolicy(false,
-					row[PoliciesTablesColumns.Id.ToString()],
-					System.Convert.ToUInt32(row[PoliciesTablesColumns.Revision.ToString()]),
-					System.Convert.ToBoolean(row[PoliciesTablesColumns.BuiltIn.ToString()]));
 
-				// On a read failure this rolls back the caller's transaction and returns a stub
-				// policy with only id, revision and built-in flag; callers that go on using
-				// dbManager afterwards are no longer inside that transaction.
-				policiesDbManager.Rollback();
-				return result;
+				// On a read failure the error is rethrown so the caller's transaction handling
+				// rolls back and no stub policy reaches the caller.
+				throw;
 			}
 
 			if (checkout)
