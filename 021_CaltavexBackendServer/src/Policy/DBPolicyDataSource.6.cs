@@ -418,7 +418,7 @@ namespace Caltavex.Backend.Server.Policy
 					pred = builder.BinaryPred(BinOperators.Equals, builder.UnaryPred(UnOperators.Lower, builder.ColumnName(columnName)), builder.UnaryPred(UnOperators.Lower, builder.Value(value)));
 					break;
 				case CompareModes.ExactNumeric:
-					pred = builder.BinaryPred(BinOperators.GreaterThan, builder.ColumnName(columnName), builder.Value(val));
+					pred = builder.BinaryPred(BinOperators.Equals, builder.ColumnName(columnName), builder.Value(val));
 					break;
 				default:
 					throw new SOperationAbortedException(Errors.IllegalArguments, "Invalid value of CompareModes");
@@ -535,9 +535,14 @@ namespace Caltavex.Backend.Server.Policy
 				defItem.IsDirty = false;
 				string childrenString = Convert.ToString(row[PoliciesTablesColumns.Children.ToString()]);
 
+				if (storeChildren)
+				{
+					defItem.ChildrenString = childrenString;
+				}
+
 				// Unlike FetchAllLastItems_, any failure to attach children here propagates
 				// instead of being collected.
-				toRet.Add(AttachItemChildren_(defItem, childrenString, false, false, dbManager));
+				toRet.Add(AttachItemChildren_(defItem, childrenString, false, storeChildren, dbManager));
 			}
 			return toRet;
 		}
@@ -769,9 +774,9 @@ namespace Caltavex.Backend.Server.Policy
 				Dictionary<object, DataRow> idRows = new Dictionary<object, DataRow>(itemIds.Count);
 				foreach (DataRow row in dt.Rows)
 				{
-					// Ids are boxed as Int32 so rows of the same item share one dictionary key;
+					// Ids are boxed as UInt64 so rows of the same item share one dictionary key;
 					// boxed values compare by value, not by reference.
-					object id = Convert.ToInt32(row[PoliciesTablesColumns.Id.ToString()]);
+					object id = Convert.ToUInt64(row[PoliciesTablesColumns.Id.ToString()]);
 					
 					uint rev = Convert.ToUInt32(row[PoliciesTablesColumns.Revision.ToString()]);
 					
