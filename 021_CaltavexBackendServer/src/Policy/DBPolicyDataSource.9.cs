@@ -727,7 +727,7 @@ namespace Caltavex.Backend.Server.Policy
 			return PredicateUtils.CombinePredicates(
 				builder,
 				GetIdPredicate_(builder, id),
-				GetMaxRevisionPredicate_(builder, from),
+				GetMaxRevisionForIdPredicate_(builder, id, from),
 				BinOperators.AND);
 		}
 
