@@ -168,6 +168,21 @@ namespace Caltavex.Tests.Server
             }
         }
 
+        [Fact]
+        public void AddedAssociationsLinkEveryEntityPastOneAlreadyLinked()
+        {
+            using (IDBManagerFactory factory = ServerDB.Open("DROP TABLE IF EXISTS policyassociations",
+                "CREATE TABLE policyassociations (PolicyId BIGINT, EntityId INT, EntityType INT, EntityName VARCHAR(255))"))
+            {
+                DBPolicyServerDataSource associations = new DBPolicyServerDataSource(new Tracer(new NullTraceWriter()), factory);
+                associations.AddPolicyAssociations(7UL, new uint[] { 1 }, new uint[] { DirectoryObjectTypeValues.User }, new[] { "ann" });
+                // The first user is linked already, so the result is false, yet the second user is linked too.
+                Assert.False(associations.AddPolicyAssociations(7UL, new uint[] { 1, 2 },
+                    new uint[] { DirectoryObjectTypeValues.User, DirectoryObjectTypeValues.User }, new[] { "ann", "bob" }));
+                Assert.Equal(7L, System.Convert.ToInt64(Assert.Single(associations.GetAssociationsOfEntity(2, DirectoryObjectTypeValues.User))));
+            }
+        }
+
         /// <summary>
         /// A new data protection policy with the rule, exported, then imported again over its name
         /// (the user overwrites it; the clashing items take the dialog's default).

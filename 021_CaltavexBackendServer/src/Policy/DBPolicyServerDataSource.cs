@@ -147,11 +147,11 @@ namespace Caltavex.Backend.Server.Policy
                                                                                , entityIds[i]
                                                                                , entityTypes[i]
                                                                                , entityNames[i]);
-                    // Because of the short circuit, once one insert reports false (the link
-                    // already exists), the later inserts never run, so the remaining entities stay
-                    // unlinked. An exception from any insert stops the loop, and the rows inserted
+                    // Every insert runs even after one reports false (the link already exists),
+                    // and the result is false if any of them did. An exception from any insert
+                    // stops the loop, and the rows inserted
                     // before it are kept, since no transaction is opened here.
-                    retVal = retVal && _ExecuteInsert(mgr, insertStmt, entityIds[i], entityTypes[i], policyId);
+                    retVal = _ExecuteInsert(mgr, insertStmt, entityIds[i], entityTypes[i], policyId) && retVal;
                 }
             }
             finally
