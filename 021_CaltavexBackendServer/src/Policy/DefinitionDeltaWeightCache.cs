@@ -44,13 +44,13 @@ namespace Caltavex.Backend.Server.Policy
         public long GetWidestDeltaWeight(uint startRev, out uint endRev)
         {
             endRev = 0;
-            if (!deltaWeights_.ContainsKey(startRev))
+            if (!deltaWeights_.ContainsKey(startRev) || deltaWeights_[startRev].Count == 0)
             {
                 return -1;
             }
 
-            // If startRev exists but every end revision was deleted, endRev stays 0 and the lookup
-            // after this loop throws KeyNotFoundException.
+            // startRev has at least one end revision here, so the lookup after this loop finds
+            // the chosen endRev.
             foreach (uint otherEndRev in deltaWeights_[startRev].Keys)
             {
                 if (otherEndRev > endRev)
