@@ -40,7 +40,7 @@ namespace Caltavex.Backend.Server.Policy
 
         #region Private members
 
-        private static IConfiguration config_;
+        private static volatile IConfiguration config_;
         private static Tracer tracer_;
         
         private static DefinitionsDispatcherWebServiceLogic definitionDispatcherLogic_;
@@ -254,6 +254,7 @@ namespace Caltavex.Backend.Server.Policy
 
             lock (LOCK)
             {
+                IConfiguration config = null;
                 try
                 {
                     if (config_ != null)
@@ -267,29 +268,30 @@ namespace Caltavex.Backend.Server.Policy
 
                     TracerFactory.ThreadContext["WebService"] = typeof(DefinitionsDispatcherDataTunnelWebServer).Name;
 
-                    // config_ is assigned before the logic is built, and the catch below resets
-                    // it, so a failed start is retried on the next init.
-                    config_ = WebServiceUtils.GetConfigurationFromAppSettings(APP_CONFIG_KEY);
-                    config_.AcquireReadLock();
+                    // config_ is assigned only after the logic is built, and the catch below
+                    // disposes the configuration, so a failed start is retried on the next init.
+                    config = WebServiceUtils.GetConfigurationFromAppSettings(APP_CONFIG_KEY);
+                    config.AcquireReadLock();
                     try
                     {
-                        tracer_ = (Tracer)config_["tracer"];
+                        tracer_ = (Tracer)config["tracer"];
 
                         definitionDispatcherLogic_ = new DefinitionsDispatcherWebServiceLogic(
-                            (IPolicyDataSource)config_[InitItems.PolicyDataSource],
-                            (IDefinitionToRevisionDS)config_[InitItems.DefRevsDataSource],
-                            (IDefinitionsCacheInvalidator)config_[InitItems.DefinitionsCacheInvalidator],
-                            (string)config_[InitItems.CachedDefinitionsPath],
-                            Convert.FromBase64String((string)config_[InitItems.PolicySymKey]),
+                            (IPolicyDataSource)config[InitItems.PolicyDataSource],
+                            (IDefinitionToRevisionDS)config[InitItems.DefRevsDataSource],
+                            (IDefinitionsCacheInvalidator)config[InitItems.DefinitionsCacheInvalidator],
+                            (string)config[InitItems.CachedDefinitionsPath],
+                            Convert.FromBase64String((string)config[InitItems.PolicySymKey]),
                             tracer_.Clone("DefinitionsDispatcherWebServiceLogic"));
 
                     }
                     finally
                     {
-                        config_.ReleaseReadLock();
+                        config.ReleaseReadLock();
                     }
 
                     tracer_.Info("Successfully initialized Definition Dispatcher Data Tunnnel Web Server");
+                    config_ = config;
                 }
                 catch (Exception e)
                 {
@@ -300,9 +302,9 @@ namespace Caltavex.Backend.Server.Policy
 
                     // Clearing config_ makes the next call retry initialization instead of
                     // returning early.
-                    if (config_ != null)
+                    if (config != null)
                     {
-                        config_.Dispose();
+                        config.Dispose();
                         config_ = null;
                     }
 
