@@ -322,9 +322,9 @@ namespace Caltavex.Backend.Server.Policy.Legacy
             
             monitoringLevelOnUserAbort_ = (MonitoringLevels)Enum.Parse(typeof(MonitoringLevels), XmlUtils.GetAttributeValue(baseXml.DocumentElement, XmlAttributes.ATTR_MON_LEVEL_ABORT, Convert.ToInt64(MonitoringLevels.None).ToString(), false), true);
 
-            // The policy attribute is requested as required, and it is read without unescaping,
-            // though WriteToXml_ escapes it on the way out.
-            policyName_ = XmlUtils.GetAttributeValue(baseXml.DocumentElement, XmlAttributes.ATTR_POLICY, null, true);
+            // The policy attribute is requested as required, and it is unescaped on the way in,
+            // since WriteToXml_ escapes it on the way out.
+            policyName_ = XmlUtils.XmlDecodeValue(XmlUtils.GetAttributeValue(baseXml.DocumentElement, XmlAttributes.ATTR_POLICY, null, true));
 
             // Weight is optional. When it is missing or empty, weight_ keeps whatever value it
             // already had. A value that is present but not an integer makes Convert.ToInt32 throw.
