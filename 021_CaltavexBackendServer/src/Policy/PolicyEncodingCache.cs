@@ -119,6 +119,8 @@ namespace Caltavex.Backend.Server.Policy
                 {
                     foreach (_PerRequestTypeCache perRequestTypeCache in _cache.Values)
                     {
+                        lock (perRequestTypeCache.PolicyKeyToPolicyCache)
+                        {
                         foreach (_PolicyCache policyCache in perRequestTypeCache.PolicyKeyToPolicyCache.Values)
                         {
                             if (policyCache.SourcePolicies != null && policyCache.SourcePolicies.Contains(policyId))
@@ -128,6 +130,7 @@ namespace Caltavex.Backend.Server.Policy
                                     policyCache.IsValid = false;
                                 }
                             }
+                        }
                         }
                     }
                 }
