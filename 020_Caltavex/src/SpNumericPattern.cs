@@ -97,8 +97,8 @@ namespace Caltavex
                     MatchedItem unifiedCounter;
                     if (!unifiedCounters.TryGetValue(str, out unifiedCounter))
                     {
-                        // Every pattern must be a TokenPatternData whose PublicInfo is empty (read as 0) or converts to an
-                        // int.
+                        // Every pattern must be a TokenPatternData whose PublicInfo is empty (read
+                        // as 0) or converts to an int.
                         unifiedCounter = new MatchedItem(tpd.ItemId, string.IsNullOrEmpty(tpd.PublicInfo) ? 0 : Convert.ToInt32(tpd.PublicInfo), pattern, dataItemId, str, match.Length, new int[0]);
                         unifiedCounters.Add(str, unifiedCounter);
                     }

@@ -98,7 +98,6 @@ namespace Caltavex.Backend.Server.Events
 					if (configuration != null)
 					{
 						configuration.Dispose();
-						configuration_ = null;
 					}
 
 					throw;

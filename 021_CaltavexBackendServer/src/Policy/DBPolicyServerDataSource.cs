@@ -149,8 +149,8 @@ namespace Caltavex.Backend.Server.Policy
                                                                                , entityNames[i]);
                     // Every insert runs even after one reports false (the link already exists),
                     // and the result is false if any of them did. An exception from any insert
-                    // stops the loop, and the rows inserted
-                    // before it are kept, since no transaction is opened here.
+                    // stops the loop, and the rows inserted before it are kept, since no
+                    // transaction is opened here.
                     retVal = _ExecuteInsert(mgr, insertStmt, entityIds[i], entityTypes[i], policyId) && retVal;
                 }
             }

@@ -300,12 +300,11 @@ namespace Caltavex.Backend.Server.Policy
                         tracer_.Fatal(e, "Failed to initialize Definition Dispatcher Data Tunnnel Web Server");
                     }
 
-                    // Clearing config_ makes the next call retry initialization instead of
+                    // config_ stays null, so the next call retries initialization instead of
                     // returning early.
                     if (config != null)
                     {
                         config.Dispose();
-                        config_ = null;
                     }
 
                     throw;

@@ -120,12 +120,19 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl.Repos
             }
             else
             {
-                // This edits the passed group, using the same work mode rules as the Edit menu.
                 var workMode = ApplicationGroupEditor_New.AppGroupEditorWorkMode.EditGroup;
-                if (group.BuiltIn && group.Id.ToString() == 1073741848ul.ToString())
+
+                string groupName = group.Id.ToString();
+                if (group.BuiltIn)
                 {
-                    workMode = ApplicationGroupEditor_New.AppGroupEditorWorkMode.EditUncategorizeApps;
+                    // The built-in group with id 1073741848 opens in EditUncategorizeApps mode.
+                    // Every other group, built-in or not, opens in EditGroup mode.
+                    if (groupName == 1073741848ul.ToString())
+                    {
+                        workMode = ApplicationGroupEditor_New.AppGroupEditorWorkMode.EditUncategorizeApps;
+                    }
                 }
+
                 _EditGroup(workMode, group);
             }
         }
@@ -293,20 +300,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl.Repos
             // Only the first selected group is edited, even when several rows are selected.
             if (_selectedGroups != null && _selectedGroups.Count > 0)
             {
-                var workMode = ApplicationGroupEditor_New.AppGroupEditorWorkMode.EditGroup;
-
-                string groupName = ((ApplicationGroup)_selectedGroups[0]).Id.ToString();
-                if (((ApplicationGroup)_selectedGroups[0]).BuiltIn)
-                {
-                    // The built-in group with id 1073741848 opens in EditUncategorizeApps mode.
-                    // Every other group, built-in or not, opens in EditGroup mode.
-                    if (groupName == 1073741848ul.ToString())
-                    {
-                        workMode = ApplicationGroupEditor_New.AppGroupEditorWorkMode.EditUncategorizeApps;
-                    }
-                }
-
-                _EditGroup(workMode, _selectedGroups[0] as ApplicationGroup);
+                OpenGroup((ApplicationGroup)_selectedGroups[0]);
             }
         }
 
