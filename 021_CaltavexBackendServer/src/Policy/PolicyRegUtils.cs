@@ -116,7 +116,7 @@ namespace Caltavex.Backend.Server.Policy
 		private static 
 		void _WriteRegistryDwordValue(TextWriter tw, string name, int value)
 		{
-			tw.WriteLine("\"{0}\"=dword:{1:X2}", name, value);
+			tw.WriteLine("\"{0}\"=dword:{1:X8}", name, value);
 		}
 
 		private static
