@@ -1207,11 +1207,11 @@ namespace Caltavex.Backend.Server.Policy
                 bool isMediaEncyptionEnabled = Convert.ToBoolean(body[SettingsPolicyProperties.MediaEncryptionProperties.MediaEncryptionMode.ToString()]);
                 body[SettingsPolicyProperties.MediaEncryptionProperties.MediaEncryptionMode.ToString()] = Convert.ToInt32(!isMediaEncyptionEnabled);
             }
-            // The content inspection flag takes the file shadowing cache size value under its own
-            // name.
+            // The file shadowing cache size value is copied under the content inspection cache
+            // size name, the key that the downgrade to version 3 copies back.
             if (body.HasItem("FileShadowingMaxCacheSizeInMB"))
             {
-                body[SettingsPolicyProperties.ContentInspectionBuiltInProperties.ContentInspectionEnabled.ToString()] =
+                body[SettingsPolicyProperties.ContentInspection.MaxCacheSizeInMB.ToString()] =
                     body["FileShadowingMaxCacheSizeInMB"];
             }
         }
@@ -2495,12 +2495,12 @@ namespace Caltavex.Backend.Server.Policy
                 didChange = true;
                 PropertyValue pv = legacyFormatter.GetSecurityPropertyValue(LegacyUIPolicyFormatter.SecurityProperties.PasswordMinLength);
                 SetPropertyValue_(pv, SettingsPolicyProperties.PasswordProperties.PasswordMinLength.ToString(), result);
-                // The min length value is cast as boolean. The cast throws if the formatter
-                // returns another value type.
-                bool allowNumericChars = ((BooleanPropertyValue)pv).Value;
                 
                 pv = legacyFormatter.GetSecurityPropertyValue(LegacyUIPolicyFormatter.SecurityProperties.PasswordMustHaveDigit);
                 SetPropertyValue_(pv, SettingsPolicyProperties.PasswordProperties.PasswordMustHaveDigit.ToString(), result);
+                // The must-have-digit value is cast as boolean. The cast throws if the formatter
+                // returns another value type.
+                bool allowNumericChars = ((BooleanPropertyValue)pv).Value;
 
                 // When that flag is false, the upper case value written is
                 // PasswordMustHaveUpperCase. Otherwise the digit value is written under the upper
