@@ -585,7 +585,7 @@ namespace Caltavex.Backend.Server.Policy.Publishing
 
 						globalPolicyBody[
 							SettingsPolicyProperties.MediaEncryptionProperties.
-							IsAntiVirusScanEnabled.ToString()] = bool.TrueString;
+							IsAntiVirusScanEnabled.ToString()] = bool.FalseString;
 					}
 
 					// The protector body is rebuilt with the formatted security rules first, then
