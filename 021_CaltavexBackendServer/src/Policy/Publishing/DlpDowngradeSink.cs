@@ -878,8 +878,8 @@ namespace Caltavex.Backend.Server.Policy.Publishing
 
         /// <summary>
         /// Each labelled e-mail rule gets a legacy data stamp item, built from the global settings
-        /// sensitivity templates. All stamps share one offline definition, which ends up holding
-        /// only the last stamp item.
+        /// sensitivity templates. All stamps share one offline definition, which holds every
+        /// stamp item.
         /// </summary>
         private static void DowngradeDataStamping_(BasePolicyBody basePolicyBody)
         {
@@ -910,6 +910,7 @@ namespace Caltavex.Backend.Server.Policy.Publishing
                         if (dataStampDef == null)
                         {
                             dataStampDef = CreateDataStempDef_();
+                            dataStampDef.ModificationsDescriptor.Clear();
                         }
 
                         DataStamp stampObj = new DataStamp(dataStampDef, true, stamp);
@@ -923,7 +924,6 @@ namespace Caltavex.Backend.Server.Policy.Publishing
                         dsrDefItem.ChildrenString = DefinitionRelationParsers.GetChildrenString(dsrDefItem.Children);
                         addedRule.Add(dsrDefItem);
 
-                        dataStampDef.ModificationsDescriptor.Clear();
                         dataStampDef.ModificationsDescriptor.AddItem(stampObj.ToDefItem());
                     }
                 }
@@ -1733,8 +1733,8 @@ namespace Caltavex.Backend.Server.Policy.Publishing
                     case PredicateTypes.ComplexPredicate:
                         ComplexPredicate complex = (ComplexPredicate)childPred;
                         List<BasePredicate> newChildren = new List<BasePredicate>();
-                        // The flag accumulates with OR here, but a later tag predicate assigns it
-                        // directly and can clear an earlier true value.
+                        // The flag accumulates with OR, so a later predicate cannot clear an
+                        // earlier true value.
                         unsupportedRuleFound |= RemoveUnsupportedClassifications_(detectedDictionaries, policyType, newChildren, complex);
                         modifiedComplexPreds.Add(UpdateComplexPred_(complex, newChildren));
                         if (!unsupportedRuleFound)
@@ -1746,7 +1746,7 @@ namespace Caltavex.Backend.Server.Policy.Publishing
 
                     case PredicateTypes.TagPredicate:
                         TagPredicate tagPred = (TagPredicate)childPred;
-                        unsupportedRuleFound = !CheckClassificationSupported_(tagPred.Rule.Predicate, detectedDictionaries, policyType);
+                        unsupportedRuleFound |= !CheckClassificationSupported_(tagPred.Rule.Predicate, detectedDictionaries, policyType);
 
                         if (!unsupportedRuleFound)
                         {
