@@ -181,6 +181,8 @@ namespace Caltavex.Backend.Server.Policy.Publishing
 					if (fullDefinitions)
 					{
 						ProcessItems_(def, true);
+						if (!detectedDefs_.ContainsKey(defId))
+							detectedDefs_[defId] = def;
 					}
 					else
 					{
