@@ -384,7 +384,7 @@ namespace Caltavex.Backend.Server.Policy.Publishing
 
             // Files from the previous publish are removed first, so a type that is no longer
             // published leaves no stale file behind.
-            DeleteExistingRegFiles_(config);
+            DeleteExistingRegFiles_(persist);
 
             List<string> publishedFilePaths = new List<string>();
 
@@ -398,15 +398,25 @@ namespace Caltavex.Backend.Server.Policy.Publishing
                 {
                     string fileName = GetFilePath_(master, config, fileKey);
                     PublishPolicy_(master, policy.Value, policy.Key, config, persist, fileName);
-                    // The path is added even when PublishPolicy_ skipped writing because its user
-                    // or machine section is disabled, so the executable can receive paths that
-                    // were not written.
-                    publishedFilePaths.Add(fileName);
+                    // The path is added only when its user or machine section is enabled, so the
+                    // executable receives only paths that were written.
+                    if (IsSectionEnabled_(policy.Key, config))
+                    {
+                        publishedFilePaths.Add(fileName);
+                    }
                 }
             }
 
             // The executable runs once after all files are written, not once per file.
             RunExecutable_(config, master, publishedFilePaths);
+        }
+
+        private static bool IsSectionEnabled_(PolicyTypes type, IConfiguration config)
+        {
+            string name = ((type & PolicyTypes.User) > 0) ?
+                ConfigItems.PublishPolicyRegPublishUserPolicyBoolean :
+                ConfigItems.PublishPolicyRegPublishMachinePolicyBoolean;
+            return config.HasItem(name) && Convert.ToBoolean(config[name]);
         }
 
         /// <summary>
@@ -650,8 +660,8 @@ namespace Caltavex.Backend.Server.Policy.Publishing
             // Deletion is best effort; any failure is traced at Info level and publishing goes on.
             try
             {
-                // The last file paths are read from config by the key names, not from the persist
-                // container where UpdateLastFileKey_ stores them.
+                // The last file paths are read by the key names from the persist container
+                // where UpdateLastFileKey_ stores them.
                 this.fileDeleter_((string)config[LastUserRegFileKey]);
                 this.fileDeleter_((string)config[LastMachineRegFileKey]);
             }
