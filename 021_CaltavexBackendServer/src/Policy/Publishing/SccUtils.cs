@@ -130,10 +130,15 @@ namespace Caltavex.Backend.Server.Policy.Publishing
                 //Publish Initial policy
                 if (policies.ContainsKey(PolicyTypes.Initial))
                 {
-                    // Only Initial and Upgrade policies are written; a Suspend policy in the
-                    // dictionary is ignored by this sink, and the reader then gets null for the
-                    // SuspendPolicy section.
+                    // Initial, Suspend and Upgrade policies are each written when present in the
+                    // dictionary; an absent one gives the reader null for its section.
                     WritePolicySection_(iniWriter, InitialPolicySectionName_, policies[PolicyTypes.Initial]);
+                }
+
+                //Publish Suspend policy
+                if (policies.ContainsKey(PolicyTypes.Suspend))
+                {
+                    WritePolicySection_(iniWriter, SuspendPolicySectionName_, policies[PolicyTypes.Suspend]);
                 }
 
                 //Publish Upgrade policy
