@@ -260,6 +260,20 @@ namespace Caltavex.Tests.Reporting
             });
         }
 
+        /// <summary>A run whose generator fails gives its instance back, so the next run of that instance goes ahead.</summary>
+        [Fact]
+        public void FailedRunFreesItsInstanceForTheNextRun()
+        {
+            Run_((db, manifest, queryId) =>
+            {
+                ReportingManagerServer server = new ReportingManagerServer(db.Tracer, new DBReportDataSource(db.Tracer, db.Factory), manifest, db.Factory, "http://localhost/", () => null);
+                string dirPath;
+                Assert.ThrowsAny<Exception>(() => server.GenerateReport("CustomizablePortLogs", "1", "<filter/>", "USB", null, out dirPath));
+                Assert.Contains("Kingston DataTraveler", Unzip_(server.GenerateReport("CustomizablePortLogs", "1", Filter_(queryId), "USB", null, out dirPath)));
+                server.DisposeReport("1");
+            });
+        }
+
         /// <summary>An SMTP receiver of one message: answers each command and returns the whole dialogue.</summary>
         private static string Receive_(TcpListener listener)
         {

@@ -149,11 +149,10 @@ namespace Caltavex.Backend.Server.Reporting
 			predicate= PredicateUtils.CreateInSetPredicate(_builder,_columnName,predicateValues);
 			if(_scopesValue != null)
 			{
-				// A single scope value is compared against the ScanType column rather than
-				// _scopeColumn.
+				// A single scope value is compared with an equality predicate on _scopeColumn.
 				if(_scopesValue.Count == 1)
 				{
-					scopePredicate = PredicateUtils.CreateEqualsPredicate(_builder,Caltavex.Common.Events.ClientEventsProperties.ScanType.ToString(),_scopesValue[0]);
+					scopePredicate = PredicateUtils.CreateEqualsPredicate(_builder,_scopeColumn,_scopesValue[0]);
 				}
 				else
 				{
@@ -390,6 +389,7 @@ namespace Caltavex.Backend.Server.Reporting
 						htGeneratedReports_.Remove(instanceId);
 					}
 					htGeneratedReports_.Add(instanceId, generator);
+					runningReportInfo = null;
 				}
 				else
 				{
@@ -430,15 +430,20 @@ namespace Caltavex.Backend.Server.Reporting
 			} 
 			catch(Exception e)
 			{
-				// A missing running entry here means CancelReport removed it, and the resulting
+				// If this run's running entry is gone, CancelReport removed it, and the resulting
 				// failure is expected. It is logged as a warning and null is returned instead of
 				// an error.
 				lock(reportLock_)
 				{
-					if(false == htRunningReports_.ContainsKey(instanceId))
+					if(runningReportInfo != null)
 					{
-						tracer_.Warning(e, "The report was canceled");
-						return null;
+						if(htRunningReports_[instanceId] != runningReportInfo)
+						{
+							tracer_.Warning(e, "The report was canceled");
+							return null;
+						}
+						htRunningReports_.Remove(instanceId);
+						runningReportInfo.ReportGenerator.Dispose();
 					}
 
 					tracer_.Error(e, "GenerateReport failed");
