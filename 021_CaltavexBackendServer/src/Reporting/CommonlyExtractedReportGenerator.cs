@@ -349,7 +349,7 @@ namespace Caltavex.Backend.Server.Reporting
                     // a classification row through column 0, which is ClassificationID.
                     dsResults_.Relations.Add("ClassificationNameFromID",
                         dtClassifications_.Columns[0],
-                        dsResults_.Tables[0].Columns["PrimaryClassificationID"]);
+                        dsResults_.Tables[0].Columns["PrimaryClassificationID"], false);
                     // This expression column resolves through the relation by its name
                     // "ClassificationNameFromID", so it must be added after the relation and the
                     // two names must match. A row with no matching classification gets a null
