@@ -594,6 +594,7 @@ namespace Caltavex.Backend.Server.Reporting
 			}
 
 			// Fix the column header to the localized key
+			columnsName_.Clear();
 			int columnIndex = 0;
 			foreach (DataColumn columns in eventResults.Columns)
 			{
