@@ -997,6 +997,7 @@ namespace Caltavex.Backend.Server.Reporting
                 {
                     try
                     {
+                        reportLock = null;
                         reportLock = this.AcquireReportLock(newReport.ID, 600);
                         // The report has an ID and a lock context, so SaveReport takes its update
                         // path on the lock's connection. force is true, and no name conflict is
