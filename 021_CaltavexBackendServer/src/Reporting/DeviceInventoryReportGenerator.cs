@@ -436,7 +436,7 @@ namespace Caltavex.Backend.Server.Reporting
             captionsList.Add(ReportCaptionKeys.SubUsedOn, LocalizationUtils.GetString(resourceManager_, cultureInfo_, Strings.DeviceInventorySubReport_UsedOnCaption));
             captionsList.Add(ReportCaptionKeys.ViewLogs, LocalizationUtils.GetString(resourceManager_, cultureInfo_, Strings.DeviceInventorySubReport_ViewLogsCaption));
             //Additional functionality strings
-            captionsList.Add(ReportCaptionKeys.CopyButton, LocalizationUtils.GetString(resourceManager_, cultureInfo_, Strings.DeviceInventorySubReport_TableWidth));
+            captionsList.Add(ReportCaptionKeys.CopyButton, LocalizationUtils.GetString(resourceManager_, cultureInfo_, Strings.DeviceInventorySubReport_CopyButton));
 
             return captionsList;
         }
