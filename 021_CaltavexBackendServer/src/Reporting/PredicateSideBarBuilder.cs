@@ -1475,7 +1475,7 @@ namespace Caltavex.Backend.Server.Reporting
                         retHtml.Append("<TR>");
                         retHtml.Append("<TD nowrap style='height:16px'>");
                         retHtml.AppendFormat(HTML_STRINGS.SECTION_BODY_RADIO,
-                            sectionID, this.sideBarId_, sectionID, addedSubSection.ID, LocalizationUtils.GetString(resourceManager_, ProtectorReport.ReportTextPrefix + op.DisplayTextKey), HtmlAttributeEncode_(Convert.ToString(op.InputValue)));
+                            sectionID, this.sideBarId_, sectionID, addedSubSection.ID, control, HtmlAttributeEncode_(Convert.ToString(op.InputValue)));
                         retHtml.Append("</TD>");
                         retHtml.Append("</TR>");
                     }
@@ -1507,7 +1507,7 @@ namespace Caltavex.Backend.Server.Reporting
                     retHtml.Append(LocalizationUtils.GetString(resourceManager_, ProtectorReport.ReportTextPrefix + addedSubSection.TextKey) + "&nbsp;:&nbsp;");
 
                     retHtml.AppendFormat(HTML_STRINGS.SECTION_BODY_TEXTBOX,
-                        this.sideBarId_, sectionID, addedSubSection.ID, addedSubSection.ID, HtmlAttributeEncode_(txt));
+                        this.sideBarId_, sectionID, addedSubSection.ID, addedSubSection.ID, HtmlAttributeEncode_(txt), string.Empty);
 
                     retHtml.Append("</TD>");
                     retHtml.Append("</TR>");
