@@ -11,6 +11,7 @@ using Caltavex.Backend.Server.Events;
 using Caltavex.Backend.Server.Policy;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.Common;
+using Caltavex.Common.Authentication;
 using Caltavex.Common.Mail;
 using Caltavex.Common.Queries;
 using Caltavex.Common.Reporting;
@@ -271,6 +272,21 @@ namespace Caltavex.Tests.Reporting
                 Assert.ThrowsAny<Exception>(() => server.GenerateReport("CustomizablePortLogs", "1", "<filter/>", "USB", null, out dirPath));
                 Assert.Contains("Kingston DataTraveler", Unzip_(server.GenerateReport("CustomizablePortLogs", "1", Filter_(queryId), "USB", null, out dirPath)));
                 server.DisposeReport("1");
+            });
+        }
+
+        /// <summary>Merging two computers rewrites the dropped id in a saved report's computers only where it stands whole.</summary>
+        [Fact]
+        public void MergedComputerIdIsReplacedOnlyAsAWholeIdInSavedReports()
+        {
+            Run_((db, manifest, queryId) =>
+            {
+                DBReportDataSource reports = new DBReportDataSource(db.Tracer, db.Factory);
+                ProtectorReport report = ProtectorReport.CreateOfflineReport("<report><metadata generatorId='CustomizablePortLogs' name='Two computers'/></report>");
+                report.Filter = "<filter><common><computers>1,11</computers></common><specific/></filter>";
+                object reportId = reports.InsertReport(report);
+                reports.UpdateInternalId(new UpdateInternalIdContext("1", "2"));
+                Assert.Contains("<computers>2,11</computers>", reports.GetReport(reportId).Filter);
             });
         }
 

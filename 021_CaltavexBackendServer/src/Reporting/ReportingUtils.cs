@@ -7,7 +7,9 @@ using System.IO;
 using System.Net.Mail;
 using System.Reflection;
 using System.Resources;
+using System.Security;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
 using Caltavex.Backend.Console.Reporting;
@@ -285,33 +287,34 @@ namespace Caltavex.Backend.Server.Reporting
                             if (!schedule.SendEmptyEmail && !isEmptyReport)
                             {
                                 tracer.Warning("The report {0} ({1}) was empty and wasn't send due to schedule request", report.ID, report.Name);
-                                return;
-                            }
-
-                            // Mail the exported file
-                            if (schedule.AddLink && schedule.MailingActivated && 
-                                schedule.ArchivingActivated && schedule.ArchiveFormat == schedule.MailFormat)
-                            {
-                                //The emailBody is created from a resource + the exported file path.
-                                emailText = LocalizationUtils.GetString(outterStrings,
-                                    Strings.ScheduledReportLinkEmailText, archiveFile);
-                                
-                                // Clearing archiveFile here drops the attachment, leaving only the
-                                // link in the body.
-                                if (schedule.SendLinkOnly)
-                                {
-                                    archiveFile = string.Empty;
-                                }
                             }
                             else
                             {
-                                //The emailBody is created from a resource + the report Name.
-                                emailText = LocalizationUtils.GetString(outterStrings,
-                                    Strings.ScheduledReportEmailText, report.Name);
-                            }
+                                // Mail the exported file
+                                if (schedule.AddLink && schedule.MailingActivated && 
+                                    schedule.ArchivingActivated && schedule.ArchiveFormat == schedule.MailFormat)
+                                {
+                                    //The emailBody is created from a resource + the exported file path.
+                                    emailText = LocalizationUtils.GetString(outterStrings,
+                                        Strings.ScheduledReportLinkEmailText, archiveFile);
+                                    
+                                    // Clearing archiveFile here drops the attachment, leaving only the
+                                    // link in the body.
+                                    if (schedule.SendLinkOnly)
+                                    {
+                                        archiveFile = string.Empty;
+                                    }
+                                }
+                                else
+                                {
+                                    //The emailBody is created from a resource + the report Name.
+                                    emailText = LocalizationUtils.GetString(outterStrings,
+                                        Strings.ScheduledReportEmailText, report.Name);
+                                }
 
-                            EmailReport_(report, schedule, tracer, emailTimeOut, archiveFile, emailText);
-                            publishMethod |= ReportPublishMethod.Email;
+                                EmailReport_(report, schedule, tracer, emailTimeOut, archiveFile, emailText);
+                                publishMethod |= ReportPublishMethod.Email;
+                            }
                         }
                         catch (Exception e)
                         {
@@ -518,7 +521,7 @@ namespace Caltavex.Backend.Server.Reporting
 
         /// <summary>
         /// Adds the filter and each query body as attributes of tags after the lowercase
-        /// "&lt;head&gt;" only; values are inserted unescaped between single quotes.
+        /// "&lt;head&gt;" only; values are inserted XML-escaped between single quotes.
         /// </summary>
         public static void PlantInReportHtmlHead(string htmlPath, string filter, IDictionary queryConfigs)
         {
@@ -527,7 +530,7 @@ namespace Caltavex.Backend.Server.Reporting
             htmlFilter.Append("'  ");
             htmlFilter.Append(ProtectorReport.HtmlValueAttribute);
             htmlFilter.Append("='");
-            htmlFilter.Append(filter);
+            htmlFilter.Append(SecurityElement.Escape(filter));
             htmlFilter.Append("' />");
 
             if (queryConfigs != null)
@@ -536,11 +539,11 @@ namespace Caltavex.Backend.Server.Reporting
                 {
                     htmlFilter.Append("<queryBody id='");
                     htmlFilter.Append(ProtectorReport.QueryBodyMetadataControlId);
-                    htmlFilter.Append(key);
+                    htmlFilter.Append(SecurityElement.Escape(key));
                     htmlFilter.Append("' ");
                     htmlFilter.Append(ProtectorReport.HtmlValueAttribute);
                     htmlFilter.Append("='");
-                    htmlFilter.Append(queryConfigs[key] as string);
+                    htmlFilter.Append(SecurityElement.Escape(queryConfigs[key] as string));
                     htmlFilter.Append("' />");
                 }
             }
@@ -1155,7 +1158,7 @@ namespace Caltavex.Backend.Server.Reporting
         #region Replace Internal Ids
 
         /// <summary>
-        /// Replaces removableId with remainingId as plain text inside the named node of the
+        /// Replaces removableId with remainingId as a whole delimited id inside the named node of the
         /// filter's common section. Returns null when the node is missing or nothing changed,
         /// otherwise the same report, whose filter was changed in place.
         /// </summary>
@@ -1179,9 +1182,11 @@ namespace Caltavex.Backend.Server.Reporting
                 return null;
             }
 
-            // Plain substring replacement, so an id inside a longer id is also replaced; replacing
-            // "1" in "1,11" gives "2,22" for remainingId "2".
-            string replacedValue = keyNode.InnerXml.Replace(removableId, remainingId);
+            // Only whole ids delimited by ',', ';' or '_' are replaced; replacing "1" in "1,11"
+            // gives "2,11" for remainingId "2".
+            string replacedValue = Regex.Replace(keyNode.InnerXml,
+                "(?<=^|[,;_])" + Regex.Escape(removableId) + "(?=$|[,;_])",
+                remainingId.Replace("$", "$$"));
 
             if (replacedValue == keyNode.InnerXml)
                 return null;
