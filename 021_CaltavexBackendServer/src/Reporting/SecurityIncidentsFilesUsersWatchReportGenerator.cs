@@ -782,6 +782,7 @@ namespace Caltavex.Backend.Server.Reporting
 					{
 						builder.Value(Convert.ToInt64(Event.FileOperations.Create)),
 						builder.Value(Convert.ToInt64(Event.FileOperations.Read)),
+						builder.Value(Convert.ToInt64(Event.FileOperations.ReadEncrypted)),
 						builder.Value(Convert.ToInt64(Event.FileOperations.Rename))
 					})),
 				// if
@@ -1176,9 +1177,6 @@ namespace Caltavex.Backend.Server.Reporting
 					break;
 			}
 
-			// Summarizing runs before sorting, so rows above maxRowsToShow are folded into the
-			// "Other" row while the order is still the order the query returned. The DESC sort
-			// that follows then positions the "Other" row by its own total.
 			ReportingUtils.SummarizePivotTable(ref summerizedDataTable, hideValuesPostSelectionCols,
 				UsersIncidentsDataTableColumns.Name.ToString(), LocalizationUtils.GetString(resourceManager_, Strings.SecurityIncidentsCausersReport_Other),
 				maxRowsToShow);
