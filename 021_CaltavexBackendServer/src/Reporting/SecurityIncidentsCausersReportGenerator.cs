@@ -404,6 +404,8 @@ namespace Caltavex.Backend.Server.Reporting
 				// Reset on every call so a state from an earlier filter does not carry over when
 				// the settings node is absent.
 				tablesState_ = TablesStates.BothMinimized;
+				isOUsTableOverMax_ = false;
+				isUsersTableOverMax_ = false;
 
 				if (settingsNode != null && settingsNode.HasChildNodes)
 				{

@@ -538,6 +538,8 @@ namespace Caltavex.Backend.Server.Reporting
 				XmlElement settingsNode = (XmlElement)XmlUtils.GetNode(filterRootElement, "settings", false);
 
 				tablesState_ = TablesStates.BothMinimized;
+				isOUsTableOverMax_ = false;
+				isUsersTableOverMax_ = false;
 
 				if (settingsNode != null && settingsNode.HasChildNodes)
 				{

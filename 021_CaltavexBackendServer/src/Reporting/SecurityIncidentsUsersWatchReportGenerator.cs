@@ -535,6 +535,7 @@ namespace Caltavex.Backend.Server.Reporting
             XmlElement specificFilters = (XmlElement)XmlUtils.GetNode(root, "specific", true);
             XmlElement settings = (XmlElement)XmlUtils.GetNode(root, "settings", false);
             tablesState_ = TablesStates.BothMinimized;
+            isUsersTableOverMax_ = false;
             if (settings != null && settings.HasChildNodes)
             {
                XmlElement tableStatesNode = (XmlElement)XmlUtils.GetNode(settings, TablesStatesXmlTag, false);
@@ -897,9 +898,12 @@ namespace Caltavex.Backend.Server.Reporting
          ret.Add(ReportCaptionKeys.UsMaxRowsReachedNote, (!this.isUsersTableOverMax_) ? string.Empty :
              LocalizationUtils.GetString(this.resourceManager_, Strings.SecurityIncidentsCausersReport_MaxRowsReached, maxRowsMaximized));
 
-         // Without an overflow there is nothing more to expand, so the users expand or collapse
-         // caption is cleared.
-         if (!this.isUsersTableOverMax_)
+         // Without an overflow, and with the minimized table below its row limit (a table that
+         // reaches it may have rows folded into "Other"), there is nothing more to expand, so the
+         // users expand or collapse caption is cleared.
+         if (!this.isUsersTableOverMax_ &&
+             !(this.tablesState_ == TablesStates.BothMinimized && this.dsResults_ != null &&
+               this.dsResults_.Tables[ExpectedUsersIncidentsDataTableName].Rows.Count >= this.maxRowsMinimized_))
          {
             ret[ReportCaptionKeys.UsUsersComputersCollapseString] = string.Empty;
          }
