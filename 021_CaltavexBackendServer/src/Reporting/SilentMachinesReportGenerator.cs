@@ -279,12 +279,20 @@ namespace Caltavex.Backend.Server.Reporting
 					compName = FixComputerName_(compName);
 					row[DataSetReportColumns.ComputerName.ToString()] = compName;
 										
-					// Enum.Parse throws on any OSName value that is not an OSNames member. That
-					// exception ends up wrapped as SOperationAbortedException, so the whole report
-					// fails.
-					OSNames enumOs = (OSNames)Enum.Parse(typeof(OSNames), row["OSName"].ToString());
+					// Enum.Parse throws on any OSName value that is not an OSNames member. In that
+					// case the raw OSName text is shown for the row instead.
+					string osName = row["OSName"].ToString();
+					String os;
+					try
+					{
+						OSNames enumOs = (OSNames)Enum.Parse(typeof(OSNames), osName);
 					
-					String os = LocalizationUtils.GetString(resourceManager_, cultureInfo_,"OSNames_" + enumOs.ToString());
+						os = LocalizationUtils.GetString(resourceManager_, cultureInfo_,"OSNames_" + enumOs.ToString());
+					}
+					catch (ArgumentException)
+					{
+						os = osName;
+					}
 
 					row[DataSetReportColumns.OperatingSystem.ToString()] = os;
 					
