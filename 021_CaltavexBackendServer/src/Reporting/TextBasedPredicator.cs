@@ -87,6 +87,15 @@ namespace Caltavex.Backend.Server.Reporting
                     _builder.Value(_PostProcessValue(valueOption.InputValue)));
             }
 
+            string textValue = valueOption.InputValue as string;
+            long numericValue;
+            if (textValue != null && !long.TryParse(textValue, out numericValue))
+            {
+                return _builder.BinaryPred(_op,
+                    _builder.ColumnName(_columnName),
+                    _builder.Value(_PostProcessValue(valueOption.InputValue)));
+            }
+
             return _builder.BinaryPred(_op,
 				_builder.ColumnName(_columnName),
 				_builder.Value(Convert.ToInt64(valueOption.InputValue)));
