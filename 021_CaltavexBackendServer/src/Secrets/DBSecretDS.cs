@@ -382,7 +382,7 @@ namespace Caltavex.Backend.Server.Secrets
           if (entityIdIterator.Current != null)
           {
               pred = qb.BinaryPred(BinOperators.OpAND, pred,
-                                   qb.BinaryPred(BinOperators.OpEQUALS, columns_.EntityId, qb.Value(qb.Value(entityIdIterator.Current))));
+                                   qb.BinaryPred(BinOperators.OpEQUALS, columns_.EntityId, qb.Value(entityIdIterator.Current)));
           }
 
           while (secretIdIterator.MoveNext() && entityIdIterator.MoveNext() && entityTypeIterator.MoveNext())
@@ -394,7 +394,7 @@ namespace Caltavex.Backend.Server.Secrets
               {
                   additionalPred = qb.BinaryPred(BinOperators.OpAND, additionalPred,
                                                  qb.BinaryPred(BinOperators.OpEQUALS, columns_.EntityId,
-                                                                 qb.Value(qb.Value(entityIdIterator.Current))));
+                                                                 qb.Value(entityIdIterator.Current)));
               }
 
               pred = qb.BinaryPred(BinOperators.OpOR, pred, additionalPred);
