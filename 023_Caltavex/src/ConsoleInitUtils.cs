@@ -27,14 +27,14 @@ namespace Caltavex
 	public abstract class ConsoleInitUtils
 	{
 		/// <summary>
-		/// Registers binary channel with support for untrusted objects.
+		/// Registers binary channel with the low deserialization type filter level.
 		/// </summary>
 		/// <param name="tracer">The tracer.</param>
 		public static void RegisterBinaryChannel(Tracer tracer)
 		{
 			tracer.Info("Registering binary channel");
 			BinaryServerFormatterSinkProvider serverControllerSink = new BinaryServerFormatterSinkProvider();
-			serverControllerSink.TypeFilterLevel = TypeFilterLevel.Full;
+			serverControllerSink.TypeFilterLevel = TypeFilterLevel.Low;
 			BinaryClientFormatterSinkProvider clientControllerSink = new BinaryClientFormatterSinkProvider();
 			clientControllerSink.Next = new ResponseReadingSinkProvider(); // Mono's HTTP channel leaves responses open
 
