@@ -88,7 +88,7 @@ namespace Caltavex.ErasIntegration
             { return DateTime.Parse(doc_.DocumentElement.GetElementValue(XML.LAST_HANDSHAKE, true), DateTimeFormatInfo.CurrentInfo, DateTimeStyles.AssumeUniversal); }
             // DateTime.ToString drops the Kind and the sub-second part, so the value read back may
             // differ from the value stored.
-            set { doc_.DocumentElement.GetChildElement(XML.LAST_HANDSHAKE, true).InnerText = value.ToString(); }
+            set { doc_.DocumentElement.GetChildElement(XML.LAST_HANDSHAKE, true).InnerText = value.ToUniversalTime().ToString(); }
         }
 
         private static class XML
