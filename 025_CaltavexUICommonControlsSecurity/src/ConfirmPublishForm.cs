@@ -75,7 +75,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
             this.Icon = ControlUtils.CompanyIcon;
             // Reduce flickering while resizing
             ControlUtils.ReduceFlickering(this);
-            _SetLocalizedText();
+            _SetLocalizedText(System.Reflection.Assembly.GetExecutingAssembly());
             // Replaces the designer image with entry DOMAIN_IMAGE_INDEX of the node image list.
             // That index must exist in the stream loaded by InitializeComponent.
             _pictureBoxTopPanel.Image = _nodesImageList.Images[DOMAIN_IMAGE_INDEX];
@@ -87,13 +87,13 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
             switch (_options)
             {
                 case PolicyPublishOptions.GPO:
-                    _groupBox_GPO.Visible = false;
+                    _groupBox_REG.Visible = false;
                     _centerPanel.MinimumSize = (_groupBox_GPO.Size);
                     _centerPanel.PreferredSize = _groupBox_GPO.Size;
                     _centerPanel.Size = _groupBox_GPO.Size;
                     break;
                 case PolicyPublishOptions.REG:
-                    _groupBox_REG.Visible = false;
+                    _groupBox_GPO.Visible = false;
                     _centerPanel.MinimumSize = (_groupBox_REG.Size);
                     _centerPanel.PreferredSize = _groupBox_REG.Size;
                     _centerPanel.Size = _groupBox_REG.Size;
@@ -274,6 +274,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
 			// GBL_bottomPanel.SetConstraints(_buttonOK,
 			// 
 			this.GBL_bottomPanel.SetConstraints(this._buttonOK, new Syncfusion.Windows.Forms.Tools.GridBagConstraints(1, 1, 1, 1, 0D, 0D, Syncfusion.Windows.Forms.Tools.AnchorTypes.Right, Syncfusion.Windows.Forms.Tools.FillType.None, new Syncfusion.Windows.Forms.Tools.Insets(0, 0, 0, 5), 0, 0, false));
+			this._buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this._buttonOK.HGap = 15;
 			this._buttonOK.Location = new System.Drawing.Point(288, 19);
 			this._buttonOK.Name = "_buttonOK";
