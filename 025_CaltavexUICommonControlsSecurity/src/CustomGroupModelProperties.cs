@@ -1039,8 +1039,8 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
 				// Port, vendor and model are stored first, so the member passed to
 				// FormatHardwareId already carries them.
 				customGroupMember_.SetAttribute("port", this.GetSelectedItemPort_);
-				customGroupMember_.SetAttribute("vendor", this.textBoxVendor_.TextBoxArea.Text);
-				customGroupMember_.SetAttribute("model", this.textBoxModel_.TextBoxArea.Text);
+				customGroupMember_.SetAttribute("vendor", this.textBoxVendor_.TextBoxArea.Text.Trim());
+				customGroupMember_.SetAttribute("model", this.textBoxModel_.TextBoxArea.Text.Trim());
 
 				Caltavex.Common.Device.PortId.RestrictedPort port = ConvertIndexToPort_(this.imageCombo_.SelectedIndex);
                 string hardwareId = Caltavex.Common.Device.PortId.FormatHardwareId(port, customGroupMember_);
