@@ -1709,7 +1709,8 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
 
 		/// <summary>
 		/// Copies the edited description (cell 1) and notes (cell 5, or 6 for DEVICE_MODELS_GROUP)
-		/// back into the member of the first selected row. Null cells are stored as empty strings.
+		/// back into the member of the first selected row. WiFi rows copy only notes (cell 4).
+		/// Null cells are stored as empty strings.
 		/// </summary>
 		private void _EditCustomGroupForm_EditLeft(object sender, EditLeftEventArgs e)
 		{
@@ -1718,13 +1719,17 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
 
 			// Notes move to cell 6 only when the DISTINCT_ID column exists; this must match
 			// _InitDevicesGridColumns.
-			int notesCellIndex = _membershipType == GroupTypes.DEVICE_MODELS_GROUP ? 6 : 5;
+			int notesCellIndex = _membershipType == GroupTypes.WIFI_GROUP ? 4 :
+				(_membershipType == GroupTypes.DEVICE_MODELS_GROUP ? 6 : 5);
 			string description = (string)row.Cells[1].Value;
 			string notes = (string)row.Cells[notesCellIndex].Value;
 			description = (description == null) ? String.Empty : description;
 			notes = (notes == null) ? String.Empty : notes;
 
-			device.SetAttribute("description", description);
+			if (_membershipType != GroupTypes.WIFI_GROUP)
+			{
+				device.SetAttribute("description", description);
+			}
 			device.SetAttribute("notes", notes);
 			row.Tag = device;
 
@@ -3246,7 +3251,9 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
 				form.VolumeName = ((CellRow)selectedRow).Cells[MediaGroupGridProperties.LocalizedVolumeName].Value.ToString();
 				form.Type = ((CellRow)selectedRow).Cells[MediaGroupGridProperties.LocalizedType].Value.ToString();
 				form.FingerPrint = ((CellRow)selectedRow).Cells[MediaGroupGridProperties.LocalizedFingerprint].Value.ToString();
-				form.MediaSize = ((CellRow)selectedRow).Cells[MediaGroupGridProperties.LocalizedSize].Value.ToString();
+				object sizeValue = ((CellRow)selectedRow).Cells[MediaGroupGridProperties.LocalizedSize].Value;
+				form.MediaSize = (sizeValue != null) ? sizeValue.ToString() :
+					Convert.ToString(((CellRow)selectedRow).Cells[MediaGroupGridProperties.LocalizedSize].Tag);
 				form.Notes = ((CellRow)selectedRow).Cells[MediaGroupGridProperties.LocalizedNotes].Value.ToString();
 
 				form.StartPosition = FormStartPosition.CenterScreen;
