@@ -166,10 +166,16 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.UIControls
                 if (this.cbOptions_ == null ) return;
                 if (this.cbOptions_.Items.Count == 0) return;
 
-                // The setter takes a position in the list, not an item's Value. Reading Value back
-                // returns the Value column of that row, so the two agree only when each item's
-                // Value equals its index.
-                this.cbOptions_.SelectedIndex = value;
+                // The setter selects the first row whose Value column equals the assigned value,
+                // so reading Value back returns the same number.
+                for (int i = 0; i < this.cbOptions_.Items.Count; i++)
+                {
+                    if (System.Convert.ToInt32(this.cbOptions_.Items[i][Columns.Value.ToString()]) == value)
+                    {
+                        this.cbOptions_.SelectedIndex = i;
+                        return;
+                    }
+                }
             }
         }
 
