@@ -71,7 +71,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
 
 			if (( data == null ) || ( !data.GetDataPresent( typeof( string ) ) ))
 			{
-				return true;
+				return false;
 			}
 
 			try
@@ -134,7 +134,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
         {
 			List<CustomGroup> groups = new List<CustomGroup>();
             IDataObject data = Clipboard.GetDataObject();
-            if ( !data.GetDataPresent( typeof( string ) ) )
+            if ( ( data == null ) || !data.GetDataPresent( typeof( string ) ) )
             {
                 return groups;
             }
@@ -185,7 +185,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
 
 			List<CustomGroup.Member> members = new List<CustomGroup.Member>( 10 );
 			IDataObject data = Clipboard.GetDataObject();
-			if ( !data.GetDataPresent( typeof( string ) ) )
+			if ( ( data == null ) || !data.GetDataPresent( typeof( string ) ) )
 			{
 				return members;
 			}

@@ -138,6 +138,17 @@ namespace Caltavex.Tests.PolicyWorld
             });
         }
 
+        /// <summary>
+        /// With nothing on the clipboard the tabs offer no paste, and reading the groups gives none.
+        /// </summary>
+        [Fact]
+        public void AnEmptyClipboardOffersNoGroupToPaste()
+        {
+            Clipboard.Clear();
+            Assert.False(WhiteListCommons.IsPasteEnabled("Type", "DeviceControl", CustomGroup.GroupTypes.NormalGroup));
+            Assert.Empty(WhiteListCommons.ReadGroupsFromClipboard("Type", "DeviceControl"));
+        }
+
         private static void Next_(AddMembersWizard wizard)
         {
             typeof(AddMembersWizard).GetMethod("NextButton_Click_", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wizard, new object[] { null, EventArgs.Empty });
