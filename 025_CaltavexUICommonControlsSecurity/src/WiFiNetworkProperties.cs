@@ -618,6 +618,12 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
 
             _customGroupMember.SetAttribute("auth", authType);
             _customGroupMember.SetAttribute("encrypt", encryptType);            
+            // The boxes are stored separately in auth and encrypt, so a combined flag no longer applies.
+            string authEncryptEnabled = _customGroupMember.GetAttribute("authEncryptEnabled");
+            if (!string.IsNullOrEmpty(authEncryptEnabled))
+            {
+                _customGroupMember.SetAttribute("authEncryptEnabled", string.Empty);
+            }
             _customGroupMember.SetAttribute("notes", _textBoxNotes.TextBoxArea.Text);
 
             // Type and port are rewritten on every save, whether the member is new or edited.
