@@ -175,13 +175,14 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 			_contextMenu.AddListener(_summaryGrid);
 
 
-			// Handlers are attached to every cell of the rows that exist now. Each call adds
-			// another subscription, so entering the step twice makes one double-click open the
-			// editor twice.
+			// Handlers are attached to every cell of the rows that exist now. Any earlier
+			// subscription is removed first, so each cell holds one handler per event.
 			foreach (DataRow row in _summaryGrid.DataRows)
 			{
 				foreach (DataCell cell in row.Cells)
 				{
+					cell.DoubleClick -= new EventHandler(_DoubleClick);
+					cell.MouseDown -= new MouseEventHandler(_MouseDown);
 					cell.DoubleClick += new EventHandler(_DoubleClick);
 					cell.MouseDown += new MouseEventHandler(_MouseDown);
 				}
