@@ -28,6 +28,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 		/// </summary>
 		private QContextMenuWrapper _contextMenu;
 		private QMenuItem _editItem;
+		private object _listenedGrid;
 		#endregion
 
 		#region Implementation of IWizardStep
@@ -57,14 +58,20 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 			// The result of the base is ignored, so this step is always entered, even on Back,
 			// when the grid is not rebound.
 			base.OnEnter(button);
-			_contextMenu.AddListener(_summaryGrid);
-			// Handlers are attached on every entry, so entering the step again adds duplicate
-			// handlers to the same cells.
+			if (!object.ReferenceEquals(_listenedGrid, _summaryGrid))
+			{
+				_contextMenu.AddListener(_summaryGrid);
+				_listenedGrid = _summaryGrid;
+			}
+			// Handlers are detached before being attached on every entry, so each cell holds
+			// only one of each.
 			foreach(DataRow row in this._summaryGrid.DataRows)
 			{
 				foreach(DataCell cell in row.Cells)
 				{
+					cell.DoubleClick -= new EventHandler(_DoubleClick);
 					cell.DoubleClick += new EventHandler(_DoubleClick);
+					cell.MouseDown -= new System.Windows.Forms.MouseEventHandler(_MouseDown);
 					cell.MouseDown += new System.Windows.Forms.MouseEventHandler(_MouseDown);
 				}
 			}
