@@ -165,7 +165,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 
     protected DialogResult ShowMessageBox(MessageBoxButtons buttons, MessageBoxIcon icon)
     {
-      return MessageBox.Show(errText_, errCaption_, MessageBoxButtons.OK, MessageBoxIcon.Error);
+      return MessageBox.Show(errText_, errCaption_, buttons, icon);
     }
 
     protected bool UniqueMembersChecked
@@ -197,9 +197,9 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
       // Path.GetExtension keeps the leading dot, so it is cut off to match the configured
       // extension. For "C:\media\list.XML" this gives "XML". HasExtension is false for a name with
       // no extension or one ending in a dot, so Substring(1) never runs on an empty string.
-      string fileExtension = Path.HasExtension(fileName) ? Path.GetExtension(fileName).Substring(1) : String.Empty;
-
       bool isExistingFile = File.Exists(fileName);
+      string fileExtension = (isExistingFile && Path.HasExtension(fileName)) ? Path.GetExtension(fileName).Substring(1) : String.Empty;
+
       // The extension comparison ignores case, so "XML" matches "xml". File.Exists returns false
       // for empty or malformed paths rather than throwing.
       return isExistingFile && (String.Compare(ExpectedExtension_, fileExtension, true) == 0);

@@ -355,7 +355,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 		{
 			// The text and caption come from _errText and _errCaption, which subclasses fill in
 			// Localize.
-			return MessageBox.Show(_errText,_errCaption,MessageBoxButtons.OK,icon); 
+			return MessageBox.Show(_errText,_errCaption,buttons,icon); 
 		}
 
 		#endregion // Methods =====================
