@@ -76,10 +76,10 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 		/// <returns></returns>
 		public override bool OnLeave( WizardButtons button )
 		{
-			// Any button other than Next or Back blocks leaving. Back leaves without updating the
-			// configuration.
+			// Any button other than Next or Back is handled by the base class. Back leaves without
+			// updating the configuration.
 			if (WizardButtons.Next != button && WizardButtons.Back != button)
-				return false;
+				return base.OnLeave(button);
 
 			if (WizardButtons.Back == button)
 				return true;
