@@ -173,11 +173,17 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 		}
 
 		/// <summary>
-		/// Each call adds a new grid control. Reset disposes them, so Reset must run between passes
-		/// or the grids pile up. The column lists name columns of the table bound here.
+		/// Each call replaces any earlier grid control with a new one. The column lists name
+		/// columns of the table bound here.
 		/// </summary>
 		private void _AddGroup(DataTable table)
 		{
+			if (null != _selectMembersControl)
+			{
+				_selectMembersControl.SelectionChanged -= new EventHandler(selectMembersControl_SelectionChanged);
+				Controls.Remove(_selectMembersControl);
+				_selectMembersControl.Dispose();
+			}
 			_selectMembersControl = CreateSelectMembersControl();
 			_selectMembersControl.Init();
 			_selectMembersControl.DataSource = table;
