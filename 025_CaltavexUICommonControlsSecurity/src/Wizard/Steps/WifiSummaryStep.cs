@@ -124,12 +124,14 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 			_contextMenu.AddListener(_summaryGrid);
 
             
-			// Handlers go on the cells of the rows that exist now. Entering again adds duplicate
-			// subscriptions.
+			// Handlers go on the cells of the rows that exist now. Entering again replaces the
+			// earlier subscriptions instead of adding duplicates.
 			foreach (DataRow row in _summaryGrid.DataRows)
 			{
 				foreach (DataCell cell in row.Cells)
 				{
+                    cell.DoubleClick -= new EventHandler(_DoubleClick);
+					cell.MouseDown -= new MouseEventHandler(_MouseDown);
                     cell.DoubleClick += new EventHandler(_DoubleClick);
 					cell.MouseDown += new MouseEventHandler(_MouseDown);
 				}
