@@ -157,7 +157,7 @@ namespace Caltavex
       InitTracer_();
 
       tracer_.Info(">>> SPAdmin started");
-      tracer_.Info("command line args: " + string.Join(" ", args));
+      tracer_.Info("command line args: " + (args.Length > 0 ? args[0] : string.Empty));
       // Admin Check
       AppDomain.CurrentDomain.SetPrincipalPolicy(PrincipalPolicy.WindowsPrincipal);
       WindowsIdentity identity = WindowsIdentity.GetCurrent();
@@ -1149,7 +1149,7 @@ namespace Caltavex
       }
       try
       {
-        WriteToConsole_(valueName + " = " + dbConfig[valueName]);
+        WriteToConsole_("{0} = {1}", valueName, Convert.ToString(dbConfig[valueName]));
       }
       catch
       {
@@ -1188,7 +1188,7 @@ namespace Caltavex
 
       dbConfig.ReleaseModificationLock();
 
-      WriteToConsole_(String.Format(VALUE_WAS_SET, valueName, tableName, isPassword ? "********" : newVal));
+      WriteToConsole_(VALUE_WAS_SET, valueName, tableName, isPassword ? "********" : newVal);
 
       // A cluster broadcast named after the table tells running server nodes to reload that
       // configuration. SetConfigFile_ and SetConfigXMLFile_ end the same way.
@@ -2335,7 +2335,7 @@ namespace Caltavex
     {
       try
       {
-        WriteToConsole_(String.Format("The value of field {0} for policy {1} is {2}", field, policyId, GetPolicyValue_(field, policyId)));
+        WriteToConsole_("The value of field {0} for policy {1} is {2}", field, policyId.ToString(), GetPolicyValue_(field, policyId));
       }
       catch (Exception)
       {

@@ -28,6 +28,22 @@ namespace Caltavex.Tests.Host
         }
 
         [Fact]
+        public void GetvalShowsAStoredValueWithBraces()
+        {
+            ServerDB.Open("DROP TABLE IF EXISTS serverconfig, clusterbroadcast",
+                "CREATE TABLE serverconfig (name VARCHAR(255) NOT NULL PRIMARY KEY, type VARCHAR(255), value LONGTEXT)",
+                "INSERT INTO serverconfig VALUES ('serverId', 'System.String', '')",
+                "CREATE TABLE clusterbroadcast (SequenceID BIGINT AUTO_INCREMENT PRIMARY KEY, ServerNode VARCHAR(255), Message VARCHAR(255), Argument TEXT)");
+            using (InstalledTool tool = new InstalledTool("SPAdmin.exe"))
+            {
+                string output;
+                Assert.Equal(0, tool.Run(out output, "-updateconfig", "-setval", "serverId", "{6F9619FF-8B86-D011-B42D-00C04FC964FF}"));
+                Assert.Equal(0, tool.Run(out output, "-updateconfig", "-getval", "serverId"));
+                Assert.Contains("serverId = {6F9619FF-8B86-D011-B42D-00C04FC964FF}", output);
+            }
+        }
+
+        [Fact]
         public void AnUnknownCommandFailsWithTheHelp()
         {
             using (InstalledTool tool = new InstalledTool("SPAdmin.exe"))
