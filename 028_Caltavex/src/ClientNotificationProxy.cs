@@ -75,7 +75,7 @@ namespace Caltavex
                 return null;
             }
             // Wrapped so the sampler is again returned as a MarshalByRefObject from this side.
-            return new ProgressSamplerProxy(progressSampler);
+            return new ProgressSamplerProxy(progressSampler, _observedServerAddress);
         }
 
         #endregion Public Methods
@@ -84,10 +84,22 @@ namespace Caltavex
         class ProgressSamplerProxy : MarshalByRefObject, IProgressSampler
             {
                 private IProgressSampler _progressSampler;
+                private string _observedServerAddress;
 
                 public ProgressSamplerProxy(IProgressSampler progressSampler)
                 {
                     _progressSampler = progressSampler;
+                }
+
+                public ProgressSamplerProxy(IProgressSampler progressSampler, string observedServerAddress)
+                    : this(progressSampler)
+                {
+                    _observedServerAddress = observedServerAddress;
+                }
+
+                private void SetObservedAddress()
+                {
+                    CallContext.SetData("observedIp", _observedServerAddress);
                 }
 
                 /// <summary>
@@ -101,45 +113,55 @@ namespace Caltavex
 
             public void GetStatistics(out TimeSpan time, out int total, out int pending, out int handled, out int completed, out int succeeded, out int failed)
             {
+                SetObservedAddress();
                 _progressSampler.GetStatistics(out time, out total, out pending, out handled, out completed, out succeeded, out failed);
             }
             public TasksHandlerStatus HandlerState
             {
                 get
                 {
+                    SetObservedAddress();
                     return _progressSampler.HandlerState;
                 }
             }
             public System.Data.DataTable GetAllTaskAsTable()
             {
+                SetObservedAddress();
                 return _progressSampler.GetAllTaskAsTable();
             }
             public IList SampleHandled()
             {
+                SetObservedAddress();
                 return _progressSampler.SampleHandled();
             }
             public void ClearOldTasks()
             {
+                SetObservedAddress();
                 _progressSampler.ClearOldTasks();
             }
             public IList GetFailed()
             {
+                SetObservedAddress();
                 return _progressSampler.GetFailed();
             }
             public IList SamplePending()
             {
+                SetObservedAddress();
                 return _progressSampler.SamplePending();
             }
             public IList SampleSucceeded()
             {
+                SetObservedAddress();
                 return _progressSampler.SampleSucceeded();
             }
             public IList GetSucceeded()
             {
+                SetObservedAddress();
                 return _progressSampler.GetSucceeded();
             }
             public IList SampleFailed()
             {
+                SetObservedAddress();
                 return _progressSampler.SampleFailed();
             }
 
