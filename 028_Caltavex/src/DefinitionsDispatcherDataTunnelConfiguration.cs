@@ -170,6 +170,8 @@ namespace Caltavex
 
             // All items change under one lock so readers see a consistent set.
             AcquireModificationLock();
+            try
+            {
             this["tracer"] = definitionsDispatcherDataTunnelTracer_;
             this["dataTunnelVirtualRoot"] = rootPath;
             this["largeReposPath"] = largeReposPath;
@@ -185,7 +187,11 @@ namespace Caltavex
             this["cachedDefinitionsPath"] = cachedDefinitionsRootPath;
             
             this["policySymKey"] = dbConfig_["policySymKey"];
-            ReleaseModificationLock();
+            }
+            finally
+            {
+                ReleaseModificationLock();
+            }
             rebuildConfig_ = false;
             tracer_.Info("Configuration renewal completed successfully");
         }
