@@ -361,6 +361,8 @@ namespace Caltavex
 
 		public int DeleteNotInDomainClients(string[] hostNames)
 		{
+			LoginUtils.ValidateAccessRights(tracer_, Principal, "clients", AccessRights.Rights.Write);
+
 			// submit event
 			foreach (string clientName in hostNames)
 			{
@@ -397,6 +399,8 @@ namespace Caltavex
 
 		public void UpdateDeviceStatus(string hostName, AuthenticationStatus status)
 		{
+			LoginUtils.ValidateAccessRights(tracer_, Principal, "clients", AccessRights.Rights.Write);
+
 			tracer_.Info(">> UpdateDeviceStatus");
 
 			string curUser = Principal.Identity.Name;
