@@ -203,6 +203,7 @@ namespace Caltavex
 
             // replace the web config from service config
             this.AcquireModificationLock();
+            try
             {
                 this["tracer"] = eventSinkDataTunnelTracer_;
                 this["dataTunnelVirtualRoot"] = dataTunnelVirtualRoot;
@@ -224,9 +225,12 @@ namespace Caltavex
 
 				
 			}
-            // The items are replaced under the modification lock so readers never see a
-            // half-updated set.
-            this.ReleaseModificationLock();
+            finally
+            {
+                // The items are replaced under the modification lock so readers never see a
+                // half-updated set.
+                this.ReleaseModificationLock();
+            }
 
             // Cleared only after full success, so an exception above makes the next update try
             // again.
