@@ -103,6 +103,8 @@ namespace Caltavex
 				"servedClientsFlushed");
 
 			AcquireModificationLock(); //---> Start of critical section
+			try
+			{
 
 			////////////////////////////////////////////////////////////
 			//Update configuration
@@ -136,7 +138,7 @@ namespace Caltavex
 					tracer_.Error(dbConfigErr, "Error while disposing DBManager");
 				}
 				// Rethrown after the DBManager is disposed; the modification lock taken above is
-				// not released on this path.
+				// released by the enclosing finally block.
 				throw;
 			}
 			ServerConfigurationUtils.SetDirectoryProviderConfig(dbConfig_, tracer_);
@@ -154,7 +156,11 @@ namespace Caltavex
 			}
 			////////////////////////////////////////////////////////////
 
-			ReleaseModificationLock(); //<--- End of critical section
+			}
+			finally
+			{
+				ReleaseModificationLock(); //<--- End of critical section
+			}
 			// Cleared only after the whole rebuild succeeds; if anything above throws, the flag
 			// stays true and the next update tries again.
 			rebuildConfig_ = false;
