@@ -318,7 +318,7 @@ namespace Caltavex
 			LoginUtils.ValidateAccessRights(tracer_, principal_, PrivilegesValues.policies, AccessRights.Rights.Read);
 			
 			
-			DlpPolicy checkedPolicy = this.PrivateCheckPolicyMetadata_(policy);
+			DlpPolicy checkedPolicy = this.PrivateCheckPolicyMetadata_(policyManager_.GetPolicyMetadata(policy.Id));
 			if ( checkedPolicy == null )
 				throw SOperationAbortedException.WithFormat(Errors.ResourceNotFound, "You do not have permissions to see this policy: {0}.", policy.Name);
 			
@@ -593,7 +593,7 @@ namespace Caltavex
 				policy.LastSavedBy = this.principal_.Identity.Name;
 			}
 
-			IList<DlpPolicy> retval = policyManager_.CommitPolicies(policies, force, release);
+			IList<DlpPolicy> retval = policyManager_.CommitPolicies(policies, release, force);
 
 			// definition contents have changed if any commited policy contains a definition
 			if (FindOne_(policies, ContainsDefinition_) != null)

@@ -2,8 +2,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Security.Principal;
 using Acme.Backend.Console.Policy;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Common.Domain;
+using Caltavex.Common.Login;
 using Caltavex.Common.Messaging;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
@@ -14,6 +19,7 @@ using Caltavex.Utils.Config;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Trace;
+using Caltavex.Utils.WinOS;
 using Xunit;
 
 namespace Caltavex.Tests.Server
@@ -180,6 +186,39 @@ namespace Caltavex.Tests.Server
                 Assert.False(associations.AddPolicyAssociations(7UL, new uint[] { 1, 2 },
                     new uint[] { DirectoryObjectTypeValues.User, DirectoryObjectTypeValues.User }, new[] { "ann", "bob" }));
                 Assert.Equal(7L, System.Convert.ToInt64(Assert.Single(associations.GetAssociationsOfEntity(2, DirectoryObjectTypeValues.User))));
+            }
+        }
+
+        [Fact]
+        public void TheServersProxyCommitsWithTheReleaseAndForceFlagsAsAsked()
+        {
+            AccessRights rights = new AccessRights();
+            rights.AddRights(PrivilegesValues.policies, AccessRights.Rights.Write);
+            PrivilegedPrincipal admin = new PrivilegedPrincipal(new RemoteIdentity(new GenericIdentity("admin"), "127.0.0.1", "en-US"),
+                rights, new List<uint>(), new List<uint>(), "Admin");
+            Calls_ server = new Calls_(typeof(IPolicyManager));
+            PolicyManagerProxy proxy = new PolicyManagerProxy(new Tracer(new NullTraceWriter()),
+                new ReadWriteMemoryConfiguration(new Hashtable { { "useCompartmentalizationBoolean", false }, { "publishPolicyServer", false } }),
+                (IPolicyManager)server.GetTransparentProxy(), (ILocalServiceUtilizer)new Calls_(typeof(ILocalServiceUtilizer)).GetTransparentProxy(),
+                admin, new WindowsUserImpersonator(), null, (IDomainManager)new Calls_(typeof(IDomainManager)).GetTransparentProxy(), "127.0.0.1");
+
+            // Checked in and released, not forced over another user's checkout.
+            proxy.CommitPolicies(new List<DlpPolicy> { DlpPolicy.CreateOfflinePolicy(false) }, true, false);
+            Assert.Equal(new object[] { true, false }, server.Args["CommitPolicies"].Skip(1));
+        }
+
+        /// <summary>Records the arguments of each call; a call gives an empty list of policies.</summary>
+        private class Calls_ : RealProxy
+        {
+            public readonly Dictionary<string, object[]> Args = new Dictionary<string, object[]>();
+
+            public Calls_(System.Type type) : base(type) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                Args[call.MethodName] = call.Args;
+                return new ReturnMessage(new List<DlpPolicy>(), null, 0, call.LogicalCallContext, call);
             }
         }
 
