@@ -543,7 +543,10 @@ namespace Caltavex
 			if (encryptionSink_ == null)
 				SetPolicyPublishSinkList_();
 			
-			using (DBManager dbManager = ServerConfigurationUtils.GetDBManager(tracer_.Clone("policyconfig " + typeof(DBManager).Name)).Unwrap() as DBManager) {
+			// The DB manager stays open for the lifetime of policyConfig_, which keeps using it
+			// for reloads.
+			DBManager dbManager = ServerConfigurationUtils.GetDBManager(tracer_.Clone("policyconfig " + typeof(DBManager).Name)).Unwrap() as DBManager;
+			{
 				// The previous policy configuration is disposed before it is replaced, so its
 				// change handler goes away with it.
 				if (policyConfig_ != null)
