@@ -57,8 +57,8 @@ namespace Caltavex
 		/// <param name="tracer">Tracer instance to use for logging operations.</param>
 		public PolicyWebServicePrePublishSink(Tracer tracer, ILocalServiceUtilizer localServiceUtilizer, string supportedHostNameRegexPattern)
 		{
-			// Every other failure in the constructor is logged and swallowed, so the object can
-			// still be returned with some fields left null.
+			// Every other failure in the constructor is logged and then rethrown, so no object is
+			// returned with fields left null.
 			if (tracer == null)
 				throw new ArgumentNullException("tracer");
 			try
@@ -75,6 +75,7 @@ namespace Caltavex
 			catch (Exception e) 
 			{
 				tracer_.Fatal(e, "Failed to initialize PolicyWebServicePrePublishSink");
+				throw;
 			}
 		}
 		
