@@ -230,7 +230,7 @@ namespace Caltavex
 			bool compartmentalization = true;
 			string acl = reportingManager_.GetReportAccessRights(report.GeneratorId, out compartmentalization);
 			validateAccessRights_(acl);
-			if (!compartmentalization)
+			if (compartmentalization)
 			{
 				string filter = report.Filter;
 				if (!validateFilter_(ref filter, true))
@@ -286,8 +286,14 @@ namespace Caltavex
 			}
 			// Added the last modified user to the report before saving.
 			res.LastSavedBy = principal_.Identity.Name;
-			res = reportingManager_.SaveReport(res, forceExisting, forceScheduled, lockContext);
-			if(lockContext != null) reportingManager_.ReleaseReport(report.ID, lockContext);
+			try
+			{
+				res = reportingManager_.SaveReport(res, forceExisting, forceScheduled, lockContext);
+			}
+			finally
+			{
+				if(lockContext != null) reportingManager_.ReleaseReport(report.ID, lockContext);
+			}
 			return res;
 		}
 
