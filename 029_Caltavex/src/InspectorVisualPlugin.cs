@@ -42,10 +42,10 @@ namespace Caltavex
 			AddColumn_(grid, config, "InspectorEffectivePolicyName", typeof (string),
 			           null, null,
 			           distinguishedNameFormatter);
-			AddColumn_(grid, config, "InspectorEffectivePolicyType", typeof (string),
+			AddColumn_(grid, config, "InspectorEffectivePolicyType", typeof (int),
 			           policyGridImages_, null,
 			           distinguishedNameFormatter);
-			AddColumn_(grid, config, "InspectorMachinePolicyName", typeof (int),
+			AddColumn_(grid, config, "InspectorMachinePolicyName", typeof (string),
 			           null, null,
 			           distinguishedNameFormatter);
 			AddColumn_(grid, config, "InspectorLastLogSubmissionTime", 
