@@ -175,20 +175,28 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
                bool foundErrors;
                this.domainMgr_.SynchronizeVirtualOUsFromFolder(path, logFileName, out foundErrors);
 
-               // Called from the worker thread, before the finish message is marshalled to the UI
-               // thread.
-               this.domainTree_.RefreshTree();
+               // Marshalled to the UI thread, before the finish message is marshalled there too.
+               this.Invoke((MethodInvoker)delegate { this.domainTree_.RefreshTree(); });
                this.SynchronizeVirtualOUsFinished_(foundErrors, logFileName);
            }
            catch (SOperationAbortedException ex)
            {
-               // Only SOperationAbortedException is caught here; it is passed to the UI thread so
+               // SOperationAbortedException is passed to the UI thread so
                // the error box and cursor reset happen there.
                OperationAbortedEventArgs args = new OperationAbortedEventArgs(ex);
                if (this.InvokeRequired)
                    this.BeginInvoke(new OperationAbortedEventHandler(this.OperationAborted_), new object[] { this, args });
                else
                    this.OperationAborted_(this, args);
+           }
+           catch (Exception ex)
+           {
+               this.tracer_.Error(ex);
+               this.BeginInvoke((MethodInvoker)delegate
+               {
+                   MessageBoxUtils.ShowError(this, ex.Message, LocalizationUtils.GetString(resourceManager_, "ClientWorld_SyncVirtualOU_Title"));
+                   this.Cursor = Cursors.Default;
+               });
            }
        }
 
@@ -239,8 +247,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
 
        /// <summary>
        /// Runs on a thread-pool thread, yet the confirmation box is shown from here; the wait
-       /// cursor is already set before the user answers, and a No answer returns without restoring
-       /// it.
+       /// cursor is already set before the user answers, and a No answer restores it on the UI
+       /// thread before returning.
        /// </summary>
        private void FlushActiveClientsImp_(object o)
        {
@@ -251,7 +259,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
                String title = LocalizationUtils.GetString(resourceManager_,
                                                            "ClientWorld_ConfirmFlushActiveClientsTitle");
                DialogResult result = MessageBoxUtils.ShowQuestion(msg, title, MessageBoxButtons.YesNo);
-               if (result != DialogResult.Yes) return;
+               if (result != DialogResult.Yes)
+               {
+                   this.BeginInvoke((MethodInvoker)delegate { this.Cursor = Cursors.Default; });
+                   return;
+               }
 
                // The argument is either a uint[] of directory keys or an IList of host names,
                // matching the two FlushActiveClients_ overloads; anything else skips the unserve
