@@ -35,11 +35,11 @@ namespace Caltavex
 
             LocalizedTimeCellViewer timeViewer = new LocalizedTimeCellViewer();
             AddColumn_( grid, config, "EffectivePolicyName", typeof( String ), null, null, formattingProvider );
-            AddColumn_( grid, config, "EffectivePolicyType", typeof( String ), policyGridImages_, null, formattingProvider );
+            AddColumn_( grid, config, "EffectivePolicyType", typeof( Int32 ), policyGridImages_, null, formattingProvider );
             AddColumn_( grid, config, "EffectivePolicyLastUpdate", LocalizationUtils.GetString( resourceManager_, Strings.COLUMNS_EFFECTIVE_POLICY_LAST_UPDATED ), typeof( String ), timeViewer, null, null, 120 );
-            // Added as Int32 although its details value is shown through ToString, so the grid
-            // column type and the row text need not match.
-            AddColumn_( grid, config, "UpdatedMachinePolicyName", typeof( Int32 ), null, null, formattingProvider );
+            // Added as String, matching its details value that is shown through ToString, so the
+            // grid column type and the row text agree.
+            AddColumn_( grid, config, "UpdatedMachinePolicyName", typeof( String ), null, null, formattingProvider );
             AddColumn_( grid, config, "UpdatedMachinePolicyLastUpdate", LocalizationUtils.GetString( resourceManager_, Strings.COLUMNS_MACHINE_POLICY_LAST_UPDATED ), typeof( String ), timeViewer, null, null, 120 );
         }
 
