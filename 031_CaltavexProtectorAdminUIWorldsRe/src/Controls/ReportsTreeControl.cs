@@ -110,7 +110,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports.Controls
                     // the spare ids are merged into it. For example, ";5,6" with spare "1,2" gives
                     // ";1,2,5,6". With several groups, the spare ids are appended after '_'
                     // instead: ";5,6;7" gives ";5,6;7_1,2".
-                    if (retContainers.IndexOf(';') == retContainers.LastIndexOf(';'))
+                    if (retContainers == string.Empty)
+                    {
+                        retContainers = Convert.ToString(';') + spareNodesString;
+                    }
+                    else if (retContainers.IndexOf(';') == retContainers.LastIndexOf(';'))
                     {
                         retContainers = Convert.ToString(';') + spareNodesString + Convert.ToString(',') +
                             retContainers.Substring(1, retContainers.Length - 1);
