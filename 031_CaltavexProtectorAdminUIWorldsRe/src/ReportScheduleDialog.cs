@@ -118,7 +118,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
 			: this(receiveSendersListHandler, resourceManager, callback, formats)
 		{
 			DateTime now = DateTime.Now;
-			DateTime today = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0);
+			DateTime today = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0, DateTimeKind.Local).ToUniversalTime();
 			// The same first allowed format is used for both mail and archive, so a new schedule
 			// passes the same-format check for links.
 			ReportExportFormats format = GetFirstFormatAllowed_();
