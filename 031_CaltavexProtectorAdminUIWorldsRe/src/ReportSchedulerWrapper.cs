@@ -206,6 +206,12 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
                     {
                         guiInvoker();
                     }
+
+                    lock (_lockSched)
+                    {
+                        _scheduleDlg = null;
+                        _rescheduledReport = null;
+                    }
                 }
             }
 
@@ -263,11 +269,12 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
             }
             catch (SOperationAbortedException ex)
             {
-                // A missing path is not turned into a message; it is rethrown, and the finally
-                // block below still reports completion to the dialog first if it is open.
+                // A missing path is reported with the general failure text and the exception
+                // message; the finally block below reports completion to the dialog if it is open.
                 if (ex.Error.Equals(Errors.E_PathNotFound))
                 {
-                    throw;
+                    succeeded = false;
+                    message = string.Concat(LocalizationUtils.GetString(_resourceManager, Strings.ReportsWorld_RunNowFailedText), Environment.NewLine, ex.Message);
                 }
                 else
                 {

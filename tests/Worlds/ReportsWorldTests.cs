@@ -15,6 +15,7 @@ using Caltavex.UI.Common.Controls.Layout;
 using Caltavex.UI.Common.Utils.Platform.Worlds;
 using Caltavex.Utils;
 using Caltavex.Utils.DependencyInjection;
+using Caltavex.Utils.Exceptions;
 using Caltavex.Utils.Licensing;
 using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
@@ -38,6 +39,7 @@ namespace Caltavex.Tests.Worlds
             public string Page;
             public int Generated;
             public ProtectorReport Saved;
+            public Exception PublishError;
 
             public Manager_(Type type) : base(type)
             {
@@ -60,6 +62,10 @@ namespace Caltavex.Tests.Worlds
                     object[] args = call.Args;
                     args[5] = Page;
                     return new ReturnMessage(null, args, args.Length, call.LogicalCallContext, call);
+                }
+                else if (call.MethodName == "PublishReport")
+                {
+                    return new ReturnMessage(PublishError, call);
                 }
                 else if (call.MethodName == "SaveReport")
                 {
@@ -126,6 +132,34 @@ namespace Caltavex.Tests.Worlds
         public void ScheduleDialogRefusesMailWithoutRecipients()
         {
             Assert.Null(Schedule_(new string[0]));
+        }
+
+        [Fact]
+        public void RunNowWithAMissingPathEndsWithoutAnException()
+        {
+            DIUtils.InitializeContainer();
+            try
+            {
+                DIUtils.AddDependencyInstance<IServiceRegistry>("commonServiceRegistry", new BasicServiceRegistry());
+                Manager_ manager = new Manager_(typeof(IReportingManager));
+                manager.PublishError = new SOperationAbortedException(Errors.E_PathNotFound, "Archive");
+                ReportsWorld.Initializer initializer = new ReportsWorld.Initializer();
+                initializer.ReceiveSendersListHandler = delegate { return "<mailSenders/>"; };
+                ReportSchedulerWrapper scheduler = new ReportSchedulerWrapper(TracerFactory.GetTracer(typeof(ReportsWorldTests)), (IReportingManager)manager.GetTransparentProxy(),
+                    LocalizationUtils.OpenResource("Admin.UI.Worlds.Reports.Strings"), initializer);
+                scheduler.Show(ProtectorReport.CreateReport("<report><metadata exportFormats='PDF'/></report>", "7"), null);
+                using (Form dialog = Field_<Form>(scheduler, "_scheduleDlg"))
+                {
+                    // Hidden, so the result is not shown in a message box. The run-now thread runs this method.
+                    dialog.Hide();
+                    MethodInfo runNow = typeof(ReportSchedulerWrapper).GetMethod("_PerformRunNow", BindingFlags.NonPublic | BindingFlags.Instance);
+                    Assert.Null(Record.Exception(() => runNow.Invoke(scheduler, null)));
+                }
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+            }
         }
 
         [Fact]
