@@ -1742,7 +1742,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
                 throw new SOperationAbortedException(Errors.E_INVALID_PARAMETER, "Filter");
             }
 
-            _FillFilter(ref filterXml, ref _report);
+            if (!_FillFilter(ref filterXml, ref _report))
+            {
+                return;
+            }
+
             _FireRefreshReport();
         }
 
