@@ -151,7 +151,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
         {
             foreach (ReportWindow rw in windowsList_)
             {
-                if (rw.Report.ID.ToString() == reportId.ToString())
+                if (rw.Report.ID != null && rw.Report.ID.ToString() == reportId.ToString())
                 {
                     rw.Report.Name = newName;
                     rw.Text = newName;
@@ -174,7 +174,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
         {
             // Windows are asked in list order. The first one whose close is refused, for example
             // Cancel on the unsaved-changes prompt, stops the loop. Windows already disposed
-            // before that point stay in the list until the next successful call clears it.
+            // before that point are removed from the list before returning.
             foreach (ReportWindow window in windowsList_)
             {
                 window.BringToFront();
@@ -183,6 +183,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
                 if (!CloseReport_(window))
                 {
                     // The method failed (A problem with a report windows is displayed)
+                    windowsList_.RemoveAll(delegate(ReportWindow w) { return w.IsDisposed; });
                     return false;
                 }
                 else
