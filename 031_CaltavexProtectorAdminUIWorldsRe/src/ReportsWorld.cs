@@ -1292,7 +1292,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
                     // The name cell is made editable only for the moment of EnterEdit and is
                     // read-only again straight away. A single click therefore never starts a
                     // rename, even with SingleClickEdit on.
-                    if (this.selectedReport_.IsMutable)
+                    if (this.selectedReport_ != null && this.selectedReport_.IsMutable)
                     {
                         cell.ReadOnly = false;
                         cell.EnterEdit();
@@ -1691,12 +1691,16 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
 
         #region Event Handlers
         /// <summary>
-        /// Built-in reports are rejected before confirmation. The built-in check assumes a current
-        /// report exists.
+        /// Built-in reports are rejected before confirmation. Without a current report nothing
+        /// happens.
         /// </summary>
         private void Event_Delete_(object sender, Xceed.SmartUI.SmartItemClickEventArgs e)
         {
             // preliminary checks
+            if (selectedReport_ == null)
+            {
+                return;
+            }
             if (!selectedReport_.IsMutable)
             {
                 string text = LocalizationUtils.GetString(resourceManager_, Strings.CannotDeleteBuiltInReportText, selectedReport_.Name);
@@ -1802,6 +1806,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
             {
                 this.EnableGrid_(false);
                 this.EnableToolItems_(false);
+                try
+                {
                 // if this is the report after reset, warn the user and open it for him
                 if (selectedReport_.IsAfterReset)
                 {
@@ -1810,8 +1816,12 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Reports
                 // A new report object is built from the selected one with the same ID, and that
                 // new object is opened rather than the instance cached in the grid.
                 OpenReportInNewWindow_(ProtectorReport.CreateReport(selectedReport_, selectedReport_.ID));
-                this.EnableToolItems_(true);
-                this.EnableGrid_(true);
+                }
+                finally
+                {
+                    this.EnableToolItems_(true);
+                    this.EnableGrid_(true);
+                }
             }
         }
 
