@@ -107,11 +107,13 @@ namespace Caltavex
             }
             set
             {
-                // Replaces the whole set but leaves _nextEventActionId and the server and client
-                // selections untouched, so selections keyed by ids that are gone stay behind.
+                // Replaces the whole set and raises _nextEventActionId past the new ids, but leaves
+                // the server and client selections untouched, so selections keyed by ids that are
+                // gone stay behind.
                 _eventActions.Clear();
                 foreach (EventAction ea in value)
                 {
+                    _nextEventActionId = Math.Max(_nextEventActionId, ea.Id + 1);
                     _eventActions[ea.Id] = ea;
                 }
             }
