@@ -212,7 +212,7 @@ namespace Caltavex.Protector.Admin.App.ManagementServer
 			}
 			else
 			{
-				_filePassword        = "Password1";
+				_filePassword        = string.Empty;
 			}
 
 			// Checked after the fields are assigned, so an out-of-range value has already been
