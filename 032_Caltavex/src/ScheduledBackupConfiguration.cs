@@ -236,8 +236,8 @@ namespace Caltavex
             }
             else
             {
-                // Documents without a FilePassword element get this fixed default password.
-                _filePassword = "Password1";
+                // Documents without a FilePassword element get an empty password, as in Clear.
+                _filePassword = string.Empty;
             }
 
             // The range check runs after all fields are assigned, so an out-of-range day throws
