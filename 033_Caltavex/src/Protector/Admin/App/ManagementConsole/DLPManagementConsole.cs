@@ -546,7 +546,10 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
         [FeatureAttribute("CloseConsole")]
         public void CloseConsole()
         {
-            CloseAllWorlds();
+            if (!CloseAllWorlds())
+            {
+                return;
+            }
             if (Exit != null)
             {
                 Exit(this, null);
@@ -561,7 +564,10 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
         {
             try
             {
-                CloseAllWorlds();
+                if (!CloseAllWorlds())
+                {
+                    return;
+                }
                 if (Restart != null)
                 {
                     Restart(this, null);
