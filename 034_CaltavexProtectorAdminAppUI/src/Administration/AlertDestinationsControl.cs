@@ -147,7 +147,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
         /// <summary>
         /// Merges a freshly loaded manager into the grid by Id. Ids new to the grid get a row, Ids
         /// already shown keep their row and current checkbox state, and rows whose Id is absent
-        /// from the new manager are removed. The held manager is replaced only at the end.
+        /// from the new manager are removed. The held manager is replaced before rows are added.
         /// </summary>
         public void RefreshAlertDestinations(EventActionManager newEventActionManager)
         {
@@ -164,6 +164,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
             }
 
             // add new event actions to the grid and document the existing event actions to preserve
+            this.eventActionManager_ = newEventActionManager;
             foreach (EventAction newEventAction in newEventActionManager.EventActions)
             {
                 if (!currentEventActionsInGridMap.ContainsKey(newEventAction.Id))
@@ -173,6 +174,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
                 else
                 {
                     eventActionToPreserveIds.Add(newEventAction.Id);
+                    currentEventActionsInGridMap[newEventAction.Id].Tag = newEventAction;
 
                     // Cell 0 is the Enabled column. Its checkbox value is written into the new
                     // manager, so toggles made before the refresh carry over instead of being
@@ -180,8 +182,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
                     bool eventActionIsEnabled = (bool)currentEventActionsInGridMap[newEventAction.Id].Cells[0].Value;
                     if (eventActionIsEnabled)
                     {
-                        // The static helper is given the new manager explicitly, because the field
-                        // still refers to the old one at this point.
+                        // The static helper is given the new manager explicitly.
                         AddEventAction_(newEventActionManager, newEventAction, this.policyId_, this.alertDestinationCategory_);
                     }
                     else
