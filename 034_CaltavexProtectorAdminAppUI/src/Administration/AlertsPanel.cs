@@ -223,6 +223,11 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
 
 		public void Save()
 		{
+			// Nothing was loaded when the event action manager could not be read at construction.
+			if (eventActionManager_ == null)
+			{
+				return;
+			}
             // The policy id captured at construction is compared with the current one; a
             // difference means the policy was saved under a new id, so its client destinations
             // still sit under the old id and must be moved before the flag is stored.
@@ -256,9 +261,14 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
 				eventActionManager_.SetUsageOfClientSpecificEventActions(policyID_, rb_SetSpecific_.Checked);
                 settingsManager_.SetClientEventActions(eventActionManager_, policyID_);
 			}
-            catch (Exception)
+            catch (SOperationAbortedException operationAbortedException)
 			{
-
+				ShowErrorMessageBox_(operationAbortedException);
+			}
+            catch (Exception ex)
+			{
+				tracer_.Warning(ex, "An error occured while storing the client event actions.");
+				throw;
 			}
 		}
 
