@@ -105,9 +105,8 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
 		}
 
 		/// <summary>
-		/// Set by the change handlers of the data, device and server log boxes, the maximum size
-		/// box and both radio buttons. Changes to the shadow, HDE and admin log boxes do not set
-		/// it.
+		/// Set by the change handlers of the data, device, server, HDE and admin log boxes, the
+		/// shadow box, the maximum size box and both radio buttons.
 		/// </summary>
 		public bool Dirty
 		{
@@ -271,6 +270,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
             this.udAdminLogs.TabIndex = 32;
             this.udAdminLogs.UnlimitedText = "unlimited";
             this.udAdminLogs.Value = ((long)(1));
+            this.udAdminLogs.OnValueChange += new System.EventHandler(this.udServerLogs_OnValueChange);
             // 
             // lblAdminLogsActual
             // 
@@ -308,6 +308,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
             this.udHDELogs.TabIndex = 29;
             this.udHDELogs.UnlimitedText = "unlimited";
             this.udHDELogs.Value = ((long)(1));
+            this.udHDELogs.OnValueChange += new System.EventHandler(this.udServerLogs_OnValueChange);
             // 
             // lblHDELogsActual
             // 
@@ -343,6 +344,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
             this.udShadow.TabIndex = 3;
             this.udShadow.UnlimitedText = "unlimited";
             this.udShadow.Value = ((long)(1));
+            this.udShadow.OnValueChange += new System.EventHandler(this.udServerLogs_OnValueChange);
             // 
             // lblShadowActual
             // 
