@@ -110,8 +110,8 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
                 domainTextBox_.TextBoxArea.Text = !String.IsNullOrEmpty(configuration_.Username) ? configuration_.Username.Split('@')[1] : String.Empty;
                 // Fill the text boxes before setting the radios: their CheckedChanged handler may
                 // clear configuration_'s Username and Password.
-                useCurrentRadio_.Checked = (configuration_.Username.Length <= 0);
-                useSpecificRadio_.Checked = (configuration_.Username.Length > 0);
+                useCurrentRadio_.Checked = String.IsNullOrEmpty(configuration_.Username);
+                useSpecificRadio_.Checked = !String.IsNullOrEmpty(configuration_.Username);
             }
         }
 
