@@ -1212,7 +1212,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
 				if (dbMaintenanceSettings.ShowDialog(this) == DialogResult.OK)
 				{
 					UpdateConfigValues();
-					Dirty = dbMaintenanceSettings.Dirty;
+					Dirty = Dirty || dbMaintenanceSettings.Dirty;
 				}
 			}
 		}
@@ -1264,7 +1264,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
 				if(scheduledBackupConfigurationDialog.ShowDialog(this) == DialogResult.OK)
 				{
 					UpdateConfigValues();
-					Dirty = scheduledBackupConfigurationDialog.Dirty;
+					Dirty = Dirty || scheduledBackupConfigurationDialog.Dirty;
 				}
 			}
 		}
