@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Security.Principal;
@@ -37,6 +38,33 @@ namespace Caltavex.Tests.Admin
                 Assert.True(grid.ClientSize.Width > 0);
                 Assert.Equal(grid.ClientSize.Width / 2, grid.Columns[1].Width);
                 dialog.Close();
+            }
+        }
+
+        [Fact]
+        public void UncheckingAdministrationReadRemovesThePartitionsWriteRight()
+        {
+            IConfiguration configuration = new ReadWriteMemoryConfiguration();
+            configuration.AcquireModificationLock();
+            configuration["domainPartitionsManager"] = new DomainPartitionsManager(null);
+            configuration.ReleaseModificationLock();
+            AccessRights rights = new AccessRights();
+            rights.AddRights("administration", AccessRights.Rights.Read | AccessRights.Rights.Write);
+            rights.AddRights("domianPartitions", AccessRights.Rights.Read | AccessRights.Rights.Write);
+            PrivilegedPrincipal admin = new PrivilegedPrincipal(new GenericIdentity("admin"), rights, new List<uint>(), new List<uint>(), "Admin");
+
+            using (RolePropertiesDialog dialog = new RolePropertiesDialog((ISettingsManager)new Null_().GetTransparentProxy(),
+                configuration, rights, false, false, null, null, false, new Login_(admin)))
+            {
+                BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                Xceed.Grid.GridControl grid = (Xceed.Grid.GridControl)dialog.Controls.Find("gridPermissions", true)[0];
+                grid.CurrentCell = (Xceed.Grid.Cell)typeof(RolePropertiesDialog).GetField("cellAdministrationRead_", flags).GetValue(dialog);
+                Xceed.Editors.WinCheckBox box = (Xceed.Editors.WinCheckBox)grid.Columns[1].CellEditorManager.TemplateControl;
+                box.Checked = true;
+                box.Checked = false;
+
+                AccessRights copy = (AccessRights)typeof(RolePropertiesDialog).GetField("accessRightsCopy_", flags).GetValue(dialog);
+                Assert.False(copy.HasRights("domianPartitions", AccessRights.Rights.Write));
             }
         }
 

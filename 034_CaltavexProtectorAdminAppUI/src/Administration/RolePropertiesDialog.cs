@@ -1019,6 +1019,8 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
                 else
                 {
                     this.accessRightsCopy_.RemoveRights("domianPartitions",
+                                                        Caltavex.Common.Login.AccessRights.Rights.Write);
+                    this.accessRightsCopy_.RemoveRights("domianPartitions",
                                                         AccessRights.Rights.Read);
                 }
             }
