@@ -76,6 +76,8 @@ namespace Caltavex.Protector.Admin.App.UI
         private Exception applyException_;
         private bool publishFolder_;
         private string publishFolderPath_;
+        private bool publishPolicyMerge_;
+        private byte[] configurationSnapshot_;
         private string serverPort_;
         private Tracer tracer_;
         private Caltavex.Protector.Admin.App.UI.Administration.PanelContentInspection panelContentInspection_;
@@ -717,7 +719,7 @@ namespace Caltavex.Protector.Admin.App.UI
                 return false;
             }
 
-            if (PublishFolderChanged_() || PolicyMergingChanged_((bool)configuration_["publishPolicyMergeEnabled"]))
+            if (PublishFolderChanged_() || PolicyMergingChanged_(publishPolicyMerge_))
             {
                 return true;
             }
@@ -754,6 +756,8 @@ namespace Caltavex.Protector.Admin.App.UI
                 {
                     return;
                 }
+
+                TakeConfigurationSnapshot_();
 
                 bool hasDirtyPanels;
                 if (CommitDirtyPanels_(out hasDirtyPanels))
@@ -841,18 +845,17 @@ namespace Caltavex.Protector.Admin.App.UI
         }
 
         /// <summary>
-        /// Builds a copy of configuration_ through a BinaryFormatter round trip, so the
-        /// configuration type must be serializable. If the copy is not an IConfiguration, nothing
-        /// is written back. The stream is closed even when serialization throws.
+        /// Restores the copy of configuration_ taken before the commit through a BinaryFormatter
+        /// round trip, so the configuration type must be serializable. If the copy is not an
+        /// IConfiguration, nothing is written back. The stream is closed even when
+        /// deserialization throws.
         /// </summary>
         private void FinishApplyWithRollback_()
         {
-            MemoryStream mStream = new MemoryStream();
+            MemoryStream mStream = new MemoryStream(configurationSnapshot_);
             try
             {
                 BinaryFormatter bFormatter = new BinaryFormatter();
-                bFormatter.Serialize(mStream, configuration_);
-                mStream.Seek(0, SeekOrigin.Begin);
                 IConfiguration oldConfig =
                     bFormatter.Deserialize(mStream) as IConfiguration;
                 if (oldConfig != null)
@@ -863,6 +866,15 @@ namespace Caltavex.Protector.Admin.App.UI
             finally
             {
                 mStream.Close();
+            }
+        }
+
+        private void TakeConfigurationSnapshot_()
+        {
+            using (MemoryStream mStream = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(mStream, configuration_);
+                configurationSnapshot_ = mStream.ToArray();
             }
         }
 
@@ -973,6 +985,7 @@ namespace Caltavex.Protector.Admin.App.UI
             publishFolder_ = (bool)configuration_["publishPolicyRegFiles"];
             serverPort_ = configuration_["serverPort"].ToString();
             publishFolderPath_ = configuration_["publishPolicyRegFilesTargetFolder"].ToString();
+            publishPolicyMerge_ = Convert.ToBoolean(configuration_["publishPolicyMergeEnabled"]);
         }
 
         /// <summary>
