@@ -218,7 +218,7 @@ namespace Caltavex.Protector.Admin.App.UI
                 {
                     // Any other SOperationAbortedException ends the commit here, skipping the ERAS
                     // steps. Other exception types are not caught.
-                    return;
+                    throw;
                 }
             }
            
