@@ -324,6 +324,7 @@ namespace Caltavex.Protector.Admin.App.UI
 
                 // After the switch is confirmed, the default template is shown, because basic mode
                 // uses that template alone.
+                levelsCombo_.SelectedIndex = 0; // default
                 ShowTemplate_(config_.BasicTemplate);
             }
             
