@@ -607,6 +607,7 @@ namespace Caltavex.Protector.Admin.App.UI
 								Utils.MessageBoxUtils.ShowError(
 									LocalizationUtils.GetString(resourceMgr_, "EncryptionKeys_WrongOTACode"), 
 									LocalizationUtils.GetString(resourceMgr_, "EncryptionKeys_WrongOTACode_Title"));
+								break;
 							}
 							encKey = legacyChallengeResponseHandler_(
 								EncryptionKeyType.OTAKey, 
@@ -638,6 +639,7 @@ namespace Caltavex.Protector.Admin.App.UI
 								Utils.MessageBoxUtils.ShowError(
 									LocalizationUtils.GetString(resourceMgr_, "EncryptionKeys_WrongResetCode"), 
 									LocalizationUtils.GetString(resourceMgr_, "EncryptionKeys_WrongResetCode_Title"));
+								break;
 							}
 							encKey = legacyChallengeResponseHandler_(
 								EncryptionKeyType.ResetKey, 
@@ -895,7 +897,7 @@ namespace Caltavex.Protector.Admin.App.UI
 			switch (dialogType_)
 			{
 				case EncryptionKeyType.RecoveryKey:
-					generateBtn_.Enabled = REGEX_BINARY_ARRAY_.IsMatch(TextUtils.RemoveWhiteSpaces(txtRecoveryKey_.TextBoxArea.Text));
+					generateBtn_.Enabled = REGEX_BINARY_ARRAY_.IsMatch(TextUtils.RemoveHyphens(TextUtils.RemoveWhiteSpaces(txtRecoveryKey_.TextBoxArea.Text)));
 					break;
 				case EncryptionKeyType.ResetKey:
 				case EncryptionKeyType.OTAKey:
