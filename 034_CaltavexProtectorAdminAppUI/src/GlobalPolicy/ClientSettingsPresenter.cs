@@ -160,10 +160,11 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
                 settingsPolicy_ = savedSettingsPolicy;
                 MessageBoxUtils.ShowError(resourceManager_, e);
             }
-            catch
+            catch (Exception e)
             {
-                // Any other exception restores the copy without a message. The method then returns
-                // false.
+                // Any other exception is traced and restores the copy. The method then returns
+                // false, so the caller keeps the editor open.
+                tracer_.Error(e, "Failed to save the client settings.");
                 settingsPolicy_ = savedSettingsPolicy;
             }
             return false;
