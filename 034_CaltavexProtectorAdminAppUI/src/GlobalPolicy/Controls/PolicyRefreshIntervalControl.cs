@@ -225,16 +225,24 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy.Controls
 
             // SelectedItem is non-null here: the setter path selects an item first, and the other
             // caller returns early on a null selection.
+            upDownPolicyRefreshTime_.Min = 1;
+            upDownPolicyRefreshTime_.Max = 9999999;
             if (comboPolicyRefreshUnits_.SelectedItem.Values[0] == policyRefreshIntervalHours_.Values[0])
             {
+                upDownPolicyRefreshTime_.Min = (long)Math.Max(MIN_TIME_SPAN.TotalHours, 1);
+                upDownPolicyRefreshTime_.Max = (long)MAX_TIME_SPAN.TotalHours;
                 upDownPolicyRefreshTime_.Value = (policyRefreshInterval_.Hours + 24 * policyRefreshInterval_.Days);
             }
             else if (comboPolicyRefreshUnits_.SelectedItem.Values[0] == policyRefreshIntervalMinutes_.Values[0])
             {
+                upDownPolicyRefreshTime_.Min = (long)Math.Max(MIN_TIME_SPAN.TotalMinutes, 1);
+                upDownPolicyRefreshTime_.Max = (long)MAX_TIME_SPAN.TotalMinutes;
                 upDownPolicyRefreshTime_.Value = (policyRefreshInterval_.Minutes + 60 * (policyRefreshInterval_.Hours + 24 * policyRefreshInterval_.Days));
             }
             else
             {
+                upDownPolicyRefreshTime_.Min = (long)MIN_TIME_SPAN.TotalSeconds;
+                upDownPolicyRefreshTime_.Max = (long)MAX_TIME_SPAN.TotalSeconds;
                 upDownPolicyRefreshTime_.Value = (policyRefreshInterval_.Seconds + 60 * (policyRefreshInterval_.Minutes + 60 * (policyRefreshInterval_.Hours + 24 * policyRefreshInterval_.Days)));
             }
 
