@@ -53,6 +53,29 @@ namespace Caltavex.Tests.Admin
             }
         }
 
+        [Fact]
+        public void LevelsThatFailedToLoadAreKeptOnSave()
+        {
+            string item = SettingsPolicyProperties.ContentInspection.SensitivityLevel.ToString();
+            DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+            SettingsPolicyBody settings = new SettingsPolicyBody();
+            settings[item] = "<sensitivityLevels mode=\"Advanced\"><level priority=\"1\" name=\"High\"><template>"
+                + "<label type=\"EmailSubject\" enabled=\"true\">[High]</label></template></level></sensitivityLevels>";
+            policy.SetBody("$$$settings", settings, 3);
+            ILicensingInfo licensing = (ILicensingInfo)new Fake_(typeof(ILicensingInfo),
+                call => new List<string> { ApplicationFeatures.Discovery.ToString() }).GetTransparentProxy();
+            // The policy manager fails every call, so the levels' classification rules cannot be read.
+            ClientSettingsPresenter presenter = new ClientSettingsPresenter(TracerFactory.GetTracer(typeof(ClientSettingsPresenterTests)), licensing, Manager_(null), policy);
+            DlpPolicy committed = null;
+            using (SettingsPolicyEditorForm form = new SettingsPolicyEditorForm())
+            {
+                presenter.Initialize(form);
+                form.Show();
+                presenter.Save(Manager_(call => committed = (DlpPolicy)call.Args[0]));
+            }
+            Assert.Contains("name=\"High\"", (string)((SettingsPolicyBody)committed.GetBody("$$$settings"))[item]);
+        }
+
         private static ClientSettingsPresenter Presenter_()
         {
             DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);

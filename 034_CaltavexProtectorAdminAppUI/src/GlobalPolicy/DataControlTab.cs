@@ -221,6 +221,12 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
 
         public override void Save()
         {            
+            if (originalConfig_ == null)
+            {
+                base.Save();
+                return;
+            }
+
             // The config object is refilled from the grid rows before ToXml, so grid order and
             // priorities are what gets stored.
             originalConfig_.Levels.Clear();
@@ -274,7 +280,9 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy
             catch (Exception ex) 
             {
                 tracer_.Error(ex, @"Error while loading data sensitivity levels config");
-                // On any load error the grid is emptied rather than left with part of the list.
+                // On any load error the grid is emptied rather than left with part of the list,
+                // and the stored levels are left as they are on save.
+                originalConfig_ = null;
                 levelsGrid_.DataRows.Clear();
             }
         }
