@@ -347,7 +347,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
 			_gridExporter = new GridXMLExporter(_grid, _startElement, _rowElement, ref _xmlWriter, _cellsFormatter);
 			_Execute();
 			// Set only after _Execute returns, that is after the progress dialog has closed.
-			this.DialogResult = DialogResult.OK;
+			this.DialogResult = _isFinished ? DialogResult.OK : DialogResult.Cancel;
 		}
 
 		/// <summary>
@@ -411,12 +411,22 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
 
 				// Closes the writer and the progress dialog; this is what lets ShowDialog in
 				// _Execute return on normal completion.
+				_isFinished = true;
 				_FinishExport();
 			}
 				//We don't know when the the GridRow will be disposed, since it's a worker thread.
 				//If so - then we must exit gracefuly.
 			catch (ObjectDisposedException)
 			{
+			}
+			catch (Exception)
+			{
+				try
+				{
+					_FinishExport();
+				}
+				catch
+				{}
 			}
 		}
 
