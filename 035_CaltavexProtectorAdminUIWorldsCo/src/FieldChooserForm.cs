@@ -229,7 +229,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
 
             // Relies on the up button being disabled while row 0 is selected. Otherwise index - 1
             // would be -1 and Insert would throw.
-            foreach(int index in _displayedFieldsList.SelectedIndices)
+            foreach(int index in new ArrayList(_displayedFieldsList.SelectedIndices))
             {
                 object itemToMove = _displayedFieldsList.Items[index]; 
                 _displayedFieldsList.Items.RemoveAt(index);
@@ -401,22 +401,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
         /// <param name="e">The <see cref="T:System.EventArgs"/> instance containing the event data.</param>
         private void _okButton_Click(object sender, EventArgs e)
         {
-            // Copy the selected fields to the Displayed Fields dictionary
-            _displayedFields.Clear(); 
-            // Fields are added in the order the displayed list shows them, top to bottom.
-            foreach (IndexField fieldIndex in _displayedFieldsList.Items)
-            {
-                _displayedFields.Add(fieldIndex.KeyValuePair);
-            } 
-            _availableFields.Clear();
-            foreach (IndexField fieldIndex in _availableFieldsList.Items)
-            {
-                // The caller's dictionaries are rewritten before the empty check below, so they
-                // already match the lists even when the error is shown and the dialog stays open.
-                // Add throws if two items share an ID.
-                _availableFields.Add(fieldIndex.KeyValuePair);
-            } 
-        
             // Verify that the seletcted fields are valid
             if (_displayedFieldsList.Items.Count == 0)
             {
@@ -427,6 +411,22 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
                     LocalizationUtils.GetString(_resourceMgr, Strings.FieldChooserForm_ErrorMessageCaption));
                 return;                 
             }
+
+            // Copy the selected fields to the Displayed Fields dictionary
+            _displayedFields.Clear(); 
+            // Fields are added in the order the displayed list shows them, top to bottom.
+            foreach (IndexField fieldIndex in _displayedFieldsList.Items)
+            {
+                _displayedFields.Add(fieldIndex.KeyValuePair);
+            } 
+            _availableFields.Clear();
+            foreach (IndexField fieldIndex in _availableFieldsList.Items)
+            {
+                // The caller's dictionaries are rewritten only after the empty check above passes,
+                // so they stay untouched when the error is shown and the dialog stays open.
+                // Add throws if two items share an ID.
+                _availableFields.Add(fieldIndex.KeyValuePair);
+            } 
 
             DialogResult = DialogResult.OK;
             Close();

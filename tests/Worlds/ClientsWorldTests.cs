@@ -159,6 +159,23 @@ namespace Caltavex.Tests.Worlds
                 .Cast<FeatureAttribute>().Any(a => a.Name == feature)).Name);
         }
 
+        /// <summary>The clients world's column chooser moves a selected displayed column up.</summary>
+        [Fact]
+        public void TheColumnChooserMovesAColumnUp()
+        {
+            using (Caltavex.Protector.Admin.UI.Worlds.Controls.FieldChooserForm chooser = new Caltavex.Protector.Admin.UI.Worlds.Controls.FieldChooserForm(null, "", ""))
+            {
+                chooser.AvailableFields = new Dictionary<string, string>();
+                chooser.DisplayedFields = new Dictionary<string, string> { { "Name", "Name" }, { "IP", "IP" } };
+                chooser.Show();
+                ((ListBox)chooser.Controls.Find("_displayedFieldsList", true)[0]).SelectedIndex = 1;
+                ((Caltavex.UI.Common.Controls.Layout.LayoutXPButton)chooser.Controls.Find("_moveUpButton", true)[0]).PerformClick(false);
+                ((Caltavex.UI.Common.Controls.Layout.LayoutXPButton)chooser.Controls.Find("_okButton", true)[0]).PerformClick(false);
+
+                Assert.Equal(new[] { "IP", "Name" }, chooser.DisplayedFields.Keys);
+            }
+        }
+
         /// <summary>
         /// The client tasks window shows each computer of a notification the server's notifier
         /// could not deliver as failed, with the reason its visitor gave.
