@@ -351,7 +351,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
                 _mainTabControl.Controls.Remove(page);
                 // The window's contents are detached before Close, so they can be re-parented into
                 // a floating form.
-                page.Controls.Clear();
+                if (_floatingFormsByControlId.ContainsKey(controlID))
+                    page.Controls.Clear();
                 page.Close();
             }
             catch { } // in case we accidently tried to close a non-closeable page
@@ -577,7 +578,13 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
         public void CloseAllPages()
         {
             _mainTabControl.Controls.Clear();
-            _controlsByControlId.Clear();
+            foreach (int id in _pagesByControlId.Keys)
+            {
+                if (!_floatingFormsByControlId.ContainsKey(id))
+                {
+                    _controlsByControlId.Remove(id);
+                }
+            }
             _pagesByControlId.Clear();
         }
 
@@ -652,7 +659,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
             }
             if (_floatingFormsByControlId.ContainsKey(controlID))
             {
-                System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(this._CloseFloatingForm), controlID);
+                this.BeginInvoke(new System.Threading.WaitCallback(this._CloseFloatingForm), controlID);
             }
         }
 

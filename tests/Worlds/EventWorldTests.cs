@@ -93,19 +93,35 @@ namespace Caltavex.Tests.Worlds
             return query;
         }
 
+        private static bool branded_;
+
+        /// <summary>
+        /// Points the branding at a folder whose Branding.resources holds the worlds' background,
+        /// written once a run, as a branding read before keeps the file open; returns the folder.
+        /// </summary>
+        private static string Brand_()
+        {
+            string brand = Path.Combine(Path.GetTempPath(), "EventWorldTests");
+            Directory.CreateDirectory(brand);
+            if (!branded_)
+            {
+                branded_ = true;
+                using (ResourceWriter writer = new ResourceWriter(Path.Combine(brand, "Branding.resources")))
+                {
+                    MemoryStream background = new MemoryStream();
+                    new Bitmap(4, 4).Save(background, ImageFormat.Png);
+                    writer.AddResource("WORLDS_BACKGROUND", background.ToArray());
+                }
+            }
+            BrandingUtils.BrandDirectory = brand;
+            return brand;
+        }
+
         [Fact]
         public void LogsWorldListsTheViewedQueriesNewestFirst()
         {
             Query[] queries = { Query_("Old", new DateTime(2020, 1, 1)), Query_("Never", TimingUtils.DateTimeNullValue), Query_("Recent", new DateTime(2021, 1, 1)) };
-            string brand = Path.Combine(Path.GetTempPath(), "EventWorldTests");
-            Directory.CreateDirectory(brand);
-            using (ResourceWriter writer = new ResourceWriter(Path.Combine(brand, "Branding.resources")))
-            {
-                MemoryStream background = new MemoryStream();
-                new Bitmap(4, 4).Save(background, ImageFormat.Png);
-                writer.AddResource("WORLDS_BACKGROUND", background.ToArray());
-            }
-            BrandingUtils.BrandDirectory = brand;
+            string brand = Brand_();
             Query.DatasourceConfig = new DataSourceConfig(XmlUtils.LoadXml("<dataSources><dataSource type='Device' requiredFeature='Protector' index='1'>"
                 + "<column name='Time' type='System.DateTime' metadata='EventTimeGMT'/></dataSource></dataSources>").DocumentElement);
             DIUtils.InitializeContainer();
@@ -333,6 +349,40 @@ namespace Caltavex.Tests.Worlds
             Assert.False(config.FetchFullEventOnClick(DataSource.Types.DEVICE));
             xml.LoadXml("<world><windowConfig dataSourceType='DATA' fetchFullEventOnClick='yes'/></world>");
             Assert.Throws<FormatException>(() => new WindowConfig(xml.DocumentElement));
+        }
+
+        private class Window_ : Caltavex.Protector.Admin.UI.Worlds.Interfaces.BaseWindow
+        {
+            public bool Closing;
+
+            protected override void WindowClosing_()
+            {
+                Closing = true;
+            }
+        }
+
+        /// <summary>Closing a logs tab tells its window it is closing and reports the close.</summary>
+        [Fact]
+        public void ClosingATabTellsItsWindowAndReportsTheClose()
+        {
+            Brand_();
+            try
+            {
+                using (Caltavex.Protector.Admin.UI.Worlds.Controls.MultiWindowWorld world = new Caltavex.Protector.Admin.UI.Worlds.Controls.MultiWindowWorld())
+                {
+                    Window_ window = new Window_();
+                    int closed = 0;
+                    world.OnWindowClosed += delegate { closed++; };
+                    world.Close(world.AddPage("Logs", window, SystemIcons.Application));
+
+                    Assert.True(window.Closing);
+                    Assert.Equal(1, closed);
+                }
+            }
+            finally
+            {
+                BrandingUtils.BrandDirectory = null;
+            }
         }
     }
 }
