@@ -249,6 +249,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
 			catch
 			{
 			}
+			base.Dispose();
 		}
 		#endregion
 
@@ -391,11 +392,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
 			}
 
 			this.Redraw(false);
-
-			if (ButtonClicked != null)
-			{
-				ButtonClicked(_buttonName);
-			}
 
 			this.SelectButton();
 
