@@ -148,13 +148,14 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
 
 		public void ClearButtons()
 		{
-			// Buttons are removed, not disposed, and SelectedButtonName keeps its old value.
+			// Buttons are removed, not disposed, and SelectedButtonName is reset.
 			foreach (WorldButton worldButton in _worldButtonsList)
 			{
 				this.Controls.Remove(worldButton);
 			}			
 			_worldButtons.Clear();
 			_worldButtonsList.Clear();
+			_currButtonName = null;
 			_worldButtons = new Dictionary<string, WorldButton>();
 			_worldButtonsList = new List<WorldButton>();
 		}
@@ -169,6 +170,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
 
 		private void addedButton_ButtonClicked(string buttonName)
 		{
+			_currButtonName = buttonName;
 			// Every button except the named one is unselected and sent behind the others.
 			foreach (string name in _worldButtons.Keys)
 				{
