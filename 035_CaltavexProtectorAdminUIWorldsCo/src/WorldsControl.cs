@@ -326,7 +326,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
 			//draw icons
 
 			//panel is clicked
-			if(panel == (_panels[_selectedImage] as Panel))
+			if(_selectedImage != -1 && panel == (_panels[_selectedImage] as Panel))
 			{
 				// Selected world 2 gives 2 * 3 + 1 = 7 (LogsIconSelected). Other worlds use offset
 				// 0. Hovering changes only the text colour, not the icon.
