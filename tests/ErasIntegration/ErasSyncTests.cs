@@ -31,10 +31,10 @@ namespace Caltavex.Tests.ErasIntegration
             "<volume letter='C:' os='true' status='FullyDecrypted' method='NoEncryption' autoUnlock='false' capacity='250' free='50'/></disk></host></eras>";
 
         /// <summary>Runs <paramref name="action"/> with the stand-in serving the inventory.</summary>
-        private static void WithErasServer_(Action<IConfiguration> action)
+        private static void WithErasServer_(Action<IConfiguration> action, string hosts = Inventory_)
         {
             string inventory = Path.GetTempFileName();
-            File.WriteAllText(inventory, Inventory_);
+            File.WriteAllText(inventory, hosts);
             IWebProxy proxy = WebRequest.DefaultWebProxy;
             try
             {
@@ -69,6 +69,18 @@ namespace Caltavex.Tests.ErasIntegration
                 Assert.Equal(Errors.ConnectToErasFailed, Assert.Throws<SOperationAbortedException>(
                     () => new ErasDataFetcher(dbConfig, Config_("eras.invalid")).CheckConnection()).Error);
             });
+        }
+
+        /// <summary>A computer's BIOS version and SMBIOS version are read each into its own field.</summary>
+        [Fact]
+        public void TheBiosVersionsAreReadIntoTheirOwnFields()
+        {
+            WithErasServer_(dbConfig =>
+            {
+                ErasBIOSData bios = new ErasDataFetcher(dbConfig, Config_(Dns.GetHostName())).GetErasDetails("pc1.corp.local").BIOSData;
+                Assert.Equal("A05", bios.Version);
+                Assert.Equal("2.7", bios.SMBiosVersion);
+            }, "<eras><host name='pc1.corp.local' lastConnect='2026-12-01T08:00:00'><bios manufacturer='Dell' name='BIOS' version='A05' smVersion='2.7'/></host></eras>");
         }
 
         [Fact]

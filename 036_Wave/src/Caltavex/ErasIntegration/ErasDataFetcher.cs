@@ -341,8 +341,8 @@ namespace Caltavex.ErasIntegration
 			profile.BIOSData.IsManaged = true;
 			profile.BIOSData.Manufacturer = bios.Data.SelectSingleNode("eras:Manufacturer", nspm).InnerText;
 			profile.BIOSData.Name = bios.Data.SelectSingleNode("eras:Name", nspm).InnerText;
-			profile.BIOSData.SMBiosVersion = bios.Data.SelectSingleNode("eras:Version", nspm).InnerText;
-			profile.BIOSData.Version = bios.Data.SelectSingleNode("eras:SMVersion", nspm).InnerText;
+			profile.BIOSData.SMBiosVersion = bios.Data.SelectSingleNode("eras:SMVersion", nspm).InnerText;
+			profile.BIOSData.Version = bios.Data.SelectSingleNode("eras:Version", nspm).InnerText;
 
 		}
 
