@@ -109,13 +109,14 @@ namespace Caltavex.Protector.Admin.App.WinForm
     [STAThread]
     public static int Main(string[] argv)
     {
+      Mutex mutex = null;
       try
       {
         bool firstRun;
         // The mutex is held for the life of Main and firstRun is true only for the first process
         // to create it; the browseLogs command relies on this to tell whether a console is already
         // running.
-        Mutex mutex = new Mutex(true, CONSOLE_MUTEX_NAME, out firstRun);
+        mutex = new Mutex(true, CONSOLE_MUTEX_NAME, out firstRun);
         if (processLocalHandles_)
         {
           firstRun = TakeConsoleLock_();
@@ -243,6 +244,7 @@ namespace Caltavex.Protector.Admin.App.WinForm
       {
         stopThreads_ = true;
         TracerFactory.Shutdown();
+        GC.KeepAlive(mutex);
       }
 
       return Consts.SUCCESS_CODE;
