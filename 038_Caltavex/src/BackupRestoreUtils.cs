@@ -102,6 +102,7 @@ namespace Caltavex
             IDBProvider db = Caltavex.Utils.DB.DBProviderFactory.GetDBProvider(tracer, dbInfo);
             using (DBManager dbMgr = new DBManager(db, tracer))
             {
+                dbMgr.Connect();
                 using (IConfiguration config = GetEncryptedServerconfig_(dbMgr))
                 {
                     domainUserName_ = (string)config["domainUserName"];
