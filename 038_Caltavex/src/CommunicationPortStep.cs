@@ -537,9 +537,9 @@ namespace Caltavex
 			string sName = "";
 			using( IConfiguration serverConfig = this.GetServerConfig_() )
 			{
-				// The console site's name is used here. UpdatePortsFromWebSites instead reads the
+				// The client site's name is used here, as UpdatePortsFromWebSites also reads the
 				// client port from wsWebSiteName.
-				sName = ( string ) serverConfig[ "webSiteName" ];
+				sName = ( string ) serverConfig[ "wsWebSiteName" ];
 			}
 
 			// The name from the configuration is passed through unchecked, so a missing key
