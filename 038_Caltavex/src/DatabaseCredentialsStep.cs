@@ -135,7 +135,7 @@ namespace Caltavex
         private RestoreStep restoreStep_;
 
         private Cursor originalCursor_;
-        private bool working_;
+        private volatile bool working_;
         private Thread waitingThread_;
 
         private bool deleteExistDB_;
@@ -479,20 +479,12 @@ namespace Caltavex
         /// </summary>
         private void SetCursor_()
         {
-            this.ParentForm.Enabled = false;
-            originalCursor_ = this.Parent.Cursor;
-            this.ParentForm.Cursor = Cursors.WaitCursor;
-
-            // The wait cursor is set again every 5 ms until working_ is cleared, so other code
-            // cannot switch it back.
+            // This thread waits until working_ is cleared. The form and cursor are changed on
+            // the UI thread in Validate_ and StopWaitingThread_.
             while (working_)
             {
                 Thread.Sleep(5);
-                this.ParentForm.Cursor = Cursors.WaitCursor;
             }
-
-            this.ParentForm.Cursor = originalCursor_;
-            this.ParentForm.Enabled = true;
         }
 
         /// <summary>
@@ -504,6 +496,8 @@ namespace Caltavex
             this.working_ = false;
             if (this.waitingThread_ != null)
                 this.waitingThread_.Join();
+            this.ParentForm.Cursor = originalCursor_;
+            this.ParentForm.Enabled = true;
         }
 
         #endregion Window Handle
@@ -523,7 +517,10 @@ namespace Caltavex
         {
             bool validate = false;
             working_ = true;
-            // The wait cursor runs on its own thread while this method blocks the UI thread with
+            this.ParentForm.Enabled = false;
+            originalCursor_ = this.Parent.Cursor;
+            this.ParentForm.Cursor = Cursors.WaitCursor;
+            // The waiting thread runs on its own while this method blocks the UI thread with
             // the database checks.
             waitingThread_ = new Thread(new ThreadStart(this.SetCursor_));
             waitingThread_.Start();
