@@ -794,7 +794,7 @@ namespace Caltavex
                 else
                     ExecuteFilex86_(status_.ApplicationExePath, status_.ApplicationExeDirectory);
 			}
-			if (status_.Restart)
+			if (status_ != null && status_.Restart)
 			{
 				// The machine reboots only after an explicit Yes, and only after any console
 				// launch has been started.
