@@ -353,7 +353,9 @@ namespace Caltavex
 					break;
 				case InstallationMode.BackupRestore_RestoreOnNewDB:
 				case InstallationMode.BackupRestore_RestoreOnOldDB:
+					InstallationMode restoreMode = (InstallationMode)Result;
 					radioMigrate.Checked = true;
+					restoreModeStep_.SetType(restoreMode);
 					break;
 			};
 		}

@@ -95,6 +95,23 @@ namespace Caltavex.Tests.Install
         }
 
         /// <summary>
+        /// The restore on a new database, chosen in the database credentials step, stays the
+        /// install mode step's result when the user comes back to that step.
+        /// </summary>
+        [Fact]
+        public void InstallModeStepKeepsTheRestoreOnANewDatabaseWhenShownAgain()
+        {
+            DatabaseCredentialsStep databaseCredentials = new DatabaseCredentialsStep(new RestoreStep());
+            InstallModeStep installMode = new InstallModeStep(new RestoreModeStep(new DatabaseTypeStep(databaseCredentials)), databaseCredentials);
+            installMode.Init(new LayoutXPButton(), new LayoutXPButton(), new LayoutXPButton());
+            Invoke_(installMode, "OnInstallModeChange_", InstallationMode.BackupRestore_RestoreOnNewDB);
+
+            installMode.Activate();
+
+            Assert.Equal(InstallationMode.BackupRestore_RestoreOnNewDB, (InstallationMode)installMode.Result);
+        }
+
+        /// <summary>
         /// The install progress step's upgrade, through its own code, of caltavex_test holding the
         /// schema of the version before this one (as its installer made it, with bin/dbinfo.xml
         /// pointing at it and the server's serverconfig.xml): the upgrade is needed, and afterwards the database is of this version.
