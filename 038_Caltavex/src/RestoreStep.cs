@@ -377,12 +377,16 @@ namespace Caltavex
                                 this.AdminGroup = Caltavex.Utils.WinOS.Win32PrincipalUtils.GetUserOrGroupNameFromSid((String)backedupConfiguration["singleUserRoleWindowsGroupSid"]);
                             }
 
-                            // Only set for the full-backup branch and never reset to false, so a
-                            // later retry with a keys-only file keeps the earlier value.
+                            // Set for the full-backup branch; the keys-only branch resets it and
+                            // the domain and admin values.
                             IsSYB = true;
                         }
                         else
                         {
+                            IsSYB = false;
+                            this.DomainUserName = String.Empty;
+                            this.DomainName = String.Empty;
+                            this.AdminGroup = String.Empty;
                             secretFile = txtKeysFilePath_.TextBoxArea.Text;
                             tracer_.Info("Skipping configuration load since only keys file was supplied");
                         }
