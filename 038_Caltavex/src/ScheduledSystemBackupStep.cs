@@ -118,8 +118,8 @@ namespace Caltavex
                 return false;
             }
 
-            // The configuration gets the path text as typed, before trimming and before the mapped
-            // drive is turned into a UNC path.
+            // The configuration first gets the path text as typed; once every check below has
+            // passed it is replaced by the checked UNC path.
             this.backupConfig_.BackupPath = this.txtBackupPath_.TextBoxArea.Text;
 
             string backupPath_ = txtBackupPath_.TextBoxArea.Text.Trim();
@@ -163,6 +163,7 @@ namespace Caltavex
                 {
                     return false;
                 }
+                this.backupConfig_.BackupPath = uncBackupPath_;
 
 
             // The password is kept only after every check has passed, so ScheduledBackupPassword
