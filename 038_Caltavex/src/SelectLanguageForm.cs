@@ -92,8 +92,13 @@ namespace Caltavex
 		//------ [Events] ------------------------------------------------------------------------
 		private void buttonOK_Click_(object sender, EventArgs e)
 		{
-			// Throws if nothing is selected. That can happen when no entry starts with the default
-			// culture, because the loader then selects nothing.
+			// Nothing may be selected when no entry starts with the default culture, because the
+			// loader then selects nothing; the dialog stays open until the user picks one.
+			if (comboLanguages_.SelectedItem == null)
+			{
+				DialogResult = DialogResult.None;
+				return;
+			}
 			string selectedLanguageName = comboLanguages_.SelectedItem.Values[0].ToString();
 
 			foreach (string language in languages_)
