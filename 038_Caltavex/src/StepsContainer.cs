@@ -31,6 +31,7 @@ namespace Caltavex
 		private IStep currentStep_;
 
 		private bool validateResult_ = true;
+		private bool validationPending_ = false;
 
 		private Image originalTopBarImage_;
 		private StretchBorders stretchToptBarBorders_;
@@ -208,11 +209,11 @@ namespace Caltavex
 			prevStep_ = new Hashtable(10);
 			stepsByNames_ = new Hashtable(10);
 
-			// Set the default top bar image parameters
-			SetDefaultTopBarImageParam_();
-
 			// Set the top bar panet to look as the rest
 			topBarPanel_.BackgroundImage = Image.FromStream(new MemoryStream(BrandingUtils.GetImage("INSTALLATION_TOPBAR")));
+
+			// Set the default top bar image parameters
+			SetDefaultTopBarImageParam_();
 		}
 		//------------------------------------------------------------
 		public IStep FirstStep
@@ -344,10 +345,11 @@ namespace Caltavex
 		//------------------------------------------------------------
 		protected override void next_Click_(object sender, System.EventArgs e)
 		{
-			if (next_.Enabled)
+			if (next_.Enabled && !validationPending_)
 			{
 				// Validation is queued on a thread-pool thread, so this handler returns at once.
 				// The actual check and any page change happen later, back on the UI thread.
+				validationPending_ = true;
 				ThreadPool.QueueUserWorkItem(new WaitCallback(ValidateNextStep_), null);
 			}
 		}
@@ -390,9 +392,16 @@ namespace Caltavex
 
 			// The result is kept in a field, so ChechStepValidation_ can read it after this method
 			// returns.
-			validateResult_ = currentStep_.ValidateBeforeMovingNext();
+			try
+			{
+				validateResult_ = currentStep_.ValidateBeforeMovingNext();
 
-			ChechStepValidation_();
+				ChechStepValidation_();
+			}
+			finally
+			{
+				validationPending_ = false;
+			}
 		}
 
 		private void ValidateNextStep_(object o)
