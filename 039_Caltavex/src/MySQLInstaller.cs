@@ -373,8 +373,7 @@ namespace Caltavex
         }
 
         /// <summary>
-        /// Returns the process exit code, but returns 0 (SUCCESS) if the process fails to start or
-        /// throws. Callers cannot tell that case apart from success.
+        /// Returns the process exit code, or -1 if the process fails to start or throws.
         /// </summary>
         private static int ExecuteCommandLine_(string command, string arguments, bool writeLog)
         {
@@ -424,6 +423,7 @@ namespace Caltavex
             }
             catch (Exception ex)
             {
+                exitCode = -1;
                 try
                 {
                     tracer_.Error(ex);
