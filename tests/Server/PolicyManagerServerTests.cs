@@ -92,6 +92,28 @@ namespace Caltavex.Tests.Server
             }
         }
 
+        /// <summary>
+        /// Policies committed together (as the policies order saves them) and released are no
+        /// longer checked out.
+        /// </summary>
+        [Fact]
+        public void PoliciesCommittedAndReleasedAreNotCheckedOut()
+        {
+            using (InstalledServerDB db = new InstalledServerDB())
+            {
+                IPolicyManager manager = Manager_(db, "<exportImportPlugIns/>");
+                DlpPolicy template = DlpPolicy.CreateOfflinePolicy(false);
+                template.SetBody(new SettingsPolicyBody(), SettingsPolicyBody.Version);
+                DlpPolicy usb = manager.CreatePolicy("USB Block", "admin", "", template.BodiesString, PolicyOptions.Device, new ArrayList(), false, true, true);
+
+                manager.CommitPolicies(new List<DlpPolicy> { usb }, true, false);
+
+                System.Data.DataRow row = Assert.Single(db.Execute("SELECT Name, Archived, IsCheckedOut FROM policies").Rows.Cast<System.Data.DataRow>(),
+                    r => (string)r["Name"] == "USB Block" && !System.Convert.ToBoolean(r["Archived"]));
+                Assert.False(System.Convert.ToBoolean(row["IsCheckedOut"]));
+            }
+        }
+
         [Fact]
         public void ReimportedPolicyKeepsTheRuleItemsAlreadyOnTheServer()
         {

@@ -333,7 +333,7 @@ namespace Acme.Backend.Console.Policy
 
 			try
 			{
-				result = _policyManager.CommitPolicies(policies, force, release);
+				result = _policyManager.CommitPolicies(policies, release, force);
 			}
 			catch (Exception e)
 			{
