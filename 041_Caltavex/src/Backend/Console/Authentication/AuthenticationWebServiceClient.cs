@@ -176,6 +176,14 @@ namespace Caltavex.Backend.Console.Authentication {
   }
   
   /// <remarks/>
+  public int EndUpdateMachineID(System.IAsyncResult asyncResult, out string newClientIdToken, out string symmetricKey) {
+   object[] results = this.EndInvoke(asyncResult);
+   newClientIdToken = ((string)(results[1]));
+   symmetricKey = ((string)(results[2]));
+   return ((int)(results[0]));
+  }
+  
+  /// <remarks/>
   public void UpdateMachineIDAsync(int clientVersion, string oldClientId, string oldClientIdToken, string newClientId) {
    this.UpdateMachineIDAsync(clientVersion, oldClientId, oldClientIdToken, newClientId, null);
   }
@@ -307,6 +315,14 @@ namespace Caltavex.Backend.Console.Authentication {
    get {
     this.RaiseExceptionIfNecessary();
     return ((string)(this.results[1]));
+   }
+  }
+  
+  /// <remarks/>
+  public string symmetricKey {
+   get {
+    this.RaiseExceptionIfNecessary();
+    return ((string)(this.results[2]));
    }
   }
  }
