@@ -195,6 +195,31 @@ namespace Caltavex.Tests.Worlds
             }
         }
 
+        /// <summary>An event reader of 100 events, each a row giving its number.</summary>
+        private class Numbered_ : RealProxy
+        {
+            public Numbered_() : base(typeof(IEventReader))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                if (call.MethodName != "BeginFetchByOU")
+                {
+                    throw new NotSupportedException(call.MethodName);
+                }
+                DataTable rows = new DataTable("events");
+                rows.Columns.Add("Row", typeof(int));
+                for (ulong row = (ulong)call.Args[3]; row < 100 && row < (ulong)call.Args[3] + (ulong)call.Args[4]; row++)
+                {
+                    rows.Rows.Add((int)row);
+                }
+                IAsyncOperation result = new AsyncOperationRunner(args => new FetchResult(null, false, rows), null);
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
         /// <summary>An event reader whose page of events is one row naming the query it was read for.</summary>
         private class Pages_ : RealProxy
         {
@@ -257,6 +282,25 @@ namespace Caltavex.Tests.Worlds
 
                     Assert.Equal(name, Assert.Single(client.Data.Rows.Cast<System.Data.DataRow>())["Query"]);
                 }
+            }
+        }
+
+        /// <summary>
+        /// The event reader client's paging: a page asked for by number, then the one before it,
+        /// show those pages' events, as does the page before a distant page jumped to.
+        /// </summary>
+        [Fact]
+        public void PagesAskedForByNumberShowTheirEvents()
+        {
+            ReadWriteMemoryConfiguration config = new ReadWriteMemoryConfiguration();
+            config["eventReaderUIPageSize"] = 1;
+            config["eventReaderUIPageCount"] = 4;
+            config["eventReaderDataSourcePageCount"] = 2;
+            EventReaderClient client = new EventReaderClient(config, (IEventReader)new Numbered_().GetTransparentProxy());
+            foreach (int page in new[] { 2, 1, 20, 19 })
+            {
+                client.GetPage(page);
+                Assert.Equal(page, (int)Assert.Single(client.Data.Rows.Cast<System.Data.DataRow>())["Row"]);
             }
         }
 

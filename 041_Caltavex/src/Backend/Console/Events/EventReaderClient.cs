@@ -230,7 +230,7 @@ namespace Caltavex.Backend.Console.Events
 				{					
 					CurrentPageIndex=pageIndex;
 				}
-				else if (pageIndex<FirstPageIndex && pageIndex>=FirstPageIndex-uiPageCount_)
+				else if (FirstPageIndex>=uiPageCount_ && pageIndex<FirstPageIndex && pageIndex>=FirstPageIndex-uiPageCount_)
 				{
 					int cnt=pages_.Count-1;					
 					// Example with uiPageCount_ 10 and dbPageCount_ 3: once more than 20 pages are
@@ -245,15 +245,15 @@ namespace Caltavex.Backend.Console.Events
 							pages_.Remove(FirstPageIndex+cnt-j);
 							FireOnPageRemoved_(FirstPageIndex+cnt-j);
 						}
-						FirstPageIndex-=uiPageCount_;
 					}
+					FirstPageIndex-=uiPageCount_;
 					// The block fetched is the one just before the old window. This relies on
 					// FirstPageIndex having moved down by uiPageCount_ so that it lands on the
 					// start of that block.
 					FetchEvents_(FirstPageIndex);					
 					CurrentPageIndex=pageIndex;
 				}
-				else if (pageIndex>=FirstPageIndex+pages_.Count && pageIndex<FirstPageIndex+pages_.Count+uiPageCount_)
+				else if (FirstPageIndex>=0 && pageIndex>=FirstPageIndex+pages_.Count && pageIndex<FirstPageIndex+pages_.Count+uiPageCount_)
 				{
 					if (pages_.Count>(dbPageCount_-1)*uiPageCount_)
 					{
