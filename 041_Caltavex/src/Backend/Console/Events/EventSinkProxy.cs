@@ -267,9 +267,13 @@ namespace Caltavex.Backend.Console.Events
         private void RenewThread_()
         {
             // A Thread cannot be started twice, so a new one is created once the previous thread
-            // has been started, whether it is still running or has finished.
+            // has been started, after waiting for it to finish if it is still running.
             if (thread_.ThreadState != ThreadState.Unstarted)
             {
+                if (thread_.IsAlive && thread_ != Thread.CurrentThread)
+                {
+                    thread_.Join();
+                }
                 thread_ = new Thread(SubmitEvents_);
                 thread_.IsBackground = true;
                 thread_.Name = EventSinkProxyWorkingThreadName;
@@ -320,9 +324,9 @@ namespace Caltavex.Backend.Console.Events
         {
             lock (lock_)
             {
-                // Only the start is locked. If a previous asynchronous run is still working, its
-                // thread is replaced and the two runs execute at the same time, sharing
-                // submitResult_ and submitError_.
+                // Only the start is locked. If a previous asynchronous run is still working, this
+                // call waits for it to finish before its thread is replaced, so runs do not share
+                // submitResult_ and submitError_ at the same time.
                 RenewThread_();
                 thread_.Start(files);
             }
