@@ -1554,9 +1554,8 @@ namespace Console.UI.Worlds.Device
         {
             _ResetInfoPanel();
             _domainTree.RefreshTree();
-            // Loads with an empty path list, as _InitGrid does, rather than with the tree's
-            // checked paths.
-            _LoadGrid(new uint[]{});
+            // Loads with the tree's checked paths, as the apply button does.
+            _LoadGrid(_domainTree.FullyCheckedPaths);
         }
 
         private bool _NoSelectedRow()
