@@ -2253,8 +2253,8 @@ namespace Syncfusion.Web.UI.WebControls.Diagram
                     }
                 
                     node.Translate(distance.Width,distance.Height);
-                    Model.HistoryManager.EndAtomicAction();
                 }
+                Model.HistoryManager.EndAtomicAction();
             }
         }
 
@@ -2689,12 +2689,12 @@ namespace Syncfusion.Web.UI.WebControls.Diagram
                     m_rbRenderer.ScriptManager.SetupDiagramMagnification(m_dgmView.Magnification);
                     break;
                 case "LoadDocumentEvent":                    
-                    string docName = HttpUtility.UrlDecode(args[3]);
+                    string docName = ResolveClientDocumentPath(HttpUtility.UrlDecode(args[3]));
                     DocumentEventArgs lDArg = new DocumentEventArgs(this, 0, 0, docName);                    
                     OnDocumentLoad(lDArg);
                     break;
                 case "SaveDocumentEvent":                    
-                    string sDocName = HttpUtility.UrlDecode(args[3]);
+                    string sDocName = ResolveClientDocumentPath(HttpUtility.UrlDecode(args[3]));
                     DocumentEventArgs sDArg = new DocumentEventArgs(this, 0, 0, sDocName);  
                     OnDocumentSave(sDArg);
                     break;
@@ -2961,6 +2961,16 @@ namespace Syncfusion.Web.UI.WebControls.Diagram
         private DiagramRenderer GetAssociatedRenderer()
         {
             return new DiagramRenderer(this);
+        }
+
+        private string ResolveClientDocumentPath(string sFileName)
+        {
+            if (string.IsNullOrEmpty(sFileName))
+            {
+                return sFileName;
+            }
+            string sDir = AbsoluteDiagramPath != string.Empty ? Path.GetDirectoryName(AbsoluteDiagramPath) : Page.Server.MapPath(string.Empty);
+            return Path.Combine(sDir, Path.GetFileName(sFileName));
         }
 
         private void BeginRendering()
