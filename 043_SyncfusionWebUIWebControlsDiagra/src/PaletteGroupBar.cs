@@ -1020,11 +1020,11 @@ namespace	Syncfusion.Web.UI.WebControls.Diagram
 
 		public void RemovePalette(SymbolPalette Palette)
 		{
-			foreach(PaletteItem paletteItem in Palettes)
+			for(int i = Palettes.Count - 1; i >= 0; i--)
 			{
-				if(paletteItem.Palette == Palette)
+				if(Palettes[i].Palette == Palette)
 				{
-					Palettes.Remove(paletteItem);
+					Palettes.RemoveAt(i);
 				}
 			}
 		}
