@@ -39,6 +39,7 @@ namespace Syncfusion.Web.UI.WebControls.Diagram
             }
             set
             {
+                value.PropertyChanged += new ExpandProperyChangedEventHandler(OnItemExpandProperyChanged);
                 List[index] = value;
             }
         }
