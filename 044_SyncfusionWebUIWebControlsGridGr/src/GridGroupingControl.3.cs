@@ -1130,8 +1130,11 @@ namespace Syncfusion.Web.UI.WebControls.Grid.Grouping
                 // ++i takes the value that follows the operator and skips past it. An operator
                 // with no value after it runs past the end of the array.
                 rfdNew.Conditions.Add(fco, clientState[++i]);
-                gcd.TableDescriptor.RecordFilters.Add(rfdNew);
             }//end for
+            if (clientState.Length > 2)
+            {
+                gcd.TableDescriptor.RecordFilters.Add(rfdNew);
+            }
         }
 
 		void ResizeColumn(string activeElement, string assistElement)
@@ -1161,18 +1164,16 @@ namespace Syncfusion.Web.UI.WebControls.Grid.Grouping
 			    // make sure we are still on a valid page after our size change has been applied
 			    if(this.CurrentPage > this.Pages)
 			    {
-			        // A page past the end is stepped back by only one page, and nothing is rebound
-			        // in this call. Example: a page size change from 12 to 25 on 30 rows while on
-			        // page 3 leaves CurrentPage at 2.
-			        this.CurrentPage = this.CurrentPage - 1;
+			        // A page past the end is moved back to the last page before rebinding.
+			        // Example: a page size change from 12 to 25 on 30 rows while on page 3
+			        // leaves CurrentPage at 2.
+			        this.CurrentPage = Math.Max(1, this.Pages);
 			    }
-			    else
-			    {
-				    this.DataBind();
 
-				    // The one-time populate is enabled only after DataBind, on the binding path.
-				    this.TableDescriptor.EnableOneTimePopulate();
-			    }
+			    this.DataBind();
+
+			    // The one-time populate is enabled only after DataBind, on the binding path.
+			    this.TableDescriptor.EnableOneTimePopulate();
             }
         }
         #endregion
