@@ -496,7 +496,7 @@ namespace Syncfusion.Web.UI.WebControls.Grid.Grouping
 
         protected override void OnInit(EventArgs e)
         {
-            if (!this.EnableViewState && this.DataSourceCachingMode == DataSourceCachingMode.None)
+            if (!this.EnableViewState && this.DataSourceCachingMode == DataSourceCachingMode.ViewState)
             {
                 throw new Exception("If You want to store data from original data source into ViewState, " +
                     "please set EnableViewState property of GridGroupingControl to 'true'.");
