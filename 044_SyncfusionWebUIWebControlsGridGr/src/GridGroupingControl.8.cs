@@ -581,7 +581,7 @@ namespace Syncfusion.Web.UI.WebControls.Grid.Grouping
 			{
 				if ( !isGrouped )
 				{
-					if (gcd.TableDescriptor.SortedColumns[gcd.Name] != null)
+					if (gcd.TableDescriptor.SortedColumns[gcd.MappingName] != null)
 					{
 						header.SortingImgSrc = GetSortImage(gcd.TableDescriptor.SortedColumns[gcd.MappingName].SortDirection);
 					}
