@@ -156,7 +156,11 @@ namespace Syncfusion.Web.UI.WebControls.Grid.Grouping
 			else if (control is CheckBoxList)
 			{
 				CheckBoxList chkLstControl = control as CheckBoxList;
-				this.uniqueIdPropNameVsPropValue[strUniqueID + "+" + "SelectedValue"] = chkLstControl.SelectedValue;
+				ArrayList chkValues = new ArrayList();
+				foreach (ListItem item in chkLstControl.Items)
+					if (item.Selected)
+						chkValues.Add(item.Value);
+				this.uniqueIdPropNameVsPropValue[strUniqueID + "+" + "SelectedValue"] = chkValues;
 			}
 			else if (control is RadioButtonList)
 			{
@@ -230,7 +234,8 @@ namespace Syncfusion.Web.UI.WebControls.Grid.Grouping
 				CheckBoxList chkLstControl = control as CheckBoxList;
 				object chkVal = uniqueIdPropNameVsPropValue[strUniqueID + "+" + "SelectedValue"];
 				if (chkVal != null)
-					chkLstControl.SelectedValue = (string)chkVal;
+					foreach (ListItem item in chkLstControl.Items)
+						item.Selected = ((ArrayList)chkVal).Contains(item.Value);
 			}
 			else if (control is RadioButtonList)
 			{
@@ -751,7 +756,7 @@ namespace Syncfusion.Web.UI.WebControls.Grid.Grouping
 			}
 			// Visible columns left over after the column sets go into row 0, one layout column
 			// each, after the last set.
-			if (td.VisibleColumns.Count > columnInenterm)
+			if (td.VisibleColumns.Count > td.ColumnSets.Count)
 			{
 				for (int i = td.ColumnSets.Count; i < td.VisibleColumns.Count; i++)
 				{
