@@ -899,7 +899,8 @@ namespace Syncfusion.Web.UI.WebControls.Grid.Grouping
 		{
 			get
 			{
-				return BorderCollapse.Separate;
+				object o = this.ViewState["BorderCollapse"];
+				return (o == null) ? BorderCollapse.Collapse : (BorderCollapse) o;
 			}
 			set
 			{
