@@ -2211,7 +2211,7 @@ namespace Syncfusion.Web.UI.WebControls.Tools
                     else if( VisibleResources >= resources.Count )
                         nResourceIndex = 0;
                     else if( nResourceIndex + VisibleResources > resources.Count )
-                        nResourceIndex = resources.Count - VisibleResources - 1; 
+                        nResourceIndex = resources.Count - VisibleResources; 
                 }
                 else
                 {
@@ -3767,12 +3767,13 @@ namespace Syncfusion.Web.UI.WebControls.Tools
                 }
             }
 
-            // Posted back on the next request and parsed by ReadPostBackHiddenData. The date part
-            // uses ConvertDateTimeToClientString.
+            // Posted back on the next request and parsed by ReadPostBackHiddenData with
+            // ConvertClientStringToDateTime, so the month is written zero-based (0 to 11).
+            DateTime dtSelected = this.Calendar.SelectedDate;
             m_sCalendarData = string.Format(
-                "VerticalMonthsCount:{0}$SelectedDate:{1}", 
+                "VerticalMonthsCount:{0}$SelectedDate:{1}.{2}.{3}.{4}.{5}", 
                 this.Calendar.VerticalMonthsCount,
-                ConvertDateTimeToClientString( this.Calendar.SelectedDate )
+                dtSelected.Year, dtSelected.Month - 1, dtSelected.Day, dtSelected.Hour, dtSelected.Minute
                 );
 
             // The calendar highlights exactly the rendered days.
