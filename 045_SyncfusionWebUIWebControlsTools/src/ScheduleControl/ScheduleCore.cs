@@ -289,7 +289,7 @@ namespace Syncfusion.Web.UI.WebControls.Tools.ScheduleControl
 			}
 			set
 			{
-				if(m_nResourceIndex < 0)
+				if(value < 0)
 				{
 					throw new ArgumentOutOfRangeException("value");
 				}
