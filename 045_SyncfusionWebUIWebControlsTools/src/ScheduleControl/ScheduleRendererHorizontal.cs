@@ -658,9 +658,9 @@ namespace Syncfusion.Web.UI.WebControls.Tools.ScheduleControl
 					}
 					else
 					{
-						// Started inside the window: Start if it ends before the window end, Full
+						// Started inside the window: Full if it ends before the window end, Start
 						// if it runs to or past it.
-						eRenderType = ( appAppointment.EndTime < dtRenderEnd ) ? ScheduleAppointmentRenderType.Start : ScheduleAppointmentRenderType.Full;
+						eRenderType = ( appAppointment.EndTime < dtRenderEnd ) ? ScheduleAppointmentRenderType.Full : ScheduleAppointmentRenderType.Start;
 					}
 				}
 			}
