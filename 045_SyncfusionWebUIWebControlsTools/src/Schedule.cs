@@ -3756,7 +3756,7 @@ namespace Syncfusion.Web.UI.WebControls.Tools
                     nYear ++;
                 }
                 DateTime dtEndCalendarDate = new DateTime( nYear, nMonth, 1 );
-                dtEndCalendarDate = dtEndCalendarDate.AddDays( DateTimeFormatInfo.CurrentInfo.Calendar.GetDaysInMonth( dtEndCalendarDate.Year, dtEndCalendarDate.Month ) - dtEndCalendarDate.Day );
+                dtEndCalendarDate = dtEndCalendarDate.AddDays( DateTime.DaysInMonth( dtEndCalendarDate.Year, dtEndCalendarDate.Month ) - dtEndCalendarDate.Day );
                 if( dtDayAfterVisibleRange > dtEndCalendarDate )
                 {
                     dtDateBound = clCalendar.SelectedDate;

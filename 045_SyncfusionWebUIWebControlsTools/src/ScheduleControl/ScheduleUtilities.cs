@@ -73,11 +73,11 @@ namespace Syncfusion.Web.UI.WebControls.Tools.ScheduleControl
         }
 
         /// <summary>
-        /// Uses the calendar of the current thread culture.
+        /// Uses the Gregorian calendar, matching the Year and Month of dtDay.
         /// </summary>
         public static int GetDaysCountInMonth(DateTime dtDay)
         {
-            int nDaysCount = DateTimeFormatInfo.CurrentInfo.Calendar.GetDaysInMonth(dtDay.Year, dtDay.Month);
+            int nDaysCount = DateTime.DaysInMonth(dtDay.Year, dtDay.Month);
             return nDaysCount;
         }
 
