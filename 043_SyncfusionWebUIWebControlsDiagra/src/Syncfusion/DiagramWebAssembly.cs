@@ -47,9 +47,8 @@ namespace Syncfusion
 			Assembly[] asLoadedAssemblies = AppDomain.CurrentDomain.GetAssemblies();
 			for (int nAssembliesCounter = 0; nAssembliesCounter < asLoadedAssemblies.Length; nAssembliesCounter++)
 			{
-				// Here the match is exact on the simple name, so a request that carries a version
-				// or culture is not matched.
-				if (asLoadedAssemblies[nAssembliesCounter].GetName().Name == e.Name)
+				// This matches a request by bare simple name or by full display name.
+				if (asLoadedAssemblies[nAssembliesCounter].GetName().Name == e.Name || asLoadedAssemblies[nAssembliesCounter].FullName == e.Name)
 				{
 					return asLoadedAssemblies[nAssembliesCounter];
 				}

@@ -43,8 +43,8 @@ namespace Syncfusion
             System.Reflection.Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
             for (int i = 0; i < assemblies.Length; i++)
             {
-                // This matches only when the request is a bare simple name.
-                if (assemblies[i].GetName().Name == e.Name)
+                // This matches a request by bare simple name or by full display name.
+                if (assemblies[i].GetName().Name == e.Name || assemblies[i].FullName == e.Name)
                     return assemblies[i];
             }
             return null;
