@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Security.Principal;
 using Acme.Backend.Console.Policy;
 using Caltavex.Backend.Server.Policy;
@@ -93,8 +91,8 @@ namespace Caltavex.Tests.Server
         }
 
         /// <summary>
-        /// Policies committed together (as the policies order saves them) and released are no
-        /// longer checked out.
+        /// A policy committed and released (as the policies order saves them) is no longer
+        /// checked out.
         /// </summary>
         [Fact]
         public void PoliciesCommittedAndReleasedAreNotCheckedOut()
@@ -218,30 +216,20 @@ namespace Caltavex.Tests.Server
             rights.AddRights(PrivilegesValues.policies, AccessRights.Rights.Write);
             PrivilegedPrincipal admin = new PrivilegedPrincipal(new RemoteIdentity(new GenericIdentity("admin"), "127.0.0.1", "en-US"),
                 rights, new List<uint>(), new List<uint>(), "Admin");
-            Calls_ server = new Calls_(typeof(IPolicyManager));
+            object[] committed = null;
+            IPolicyManager server = PolicyWorld.PolicyWorldTests.Fake_<IPolicyManager>(call =>
+            {
+                committed = call.MethodName == "CommitPolicies" ? call.Args : committed;
+                return new List<DlpPolicy>();
+            });
             PolicyManagerProxy proxy = new PolicyManagerProxy(new Tracer(new NullTraceWriter()),
                 new ReadWriteMemoryConfiguration(new Hashtable { { "useCompartmentalizationBoolean", false }, { "publishPolicyServer", false } }),
-                (IPolicyManager)server.GetTransparentProxy(), (ILocalServiceUtilizer)new Calls_(typeof(ILocalServiceUtilizer)).GetTransparentProxy(),
-                admin, new WindowsUserImpersonator(), null, (IDomainManager)new Calls_(typeof(IDomainManager)).GetTransparentProxy(), "127.0.0.1");
+                server, PolicyWorld.PolicyWorldTests.Fake_<ILocalServiceUtilizer>(call => null),
+                admin, new WindowsUserImpersonator(), null, PolicyWorld.PolicyWorldTests.Fake_<IDomainManager>(call => null), "127.0.0.1");
 
             // Checked in and released, not forced over another user's checkout.
             proxy.CommitPolicies(new List<DlpPolicy> { DlpPolicy.CreateOfflinePolicy(false) }, true, false);
-            Assert.Equal(new object[] { true, false }, server.Args["CommitPolicies"].Skip(1));
-        }
-
-        /// <summary>Records the arguments of each call; a call gives an empty list of policies.</summary>
-        private class Calls_ : RealProxy
-        {
-            public readonly Dictionary<string, object[]> Args = new Dictionary<string, object[]>();
-
-            public Calls_(System.Type type) : base(type) { }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                IMethodCallMessage call = (IMethodCallMessage)msg;
-                Args[call.MethodName] = call.Args;
-                return new ReturnMessage(new List<DlpPolicy>(), null, 0, call.LogicalCallContext, call);
-            }
+            Assert.Equal(new object[] { true, false }, committed.Skip(1));
         }
 
         /// <summary>

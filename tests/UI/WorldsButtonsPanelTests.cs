@@ -34,26 +34,9 @@ namespace Caltavex.Tests.UI
                 Assert.Equal("Policy", clicked[clicked.Count - 1]);
                 Assert.False(policy.Region.IsVisible(policy.Width - 2, 0));
                 Assert.True(policy.Region.IsVisible(policy.Width / 2, policy.Height / 2));
-            }
-        }
 
-        /// <summary>After the user clicked another world, the console can switch back to the first.</summary>
-        [Fact]
-        public void AfterAClickTheFirstWorldCanBeSelectedAgain()
-        {
-            using (WorldsButtonsPanel panel = new WorldsButtonsPanel())
-            {
-                List<string> clicked = new List<string>();
-                panel.Init(SystemFonts.DefaultFont, Color.Black, Color.White, Color.Blue, Color.Navy, Color.Gray);
-                Bitmap icon = new Bitmap(16, 16);
-                panel.AddButton("Home", "Home", icon, icon, icon);
-                panel.AddButton("Policy", "Policy", icon, icon, icon);
-                panel.ReDrawButtons();
-                panel.ButtonClicked += clicked.Add;
-                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel.Controls[2], new object[] { EventArgs.Empty });
-
+                // After the click, the console can switch back to the first world.
                 panel.SelectButton("Home");
-
                 Assert.Equal("Home", clicked[clicked.Count - 1]);
             }
         }
