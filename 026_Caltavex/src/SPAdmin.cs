@@ -1149,7 +1149,7 @@ namespace Caltavex
       }
       try
       {
-        WriteToConsole_("{0} = {1}", valueName, Convert.ToString(dbConfig[valueName]));
+        WriteToConsole_(valueName + " = " + dbConfig[valueName]);
       }
       catch
       {
@@ -1188,7 +1188,7 @@ namespace Caltavex
 
       dbConfig.ReleaseModificationLock();
 
-      WriteToConsole_(VALUE_WAS_SET, valueName, tableName, isPassword ? "********" : newVal);
+      WriteToConsole_(String.Format(VALUE_WAS_SET, valueName, tableName, isPassword ? "********" : newVal));
 
       // A cluster broadcast named after the table tells running server nodes to reload that
       // configuration. SetConfigFile_ and SetConfigXMLFile_ end the same way.
@@ -1510,14 +1510,14 @@ namespace Caltavex
 
 
     /// <summary>
-    /// The text is always used as a composite format string, even with no parms. Any literal brace
-    /// in text must therefore be doubled. Empty text still prints a blank line, but it is not
+    /// The text is used as a composite format string when parms are given; without parms it is
+    /// written as it is, braces included. Empty text still prints a blank line, but it is not
     /// traced.
     /// </summary>
     private static void WriteToConsole_(string text, params string[] parms)
     {
       if (!isSilent_)
-        Console.WriteLine(" " + text, parms);
+        Console.WriteLine(" " + (parms.Length == 0 ? text : String.Format(text, parms)));
 
       if (tracer_  != null && text != String.Empty)
         tracer_.Info("> " + text, parms);
@@ -2335,7 +2335,7 @@ namespace Caltavex
     {
       try
       {
-        WriteToConsole_("The value of field {0} for policy {1} is {2}", field, policyId.ToString(), GetPolicyValue_(field, policyId));
+        WriteToConsole_(String.Format("The value of field {0} for policy {1} is {2}", field, policyId, GetPolicyValue_(field, policyId)));
       }
       catch (Exception)
       {

@@ -335,6 +335,8 @@ namespace Caltavex
 
 		public int DeleteNotInDomainClients(uint containerId)
 		{
+			LoginUtils.ValidateAccessRights(tracer_, Principal, "clients", AccessRights.Rights.Write);
+
 			tracer_.Info(">> DeleteNotInDomainClients");
 			try
 			{
@@ -348,6 +350,8 @@ namespace Caltavex
 
 		public int DeleteNotInDomainClients(uint[] hostPKeys)
 		{
+			LoginUtils.ValidateAccessRights(tracer_, Principal, "clients", AccessRights.Rights.Write);
+
 			tracer_.Info(">> DeleteNotInDomainClients");
 			try
 			{
@@ -386,6 +390,8 @@ namespace Caltavex
 
 		public int DeleteNotInDomainClients(bool recursive)
 		{
+			LoginUtils.ValidateAccessRights(tracer_, Principal, "clients", AccessRights.Rights.Write);
+
 			tracer_.Info(">> DeleteNotInDomainClients");
 			try
 			{

@@ -102,12 +102,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Controls
         public void SelectButton(string buttonName)
 		{
 			// Selecting the current button again is a no-op. Any other change raises
-			// ButtonClicked.
+			// ButtonClicked once, through the button's own event.
 			if(_currButtonName != buttonName)
 			{
 				_worldButtons[buttonName].SelectButton();
 				_currButtonName = buttonName;
-				addedButton_ButtonClicked(buttonName);
 			}
 		}
 

@@ -135,8 +135,6 @@ namespace Caltavex
         private RestoreStep restoreStep_;
 
         private Cursor originalCursor_;
-        private volatile bool working_;
-        private Thread waitingThread_;
 
         private bool deleteExistDB_;
 
@@ -474,28 +472,11 @@ namespace Caltavex
         #region Window Handle
 
         /// <summary>
-        /// here we put all the code that use thread to wait to do something it in\n
-        /// blocking the main thread- mainly use for the "wait cursor" handling
-        /// </summary>
-        private void SetCursor_()
-        {
-            // This thread waits until working_ is cleared. The form and cursor are changed on
-            // the UI thread in Validate_ and StopWaitingThread_.
-            while (working_)
-            {
-                Thread.Sleep(5);
-            }
-        }
-
-        /// <summary>
-        /// when need to show a dialog or message box we need to stop the thread that show the wait cursor first
-        /// otherwise the cursor won't change.
+        /// when need to show a dialog or message box we need to restore the cursor and the form first
+        /// otherwise the wait cursor stays over it.
         /// </summary>
         private void StopWaitingThread_()
         {
-            this.working_ = false;
-            if (this.waitingThread_ != null)
-                this.waitingThread_.Join();
             this.ParentForm.Cursor = originalCursor_;
             this.ParentForm.Enabled = true;
         }
@@ -516,14 +497,11 @@ namespace Caltavex
         private bool Validate_()
         {
             bool validate = false;
-            working_ = true;
+            // The wait cursor stays while this method blocks the UI thread with the database
+            // checks.
             this.ParentForm.Enabled = false;
             originalCursor_ = this.Parent.Cursor;
             this.ParentForm.Cursor = Cursors.WaitCursor;
-            // The waiting thread runs on its own while this method blocks the UI thread with
-            // the database checks.
-            waitingThread_ = new Thread(new ThreadStart(this.SetCursor_));
-            waitingThread_.Start();
             try
             {
                 //first we try to connect to the DB
@@ -673,9 +651,8 @@ namespace Caltavex
             }
             finally
             {
-                // The wait thread is always stopped, even when no message was shown or an
-                // exception escapes. A second call is harmless, because Join on a finished thread
-                // returns at once.
+                // The cursor is always restored, even when no message was shown or an exception
+                // escapes. A second call is harmless.
                 StopWaitingThread_();
             }
 
@@ -684,8 +661,8 @@ namespace Caltavex
 
         private void ShowErrorMsg_(string msg, string caption)
         {
-            // The cursor thread has to finish before any dialog opens, or the wait cursor stays
-            // over the message box.
+            // The cursor is restored before any dialog opens, or the wait cursor stays over the
+            // message box.
             StopWaitingThread_();
             MessageBoxUtils.ShowError(this, msg, caption);
         }

@@ -74,7 +74,6 @@ namespace Caltavex.Backend.Server.Reporting
         public Caltavex.Utils.DB.IPredicate GetPredicate()
         {
             ArrayList selectedList = new ArrayList();
-            string lastSelectedKey = null;
 
             bool isSelected;
             foreach (string currKey in _options.Keys)
@@ -91,7 +90,6 @@ namespace Caltavex.Backend.Server.Reporting
                 if (isSelected)
                 {
                     selectedList.Add(_builder.Value(currKey));
-                    lastSelectedKey = currKey;
                 }
             }
 
@@ -106,7 +104,7 @@ namespace Caltavex.Backend.Server.Reporting
             {
                 // A single selection yields a plain equality against the column instead of a
                 // one-element set.
-                retVal = _builder.BinaryPred(Caltavex.Utils.DB.BinOperators.EQ, _builder.ColumnName(_columnName), _builder.Value(lastSelectedKey));
+                retVal = _builder.BinaryPred(Caltavex.Utils.DB.BinOperators.EQ, _builder.ColumnName(_columnName), (Caltavex.Utils.DB.IValue)selectedList[0]);
             }
             else
             {

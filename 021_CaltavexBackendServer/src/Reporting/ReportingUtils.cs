@@ -7,7 +7,6 @@ using System.IO;
 using System.Net.Mail;
 using System.Reflection;
 using System.Resources;
-using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -27,6 +26,7 @@ using Caltavex.Utils.Resources;
 using Caltavex.Utils.Services;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;
+using Caltavex.Utils.Xml;
 using Caltavex.Utils.Net.Mail;
 using Caltavex.Backend.Server.Domain;
 
@@ -530,7 +530,7 @@ namespace Caltavex.Backend.Server.Reporting
             htmlFilter.Append("'  ");
             htmlFilter.Append(ProtectorReport.HtmlValueAttribute);
             htmlFilter.Append("='");
-            htmlFilter.Append(SecurityElement.Escape(filter));
+            htmlFilter.Append(XmlUtils.XmlEscape(filter));
             htmlFilter.Append("' />");
 
             if (queryConfigs != null)
@@ -539,11 +539,11 @@ namespace Caltavex.Backend.Server.Reporting
                 {
                     htmlFilter.Append("<queryBody id='");
                     htmlFilter.Append(ProtectorReport.QueryBodyMetadataControlId);
-                    htmlFilter.Append(SecurityElement.Escape(key));
+                    htmlFilter.Append(XmlUtils.XmlEscape(key));
                     htmlFilter.Append("' ");
                     htmlFilter.Append(ProtectorReport.HtmlValueAttribute);
                     htmlFilter.Append("='");
-                    htmlFilter.Append(SecurityElement.Escape(queryConfigs[key] as string));
+                    htmlFilter.Append(XmlUtils.XmlEscape(queryConfigs[key] as string));
                     htmlFilter.Append("' />");
                 }
             }

@@ -78,18 +78,13 @@ namespace Caltavex.Backend.Server.Reporting
             }
 
             Option valueOption = _options[TextBasedPredicatorOptions.Value.ToString()];
-            if (_op == BinOperators.OpEQUALS ||
-                _op == BinOperators.OpNOTLIKE || 
-                this is StorageSizeBasedPredicator)
-            {
-                return _builder.BinaryPred(_op,
-                    _builder.ColumnName(_columnName),
-                    _builder.Value(_PostProcessValue(valueOption.InputValue)));
-            }
-
+            // A text that is not a number is compared as text, whatever the operator.
             string textValue = valueOption.InputValue as string;
             long numericValue;
-            if (textValue != null && !long.TryParse(textValue, out numericValue))
+            if (_op == BinOperators.OpEQUALS ||
+                _op == BinOperators.OpNOTLIKE || 
+                this is StorageSizeBasedPredicator ||
+                (textValue != null && !long.TryParse(textValue, out numericValue)))
             {
                 return _builder.BinaryPred(_op,
                     _builder.ColumnName(_columnName),

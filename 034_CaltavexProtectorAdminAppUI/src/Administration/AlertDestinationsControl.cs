@@ -163,8 +163,8 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
                 currentEventActionsInGridMap[eventAction.Id] = row;
             }
 
-            // add new event actions to the grid and document the existing event actions to preserve
             this.eventActionManager_ = newEventActionManager;
+            // add new event actions to the grid and document the existing event actions to preserve
             foreach (EventAction newEventAction in newEventActionManager.EventActions)
             {
                 if (!currentEventActionsInGridMap.ContainsKey(newEventAction.Id))
@@ -202,8 +202,6 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
                     this.gridDestinations.DataRows.Remove(currentEventActionsInGridMap[eventActionId]);
                 }
             }
-
-            this.eventActionManager_ = newEventActionManager;
         }
 
 		public void AddNew()

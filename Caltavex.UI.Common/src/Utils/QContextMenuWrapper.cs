@@ -26,10 +26,12 @@ namespace Caltavex.UI.Common.Utils
         }
 
         /// <summary>
-        /// Opens the menu at the mouse on each right click over the control.
+        /// Opens the menu at the mouse on each right click over the control; a control added again
+        /// still opens it once.
         /// </summary>
         public void AddListener(Control control)
         {
+            control.MouseUp -= Control_MouseUp_;
             control.MouseUp += Control_MouseUp_;
         }
 

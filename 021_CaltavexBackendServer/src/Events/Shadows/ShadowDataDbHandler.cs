@@ -309,12 +309,10 @@ namespace Caltavex.Backend.Server.Events.Shadows
             if (row.IsNull(DbFieldsNames.Column_EncryptionAlgorithm) ||
                 row.IsNull(DbFieldsNames.Column_CompressionAlgorithm))
             {
-                // -1 marks these rows as unencrypted, with no key or IV.
-                // DataStart and DataSize keep whatever EncryptionData's constructor gives them.
+                // -1 marks these rows as unencrypted. Key, IV, DataStart and DataSize keep whatever
+                // EncryptionData's constructor gives them.
                 encryptionData.CryptoAlgorithm = -1;
                 encryptionData.CompressionAlgorithm = CompressionType.NONE;
-                encryptionData.Key = null;
-                encryptionData.IV = null;
             }
             else 
             {

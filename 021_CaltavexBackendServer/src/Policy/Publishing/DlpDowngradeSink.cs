@@ -910,11 +910,12 @@ namespace Caltavex.Backend.Server.Policy.Publishing
                         if (dataStampDef == null)
                         {
                             dataStampDef = CreateDataStempDef_();
-                            dataStampDef.ModificationsDescriptor.Clear();
                         }
 
                         DataStamp stampObj = new DataStamp(dataStampDef, true, stamp);
                         DefItem addedStamp = DefItem.CreateDefItem(GetId_(), stampObj.ToDefItem(), dataStampDef, false);
+                        // The stamp's own item has no id; only its copy with an id is published.
+                        dataStampDef.ModificationsDescriptor.RemoveItem(stampObj.ToDefItem(false));
 
                         LegacyDataSecurityRule newRule = new LegacyDataSecurityRule(messageItem);
                         stampObj = new DataStamp(addedStamp);

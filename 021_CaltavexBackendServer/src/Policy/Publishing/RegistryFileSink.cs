@@ -413,6 +413,8 @@ namespace Caltavex.Backend.Server.Policy.Publishing
 
         private static bool IsSectionEnabled_(PolicyTypes type, IConfiguration config)
         {
+            // A type with the User flag uses the user switch; every other type, including one with
+            // neither flag, uses the machine switch.
             string name = ((type & PolicyTypes.User) > 0) ?
                 ConfigItems.PublishPolicyRegPublishUserPolicyBoolean :
                 ConfigItems.PublishPolicyRegPublishMachinePolicyBoolean;
@@ -500,15 +502,8 @@ namespace Caltavex.Backend.Server.Policy.Publishing
         /// <param name="fileName">File name to write to the registry publish file.</param>
         private void PublishPolicy_(DlpPolicy master, PublishedPolicy publishedPolicy, PolicyTypes type, IConfiguration config, IConfiguration persist, string fileName)
         {
-            // A type with the User flag uses the user switch; every other type, including one with
-            // neither flag, uses the machine switch.
-            string sectionEnabledItemName = ((type & PolicyTypes.User) > 0) ?
-                ConfigItems.PublishPolicyRegPublishUserPolicyBoolean :
-                ConfigItems.PublishPolicyRegPublishMachinePolicyBoolean;
-
             // Check if user/machine section was enabled in configuration.
-            if (!config.HasItem(sectionEnabledItemName) ||
-                !Convert.ToBoolean(config[sectionEnabledItemName]))
+            if (!IsSectionEnabled_(type, config))
             {
                 return;
             }

@@ -28,7 +28,6 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 		/// </summary>
 		private QContextMenuWrapper _contextMenu;
 		private QMenuItem _editItem;
-		private object _listenedGrid;
 		#endregion
 
 		#region Implementation of IWizardStep
@@ -58,11 +57,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 			// The result of the base is ignored, so this step is always entered, even on Back,
 			// when the grid is not rebound.
 			base.OnEnter(button);
-			if (!object.ReferenceEquals(_listenedGrid, _summaryGrid))
-			{
-				_contextMenu.AddListener(_summaryGrid);
-				_listenedGrid = _summaryGrid;
-			}
+			_contextMenu.AddListener(_summaryGrid);
 			// Handlers are detached before being attached on every entry, so each cell holds
 			// only one of each.
 			foreach(DataRow row in this._summaryGrid.DataRows)

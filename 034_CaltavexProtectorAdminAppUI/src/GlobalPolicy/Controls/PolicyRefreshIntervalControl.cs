@@ -162,30 +162,19 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy.Controls
             // A cleared or empty selection leaves the interval and the event untouched.
             if ((comboPolicyRefreshUnits_.SelectedItem == null) || (comboPolicyRefreshUnits_.SelectedItem.ValueCount == 0)) return;
 
-            // The box is reset to the designer's range before the chosen unit's range is applied.
-            upDownPolicyRefreshTime_.Min = 1;
-            upDownPolicyRefreshTime_.Max = 9999999;
-
             // Items are matched through the current item fields, so those fields must always be
             // the items now in the list.
             if (comboPolicyRefreshUnits_.SelectedItem.Values[0] == policyRefreshIntervalHours_.Values[0])
             {
                 policyRefreshInterval_ = AdjustIntervalValue_(new TimeSpan(texIntervalValue, 0, 0));
-                // Five minutes is under one hour, so the hours floor is 1, not 0.
-                upDownPolicyRefreshTime_.Min = (long)Math.Max(MIN_TIME_SPAN.TotalHours, 1);
-                upDownPolicyRefreshTime_.Max = (long)MAX_TIME_SPAN.TotalHours;
             }
             else if (comboPolicyRefreshUnits_.SelectedItem.Values[0] == policyRefreshIntervalMinutes_.Values[0])
             {
                 policyRefreshInterval_ = AdjustIntervalValue_(new TimeSpan(0, texIntervalValue, 0));
-                upDownPolicyRefreshTime_.Min = (long)Math.Max(MIN_TIME_SPAN.TotalMinutes, 1);
-                upDownPolicyRefreshTime_.Max = (long)MAX_TIME_SPAN.TotalMinutes;
             }
             else
             {
                 policyRefreshInterval_ = AdjustIntervalValue_(new TimeSpan(0, 0, texIntervalValue));
-                upDownPolicyRefreshTime_.Min = (long)MIN_TIME_SPAN.TotalSeconds;
-                upDownPolicyRefreshTime_.Max = (long)MAX_TIME_SPAN.TotalSeconds;
             }
 
             UpdateIntervalInUI_(false);
@@ -224,11 +213,13 @@ namespace Caltavex.Protector.Admin.App.UI.GlobalPolicy.Controls
             }
 
             // SelectedItem is non-null here: the setter path selects an item first, and the other
-            // caller returns early on a null selection.
+            // caller returns early on a null selection. The box is reset to the designer's range
+            // before the chosen unit's range is applied.
             upDownPolicyRefreshTime_.Min = 1;
             upDownPolicyRefreshTime_.Max = 9999999;
             if (comboPolicyRefreshUnits_.SelectedItem.Values[0] == policyRefreshIntervalHours_.Values[0])
             {
+                // Five minutes is under one hour, so the hours floor is 1, not 0.
                 upDownPolicyRefreshTime_.Min = (long)Math.Max(MIN_TIME_SPAN.TotalHours, 1);
                 upDownPolicyRefreshTime_.Max = (long)MAX_TIME_SPAN.TotalHours;
                 upDownPolicyRefreshTime_.Value = (policyRefreshInterval_.Hours + 24 * policyRefreshInterval_.Days);

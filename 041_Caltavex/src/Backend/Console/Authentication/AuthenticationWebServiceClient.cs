@@ -169,13 +169,6 @@ namespace Caltavex.Backend.Console.Authentication {
   }
   
   /// <remarks/>
-  public int EndUpdateMachineID(System.IAsyncResult asyncResult, out string newClientIdToken) {
-   object[] results = this.EndInvoke(asyncResult);
-   newClientIdToken = ((string)(results[1]));
-   return ((int)(results[0]));
-  }
-  
-  /// <remarks/>
   public int EndUpdateMachineID(System.IAsyncResult asyncResult, out string newClientIdToken, out string symmetricKey) {
    object[] results = this.EndInvoke(asyncResult);
    newClientIdToken = ((string)(results[1]));

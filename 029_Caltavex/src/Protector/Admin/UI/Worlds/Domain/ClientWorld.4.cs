@@ -179,24 +179,15 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
                this.Invoke((MethodInvoker)delegate { this.domainTree_.RefreshTree(); });
                this.SynchronizeVirtualOUsFinished_(foundErrors, logFileName);
            }
-           catch (SOperationAbortedException ex)
+           catch (Exception ex)
            {
-               // SOperationAbortedException is passed to the UI thread so
+               // The error, as an SOperationAbortedException, is passed to the UI thread so
                // the error box and cursor reset happen there.
-               OperationAbortedEventArgs args = new OperationAbortedEventArgs(ex);
+               OperationAbortedEventArgs args = new OperationAbortedEventArgs(SOperationAbortedException.FromException(ex));
                if (this.InvokeRequired)
                    this.BeginInvoke(new OperationAbortedEventHandler(this.OperationAborted_), new object[] { this, args });
                else
                    this.OperationAborted_(this, args);
-           }
-           catch (Exception ex)
-           {
-               this.tracer_.Error(ex);
-               this.BeginInvoke((MethodInvoker)delegate
-               {
-                   MessageBoxUtils.ShowError(this, ex.Message, LocalizationUtils.GetString(resourceManager_, "ClientWorld_SyncVirtualOU_Title"));
-                   this.Cursor = Cursors.Default;
-               });
            }
        }
 
