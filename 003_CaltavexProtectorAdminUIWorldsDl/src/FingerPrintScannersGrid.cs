@@ -123,6 +123,10 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
             signatures_ = new Dictionary<string, IList<string>>();
 
             scanner_ = new FingerPrintScannerAsync(this.Parent);
+            scanner_.OnCompletion += new CompletedAllScansHandler(scanner_OnCompletion);
+            scanner_.OnFileScanned += new FileScannedHandler(scanner_OnFileScanned);
+            scanner_.OnPathScanned += new PathScannedHandler(scanner_OnPathScanned);
+            scanner_.OnPathStarted += new PathScannedHandler(scanner_OnPathStarted_);
             pathIdsToRows_ = new Dictionary<string, DataRow>();
             pathsById_ = new Dictionary<string, string>();
         }
@@ -507,15 +511,6 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy
                 // RefreshButtonsStates_ enables them again on abort or completion.
                 btnAdd_.Enabled = false;
                 btnRemove_.Enabled = false;
-
-                scanner_.OnCompletion -= new CompletedAllScansHandler(scanner_OnCompletion);
-                scanner_.OnFileScanned -= new FileScannedHandler(scanner_OnFileScanned);
-                scanner_.OnPathScanned -= new PathScannedHandler(scanner_OnPathScanned);
-                scanner_.OnPathStarted -= new PathScannedHandler(scanner_OnPathStarted_);
-                scanner_.OnCompletion += new CompletedAllScansHandler(scanner_OnCompletion);
-                scanner_.OnFileScanned += new FileScannedHandler(scanner_OnFileScanned);
-                scanner_.OnPathScanned += new PathScannedHandler(scanner_OnPathScanned);
-                scanner_.OnPathStarted += new PathScannedHandler(scanner_OnPathStarted_);
 
                 // Every row's tag and path are handed over at once. The configuration caps how
                 // many root folders are scanned in parallel.

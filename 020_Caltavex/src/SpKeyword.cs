@@ -118,7 +118,7 @@ namespace Caltavex
                     {
                         // Patterns must be TokenPatternData with an empty (read as 0) or numeric
                         // PublicInfo; any other pattern type gives a null tag and throws here.
-                        matchedItem = new MatchedItem(tag.ItemId, string.IsNullOrEmpty(tag.PublicInfo) ? 0 : Convert.ToInt32(tag.PublicInfo), pattern, dataItemId, matchValue, match.Length, new int[0]);
+                        matchedItem = new MatchedItem(tag.ItemId, tag.Weight, pattern, dataItemId, matchValue, match.Length, new int[0]);
                         dictPatternMatchedItems.Add(matchValue, matchedItem);
                     }
 

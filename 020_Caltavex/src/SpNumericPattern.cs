@@ -99,7 +99,7 @@ namespace Caltavex
                     {
                         // Every pattern must be a TokenPatternData whose PublicInfo is empty (read
                         // as 0) or converts to an int.
-                        unifiedCounter = new MatchedItem(tpd.ItemId, string.IsNullOrEmpty(tpd.PublicInfo) ? 0 : Convert.ToInt32(tpd.PublicInfo), pattern, dataItemId, str, match.Length, new int[0]);
+                        unifiedCounter = new MatchedItem(tpd.ItemId, tpd.Weight, pattern, dataItemId, str, match.Length, new int[0]);
                         unifiedCounters.Add(str, unifiedCounter);
                     }
                     // For example, "4111…" found at offsets 10 and 90 gives one item with two

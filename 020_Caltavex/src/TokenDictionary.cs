@@ -43,6 +43,12 @@ namespace Caltavex
             get { return publicInfo_; }
         }
 
+        /// <summary>The weight held in PublicInfo; an empty PublicInfo counts as 0.</summary>
+        public int Weight
+        {
+            get { return string.IsNullOrEmpty(publicInfo_) ? 0 : System.Convert.ToInt32(publicInfo_); }
+        }
+
         public long ItemId
         {
             get { return itemId_; }

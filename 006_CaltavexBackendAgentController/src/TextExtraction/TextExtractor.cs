@@ -162,24 +162,24 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
             // may keep their bytes and texts there.
             try
             {
-                // Loops until either end status. Failed or unknown steps still go on, and any info
-                // they produced is kept.
-                while  (extractionResult != ExtractionResult.ReachedEnd && extractionResult != ExtractionResult.ReachedEndWithErrors)
+            // Loops until either end status. Failed or unknown steps still go on, and any info
+            // they produced is kept.
+            while  (extractionResult != ExtractionResult.ReachedEnd && extractionResult != ExtractionResult.ReachedEndWithErrors)
+            {
+                int currentId;
+                int parentId;
+                extractionResult = iter.ExtractNext(out currentId, out parentId);
+
+
+                if (extractionResult != ExtractionResult.ReachedEnd && extractionResult != ExtractionResult.ReachedEndWithErrors)
                 {
-                    int currentId;
-                    int parentId;
-                    extractionResult = iter.ExtractNext(out currentId, out parentId);
+                    if  (extractText)
+                        iter.ExtractText();
 
-
-                    if (extractionResult != ExtractionResult.ReachedEnd && extractionResult != ExtractionResult.ReachedEndWithErrors)
-                    {
-                        if  (extractText)
-                            iter.ExtractText();
-
-                        if (iter.CurrentInfo != null)
-                            results.Add(iter.CurrentInfo);
-                    }
+                    if (iter.CurrentInfo != null)
+                        results.Add(iter.CurrentInfo);
                 }
+            }
             }
             finally
             {

@@ -132,12 +132,7 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.Plugins
 			}
 
 			monitors_.Clear();
-			var assemblyFileDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-			// A 64-bit agent serving an x86 client must point at the x86 copy of the add-in.
-			if (ProcessUtils.Is64BitProcess() && isX86Location_)
-			{
-				assemblyFileDir = PluginsUtils.ChangeToX86Location(assemblyFileDir);
-			}
+			var assemblyFileDir = GetPluginAssemblyDir_();
 
 			monitors_.Add(new FileExistsMonitor(tracer_, Application, Path.Combine(assemblyFileDir, PLUGIN_DLL_NAME_IN_FS)));
 			tracer_.Info("Added FileExistsMonitor for path {0}", assemblyFileDir);
@@ -218,6 +213,21 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.Plugins
 			}
 		}
 
+		/// <summary>
+		/// The folder of the add-in: the agent's own, or its x86 copy when a 64-bit agent serves an
+		/// x86 client.
+		/// </summary>
+		private string GetPluginAssemblyDir_()
+		{
+			var assemblyFileDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+			// A 64-bit agent serving an x86 client must point at the x86 copy of the add-in.
+			if (ProcessUtils.Is64BitProcess() && isX86Location_)
+			{
+				assemblyFileDir = PluginsUtils.ChangeToX86Location(assemblyFileDir);
+			}
+			return assemblyFileDir;
+		}
+
 		private static string GetPluginDllPathRegex_(string assemblyPath)
 		{
 			// Matches the ini value starting with the short-path DLL name, followed by end of
@@ -265,11 +275,7 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.Plugins
 				tracer_.Info("Plugin install result = {0}", result.ToString());
 				installedIniFiles_.Add(iniFilePath);
 				// As in CreateMonitors_, this directory gets the x86 adjustment.
-				var assemblyFileDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-				if (ProcessUtils.Is64BitProcess() && isX86Location_)
-				{
-					assemblyFileDir = PluginsUtils.ChangeToX86Location(assemblyFileDir);
-				}
+				var assemblyFileDir = GetPluginAssemblyDir_();
 				var monitor = new IniFileMonitor(tracer_, Application, iniFilePath, SECTION_NAME, "ExtMgr_AddIns",
 				                                 GetPluginDllPathRegex_(assemblyFileDir));
 				monitors_.Add(monitor);

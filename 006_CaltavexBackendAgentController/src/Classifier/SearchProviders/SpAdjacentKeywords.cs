@@ -165,7 +165,7 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
 
                     if (adjacentTokenPatternData != null)
                     {
-                        int newPublicInfoPercentage = (Math.Max(Weight_(adjacentTokenPatternData), Weight_(middlePatternData)) + 1) / 2; // round up if needed
+                        int newPublicInfoPercentage = (Math.Max(adjacentTokenPatternData.Weight, middlePatternData.Weight) + 1) / 2; // round up if needed
                         adjacentTokens.Add(new KeyValuePair<Token_, TokenPatternData>(adjacentToken, new TokenPatternData(adjacentTokenPatternData.Pattern, adjacentTokenPatternData.ItemId, newPublicInfoPercentage.ToString(), adjacentTokenPatternData.RuleId, adjacentTokenPatternData.PredId)));
                     }
                 }
@@ -174,7 +174,7 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
                 return;
 
             // set middleToken in the middle
-            MatchedItem middleMatchedItem = new MatchedItem(middlePatternData.ItemId, Weight_(middlePatternData) / 2, middlePatternData, dataItemId, middleToken.Word, middleToken.Length, new int[] { middleToken.Location });
+            MatchedItem middleMatchedItem = new MatchedItem(middlePatternData.ItemId, middlePatternData.Weight / 2, middlePatternData, dataItemId, middleToken.Word, middleToken.Length, new int[] { middleToken.Location });
 
             matchedItems.Add(middleMatchedItem);
 
@@ -183,12 +183,6 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
                 MatchedItem adjacentMatchedItem = new MatchedItem(kvp.Value.ItemId, Convert.ToInt32(kvp.Value.PublicInfo), kvp.Value, dataItemId, kvp.Key.Word, kvp.Key.Length, new int[] { kvp.Key.Location });
                 matchedItems.Add(adjacentMatchedItem);
             }
-        }
-
-        // An empty PublicInfo is read as 0.
-        private static int Weight_(TokenPatternData patternData)
-        {
-            return string.IsNullOrEmpty(patternData.PublicInfo) ? 0 : Convert.ToInt32(patternData.PublicInfo);
         }
 
         private TokenPatternData GetTokenPatternData_(string token, TokenDictionary dictionary)

@@ -78,7 +78,7 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
                     Caltavex.Common.Events.Inspector.MatchedItem mi;
                     if (!match2matchedItem.TryGetValue(m, out mi))
                     {
-                        mi = new Caltavex.Common.Events.Inspector.MatchedItem(tokenKeyword.ItemId, string.IsNullOrEmpty(tokenKeyword.PublicInfo) ? 0 : System.Convert.ToInt32(tokenKeyword.PublicInfo), pattern, dataItemId, m, match.Length, new int[0]);
+                        mi = new Caltavex.Common.Events.Inspector.MatchedItem(tokenKeyword.ItemId, tokenKeyword.Weight, pattern, dataItemId, m, match.Length, new int[0]);
                         match2matchedItem.Add(m, mi);
                     }
                     mi.AddLocation(match.GlobalIndex);

@@ -85,7 +85,7 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
                     // records every location found.
                     if (!tokenMap.TryGetValue(tokenStr, out matchedItem))
                     {
-                        matchedItem = new MatchedItem(tokenPattenData.ItemId, string.IsNullOrEmpty(tokenPattenData.PublicInfo) ? 0 : Convert.ToInt32(tokenPattenData.PublicInfo), pattern, dataItemId, tokenStr, token.Length);
+                        matchedItem = new MatchedItem(tokenPattenData.ItemId, tokenPattenData.Weight, pattern, dataItemId, tokenStr, token.Length);
                         tokenMap.Add(tokenStr, matchedItem);
                     }
                     matchedItem.AddLocation(token.GlobalIndex);

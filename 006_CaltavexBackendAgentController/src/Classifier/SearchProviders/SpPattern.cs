@@ -51,10 +51,7 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
             {
                 // An empty PublicInfo is read as 0; any other value must convert to an int, or
                 // Convert throws. Each match records a single offset and its length in the text.
-                var publicInfo = string.IsNullOrEmpty(Convert.ToString(tokenData.PublicInfo))
-                                     ? 0
-                                     : Convert.ToInt32(tokenData.PublicInfo);
-                var ms = new MatchedItem(tokenData.ItemId, publicInfo,
+                var ms = new MatchedItem(tokenData.ItemId, tokenData.Weight,
                                             (IPattern)tokenData,
                                             dataItemId,
                                              m.Value,

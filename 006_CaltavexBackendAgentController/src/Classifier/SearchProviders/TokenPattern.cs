@@ -47,6 +47,9 @@ namespace Caltavex.Backend.Agent.Controller.Classifier.SearchProviders
 		/// <summary> Public name "tag" of the token </summary>
 		public string PublicInfo { get { return publicInfo_; } }
 
+		/// <summary> Weight of the token, held in its public name "tag"; an empty tag counts as 0 </summary>
+		public int Weight { get { return string.IsNullOrEmpty(publicInfo_) ? 0 : Convert.ToInt32(publicInfo_); } }
+
 		/// <summary> Uniquely identifies the item containing the token </summary>
 		public long ItemId { get { return itemId_; } }
 

@@ -98,7 +98,7 @@ namespace Caltavex.Backend.Agent.Controller.Connector.Discoverer
 				tracer_.Debug("Inspecting file {0}", filePath);
 				// The embedded incident XML is a format template with the file path as {0}; any
 				// other literal braces in it would make Format throw.
-				string xml = String.Format(discoveryXml_, System.Security.SecurityElement.Escape(filePath));
+				string xml = String.Format(discoveryXml_, Caltavex.Utils.Xml.XmlUtils.XmlEscape(filePath));
 				string jobId = inspectionPlugin_.StartInspectDataText(xml);
                 // Blocks the crawler until this file's inspection finishes, so files are inspected
                 // sequentially.

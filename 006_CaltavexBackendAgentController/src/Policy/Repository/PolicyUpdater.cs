@@ -150,6 +150,8 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository
 				computerName_ = Convert.ToString(config_["ComputerName"]);
 				machineSignature_ = sessionPool_.GetSignature(computerName_, null, null);
 				machineSnapshot_ = sessionPool_.GetSnapshot(computerName_, null, null);
+				userSignature_ = sessionPool_.GetSignature(computerName_, sessionContext_.UserSID, sessionContext_.UserName);
+				userSnapshot_ = sessionPool_.GetSnapshot(computerName_, sessionContext_.UserSID, sessionContext_.UserName);
 			}
 
 			/// <summary>
@@ -231,8 +233,8 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository
 			/// </summary>
 			public bool CheckSessionWasPreceded(IPolicyUpdateProvider provider)
 			{
-				byte[] snapshotedSignature = sessionPool_.GetSignature(computerName_, sessionContext_.UserSID, sessionContext_.UserName);
-				int snapshot = sessionPool_.GetSnapshot(computerName_, sessionContext_.UserSID, sessionContext_.UserName);
+				byte[] snapshotedSignature = userSignature_;
+				int snapshot = userSnapshot_;
 				if (provider.UserPoliciesRecieved && !CheckRequestMostRecent_(sessionContext_.UserSID, sessionContext_.UserName,
 				                                                               snapshotedSignature, snapshot))
 				{
@@ -268,6 +270,8 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Repository
 			private string computerName_;
 			private byte[] machineSignature_;
 			private int machineSnapshot_;
+			private byte[] userSignature_;
+			private int userSnapshot_;
 
 			private IList<IPolicyUpdateProvider> providers_;
 
