@@ -1064,7 +1064,7 @@ namespace Caltavex.Protector.Admin.UI.Controls.Domain
 		}
 
 		/// <summary>
-		/// This only resets the cursor and raises OperationAborted for SOperationAbortedException.
+		/// This resets the cursor and raises OperationAborted for SOperationAbortedException.
 		/// Other exception types are traced and raise no event.
 		/// </summary>
 		private void HandleException_(Exception e)
