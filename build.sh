@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # ./build.sh          builds the solution into bin/
 # ./build.sh test     builds, then runs the tests under Mono (inside xvfb-run) and ends with "N passed, N failed"
-# ./build.sh errors [--part NNN] [--ns PREFIX] [--all]
+# ./build.sh errors [--part FOLDER] [--ns PREFIX] [--all]
 #                     builds the Pending files too (-p:IncludeAll=true) and prints the gap list
 set -eo pipefail
 cd "$(dirname "$0")"
@@ -34,13 +34,13 @@ PY
         # a project it uses doesn't compile in full yet.
         build > /dev/null
         dotnet build Caltavex.sln -nologo -p:IncludeAll=true -p:BuildProjectReferences=false 2>&1 \
-            | python3 ../shared/gaps.py "$@"
+            | sed "s#$PWD/##g" | python3 ../shared/gaps.py "$@"
         ;;
     "")
         build
         ;;
     *)
-        echo "usage: ./build.sh [test | errors [--part NNN] [--ns PREFIX] [--all]]" >&2
+        echo "usage: ./build.sh [test | errors [--part FOLDER] [--ns PREFIX] [--all]]" >&2
         exit 2
         ;;
 esac
