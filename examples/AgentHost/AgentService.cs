@@ -1,5 +1,5 @@
 // Stand-in for the native endpoint agent process (not in the sources) that loads the agent
-// library (006, Backend.Agent.Controller) into its application folder and starts it: this part
+// library (Caltavex.Backend.Agent.Controller) into its application folder and starts it: this part
 // runs inside the agent's application domain and does what that process does with the library,
 // in the order the library's code implies, and no more.
 

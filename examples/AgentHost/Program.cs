@@ -1,5 +1,5 @@
 // Stand-in for the native endpoint agent process (not in the sources) that hosts the agent
-// library (006): it prepares the agent's application folder the way the agent's installation
+// library (Caltavex.Backend.Agent.Controller): it prepares the agent's application folder the way the agent's installation
 // leaves it (the settings the library reads at start, the first-run policy file the server made
 // for this machine, the extraction process next to it), loads the library there and starts it,
 // then acts as the native hook that calls the data control plug-in by name over the plug-in

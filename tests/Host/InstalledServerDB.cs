@@ -12,7 +12,7 @@ using Caltavex.Utils.Trace;
 namespace Caltavex.Tests.Host
 {
     /// <summary>
-    /// The installed server's database: caltavex_test emptied and given 015's current schema, with
+    /// The installed server's database: caltavex_test emptied and given the database maintenance's current schema, with
     /// bin/dbinfo.xml pointing at it (the file found there before is put back).
     /// </summary>
     internal sealed class InstalledServerDB : IDisposable

@@ -29,7 +29,7 @@ namespace Caltavex.Tests.PolicyWorld
 {
     /// <summary>
     /// The data protection policy editor, its publishing and the global end-user messages dialog
-    /// on a database made by 015's scripts (its channels configuration and message components),
+    /// on a database made by the database maintenance's scripts (its channels configuration and message components),
     /// through the server's policy manager as the console reaches it.
     /// </summary>
     public class DataProtectionPolicyTests

@@ -24,7 +24,7 @@ namespace Caltavex.Tests.PolicyWorld
 {
     /// <summary>
     /// The groups editors of a device control policy's tabs, as the tabs open them, on a database
-    /// made by 015's scripts through the server's policy manager.
+    /// made by the database maintenance's scripts through the server's policy manager.
     /// </summary>
     public class GroupEditorsTests
     {

@@ -28,7 +28,7 @@ namespace Caltavex.Tests.PolicyWorld
     /// <summary>
     /// The tabs of a device control policy made from the default one (file control, encryption, devices, ports)
     /// saved as its properties dialog saves them, through the server's policy manager on a database
-    /// made by 015's scripts (the built-in channel items the ports tab's Wi-Fi rules name), then
+    /// made by the database maintenance's scripts (the built-in channel items the ports tab's Wi-Fi rules name), then
     /// opened and saved again.
     /// </summary>
     public class PortsTabSaveTests

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Caltavex.Tests.Reporting
 {
-    /// <summary>Reports written as HTML through the layouts of part 001, keyed as the generators key them.</summary>
+    /// <summary>Reports written as HTML through the reporting layouts, keyed as the generators key them.</summary>
     public class ReportLayoutTests
     {
         [Fact]

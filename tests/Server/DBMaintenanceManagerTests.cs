@@ -16,7 +16,7 @@ using Xunit;
 namespace Caltavex.Tests.Server
 {
     /// <summary>
-    /// The server database made and kept by part 015's maintenance, on MariaDB: each test empties
+    /// The server database made and kept by the database maintenance, on MariaDB: each test empties
     /// caltavex_test and creates the current schema in it, with bin/dbinfo.xml pointing at it as
     /// the installer left it (the file found there before is put back).
     /// </summary>

@@ -94,7 +94,7 @@ namespace Caltavex.Tests.Server
         /// <summary>
         /// The filters the console's browseLogs fields (-MODEL -CLASS -ROUTER, -FILE -DESTINATION, -OS) and
         /// the logs' "show this policy's logs" set, under the names the logs world looks them up by, are
-        /// in a new query of their logs and find, in the tables 015's scripts make, the event the event
+        /// in a new query of their logs and find, in the tables the database maintenance's scripts make, the event the event
         /// writer stored, and not its neighbour.
         /// </summary>
         [Fact]

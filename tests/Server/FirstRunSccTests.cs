@@ -19,7 +19,7 @@ namespace Caltavex.Tests.Server
 {
     /// <summary>
     /// The first-run policy file (.scc) of a machine's agent, as the server makes it for the
-    /// client installation folder, on a database made by 015's scripts. It starts behind the local
+    /// client installation folder, on a database made by the database maintenance's scripts. It starts behind the local
     /// service's licence check: the licence given is an empty one.
     /// </summary>
     public class FirstRunSccTests

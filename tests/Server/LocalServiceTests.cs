@@ -21,7 +21,7 @@ using Xunit;
 namespace Caltavex.Tests.Server
 {
     /// <summary>
-    /// The management server's local service (018) starts on MariaDB: its start path, run in an
+    /// The management server's local service (SPLocalService) starts on MariaDB: its start path, run in an
     /// application domain of its own whose bin folder (ExternalBinPath) holds the test's settings
     /// (the shipped serverconfig.xml on a port of the test's, caltavex_test emptied and made anew by
     /// the database maintenance), traces each step through the localServiceStarted broadcast and

@@ -37,7 +37,7 @@ namespace Caltavex.Tests.Server
 {
     /// <summary>
     /// A management server install for the tests of the web side: caltavex_test emptied and given
-    /// the current schema (015's maintenance) and this machine as its cluster node; a folder with
+    /// the current schema (by the database maintenance) and this machine as its cluster node; a folder with
     /// serverconfig.xml (free ports), datasourceconfig.xml and a bin holding dbinfo.xml and the
     /// resource assembly; an AppDomain whose configuration points ExternalBinPath there and holds
     /// the web services' appSettings, with a local service on the localService port that hands out

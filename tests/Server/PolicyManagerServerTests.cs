@@ -24,7 +24,7 @@ namespace Caltavex.Tests.Server
 {
     /// <summary>
     /// The policy manager on its MariaDB policies table, as the console creates, lists and deletes
-    /// policies through 041's adapter, and exports a policy to an .spl file and imports it back
+    /// policies through the console backend's errors adapter, and exports a policy to an .spl file and imports it back
     /// (with the rule items and the application groups' executables it names, already on the server).
     /// </summary>
     public class PolicyManagerServerTests

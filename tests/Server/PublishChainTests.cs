@@ -94,7 +94,7 @@ namespace Caltavex.Tests.Server
         }
 
         /// <summary>
-        /// The global settings policy as 015's scripts make it (its options "Complex"), published
+        /// The global settings policy as the database maintenance's scripts make it (its options "Complex"), published
         /// through the server's chain of a settings body and served for a machine.
         /// </summary>
         [Fact]

@@ -7,7 +7,7 @@ namespace Caltavex.Tests.Server
     /// <summary>The MariaDB test database .ci/run prepares on 127.0.0.1, with tables made by each test.</summary>
     internal static class ServerDB
     {
-        /// <summary>The event reader's saved queries table (021 DBEventReaderDataSource), dropped and made anew.</summary>
+        /// <summary>The event reader's saved queries table (the server's DBEventReaderDataSource), dropped and made anew.</summary>
         public static readonly string[] QueriesTable = { "DROP TABLE IF EXISTS Queries",
             "CREATE TABLE Queries (Id BIGINT AUTO_INCREMENT PRIMARY KEY, Name VARCHAR(255), Type BIGINT, Description TEXT, " +
             "CreatedBy VARCHAR(255), Mutable TINYINT, `Default` TINYINT, QueryXml MEDIUMTEXT, " +
