@@ -61,7 +61,7 @@ namespace Caltavex.Tests.PolicyWorld
                 report[Event.Attributes.ApplicationResolverFieldAppName] = "Notes Setup";
                 report[Event.Attributes.ApplicationResolverFieldAppProductName] = "Notes";
                 report[Event.Attributes.ApplicationResolverFieldInstallType] = "1";
-                processor.ProcessEvent(new ClientEventSource("c1", "PC1", "1.0", "1", (AgentTypes)0, null, false), null, report, Event.Types.Log);
+                processor.ProcessEvent(new ClientEventSource("c1", "PC1", "1.0", "1", AgentTypes.NotDefined, null, false), null, report, Event.Types.Log);
 
                 using (ApplicationGroupEditor_New editor = new ApplicationGroupEditor_New())
                 {
@@ -94,7 +94,7 @@ namespace Caltavex.Tests.PolicyWorld
                     DataProtectionPolicyTests.Handler_(editor, "buttonAdd_Click_");
                     DataProtectionPolicyTests.Handler_(editor, "btnOk_Click_");
                 }
-                object group = manager.GetApplicationsCountByGroupId().Keys.Cast<object>().Single(id => Convert.ToUInt64(id) != 1073741848UL);
+                object group = manager.GetApplicationsCountByGroupId().Keys.Cast<object>().Single(id => Convert.ToUInt64(id) != (ulong)ReservedDefinitions.UncategorizedApplicationGroup);
                 Assert.Equal("ABCDEF0123", ((System.Data.DataRow)Assert.Single(manager.GetExecutablesInfoByGroup(group).Rows))["hash"]);
             });
         }

@@ -73,7 +73,7 @@ namespace Caltavex.Tests.Reporting
                     asked.Add(id + ":" + content);
                     hiddenId = "SIN$" + content;
                     link = "~~" + hiddenId;
-                    return id == 0 ? "containers of " + content : null;
+                    return id == (long)IdentifiersCodes.HLINK1 ? "containers of " + content : null;
                 };
                 layout.SetLocalizedCaptions(captions);
                 layout.SetReportDatasource(ds);

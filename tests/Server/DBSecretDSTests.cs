@@ -15,7 +15,7 @@ namespace Caltavex.Tests.Server
         [Fact]
         public void StoresOverridesAndRemovesSecretsOfEntities()
         {
-            DBInfo info = new DBInfo("caltavex_test", "caltavex_test", "", "127.0.0.1", "caltavex_test", 3306, 1000000,
+            DBInfo info = new DBInfo("caltavex_test", "caltavex_test", "", "127.0.0.1", "caltavex_test", IniDefaultValue.MYSQL_DATABASE_PORT, 1000000,
                                      DBProviders.MySql, false, "");
             using (IDBManagerFactory factory = PooledDBManagerFactory.Instance(
                 DBProviderFactory.GetDBProvider(new Tracer(new NullTraceWriter()), info)))

@@ -25,7 +25,7 @@ namespace Caltavex.Tests.Server
         /// <summary>A pooled factory on caltavex_test, after running <paramref name="sql"/> (the test's tables).</summary>
         public static IDBManagerFactory Open(params string[] sql)
         {
-            DBInfo info = new DBInfo("caltavex_test", "caltavex_test", "", "127.0.0.1", "caltavex_test", 3306, 1000000,
+            DBInfo info = new DBInfo("caltavex_test", "caltavex_test", "", "127.0.0.1", "caltavex_test", IniDefaultValue.MYSQL_DATABASE_PORT, 1000000,
                                      DBProviders.MySql, false, "");
             IDBManagerFactory factory = PooledDBManagerFactory.Instance(
                 DBProviderFactory.GetDBProvider(new Tracer(new NullTraceWriter()), info));

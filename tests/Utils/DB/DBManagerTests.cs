@@ -21,7 +21,7 @@ namespace Caltavex.Tests.Utils.DB
         [Fact]
         public void RunsStatementsLocksAndMergeViewsOnMariaDB()
         {
-            DBInfo info = new DBInfo("caltavex_test", "caltavex_test", "", "127.0.0.1", "caltavex_test", 3306, 1000000,
+            DBInfo info = new DBInfo("caltavex_test", "caltavex_test", "", "127.0.0.1", "caltavex_test", IniDefaultValue.MYSQL_DATABASE_PORT, 1000000,
                                      DBProviders.MySql, false, "");
             using (IDBManagerFactory factory = PooledDBManagerFactory.Instance(DBProviderFactory.GetDBProvider(tracer_, info)))
             {
