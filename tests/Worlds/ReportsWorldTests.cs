@@ -264,23 +264,23 @@ namespace Caltavex.Tests.Worlds
         {
             InWindow_((manager, window) =>
             {
-                Timer dialog = new Timer { Interval = 100 };
-                dialog.Tick += delegate
+                Timer accept = new Timer { Interval = 100 };
+                accept.Tick += delegate
                 {
                     foreach (Form form in Application.OpenForms)
                     {
                         if (form is SaveAsReportForm)
                         {
-                            dialog.Stop();
+                            accept.Stop();
                             Field_<Control>(form, "textBoxName_").Text = "Weekly copy";
                             Field_<LayoutXPButton>(form, "buttonOK_").PerformClick();
                             return;
                         }
                     }
                 };
-                dialog.Start();
+                accept.Start();
                 window.SaveAsReport();
-                dialog.Dispose();
+                accept.Dispose();
 
                 Assert.Equal("Weekly copy", manager.Saved.Name);
                 Assert.Null(manager.Saved.ID);
