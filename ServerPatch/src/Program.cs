@@ -69,7 +69,7 @@ namespace Caltavex
             UpdaterUtils.ServerBinFolder = BinFolder;
             AppDomain.CurrentDomain.AssemblyResolve += UpdaterUtils.AssemblyResolve;
             // Mono's AppSettings are read-only: the value goes through this program's config file
-            // (as 038's setup sets it) and the section is read again.
+            // (as the setup sets it) and the section is read again.
             System.Configuration.Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             config.AppSettings.Settings.Remove("ExternalBinPath");
             config.AppSettings.Settings.Add("ExternalBinPath", BinFolder);

@@ -27,7 +27,7 @@ namespace Caltavex.Backend.Server.Policy
         // Columns of the 3.4.3 definition items table, which its upgrade reads.
         DefItemType,
         InspectorInternalData,
-        name, policyId, // Columns of the older policies table the setup's upgrade reads (038 InstallProgressStep).
+        name, policyId, // Columns of the older policies table the setup's upgrade reads (InstallProgressStep).
         Last
 	}
 }
