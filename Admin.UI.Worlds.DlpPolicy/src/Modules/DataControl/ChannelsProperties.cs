@@ -471,7 +471,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
                 // Each further page is requested with the next query index, starting at 1 after
                 // the first chunk.
                 queryId++;
-                messageItems.AddRange(policyManager_.GetAllDefItems(messagesDef, 100, (uint)queryId,
+                messageItems.AddRange(policyManager_.GetAllDefItems(messagesDef, 100, queryId,
                     totalRecords, true, true, out moreItems));
             }
 
