@@ -6,17 +6,14 @@ namespace Caltavex.Backend.Server.Policy.Publishing
     /// <summary>Helpers the publish sinks share.</summary>
     public static class PublishSinkUtils
     {
-        /// <summary>The feature name of a policy's security (protector) body.</summary>
-        private const string ProtectorFeature_ = "$$$protector";
-
         /// <summary>
         /// A formatter over the policy's security (protector) body, or null when the policy has
         /// none. Changes made through it reach the policy only when the body is set back.
         /// </summary>
         public static SecurityPolicyFormatter GetPolicyBody(DlpPolicy policy)
         {
-            return policy.HasBody(ProtectorFeature_)
-                ? new SecurityPolicyFormatter(policy.GetBody(ProtectorFeature_).GetLegacyBody())
+            return policy.HasBody(PolicyFeatures.Protector)
+                ? new SecurityPolicyFormatter(policy.GetBody(PolicyFeatures.Protector).GetLegacyBody())
                 : null;
         }
 
