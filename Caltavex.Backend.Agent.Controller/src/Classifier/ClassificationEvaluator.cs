@@ -13,7 +13,7 @@ using Caltavex.Backend.Agent.Controller.Classifier.SearchProviders;
 using Caltavex.Backend.Agent.Controller.Classifier.Verifiers;
 using Caltavex.Utils.TextExtraction;
 using Caltavex.Common.Classifier;
-using Dsows = Caltavex.Common.Policy.Inspector;
+using Inspector = Caltavex.Common.Policy.Inspector;
 namespace Caltavex.Backend.Agent.Controller.Classifier
 {
 	public class ClassificationEvaluator
@@ -83,12 +83,12 @@ namespace Caltavex.Backend.Agent.Controller.Classifier
 		void AdditionalInfoRequiredHandler(
 			DataInspector.AgentIncidentInfo incidentInfo,
 			bool filterText,
-			ref Dsows.Context incidentContext
+			ref Inspector.Context incidentContext
 		);
 
 		public
 		ClassificationEvaluator(
-			Dsows.Context incidentContext,
+			Inspector.Context incidentContext,
 			DataInspector.AgentIncidentInfo incidentInfo,
 			IDataCentricPolicyRepository dataSource,
 			Tracer tracer,
@@ -504,7 +504,7 @@ namespace Caltavex.Backend.Agent.Controller.Classifier
 		private ClassificationObjects_ currentClassification_;
 		private Dictionary<string, bool?> predIdtoResult_;
 		private Dictionary<long, SearchInstruction> tokenPredIdSearchInstruction_;
-		private Dsows.Context incidentContext_;
+		private Inspector.Context incidentContext_;
 		private IDataCentricPolicyRepository dataSource_;
 		private Tracer tracer_;
 		private DataInspector.AgentIncidentInfo incidentInfo_;
