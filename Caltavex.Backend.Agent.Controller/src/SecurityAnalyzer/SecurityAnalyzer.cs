@@ -177,24 +177,24 @@ namespace Caltavex.Backend.Agent.Controller.SecurityAnalyzer
         /// </summary>
         private static Caltavex.Common.DataInspector.RuleTrace FindRuleTrace_(Caltavex.Backend.Agent.Controller.DataInspection.DataInspector.AgentIncidentInfo incidentInfo, Caltavex.Backend.Agent.Controller.Policy.AgentDataSecurityRule winningRule)
         {
-            Caltavex.Common.DataInspector.RuleTrace truleTracegeted = new Caltavex.Common.DataInspector.RuleTrace();
-            truleTracegeted.PopulateFromRule(winningRule);
+            Caltavex.Common.DataInspector.RuleTrace targetedRuleTrace = new Caltavex.Common.DataInspector.RuleTrace();
+            targetedRuleTrace.PopulateFromRule(winningRule);
 
             bool found = false;
             foreach (Caltavex.Common.DataInspector.RuleTrace rule in incidentInfo.ListTriggeredRules)
             {
-                if (truleTracegeted.RuleID == rule.RuleID)
+                if (targetedRuleTrace.RuleID == rule.RuleID)
                 {
-                    truleTracegeted = rule;
+                    targetedRuleTrace = rule;
                     found = true;
                     break;
                 }
             }
 
             if (!found)
-                incidentInfo.ListTriggeredRules.Add(truleTracegeted);
+                incidentInfo.ListTriggeredRules.Add(targetedRuleTrace);
 
-            return truleTracegeted;
+            return targetedRuleTrace;
         }
 
         /// <summary>
