@@ -1,7 +1,7 @@
 namespace Caltavex.Utils.DB
 {
     /// <summary>
-    /// Operators of <see cref="IQueryBuilder.BinaryPred"/>. The parts name them several ways;
+    /// Operators of <see cref="IQueryBuilder.BinaryPred"/>. Callers name them several ways;
     /// every other name stands for one of the first members.
     /// </summary>
     public enum BinOperators

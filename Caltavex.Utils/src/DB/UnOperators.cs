@@ -1,7 +1,7 @@
 namespace Caltavex.Utils.DB
 {
     /// <summary>
-    /// Operators of <see cref="IQueryBuilder.UnaryPred"/>. The parts name them several ways;
+    /// Operators of <see cref="IQueryBuilder.UnaryPred"/>. Callers name them several ways;
     /// every other name stands for one of the first members.
     /// </summary>
     public enum UnOperators

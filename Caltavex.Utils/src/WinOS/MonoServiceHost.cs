@@ -1,4 +1,4 @@
-// Stand-in for the Windows service control manager where the machine has none (Mono on Linux,
+// Runs Windows services where the machine has no service control manager (Mono on Linux,
 // whose ServiceController is not implemented): a service installed under the registry's
 // SYSTEM\CurrentControlSet\Services\<name> (its ImagePath, where the service manager keeps it)
 // runs under Mono's service host, mono-service, which keeps the service's process ID in its lock

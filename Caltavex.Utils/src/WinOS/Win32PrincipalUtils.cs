@@ -115,8 +115,8 @@ namespace Caltavex.Utils.WinOS
         }
 
         /// <summary>
-        /// Logs the user on and returns his identity. Off Windows the logon stand-in
-        /// (stubs/WindowsLogon) logs on the accounts it lists.
+        /// Logs the user on and returns his identity. Off Windows WindowsLogon's LogonService
+        /// logs on the accounts its windowslogon.xml lists.
         /// </summary>
         /// <exception cref="SOperationAbortedException">Errors.UserNotAuthenticated: wrong account or
         /// password (the Win32Exception of the logon inside).</exception>
