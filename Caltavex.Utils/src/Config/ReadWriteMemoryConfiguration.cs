@@ -152,7 +152,7 @@ namespace Caltavex.Utils.Config
             Lock_.ExitReadLock();
         }
 
-        /// <summary>Releases the lock.</summary>
+        /// <summary>Does nothing.</summary>
         public virtual void Dispose()
         {
         }
