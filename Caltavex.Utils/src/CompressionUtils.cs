@@ -142,7 +142,7 @@ namespace Caltavex.Utils
             type_ = type;
             // The compressed data is gathered in a temporary file and decompressed when closed.
             buffer_ = type == CompressionUtils.CompressionType.None
-                ? (Stream)new FileStream(path, mode, FileAccess.Write)
+                ? new FileStream(path, mode, FileAccess.Write)
                 : new FileStream(Path.GetTempFileName(), FileMode.Create, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
         }
 

@@ -76,7 +76,7 @@ namespace Caltavex.Utils.DB
             catch (DbException e)
             {
                 connection.Dispose();
-                throw (Exception)Translate(e) ?? new DBExceptionIOFailure(e.Message, e);
+                throw Translate(e) ?? new DBExceptionIOFailure(e.Message, e);
             }
             return connection;
         }

@@ -14,7 +14,7 @@ namespace Caltavex.Utils.DB
         /// </summary>
         public static IPredicate CombinePredicates(IQueryBuilder builder, BinOperators op, params IPredicate[] predicates)
         {
-            return CombinePredicates(builder, (IEnumerable)predicates, op);
+            return CombinePredicates(builder, predicates, op);
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace Caltavex.Utils.Remoting
             if (properties == null) return;
             try
             {
-                properties["credentials"] = credential != null ? (ICredentials)credential : CredentialCache.DefaultCredentials;
+                properties["credentials"] = credential != null ? credential : CredentialCache.DefaultCredentials;
             }
             catch (NotSupportedException)
             {

@@ -166,7 +166,7 @@ namespace Caltavex.Utils.DB.Sql
         {
             if ((op_ == BinOperators.And || op_ == BinOperators.Or) && (left_ == null || right_ == null))
             {
-                w.Expr(left_ ?? right_ ?? (object)new Text(db_, x => x.Append("1 = 1")));
+                w.Expr(left_ ?? right_ ?? new Text(db_, x => x.Append("1 = 1")));
                 return;
             }
             IValue value = right_ as IValue;

@@ -74,7 +74,7 @@ namespace Caltavex.Utils.Plugins.Implementations
         public byte[] Write(object result, Exception error)
         {
             MemoryStream stream = new MemoryStream();
-            new BinaryFormatter().Serialize(stream, (object)error ?? result ?? string.Empty);
+            new BinaryFormatter().Serialize(stream, error ?? result ?? string.Empty);
             return stream.ToArray();
         }
     }
