@@ -38,7 +38,7 @@ namespace Caltavex.Common.Policy
         ProcessingMissingEvents = Event.Ids.ProcessingMissingEvents,
         OptionalNotificationShown = Event.Ids.OptionalNotificationShown,
         DataControlReportEvents = Event.Ids.DataControlReportEvents,
-        /// <summary>A machine the server blocked (the event id 028's authentication configuration submits under the global policy).</summary>
+        /// <summary>A machine the server blocked (the event id the server's authentication configuration submits under the global policy).</summary>
         FailedLoadMachineDataFromDB = Event.Ids.SystemRelatedEvents | Event.Ids.FailedLoadMachineDataFromDB
     }
 }

@@ -29,7 +29,7 @@ namespace Caltavex.Common.Policy
         DisableOrder = Both,
         Disabled = Both,
         /// <summary>
-        /// The global settings policy's options (015's reserved policies, the policy upgrade): its
+        /// The global settings policy's options (the database's reserved policies, the policy upgrade): its
         /// settings are for computers and users, and the publish takes only the three scopes.
         /// </summary>
         Complex = Both
