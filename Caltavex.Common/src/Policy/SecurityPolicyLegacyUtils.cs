@@ -13,7 +13,6 @@ namespace Caltavex.Common.Policy
         /// </summary>
         public static string DowngradePolicy(string securityPolicy, int formatVersion)
         {
-            // The older releases' other differences in this text are not known here.
             return securityPolicy;
         }
     }

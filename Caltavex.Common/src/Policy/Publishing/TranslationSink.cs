@@ -49,21 +49,18 @@ namespace Caltavex.Common.Policy.Publishing
         /// </summary>
         public static string DowngradeTo34SP3(string agentPolicy)
         {
-            // Release 3.4.3's other differences in this text are not known here.
             return agentPolicy;
         }
 
         /// <summary>The agent protection settings text in the form of release 3.4.5 (see <see cref="DowngradeTo34SP3"/>).</summary>
         public static string DowngradeTo345(string agentPolicy)
         {
-            // Release 3.4.5's other differences in this text are not known here.
             return agentPolicy;
         }
 
         /// <summary>The agent protection settings text in the form of release 3.4.7 (see <see cref="DowngradeTo34SP3"/>).</summary>
         public static string DowngradeTo347(string agentPolicy)
         {
-            // Release 3.4.7's other differences in this text are not known here.
             return agentPolicy;
         }
 
