@@ -283,11 +283,11 @@ namespace Caltavex.Common.Policy
         public static IList<BasePredicate> GetAllNamedPredicates(IPolicyManager policyManager, ILicensingInfo licensingInfo)
         {
             List<BasePredicate> predicates = new List<BasePredicate>();
-            predicates.AddRange(GetAllItems(ReservedDefinitions.Context, policyManager).Select(item => (BasePredicate)new ContextPredicate(item)));
-            predicates.AddRange(GetAllItems(ReservedDefinitions.ComplexPredicate, policyManager).Select(item => (BasePredicate)new ComplexPredicate(item)));
+            predicates.AddRange(GetAllItems(ReservedDefinitions.Context, policyManager).Select(item => new ContextPredicate(item)));
+            predicates.AddRange(GetAllItems(ReservedDefinitions.ComplexPredicate, policyManager).Select(item => new ComplexPredicate(item)));
             if (IsTokenRulesLicensed_(licensingInfo))
             {
-                predicates.AddRange(GetAllItems(ReservedDefinitions.PredicatesTokens, policyManager).Select(item => (BasePredicate)new TokenPredicate(item)));
+                predicates.AddRange(GetAllItems(ReservedDefinitions.PredicatesTokens, policyManager).Select(item => new TokenPredicate(item)));
             }
             return predicates.FindAll(predicate => !string.IsNullOrEmpty(predicate.Name));
         }
