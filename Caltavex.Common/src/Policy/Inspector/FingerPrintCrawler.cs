@@ -70,8 +70,7 @@ namespace Caltavex.Common.Policy.Inspector
                 try
                 {
                     FingerPrinter printer = new FingerPrinter(config_);
-                    string current = file;
-                    printer.NewFingerprint += (sender, bytes) => AddSignature_(signatures, ToHex_(bytes), current);
+                    printer.NewFingerprint += (sender, bytes) => AddSignature_(signatures, ToHex_(bytes), file);
                     using (StreamReader reader = new StreamReader(file, Encoding.UTF8, true))
                     {
                         printer.InspectText(reader.ReadToEnd());
