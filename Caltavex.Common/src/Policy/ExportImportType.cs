@@ -11,10 +11,10 @@ namespace Caltavex.Common.Policy
         DefinitionItems = 2,
         ClassificationRule = 3,
         /// <summary>A classification file (.scl), as the classification panel exports it.</summary>
-        Classification = 6,
+        Classification = SCL,
         SPL = 5,
         SCL = 6,
         /// <summary>A policy file (.spl, a zip), as the policy panels export it.</summary>
-        Zip = 5
+        Zip = SPL
     }
 }

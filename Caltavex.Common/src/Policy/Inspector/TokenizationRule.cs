@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 
+using Caltavex.Common.InspectorEntities;
 using Caltavex.Utils;
 using Caltavex.Utils.Xml;
 
@@ -22,7 +23,7 @@ namespace Caltavex.Common.Policy.Inspector
         /// <summary>The "yes" value of a search argument.</summary>
         public const string SearchArgsYes = "Y";
         /// <summary>The id of the regular-expression search provider.</summary>
-        public const int RegexSearchProvider = 2;
+        public const int RegexSearchProvider = (int)SearchProvidersIds.Pattern;
 
         private const string XML_TAG = "tokenRule";
         private const string ATTR_SEARCH_TYPE = "searchType";
