@@ -1,5 +1,5 @@
 // Stand-in for the ERAS server (a host these machines lack): the
-// web services the ERAS integration (part 036) calls, over plain HTTP. The SOAP service
+// web services the ERAS integration calls, over plain HTTP. The SOAP service
 // /ERAS/Service.asmx answers IsERAS and GetPlatform; the WCF services /ERASWCFService/*.svc answer
 // GetProfile, GetBios and GetDrives (SOAP 1.2 with WS-Addressing, as the integration's proxies
 // send them under Mono). Each answer is made from the host name the request names, looked up in

@@ -159,7 +159,7 @@ namespace Microsoft.ApplicationBlocks.Updater
         /// <summary>
         /// The folder holding a file named after each manifest activated for this application,
         /// UAB/applications/{application id} in the updater's folder, where the console's update check
-        /// (037 Runner) looks for it from the console's folder beneath.
+        /// (Runner) looks for it from the console's folder beneath.
         /// </summary>
         private string AppliedFolder_
         {

@@ -1,5 +1,5 @@
 /* Stand-in for WinSNMP (wsnmp32.dll), the Windows SNMP library that the server's SNMP trap action
- * (021 Events/Actions/WinSnmpWrapper.cs) calls and that doesn't exist off Windows. It has the calls
+ * (Caltavex.Backend.Server's WinSnmpWrapper) calls and that doesn't exist off Windows. It has the calls
  * that action makes: a session, the target entity (address, port), the context (community), a
  * variable binding list and a PDU, which SnmpSendMsg encodes (BER) and sends over UDP. In the
  * untranslated SNMPv1 mode an SNMPv2 trap goes out as an SNMPv1 trap (RFC 2576, 3.2): the
