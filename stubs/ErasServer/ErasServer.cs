@@ -317,7 +317,7 @@ namespace ErasServer
 
         private static string Soap11Fault_(string reason)
         {
-            return Soap11_("<s:Fault><faultcode>s:Client</faultcode><faultstring>" + SecurityElement_(reason) + "</faultstring></s:Fault>");
+            return Soap11_("<s:Fault><faultcode>s:Client</faultcode><faultstring>" + Escape_(reason) + "</faultstring></s:Fault>");
         }
 
         private static string Soap12_(string action, string relatesTo, string body)
@@ -330,7 +330,7 @@ namespace ErasServer
         {
             return "<s:Envelope xmlns:s=\"" + SOAP12_ + "\" xmlns:a=\"" + ADDRESSING_ + "\"><s:Header><a:Action s:mustUnderstand=\"1\">" +
                 ADDRESSING_ + "/soap/fault</a:Action></s:Header><s:Body><s:Fault><s:Code><s:Value>s:Sender</s:Value></s:Code>" +
-                "<s:Reason><s:Text xml:lang=\"en\">" + SecurityElement_(reason) + "</s:Text></s:Reason></s:Fault></s:Body></s:Envelope>";
+                "<s:Reason><s:Text xml:lang=\"en\">" + Escape_(reason) + "</s:Text></s:Reason></s:Fault></s:Body></s:Envelope>";
         }
 
         #endregion
@@ -360,7 +360,7 @@ namespace ErasServer
             return node == null ? "" : node.InnerText;
         }
 
-        private static string SecurityElement_(string text)
+        private static string Escape_(string text)
         {
             return System.Security.SecurityElement.Escape(text);
         }
