@@ -567,7 +567,7 @@ namespace Caltavex
 		public void LoadContentInspectionConfiguration(string configurationFileName, out string vendorName, out string vendorConfiguartion,
 			out string cookieToUrlTranslatorAssemblyName, out string cookieToUrlTranslatorTypeName)
 		{
-			throw NotInSource_("LoadContentInspectionConfiguration");
+			throw NotAvailable_("LoadContentInspectionConfiguration");
 		}
 
 		/// <summary>
@@ -582,27 +582,27 @@ namespace Caltavex
 				tracer_.Info("No content inspection cookie to URL translator to load");
 				return;
 			}
-			throw NotInSource_("ReloadContentInspectionCookieToUrlTranslator");
+			throw NotAvailable_("ReloadContentInspectionCookieToUrlTranslator");
 		}
 
 		public string TranslateContentInspectionCookieToUrl(string cookie)
 		{
-			throw NotInSource_("TranslateContentInspectionCookieToUrl");
+			throw NotAvailable_("TranslateContentInspectionCookieToUrl");
 		}
 
 		public string[] ComputeResponse(EncryptionKeyType keyType, AgentVersion clientVersion, string hostName, string note, string[] challenge)
 		{
-			throw NotInSource_("ComputeResponse");
+			throw NotAvailable_("ComputeResponse");
 		}
 
 		public byte[] ComputeRecoveryResponse(byte[] challenge, string note)
 		{
-			throw NotInSource_("ComputeRecoveryResponse");
+			throw NotAvailable_("ComputeRecoveryResponse");
 		}
 
 		public string[] ComputeDeviceAccessKey(string[] challenge, string notes)
 		{
-			throw NotInSource_("ComputeDeviceAccessKey");
+			throw NotAvailable_("ComputeDeviceAccessKey");
 		}
 
 		#endregion
@@ -679,9 +679,9 @@ namespace Caltavex
 		}
 
 		/// <summary>
-		/// The error of a member whose server work the source does not hold.
+		/// Traces and returns the error of a member this server does not provide.
 		/// </summary>
-		private SOperationAbortedException NotInSource_(string member)
+		private SOperationAbortedException NotAvailable_(string member)
 		{
 			tracer_.Error("{0} is not available on this server", member);
 			return new SOperationAbortedException(Errors.E_NOT_IMPLEMENTED, "{0} is not available on this server", member);
