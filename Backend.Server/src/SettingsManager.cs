@@ -29,6 +29,7 @@ using Caltavex.Utils.Trace;
 using Caltavex.Utils.WinOS;
 using Caltavex.Utils.Xml;
 
+using ManagementServerConstants = Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants;
 using DBConfigItems = Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants.DBConfigItems;
 using ConfigItems = Caltavex.Protector.Admin.App.ManagementServer.ManagementServerConstants.ConfigItems;
 
@@ -42,12 +43,6 @@ namespace Caltavex
 	/// </summary>
 	public class SettingsManager : CAOBase, ISettingsManager
 	{
-		private const string ADMINISTRATION_RESOURCE_ = "administration";
-		private const string SINGLE_USER_ROLE_WINDOWS_GROUP_ = "singleUserRoleWindowsGroup";
-		private const string USER_ROLE_MANAGER_ = "userRoleManager";
-		private const string DOMAIN_PARTITIONS_MANAGER_ = "domainPartitionsManager";
-		private const string SCC_POLICY_NAME_ = "Global Policy Settings";
-
 		private readonly Tracer tracer_;
 		private readonly ManagementServer server_;
 		private readonly IIdentity identity_;
@@ -90,11 +85,11 @@ namespace Caltavex
 				try
 				{
 					config.AddAllItems(DBConfig_);
-					config[SINGLE_USER_ROLE_WINDOWS_GROUP_] = Win32PrincipalUtils.GetUserOrGroupNameFromSid((string)DBConfig_[DBConfigItems.SingleUserRoleWindowsGroupSidString]);
+					config[ServerConfigItems.SingleUserRoleWindowsGroupString] = Win32PrincipalUtils.GetUserOrGroupNameFromSid((string)DBConfig_[DBConfigItems.SingleUserRoleWindowsGroupSidString]);
 					config[ConfigItems.AvailableCulturesString] = ServerConfigurationUtils.GetAvailableCulturesString();
 					config[ServerConfigItems.ServerUniqueIdString] = ServerUtils.GetServerUniqueId(DBConfig_, false);
-					config[USER_ROLE_MANAGER_] = new RoleManager((string)DBConfig_[DBConfigItems.UserRoleManagerXmlString]);
-					config[DOMAIN_PARTITIONS_MANAGER_] = new DomainPartitionsManager((string)DBConfig_[DBConfigItems.DomainPartitionsManagerXml]);
+					config[ServerConfigItems.UserRoleManager] = new RoleManager((string)DBConfig_[DBConfigItems.UserRoleManagerXmlString]);
+					config[ServerConfigItems.DomainPartitionsManager] = new DomainPartitionsManager((string)DBConfig_[DBConfigItems.DomainPartitionsManagerXml]);
 				}
 				finally
 				{
@@ -256,16 +251,16 @@ namespace Caltavex
 					try
 					{
 						object value = config[itemName];
-						if (itemName == SINGLE_USER_ROLE_WINDOWS_GROUP_)
+						if (itemName == ServerConfigItems.SingleUserRoleWindowsGroupString)
 						{
 							// No group (the schema's empty SID) has no name.
 							CommitItem_(dbConfig, DBConfigItems.SingleUserRoleWindowsGroupSidString, string.IsNullOrEmpty((string)value) ? "" : Win32PrincipalUtils.GetSidForUser((string)value, null));
 						}
-						else if (itemName == USER_ROLE_MANAGER_)
+						else if (itemName == ServerConfigItems.UserRoleManager)
 						{
 							CommitItem_(dbConfig, DBConfigItems.UserRoleManagerXmlString, value.ToString());
 						}
-						else if (itemName == DOMAIN_PARTITIONS_MANAGER_)
+						else if (itemName == ServerConfigItems.DomainPartitionsManager)
 						{
 							CommitItem_(dbConfig, DBConfigItems.DomainPartitionsManagerXml, value.ToString());
 						}
@@ -322,7 +317,7 @@ namespace Caltavex
 			IConfiguration dbConfig = DBConfig_;
 			LocalService_.CreateClientInstallFolder(installFolderPath, (string)dbConfig[DBConfigItems.PolicyRsaConfigString],
 				Convert.FromBase64String((string)dbConfig[DBConfigItems.PolicySymKeyString64]), LocalizationUtils.CultureInfo,
-				ConsoleInfo_.Principal.Identity.Name, SCC_POLICY_NAME_, product);
+				ConsoleInfo_.Principal.Identity.Name, ManagementServerConstants.BuiltinPolicySettingsName, product);
 		}
 
 		public Guid ValidateFileRepository(string fileRepositoryConfigXml)
@@ -653,7 +648,7 @@ namespace Caltavex
 
 		private void ValidateAdministration_()
 		{
-			LoginUtils.ValidateAccessRights(tracer_, ConsoleInfo_.Principal, ADMINISTRATION_RESOURCE_, AccessRights.Rights.Write);
+			LoginUtils.ValidateAccessRights(tracer_, ConsoleInfo_.Principal, PrivilegesValues.administration, AccessRights.Rights.Write);
 		}
 
 		private static void CommitItem_(IConfiguration dbConfig, string itemName, object value)
