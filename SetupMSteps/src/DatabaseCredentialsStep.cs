@@ -475,7 +475,7 @@ namespace Caltavex
         /// when need to show a dialog or message box we need to restore the cursor and the form first
         /// otherwise the wait cursor stays over it.
         /// </summary>
-        private void StopWaitingThread_()
+        private void RestoreCursor_()
         {
             this.ParentForm.Cursor = originalCursor_;
             this.ParentForm.Enabled = true;
@@ -653,7 +653,7 @@ namespace Caltavex
             {
                 // The cursor is always restored, even when no message was shown or an exception
                 // escapes. A second call is harmless.
-                StopWaitingThread_();
+                RestoreCursor_();
             }
 
             return validate;
@@ -663,13 +663,13 @@ namespace Caltavex
         {
             // The cursor is restored before any dialog opens, or the wait cursor stays over the
             // message box.
-            StopWaitingThread_();
+            RestoreCursor_();
             MessageBoxUtils.ShowError(this, msg, caption);
         }
 
         private DialogResult ShowWarningMsg_(string msg)
         {
-            StopWaitingThread_();
+            RestoreCursor_();
             return MessageBoxUtils.ShowWarning(this, msg,
                                  LocalizationUtils.GetString(resourceManager_,
                                  Strings.DatabaseCredentialsStep_DBExist_Caption),
@@ -678,7 +678,7 @@ namespace Caltavex
 
         private DialogResult Show2OptionWarningMsg_()
         {
-            StopWaitingThread_();
+            RestoreCursor_();
             using (TwoOptionDialog dialog = new TwoOptionDialog())
             {
                 dialog.Title = LocalizationUtils.GetString(resourceManager_,
