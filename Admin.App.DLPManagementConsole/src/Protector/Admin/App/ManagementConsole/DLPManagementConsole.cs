@@ -437,9 +437,6 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
         #region Features
 
         /// <summary>
-        /// Shows ProtectorOnline's Help content
-        /// </summary>
-        /// <summary>
         /// Shows the data recovery key dialog; the server answers the client's recovery challenge.
         /// </summary>
         [FeatureAttribute(FeatureNames.GRANT_DATA_RECOVERY_KEY)]
@@ -449,6 +446,9 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
                 settingsManager_.ComputeRecoveryResponse, tracer_);
         }
 
+        /// <summary>
+        /// Shows ProtectorOnline's Help content
+        /// </summary>
         [FeatureAttribute(FeatureNames.SHOW_HELP_TOPICS)]
         public void ShowHelpTopics()
         {
