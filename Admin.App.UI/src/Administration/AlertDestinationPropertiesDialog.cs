@@ -203,7 +203,7 @@ namespace Caltavex.Protector.Admin.App.UI.Administration
             try
             {
                 IAsyncOperation operation = settingsManager_.BeginTestEventActionDispatching(test);
-                RemotingUtils.AssignNetworkCredentialToChannel(operation, (System.Net.NetworkCredential)null);
+                RemotingUtils.AssignNetworkCredentialToChannel(operation, null);
                 SingletonAsyncManager.Manager.BlockUntilDone(operation);
                 object result = operation.Result;
                 MessageBoxUtils.ShowInformation(GetString_("TestSucceeded"), Text);
