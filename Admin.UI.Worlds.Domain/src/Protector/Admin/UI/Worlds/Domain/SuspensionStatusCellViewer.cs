@@ -26,7 +26,7 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Domain
 
         protected override string GetText_(object cellValue)
         {
-            return Convert.ToInt32(cellValue) == 0 ? SuspensionStatusSuspended : SuspensionStatusActive;
+            return Convert.ToInt32(cellValue) == (int)ValuesAndDescriptions.SuspensionStatuses.Suspended ? SuspensionStatusSuspended : SuspensionStatusActive;
         }
     }
 }
