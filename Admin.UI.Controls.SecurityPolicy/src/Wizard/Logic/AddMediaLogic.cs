@@ -30,7 +30,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Logic	{
 		private string							_openFileDialogDesc;
 		private string							_openFileDialogTitle;
 
-		private SelectMedvaltaRiatep				_selectFileStep;
+		private SelectMediaFileStep				_selectFileStep;
 		private SelectMediaMembersStep			_selectMembersStep;
 		private MediaSummaryStep				_summaryStep;
 		
@@ -54,7 +54,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Logic	{
 		}
 
 		public AddMediaLogic() {
-			this._selectFileStep							= new SelectMedvaltaRiatep();
+			this._selectFileStep							= new SelectMediaFileStep();
 			this._selectFileStep.UniqueMembersCheckBoxVisible	= false;
 
 			// Configuration writes are made between the acquire and release calls; the extension

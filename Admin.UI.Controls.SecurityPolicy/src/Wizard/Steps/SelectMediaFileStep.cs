@@ -20,7 +20,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
   /// A step that is use to select an XML file. 
   /// The file is assumed to contain media information.
   /// </summary>
-  public class SelectMedvaltaRiatep : SelectFileStep
+  public class SelectMediaFileStep : SelectFileStep
   {
     /// <summary>
     /// Names must match MediaDataSet column names. The lists are handed to the members step through
@@ -52,8 +52,8 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
     #region Nested Types
     private abstract class Strings
     {
-      public const string SelectMedvaltaRiatepDesc   = "Wizard_Step1_StorageControl_Media_Text";
-      public const string SelectMedvaltaRiatepName   = "GetMediaInfoStepText";
+      public const string SelectMediaFileStepDesc   = "Wizard_Step1_StorageControl_Media_Text";
+      public const string SelectMediaFileStepName   = "GetMediaInfoStepText";
       public const string AddMediaWizardErrorCaption = "AddMediaWizardErrorCaption";
       public const string AddMediaWizardErrorMessage = "AddMediaWizardErrorMessage";
     }
@@ -70,7 +70,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
     #endregion Nested Types
 
     #region Constructors
-    public SelectMedvaltaRiatep()
+    public SelectMediaFileStep()
     {
     }
     #endregion Constructors
@@ -82,7 +82,7 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
       {
         if(value == null) throw new ArgumentNullException("value");
 
-        Tracer.Info("SelectMedvaltaRiatep: Changing the group to a new group whose name is {0}.", value.Name);
+        Tracer.Info("SelectMediaFileStep: Changing the group to a new group whose name is {0}.", value.Name);
         group_ = value;
       }
     }
@@ -103,8 +103,8 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Wizard.Steps
 
       errText_    = LocalizationUtils.GetString(resourceManager, Strings.AddMediaWizardErrorMessage);
       errCaption_ = LocalizationUtils.GetString(resourceManager, Strings.AddMediaWizardErrorCaption);
-      description_ = LocalizationUtils.GetString(resourceManager, Strings.SelectMedvaltaRiatepDesc);
-      StepName     = LocalizationUtils.GetString(resourceManager, Strings.SelectMedvaltaRiatepName);
+      description_ = LocalizationUtils.GetString(resourceManager, Strings.SelectMediaFileStepDesc);
+      StepName     = LocalizationUtils.GetString(resourceManager, Strings.SelectMediaFileStepName);
     }
 
     /// <summary>
