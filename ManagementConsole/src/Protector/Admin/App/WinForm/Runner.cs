@@ -72,7 +72,7 @@ namespace Caltavex.Protector.Admin.App.WinForm
 
     // Under Mono named mutexes and events stay within their process: there the running console's
     // process id in a lock file stands for the mutex, and a signal file beside the query file for the event.
-    private static readonly bool processLocalHandles_ = Type.GetType("Mono.Runtime") != null;
+    private static readonly bool processLocalHandles_ = Caltavex.Utils.EnvironmentUtils.IsMonoRuntime();
     private const string CONSOLE_LOCK_FILE_NAME = @"/CaltavexManagementConsole.lock";
     private const string BROWSE_LOGS_SIGNAL_FILE_NAME = BROWSE_LOGS_FILE_NAME + ".set";
 
