@@ -12,7 +12,7 @@ namespace Caltavex
     {
         Error,
         Warning,
-        // Names the older setup steps (SetupMSteps) use.
+        // Names the setup steps (SetupMSteps) use.
         ERROR_TYPE_ERROR = Error,
         ERROR_TYPE_WARNING = Warning
     };

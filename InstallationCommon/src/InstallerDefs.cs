@@ -46,7 +46,7 @@ namespace Caltavex
         SaveDBInfoError,
         CanceledByUser,
         StartWebSiteFailed,
-        // Names the older setup steps (SetupMSteps) use.
+        // Names the setup steps (SetupMSteps) use.
         E_DLP_POLICY_DEPLOY_SCEME_MISTMATCH,
         E_AUTO_PUB_ADD_EVENT,
         E_GENERIC_AUDIT_ERROR
@@ -67,7 +67,7 @@ namespace Caltavex
         NonUpgradableVersion,
         JoinToCluster,
         ServerConfigNotSupported,
-        // Names the older setup steps (SetupMSteps) use; a mode one step sets under one name and
+        // Names the setup steps (SetupMSteps) use; a mode one step sets under one name and
         // another reads under another is one member under both names.
         Upgrade,
         UPGRADE = Upgrade,
@@ -187,7 +187,7 @@ namespace Caltavex
         Tools,
         Reports,
         Definitions,
-        // Names the older setup steps (SetupMSteps) use.
+        // Names the setup steps (SetupMSteps) use.
         CONSOLE_UPDATER_PATH,
         CONSOLE_PATH,
         INSTALLATION_PATH,

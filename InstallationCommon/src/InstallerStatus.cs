@@ -14,7 +14,7 @@ namespace Caltavex
         InstalledSuccessfully,
         InstalledWithErrors,
         InstallationFailed,
-        // Names the older setup steps (SetupMSteps) use: the install progress step sets the MTW_
+        // Names the setup steps (SetupMSteps) use: the install progress step sets the MTW_
         // names, the finish step reads the others.
         MTW_NONE,
         MTW_OK,

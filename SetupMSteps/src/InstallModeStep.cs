@@ -13,7 +13,7 @@ namespace Caltavex
 	public class InstallModeStep : BaseStep
 	{
 		/// <summary>
-		/// The install modes under the names older steps compare Result with; each has the value
+		/// The install modes under the names other steps compare Result with; each has the value
 		/// of the InstallationMode this step reports for it. No choice here installs the management
 		/// console alone, so MANAGEMENT_CONSOLE matches no Result.
 		/// </summary>

@@ -22,9 +22,9 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy.Utils
         FileControl,
         PolicyPermissions,
         HardDiskEncryption,
-        /// <summary>The device control panel (devices and storage) of the newer console.</summary>
+        /// <summary>The device control panel (devices and storage), as the policy world's tabs name it.</summary>
         DeviceControl = DeviceApproval,
-        /// <summary>The Wi-Fi panel of the newer console.</summary>
+        /// <summary>The Wi-Fi panel, as the policy world's tabs name it.</summary>
         Wifi = WiFiControl
     }
 }
