@@ -63,6 +63,7 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.MessageCenter
             // Starts as the outgoing message so a caller whose send fails still gets a non-null
             // value back.
             returnValue_ = msgContext;
+            returnValueSet_ = 0;
 
             try
             {
@@ -120,8 +121,8 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.MessageCenter
             {
                 retVal = sendMessage_(input.SessionId, input.MsgContext);
                 tracer_.Debug("Got Reply from Session #" + input.SessionId);
-                // The flag goes from 0 to 1 only once per instance, so only one reply is ever
-                // stored and later replies from other threads are ignored.
+                // The flag goes from 0 to 1 only once per call, so only one reply is stored and
+                // later replies from other threads are ignored.
                 if (Interlocked.CompareExchange(ref returnValueSet_, 1, 0) == 0)
                 {
                     returnValue_ = retVal;
