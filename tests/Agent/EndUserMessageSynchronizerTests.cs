@@ -11,7 +11,7 @@ namespace Caltavex.Tests.Agent
 {
     /// <summary>
     /// A message sent to the users' sessions: the caller gets the first session's reply, on every
-    /// call.
+    /// call, and gets its own message back when no session could be reached.
     /// </summary>
     public class EndUserMessageSynchronizerTests
     {
@@ -30,6 +30,16 @@ namespace Caltavex.Tests.Agent
 
             Assert.Same(reply, SendWithin(synchronizer, new List<uint> { 1 }, new MessageContext()));
             Assert.Same(reply, SendWithin(synchronizer, new List<uint> { 1 }, new MessageContext()));
+        }
+
+        [Fact]
+        public void ASessionThatCannotBeReachedGivesTheMessageBack()
+        {
+            MessageContext message = new MessageContext();
+            EndUserMessageSynchronizer synchronizer = new EndUserMessageSynchronizer(
+                (session, sent) => { throw new InvalidOperationException("the session is gone"); }, new Tracer(new NullTraceWriter()));
+
+            Assert.Same(message, SendWithin(synchronizer, new List<uint> { 1 }, message));
         }
     }
 }

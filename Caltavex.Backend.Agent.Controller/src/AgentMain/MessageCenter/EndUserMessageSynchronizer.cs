@@ -33,6 +33,7 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.MessageCenter
         #endregion
         MessageContext returnValue_;
         int returnValueSet_;
+        int sendsLeft_;
 
         #region Delegates and Events
 
@@ -55,8 +56,8 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.MessageCenter
         #region Public Functions
 
         /// <summary>
-        /// Blocks until some session replies; if every send throws, no thread signals the event and
-        /// this call never returns. An empty list returns msgContext unchanged.
+        /// Blocks until some session replies, or until every send has thrown, which returns
+        /// msgContext unchanged. An empty list returns msgContext unchanged.
         /// </summary>
         public MessageContext SendMessageToUsers(List<uint> userSessions, MessageContext msgContext)
         {
@@ -75,6 +76,7 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.MessageCenter
                 }
 
                 tracer_.Info("SendMessageToAllUsers to " + userSessions.Count + " User's Sessions");
+                sendsLeft_ = userSessions.Count;
                 AutoResetEvent autoEvent = new AutoResetEvent(false);
                 Thread[] sendThreadArray = new Thread[userSessions.Count];
                 for (int index = 0; index < userSessions.Count; index++)
@@ -86,8 +88,8 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.MessageCenter
                     sendThreadArray[index].Start(new SendMessageArguments(userSessions[index], msgContext, autoEvent));
                 }
 
-                // Only the first thread to reply sets this event, so the wait ends on the first
-                // answer rather than on all of them.
+                // Only the first thread to reply sets this event, or the last one to fail, so the
+                // wait ends on the first answer rather than on all of them.
                 autoEvent.WaitOne();
                 foreach (Thread thread in sendThreadArray)
                 {
@@ -132,8 +134,12 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.MessageCenter
             catch (Exception ex)
             {
                 // A failing session is logged and skipped so that the other sessions can still
-                // answer.
+                // answer; when none is left, the caller is released.
                 tracer_.Warning(ex, "Message not sent to user, continuing.");
+                if (Interlocked.Decrement(ref sendsLeft_) == 0)
+                {
+                    input.AutoEvent.Set();
+                }
             }
 
             return;
