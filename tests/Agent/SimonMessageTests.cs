@@ -23,5 +23,13 @@ namespace Caltavex.Tests.Agent
             Assert.Null(SimonMessage.FromXml("<message/>"));
             Assert.Throws<ArgumentException>(() => SimonMessage.FromXml("<message type=\"bogus\"/>"));
         }
+
+        [Fact]
+        public void UserNameChangedMessageIsReadBack()
+        {
+            string xml = new UserNameChangedMessage("alice").ToXml();
+
+            Assert.Equal("alice", Assert.IsType<UserNameChangedMessage>(SimonMessage.FromXml(xml)).UserName);
+        }
     }
 }

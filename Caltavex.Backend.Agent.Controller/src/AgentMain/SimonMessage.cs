@@ -72,6 +72,11 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain
                 return new AntiVirusMessage(messageXml);
             }
 
+            if (messageType.Equals(SimonMessageTypes.UserNameChanged))
+            {
+                return new UserNameChangedMessage(messageXml);
+            }
+
             throw new ArgumentException(string.Format("Unknown message type: {0}", messageType));
 		}
 
