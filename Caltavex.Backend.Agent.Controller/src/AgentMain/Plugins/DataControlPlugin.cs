@@ -571,13 +571,13 @@ namespace Caltavex.Backend.Agent.Controller.AgentMain.Plugins
         {
             // The entry is removed in the finally block, whether termination succeeds or throws. A
             // stopped uid is therefore never queryable afterwards.
-            if (!inspectionProcessesTable_.ContainsKey(inspectionUid))
-            {
-                return (int)DataControlPlugin.InspectionReturnValues.InspectionUidDoesntExist;
-            }
             IInspectionStatus inspectStatus = null;
             lock (lock_Object)
             {
+                if (!inspectionProcessesTable_.ContainsKey(inspectionUid))
+                {
+                    return (int)DataControlPlugin.InspectionReturnValues.InspectionUidDoesntExist;
+                }
                 inspectStatus = inspectionProcessesTable_[inspectionUid].InspectionStatus;
             }
             try
