@@ -135,6 +135,45 @@ namespace Caltavex.Tests.PolicyWorld
             }
         }
 
+        /// <summary>
+        /// With a user's policies listed, the picker reopened by edit-last-query and closed with
+        /// no object clears the filter: the panel lists all policies under the plain titles, with
+        /// "all policies" chosen and edit-last-query off.
+        /// </summary>
+        [Fact]
+        public void QueryReopenedAndClosedWithoutAnObjectListsAllPolicies()
+        {
+            DIUtils.InitializeContainer();
+            try
+            {
+                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+                policy.Id = 1L;
+                IServiceRegistry registry = new BasicServiceRegistry();
+                registry.RegisterService(Fake_<IPolicyManager>(call => call.MethodName == "GetPoliciesMetadata" ? new[] { policy }
+                    : (object)new System.Collections.Hashtable()));
+                registry.RegisterService(Fake_<ILicensingInfo>(call => null));
+                DIUtils.AddDependencyInstance("commonServiceRegistry", registry);
+                using (MobileSecurityPolicyPanel panel = new MobileSecurityPolicyPanel(LocalizationUtils.OpenResource(DlpPolicyWorld.RESOURCE_NAME), new MobilePolicyTabsCreator()))
+                {
+                    System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                    Func<string, object> field = name => typeof(BaseSecurityPolicyPanel).GetField(name, flags).GetValue(panel);
+                    System.Reflection.MethodInfo closed = typeof(BaseSecurityPolicyPanel).GetMethod("SelectObjectFormClosed_", flags);
+                    ((Xceed.SmartUI.Controls.ToolBar.ComboBoxTool)field("toolQuery_")).SelectedItem = (Xceed.SmartUI.Controls.ToolBar.ComboBoxItem)field("byAssociatedObjCboItem_");
+                    closed.Invoke(panel, new object[] { new[] { Caltavex.Common.Domain.DirectoryObject.User("ann", Guid.Empty, null, null, null, null) } });
+                    Assert.Empty((DlpPolicy[])field("policies_"));
+                    closed.Invoke(panel, new object[] { null });
+                    Assert.Equal(new[] { policy }, (DlpPolicy[])field("policies_"));
+                    Assert.Same(field("allPoliciesCboItem_"), ((Xceed.SmartUI.Controls.ToolBar.ComboBoxTool)field("toolQuery_")).SelectedItem);
+                    Assert.False(((Xceed.SmartUI.Controls.ToolBar.Tool)field("toolEditLastQuery_")).Enabled);
+                    Assert.Equal(field("customPolicyGridTitle_"), ((Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Controls.PolicyDefinitionGrid)field("customPolicyGrid_")).Title);
+                }
+            }
+            finally
+            {
+                DIUtils.CloseContainer();
+            }
+        }
+
         [Fact]
         public void DataProtectionGroupBuildsItsClassificationAndApplicationGroupPanels()
         {

@@ -1109,7 +1109,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
 
         /// <summary>
         /// Anything but exactly one picked object leaves the filter cleared. The combo goes back to
-        /// "all policies" only when the edit-last-query button was off.
+        /// "all policies", whose selection resets the titles and the edit-last-query button and
+        /// lists every policy again.
         /// </summary>
         private void SelectObjectFormClosed_(DirectoryObject[] objs)
         {
@@ -1117,11 +1118,8 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
             lastAssociationsPoliciesIds_ = null;
             if ((objs == null) || (objs.Length != 1))
             {
-                if (!toolEditLastQuery_.Enabled)
-                {
-                    toolEditLastQuery_.Enabled = false;
-                    toolQuery_.SelectedItem = allPoliciesCboItem_;
-                }
+                toolEditLastQuery_.Enabled = false;
+                toolQuery_.SelectedItem = allPoliciesCboItem_;
                 return;
             }
             DirectoryObject obj = objs[0];
