@@ -149,6 +149,51 @@ namespace Caltavex.Tests.PolicyWorld
             Assert.Empty(WhiteListCommons.ReadGroupsFromClipboard("Type", "DeviceControl"));
         }
 
+        /// <summary>
+        /// Two storage groups copied together and pasted into a device destination list are
+        /// stored as two definitions, each named after its group and holding it alone.
+        /// </summary>
+        [Fact]
+        public void TwoStorageGroupsPastedAtOnceAreStoredApart()
+        {
+            DataProtectionPolicyTests.Run_((server, manager) =>
+            {
+                XmlDocument copied = new XmlDocument();
+                copied.AppendChild(copied.CreateElement("customGroups")).Attributes.Append(copied.CreateAttribute("Type")).Value = "StorageControl";
+                foreach (string name in new[] { "Sticks", "Drives" })
+                {
+                    copied.DocumentElement.AppendChild(new CustomGroup(name, CustomGroup.GroupTypes.StorageDeviceGroup).ToXml(copied));
+                }
+                Clipboard.SetDataObject(copied.OuterXml, true);
+                List<PolicyDefinition> pasted = new List<PolicyDefinition>();
+                DeviceWhitelistRepository repository = new DeviceWhitelistRepository(null);
+                // The console reaches the server's policy manager through remoting, whose calls take
+                // and give copies. The shipped database holds no reserved device control policy; the
+                // paste does not read it.
+                DlpPolicy deviceControl = DlpPolicy.CreateOfflinePolicy(false);
+                deviceControl.SetBody("$$$protector", new ProtectorPolicyBody(), ProtectorPolicyBody.Version);
+                repository.Init(PolicyWorldTests.Fake_<IPolicyManager>(call => call.MethodName == "GetReservedPolicy" ? deviceControl
+                    : Copy_(call.MethodBase.Invoke(manager, call.Args.Select(Copy_).ToArray()))), null);
+                repository.NewItemPasted += name => pasted.Add(repository.PolicyDef);
+                typeof(DeviceWhitelistRepository).GetMethod("MenuItemActivated_", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(repository, new object[] { null, new Qios.DevSuite.Components.QMenuEventArgs(new Qios.DevSuite.Components.QMenuItem("Paste", "PASTE")) });
+                Clipboard.Clear();
+                Assert.Equal(new[] { "Sticks Sticks", "Drives Drives" }, pasted.Select(def =>
+                    manager.GetDefMetadata(def.Id, null).Name + " " + string.Join(",", DlpPolicyUtils.GetAllItems(def.Id, manager).Select(item => item.Value))));
+            });
+        }
+
+        private static object Copy_(object value)
+        {
+            System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+            {
+                formatter.Serialize(stream, value);
+                stream.Position = 0;
+                return formatter.Deserialize(stream);
+            }
+        }
+
         private static void Next_(AddMembersWizard wizard)
         {
             typeof(AddMembersWizard).GetMethod("NextButton_Click_", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wizard, new object[] { null, EventArgs.Empty });

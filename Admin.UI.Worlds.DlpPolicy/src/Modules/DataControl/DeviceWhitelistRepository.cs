@@ -508,12 +508,12 @@ namespace Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl
                             ICollection<CustomGroup> customGroups = WhiteListCommons.ReadGroupsFromClipboard("Type", STORAGE_ATTR_TYPE);
                             if (customGroups.Count > 0)
                             {
-                                // Each pasted group is saved as a new definition; a fresh offline
-                                // definition is needed because the previous one has already been
-                                // committed.
-                                policyDef_ = PolicyDefinition.CreateOfflineDefinition(false);
                                 foreach (var customGroup in customGroups)
                                 {
+                                    // Each pasted group is saved as a new definition; a fresh offline
+                                    // definition is needed because the previous one has already been
+                                    // committed.
+                                    policyDef_ = PolicyDefinition.CreateOfflineDefinition(false);
                                     // The result is ignored, so listeners are told about each
                                     // group's name even when saving it was cancelled.
                                     AddNewCustomGroupAsDefItem_(customGroup, false);
