@@ -504,7 +504,7 @@ namespace Caltavex
 						sqlCfg.Dispose();
 				}
 
-				File.WriteAllBytes(fileName, BasicCryptoUtils.PasswordEncrypt(keys.GetBytes(), password, AlgorithmId.MD5));
+				File.WriteAllBytes(fileName, BasicCryptoUtils.PasswordEncrypt(keys.GetBytes(), password, AlgorithmId.Aes128_Sha256));
 			}
 			finally
 			{

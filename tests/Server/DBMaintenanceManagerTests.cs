@@ -9,6 +9,7 @@ using Caltavex.Common.Domain;
 using Caltavex.Protector.Admin.App.ManagementServer;
 using Caltavex.Tests.Host;
 using Caltavex.Utils.Config;
+using Caltavex.Utils.Crypto;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Trace;
 using Xunit;
@@ -69,6 +70,24 @@ namespace Caltavex.Tests.Server
             finally
             {
                 server_.Factory.ReleaseDBManager(db);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void AKeysBackupOfTheOldestHandlerIsSealedWithASaltedKeyAndReadsBack()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".key");
+            Handler_3350 handler = new Handler_3350();
+            handler.Init(tracer_);
+            try
+            {
+                Assert.True(handler.BackupKeys(ServiceTypes.None, false, file, "secret"));
+                Assert.Equal((byte)AlgorithmId.Aes128_Sha256, File.ReadAllBytes(file)[0]);
+                Assert.True(handler.RestoreKeys(ServiceTypes.None, false, file, "secret"));
+            }
+            finally
+            {
                 File.Delete(file);
             }
         }
