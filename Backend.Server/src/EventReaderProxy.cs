@@ -152,9 +152,11 @@ namespace Caltavex
 
 			if (Principal.AllowedContainers!=null && Principal.AllowedContainers.Count > 0)
 			{
-				// The result is discarded and null is passed, so no validation runs and no name
-				// search is narrowed here.
-				CheckCompartmentatalization_(null);
+				// The reader's name search takes no units, so for a limited principal it runs as the
+				// host or user text search, bounded by the allowed containers.
+				List<uint> allowedContainers = CheckCompartmentatalization_(null);
+				return BeginFetch((type & (ObjectType.Computer | ObjectType.Device)) > 0 ? name : null, (type & ObjectType.User) == ObjectType.User ? name : null,
+					exactMatch, enableMultipleValues, null, allowedContainers, null, allowedContainers, filter, offset, count, maxEventIds, cursorId);
 			}
 
             CallContext.SetData("observedIp", observedServerAddress_);
