@@ -2702,7 +2702,13 @@ namespace Syncfusion.Web.UI.WebControls.Diagram
                     IsShortCallback = true;
                     int leftFromPalette = int.Parse(args[1]);
                     int topFromPalette = int.Parse(args[2]);
-                    string palettePath = args[3];
+                    // The client's palette path is kept inside the application's folder, where
+                    // the palettes the page offers live.
+                    string palettePath = Path.GetFullPath(Path.Combine(Page.Request.PhysicalApplicationPath, args[3]));
+                    if (!palettePath.StartsWith(Page.Request.PhysicalApplicationPath, StringComparison.OrdinalIgnoreCase))
+                    {
+                        break;
+                    }
                     int nodeNumber = int.Parse(args[4]);
                     int posXFromPalette = int.Parse(args[5]);
                     int posYFromPalette = int.Parse(args[6]);                    
