@@ -10,8 +10,10 @@ using Caltavex.Backend.Agent.Controller.AgentMain;
 using Caltavex.Backend.Agent.Controller.Incident;
 using Caltavex.Backend.Agent.Controller.Policy;
 using Caltavex.Backend.Agent.Controller.SecurityLayer;
+using Caltavex.Backend.Server.Authentication;
 using Caltavex.Backend.Server.Events;
 using Caltavex.Common;
+using Caltavex.Common.Domain;
 using Caltavex.Common.Events;
 using Caltavex.Common.Policy;
 using Caltavex.Tests.Server;
@@ -55,6 +57,33 @@ namespace Caltavex.Tests.Web
                     DataRow client = db.Execute("SELECT SoftwareVersion, OSName FROM computers WHERE Name = 'LAPTOP-9'").Rows[0];
                     Assert.Equal("3.4", client["SoftwareVersion"]);
                     Assert.Equal((int)OSNames.Windows7, Convert.ToInt32(client["OSName"]));
+                    factory.ReleaseDBManager(db);
+                }
+            }
+        }
+
+        [Fact]
+        public void AuthenticatedSubmissionTakesOnlyTheRegisteredToken()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    string token, key;
+                    new AuthenticationWebService().RegisterMachine(1, "LAPTOP-9", (int)AgentTypes.Machine, out token, out key);
+                    EventSinkWebService service = new EventSinkWebService();
+                    byte[] session = AgentSession_();
+                    AppDomain.CurrentDomain.SetData("logs", service.SubmitLogsAuthenticated("LAPTOP-9", "", session));
+                    AppDomain.CurrentDomain.SetData("alerts", service.SubmitAlertsAuthenticated("LAPTOP-9", "", session));
+                    AppDomain.CurrentDomain.SetData("registered", service.SubmitLogsAuthenticated("LAPTOP-9", token, session));
+                });
+                Assert.Equal((int)WebServiceStatus.MachineAuthenticationFailed, host["logs"]);
+                Assert.Equal((int)WebServiceStatus.MachineAuthenticationFailed, host["alerts"]);
+                Assert.Equal((int)WebServiceStatus.Success, host["registered"]);
+                using (IDBManagerFactory factory = ServerDB.Open())
+                {
+                    DBManager db = factory.AcquireConnectedDBManager();
+                    Assert.Equal(1L, Convert.ToInt64(db.Execute("SELECT COUNT(*) FROM adminevents WHERE User = 'alice'").Rows[0][0]));
                     factory.ReleaseDBManager(db);
                 }
             }

@@ -40,7 +40,7 @@ namespace Caltavex.Backend.Server.Events
 			{
 				EventSinkWebServiceLogic logic = new EventSinkWebServiceLogic();
 
-				res = (int)logic.SubmitLegacyLogs(clientId, eventsData);
+				res = logic.ValidateRegistration(clientId, clientToken) ? (int)logic.SubmitLegacyLogs(clientId, eventsData) : (int)WebServiceStatus.MachineAuthenticationFailed;
 			}
 
 			return res;
@@ -71,7 +71,7 @@ namespace Caltavex.Backend.Server.Events
 			{
 				EventSinkWebServiceLogic logic = new EventSinkWebServiceLogic();
 
-				res = (int)logic.SubmitLegacyAlerts(clientId, eventsData);
+				res = logic.ValidateRegistration(clientId, clientToken) ? (int)logic.SubmitLegacyAlerts(clientId, eventsData) : (int)WebServiceStatus.MachineAuthenticationFailed;
 			}
 
 			return res;

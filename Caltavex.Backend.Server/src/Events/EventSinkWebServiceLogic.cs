@@ -13,6 +13,7 @@ using Caltavex.Utils.Crypto;
 using Caltavex.Utils.Trace;
 using Caltavex.Utils.DB;
 using Caltavex.Utils.Xml;
+using Caltavex.Common.Authentication;
 using static Caltavex.Utils.TextUtils;
 
 using F = Caltavex.Common.Events.Event;
@@ -178,6 +179,16 @@ namespace Caltavex.Backend.Server.Events
              * of the clients.
              */
             return SubmitEvents_(clientId, eventsData, F.Types.RawEvent);
+        }
+
+        /// <summary>
+        /// Whether the client id, transformed as at its registration, and the token match the
+        /// machine's registration.
+        /// </summary>
+        public bool ValidateRegistration(string clientId, string clientToken)
+        {
+            return ((IAuthenticationManager)configuration_[ConfigItems.AuthenticationManager]).ValidateRegistration(
+                nameTransformer_.Replace(clientId), clientToken, AuthenticatorType.Machine);
         }
 
         #endregion Legacy Api Methods
