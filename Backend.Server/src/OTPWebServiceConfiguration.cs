@@ -144,7 +144,7 @@ namespace Caltavex
 			ServerConfigurationUtils.SetDirectoryProviderConfig(dbConfig_, tracer_);
 
 			//Init. Authentication Manager
-			new AuthenticationManagerFactoryConfig(true, tracer_, dbConfig_, localServiceUtilizer, messageBroadcasterClient_);
+			this["AuthenticationManager"] = new AuthenticationManagerFactoryConfig(true, tracer_, dbConfig_, localServiceUtilizer, messageBroadcasterClient_).GetAuthenticationManager();
 
 			tracer_.Info("Authentication Manager initialized successfully");
 

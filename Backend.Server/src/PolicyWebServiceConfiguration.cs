@@ -565,6 +565,7 @@ namespace Caltavex
 			{
 				UpdateLicensingInfo_(null);
 				localConfig_["MachineNameTransformer"] = WebServiceUtils.GetNameTransformerFromConfiguration("machineNameTransformerConfiguration", dbConfig_);
+				localConfig_["AuthenticationManager"] = new AuthenticationManagerFactoryConfig(true, tracer_, dbConfig_, localServiceUtilizer_, messageBroadcasterClient_).GetAuthenticationManager();
 			}
 			finally
 			{

@@ -1,14 +1,20 @@
 using System;
 using Caltavex.Backend.Server.Authentication;
+using Caltavex.Backend.Server.OTP;
+using Caltavex.Backend.Server.Policy;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
+using Caltavex.Common.Policy;
 using Caltavex.Tests.Server;
 using Caltavex.Utils.DB;
 using Xunit;
 
 namespace Caltavex.Tests.Web
 {
-    /// <summary>An agent's machine registration through the web service of CaltavexClient and its configuration.</summary>
+    /// <summary>
+    /// An agent's machine registration through the web service of CaltavexClient and its configuration,
+    /// and the registered machine's token, which the OTP and policy web services ask for.
+    /// </summary>
     public class AuthenticationWebServiceTests
     {
         [Fact]
@@ -34,6 +40,43 @@ namespace Caltavex.Tests.Web
                     Assert.Equal(1L, Convert.ToInt64(db.Execute("SELECT COUNT(*) FROM computers WHERE ClientId = 'LAPTOP-7'").Rows[0][0]));
                     factory.ReleaseDBManager(db);
                 }
+            }
+        }
+
+        [Fact]
+        public void OTPAndPolicyServicesTakeOnlyTheRegisteredToken()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    string token, key;
+                    new AuthenticationWebService().RegisterMachine(1, "LAPTOP-7", (int)AgentTypes.Machine, out token, out key);
+                    OTPWebService otp = new OTPWebService();
+                    byte[] p1, p2, p3, p4, p5;
+                    int length, reInit;
+                    AppDomain.CurrentDomain.SetData("otp", otp.InitOTPAuthenticated("LAPTOP-7", "", out p1, out p2, out p3, out p4, out p5, out length, out reInit));
+                    AppDomain.CurrentDomain.SetData("otpRegistered", otp.InitOTPAuthenticated("LAPTOP-7", token, out p1, out p2, out p3, out p4, out p5, out length, out reInit));
+                    PolicyWebService policy = new PolicyWebService();
+                    string version = ((int)AgentVersion.Current).ToString(), publishConfig;
+                    int snapshot;
+                    byte[] signature, policies, cert;
+                    AppDomain.CurrentDomain.SetData("machine", policy.GetDLPMachinePolicy((int)AgentTypes.Machine, version, "LAPTOP-7", "LAPTOP-7", "", "LAPTOP-7", "ann", "ann", 0, null,
+                        out snapshot, out signature, out policies, out cert, out publishConfig));
+                    AppDomain.CurrentDomain.SetData("user", policy.GetDLPUserPolicy((int)AgentTypes.Machine, version, "LAPTOP-7", "LAPTOP-7", "", "LAPTOP-7", "ann", "S-1-5-21-1", "", "ann", 0, null,
+                        out snapshot, out signature, out policies, out cert, out publishConfig));
+                    AppDomain.CurrentDomain.SetData("legacy", policy.GetMachinePolicyAuthenticated((int)AgentVersion.Version_3_3, "LAPTOP-7", "", (int)AgentTypes.Machine, "LAPTOP-7", "ann", 0, null,
+                        out snapshot, out signature, out policies, out cert));
+                    AppDomain.CurrentDomain.SetData("machineRegistered", policy.GetDLPMachinePolicy((int)AgentTypes.Machine, version, "LAPTOP-7", "LAPTOP-7", token, "LAPTOP-7", "ann", "ann", 0, null,
+                        out snapshot, out signature, out policies, out cert, out publishConfig));
+                });
+                Assert.Equal((int)WebServiceStatus.MachineAuthenticationFailed, host["otp"]);
+                Assert.Equal((int)WebServiceStatus.OK, host["otpRegistered"]);
+                Assert.Equal((int)WebServiceStatus.MachineAuthenticationFailed, host["machine"]);
+                Assert.Equal((int)WebServiceStatus.MachineAuthenticationFailed, host["user"]);
+                Assert.Equal((int)WebServiceStatus.MachineAuthenticationFailed, host["legacy"]);
+                // The registered machine's request is served as far as the test server's licence goes.
+                Assert.Equal((int)WebServiceStatus.Unlicensed, host["machineRegistered"]);
             }
         }
     }

@@ -6,6 +6,7 @@ using Caltavex.Utils.Trace;
 using static Caltavex.Utils.TextUtils;
 
 using Caltavex.Common;
+using Caltavex.Common.Authentication;
 using Caltavex.Common.Domain;
 using Caltavex.Protector.Admin.App.ManagementServer;
 
@@ -81,6 +82,9 @@ namespace Caltavex.Backend.Server.OTP {
             return (Caltavex.Common.WebServiceStatus)configuration_[ConfigItems.OverrideServiceBehavior];
 			}
 			clientId = nameTransformer_.Replace(clientId); 
+			if (!((IAuthenticationManager)configuration_[ConfigItems.AuthenticationManager]).ValidateRegistration(clientId, clientToken, AuthenticatorType.Machine)) {
+				return WebServiceStatus.MachineAuthenticationFailed;
+			}
 			return InitOTP(clientId, out period1PwdHash, out period2PwdHash, out period3PwdHash, out period4PwdHash, out period5PwdHash, out sequenceLength, out reInit);
 		}
 
@@ -123,6 +127,7 @@ namespace Caltavex.Backend.Server.OTP {
 		public abstract class ConfigItems {
 			public const string Tracer = "Tracer";
 			public const string OTPManager = "OTPManager";
+			public const string AuthenticationManager = "AuthenticationManager";
 
 			public const string ConnectionsLimitInt32 = "connectionsLimit";
 			public const string MachineNameTransformer = "MachineNameTransformer";

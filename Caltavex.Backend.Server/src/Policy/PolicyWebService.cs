@@ -54,8 +54,8 @@ namespace Caltavex.Backend.Server.Policy
 		{
 			int ret;
 			using (new TraceContextScope("WebService", typeof(PolicyWebService).Name))
-				ret = (int)PolicyWebServiceLogic.GetDLPMachinePolicy((AgentTypes)agentType, agentVersion, agentId,
-					machineName, userName, agentSnapshot, agentSignature, 
+				ret = (int)PolicyWebServiceLogic.GetDLPMachinePolicy((AgentTypes)agentType, agentVersion, agentId, agentAuthId, agentAuthToken,
+					machineName, userId, userName, agentSnapshot, agentSignature, 
 					out serverSnapshot, out serverSignature, out policies, out cert, out publishConfig);
 			return ret;
 		}
@@ -66,8 +66,8 @@ namespace Caltavex.Backend.Server.Policy
 		{
 			int ret;
 			using (new TraceContextScope("WebService", typeof(PolicyWebService).Name))
-				ret = (int)PolicyWebServiceLogic.GetDLPUserPolicy((AgentTypes)agentType, agentVersion, agentId,
-					machineName, userName, agentSnapshot, agentSignature, 
+				ret = (int)PolicyWebServiceLogic.GetDLPUserPolicy((AgentTypes)agentType, agentVersion, agentId, agentAuthId, agentAuthToken,
+					machineName, userId, userAuthId, userAuthToken, userName, agentSnapshot, agentSignature, 
 					out serverSnapshot, out serverSignature, out policies, out cert, out publishConfig);
 			return ret;
 		}

@@ -8,6 +8,7 @@ using System.Threading;
 
 
 using Caltavex.Common;
+using Caltavex.Common.Authentication;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Policy;
 using Caltavex.Common.Policy.Inspector;
@@ -43,6 +44,7 @@ namespace Caltavex.Backend.Server.Policy
             public const string HardDiskEncryptionEnabledBoolean = "hardDiskEncryptionEnabled";
             public const string MachineNameTransformer = "MachineNameTransformer";
             public const string OverrideServiceBehavior = "overrideWebServiceBehavior";
+            public const string AuthenticationManager = "AuthenticationManager";
         }
 
 
@@ -172,6 +174,14 @@ namespace Caltavex.Backend.Server.Policy
                     return retVal;
                 }
 
+                if (!ValidateRegistration_(clientId, clientToken))
+                {
+                    retVal = WebServiceStatus.MachineAuthenticationFailed;
+                    serverSnapshot = 0;
+                    serverHash = policies = cert = null;
+                    return retVal;
+                }
+
                 string publishConfig;
 
                 retVal = GetDlpMachinePolicy_(agentType, ((AgentVersion)clientVersion).ToString(), clientId,
@@ -245,6 +255,14 @@ namespace Caltavex.Backend.Server.Policy
                     return retVal;
                 }
 
+                if (!ValidateRegistration_(clientId, clientToken))
+                {
+                    retVal = WebServiceStatus.MachineAuthenticationFailed;
+                    serverSnapshot = 0;
+                    serverHash = policies = cert = null;
+                    return retVal;
+                }
+
                 string publishConfig;
 
                 retVal = GetDlpUserPolicy_(agentType, ((AgentVersion)clientVersion).ToString(), clientId,
@@ -291,6 +309,15 @@ namespace Caltavex.Backend.Server.Policy
 
             try
             {
+                if (!ValidateRegistration_(agentAuthId, agentAuthToken))
+                {
+                    retVal = WebServiceStatus.MachineAuthenticationFailed;
+                    serverSnapshot = 0;
+                    serverHash = policies = cert = null;
+                    publishConfig = null;
+                    return retVal;
+                }
+
                 string version = agentVersion == ((int)AgentVersion.CONTROL_4S).ToString() ? ((int)AgentVersion.CONTROL_ENFORCE_3S).ToString() : agentVersion;
 
                 retVal = GetDlpMachinePolicy_(agentType, version,
@@ -343,6 +370,15 @@ namespace Caltavex.Backend.Server.Policy
 
             try
             {
+                if (!ValidateRegistration_(agentAuthId, agentAuthToken))
+                {
+                    retVal = WebServiceStatus.MachineAuthenticationFailed;
+                    serverSnapshot = 0;
+                    serverHash = policies = cert = null;
+                    publishConfig = null;
+                    return retVal;
+                }
+
                 string version = agentVersion == ((int)AgentVersion.CONTROL_4S).ToString() ? ((int)AgentVersion.CONTROL_ENFORCE_3S).ToString() : agentVersion;
                 retVal = GetDlpUserPolicy_(agentType, version,
                     agentId, machineName,
@@ -693,6 +729,17 @@ namespace Caltavex.Backend.Server.Policy
             }
         }
 
+
+        /// <summary>
+        /// Whether the agent's id, transformed as at its registration, and its token match the
+        /// machine's registration.
+        /// </summary>
+        private static bool ValidateRegistration_(string agentId, string agentToken)
+        {
+            UpdateConfig_();
+            return agentId != null && ((IAuthenticationManager)config_[ConfigItems.AuthenticationManager]).ValidateRegistration(
+                nameTransformer_.Replace(agentId), agentToken, AuthenticatorType.Machine);
+        }
 
         private static string TraceRequestArgs_(AgentTypes agentType, string agentVersionString, string agentId, string machineName, string userId, string userName)
         {
