@@ -1110,7 +1110,8 @@ namespace Caltavex.Backend.Server.Domain
         {
             username = GetUsername_(userID, ref rootPath, adminUser, adminPassword);
 
-            if (string.IsNullOrEmpty(username))
+            // A bind with an empty password would not check the user's password at all.
+            if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password))
             {
                 return false;
             }
