@@ -69,6 +69,8 @@ namespace Caltavex.Tests.Web
                         out snapshot, out signature, out policies, out cert));
                     AppDomain.CurrentDomain.SetData("machineRegistered", policy.GetDLPMachinePolicy((int)AgentTypes.Machine, version, "LAPTOP-7", "LAPTOP-7", token, "LAPTOP-7", "ann", "ann", 0, null,
                         out snapshot, out signature, out policies, out cert, out publishConfig));
+                    AppDomain.CurrentDomain.SetData("noCredentials", policy.GetDLPPolicies((int)Caltavex.Common.Policy.PolicyTypes.eEndPointPolicy, (int)AgentTypes.Machine, version, "LAPTOP-7", "LAPTOP-7", "ann", "ann", null, 0, null,
+                        out snapshot, out signature, out policies, out cert, out publishConfig));
                 });
                 Assert.Equal((int)WebServiceStatus.MachineAuthenticationFailed, host["otp"]);
                 Assert.Equal((int)WebServiceStatus.OK, host["otpRegistered"]);
@@ -77,6 +79,8 @@ namespace Caltavex.Tests.Web
                 Assert.Equal((int)WebServiceStatus.MachineAuthenticationFailed, host["legacy"]);
                 // The registered machine's request is served as far as the test server's licence goes.
                 Assert.Equal((int)WebServiceStatus.Unlicensed, host["machineRegistered"]);
+                // The request of agents that send no credentials is served as before.
+                Assert.Equal((int)WebServiceStatus.Unlicensed, host["noCredentials"]);
             }
         }
     }

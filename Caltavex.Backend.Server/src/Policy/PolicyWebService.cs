@@ -54,9 +54,19 @@ namespace Caltavex.Backend.Server.Policy
 		{
 			int ret;
 			using (new TraceContextScope("WebService", typeof(PolicyWebService).Name))
+			{
+				// The registered agent's id and token; the policy logic also serves agents that send none.
+				if (!PolicyWebServiceLogic.ValidateRegistration(agentAuthId, agentAuthToken))
+				{
+					serverSnapshot = 0;
+					serverSignature = policies = cert = null;
+					publishConfig = null;
+					return (int)WebServiceStatus.MachineAuthenticationFailed;
+				}
 				ret = (int)PolicyWebServiceLogic.GetDLPMachinePolicy((AgentTypes)agentType, agentVersion, agentId, agentAuthId, agentAuthToken,
 					machineName, userId, userName, agentSnapshot, agentSignature, 
 					out serverSnapshot, out serverSignature, out policies, out cert, out publishConfig);
+			}
 			return ret;
 		}
 		[WebMethod(Description = "Returns a collection of DLP policies that are associated with the specified authenticated user, and the IConfiguration")]		
@@ -66,9 +76,19 @@ namespace Caltavex.Backend.Server.Policy
 		{
 			int ret;
 			using (new TraceContextScope("WebService", typeof(PolicyWebService).Name))
+			{
+				// The registered agent's id and token; the policy logic also serves agents that send none.
+				if (!PolicyWebServiceLogic.ValidateRegistration(agentAuthId, agentAuthToken))
+				{
+					serverSnapshot = 0;
+					serverSignature = policies = cert = null;
+					publishConfig = null;
+					return (int)WebServiceStatus.MachineAuthenticationFailed;
+				}
 				ret = (int)PolicyWebServiceLogic.GetDLPUserPolicy((AgentTypes)agentType, agentVersion, agentId, agentAuthId, agentAuthToken,
 					machineName, userId, userAuthId, userAuthToken, userName, agentSnapshot, agentSignature, 
 					out serverSnapshot, out serverSignature, out policies, out cert, out publishConfig);
+			}
 			return ret;
 		}
 		

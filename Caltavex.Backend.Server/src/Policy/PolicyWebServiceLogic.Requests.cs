@@ -7,8 +7,8 @@ namespace Caltavex.Backend.Server.Policy
     public static partial class PolicyWebServiceLogic
     {
         /// <summary>
-        /// The machine policy request of agents that send no authentication data: passed on as an
-        /// authenticated request with no ids or tokens, which fails the registration check.
+        /// The machine policy request of agents that send no authentication data: served as an
+        /// authenticated request with no ids or tokens.
         /// </summary>
         public static WebServiceStatus GetDLPMachinePolicy(AgentTypes agentType, string agentVersion, string agentId,
             string machineName, string userName, int agentSnapshot, byte[] agentHash,
@@ -19,8 +19,8 @@ namespace Caltavex.Backend.Server.Policy
         }
 
         /// <summary>
-        /// The user policy request of agents that send no authentication data: passed on as an
-        /// authenticated request with no ids or tokens, which fails the registration check.
+        /// The user policy request of agents that send no authentication data: served as an
+        /// authenticated request with no ids or tokens.
         /// </summary>
         public static WebServiceStatus GetDLPUserPolicy(AgentTypes agentType, string agentVersion, string agentId,
             string machineName, string userName, int agentSnapshot, byte[] agentHash,

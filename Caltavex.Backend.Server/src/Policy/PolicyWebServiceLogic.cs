@@ -174,7 +174,7 @@ namespace Caltavex.Backend.Server.Policy
                     return retVal;
                 }
 
-                if (!ValidateRegistration_(clientId, clientToken))
+                if (!ValidateRegistration(clientId, clientToken))
                 {
                     retVal = WebServiceStatus.MachineAuthenticationFailed;
                     serverSnapshot = 0;
@@ -255,7 +255,7 @@ namespace Caltavex.Backend.Server.Policy
                     return retVal;
                 }
 
-                if (!ValidateRegistration_(clientId, clientToken))
+                if (!ValidateRegistration(clientId, clientToken))
                 {
                     retVal = WebServiceStatus.MachineAuthenticationFailed;
                     serverSnapshot = 0;
@@ -309,15 +309,6 @@ namespace Caltavex.Backend.Server.Policy
 
             try
             {
-                if (!ValidateRegistration_(agentAuthId, agentAuthToken))
-                {
-                    retVal = WebServiceStatus.MachineAuthenticationFailed;
-                    serverSnapshot = 0;
-                    serverHash = policies = cert = null;
-                    publishConfig = null;
-                    return retVal;
-                }
-
                 string version = agentVersion == ((int)AgentVersion.CONTROL_4S).ToString() ? ((int)AgentVersion.CONTROL_ENFORCE_3S).ToString() : agentVersion;
 
                 retVal = GetDlpMachinePolicy_(agentType, version,
@@ -370,15 +361,6 @@ namespace Caltavex.Backend.Server.Policy
 
             try
             {
-                if (!ValidateRegistration_(agentAuthId, agentAuthToken))
-                {
-                    retVal = WebServiceStatus.MachineAuthenticationFailed;
-                    serverSnapshot = 0;
-                    serverHash = policies = cert = null;
-                    publishConfig = null;
-                    return retVal;
-                }
-
                 string version = agentVersion == ((int)AgentVersion.CONTROL_4S).ToString() ? ((int)AgentVersion.CONTROL_ENFORCE_3S).ToString() : agentVersion;
                 retVal = GetDlpUserPolicy_(agentType, version,
                     agentId, machineName,
@@ -734,7 +716,7 @@ namespace Caltavex.Backend.Server.Policy
         /// Whether the agent's id, transformed as at its registration, and its token match the
         /// machine's registration.
         /// </summary>
-        private static bool ValidateRegistration_(string agentId, string agentToken)
+        internal static bool ValidateRegistration(string agentId, string agentToken)
         {
             UpdateConfig_();
             return agentId != null && ((IAuthenticationManager)config_[ConfigItems.AuthenticationManager]).ValidateRegistration(
