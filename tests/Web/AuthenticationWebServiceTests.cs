@@ -69,7 +69,7 @@ namespace Caltavex.Tests.Web
                         out snapshot, out signature, out policies, out cert));
                     AppDomain.CurrentDomain.SetData("machineRegistered", policy.GetDLPMachinePolicy((int)AgentTypes.Machine, version, "LAPTOP-7", "LAPTOP-7", token, "LAPTOP-7", "ann", "ann", 0, null,
                         out snapshot, out signature, out policies, out cert, out publishConfig));
-                    AppDomain.CurrentDomain.SetData("noCredentials", policy.GetDLPPolicies((int)Caltavex.Common.Policy.PolicyTypes.eEndPointPolicy, (int)AgentTypes.Machine, version, "LAPTOP-7", "LAPTOP-7", "ann", "ann", null, 0, null,
+                    AppDomain.CurrentDomain.SetData("noCredentials", policy.GetDLPPolicies((int)PolicyTypes.eEndPointPolicy, (int)AgentTypes.Machine, version, "LAPTOP-7", "LAPTOP-7", "ann", "ann", null, 0, null,
                         out snapshot, out signature, out policies, out cert, out publishConfig));
                 });
                 Assert.Equal((int)WebServiceStatus.MachineAuthenticationFailed, host["otp"]);
