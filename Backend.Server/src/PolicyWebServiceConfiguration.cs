@@ -49,6 +49,7 @@ namespace Caltavex
 		private ExplicitCacheInvalidator cacheInvalidator_;
 		private ILocalServiceUtilizer localServiceUtilizer_;
 		private IDomainManagerDataSource domainManagerDataSource_;
+		private AuthenticationManagerFactoryConfig authenticationMngConfig_;
 
 		public PolicyWebServiceConfiguration()
 			: base("policyWebService")
@@ -565,7 +566,10 @@ namespace Caltavex
 			{
 				UpdateLicensingInfo_(null);
 				localConfig_["MachineNameTransformer"] = WebServiceUtils.GetNameTransformerFromConfiguration("machineNameTransformerConfiguration", dbConfig_);
-				localConfig_["AuthenticationManager"] = new AuthenticationManagerFactoryConfig(true, tracer_, dbConfig_, localServiceUtilizer_, messageBroadcasterClient_).GetAuthenticationManager();
+				// Made once, as each factory subscribes to the broadcaster for good.
+				if (authenticationMngConfig_ == null)
+					authenticationMngConfig_ = new AuthenticationManagerFactoryConfig(true, tracer_, dbConfig_, localServiceUtilizer_, messageBroadcasterClient_);
+				localConfig_["AuthenticationManager"] = authenticationMngConfig_.GetAuthenticationManager();
 			}
 			finally
 			{
