@@ -313,8 +313,10 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
                         }
                         finally
                         {
-                            // This runs even when prod is null, after the continue above.
-                            prod.Dispose();
+                            // This runs even when prod is null, after the continue above, and
+                            // then has nothing to dispose.
+                            if (prod != null)
+                                prod.Dispose();
                         }
                     }
 
@@ -479,10 +481,10 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
             {
                 RefreshMsiCache();
                 // Looks the file up again after the refresh, because the refresh may have added or
-                // changed its rows. This assumes the lookup returns at least one row; an empty
-                // table throws on Rows[0].
+                // changed its rows. When no row is left, the file is resolved anew below.
                 table = appDb_.LookupFile(appProps, out resolutionType);
-                rtime = table.Rows[0][columns.IndexOf("ResolveTimeStamp")].ToString();
+                if (table != null && table.Rows.Count != 0)
+                    rtime = table.Rows[0][columns.IndexOf("ResolveTimeStamp")].ToString();
             }
             else
             {
@@ -493,7 +495,8 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
                 {
                     RefreshMsiCache();
                     table = appDb_.LookupFile(appProps, out resolutionType);
-                    rtime = table.Rows[0][columns.IndexOf("ResolveTimeStamp")].ToString();
+                    if (table != null && table.Rows.Count != 0)
+                        rtime = table.Rows[0][columns.IndexOf("ResolveTimeStamp")].ToString();
                 }
             }
 
@@ -519,7 +522,8 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
                 appDb_.UpdateFileTimeStamp(table, appProps.ResolveTimeStamp.ToString());
             }
 
-            if (resolutionType != ResolutionType.ResolvedByExecutableHash)
+            // A file that the lookup no longer finds (FailedToResolve) was inserted above.
+            if (resolutionType == ResolutionType.ResolvedByFileName)
             {
                 bool foundRecord = false;
                 for (int i = 0; i < table.Rows.Count; i++)
@@ -854,8 +858,7 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
             {
                 try
                 {
-                    // A null product ends the whole update, and the finally block then calls
-                    // Dispose on that null value.
+                    // A null product ends the whole update; there is nothing to dispose.
                     if (product == null)
                     {
                         return;
@@ -879,7 +882,8 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
                 }
                 finally
                 {
-                     product.Dispose();
+                    if (product != null)
+                        product.Dispose();
                 }
             }  // foreach 
         }
