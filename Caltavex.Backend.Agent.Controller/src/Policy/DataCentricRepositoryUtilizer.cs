@@ -668,13 +668,9 @@ namespace Caltavex.Backend.Agent.Controller.Policy
                     ClassificationRule classificationRule = ((TagPredicate)pred).Rule;
                     classifications.Add(classificationRule);
                     classificationFound = true;
-                    // Once both flags are true, further classifications cannot change them, so the
-                    // nested scan is skipped. Skipping it also skips registering those
-                    // classifications' token dictionaries.
-                    if (!checksFileProperties || !tokenizationRequired)
-                    {
-                        GetClassificationInformationRequired_(classificationRule.Predicate,ref checksFileProperties, ref tokenizationRequired);
-                    }
+                    // Every classification is scanned, even once both flags are true, so that its
+                    // token dictionaries are registered too.
+                    GetClassificationInformationRequired_(classificationRule.Predicate,ref checksFileProperties, ref tokenizationRequired);
                 }
                 else if (pred.Type == PredicateTypes.Context)
                 {
@@ -711,10 +707,7 @@ namespace Caltavex.Backend.Agent.Controller.Policy
                         ClassificationRule classificationRule = ((TagPredicate)clsPred).Rule;
                         classifications.Add(classificationRule);
                         classificationFound = true;
-                        if (!checksFileProperties || !tokenizationRequired)
-                        {
-                            GetClassificationInformationRequired_(classificationRule.Predicate, ref checksFileProperties, ref tokenizationRequired);
-                        }
+                        GetClassificationInformationRequired_(classificationRule.Predicate, ref checksFileProperties, ref tokenizationRequired);
                     }
                 }
             }

@@ -270,11 +270,11 @@ namespace Caltavex.Backend.Agent.Controller.Policy.Connectors
         {
             System.Collections.Generic.List<Caltavex.Common.Policy.DlpPolicy> policyListToProcess = new System.Collections.Generic.List<Caltavex.Common.Policy.DlpPolicy>(policies);
             
-            // The sorted copy is not the list passed to MergeSettingsPolicies, which receives the
-            // original policies.
+            // The copy is sorted from general to specific and merged in that order, so a more
+            // specific policy overrides a more general one; the caller's list keeps its order.
             Caltavex.Common.Policy.DlpPolicyUtils.SortDlpPoliciesByDistanceFromGeneralToSpecific(policyListToProcess);
             Caltavex.Common.Policy.Inspector.SettingsPolicyBody globalSettings = (Caltavex.Common.Policy.Inspector.SettingsPolicyBody)globalSettingsPolicy.GetBody("$$$settings");
-            Caltavex.Common.Policy.Inspector.SettingsPolicyBody body = Caltavex.Common.Policy.DlpPolicyUtils.MergeSettingsPolicies(globalSettings, policies);
+            Caltavex.Common.Policy.Inspector.SettingsPolicyBody body = Caltavex.Common.Policy.DlpPolicyUtils.MergeSettingsPolicies(globalSettings, policyListToProcess);
 
             // Certificates are registered every time policies are processed, including from
             // HandleDefinitionsDispatcherUrls.
