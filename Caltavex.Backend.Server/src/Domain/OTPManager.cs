@@ -65,10 +65,12 @@ namespace Caltavex.Backend.Server.Domain
         {
             TimeSpan span;
 
-            // Example: length 500, started 10 days ago, expiration 0 days gives span.Days = 10, so
-            // the length becomes 500 - 10 - 1 = 489.
+            // The days are counted from the start of the sequence (500 long), so they are taken
+            // off once and not again on each call. Example: started 10 days ago, expiration 0
+            // days gives span.Days = 10, so the length becomes at most 500 - 10 - 1 = 489; each
+            // call also takes at least one off the stored length.
             span = DateTime.Now.AddDays(expirationDurationInDays).Subtract(_initDate);
-            int seqLen = _sequenceLength - span.Days;
+            int seqLen = Math.Min(_sequenceLength, DefaultSequenceLength - span.Days);
             _sequenceLength = seqLen = seqLen - 1; // Using "seqLen - 1" since reaching the range values of seqLen imply not to allow this grant type
 
             return seqLen;
