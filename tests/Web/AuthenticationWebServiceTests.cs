@@ -2,9 +2,11 @@ using System;
 using Caltavex.Backend.Server.Authentication;
 using Caltavex.Backend.Server.OTP;
 using Caltavex.Backend.Server.Policy;
+using Caltavex.Backend.Server.Secrets;
 using Caltavex.Common;
 using Caltavex.Common.Domain;
 using Caltavex.Common.Policy;
+using Caltavex.Common.Secrets;
 using Caltavex.Tests.Server;
 using Caltavex.Utils.DB;
 using Xunit;
@@ -13,7 +15,7 @@ namespace Caltavex.Tests.Web
 {
     /// <summary>
     /// An agent's machine registration through the web service of CaltavexClient and its configuration,
-    /// and the registered machine's token, which the OTP and policy web services ask for.
+    /// and the registered machine's token, which the OTP, policy and secret web services ask for.
     /// </summary>
     public class AuthenticationWebServiceTests
     {
@@ -81,6 +83,32 @@ namespace Caltavex.Tests.Web
                 Assert.Equal((int)WebServiceStatus.Unlicensed, host["machineRegistered"]);
                 // The request of agents that send no credentials is served as before.
                 Assert.Equal((int)WebServiceStatus.Unlicensed, host["noCredentials"]);
+            }
+        }
+
+        [Fact]
+        public void SecretsOfAMachineWhoseNameIsTransformedGoToItsComputer()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                // The machine name transformer drops the domain suffix.
+                ServerDB.Open("INSERT INTO serverconfig VALUES ('machineNameTransformerConfiguration', 'System.String', " +
+                    "'<ruleGroups><group name=\"domain\" priority=\"1\"><rule search=\"^(.*)\\\\.corp$\" replace=\"$1\"/></group></ruleGroups>')").Dispose();
+                host.Run(() =>
+                {
+                    string token, key, secrets;
+                    new AuthenticationWebService().RegisterMachine(1, "LAPTOP-7.corp", (int)AgentTypes.Machine, out token, out key);
+                    AppDomain.CurrentDomain.SetData("status", new SecretWebService().GetMachineSecrets((int)AgentTypes.Machine, (int)AgentVersion.Current,
+                        token, "LAPTOP-7.corp", SecretIds.HDEncryptionOTA, true, out secrets));
+                });
+                Assert.Equal((int)WebServiceStatus.Succeeded, host["status"]);
+                using (IDBManagerFactory factory = ServerDB.Open())
+                {
+                    DBManager db = factory.AcquireConnectedDBManager();
+                    // The generated key is stored for the registered computer, where key recovery looks for it.
+                    Assert.Equal(1L, Convert.ToInt64(db.Execute("SELECT COUNT(*) FROM secrets JOIN computers ON EntityId = PK WHERE ClientId = 'LAPTOP-7'").Rows[0][0]));
+                    factory.ReleaseDBManager(db);
+                }
             }
         }
     }

@@ -85,7 +85,7 @@ namespace Caltavex.Backend.Server.Secrets
             // The start-trace block runs before version and token checks, so an attempt is logged
             // even when it is then rejected; the insert block runs only after both the user and
             // the machine pass validation.
-            return RunUserMethod_("InsertUserSecret", (AgentTypes)agentType, (AgentVersion)clientVersion, userToken, userId, machineToken, machineId,
+            return RunUserMethod_("InsertUserSecret", (AgentTypes)agentType, (AgentVersion)clientVersion, userToken, userId, machineToken, ref machineId,
                 delegate
                 {
                     // start trace action
@@ -125,7 +125,7 @@ namespace Caltavex.Backend.Server.Secrets
             // work throws; only a fully successful run replaces it with the XML.
             string secretsXML = string.Empty;
             WebServiceStatus ret = RunUserMethod_("GetUserSecrets", (AgentTypes)agentType, (AgentVersion)clientVersion,
-                                                  userToken, userId, machineToken, machineId,
+                                                  userToken, userId, machineToken, ref machineId,
                 // start trace action
                 delegate
                 {
@@ -165,7 +165,7 @@ namespace Caltavex.Backend.Server.Secrets
             string machineToken, string machineId, string secretId)
         {
             return RunUserMethod_("RemoveUserSecrets", (AgentTypes)agentType, (AgentVersion)clientVersion, userToken, userId,
-                                  machineToken, machineId,
+                                  machineToken, ref machineId,
                 // start trace action
                 delegate
                 {
@@ -197,7 +197,7 @@ namespace Caltavex.Backend.Server.Secrets
             string machineToken, string machineId)
         {
             return RunUserMethod_("RemoveAllUserSecrets", (AgentTypes)agentType, (AgentVersion)clientVersion, userToken, userId,
-                                  machineToken, machineId,
+                                  machineToken, ref machineId,
                 // start trace action
                 delegate
                 {
@@ -228,7 +228,7 @@ namespace Caltavex.Backend.Server.Secrets
         public static WebServiceStatus InsertMachineSecret(int agentType, int clientVersion,
             string machineToken, string machineId, string secretData, string secretId, bool overrideExisting)
         {
-            return RunMachineMethod_("InsertMachineSecret", (AgentTypes)agentType, (AgentVersion)clientVersion, machineToken, machineId,
+            return RunMachineMethod_("InsertMachineSecret", (AgentTypes)agentType, (AgentVersion)clientVersion, machineToken, ref machineId,
                 delegate
                 {
                     // start trace action
@@ -262,7 +262,7 @@ namespace Caltavex.Backend.Server.Secrets
         {
             // Same pattern as GetUserSecrets: empty unless the whole request succeeds.
             string secretsXML = string.Empty;
-            WebServiceStatus ret = RunMachineMethod_("GetMachineSecrets", (AgentTypes)agentType, (AgentVersion)clientVersion, machineToken, machineId,
+            WebServiceStatus ret = RunMachineMethod_("GetMachineSecrets", (AgentTypes)agentType, (AgentVersion)clientVersion, machineToken, ref machineId,
                 // start trace action
                 delegate
                 {
@@ -297,7 +297,7 @@ namespace Caltavex.Backend.Server.Secrets
         /// <returns>WebServiceStatus</returns>
         public static WebServiceStatus RemoveMachineSecrets(int agentType, int clientVersion, string machineToken, string machineId, string secretId)
         {
-            return RunMachineMethod_("RemoveMachineSecrets", (AgentTypes)agentType, (AgentVersion)clientVersion, machineToken, machineId,
+            return RunMachineMethod_("RemoveMachineSecrets", (AgentTypes)agentType, (AgentVersion)clientVersion, machineToken, ref machineId,
                 // start trace action
                 delegate
                 {
@@ -326,7 +326,7 @@ namespace Caltavex.Backend.Server.Secrets
         /// <returns>WebServiceStatus</returns>
         public static WebServiceStatus RemoveAllMachineSecrets(int agentType, int clientVersion, string machineToken, string machineId)
         {
-            return RunMachineMethod_("RemoveAllMachineSecrets", (AgentTypes)agentType, (AgentVersion)clientVersion, machineToken, machineId,
+            return RunMachineMethod_("RemoveAllMachineSecrets", (AgentTypes)agentType, (AgentVersion)clientVersion, machineToken, ref machineId,
                 // start trace action
                 delegate
                 {
@@ -500,14 +500,15 @@ namespace Caltavex.Backend.Server.Secrets
         /// turns into WebServiceStatus.Error.
         /// </summary>
         private static WebServiceStatus RunUserMethod_(string methodName, AgentTypes agentType, AgentVersion clientVersion,
-            string userToken, string userID, string machineToken, string machineID, Action startTrace, Action method)
+            string userToken, string userID, string machineToken, ref string machineID, Action startTrace, Action method)
         {
             try
             {
                 UpdateConfig_();
 
                 // The machine id is rewritten by the configured regex before tracing and
-                // validation, so registrations are matched against the transformed name.
+                // validation, so registrations are matched against the transformed name; through
+                // the ref, the work block hands the secret manager the same name.
                 machineID = nameTransformer_.Replace(machineID);
 
                 // start trace
@@ -519,7 +520,8 @@ namespace Caltavex.Backend.Server.Secrets
                 }
 
                 // Cleaned after the version check and before validation; the failure trace shows
-                // the cleaned id only when it gets this far.
+                // the cleaned id only when it gets this far. The secret manager gets the id as
+                // sent, since it tells local users by their prefix.
                 userID = CleanPrefixIfDomainUser_(userID);
 
                 // check user or machine registration
@@ -553,14 +555,14 @@ namespace Caltavex.Backend.Server.Secrets
         /// Same pipeline as RunUserMethod_ but with machine validation only.
         /// </summary>
         private static WebServiceStatus RunMachineMethod_(string methodName, AgentTypes agentType, AgentVersion clientVersion,
-            string machineToken, string machineID, Action startTrace, Action method)
+            string machineToken, ref string machineID, Action startTrace, Action method)
         {
             try
             {
                 UpdateConfig_();
 
                 // The transformed name is also what the secret manager receives, because the work
-                // block reads the machineId parameter captured earlier.
+                // block reads the caller's machineId, which the ref rewrites here.
                 machineID = nameTransformer_.Replace(machineID);
 
                 // start trace
