@@ -1,3 +1,4 @@
+using System;
 using Caltavex.Backend.Server.Cluster;
 using Caltavex.Common.Cluster;
 using Caltavex.Utils.DB;
@@ -37,6 +38,19 @@ namespace Caltavex.Tests.Server
                 Assert.Equal(7UL, nodes.GetMinimumBroadcastID());
                 Assert.False(nodes.IsNodeActive("beta"));
             }
+        }
+
+        [Fact]
+        public void AnUnreachableDatabaseGivesItsOwnError()
+        {
+            // Nothing listens on port 1.
+            DBInfo info = new DBInfo("caltavex_test", "caltavex_test", "", "127.0.0.1", "caltavex_test", 1, 1000000,
+                                     DBProviders.MySql, false, "");
+            Tracer tracer = new Tracer(new NullTraceWriter());
+            IDBManagerFactory factory = PooledDBManagerFactory.Instance(DBProviderFactory.GetDBProvider(tracer, info));
+            Exception error = Record.Exception(() => new ClusterNodeDataSource(tracer, factory, 5).GetActiveNodes());
+            Assert.NotNull(error);
+            Assert.IsNotType<NullReferenceException>(error);
         }
     }
 }

@@ -128,7 +128,7 @@ namespace Caltavex.Backend.Server.Cluster
          DBManager dbManager = this._InitDBManager(); // open connection if needed
          // Acquiring and releasing one manager here runs _InitQueryComponents early. The shared
          // column and from-clause fields are then built before any public query reads them. If
-         // that fails, the flag stays false and the next call tries again.
+         // that fails, the constructor throws the error.
          if (dbManager != null)
          {
             // The manager goes back to the factory at once. This object holds no connection
@@ -746,8 +746,8 @@ namespace Caltavex.Backend.Server.Cluster
       /// <returns>A DBManager object for the data source</returns>
       private DBManager _InitDBManager()
       {
-         // This returns the acquired manager even if initialization failed, and that manager may
-         // be null if acquisition threw. Callers therefore check for null before releasing.
+         // When acquisition or initialization throws, the acquired manager goes back to the
+         // factory and the error goes on to the caller.
          DBManager clusterDbManager = null;
 
          // do all the needed initialization stuff
@@ -769,9 +769,13 @@ namespace Caltavex.Backend.Server.Cluster
          // in case of an error, set initialized to false for retry in next time 
          catch
          {
-            // Every exception is swallowed here. Clearing the flag makes the next call rebuild the
-            // shared query parts.
+            // Clearing the flag makes the next call rebuild the shared query parts.
             this._queryComponentsInitialized = false;
+            if (clusterDbManager != null)
+            {
+               this._dbMgrFactory.ReleaseDBManager(clusterDbManager);
+            }
+            throw;
          }
 
          return clusterDbManager;
