@@ -261,6 +261,32 @@ namespace Caltavex.Tests.Reporting
             });
         }
 
+        /// <summary>
+        /// The incident causers chart names each column by what it counts: a blocked port by its
+        /// raw port, and with more kinds than columns the merged ports and devices column.
+        /// </summary>
+        [Fact]
+        public void IncidentCausersChartNamesItsColumnsByWhatTheyCount()
+        {
+            Run_((db, manifest, queryId) =>
+            {
+                db.Execute("INSERT INTO computers (Name, DN) VALUES ('pc1', 2)");
+                db.Execute("INSERT INTO deviceevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, BuiltinGroup, Port) VALUES " +
+                    "(153, 1, 43, UTC_TIMESTAMP(), 'erin', 'pc1', NULL, '2')");
+                ReportingManagerServer server = new ReportingManagerServer(db.Tracer, new DBReportDataSource(db.Tracer, db.Factory), manifest, db.Factory, "http://localhost/", () => null);
+                string filter = "<filter><common><containers>2</containers><timeFrame type='0' between='False'><last>7,2</last></timeFrame></common><specific/></filter>";
+                string path;
+                string html = Unzip_(server.GenerateReport("SecurityIncidentsCausers", "1", filter, null, null, out path));
+                // The caption is the text key of the port (the strings have none for ports).
+                Assert.Contains("ReportText_Port_USB", html);
+
+                db.Execute("INSERT INTO deviceevents (EventId, EventType, Scope, EventTimeGMT, User, ClientHost, BuiltinGroup, Port) VALUES " +
+                    "(153, 1, 43, UTC_TIMESTAMP(), 'erin', 'pc1', NULL, '0'), (153, 1, 43, UTC_TIMESTAMP(), 'erin', 'pc1', NULL, '1'), " +
+                    "(153, 1, 19, UTC_TIMESTAMP(), 'dave', 'pc1', 1, NULL), (153, 1, 19, UTC_TIMESTAMP(), 'dave', 'pc1', 2, NULL), (153, 1, 19, UTC_TIMESTAMP(), 'dave', 'pc1', 3, NULL)");
+                Assert.Contains("Ports and devices", Unzip_(server.GenerateReport("SecurityIncidentsCausers", "2", filter, null, null, out path)));
+            });
+        }
+
         /// <summary>A run whose generator fails gives its instance back, so the next run of that instance goes ahead.</summary>
         [Fact]
         public void FailedRunFreesItsInstanceForTheNextRun()

@@ -697,7 +697,7 @@ namespace Caltavex.Backend.Server.Reporting
 			projectionForInnerSelect.Add(builder.ColumnName(OUsChartDataTableColumns.Name.ToString()));
 			// With at most maxSubtypes_ distinct "scope~subtype" pairs, each pair gets its own
 			// TypeNCount column. Otherwise the chart falls back to one column per scope, and
-			// useTypes tells the caller to merge External into Internal.
+			// useTypes tells the caller to merge Port into Device.
 			if (subTypeCount <= maxSubtypes_)
 			{
 				for (int i = 0; i < subTypeCount; i++)
@@ -1045,21 +1045,21 @@ namespace Caltavex.Backend.Server.Reporting
 			captionsList.Add(ReportCaptionKeys.GrandTotal, LocalizationUtils.GetString(resourceManager_, cultureInfo_, Strings.SecurityIncidentsCausersReport_Total));
 			if (useTypes)
 			{
-				sidebarBuilder_.GetPredicate(SectionId.Ports, SubSectionId.PortsPred);
-				sidebarBuilder_.GetPredicate(SectionId.Devices, SubSectionId.DevicesPred);
+				IPredicate portsPredicate = sidebarBuilder_.GetPredicate(SectionId.Ports, SubSectionId.PortsPred);
+				IPredicate devicesPredicate = sidebarBuilder_.GetPredicate(SectionId.Devices, SubSectionId.DevicesPred);
 
 				IPredicate storagePredicate = sidebarBuilder_.GetPredicate(SectionId.StorageDevices, SubSectionId.StorageDevicesPred);
 
 				IPredicate wifiPredicate = sidebarBuilder_.GetPredicate(SectionId.WirelessConnections, SubSectionId.WirelessConnectionsPred);
 
-				captionsList.Add(ReportCaptionKeys.ColumnH, storagePredicate == null ? string.Empty : 
-					LocalizationUtils.GetString(resourceManager_, ProtectorReport.ReportTextPrefix+Common.Events.Event.Scopes.External.ToString()));
+				// The merged columns: Type1 ports and devices, Type2 storage, Type3 wireless.
+				captionsList.Add(ReportCaptionKeys.ColumnH, portsPredicate == null && devicesPredicate == null ? string.Empty : 
+					LocalizationUtils.GetString(resourceManager_, Strings.SecurityIncidentsCausersReport_PortDevice));
 				captionsList.Add(ReportCaptionKeys.ColumnI, storagePredicate == null ? string.Empty : 
-					LocalizationUtils.GetString(resourceManager_, ProtectorReport.ReportTextPrefix+Common.Events.Event.Scopes.Internal.ToString()));
-				captionsList.Add(ReportCaptionKeys.ColumnJ, storagePredicate == null ? string.Empty : 
-					LocalizationUtils.GetString(resourceManager_, ProtectorReport.ReportTextPrefix+Common.Events.Event.Scopes.ApplicationControl.ToString()));
-				captionsList.Add(ReportCaptionKeys.ColumnK, wifiPredicate == null ? string.Empty : 
-					LocalizationUtils.GetString(resourceManager_, ProtectorReport.ReportTextPrefix+Common.Events.Event.Scopes.WiFiConnection.ToString()));
+					LocalizationUtils.GetString(resourceManager_, Strings.SecurityIncidentsCausersReport_Storage));
+				captionsList.Add(ReportCaptionKeys.ColumnJ, wifiPredicate == null ? string.Empty : 
+					LocalizationUtils.GetString(resourceManager_, Strings.SecurityIncidentsCausersReport_WiFi));
+				captionsList.Add(ReportCaptionKeys.ColumnK, string.Empty);
 				captionsList.Add(ReportCaptionKeys.ColumnL, string.Empty);
 			}
 			else
@@ -1094,7 +1094,7 @@ namespace Caltavex.Backend.Server.Reporting
 							switch (selectedScope)
 							{
 								case Common.Events.Event.Scopes.Port:
-									Common.Policy.Ports port = (Common.Policy.Ports) Convert.ToInt32(keysSplitted[1]);
+									Common.Policy.RawPorts port = (Common.Policy.RawPorts) Convert.ToInt32(keysSplitted[1]);
 									titles[i] = LocalizationUtils.GetString(resourceManager_, resourcePefix + port.ToString());
 									break;
 								case Common.Events.Event.Scopes.Device:

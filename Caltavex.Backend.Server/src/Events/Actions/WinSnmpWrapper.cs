@@ -218,13 +218,9 @@ namespace Caltavex.Backend.Server.Events.Actions
                     Marshal.FreeHGlobal(smiValueEnterprise.val.oid.dwords);
                 }
 
-                // Library handles are released here after the Marshal buffers. Each guard matches
-                // the zero check used when the handle was created.
-                if (hSnmpSession != IntPtr.Zero)
-                {
-                    SnmpClose(hSnmpSession);
-                }
-
+                // Library handles are released here after the Marshal buffers, the session last:
+                // closing it releases the handles made in it. Each guard matches the zero check
+                // used when the handle was created.
                 if (destination != IntPtr.Zero)
                 {
                     SnmpFreeEntity(destination);
@@ -243,6 +239,11 @@ namespace Caltavex.Backend.Server.Events.Actions
                 if (pdu != IntPtr.Zero)
                 {
                     SnmpFreePdu(pdu);
+                }
+
+                if (hSnmpSession != IntPtr.Zero)
+                {
+                    SnmpClose(hSnmpSession);
                 }
             }
         }
