@@ -942,14 +942,17 @@ namespace Caltavex
 
 		private void UpdateAllDomainManagers_()
 		{
-			foreach (ConsoleInfo consoleInfo in validRemoteIdentities_.Values)
+			lock (lock_)
 			{
-				if (consoleInfo.DomainManager == null)
+				foreach (ConsoleInfo consoleInfo in validRemoteIdentities_.Values)
 				{
-					continue;
+					if (consoleInfo.DomainManager == null)
+					{
+						continue;
+					}
+					consoleInfo.DomainManager.WindowsImpersonator = impersonator_;
+					consoleInfo.DomainManager.ClientNotifier = GetClientNotifier_();
 				}
-				consoleInfo.DomainManager.WindowsImpersonator = impersonator_;
-				consoleInfo.DomainManager.ClientNotifier = GetClientNotifier_();
 			}
 		}
 
@@ -958,10 +961,17 @@ namespace Caltavex
 		/// </summary>
 		private void UpdateAllDomainManagerPolicyServers_()
 		{
-			foreach (ConsoleInfo consoleInfo in validRemoteIdentities_.Values)
+			lock (lock_)
 			{
-				// create client notifier - since we might have new cluster nodes
-				consoleInfo.DomainManager.ClientNotifier = GetClientNotifier_();
+				foreach (ConsoleInfo consoleInfo in validRemoteIdentities_.Values)
+				{
+					if (consoleInfo.DomainManager == null)
+					{
+						continue;
+					}
+					// create client notifier - since we might have new cluster nodes
+					consoleInfo.DomainManager.ClientNotifier = GetClientNotifier_();
+				}
 			}
 		}
 
@@ -1675,7 +1685,10 @@ namespace Caltavex
 
 			if (message == BroadcastMessages.CLUSTER_NODES_UPDATED)
 			{
-				prePublishSink_.ReloadWebServiceSettings();
+				if (prePublishSink_ != null)
+				{
+					prePublishSink_.ReloadWebServiceSettings();
+				}
 				UpdateAllDomainManagerPolicyServers_();
 			}
 

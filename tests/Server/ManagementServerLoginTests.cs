@@ -1,8 +1,13 @@
 using System;
+using System.Reflection;
+using Caltavex.Backend.Server.Domain;
+using Caltavex.Common.Domain;
 using Caltavex.Common.Login;
 using Caltavex.Common.Policy;
+using Caltavex.Utils.Broadcast;
 using Caltavex.Utils.Remoting;
 using Caltavex.Utils.Exceptions;
+using Caltavex.Utils.Trace;
 using Xunit;
 
 namespace Caltavex.Tests.Server
@@ -89,6 +94,35 @@ namespace Caltavex.Tests.Server
                 ServerDB.Open("UPDATE serverconfig SET value = 'True' WHERE name = 'useCompartmentalizationBoolean'").Dispose();
                 host.Run(roles);
                 Assert.Single((string[])host["roles"]);
+            }
+        }
+
+        /// <summary>
+        /// A cluster nodes update gives the domain manager of each logged-in console a new client
+        /// notifier, past a console logged in before it that has not asked for its domain manager,
+        /// also before any console has asked for a policy manager.
+        /// </summary>
+        [Fact]
+        public void ClusterNodesUpdateRenewsTheClientNotifierPastAConsoleWithoutADomainManager()
+        {
+            using (ManagementServerHost host = new ManagementServerHost())
+            {
+                host.Run(() =>
+                {
+                    IManagementServer server = new ManagementServer();
+                    // A console that asks for nothing, then one that asks for its domain manager.
+                    server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1");
+                    PrivilegedPrincipal principal = (PrivilegedPrincipal)server.Login(Environment.MachineName, "administrator", "Caltavex1!", "console", "en-US", "http://127.0.0.1");
+                    KeepAliveSponsor sponsor;
+                    DomainManagerProxy proxy = (DomainManagerProxy)server.GetDomainManager(principal.Identity, out sponsor).Unwrap();
+                    DomainManagerServer domainManager = (DomainManagerServer)typeof(DomainManagerProxy).GetField("domainManger_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(proxy);
+                    IClientNotification notifier = domainManager.ClientNotifier;
+                    IMessageBroadcasterServer broadcaster = (IMessageBroadcasterServer)ServerRemotingUtils.GetLocalServicePublisher(new Tracer(new NullTraceWriter())).MessageBroadcaster.Unwrap();
+                    // The broadcaster hands the message to the server's handler before it returns.
+                    broadcaster.Broadcast("test", BroadcastMessages.CLUSTER_NODES_UPDATED, null);
+                    AppDomain.CurrentDomain.SetData("renewed", domainManager.ClientNotifier != notifier);
+                });
+                Assert.True((bool)host["renewed"]);
             }
         }
 
