@@ -159,12 +159,11 @@ namespace Caltavex
                     builder.ColumnName(FileEventsProperties.DateTime.ToString()),
                     builder.ColumnName(FileEventsProperties.UserName.ToString()),
                     builder.ColumnName(FileEventsProperties.Event.ToString()),
-                    builder.Value(
-                        builder.FuncIf(
-                            builder.UnaryPred(UnOperators.IsNull,
-                            builder.ColumnName(FileEventsProperties.ShadowRepositoryId.ToString())),
-                            builder.Value(32),
-                            builder.Value(4096))),
+                    builder.FuncIf(
+                        builder.UnaryPred(UnOperators.IsNull,
+                        builder.ColumnName(FileEventsProperties.ShadowRepositoryId.ToString())),
+                        builder.Value(32),
+                        builder.Value(4096)),
                     builder.ColumnName(FileEventsProperties.Operation.ToString()),
                     builder.ColumnName(FileEventsProperties.DestinationHost.ToString()),
                     builder.ColumnName(FileEventsProperties.DestinationServer.ToString()),
@@ -251,7 +250,7 @@ namespace Caltavex
                 Convert.ToString(row[FileEventsProperties.AdditionalData.ToString()]),shadowUid);
 
             var builder = manager.QueryBuilder;
-            // The target event is matched on RepositoryFileId plus DateTime, both taken as strings
+            // The target event is matched on RepositoryFileId (as a string) plus DateTime (as its value)
             // from the source row. If the event was not already copied into the events table,
             // nothing matches and the update changes no rows. If several events share both values,
             // they all receive the same incident data.
@@ -261,7 +260,7 @@ namespace Caltavex
                     PredicateUtils.CreateEqualsPredicate(builder, FileEventsProperties.RepositoryFileId.ToString(),
                     Convert.ToString(row[FileEventsProperties.RepositoryFileId.ToString()])),
                     PredicateUtils.CreateEqualsPredicate(builder, FileEventsProperties.DateTime.ToString(),
-                    Convert.ToString(row[FileEventsProperties.DateTime.ToString()])), BinOperators.And));
+                    row[FileEventsProperties.DateTime.ToString()]), BinOperators.And));
 
             manager.Update(updateLog);
         }
