@@ -70,6 +70,7 @@ namespace Caltavex {
                 domain = (string)dbConfig_["domainUserDomain"];
                 password = (string)dbConfig_["domainUserPassword"];
                 impersonator = new WindowsUserImpersonator(username, domain, password);
+                impersonator.Impersonate();
             }
             // using accepts a null impersonator, so a local path runs the same block with no
             // impersonation.
