@@ -764,11 +764,11 @@ namespace Caltavex.Protector.Admin.UI.Worlds.Events
             switch (result)
             {
                 case Event.ContentInspectionResults.Match:
-                    img = (Image)imgContentInspectionResult_NonSensitiveData_.Clone();
+                    img = (Image)imgContentInspectionResult_SensitiveData_.Clone();
                     break;
 
                 case Event.ContentInspectionResults.NoMatch:
-                    img = (Image)imgContentInspectionResult_SensitiveData_.Clone();
+                    img = (Image)imgContentInspectionResult_NonSensitiveData_.Clone();
                     break;
 
                 case Event.ContentInspectionResults.ParsingFailed:

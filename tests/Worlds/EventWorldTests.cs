@@ -395,6 +395,32 @@ namespace Caltavex.Tests.Worlds
             Assert.Throws<FormatException>(() => new WindowConfig(xml.DocumentElement));
         }
 
+        /// <summary>
+        /// The logs' content inspection column: a match (sensitive content found) shows the sensitive
+        /// data picture, no match the non-sensitive data one.
+        /// </summary>
+        [Fact]
+        public void AContentMatchShowsTheSensitiveDataPicture()
+        {
+            EventUiUtils.ToImage(Event.ContentInspectionResults.Match).Dispose();
+            System.Reflection.FieldInfo sensitive = typeof(EventUiUtils).GetField("imgContentInspectionResult_SensitiveData_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            System.Reflection.FieldInfo nonSensitive = typeof(EventUiUtils).GetField("imgContentInspectionResult_NonSensitiveData_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object[] shipped = { sensitive.GetValue(null), nonSensitive.GetValue(null) };
+            // The shipped pictures are alike; pictures of two sizes tell them apart.
+            sensitive.SetValue(null, new Bitmap(2, 2));
+            nonSensitive.SetValue(null, new Bitmap(3, 3));
+            try
+            {
+                Assert.Equal(new Size(2, 2), EventUiUtils.ToImage(Event.ContentInspectionResults.Match).Size);
+                Assert.Equal(new Size(3, 3), EventUiUtils.ToImage(Event.ContentInspectionResults.NoMatch).Size);
+            }
+            finally
+            {
+                sensitive.SetValue(null, shipped[0]);
+                nonSensitive.SetValue(null, shipped[1]);
+            }
+        }
+
         private class Window_ : Caltavex.Protector.Admin.UI.Worlds.Interfaces.BaseWindow
         {
             public bool Closing;

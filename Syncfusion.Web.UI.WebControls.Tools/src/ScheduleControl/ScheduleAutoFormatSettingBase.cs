@@ -79,13 +79,17 @@ namespace Syncfusion.Web.UI.WebControls.Tools.ScheduleControl
             }
         }
         /// <summary>
-        /// Returns the same text as the default vertical style sheet name, whatever the view mode.
+        /// The default look's root class, picked by the Schedule's ViewMode as the renderer picks
+        /// it without an auto format.
         /// </summary>
         public override string ControlRootCssClass
         {
             get
             {
-                return "sch_default.css";
+                Schedule schedule = AutoFormatControl as Schedule;
+                if(schedule.ViewMode == ScheduleViewMode.Vertical)
+                    return "schRoot_Default";
+                return "schRootHor_Default";
             }
         }
         public virtual bool NeedtoRenderAppointmentsOvalCorner

@@ -922,7 +922,7 @@ namespace Caltavex.Protector.Admin.App.ManagementConsole
                 StringBuilder EMailBody = new StringBuilder();
 
                 string subjectStr = Convert.ToString(config["OTAKeyMailSubjectReplace"]);
-                string bodyStr = Convert.ToString(config["OTAKeyMailSubjectReplace"]);
+                string bodyStr = Convert.ToString(config["OTAKeyMailBodyReplace"]);
 
                 // A new DateTimeFormatInfo starts from invariant settings. Only the pattern and
                 // the two separators below are localized. In a custom pattern, "/" is replaced by
