@@ -684,9 +684,8 @@ namespace Caltavex
                 }
 
 
-                // The mode is set before the path is parsed, so a path without the expected folder
-                // name throws after the mode has already become Upgrade.
-                upgradeMode_ = InstallationMode.Upgrade;
+                // The mode becomes Upgrade only once the database info is loaded, so a path without
+                // the expected folder name or a missing dbinfo.xml throws with the mode unchanged.
                 servicePath = servicePath.ToLower();
                 // Cuts at the last "management server\" and drops the separator before it.
                 // Example: "c:\prog\x\management server\bin\s.exe" gives "c:\prog\x". The path was
@@ -701,6 +700,7 @@ namespace Caltavex
 
                 // Needs installationDir_, set just above.
                 ReloadDBInfo();
+                upgradeMode_ = InstallationMode.Upgrade;
                 return;
             }
 
@@ -740,14 +740,13 @@ namespace Caltavex
                 DialogResult res = MessageBox.Show(LocalizationUtils.GetString(resourceManager_, Strings.WelcomeStep_UAC_Enabled_Error),
                                                     LocalizationUtils.GetString(resourceManager_, Strings.WelcomeStep_UAC_Enabled_Caption),
                                                     MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+                // No goes on with the setup, so an upgrade still gets the encryption-policy check
+                // below.
                 if (res == DialogResult.Yes)
                 {
                     upgradeMode_ = InstallationMode.NotUpgradeable;
+                    return;
                 }
-
-                // Whether the answer is Yes or No, the encryption-policy check below is skipped
-                // when UAC is enabled.
-                return;
             }
 
             // Only an upgrade has an existing database to inspect.

@@ -1,11 +1,21 @@
 using System;
+using System.Collections;
 using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Resources;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Caltavex.Backend.Server.Cluster;
 using Caltavex.Backend.Server.DB;
+using Caltavex.Backend.Server.Policy;
+using Caltavex.Common.Policy;
+using Caltavex.Common.Policy.Inspector;
+using Caltavex.Common.Policy.Publishing;
+using Caltavex.Protector.Admin.UI.Worlds.DlpPolicy.Modules.DataControl;
 using Caltavex.Protector.Admin.App.ManagementServer;
 using Caltavex.Tests.Host;
 using Caltavex.Tests.Server;
@@ -179,6 +189,112 @@ namespace Caltavex.Tests.Install
             }
         }
 
+        /// <summary>
+        /// The welcome step over an installed server of the version before this one (under the
+        /// service's second name) that it cannot read, its executable lying outside a "Management
+        /// Server" folder: the server counts as not found, as when any other look at it fails.
+        /// </summary>
+        [Fact]
+        public void WelcomeStepTakesAnInstalledServerItCannotReadAsNotFound()
+        {
+            const string service = @"SYSTEM\CurrentControlSet\Services\Caltavex.Protector.Admin.App.ManagementServer.LocalService";
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                AssemblyBuilder server = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PreviousLocalService"), AssemblyBuilderAccess.Save, folder);
+                server.SetCustomAttribute(new CustomAttributeBuilder(typeof(AssemblyFileVersionAttribute).GetConstructor(new[] { typeof(string) }),
+                    new object[] { PreviousVersion_().ToString() }));
+                server.DefineVersionInfoResource();
+                server.DefineDynamicModule("LocalService.exe", "LocalService.exe");
+                server.Save("LocalService.exe");
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(service))
+                {
+                    key.SetValue("ImagePath", Path.Combine(folder, "LocalService.exe"));
+                }
+                WithWelcomeStep_(step => Assert.Equal(InstallationMode.Install, step.UpgradeMode));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(service, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// The welcome step's upgrade of a server whose custom policy encrypts what goes to
+        /// external recipients, with UAC on and the user going on with the setup (No): the
+        /// encryption-policy check still blocks the upgrade.
+        /// </summary>
+        [Fact]
+        public void WelcomeStepBlocksAnUpgradeWithEncryptionPoliciesWhenTheUserGoesOnUnderUAC()
+        {
+            const string uac = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\System";
+            using (InstalledServerDB db = new InstalledServerDB())
+            try
+            {
+                IPolicyManager manager = new PolicyManagerServer(db.Tracer, new ReadWriteMemoryConfiguration(new Hashtable { { "defaultPolicyId", 1000000002u }, { "builtinPolicySettingsName", "Settings" } }),
+                    new DBPolicyDataSource(db.Tracer, db.Factory, "<exportImportPlugIns/>"), new PolicyPublisher(db.Tracer, new PublishChainProvider()),
+                    new DBPolicyServerDataSource(db.Tracer, db.Factory));
+                DataSecurityRule rule = ChannelsProperties.GenerateChannelDsr(new[] { Channels.ExternalRecipient }, manager)[0];
+                rule.Action = SecurityActions.Scramble;
+                DlpPolicy policy = DlpPolicy.CreateOfflinePolicy(false);
+                policy.SetBody("$$$inspector", new InspectorPolicyBody(), InspectorPolicyBody.Version);
+                policy.Name = "Finance";
+                policy = manager.CreatePolicy(policy, false);
+                new DefItemRef(policy.GetPolicyDefinition("$$$inspector", "$7-^$SecRules")).TargetItem = rule.ToDefItem();
+                manager.CommitPolicy(policy, false, true);
+                WithWelcomeStep_(step =>
+                {
+                    // The installed server's upgrade as the step found it, then UAC turned on.
+                    typeof(WelcomeStep).GetField("upgradeMode_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(step, InstallationMode.Upgrade);
+                    typeof(WelcomeStep).GetField("dbInfo_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(step, ServerConfigurationUtils.GetDBInfo());
+                    using (RegistryKey key = Registry.LocalMachine.CreateSubKey(uac))
+                    {
+                        key.SetValue("EnableLUA", 1);
+                        key.SetValue("ConsentPromptBehaviorAdmin", 5);
+                    }
+                    Assert.Equal(new[] { "User Account Control", "Upgrade" },
+                        MessageBoxesClosed_(() => Invoke_(step, "ValidateInstallation_"), DialogResult.No));
+                    Assert.Equal(InstallationMode.NotUpgradeable, step.UpgradeMode);
+                });
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(uac, false);
+            }
+        }
+
+        /// <summary>Runs <paramref name="action"/> on a welcome step made under a brand that has its pictures.</summary>
+        private static void WithWelcomeStep_(Action<WelcomeStep> action)
+        {
+            string brand = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(brand);
+            using (ResourceWriter writer = new ResourceWriter(Path.Combine(brand, "Branding.resources")))
+            using (Bitmap picture = new Bitmap(8, 8))
+            using (MemoryStream png = new MemoryStream())
+            {
+                picture.Save(png, ImageFormat.Png);
+                foreach (string key in new[] { "INSTALLATION_LEFT_BANNER", "INSTALLATION_LOGO", "INSTALLATION_RIGHT_BANNER" })
+                {
+                    writer.AddResource(key, png.ToArray());
+                }
+            }
+            BrandingUtils.BrandDirectory = brand;
+            try
+            {
+                using (WelcomeStep step = new WelcomeStep(new Tracer(new NullTraceWriter())))
+                {
+                    action(step);
+                }
+            }
+            finally
+            {
+                BrandingUtils.BrandDirectory = null;
+                Directory.Delete(brand, true);
+            }
+        }
+
         /// <summary>Puts back the file's content as it was, or deletes it when there was none.</summary>
         private static void Restore_(string path, string content)
         {
@@ -243,9 +359,9 @@ namespace Caltavex.Tests.Install
 
         /// <summary>
         /// Runs the action and returns the captions of the message boxes it showed, each closed as
-        /// it came up.
+        /// it came up, with <paramref name="answer"/> when one is given.
         /// </summary>
-        private static string[] MessageBoxesClosed_(Action action)
+        private static string[] MessageBoxesClosed_(Action action, DialogResult answer = DialogResult.None)
         {
             System.Collections.Generic.List<string> captions = new System.Collections.Generic.List<string>();
             using (Timer timer = new Timer { Interval = 200 })
@@ -257,7 +373,14 @@ namespace Caltavex.Tests.Install
                         if (open.GetType().Name == "MessageBoxForm")
                         {
                             captions.Add(open.Text);
-                            open.Close();
+                            if (answer == DialogResult.None)
+                            {
+                                open.Close();
+                            }
+                            else
+                            {
+                                open.DialogResult = answer;
+                            }
                             break;
                         }
                     }
