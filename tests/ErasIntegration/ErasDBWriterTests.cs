@@ -39,6 +39,10 @@ namespace Caltavex.Tests.ErasIntegration
                     ErasBitLockerData.Drive drive = profile.BitLockerData.AddDrive();
                     drive.Volume = "C:";
                     drive.Encrypted = false;
+                    profile.TPMData = new ErasTPMData();
+                    profile.TPMData.Enabled = true;
+                    profile.BIOSData = new ErasBIOSData();
+                    profile.BIOSData.Version = "A05";
                     writer.StoreErasProfile(profile);
                     drive.Encrypted = true;
                     writer.StoreErasProfile(profile);
@@ -53,6 +57,11 @@ namespace Caltavex.Tests.ErasIntegration
                     Assert.Equal("C:", stored.Volume);
                     Assert.True(stored.Encrypted);
                     Assert.Throws<ArgumentException>(() => new ErasBitLockerData("<bios/>"));
+                    // The TPM and BIOS data stored side by side are each read only as their own kind.
+                    Assert.True(new ErasTPMData((string)rows.Rows[0]["TPM"]).Enabled);
+                    Assert.Equal("A05", new ErasBIOSData((string)rows.Rows[0]["BIOS"]).Version);
+                    Assert.Throws<ArgumentException>(() => new ErasTPMData((string)rows.Rows[0]["BIOS"]));
+                    Assert.Throws<ArgumentException>(() => new ErasBIOSData((string)rows.Rows[0]["TPM"]));
                 }
             }
             finally

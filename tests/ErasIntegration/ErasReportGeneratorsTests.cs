@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.Linq;
 using Caltavex.Backend.Server.Reporting;
 using Caltavex.ErasIntegration;
 using Caltavex.Tests.Server;
@@ -40,16 +41,16 @@ namespace Caltavex.Tests.ErasIntegration
             bool ILicensingInfo.IsFeatureEnabled(string feature) { return feature == "ERAS"; }
         }
 
-        private static DataSet Generate_(string generatorType, string filter, ILicensingInfo licence)
+        private static DataSet Generate_(string generatorType, string filter, ILicensingInfo licence, params string[] moreRows)
         {
-            IDBManagerFactory factory = ServerDB.Open("DROP TABLE IF EXISTS computers, ErasProfiles, containers",
+            IDBManagerFactory factory = ServerDB.Open(new[] { "DROP TABLE IF EXISTS computers, ErasProfiles, containers",
                 "CREATE TABLE containers (PK INT AUTO_INCREMENT PRIMARY KEY, DN TEXT, Name VARCHAR(255), Type VARCHAR(64))",
                 "CREATE TABLE computers (PK INT AUTO_INCREMENT PRIMARY KEY, Name VARCHAR(255), DN INT, FullDN TEXT, AccessibleName VARCHAR(255), " +
                 "EndpointStatus INT NOT NULL DEFAULT 0, EncryptionStatus INT, EncryptionCompletedOn DATETIME, LastLogSubmissionTime DATETIME)",
                 "CREATE TABLE ErasProfiles (FullHostName VARCHAR(255) NOT NULL PRIMARY KEY, LastAccessTime DATETIME, TrustedDrivesData TEXT, BitLocker TEXT)",
                 "INSERT INTO computers (Name, FullDN, AccessibleName, EndpointStatus, LastLogSubmissionTime) VALUES " +
                 "('pc1', 'CN=pc1,OU=Sales,DC=corp,DC=local', 'pc1.corp.local', 1, NOW()), ('pc2', 'CN=pc2,OU=IT,DC=corp,DC=local', 'pc2.corp.local', 0, NOW())",
-                "INSERT INTO ErasProfiles (FullHostName, LastAccessTime, BitLocker) VALUES ('pc2.corp.local', NOW(), '" + BitLocker_() + "')");
+                "INSERT INTO ErasProfiles (FullHostName, LastAccessTime, BitLocker) VALUES ('pc2.corp.local', NOW(), '" + BitLocker_() + "')" }.Concat(moreRows).ToArray());
             BasicServiceRegistry registry = new BasicServiceRegistry();
             registry.RegisterService<ILicensingInfo>(licence);
             DIUtils.InitializeContainer();
@@ -99,6 +100,16 @@ namespace Caltavex.Tests.ErasIntegration
             Assert.Equal(new object[] { "pc1", "pc2" }, new object[] { machines.Rows[0]["ComputerName"], machines.Rows[1]["ComputerName"] });
             Assert.Equal("corp.local", machines.Rows[1]["DomainName"]);
             Assert.Equal(1, Generate_("ErasNotEncryptedMachinesReportGenerator", filter, new LicensingInfo()).Tables["Machines"].Rows.Count);
+        }
+
+        /// <summary>A profile whose host is not among the computers is listed under its own host name.</summary>
+        [Fact]
+        public void NotEncryptedMachinesNamesAnErasComputerMissingFromTheComputersByItsProfile()
+        {
+            const string filter = "<filter><common><containers/>" + TimeFrame_ + "</common><specific/><settings><selectencrypted>False</selectencrypted></settings></filter>";
+            DataTable machines = Generate_("ErasNotEncryptedMachinesReportGenerator", filter, new ErasLicence_(),
+                "INSERT INTO ErasProfiles (FullHostName, LastAccessTime, BitLocker) VALUES ('pc3.corp.local', NOW(), '" + BitLocker_() + "')").Tables["Machines"];
+            Assert.Equal(new object[] { "pc1", "pc2", "pc3" }, machines.Rows.Cast<DataRow>().Select(row => row["ComputerName"]).OrderBy(name => name).ToArray());
         }
 
         [Fact]

@@ -25,8 +25,6 @@ namespace Caltavex.ErasIntegration
             doc_ = new XmlDocument();
             doc_.PreserveWhitespace = true;
 
-            // The TPM root element uses the same "bios" tag as ErasBIOSData, so either class
-            // accepts the other's XML.
             doc_.AppendChild(doc_.CreateElement(XML.ROOT_TAG));
         }
 
@@ -36,7 +34,7 @@ namespace Caltavex.ErasIntegration
         /// </summary>
         /// <remarks>
         /// The xml fragment has to comply with TPM specification and start with the
-        /// 'bios' tag.
+        /// 'tpm' tag.
         /// </remarks>
         public ErasTPMData(string xmlFragment)
         {
@@ -44,7 +42,6 @@ namespace Caltavex.ErasIntegration
             doc_.PreserveWhitespace = true;
             doc_.LoadXml(xmlFragment);
 
-            // Because the tags are shared, a BIOS fragment passes this check as TPM data.
             if (doc_.DocumentElement.Name != XML.ROOT_TAG)
                 throw new ArgumentException("input XML Node is not an Eras TPM XML");
         }
@@ -191,10 +188,7 @@ namespace Caltavex.ErasIntegration
 
         private static class XML
         {
-            /// <summary>
-            /// This value is the same as ErasBIOSData's root tag.
-            /// </summary>
-            public const string ROOT_TAG     /**/ = "bios";
+            public const string ROOT_TAG     /**/ = "tpm";
             public const string ENABLED_TAG  /**/ = "enabled";
             public const string ACTIVATED_TAG     = "activated";
             public const string OWNED_TAG    /**/ = "owned";

@@ -166,7 +166,7 @@ namespace Caltavex.ErasIntegration
                 }
 
                 // The last access date is always MinValue because that column is not selected.
-                detailedTable.Rows.Add(FixComputerName_(row[ComputersTableColumns.AccessibleName.ToString()].ToString()), DateTime.MinValue, domain);
+                detailedTable.Rows.Add(FixComputerName_(row[ErasProfilesTableColumns.FullHostName.ToString()].ToString()), DateTime.MinValue, domain);
             }
         }
 
