@@ -233,6 +233,9 @@ namespace Xceed.SmartUI.Controls.ToolBar
         protected override ToolStripItem CreateToolStripItem()
         {
             ToolStripComboBox combo = new ToolStripComboBox();
+            // Mono's host disposes its combo box from the finalizer too, laying out a tool bar
+            // whose font may be gone already; the tool bar's own Dispose still disposes the item.
+            GC.SuppressFinalize(combo);
             combo.DropDownStyle = ComboBoxStyle.DropDownList;
             combo.SelectedIndexChanged += delegate
             {
