@@ -1297,10 +1297,10 @@ namespace Caltavex.UI.Common.Controls.SecurityPolicy
                 string sizeAsString = member.GetAttribute("size");
                 if (sizeAsString != "NA")
                 {
-                    // Int32.Parse throws on non-numeric text and on values above 2,147,483,647.
-                    // The raw attribute value is kept in the cell Tag, and for "NA" only the Tag
-                    // is set.
-                    int _size = Int32.Parse(sizeAsString); // in Bytes
+                    // Int64.Parse throws on non-numeric text; sizes above 2 GB, such as a DVD's,
+                    // fit. The raw attribute value is kept in the cell Tag, and for "NA" only the
+                    // Tag is set.
+                    long _size = Int64.Parse(sizeAsString); // in Bytes
                     MediumSize size = MediumSize.NormalizeMediumSize(SettingsPolicyProperties.SizeUnit.Size_KB, _size);
                     row.Cells[LocalizedSize].Value = string.Format("{0} {1}",
                         size.Size, LocalizationUtils.GetString(resources, size.Unit.ToString().ToUpper()));

@@ -139,6 +139,30 @@ namespace Caltavex.Tests.PolicyWorld
         }
 
         /// <summary>
+        /// A media group holding a DVD of more than 2 GB opens in the group editor, as the storage
+        /// tab's Edit opens it, with the DVD's size shown in its grid.
+        /// </summary>
+        [Fact]
+        public void MediaGroupWithADvdOpensInTheGroupEditor()
+        {
+            CustomGroup group = new CustomGroup("Discs", CustomGroup.GroupTypes.Media);
+            CustomGroup.Member dvd = new CustomGroup.Member();
+            foreach (string[] pair in new[] { new[] { "volumeName", "Backup" }, new[] { "type", "DVD" }, new[] { "size", "4700000000" },
+                new[] { "shortFingerprint", "S1" }, new[] { "longFingerprint", "L1" }, new[] { "time", "2020-01-01" } })
+            {
+                dvd.SetAttribute(pair[0], pair[1]);
+            }
+            group.AddMember(dvd);
+            using (EditCustomGroupForm form = new EditCustomGroupForm(SecurityPolicyPanels.DeviceControl, null, false, new AddMediaLogic(), "Sales"))
+            {
+                form.Initialize(new SecurityPolicyFormatter(new ProtectorPolicyBody().GetLegacyBody()), group);
+                form.Show();
+                Xceed.Grid.DataRow row = Assert.Single(((Xceed.Grid.GridControl)form.Controls.Find("_grid", true)[0]).DataRows);
+                Assert.Equal(4482.27m.ToString() + " MB", row.Cells[3].Value);
+            }
+        }
+
+        /// <summary>
         /// With nothing on the clipboard the tabs offer no paste, and reading the groups gives none.
         /// </summary>
         [Fact]
