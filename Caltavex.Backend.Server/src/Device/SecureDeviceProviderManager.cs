@@ -63,16 +63,20 @@ namespace Caltavex.Backend.Server.Device {
       // Loading, handshaking and saving run under one lock so no other thread sees a provider
       // whose handshake has not finished.
       lock(providerSyncObj_) {
-        // The new provider replaces the old one before the handshake, so a failed handshake still
-        // leaves it as the current provider while the saved config stays unchanged.
-        provider_ = LoadProviderFromConfig_(providerConfig);
-        if( provider_ != null ) {
+        // The new provider replaces the old one only after its handshake, so a failed handshake
+        // leaves the old provider current and the saved config unchanged.
+        ISecureDeviceProvider provider = LoadProviderFromConfig_(providerConfig);
+        if( provider != null ) {
           // Do the handshake with the provider.
           try {
             // Uses the first active management node; an empty node list throws here, which is
             // caught below and reported as a failed handshake.
-            provider_.Handshake((ManagementClusterNode) clusterDataSource_.GetActiveNodes(ClusterNodeRole.Management)[0],
+            provider.Handshake((ManagementClusterNode) clusterDataSource_.GetActiveNodes(ClusterNodeRole.Management)[0],
                                 BasicCryptoUtils.GetPublicRsaKeyParams(((string)serverConfig_[SecureDeviceProviderManager.ConfigItems.EventsRsaConfigString])));
+            // The replaced provider is disconnected before the new one becomes current.
+            if( provider_ != null )
+              provider_.Disconnect();
+            provider_ = provider;
             // Save the provider config as the current config on the server.
             SetProviderConfig_(providerConfig);
           }
