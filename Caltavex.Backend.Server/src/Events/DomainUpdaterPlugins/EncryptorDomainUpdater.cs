@@ -98,16 +98,16 @@ namespace Caltavex.Backend.Server.Events.DomainUpdaterPlugins
                 
                 case Event.Ids.IHDEFinished:
                     {
-                        clientInfo["EncryptionStatus"] = (int)EncryptionStatus.NotEncrypted;
+                        clientInfo["EncryptionStatus"] = (int)EncryptionStatus.Encrypted;
 
-                        clientInfo["EncryptionCompletedOn"] = null;
-                        clientInfo["EncryptionStartedOn"] = null;
+                        // The start date set when encryption started is kept.
+                        clientInfo["EncryptionCompletedOn"] = evtGMTTime;
                         break;
                     }
 
                 case Event.Ids.IHDERemovedCompleted:
                     {
-                        clientInfo["EncryptionStatus"] = (int)EncryptionStatus.Encrypted;
+                        clientInfo["EncryptionStatus"] = (int)EncryptionStatus.NotEncrypted;
 
                         clientInfo["EncryptionCompletedOn"] = evtGMTTime;
                         break;
