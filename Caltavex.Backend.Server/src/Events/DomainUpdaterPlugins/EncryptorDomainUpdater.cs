@@ -96,18 +96,18 @@ namespace Caltavex.Backend.Server.Events.DomainUpdaterPlugins
                         break;
                     }
                 
-                case Event.Ids.IHDEFinished:
-                    {
-                        clientInfo["EncryptionStatus"] = (int)EncryptionStatus.Encrypted;
-
-                        // The start date set when encryption started is kept.
-                        clientInfo["EncryptionCompletedOn"] = evtGMTTime;
-                        break;
-                    }
-
                 case Event.Ids.IHDERemovedCompleted:
                     {
                         clientInfo["EncryptionStatus"] = (int)EncryptionStatus.NotEncrypted;
+
+                        clientInfo["EncryptionCompletedOn"] = null;
+                        clientInfo["EncryptionStartedOn"] = null;
+                        break;
+                    }
+
+                case Event.Ids.IHDEFinished:
+                    {
+                        clientInfo["EncryptionStatus"] = (int)EncryptionStatus.Encrypted;
 
                         clientInfo["EncryptionCompletedOn"] = evtGMTTime;
                         break;
