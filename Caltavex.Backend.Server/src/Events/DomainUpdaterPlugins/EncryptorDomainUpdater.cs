@@ -96,7 +96,7 @@ namespace Caltavex.Backend.Server.Events.DomainUpdaterPlugins
                         break;
                     }
                 
-                case Event.Ids.IHDEFinished:
+                case Event.Ids.IHDERemovedCompleted:
                     {
                         clientInfo["EncryptionStatus"] = (int)EncryptionStatus.NotEncrypted;
 
@@ -105,7 +105,7 @@ namespace Caltavex.Backend.Server.Events.DomainUpdaterPlugins
                         break;
                     }
 
-                case Event.Ids.IHDERemovedCompleted:
+                case Event.Ids.IHDEFinished:
                     {
                         clientInfo["EncryptionStatus"] = (int)EncryptionStatus.Encrypted;
 
