@@ -78,5 +78,40 @@ namespace Caltavex.Tests.Agent
             Assert.Empty(events.GetFileIds());
             Assert.NotNull(dispatcher.LastEventsDispatch);
         }
+
+        /// <summary>
+        /// An alert the dispatcher can't keep in the repository goes into a memory-only session,
+        /// which it opens, writes and closes before the transmitter reads the content back. The
+        /// content outlives Close, while the closed session still refuses writes.
+        /// </summary>
+        [Fact]
+        public void ClosedMemoryOnlySessionStillGivesItsContent()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "agent-events-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Tracer tracer = new Tracer(new NullTraceWriter());
+            ISecurityLayer ssl = SecurityLayerFactory.GetInstance();
+            using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048))
+            {
+                ssl.SetKey(rsa.ToXmlString(false), ClientConstants.SSLKeyTypes.RSA_PUB, EncryptionKeyIndexes.EventsPublicKey);
+            }
+            string meta = Path.Combine(dir, "events.db");
+            DBFSFileRepository.CreateSQLiteMetadataDB(meta, "");
+            IFileRepository events = new DBFSFileRepository(tracer, Path.Combine(dir, "events"), "temp",
+                new SQLiteDBProvider(tracer, new DBInfo("", meta, DBProviders.SQLite)), null, new ReadWriteMemoryConfiguration());
+            FSEventSessionRepository sessions = new FSEventSessionRepository(events, new EventSessionEncryptor(
+                ssl.OpenKey(EncryptionKeyIndexes.EventsPublicKey, ClientConstants.SSLEncryptionAlgorithms.SSL_EA_RSA2048), tracer), 1 << 20, tracer);
+
+            EventSession session = sessions.CreateNewEventSession(EventSessionStores.Memory, Event.Types.Alert);
+            session.Open();
+            session.Initialize("<H/>");
+            session.Write(new Event(Event.Ids.Application));
+            session.Close();
+
+            byte[] content = session.GetContent();
+            Assert.True(content.Length > 4);
+            Assert.Equal(5, BitConverter.ToInt32(content, 0));
+            Assert.Throws<Caltavex.Utils.Exceptions.SOperationAbortedException>(() => session.Write(new Event(Event.Ids.Application)));
+        }
     }
 }

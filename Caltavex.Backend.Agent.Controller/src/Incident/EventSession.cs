@@ -46,6 +46,7 @@ namespace Caltavex.Backend.Agent.Controller.Incident
 		private int _eventsCount;
 		private string _traceCommonPhrase;
 		private MemoryStream _memoryStream;
+		private byte[] _memoryContent;
 		private FileStream _fileStream;
 		private EventSessionStores _storeOpt;
 		private Int32 _maximumInMemorySize;
@@ -346,7 +347,8 @@ namespace Caltavex.Backend.Agent.Controller.Incident
 			_CheckIfOpen(true);
 
 			// Close clears both streams, so IsOpen becomes false and any later write throws until
-			// Open is called again.
+			// Open is called again. A memory-only session has no file to read back, so its content
+			// is kept for GetContent.
 			lock (_synchLock)
 			{
 				if (_fileStream != null)
@@ -357,6 +359,8 @@ namespace Caltavex.Backend.Agent.Controller.Incident
 
 				if (_memoryStream != null)
 				{
+					if (_file == null)
+						_memoryContent = _memoryStream.ToArray();
 					_memoryStream.Close();
 					_memoryStream = null;
 				}
@@ -387,6 +391,7 @@ namespace Caltavex.Backend.Agent.Controller.Incident
 					_memoryStream.Dispose();
 					_memoryStream = null;
 				}
+				_memoryContent = null;
 			}
 		}
 
@@ -400,10 +405,15 @@ namespace Caltavex.Backend.Agent.Controller.Incident
 			lock (_synchLock)
 			{
 				// The memory copy wins whenever it exists. After switching to file-only the file
-				// is read instead, which needs a file to be present.
+				// is read instead, which needs a file to be present. A closed memory-only session
+				// returns the content Close kept.
 				if (_memoryStream != null)
 				{
 					return _memoryStream.ToArray();
+				}
+				if (_memoryContent != null)
+				{
+					return _memoryContent;
 				}
 
 				FileStream fileStream = _file.GetStream(FileMode.Open, FileAccess.Read, FileShare.Read);
