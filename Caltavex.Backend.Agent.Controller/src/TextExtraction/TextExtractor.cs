@@ -362,10 +362,10 @@ namespace Caltavex.Backend.Agent.Controller.TextExtraction
 
         private string CreateTempDirectory_()
         {
-            // Uses 5 hex chars of a GUID and retries on a name clash. The ".stxrt" suffix is added
-            // after the existence check, so the clash check does not see it.
+            // Uses 5 hex chars of a GUID and retries while a folder of that name with the ".stxrt"
+            // suffix exists, since earlier parsers' folders may still hold their extracted files.
             string extractionTempDirPath = Path.Combine(tempDirPath_, Guid.NewGuid().ToString().Substring(0,5));
-            while (Directory.Exists(extractionTempDirPath))
+            while (Directory.Exists(extractionTempDirPath + "." + EXTRACTION_TEMP_FOLDER_SUFFIX))
             {
                 extractionTempDirPath = Path.Combine(tempDirPath_, Guid.NewGuid().ToString().Substring(0, 5));
             }
