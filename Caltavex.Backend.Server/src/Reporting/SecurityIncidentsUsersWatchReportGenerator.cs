@@ -1063,8 +1063,8 @@ namespace Caltavex.Backend.Server.Reporting
                   string filterValue = item.Name.Substring(endOfIdTagIndex + ProtectorReport.SidebarControlsIdSeparator.Length);
                   string tempString = item.Name.Remove(endOfIdTagIndex);
                   string lastFilterPredName = tempString.Substring(tempString.LastIndexOf(ProtectorReport.SidebarControlsIdSeparator) + ProtectorReport.SidebarControlsIdSeparator.Length);
-                  // Each checked item overwrites the same keys, so with several checked items only
-                  // the last one reaches the drill-down link.
+                  // Each checked item adds its value to the same query's filter (existing values are
+                  // kept), so the keys rewritten here hold every checked item so far.
                   switch (lastFilterPredName)
                   {
                      case SubSectionId.PortsPred:
