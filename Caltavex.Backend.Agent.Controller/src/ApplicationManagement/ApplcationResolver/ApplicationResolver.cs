@@ -966,19 +966,25 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
 
         private void InitInstallerArray()
         {
-            // Only the first call should initialize the DB
-            if (appDb_ == null)
+            try
             {
-                appDb_ = new ApplicationDB(tracer_, dbFactory_);
-                Tracer.Info("Are tables empty {0}", appDb_.AreTablesEmptyInDb());
+                // Only the first call should initialize the DB
+                if (appDb_ == null)
+                {
+                    appDb_ = new ApplicationDB(tracer_, dbFactory_);
+                    Tracer.Info("Are tables empty {0}", appDb_.AreTablesEmptyInDb());
+                }
+
+                PopulateInstallerArrayWithMSI();
+                FillRegistryCache();
             }
-
-            PopulateInstallerArrayWithMSI();
-            FillRegistryCache();
-
-            // The event is set only after the MSI and registry passes finish. If either pass
-            // throws, the event is never set and every caller of WaitForCacheReady blocks.
-            cacheReady_.Set();
+            finally
+            {
+                // The event is set once the MSI and registry passes end, also when one of them
+                // throws, so no caller of WaitForCacheReady blocks for ever; the error still
+                // leaves the thread.
+                cacheReady_.Set();
+            }
 
             GC.Collect(); GC.Collect();
             GC.WaitForPendingFinalizers();
