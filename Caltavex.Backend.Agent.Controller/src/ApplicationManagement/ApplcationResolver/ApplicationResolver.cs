@@ -172,9 +172,9 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
         {
             tracer_.Info("MSI Enumerating products...");
 
-            // The initial pass inserts every .exe in each package's file table without looking for
-            // existing rows, unlike InsertFileTableToDb. A failure in one package is logged and
-            // the loop moves on to the next one.
+            // The initial pass merges every .exe in each new or changed package's file table
+            // through InsertFileTableToDb, so existing rows are updated rather than duplicated. A
+            // failure in one package is logged and the loop moves on to the next one.
             foreach (MsiProduct product in ProductUtils.ListProducts<MsiProduct>(tracer_, true))
             {
                 try
@@ -191,25 +191,7 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
                     /// BUG #8285, We need initial resolving on first Run only for those executables that actually installed
                     ///     so we parse the file table and only resolve those exe files
 
-                    Dictionary<string, FileRecord> hashFileTable = product.FileTable;
-                    foreach (KeyValuePair<string, FileRecord> productRecord in hashFileTable)
-                    {
-                        FileRecord FileTableRecord = productRecord.Value;
-                        string sourceName = FileTableRecord.LongName();
-                        FileInfo file = new FileInfo(sourceName);
-
-                        if (file.Extension.ToLowerInvariant() == ".exe".ToLowerInvariant())
-                        {
-                            string virtualSourcePath = product.FindFilePath(FileTableRecord, sourceName);
-
-                            string executableHash = UpdateHash(virtualSourcePath);
-
-                            appDb_.InsertFileWithMsi(virtualSourcePath, executableHash, product.Name, product.CachedMSI,
-                                product.ProductCode, product.ProductVersion, product.ProductPublisher,
-                                product.HelpLink, product.URLInfoAbout, msiTimeStamp);
-                        }
-
-                    }
+                    InsertFileTableToDb(product, msiTimeStamp, null);
                     // The file rows go in before the MSI row is replaced. The event fires only for
                     // packages that are new or have a newer stamp, not for UpdateFilesOnly.
                     if (compareResults == MSIDBComparisonResults.Update)
