@@ -5,13 +5,15 @@ using Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationResolver
 using Caltavex.Utils.DB;
 using Caltavex.Utils.DB.SQLite;
 using Caltavex.Utils.Trace;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Caltavex.Tests.Agent
 {
     /// <summary>
     /// The application resolver checks a cached executable again: a file whose cached rows are
-    /// gone once the package cache is refreshed is resolved anew and cached once.
+    /// gone once the package cache is refreshed is resolved anew and cached once. A new
+    /// executable is resolved to the uninstall entry of its folder.
     /// </summary>
     public class ApplicationResolverTests
     {
@@ -55,6 +57,37 @@ namespace Caltavex.Tests.Agent
             Assert.Equal(1, factory.ExecuteDBMethod((db, qb) => db.Execute("SELECT * FROM " + ApplicationDB.FileTable).Rows.Count));
             factory.Dispose();
             Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void AnExeIsResolvedToTheUninstallEntryOfItsFolderThatNamesNoUninstallCommandNorPublisher()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "app-resolver-" + Guid.NewGuid().ToString("N"));
+            string exe = Path.Combine(folder, "tool.exe");
+            string entry = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + Path.GetFileName(folder);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(exe, "MZ tool");
+            Tracer tracer = TracerFactory.GetTracer(typeof(ApplicationResolverTests));
+            IDBManagerFactory factory = new PooledDBManagerFactory(new SQLiteDBProvider(tracer, new DBInfo("", Path.Combine(folder, "apps.db"), DBProviders.SQLite)));
+            ApplicationResolver resolver = new ApplicationResolver(tracer, factory, 0);
+            try
+            {
+                // The entry is added once the startup pass has ended, so the resolve below meets it.
+                Assert.Null(resolver.GetMsiOfInstalledApplication("Tool", "", ""));
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(entry))
+                {
+                    key.SetValue("DisplayName", "Tool");
+                    key.SetValue("InstallLocation", folder);
+                }
+
+                Assert.Equal("Tool", Assert.Single(resolver.Resolve(exe).InstallerPropArray).ProductName);
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(entry, false);
+                factory.Dispose();
+                Directory.Delete(folder, true);
+            }
         }
     }
 }
