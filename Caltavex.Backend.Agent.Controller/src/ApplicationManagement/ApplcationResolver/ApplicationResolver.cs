@@ -172,9 +172,9 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
         {
             tracer_.Info("MSI Enumerating products...");
 
-            // The initial pass inserts every .exe in each package's file table without looking for
-            // existing rows, unlike InsertFileTableToDb. A failure in one package is logged and
-            // the loop moves on to the next one.
+            // The initial pass merges every .exe in each new or changed package's file table
+            // through InsertFileTableToDb, so existing rows are updated rather than duplicated. A
+            // failure in one package is logged and the loop moves on to the next one.
             foreach (MsiProduct product in ProductUtils.ListProducts<MsiProduct>(tracer_, true))
             {
                 try
@@ -191,25 +191,7 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
                     /// BUG #8285, We need initial resolving on first Run only for those executables that actually installed
                     ///     so we parse the file table and only resolve those exe files
 
-                    Dictionary<string, FileRecord> hashFileTable = product.FileTable;
-                    foreach (KeyValuePair<string, FileRecord> productRecord in hashFileTable)
-                    {
-                        FileRecord FileTableRecord = productRecord.Value;
-                        string sourceName = FileTableRecord.LongName();
-                        FileInfo file = new FileInfo(sourceName);
-
-                        if (file.Extension.ToLowerInvariant() == ".exe".ToLowerInvariant())
-                        {
-                            string virtualSourcePath = product.FindFilePath(FileTableRecord, sourceName);
-
-                            string executableHash = UpdateHash(virtualSourcePath);
-
-                            appDb_.InsertFileWithMsi(virtualSourcePath, executableHash, product.Name, product.CachedMSI,
-                                product.ProductCode, product.ProductVersion, product.ProductPublisher,
-                                product.HelpLink, product.URLInfoAbout, msiTimeStamp);
-                        }
-
-                    }
+                    InsertFileTableToDb(product, msiTimeStamp, null);
                     // The file rows go in before the MSI row is replaced. The event fires only for
                     // packages that are new or have a newer stamp, not for UpdateFilesOnly.
                     if (compareResults == MSIDBComparisonResults.Update)
@@ -811,9 +793,11 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
         {
             foreach (RegProduct regProduct in ProductUtils.ListProducts<RegProduct>(tracer_, false))
             {
-                // The event is raised only when the registry product was newly inserted.
-                if (appDb_.InsertRegistryIfDoesntExist(regProduct.InstallLocation, regProduct.UninstallLocation, regProduct.Name,
-                    regProduct.ProductPublisher))
+                // The event is raised only when the registry product was newly inserted. An entry
+                // without an install location, uninstall command or publisher is stored with
+                // empty ones, as the registry table takes no nulls.
+                if (appDb_.InsertRegistryIfDoesntExist(regProduct.InstallLocation ?? "", regProduct.UninstallLocation ?? "", regProduct.Name,
+                    regProduct.ProductPublisher ?? ""))
                 {
                     FireFirstApplicationExecution_(regProduct);
                 }
@@ -831,14 +815,14 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
             foreach(Product product in productList)
             {
                 i++;
-                if (appDb_.InsertRegistryIfDoesntExist(product.InstallLocation, ((RegProduct)product).UninstallLocation, product.Name,
-                product.ProductPublisher))
+                if (appDb_.InsertRegistryIfDoesntExist(product.InstallLocation, ((RegProduct)product).UninstallLocation ?? "", product.Name,
+                product.ProductPublisher ?? ""))
                 {
                     FireFirstApplicationExecution_((RegProduct)product);
                 }
                 
                
-                InstallerProperties installerProperties = new InstallerProperties(product.Name, product.ProductPublisher, InstallerType.ExeFromRegistry);
+                InstallerProperties installerProperties = new InstallerProperties(product.Name, product.ProductPublisher ?? "", InstallerType.ExeFromRegistry);
                 appProps.InstallerPropArray.Add(installerProperties);
             }
             return i;
@@ -966,19 +950,25 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
 
         private void InitInstallerArray()
         {
-            // Only the first call should initialize the DB
-            if (appDb_ == null)
+            try
             {
-                appDb_ = new ApplicationDB(tracer_, dbFactory_);
-                Tracer.Info("Are tables empty {0}", appDb_.AreTablesEmptyInDb());
+                // Only the first call should initialize the DB
+                if (appDb_ == null)
+                {
+                    appDb_ = new ApplicationDB(tracer_, dbFactory_);
+                    Tracer.Info("Are tables empty {0}", appDb_.AreTablesEmptyInDb());
+                }
+
+                PopulateInstallerArrayWithMSI();
+                FillRegistryCache();
             }
-
-            PopulateInstallerArrayWithMSI();
-            FillRegistryCache();
-
-            // The event is set only after the MSI and registry passes finish. If either pass
-            // throws, the event is never set and every caller of WaitForCacheReady blocks.
-            cacheReady_.Set();
+            finally
+            {
+                // The event is set once the MSI and registry passes end, also when one of them
+                // throws, so no caller of WaitForCacheReady blocks for ever; the error still
+                // leaves the thread.
+                cacheReady_.Set();
+            }
 
             GC.Collect(); GC.Collect();
             GC.WaitForPendingFinalizers();
