@@ -793,11 +793,9 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
         {
             foreach (RegProduct regProduct in ProductUtils.ListProducts<RegProduct>(tracer_, false))
             {
-                // The event is raised only when the registry product was newly inserted. An entry
-                // without an install location, uninstall command or publisher is stored with
-                // empty ones, as the registry table takes no nulls.
-                if (appDb_.InsertRegistryIfDoesntExist(regProduct.InstallLocation ?? "", regProduct.UninstallLocation ?? "", regProduct.Name,
-                    regProduct.ProductPublisher ?? ""))
+                // The event is raised only when the registry product was newly inserted.
+                if (appDb_.InsertRegistryIfDoesntExist(regProduct.InstallLocation, regProduct.UninstallLocation, regProduct.Name,
+                    regProduct.ProductPublisher))
                 {
                     FireFirstApplicationExecution_(regProduct);
                 }
@@ -815,14 +813,14 @@ namespace Caltavex.Backend.Agent.Controller.ApplicationManagement.ApplcationReso
             foreach(Product product in productList)
             {
                 i++;
-                if (appDb_.InsertRegistryIfDoesntExist(product.InstallLocation, ((RegProduct)product).UninstallLocation ?? "", product.Name,
-                product.ProductPublisher ?? ""))
+                if (appDb_.InsertRegistryIfDoesntExist(product.InstallLocation, ((RegProduct)product).UninstallLocation, product.Name,
+                product.ProductPublisher))
                 {
                     FireFirstApplicationExecution_((RegProduct)product);
                 }
                 
                
-                InstallerProperties installerProperties = new InstallerProperties(product.Name, product.ProductPublisher ?? "", InstallerType.ExeFromRegistry);
+                InstallerProperties installerProperties = new InstallerProperties(product.Name, product.ProductPublisher, InstallerType.ExeFromRegistry);
                 appProps.InstallerPropArray.Add(installerProperties);
             }
             return i;

@@ -160,10 +160,12 @@ namespace Caltavex.ApplicationManagement
 							}
 							RegProduct product = new RegProduct();
 							product.Name = displayName;
-							product.ProductPublisher = entry.GetValue("Publisher") as string;
+							// An entry without a publisher, install location or uninstall command
+							// gives empty ones, which the application cache stores as it is.
+							product.ProductPublisher = entry.GetValue("Publisher", "") as string;
 							product.ProductVersion = entry.GetValue("DisplayVersion") as string;
-							product.InstallLocation = entry.GetValue("InstallLocation") as string;
-							product.UninstallLocation = entry.GetValue("UninstallString") as string;
+							product.InstallLocation = entry.GetValue("InstallLocation", "") as string;
+							product.UninstallLocation = entry.GetValue("UninstallString", "") as string;
 							product.HelpLink = entry.GetValue("HelpLink") as string;
 							product.URLInfoAbout = entry.GetValue("URLInfoAbout") as string;
 							products.Add(product);
